@@ -1,0 +1,13 @@
+using Oblelin.Engine.Events;
+using Oblelin.Game.BaseCamp.BasePlanning;
+using Oblelin.Game.General.Building;
+using Oblelin.Game.Input;
+using Oblelin.Engine;
+using Oblelin.Game.General.Common;
+
+/// <summary>
+/// Uses the base behaviour unchanged.
+/// </summary>
+public class BasePlanningNormalState : BasePlanningBaseState
+{
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Engine.NGraph.Runtime
+{
+    [AttributeUsage(AttributeTargets.Property)]
+    public class NPropertyAttribute : Attribute
+    {
+    }
+}

@@ -1,0 +1,23 @@
+using Engine.NGraph.Runtime.Attributes;
+using Engine.NGraph.Runtime.Nodes.Animator.Base;
+using Engine.NGraph.Runtime.Nodes.Base;
+using UnityEngine;
+
+namespace Engine.NGraph.Runtime.Nodes.Animator
+{
+    [NNode("SetFloat", "Animator", "#3498DB", false, false, false)]
+    public class NAnimatorSetFloatNode : NAnimatorGetSetParamNode
+    {
+        /// <summary>
+        /// Stored as an int, so only whole numbers are written to the float parameter.
+        /// </summary>
+        [SerializeField] private int m_value;
+        
+        internal override NResult Run(NProcessor processor)
+        {
+            var animator = NTarget.Get<UnityEngine.Animator>(processor);
+            animator.SetFloat(Hash, m_value);
+            return NResult.COMPLETE.SetOutput(Output);
+        }
+    }
+}

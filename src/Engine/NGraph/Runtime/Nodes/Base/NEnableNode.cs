@@ -1,0 +1,19 @@
+using System;
+using UnityEngine;
+
+namespace Engine.NGraph.Runtime.Nodes.Base
+{
+    public abstract class NEnableNode<T> : NIONode where T : Enum
+    {
+        [SerializeField]
+        private T m_value;
+
+        internal override NResult Run(NProcessor processor)
+        {
+            // Enables the chosen enum value on the target.
+            NTarget.Get<OperationGraph.Operations.Interfaces.IEnableDisable<T>>(processor).Enable(m_value);
+            
+            return NResult.COMPLETE.SetOutput(Output);
+        }
+    }
+}

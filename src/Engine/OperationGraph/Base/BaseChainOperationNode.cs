@@ -1,0 +1,10 @@
+namespace Engine.OperationGraph.Base
+{
+    public abstract class BaseChainOperationNode : BaseOperationNode<BaseChainOperationNodeConfig>
+    {
+        protected BaseChainOperationNode(OperationObject operationObject, BaseChainOperationNodeConfig config) : base(
+            operationObject, config)
+        {
+        }
+    }
+}

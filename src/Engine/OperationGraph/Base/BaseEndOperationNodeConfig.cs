@@ -1,0 +1,6 @@
+namespace Engine.OperationGraph.Base
+{
+    public abstract class BaseEndOperationNodeConfig: BaseOperationNodeConfig, IEndOperationNodeConfig
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Engine.OperationGraph.Operations
+{
+	/// <summary>
+	/// Holds no members.
+	/// </summary>
+	public class ChainNode
+	{
+	}
+}

@@ -1,0 +1,10 @@
+namespace Engine.OperationGraph.Operations.Interfaces
+{
+	/// <summary>
+	/// Turns off the damage source.
+	/// </summary>
+	public interface IDeactivateDamageSource
+	{
+		void DeactivateDamageSource();
+	}
+}

@@ -1,0 +1,18 @@
+using Oblelin.Engine.Events;
+using Oblelin.Game.BaseCamp.Buildings.BaseLevel.BuildingManager;
+using Oblelin.Game.Environment.ExplosiveBarrel;
+using Fracturing;
+using UnityEngine;
+using Unity.AI.Navigation;
+
+namespace Game.AI.Scripts.NMesh
+{
+    /// <summary>
+    /// Requires a NavMeshModifierVolume on the same object.
+    /// </summary>
+    [RequireComponent(typeof(NavMeshModifierVolume))]
+    public class NavMeshModifierVolumeHandler : MonoBehaviour
+    {
+
+    }
+}

@@ -1,0 +1,12 @@
+using Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles.Rays;
+using UnityEngine;
+
+namespace Game.Combat.Scripts.Weapons_New.DamageSources
+{
+    /// <summary>
+    /// Marker base for blade damage source configs.
+    /// </summary>
+    public abstract class BaseBladeConfig : BaseDamageSourceConfig
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using Game.Combat.Scripts.Weapons.DamageSources.Projectiles;
+using UnityEngine;
+
+namespace Game.Combat.Scripts.Weapons_New.DamageSources.Explosive
+{
+    public class Grenade : BaseGrenade<GrenadeConfig>
+    {
+        
+    }
+}

@@ -1,0 +1,7 @@
+namespace Game.Combat.Scripts.Weapons_New {
+    /// <summary>
+    /// Abstract base with no members.
+    /// </summary>
+    public abstract class LockFilter {
+    }
+}

@@ -1,0 +1,26 @@
+using Game.AI.Scripts;
+using Game.AI.Scripts.StatusEffects;
+using Game.AI.Scripts.StatusEffects.States;
+using Game.Combat.Scripts.Weapons_New.StatusEffects.Base;
+using Game.PlayerScripts.Scripts.Character;
+using UnityEngine;
+
+namespace Game.Combat.Scripts.Weapons_New.StatusEffects
+{
+    [CreateAssetMenu(fileName = "TypeStatusEffectConfig", menuName = "Skills/StatusEffects/TypeStatusEffectConfig", order = 0)]
+    public class TypeStatusEffectConfig : BaseBuffStatusEffectConfig
+    {
+        [SerializeField] 
+        private StatusEffectType m_statusEffectType;
+
+        /// <summary>
+        /// The asset alone decides which type flag this effect sets.
+        /// </summary>
+        public override StatusEffectType StatusEffectType => m_statusEffectType;
+
+        public override BaseStatusEffect Create()
+        {
+            return new TypeStatusEffect(this);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using Game.Combat.Scripts.Weapons_New.VFX;
+using UnityEngine;
+using UnityEngine.VFX;
+using Object = UnityEngine.Object;
+
+namespace Game.Combat.Scripts.Weapons_New
+{
+	/// <summary>
+	/// Nullable wrapper for a VisualEffect, with the null check cached.
+	/// </summary>
+	[Serializable]
+	public class VisualEffectNullable : ObjectNullable<VisualEffect>
+	{
+	}
+}

@@ -1,0 +1,43 @@
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.GeneralECS.LogicStateMachine.Components;
+using Oblelin.Engine.GeneralECS.Unit.Components;
+using Oblelin.Engine.GeneralECS.Unit.Systems;
+using Oblelin.Engine.Tween;
+using Oblelin.Game.Story;
+using Game.General.Scripts.Character.Component;
+using Game.General.Scripts.Player;
+using UnityEngine;
+
+namespace Game.Visitor.Scripts
+{
+    public static class VisitorPersonalityHelper
+    {
+        public static StoryNPC GetRandomPersonality(VisitorLogic visitorLogic)
+        {
+            var entity = visitorLogic.CharacterEntity;
+
+            // Range with ints excludes the upper bound, so this picks VISITOR_P1 up to the value
+            // just before VISITOR_P4.
+            if (entity.Has<VisitorTagComponent>())
+                //visitor before getting hired
+                return (StoryNPC)Random.Range((int)StoryNPC.VISITOR_P1, (int)StoryNPC.VISITOR_P4);
+            // Employee personalities sit 4 entries after the matching visitor ones in StoryNPC.
+            if (entity.Has<EmployeeTagComponent>())
+            {
+                //visitor after getting hired, now we are talking about employee
+                return (StoryNPC)Random.Range(((int)StoryNPC.VISITOR_P1)+4, ((int)StoryNPC.VISITOR_P4)+4);
+            }
+
+            // Neither tag present means no personality applies.
+            return StoryNPC.Default;
+        }
+
+        /// <summary>
+        /// Maps the visitor's personality to its employee counterpart using the same offset of 4.
+        /// </summary>
+        public static StoryNPC GetPersonalityOnHire(VisitorLogic visitorLogic)
+        {
+            return (StoryNPC)((int)visitorLogic.GetStoryNPCType() + 4);
+        }
+    }
+}

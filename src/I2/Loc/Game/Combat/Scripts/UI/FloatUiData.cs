@@ -1,0 +1,14 @@
+namespace I2.Loc.Game.Combat.Scripts.UI
+{
+    using Scripts.UI;
+
+    /// <summary>
+    /// Float value tagged FLOAT.
+    /// </summary>
+    public class FloatUiData : UiData<float>
+    {
+        public FloatUiData() : base(UiDataType.FLOAT)
+        {
+        }
+    }
+}

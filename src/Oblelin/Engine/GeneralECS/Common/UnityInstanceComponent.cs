@@ -1,0 +1,14 @@
+using Unity.Entities;
+using UnityEngine;
+
+namespace Oblelin.Engine.GeneralECS.Common
+{
+    /// <summary>
+    /// System state component, so it outlives entity destruction until removed, letting cleanup
+    /// still reach Instance.
+    /// </summary>
+    public class UnityInstanceComponent : ISystemStateComponentData
+    {
+        public GameObject Instance { get; set; }
+    }
+}

@@ -1,0 +1,114 @@
+using Unity.Entities;
+using Unity.Jobs;
+using UnityEngine;
+
+namespace Oblelin.Engine.GeneralECS.ZoneManagement
+{
+    using Oblelin.Engine.ZoneManagement;
+    using Oblelin.Engine.GeneralECS.Common;
+    using global::Engine.GeneralECS.Runtime.Config;
+    using System.Collections.Generic;
+    using Unity.Collections;
+    using global::Engine.GeneralECS.Runtime.Common;
+    using Oblelin.Engine.Serialization;
+    using global::Engine.GeneralECS.Runtime.Services.Serialize;
+
+    using Oblelin.Engine.Database;
+
+
+    /// <summary>
+    /// Reacts to zone load and unload events raised by SpawnEntityZoneSystem and keeps a map from
+    /// zone id to its zone entity.
+    /// </summary>
+    public class ZoneLoadSystem : MainThreadSystemBase
+    {
+        /// <summary>
+        /// Keys are unique: adding a zone id twice throws from Dictionary.Add.
+        /// </summary>
+        private Dictionary<ConfigId, Entity> m_activeZones = new();
+
+        protected override void OnCreate()
+        {
+            base.OnCreate();
+            // The subscriptions are static events, so they must be removed in OnDestroy or a
+            // destroyed system keeps receiving callbacks.
+            SpawnEntityZoneSystem.Loaded += OnZoneLoaded;
+            SpawnEntityZoneSystem.Unloaded += OnZoneUnloaded;
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            SpawnEntityZoneSystem.Loaded -= OnZoneLoaded;
+            SpawnEntityZoneSystem.Unloaded -= OnZoneUnloaded;
+        }
+
+
+        protected override void OnUpdate(EntityCommandBuffer ecb)
+        {
+        }
+
+        /// <summary>
+        /// The zone argument is not used, so every zone-tagged entity not yet instanced or spawning
+        /// is processed, not just the loaded zone's.
+        /// </summary>
+        void OnZoneLoaded(Zone zone)
+        {
+            Entities
+            .WithAll<ZoneComponent, ConfigComponent>()
+            .WithNone<UnityInstanceComponent, SpawnComponent>()
+            .ForEach((Entity entity, in ConfigComponent configComponent) =>
+            {
+                configComponent.Value.InitializeZoneEntity(entity);
+
+            }).WithStructuralChanges().Run();
+
+            // Runs after initialization so entities are configured before SpawnComponent queues
+            // them; the WithNone filter keeps an entity from being queued twice.
+            Entities
+            .WithAll<NeedSpawnOnLoadComponent, ZoneComponent>()
+            .WithNone<UnityInstanceComponent, SpawnComponent>()
+            .ForEach((Entity entity) =>
+            {
+                EntityManager.AddComponent<SpawnComponent>(entity);
+
+            }).WithStructuralChanges().Run();
+        }
+
+        void OnZoneUnloaded(Zone zone)
+        {
+            Entities
+            .WithAll<ZoneComponent, UnityInstanceComponent, AssetReferenceComponent>()
+            .ForEach((
+                Entity entity,
+                UnityInstanceComponent prefabInstance,
+                in AssetReferenceComponent assetReference) =>
+            {
+                // Release the Addressables instance before dropping the components, since the
+                // UnityInstanceComponent holds the only handle to it here.
+                assetReference.Reference.ReleaseInstance(prefabInstance.Instance);
+                EntityManager.RemoveComponent<UnityInstanceComponent>(entity);
+                EntityManager.RemoveComponent<UnityEngine.Transform>(entity);
+            }).WithStructuralChanges().Run();
+        }
+
+        public void RegisterZones(in NativeArray<Entity> zones)
+        {
+            foreach(var zone in zones)
+            {
+                // Throws if two entities share a zone id or the id is already registered.
+                m_activeZones.Add(ECS.GetShared<ZoneComponent>(zone).Zone, zone);
+            }
+        }
+
+        public Entity CreateZone(Zone zone)
+        {
+            var entity =  EntityManager.CreateEntity();
+            EntityManager.AddComponent<SaveEntityComponent>(entity);
+            EntityManager.AddComponent<ZoneEntityComponent>(entity);
+            EntityManager.AddSharedComponentData(entity, new ZoneComponent() { Zone = zone.Id });
+            m_activeZones.Add(zone.Id, entity);
+            return entity;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using Game.Combat.Scripts.Weapons_New;
+
+namespace Oblelin.Game.AI
+{
+	public class AcidRainProjectilePool : BehaviourPool<AcidRainProjectile, AcidRainProjectilePool>
+	{
+
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Oblelin.Game.AI
+{
+    /// <summary>
+    /// Uses the base damage handling unchanged.
+    /// </summary>
+    public class EnemyDamageable : BaseDamageable
+    {
+    }
+}

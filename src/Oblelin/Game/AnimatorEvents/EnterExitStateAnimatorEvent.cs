@@ -1,0 +1,42 @@
+using System.Collections;
+using UnityEngine;
+
+namespace Oblelin.Game.AnimatorEvents {
+    /// <summary>
+    /// Raises InState true once the state is entered and false when it is left, then waits for the
+    /// next entry.
+    /// </summary>
+    public class EnterExitStateAnimatorEvent : AnimatorEvent {
+
+        private WaitForEndOfFrame m_waitForEndOfFrame;
+
+        protected override void Awake() {
+            base.Awake();
+            m_waitForEndOfFrame = new WaitForEndOfFrame();
+        }
+
+        protected override IEnumerator Track() {
+            // Waiting one frame before each check keeps the recursion from running within a single
+            // frame.
+            yield return null;
+
+            if (NotInState()) {
+                // The nested Track never returns, so while outside the state the loop stays here.
+                yield return Track();
+            }
+       
+            Invoke(new EnterExitStateAnimatorEventArgs { InState = true });
+
+            while (IsInState()) {
+                yield return m_waitForEndOfFrame;
+            }
+       
+            Invoke(new EnterExitStateAnimatorEventArgs { InState = false });
+      
+            yield return Track();
+        }
+    }
+    public class EnterExitStateAnimatorEventArgs : AnimatorEventArgs {
+        public bool InState { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using Oblelin.Engine.GeneralECS.Common;
+using Unity.Entities;
+
+namespace Oblelin.Game.BaseCamp;
+
+/// <summary>
+/// Integer price field, so fractional prices cannot be expressed here.
+/// </summary>
+public struct ArcadeBuildingComponent : IConfigComponentData
+{
+    public int BasicPrice;
+}

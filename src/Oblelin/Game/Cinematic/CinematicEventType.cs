@@ -1,0 +1,10 @@
+namespace Oblelin.Game.Cinematic;
+
+public enum CinematicEventType
+{
+    /// <summary>
+    /// Started is 0, so a default event type reads as Started.
+    /// </summary>
+    Started,
+    Finished,
+}

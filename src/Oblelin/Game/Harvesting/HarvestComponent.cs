@@ -1,0 +1,24 @@
+using Oblelin.Game.Items.Harvesting;
+using Unity.Entities;
+using Oblelin.Engine;
+using Oblelin.Engine.GeneralECS.Common;
+using Engine.Database;
+
+namespace Oblelin.Game.Harvesting
+{
+    /// <summary>
+    /// Character is the entity doing the harvesting.
+    /// </summary>
+    public struct HarvestInteractionComponent : IComponentData
+    {
+        public Entity Character;
+    }
+
+    /// <summary>
+    /// Reports how much was gathered once a harvest ends.
+    /// </summary>
+    public struct HarvestFinishedData
+    {
+        public int HarvestedAmount;
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace Oblelin.Game.SaveLoad
+{
+    /// <summary>
+    /// Builds a TBase from saved data; type names the concrete type to create.
+    /// </summary>
+    public interface ICreator<TBase> : ICreator
+    {
+        TBase Load(IDataReader reader, Type type);
+        void Save(IDataWriter writer, TBase value);
+    }
+}

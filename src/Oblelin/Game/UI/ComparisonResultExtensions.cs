@@ -1,0 +1,32 @@
+using UnityEngine;
+
+namespace Oblelin.Game.UI
+{
+    public static class ComparisonResultExtensions
+    {
+        /// <summary>
+        /// A difference within float tolerance counts as Equal, so 1e-7 gives Equal.
+        /// </summary>
+        public static ComparisonResult FromFloat(float difference)
+        {
+            if (Mathf.Approximately(difference, 0f)) return ComparisonResult.Equal;
+            if (difference < 0f) return ComparisonResult.Inferior;
+            return ComparisonResult.Superior;
+        }
+
+        public static ComparisonResult FromInt(int difference)
+        {
+            if (difference < 0) return ComparisonResult.Inferior;
+            if (difference > 0) return ComparisonResult.Superior;
+            return ComparisonResult.Equal;
+        }
+
+        /// <summary>
+        /// Equal and Superior both give "+"; only Inferior gives "-".
+        /// </summary>
+        public static string GetSign(this ComparisonResult comparisonResult)
+        {
+            return comparisonResult == ComparisonResult.Inferior ? "-" : "+";
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using Oblelin.Engine.UI;
+using Oblelin.Game.Item;
+using Oblelin.Utility;
+using UnityEngine;
+
+namespace Oblelin.Game.UI
+{
+    /// <summary>
+    /// Sets the level text only for equipment; other items keep whatever text was there before.
+    /// </summary>
+    public class ItemLevelView : ViewUI<ItemQuantity>
+    {
+        [SerializeField] TextTarget m_levelText = null;
+
+        protected override void Refresh(IAnimationProcess process, bool instant, System.Threading.CancellationToken cancellationToken)
+        {
+            if (Data.IsEquipment)
+            {
+                m_levelText.Set(Data.Level);
+            }
+        }
+    }
+}

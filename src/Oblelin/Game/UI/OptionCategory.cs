@@ -1,0 +1,16 @@
+using System;
+
+namespace Oblelin.Game.UI
+{
+    /// <summary>
+    /// Settings menu tabs.
+    /// </summary>
+    [Serializable]
+    public enum OptionCategory
+    {
+        General,
+        Graphics,
+        Audio,
+        KeyBindings
+    }
+}

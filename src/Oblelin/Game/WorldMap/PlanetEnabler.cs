@@ -1,0 +1,9 @@
+namespace Oblelin.Game.WorldMap
+{
+    using UnityEngine;
+
+    public class PlanetEnabler : MonoBehaviour
+    {
+
+    }
+}

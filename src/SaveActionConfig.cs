@@ -1,0 +1,14 @@
+using System;
+using Oblelin.Game.SaveLoad;
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "SaveActionConfig", menuName = "Oblelin/Config/Actions/SaveActionConfig")]
+public class SaveActionConfig : ActionConfig
+{
+    public override void ExecuteAction()
+    {
+        // Fire-and-forget save; any exception is caught and logged rather than thrown to the
+        // caller.
+        Singleton<SaveManager>.Instance.Save().UnityDebugCatch<Exception>();
+    }
+}
