@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.ScriptableObject: a data asset.
+namespace UnityEngine
+{
+    public class ScriptableObject : Object
+    {
+    }
+}
