@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public struct Bounds : IEquatable<Bounds>
+    public struct Bounds
     {
         private Vector3 m_Center;
         private Vector3 m_Extents;
@@ -20,7 +20,7 @@ namespace UnityEngine
         public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
         public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
 
-        public void SetMinMax(Vector3 min, Vector3 max)
+        private void SetMinMax(Vector3 min, Vector3 max)
         {
             m_Extents = (max - min) * 0.5f;
             m_Center = min + m_Extents;
@@ -37,19 +37,33 @@ namespace UnityEngine
             Encapsulate(bounds.m_Center + bounds.m_Extents);
         }
 
-        public bool Contains(Vector3 point)
+        public bool IntersectRay(Ray ray)
         {
+            // Slab test: the ray's parameter interval inside each axis' pair of planes must overlap ahead of the origin.
             Vector3 lo = min;
             Vector3 hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
+            float near = float.NegativeInfinity;
+            float far = float.PositiveInfinity;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                float o = ray.origin[axis];
+                float d = ray.direction[axis];
+                if (Math.Abs(d) < 1e-12f)
+                {
+                    if (o < lo[axis] || o > hi[axis])
+                    {
+                        return false;
+                    }
+                    continue;
+                }
+                float t0 = (lo[axis] - o) / d;
+                float t1 = (hi[axis] - o) / d;
+                near = Math.Max(near, Math.Min(t0, t1));
+                far = Math.Min(far, Math.Max(t0, t1));
+            }
+            return near <= far && far >= 0f;
         }
 
-        public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;
-        public static bool operator !=(Bounds a, Bounds b) => !(a == b);
-
-        public bool Equals(Bounds other) => m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents);
-        public override bool Equals(object other) => other is Bounds b && Equals(b);
-        public override int GetHashCode() => m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2);
         public override string ToString() => "Center: " + m_Center + ", Extents: " + m_Extents;
     }
 }

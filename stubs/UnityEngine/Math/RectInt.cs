@@ -62,9 +62,6 @@ namespace UnityEngine
 
         public bool Overlaps(RectInt other) => other.xMin < xMax && other.xMax > xMin && other.yMin < yMax && other.yMax > yMin;
 
-        public static bool operator ==(RectInt a, RectInt b) => a.Equals(b);
-        public static bool operator !=(RectInt a, RectInt b) => !a.Equals(b);
-
         public bool Equals(RectInt other) => m_XMin == other.m_XMin && m_YMin == other.m_YMin && m_Width == other.m_Width && m_Height == other.m_Height;
         public override bool Equals(object other) => other is RectInt r && Equals(r);
         public override int GetHashCode() => m_XMin ^ (m_Width << 2) ^ (m_YMin >> 2) ^ (m_Height >> 1);

@@ -21,6 +21,11 @@ namespace UnityEngine
             this.w = w;
         }
 
+        public Vector4(float x, float y)
+            : this(x, y, 0f, 0f)
+        {
+        }
+
         public static Vector4 zero => new Vector4(0f, 0f, 0f, 0f);
 
         public float sqrMagnitude => x * x + y * y + z * z + w * w;
