@@ -3,6 +3,8 @@ using System.Collections.Generic;
 
 namespace Oblelin.Engine.Database
 {
+    // Left out of the build: FilterData stands in FilterData.cs too, with its equality (see README).
+#if OBLELIN_DUPLICATE_COPY
     /// <summary>
     /// Pairs a filter id with its predicate so a filter can be found and removed by id.
     /// </summary>
@@ -11,12 +13,15 @@ namespace Oblelin.Engine.Database
         public FilterId Id;
         public Func<TObject, bool> Predicate;
     }
+#endif
 
     public interface IDatabaseObject
     {
         ConfigId Id { get; }
     }
 
+    // Left out of the build: IObjectDatabase stands in IObjectDatabase.cs too, fuller (see README).
+#if OBLELIN_DUPLICATE_COPY
     /// <summary>
     /// Non-generic view of a typed database. IsCompatible checks whether the target fits this
     /// database before it is used.
@@ -32,4 +37,5 @@ namespace Oblelin.Engine.Database
         /// </summary>
         void RemoveNullObjects();
     }
+#endif
 }

@@ -6,10 +6,13 @@ using UnityEngine;
 
 namespace Oblelin.Engine.UI
 {
+    // Left out of the build: IUIEventListener stands in UIInterfaces.cs too, fuller (see README).
+#if OBLELIN_DUPLICATE_COPY
     public interface IUIEventListener
     {
         void ReceiveEvent( UIEventData evtData, IAnimationProcess process, CancellationToken cancellationToken );
     }
+#endif
 
     /// <summary>
     /// Wraps a bit mask of UIEvent flags as an int so it can be serialized; it converts implicitly

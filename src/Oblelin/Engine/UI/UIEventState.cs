@@ -4,6 +4,8 @@ using UnityEngine;
 
 namespace Oblelin.Engine.UI
 {
+    // Left out of the build: IUIEventState stands in UIInterfaces.cs too, fuller (see README).
+#if OBLELIN_DUPLICATE_COPY
     public interface IUIEventState
     {
         /// <summary>
@@ -31,6 +33,7 @@ namespace Oblelin.Engine.UI
         /// </summary>
         T GetState< T >() where T : struct, Enum;
     }
+#endif
 
     public class UIEventState : IUIEventState
     {

@@ -9,6 +9,8 @@ using Unity.Entities;
 
 namespace Oblelin.Game.Visitor.Needs
 {
+    // Left out of the build: NeedsEvent stands in NeedsEvent.cs too (see README).
+#if OBLELIN_DUPLICATE_COPY
     /// <summary>
     /// Bit values so a visitor can hold several needs at once, e.g. Homeless|Hungry = 3.
     /// </summary>
@@ -20,6 +22,7 @@ namespace Oblelin.Game.Visitor.Needs
         Hungry = 2,
         Unemployed = 4
     }
+#endif
 
     public class VisitorNeedsLogic : MonoBehaviour
     {
