@@ -156,6 +156,26 @@ namespace UnityEngine
             return Quaternion.AngleAxis(step * Mathf.Rad2Deg, axis) * from * newMag;
         }
 
+        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
+        {
+            // Critically damped spring (Game Programming Gems 4, 1.10), as Unity documents SmoothDamp.
+            smoothTime = Math.Max(0.0001f, smoothTime);
+            float omega = 2f / smoothTime;
+            float k = omega * deltaTime;
+            float decay = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
+            Vector3 change = ClampMagnitude(current - target, maxSpeed * smoothTime);
+            Vector3 goal = current - change;
+            Vector3 temp = (currentVelocity + omega * change) * deltaTime;
+            currentVelocity = (currentVelocity - omega * temp) * decay;
+            Vector3 result = goal + (change + temp) * decay;
+            if (Dot(target - current, result - target) > 0f)
+            {
+                result = target;
+                currentVelocity = zero;
+            }
+            return result;
+        }
+
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
