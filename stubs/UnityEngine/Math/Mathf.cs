@@ -21,7 +21,6 @@ namespace UnityEngine
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Exp(float power) => (float)Math.Exp(power);
-        public static float Log(float f) => (float)Math.Log(f);
         public static float Log(float f, float p) => (float)Math.Log(f, p);
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int value) => Math.Abs(value);
@@ -117,7 +116,7 @@ namespace UnityEngine
             return Abs(b - a) < tolerance;
         }
 
-        public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
+        private static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
 
         public static float DeltaAngle(float current, float target)
         {
