@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Unity.Collections
 {
-    public struct NativeList<T> : INativeList<T>, IDisposable where T : unmanaged
+    public struct NativeList<T> : INativeList<T>, IDisposable where T : struct
     {
         internal sealed class Data
         {

@@ -3,7 +3,7 @@ namespace Unity.Collections.LowLevel.Unsafe
 {
     public static unsafe class NativeListUnsafeUtility
     {
-        public static void* GetUnsafePtr<T>(NativeList<T> list) where T : unmanaged
+        public static void* GetUnsafePtr<T>(NativeList<T> list) where T : struct
         {
             return NativePins.Pin(list.m_Data.Items);
         }
