@@ -11,8 +11,8 @@ namespace Unity.Mathematics
         public static uint min(uint a, uint b) => a < b ? a : b;
         public static long min(long a, long b) => a < b ? a : b;
         public static ulong min(ulong a, ulong b) => a < b ? a : b;
-        public static float min(float a, float b) => float.IsNaN(b) || a < b ? a : b;
-        public static double min(double a, double b) => double.IsNaN(b) || a < b ? a : b;
+        public static float min(float a, float b) => a < b ? a : b;
+        public static double min(double a, double b) => a < b ? a : b;
         public static int2 min(int2 a, int2 b) => new int2(min(a.x, b.x), min(a.y, b.y));
         public static float2 min(float2 a, float2 b) => new float2(min(a.x, b.x), min(a.y, b.y));
         public static float3 min(float3 a, float3 b) => new float3(min(a.x, b.x), min(a.y, b.y), min(a.z, b.z));
@@ -21,8 +21,8 @@ namespace Unity.Mathematics
         public static uint max(uint a, uint b) => a > b ? a : b;
         public static long max(long a, long b) => a > b ? a : b;
         public static ulong max(ulong a, ulong b) => a > b ? a : b;
-        public static float max(float a, float b) => float.IsNaN(b) || a > b ? a : b;
-        public static double max(double a, double b) => double.IsNaN(b) || a > b ? a : b;
+        public static float max(float a, float b) => a > b ? a : b;
+        public static double max(double a, double b) => a > b ? a : b;
         public static int2 max(int2 a, int2 b) => new int2(max(a.x, b.x), max(a.y, b.y));
         public static float2 max(float2 a, float2 b) => new float2(max(a.x, b.x), max(a.y, b.y));
         public static float3 max(float3 a, float3 b) => new float3(max(a.x, b.x), max(a.y, b.y), max(a.z, b.z));
