@@ -60,6 +60,7 @@ namespace Unity.Entities
     {
         public const int Capacity = 128;
 
+        public readonly int Id;
         public readonly Archetype Archetype;
         public readonly int[] SharedIndices;
         public readonly Entity[] Entities = new Entity[Capacity];
@@ -67,8 +68,9 @@ namespace Unity.Entities
         public readonly uint[] Versions;
         public int Count;
 
-        public Chunk(Archetype archetype, int[] sharedIndices)
+        public Chunk(Archetype archetype, int[] sharedIndices, int id)
         {
+            Id = id;
             Archetype = archetype;
             SharedIndices = sharedIndices;
             Columns = new Array[archetype.ColumnTypes.Length];

@@ -7,7 +7,12 @@ namespace Unity.Entities
 {
     internal sealed class EntityStore
     {
+        static readonly Dictionary<int, EntityStore> s_Stores = new Dictionary<int, EntityStore>();
+        static int s_NextId;
+        public readonly int Id;
         public readonly World World;
+        public readonly Dictionary<int, Chunk> ChunksById = new Dictionary<int, Chunk>();
+        int m_NextChunkId;
         public readonly List<Archetype> Archetypes = new List<Archetype>();
         public readonly List<object> SharedValues = new List<object> { null };
         public readonly Dictionary<int, string> Names = new Dictionary<int, string>();
@@ -25,6 +30,28 @@ namespace Unity.Entities
         public EntityStore(World world)
         {
             World = world;
+            lock (s_Stores)
+            {
+                Id = ++s_NextId;
+                s_Stores.Add(Id, this);
+            }
+        }
+
+        public static EntityStore FromId(int id)
+        {
+            lock (s_Stores)
+            {
+                return s_Stores.TryGetValue(id, out var store) ? store : throw new InvalidOperationException("The world of this accessor has been disposed.");
+            }
+        }
+
+        public void Dispose()
+        {
+            IsCreated = false;
+            lock (s_Stores)
+            {
+                s_Stores.Remove(Id);
+            }
         }
 
         public Archetype GetArchetype(IEnumerable<int> types)
@@ -127,8 +154,9 @@ namespace Unity.Entities
             chunk = archetype.Chunks.FirstOrDefault(c => c.Count < Chunk.Capacity && c.SharedIndices.SequenceEqual(shared));
             if (chunk == null)
             {
-                chunk = new Chunk(archetype, shared);
+                chunk = new Chunk(archetype, shared, ++m_NextChunkId);
                 archetype.Chunks.Add(chunk);
+                ChunksById.Add(chunk.Id, chunk);
             }
             var slot = chunk.Count++;
             chunk.Entities[slot] = entity;
@@ -171,6 +199,7 @@ namespace Unity.Entities
             if (chunk.Count == 0)
             {
                 chunk.Archetype.Chunks.Remove(chunk);
+                ChunksById.Remove(chunk.Id);
             }
         }
 

@@ -126,7 +126,7 @@ namespace Unity.Entities
                 }
             }
             m_Systems.Clear();
-            m_Store.IsCreated = false;
+            m_Store.Dispose();
             s_All.Remove(this);
             if (DefaultGameObjectInjectionWorld == this)
             {
