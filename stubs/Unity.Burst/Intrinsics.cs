@@ -1,7 +1,7 @@
 // Stand-in for the Unity.Burst.Intrinsics namespace, which three files import and use nothing from.
 namespace Unity.Burst.Intrinsics
 {
-    public static class Common
+    internal static class NamespaceMarker
     {
     }
 }

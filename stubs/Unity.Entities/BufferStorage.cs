@@ -1,40 +1,51 @@
-// Stand-in for the memory behind a Unity.Entities.DynamicBuffer: one growable element array per entity.
+// Stand-in for the memory behind a Unity.Entities.DynamicBuffer: one growable block of native memory per entity.
 using System;
+using System.Runtime.InteropServices;
 
 namespace Unity.Entities
 {
-    internal abstract class BufferStorage
+    internal sealed unsafe class BufferStorage
     {
-        public abstract BufferStorage Clone();
+        public IntPtr Data;
+        public int ByteLength;
+        int m_ByteCapacity;
 
-        public abstract void CopyFrom(BufferStorage other);
-    }
-
-    internal sealed class BufferStorage<T> : BufferStorage where T : struct
-    {
-        public T[] Items = new T[8];
-        public int Length;
-
-        public void EnsureCapacity(int capacity)
+        ~BufferStorage()
         {
-            if (Items.Length < capacity)
-            {
-                Array.Resize(ref Items, Math.Max(capacity, Items.Length * 2));
-            }
+            Marshal.FreeHGlobal(Data);
         }
 
-        public override BufferStorage Clone()
+        public void EnsureBytes(int bytes)
         {
-            var copy = new BufferStorage<T>();
+            if (bytes <= m_ByteCapacity)
+            {
+                return;
+            }
+            var capacity = Math.Max(bytes, Math.Max(64, m_ByteCapacity * 2));
+            Data = Data == IntPtr.Zero ? Marshal.AllocHGlobal(capacity) : Marshal.ReAllocHGlobal(Data, (IntPtr)capacity);
+            new Span<byte>((byte*)Data + m_ByteCapacity, capacity - m_ByteCapacity).Clear();
+            m_ByteCapacity = capacity;
+        }
+
+        public int ByteCapacity => m_ByteCapacity;
+
+        public Span<T> Span<T>(int length) where T : struct
+        {
+            return new Span<T>((void*)Data, length);
+        }
+
+        public BufferStorage Clone()
+        {
+            var copy = new BufferStorage();
             copy.CopyFrom(this);
             return copy;
         }
 
-        public override void CopyFrom(BufferStorage other)
+        public void CopyFrom(BufferStorage other)
         {
-            var source = (BufferStorage<T>)other;
-            Items = (T[])source.Items.Clone();
-            Length = source.Length;
+            EnsureBytes(other.ByteLength);
+            Buffer.MemoryCopy((void*)other.Data, (void*)Data, m_ByteCapacity, other.ByteLength);
+            ByteLength = other.ByteLength;
         }
     }
 }

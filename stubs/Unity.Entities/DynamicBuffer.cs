@@ -2,31 +2,38 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using Unity.Collections;
 
 namespace Unity.Entities
 {
-    public struct DynamicBuffer<T> : IEnumerable<T> where T : struct
+    public unsafe struct DynamicBuffer<T> : IEnumerable<T> where T : struct
     {
-        internal BufferStorage<T> m_Storage;
+        static readonly int s_Size = MemoryMarshal.AsBytes(new T[1].AsSpan()).Length;
 
-        internal DynamicBuffer(BufferStorage<T> storage)
+        internal BufferStorage m_Storage;
+
+        internal DynamicBuffer(BufferStorage storage)
         {
             m_Storage = storage;
         }
 
+        Span<T> Items => m_Storage.Span<T>(Length);
+
         public bool IsCreated => m_Storage != null;
+
+        public bool IsEmpty => Length == 0;
 
         public int Length
         {
-            get => m_Storage.Length;
+            get => m_Storage.ByteLength / s_Size;
             set => ResizeUninitialized(value);
         }
 
         public int Capacity
         {
-            get => m_Storage.Items.Length;
-            set => m_Storage.EnsureCapacity(value);
+            get => m_Storage.ByteCapacity / s_Size;
+            set => EnsureCapacity(value);
         }
 
         public T this[int index]
@@ -37,18 +44,19 @@ namespace Unity.Entities
 
         public ref T ElementAt(int index)
         {
-            if ((uint)index >= (uint)m_Storage.Length)
+            if ((uint)index >= (uint)Length)
             {
-                throw new IndexOutOfRangeException($"Index {index} is out of range in DynamicBuffer of '{m_Storage.Length}' Length.");
+                throw new IndexOutOfRangeException($"Index {index} is out of range in DynamicBuffer of '{Length}' Length.");
             }
-            return ref m_Storage.Items[index];
+            return ref Items[index];
         }
 
         public int Add(T element)
         {
-            m_Storage.EnsureCapacity(m_Storage.Length + 1);
-            m_Storage.Items[m_Storage.Length] = element;
-            return m_Storage.Length++;
+            var index = Length;
+            ResizeUninitialized(index + 1);
+            Items[index] = element;
+            return index;
         }
 
         public void AddRange(NativeArray<T> elements)
@@ -61,63 +69,79 @@ namespace Unity.Entities
 
         public void Insert(int index, T element)
         {
-            if ((uint)index > (uint)m_Storage.Length)
+            var length = Length;
+            if ((uint)index > (uint)length)
             {
-                throw new IndexOutOfRangeException($"Index {index} is out of range in DynamicBuffer of '{m_Storage.Length}' Length.");
+                throw new IndexOutOfRangeException($"Index {index} is out of range in DynamicBuffer of '{length}' Length.");
             }
-            m_Storage.EnsureCapacity(m_Storage.Length + 1);
-            Array.Copy(m_Storage.Items, index, m_Storage.Items, index + 1, m_Storage.Length - index);
-            m_Storage.Items[index] = element;
-            m_Storage.Length++;
+            ResizeUninitialized(length + 1);
+            var items = Items;
+            items.Slice(index, length - index).CopyTo(items.Slice(index + 1));
+            items[index] = element;
         }
 
         public void RemoveAt(int index)
         {
             ElementAt(index);
-            Array.Copy(m_Storage.Items, index + 1, m_Storage.Items, index, m_Storage.Length - index - 1);
-            m_Storage.Items[--m_Storage.Length] = default;
+            var items = Items;
+            items.Slice(index + 1).CopyTo(items.Slice(index));
+            ResizeUninitialized(items.Length - 1);
         }
 
         public void RemoveAtSwapBack(int index)
         {
             ElementAt(index);
-            m_Storage.Items[index] = m_Storage.Items[--m_Storage.Length];
-            m_Storage.Items[m_Storage.Length] = default;
+            var items = Items;
+            items[index] = items[items.Length - 1];
+            ResizeUninitialized(items.Length - 1);
         }
 
         public void Clear()
         {
-            Array.Clear(m_Storage.Items, 0, m_Storage.Length);
-            m_Storage.Length = 0;
+            ResizeUninitialized(0);
         }
 
         public void ResizeUninitialized(int length)
         {
-            m_Storage.EnsureCapacity(length);
-            if (length < m_Storage.Length)
+            var old = m_Storage.ByteLength;
+            m_Storage.EnsureBytes(length * s_Size);
+            m_Storage.ByteLength = length * s_Size;
+            if (m_Storage.ByteLength < old)
             {
-                Array.Clear(m_Storage.Items, length, m_Storage.Length - length);
+                new Span<byte>((byte*)m_Storage.Data + m_Storage.ByteLength, old - m_Storage.ByteLength).Clear();
             }
-            m_Storage.Length = length;
         }
 
         public void EnsureCapacity(int length)
         {
-            m_Storage.EnsureCapacity(length);
+            m_Storage.EnsureBytes(length * s_Size);
+        }
+
+        public DynamicBuffer<U> Reinterpret<U>() where U : struct
+        {
+            return new DynamicBuffer<U>(m_Storage);
+        }
+
+        public void* GetUnsafePtr()
+        {
+            return (void*)m_Storage.Data;
+        }
+
+        public NativeArray<T> AsNativeArray()
+        {
+            return ToNativeArray(Allocator.Temp);
         }
 
         public NativeArray<T> ToNativeArray(Allocator allocator)
         {
-            var items = new T[m_Storage.Length];
-            Array.Copy(m_Storage.Items, items, items.Length);
-            return new NativeArray<T> { m_Buffer = items };
+            return new NativeArray<T> { m_Buffer = Items.ToArray() };
         }
 
         public IEnumerator<T> GetEnumerator()
         {
-            for (var i = 0; i < m_Storage.Length; i++)
+            for (var i = 0; i < Length; i++)
             {
-                yield return m_Storage.Items[i];
+                yield return this[i];
             }
         }
 

@@ -91,7 +91,7 @@ namespace Unity.Entities
 
         internal DynamicBuffer<T> Buffer<T>(int key, Entity entity, bool add) where T : struct, IBufferElementData
         {
-            var storage = new BufferStorage<T>();
+            var storage = new DynamicBuffer<T>(new BufferStorage());
             Record(key, p =>
             {
                 var target = p.Map(entity);
@@ -101,12 +101,12 @@ namespace Unity.Entities
                 }
                 var buffer = p.Manager.GetBuffer<T>(target);
                 buffer.Clear();
-                for (var i = 0; i < storage.Length; i++)
+                foreach (var element in storage)
                 {
-                    buffer.Add(p.Patch(storage.Items[i]));
+                    buffer.Add(p.Patch(element));
                 }
             });
-            return new DynamicBuffer<T>(storage);
+            return storage;
         }
 
         public Entity CreateEntity()
@@ -132,6 +132,17 @@ namespace Unity.Entities
         public void AddComponent(Entity entity, ComponentType componentType)
         {
             Record(0, p => p.Manager.AddComponent(p.Map(entity), componentType));
+        }
+
+        public void AddComponent<T>(EntityQuery query)
+        {
+            Record(0, p =>
+            {
+                foreach (var entity in query.Entities(true))
+                {
+                    p.Manager.AddComponent<T>(entity);
+                }
+            });
         }
 
         public void SetComponent<T>(Entity entity, T component) where T : struct, IComponentData

@@ -72,6 +72,11 @@ namespace Unity.Entities
             return Chunks(true).Sum(c => c.Count);
         }
 
+        public int CalculateChunkCount()
+        {
+            return Chunks(true).Count();
+        }
+
         public int CalculateEntityCountWithoutFiltering()
         {
             return Chunks(false).Sum(c => c.Count);

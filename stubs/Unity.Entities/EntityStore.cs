@@ -121,9 +121,9 @@ namespace Unity.Entities
             chunk.Columns[column].SetValue(value, slot);
         }
 
-        public BufferStorage<T> Buffer<T>(Entity entity, bool write) where T : struct
+        public BufferStorage Buffer<T>(Entity entity, bool write) where T : struct
         {
-            return Ref<BufferStorage<T>>(entity, TypeManager.GetTypeIndex<T>(), write);
+            return Ref<BufferStorage>(entity, TypeManager.GetTypeIndex<T>(), write);
         }
 
         public Entity Create(Archetype archetype, int[] shared = null)

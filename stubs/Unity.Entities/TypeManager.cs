@@ -56,9 +56,8 @@ namespace Unity.Entities
                 if (typeof(IBufferElementData).IsAssignableFrom(type))
                 {
                     info.Kind = Kind.Buffer;
-                    var storage = typeof(BufferStorage<>).MakeGenericType(type);
-                    info.ColumnType = storage;
-                    info.NewBuffer = () => (BufferStorage)Activator.CreateInstance(storage);
+                    info.ColumnType = typeof(BufferStorage);
+                    info.NewBuffer = () => new BufferStorage();
                 }
                 else if (typeof(ISharedComponentData).IsAssignableFrom(type))
                 {

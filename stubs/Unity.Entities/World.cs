@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Unity.Collections;
 using Unity.Core;
 
 namespace Unity.Entities
@@ -33,6 +34,13 @@ namespace Unity.Entities
         public TimeData Time => m_Time;
 
         public IReadOnlyList<ComponentSystemBase> Systems => m_Systems;
+
+        public UpdateAllocatorHandle UpdateAllocator => default;
+
+        public struct UpdateAllocatorHandle
+        {
+            public Allocator ToAllocator => Allocator.Temp;
+        }
 
         internal event Action Disposing;
 

@@ -33,6 +33,10 @@ namespace Unity.Transforms
     {
     }
 
+    public struct Static : IComponentData
+    {
+    }
+
     public struct Child : ISystemStateBufferElementData
     {
         public Entity Value;
