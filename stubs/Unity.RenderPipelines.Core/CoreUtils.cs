@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.Rendering.CoreUtils: render pipeline helpers; nothing is drawn.
+namespace UnityEngine.Rendering
+{
+    public static class CoreUtils
+    {
+    }
+}

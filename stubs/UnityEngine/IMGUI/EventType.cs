@@ -1,0 +1,13 @@
+// Stand-in for UnityEngine.EventType: the kinds of IMGUI event.
+namespace UnityEngine
+{
+    public enum EventType
+    {
+        MouseDown = 0,
+        MouseUp = 1,
+        KeyDown = 4,
+        KeyUp = 5,
+        Repaint = 7,
+        Layout = 8
+    }
+}

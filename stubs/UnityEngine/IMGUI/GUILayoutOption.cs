@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.GUILayoutOption: a layout option.
+namespace UnityEngine
+{
+    public sealed class GUILayoutOption
+    {
+    }
+}

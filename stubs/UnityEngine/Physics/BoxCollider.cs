@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.BoxCollider: a box collision shape.
+namespace UnityEngine
+{
+    public sealed class BoxCollider : Collider
+    {
+    }
+}

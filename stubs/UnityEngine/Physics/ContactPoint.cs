@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.ContactPoint: one contact of a collision.
+namespace UnityEngine
+{
+    public struct ContactPoint
+    {
+    }
+}

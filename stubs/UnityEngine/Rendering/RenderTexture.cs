@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.RenderTexture: a render target; nothing is rendered into it.
+namespace UnityEngine
+{
+    public class RenderTexture : Texture
+    {
+    }
+}
