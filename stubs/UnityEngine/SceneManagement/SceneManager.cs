@@ -1,0 +1,137 @@
+// Stand-in for UnityEngine.SceneManagement.SceneManager: scenes load empty, objects live in them, and the events fire.
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.SceneManagement
+{
+    public static class SceneManager
+    {
+        private static readonly List<SceneData> s_Scenes = new List<SceneData>();
+        private static SceneData s_Active;
+        private static SceneData s_DontDestroy;
+        private static int s_NextHandle;
+
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
+        public static event UnityAction<Scene> sceneUnloaded;
+
+        public static event UnityAction<Scene, Scene> activeSceneChanged;
+
+        internal static SceneData ActiveSceneData => s_Active ?? (s_Active = NewScene("Boot"));
+
+        internal static SceneData DontDestroyScene => s_DontDestroy ?? (s_DontDestroy = new SceneData(++s_NextHandle, "DontDestroyOnLoad"));
+
+        public static int sceneCount => s_Scenes.Count;
+
+        public static Scene GetActiveScene() => new Scene(ActiveSceneData);
+
+        public static Scene GetSceneAt(int index) => new Scene(s_Scenes[index]);
+
+        public static bool SetActiveScene(Scene scene)
+        {
+            if (scene.m_Data == null || !scene.m_Data.m_Loaded || !s_Scenes.Contains(scene.m_Data))
+            {
+                return false;
+            }
+            Scene previous = GetActiveScene();
+            s_Active = scene.m_Data;
+            if (previous != scene)
+            {
+                activeSceneChanged?.Invoke(previous, scene);
+            }
+            return true;
+        }
+
+        public static Scene CreateScene(string sceneName) => new Scene(NewScene(sceneName));
+
+        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneName, mode);
+
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        {
+            List<SceneData> previous = new List<SceneData>(s_Scenes);
+            var scene = new Scene(NewScene(sceneName));
+            if (mode == LoadSceneMode.Single)
+            {
+                SetActiveScene(scene);
+                foreach (SceneData old in previous)
+                {
+                    Unload(old);
+                }
+            }
+            sceneLoaded?.Invoke(scene, mode);
+            return new AsyncOperation(true);
+        }
+
+        public static AsyncOperation UnloadSceneAsync(Scene scene)
+        {
+            if (scene.m_Data == null || !s_Scenes.Contains(scene.m_Data))
+            {
+                return null;
+            }
+            Unload(scene.m_Data);
+            return new AsyncOperation(true);
+        }
+
+        private static SceneData NewScene(string sceneName)
+        {
+            var data = new SceneData(++s_NextHandle, sceneName);
+            s_Scenes.Add(data);
+            return data;
+        }
+
+        private static void Unload(SceneData data)
+        {
+            foreach (GameObject root in data.m_Roots.ToArray())
+            {
+                Object.DestroyImmediate(root);
+            }
+            data.m_Loaded = false;
+            s_Scenes.Remove(data);
+            if (s_Active == data)
+            {
+                s_Active = s_Scenes.Count > 0 ? s_Scenes[0] : null;
+                if (s_Active != null)
+                {
+                    activeSceneChanged?.Invoke(new Scene(data), new Scene(s_Active));
+                }
+            }
+            sceneUnloaded?.Invoke(new Scene(data));
+        }
+
+        internal static IEnumerable<GameObject> AllSceneObjects()
+        {
+            var roots = new List<GameObject>();
+            foreach (SceneData scene in s_Scenes)
+            {
+                roots.AddRange(scene.m_Roots);
+            }
+            if (s_DontDestroy != null)
+            {
+                roots.AddRange(s_DontDestroy.m_Roots);
+            }
+            foreach (GameObject root in roots)
+            {
+                foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+                {
+                    yield return t.gameObject;
+                }
+            }
+        }
+
+        internal static void RaiseLoaded(Scene scene) => sceneLoaded?.Invoke(scene, LoadSceneMode.Single);
+
+        internal static void DestroyAllObjects()
+        {
+            var roots = new List<GameObject>();
+            foreach (SceneData scene in s_Scenes)
+            {
+                roots.AddRange(scene.m_Roots);
+            }
+            roots.AddRange(DontDestroyScene.m_Roots);
+            foreach (GameObject root in roots)
+            {
+                Object.DestroyImmediate(root);
+            }
+        }
+    }
+}
