@@ -88,9 +88,13 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target is Component c ? c.gameObject : target as GameObject;
-            if (IsAlive(go))
+            if (IsAlive(go) && go.transform.m_Parent is not null)
             {
-                go.transform.root.gameObject.MoveToScene(SceneManagement.SceneManager.DontDestroyScene);
+                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+            }
+            else if (IsAlive(go))
+            {
+                go.MoveToScene(SceneManagement.SceneManager.DontDestroyScene);
             }
         }
 
