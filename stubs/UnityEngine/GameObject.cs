@@ -48,11 +48,9 @@ namespace UnityEngine
 
         public bool activeSelf => m_ActiveSelf;
 
-        public bool activeInHierarchy => IsActiveChain && transform.root.gameObject.m_Scene != null;
+        public bool activeInHierarchy => IsActiveChain && transform.Root.gameObject.m_Scene != null;
 
         internal bool IsActiveChain => m_ActiveSelf && (m_Transform.m_Parent is null || m_Transform.m_Parent.gameObject.IsActiveChain);
-
-        public Scene scene => new Scene(transform.root.gameObject.m_Scene);
 
         public bool CompareTag(string tag) => this.tag == tag;
 
@@ -194,8 +192,6 @@ namespace UnityEngine
             return results.ToArray();
         }
 
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
             results.Clear();
@@ -231,19 +227,6 @@ namespace UnityEngine
                 }
             }
             return default;
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var results = new List<T>();
-            for (Transform t = m_Transform; t is not null; t = t.m_Parent)
-            {
-                if (includeInactive || t.gameObject.IsActiveChain)
-                {
-                    t.gameObject.Collect(results, false);
-                }
-            }
-            return results.ToArray();
         }
 
         public static GameObject FindGameObjectWithTag(string tag)

@@ -98,11 +98,9 @@ namespace UnityEngine
             }
         }
 
-        public static T FindObjectOfType<T>() where T : Object => FindObjectOfType<T>(false);
-
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object
+        public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (Object o in FindAll(typeof(T), includeInactive))
+            foreach (Object o in FindAll(typeof(T), false))
             {
                 return (T)o;
             }

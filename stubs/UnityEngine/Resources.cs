@@ -9,16 +9,14 @@ namespace UnityEngine
 
         internal static void Register(string path, Object asset) => s_Assets.Add((Normalize(path), asset));
 
-        public static Object Load(string path) => Load<Object>(path);
-
-        public static T Load<T>(string path) where T : Object
+        public static Object Load(string path)
         {
             path = Normalize(path);
             foreach ((string assetPath, Object asset) in s_Assets)
             {
-                if (assetPath == path && asset is T found && found)
+                if (assetPath == path && asset)
                 {
-                    return found;
+                    return asset;
                 }
             }
             return null;

@@ -81,17 +81,9 @@ namespace UnityEngine
             set => rotation = Quaternion.LookRotation(value);
         }
 
-        public Vector3 right
-        {
-            get => rotation * Vector3.right;
-            set => rotation = Quaternion.FromToRotation(Vector3.right, value);
-        }
+        public Vector3 right => rotation * Vector3.right;
 
-        public Vector3 up
-        {
-            get => rotation * Vector3.up;
-            set => rotation = Quaternion.FromToRotation(Vector3.up, value);
-        }
+        public Vector3 up => rotation * Vector3.up;
 
         public Matrix4x4 localToWorldMatrix
         {
@@ -197,7 +189,7 @@ namespace UnityEngine
             set => SetParent(value, true);
         }
 
-        public Transform root
+        internal Transform Root
         {
             get
             {
@@ -230,7 +222,7 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
 
-        public bool IsChildOf(Transform parent)
+        private bool IsChildOf(Transform parent)
         {
             for (Transform t = this; t is not null; t = t.m_Parent)
             {
@@ -260,7 +252,7 @@ namespace UnityEngine
             Vector3 worldPosition = position;
             Quaternion worldRotation = rotation;
             Vector3 worldScale = lossyScale;
-            SceneData scene = root.gameObject.m_Scene;
+            SceneData scene = Root.gameObject.m_Scene;
             Detach();
             if (p is null)
             {

@@ -8,7 +8,6 @@ namespace UnityEngine.SceneManagement
         internal readonly int m_Handle;
         internal readonly string m_Name;
         internal readonly List<GameObject> m_Roots = new List<GameObject>();
-        internal bool m_Loaded = true;
 
         internal SceneData(int handle, string name)
         {

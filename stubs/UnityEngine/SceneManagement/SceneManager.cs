@@ -21,15 +21,11 @@ namespace UnityEngine.SceneManagement
 
         internal static SceneData DontDestroyScene => s_DontDestroy ?? (s_DontDestroy = new SceneData(++s_NextHandle, "DontDestroyOnLoad"));
 
-        public static int sceneCount => s_Scenes.Count;
-
         public static Scene GetActiveScene() => new Scene(ActiveSceneData);
-
-        public static Scene GetSceneAt(int index) => new Scene(s_Scenes[index]);
 
         public static bool SetActiveScene(Scene scene)
         {
-            if (scene.m_Data == null || !scene.m_Data.m_Loaded || !s_Scenes.Contains(scene.m_Data))
+            if (scene.m_Data == null || !s_Scenes.Contains(scene.m_Data))
             {
                 return false;
             }
@@ -41,10 +37,6 @@ namespace UnityEngine.SceneManagement
             }
             return true;
         }
-
-        public static Scene CreateScene(string sceneName) => new Scene(NewScene(sceneName));
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneName, mode);
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
@@ -85,7 +77,6 @@ namespace UnityEngine.SceneManagement
             {
                 Object.DestroyImmediate(root);
             }
-            data.m_Loaded = false;
             s_Scenes.Remove(data);
             if (s_Active == data)
             {
