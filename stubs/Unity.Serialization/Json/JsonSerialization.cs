@@ -64,6 +64,11 @@ namespace Unity.Serialization.Json
             return value;
         }
 
+        public static T FromJson<T>(Stream input, JsonSerializationParameters parameters = default)
+        {
+            return FromJson<T>(new StreamReader(input).ReadToEnd(), parameters);
+        }
+
         public static void FromJsonOverride<T>(string json, ref T container, JsonSerializationParameters parameters = default)
         {
             var result = Read(JsonParser.Parse(json), ref container, parameters);

@@ -14,6 +14,11 @@ namespace Unity.Serialization.Json
             View = view;
         }
 
+        public static implicit operator SerializedValueView(SerializedObjectView view)
+        {
+            return new SerializedValueView(view.View);
+        }
+
         public SerializedValueView this[string name]
         {
             get
