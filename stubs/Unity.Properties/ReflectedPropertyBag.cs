@@ -47,7 +47,8 @@ namespace Unity.Properties
             }
             foreach (var attribute in field.GetCustomAttributes())
             {
-                if (attribute.GetType().FullName is "UnityEngine.SerializeField" or "UnityEngine.SerializeReference")
+                var name = attribute.GetType().FullName;
+                if (name.StartsWith("UnityEngine.SerializeField") || name.StartsWith("UnityEngine.SerializeReference"))
                 {
                     return true;
                 }
