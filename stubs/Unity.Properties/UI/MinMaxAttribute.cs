@@ -8,12 +8,6 @@ namespace Unity.Properties.UI
     {
         public MinMaxAttribute(float min, float max)
         {
-            Min = min;
-            Max = max;
         }
-
-        public float Min { get; }
-
-        public float Max { get; }
     }
 }

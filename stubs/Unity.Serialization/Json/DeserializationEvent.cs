@@ -3,8 +3,6 @@ namespace Unity.Serialization.Json
 {
     public enum EventType
     {
-        Log,
-        Warning,
         Error
     }
 

@@ -11,10 +11,6 @@ namespace Unity.Serialization.Json
         private readonly Dictionary<object, int> m_Ids = new Dictionary<object, int>(ReferenceComparer.Instance);
         private readonly Dictionary<int, object> m_Objects = new Dictionary<int, object>();
 
-        public SerializedReferences()
-        {
-        }
-
         internal void Clear()
         {
             m_Seen.Clear();

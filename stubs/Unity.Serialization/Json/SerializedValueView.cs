@@ -58,11 +58,6 @@ namespace Unity.Serialization.Json
             return m_View.Text == "true";
         }
 
-        public override string ToString()
-        {
-            return m_View?.Text ?? string.Empty;
-        }
-
         private UnsafeValueView Expect(TokenType type)
         {
             if (Type != type)
