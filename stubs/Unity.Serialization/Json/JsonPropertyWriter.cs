@@ -130,6 +130,11 @@ namespace Unity.Serialization.Json
             {
                 return false;
             }
+            if (m_CollectReferences)
+            {
+                m_Writer.WriteNull();
+                return true;
+            }
             m_Writer.WritePrefix();
             var buffer = new JsonStringBuffer(m_Writer.Buffer);
             if (adapter is IJsonAdapter<T> typed)
