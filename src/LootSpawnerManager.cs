@@ -8,7 +8,7 @@ using Unity.Properties;
 public class LootSpawnerManager : Singleton<LootSpawnerManager>
 {
     [GeneratePropertyBag]
-    private class Data
+    internal class Data
     {
         public Dictionary<UniqueId, LootSpawnerData> LootSpawners = new Dictionary<UniqueId, LootSpawnerData>();
     }

@@ -77,7 +77,7 @@ namespace Oblelin.Engine
         private const string SETTINGS_FOLDER = "Settings";
         private const string AUDIO_SETTINGS_FILENAME = "audio.json";
         [StructLayout(LayoutKind.Explicit), GeneratePropertyBag]
-        private partial struct AudioSettingsData
+        internal partial struct AudioSettingsData
         {
             [FieldOffset(0)] public float MasterVolume;
             [FieldOffset(4)] public float AmbientVolume;

@@ -245,7 +245,7 @@ namespace Oblelin.Game
         /// </summary>
         [Serializable]
         [GeneratePropertyBag]
-        private class SceneWeatherPersistentData
+        internal class SceneWeatherPersistentData
         {
             [SerializeField]
             private List<TimeOfDay> m_timeOfDayPool = new List<TimeOfDay>();

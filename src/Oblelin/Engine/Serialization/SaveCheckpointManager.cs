@@ -19,7 +19,7 @@ namespace Oblelin.Engine.Serialization
     public class SaveCheckpointManager : Singleton<SaveCheckpointManager>
     {
         [GeneratePropertyBag]
-        class Data
+        internal class Data
         {
             public int QuestObjectiveIndex = 0;
             public int QuestIndex = -1;

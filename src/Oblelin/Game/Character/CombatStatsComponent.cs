@@ -478,7 +478,7 @@ namespace Oblelin.Game.Character
 
             #region Serialization
             [Serializable]
-            private struct StatData
+            internal struct StatData
             {
                 [SerializeField] private StatKey m_key;
                 [SerializeField] private float m_value;

@@ -14,7 +14,7 @@ namespace Oblelin.Game.SaveLoad
     public class ActivationActionStateManager : Singleton<ActivationActionStateManager>
     {
         [GeneratePropertyBag]
-        private class Data
+        internal class Data
         {
             public Dictionary<UniqueId, bool> ActivationStates = new Dictionary<UniqueId, bool>();
         }

@@ -17,7 +17,7 @@ namespace Oblelin.Game.ZoneManagement
     public class ZoneDataManager : Singleton<ZoneDataManager>
     {
         [GeneratePropertyBag]
-        private class Data
+        internal class Data
         {
             public Dictionary<ConfigId, ZoneData> ZoneDatas = new();
         }

@@ -15,7 +15,7 @@ namespace Oblelin.Game.Combat.Missions
     public class MissionState : System.IDisposable
     {
         [GeneratePropertyBag]
-        private class Data
+        internal class Data
         {
             public List<MissionData> Missions = new List<MissionData>();
         }
