@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animations.Rigging.MultiRotationConstraint: a rotation constraint with a weight.
+// Stand-in for UnityEngine.Animations.Rigging.MultiRotationConstraint: a rotation constraint; nothing is solved.
 namespace UnityEngine.Animations.Rigging
 {
     public class MultiRotationConstraint : MonoBehaviour

@@ -3,5 +3,26 @@ namespace UnityEngine.Rendering.HighDefinition
 {
     public sealed class HDAdditionalCameraData : MonoBehaviour
     {
+        public enum AntialiasingMode
+        {
+            None,
+            FastApproximateAntialiasing,
+            TemporalAntialiasing,
+            SubpixelMorphologicalAntiAliasing
+        }
+
+        public enum TAAQualityLevel
+        {
+            Low,
+            Medium,
+            High
+        }
+
+        public enum SMAAQualityLevel
+        {
+            Low,
+            Medium,
+            High
+        }
     }
 }

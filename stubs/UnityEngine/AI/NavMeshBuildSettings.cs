@@ -3,5 +3,7 @@ namespace UnityEngine.AI
 {
     public struct NavMeshBuildSettings
     {
+        public int agentTypeID { get; set; }
+        public float agentRadius { get; set; }
     }
 }

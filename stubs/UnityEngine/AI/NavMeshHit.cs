@@ -3,5 +3,9 @@ namespace UnityEngine.AI
 {
     public struct NavMeshHit
     {
+        public Vector3 position { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public bool hit { get; set; }
     }
 }

@@ -1,7 +1,8 @@
-// Stand-in for UnityEngine.AI.NavMeshPath: a path's corners and status.
+// Stand-in for UnityEngine.AI.NavMeshPath: a path's status (no path is ever found here).
 namespace UnityEngine.AI
 {
     public sealed class NavMeshPath
     {
+        public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
     }
 }

@@ -3,5 +3,6 @@ namespace UnityEngine
 {
     public class GUIContent
     {
+        public static GUIContent none { get; } = new GUIContent();
     }
 }

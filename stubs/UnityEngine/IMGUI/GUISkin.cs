@@ -3,5 +3,7 @@ namespace UnityEngine
 {
     public sealed class GUISkin : ScriptableObject
     {
+        public GUIStyle box { get; set; } = new GUIStyle();
+        public GUIStyle label { get; set; } = new GUIStyle();
     }
 }

@@ -3,5 +3,15 @@ namespace UnityEngine
 {
     public class GUIStyle
     {
+        public GUIStyleState normal { get; } = new GUIStyleState();
+        public RectOffset margin { get; set; } = new RectOffset();
+        public float fixedHeight { get; set; }
+        public int fontSize { get; set; }
+    }
+
+    public class GUIStyleState
+    {
+        public Texture2D background { get; set; }
+        public Color textColor { get; set; }
     }
 }

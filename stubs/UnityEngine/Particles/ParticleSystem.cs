@@ -1,7 +1,17 @@
-// Stand-in for UnityEngine.ParticleSystem: a particle effect; keeps its state, nothing is simulated.
+// Stand-in for UnityEngine.ParticleSystem: a particle effect; it keeps whether it is playing and its main settings, nothing is simulated, so no particle is ever alive.
 namespace UnityEngine
 {
     public sealed class ParticleSystem : Component
     {
+        public MainModule main { get; } = new MainModule();
+
+        public void Play() { }
+        public void Stop() { }
+        public bool IsAlive() => false;
+
+        public sealed class MainModule
+        {
+            public bool loop { get; set; }
+        }
     }
 }

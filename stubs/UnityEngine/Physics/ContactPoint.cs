@@ -3,5 +3,7 @@ namespace UnityEngine
 {
     public struct ContactPoint
     {
+        public Vector3 point { get; }
+        public Vector3 normal { get; }
     }
 }

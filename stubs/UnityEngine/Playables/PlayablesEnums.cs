@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Playables' enums: PlayState, DirectorUpdateMode, DirectorWrapMode.
+// Stand-in for UnityEngine.Playables' enums: PlayState, DirectorUpdateMode.
 namespace UnityEngine.Playables
 {
     public enum PlayState
@@ -13,12 +13,5 @@ namespace UnityEngine.Playables
         GameTime,
         UnscaledGameTime,
         Manual
-    }
-
-    public enum DirectorWrapMode
-    {
-        Hold,
-        Loop,
-        None
     }
 }

@@ -1,9 +1,13 @@
-// Stand-in for UnityEngine.Rendering.CommandBuffer: a list of rendering commands; nothing is executed.
+// Stand-in for UnityEngine.Rendering.CommandBuffer: a list of rendering commands; nothing is recorded or executed.
 namespace UnityEngine.Rendering
 {
-    public class CommandBuffer : System.IDisposable
+    public class CommandBuffer
     {
-        public void Dispose()
+        public void SetRandomWriteTarget(int index, RTHandle rt)
+        {
+        }
+
+        public void ClearRandomWriteTargets()
         {
         }
     }

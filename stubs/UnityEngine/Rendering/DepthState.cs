@@ -3,5 +3,13 @@ namespace UnityEngine.Rendering
 {
     public struct DepthState
     {
+        public DepthState(bool writeEnabled = true, CompareFunction compareFunction = CompareFunction.Less)
+        {
+            this.writeEnabled = writeEnabled;
+            this.compareFunction = compareFunction;
+        }
+
+        public bool writeEnabled { get; set; }
+        public CompareFunction compareFunction { get; set; }
     }
 }

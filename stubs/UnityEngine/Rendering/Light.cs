@@ -3,5 +3,6 @@ namespace UnityEngine
 {
     public sealed class Light : Behaviour
     {
+        public float intensity { get; set; } = 1f;
     }
 }

@@ -3,5 +3,11 @@ namespace UnityEngine.Rendering
 {
     public struct ShaderTagId
     {
+        public ShaderTagId(string name)
+        {
+            this.name = name;
+        }
+
+        public string name { get; }
     }
 }

@@ -1,7 +1,8 @@
-// Stand-in for UnityEngine.SpriteRenderer: draws a sprite; nothing is drawn here.
+// Stand-in for UnityEngine.SpriteRenderer: keeps its sprite; nothing is drawn.
 namespace UnityEngine
 {
     public sealed class SpriteRenderer : Renderer
     {
+        public Sprite sprite { get; set; }
     }
 }

@@ -1,7 +1,15 @@
-// Stand-in for UnityEngine.Texture: an image; nothing is drawn here.
+// Stand-in for UnityEngine.Texture: an image's size and sampling settings; it holds no pixels and nothing is drawn here.
 namespace UnityEngine
 {
     public class Texture : Object
     {
+        protected int m_Width;
+        protected int m_Height;
+
+        public virtual int width { get => m_Width; set => m_Width = value; }
+        public virtual int height { get => m_Height; set => m_Height = value; }
+        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+        public TextureWrapMode wrapMode { get; set; }
+        public int anisoLevel { get; set; } = 1;
     }
 }

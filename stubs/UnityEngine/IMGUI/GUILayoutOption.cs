@@ -1,7 +1,0 @@
-// Stand-in for UnityEngine.GUILayoutOption: a layout option.
-namespace UnityEngine
-{
-    public sealed class GUILayoutOption
-    {
-    }
-}
