@@ -11,6 +11,8 @@ namespace UnityEngine.Rendering
         public RenderTexture rt { get; private set; }
         public RTHandleProperties rtHandleProperties => new RTHandleProperties { rtHandleScale = new Vector4(1f, 1f, 1f, 1f) };
 
+        public static implicit operator Texture(RTHandle handle) => handle?.rt;
+
         public void Release()
         {
             rt = null;

@@ -3,6 +3,8 @@ namespace UnityEngine.Rendering.HighDefinition
 {
     public sealed class HDAdditionalCameraData : MonoBehaviour
     {
+        public LayerMask volumeLayerMask { get; set; } = 1;
+
         public enum AntialiasingMode
         {
             None,

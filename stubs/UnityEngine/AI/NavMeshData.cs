@@ -9,5 +9,6 @@ namespace UnityEngine.AI
 
         public Vector3 position { get; set; }
         public Quaternion rotation { get; set; }
+        public Bounds sourceBounds { get; }
     }
 }

@@ -22,6 +22,12 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
 
+        public Color color
+        {
+            get => GetColor("_Color");
+            set => SetColor("_Color", value);
+        }
+
         public void SetFloat(string name, float value) => m_Properties.Set(Shader.PropertyToID(name), value);
         public void SetFloat(int nameID, float value) => m_Properties.Set(nameID, value);
         public float GetFloat(string name) => m_Properties.Get<float>(Shader.PropertyToID(name));

@@ -25,6 +25,28 @@ namespace UnityEngine.Rendering
         CommonTransparent = SortingLayer | RenderQueue | BackToFront | OptimizeStateChanges
     }
 
+    public enum BlendMode
+    {
+        Zero,
+        One,
+        DstColor,
+        SrcColor,
+        OneMinusDstColor,
+        SrcAlpha,
+        OneMinusSrcColor,
+        DstAlpha,
+        OneMinusDstAlpha,
+        SrcAlphaSaturate,
+        OneMinusSrcAlpha
+    }
+
+    public enum CullMode
+    {
+        Off,
+        Front,
+        Back
+    }
+
     public enum CompareFunction
     {
         Disabled,

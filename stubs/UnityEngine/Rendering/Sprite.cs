@@ -32,13 +32,8 @@ namespace UnityEngine
         {
             get
             {
-                float w = texture != null && texture.width > 0 ? texture.width : 1f;
-                float h = texture != null && texture.height > 0 ? texture.height : 1f;
-                return new[]
-                {
-                    new Vector2(rect.xMin / w, rect.yMax / h), new Vector2(rect.xMax / w, rect.yMax / h),
-                    new Vector2(rect.xMin / w, rect.yMin / h), new Vector2(rect.xMax / w, rect.yMin / h)
-                };
+                Vector4 o = Sprites.DataUtility.GetOuterUV(this);
+                return new[] { new Vector2(o.x, o.w), new Vector2(o.z, o.w), new Vector2(o.x, o.y), new Vector2(o.z, o.y) };
             }
         }
     }

@@ -5,6 +5,7 @@ namespace UnityEngine
     {
         public Vector3 size { get; set; }
         public int heightmapResolution { get; }
+        public Vector3 heightmapScale { get; }
         public RenderTexture heightmapTexture { get; }
         public int alphamapWidth { get; }
         public int alphamapHeight { get; }
