@@ -4,6 +4,7 @@ namespace UnityEngine
     public sealed class MeshFilter : Component
     {
         private Mesh m_Mesh;
+        [System.NonSerialized]
         private bool m_Owned;
 
         public Mesh sharedMesh

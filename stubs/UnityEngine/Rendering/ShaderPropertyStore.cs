@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    [System.Serializable]
     internal sealed class ShaderPropertyStore
     {
         private readonly Dictionary<int, object> m_Values = new Dictionary<int, object>();
