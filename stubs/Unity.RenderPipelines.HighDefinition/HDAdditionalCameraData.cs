@@ -3,5 +3,28 @@ namespace UnityEngine.Rendering.HighDefinition
 {
     public sealed class HDAdditionalCameraData : MonoBehaviour
     {
+        public LayerMask volumeLayerMask { get; set; } = 1;
+
+        public enum AntialiasingMode
+        {
+            None,
+            FastApproximateAntialiasing,
+            TemporalAntialiasing,
+            SubpixelMorphologicalAntiAliasing
+        }
+
+        public enum TAAQualityLevel
+        {
+            Low,
+            Medium,
+            High
+        }
+
+        public enum SMAAQualityLevel
+        {
+            Low,
+            Medium,
+            High
+        }
     }
 }
