@@ -25,8 +25,6 @@ namespace Unity.Entities
 
         public uint LastSystemVersion { get; internal set; }
 
-        public EntityQuery[] EntityQueries => m_Queries.ToArray();
-
         internal void Create(World world)
         {
             m_World = world;
@@ -151,11 +149,6 @@ namespace Unity.Entities
         public T GetSingleton<T>() where T : struct, IComponentData
         {
             return GetEntityQuery(ComponentType.ReadOnly<T>()).GetSingleton<T>();
-        }
-
-        public void SetSingleton<T>(T value) where T : struct, IComponentData
-        {
-            GetEntityQuery(ComponentType.ReadWrite<T>()).SetSingleton(value);
         }
 
         public Entity GetSingletonEntity<T>()

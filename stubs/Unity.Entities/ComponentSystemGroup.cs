@@ -22,11 +22,6 @@ namespace Unity.Entities
             }
         }
 
-        public void RemoveSystemFromUpdateList(ComponentSystemBase system)
-        {
-            m_Dirty |= m_Systems.Remove(system);
-        }
-
         public void SortSystems()
         {
             var sorted = m_Systems.GroupBy(Order).OrderBy(g => g.Key).SelectMany(Sort).ToList();

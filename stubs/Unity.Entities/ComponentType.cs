@@ -26,11 +26,6 @@ namespace Unity.Entities
             return FromTypeIndex(TypeManager.GetTypeIndex<T>());
         }
 
-        public static ComponentType ReadWrite(Type type)
-        {
-            return new ComponentType(type);
-        }
-
         public static ComponentType ReadOnly<T>()
         {
             return new ComponentType { TypeIndex = TypeManager.GetTypeIndex<T>(), AccessModeType = AccessMode.ReadOnly };
@@ -44,11 +39,6 @@ namespace Unity.Entities
         public static ComponentType Exclude<T>()
         {
             return new ComponentType { TypeIndex = TypeManager.GetTypeIndex<T>(), AccessModeType = AccessMode.Exclude };
-        }
-
-        public static ComponentType Exclude(Type type)
-        {
-            return new ComponentType(type, AccessMode.Exclude);
         }
 
         public static ComponentType FromTypeIndex(int typeIndex)
@@ -69,12 +59,6 @@ namespace Unity.Entities
         public bool IsBuffer => TypeManager.GetInfo(TypeIndex).Kind == TypeManager.Kind.Buffer;
 
         public bool IsSharedComponent => TypeManager.GetInfo(TypeIndex).Kind == TypeManager.Kind.Shared;
-
-        public bool IsManagedComponent => TypeManager.GetInfo(TypeIndex).Kind == TypeManager.Kind.Managed;
-
-        public bool IsZeroSized => TypeManager.GetInfo(TypeIndex).IsZeroSized;
-
-        public bool IsSystemStateComponent => TypeManager.GetInfo(TypeIndex).IsSystemState;
 
         public bool Equals(ComponentType other)
         {

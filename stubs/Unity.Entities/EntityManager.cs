@@ -161,17 +161,6 @@ namespace Unity.Entities
             return new NativeArray<ComponentType> { m_Buffer = types };
         }
 
-        public void SetName(Entity entity, string name)
-        {
-            m_Store.ChunkOf(entity, out _);
-            m_Store.Names[entity.Index] = name;
-        }
-
-        public string GetName(Entity entity)
-        {
-            return m_Store.Names.TryGetValue(entity.Index, out var name) ? name : "";
-        }
-
         public bool Equals(EntityManager other)
         {
             return m_Store == other.m_Store;

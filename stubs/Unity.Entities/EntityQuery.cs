@@ -25,9 +25,9 @@ namespace Unity.Entities
 
         public bool IsCreated => m_Store != null && m_Store.IsCreated;
 
-        public bool IsEmpty => CalculateEntityCount() == 0;
+        public bool IsEmpty => !Chunks(true).Any();
 
-        public bool IsEmptyIgnoreFilter => CalculateEntityCountWithoutFiltering() == 0;
+        public bool IsEmptyIgnoreFilter => !Chunks(false).Any();
 
         internal bool Matches(Archetype archetype)
         {
@@ -77,11 +77,6 @@ namespace Unity.Entities
             return Chunks(true).Count();
         }
 
-        public int CalculateEntityCountWithoutFiltering()
-        {
-            return Chunks(false).Sum(c => c.Count);
-        }
-
         public NativeArray<Entity> ToEntityArray(Allocator allocator)
         {
             return new NativeArray<Entity> { m_Buffer = Entities(true).ToArray() };
@@ -111,11 +106,6 @@ namespace Unity.Entities
         public T GetSingleton<T>() where T : struct, IComponentData
         {
             return new EntityManager(m_Store).GetComponentData<T>(GetSingletonEntity());
-        }
-
-        public void SetSingleton<T>(T value) where T : struct, IComponentData
-        {
-            new EntityManager(m_Store).SetComponentData(GetSingletonEntity(), value);
         }
 
         public void SetSharedComponentFilter<T>(T sharedComponent) where T : struct, ISharedComponentData

@@ -15,7 +15,6 @@ namespace Unity.Entities
         int m_NextChunkId;
         public readonly List<Archetype> Archetypes = new List<Archetype>();
         public readonly List<object> SharedValues = new List<object> { null };
-        public readonly Dictionary<int, string> Names = new Dictionary<int, string>();
         public uint GlobalVersion = 1;
         public bool IsCreated = true;
         Chunk[] m_Chunks = new Chunk[256];
@@ -297,7 +296,6 @@ namespace Unity.Entities
             m_Chunks[entity.Index] = null;
             m_Versions[entity.Index]++;
             m_Free.Push(entity.Index);
-            Names.Remove(entity.Index);
         }
 
         public int SharedIndexOf(object value, bool add)

@@ -174,7 +174,7 @@ namespace Unity.Entities
 
             public static ComponentType? Type(bool write)
             {
-                return s_Component == null ? (ComponentType?)null : write ? ComponentType.ReadWrite(s_Component) : ComponentType.ReadOnly(s_Component);
+                return s_Component == null ? (ComponentType?)null : write ? new ComponentType(s_Component) : ComponentType.ReadOnly(s_Component);
             }
         }
 

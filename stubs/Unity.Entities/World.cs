@@ -9,7 +9,6 @@ namespace Unity.Entities
 {
     public class World : IDisposable
     {
-        static readonly List<World> s_All = new List<World>();
         readonly List<ComponentSystemBase> m_Systems = new List<ComponentSystemBase>();
         readonly EntityStore m_Store;
         TimeData m_Time;
@@ -18,12 +17,9 @@ namespace Unity.Entities
         {
             Name = name;
             m_Store = new EntityStore(this);
-            s_All.Add(this);
         }
 
         public static World DefaultGameObjectInjectionWorld { get; set; }
-
-        public static IReadOnlyList<World> All => s_All;
 
         public string Name { get; }
 
@@ -33,8 +29,6 @@ namespace Unity.Entities
 
         public TimeData Time => m_Time;
 
-        public IReadOnlyList<ComponentSystemBase> Systems => m_Systems;
-
         public UpdateAllocatorHandle UpdateAllocator => default;
 
         public struct UpdateAllocatorHandle
@@ -42,21 +36,9 @@ namespace Unity.Entities
             public Allocator ToAllocator => Allocator.Temp;
         }
 
-        internal event Action Disposing;
-
         public void SetTime(TimeData newTimeData)
         {
             m_Time = newTimeData;
-        }
-
-        public T CreateSystem<T>() where T : ComponentSystemBase, new()
-        {
-            return (T)AddSystem(new T());
-        }
-
-        public ComponentSystemBase CreateSystem(Type type)
-        {
-            return AddSystem((ComponentSystemBase)Activator.CreateInstance(type));
         }
 
         ComponentSystemBase AddSystem(ComponentSystemBase system)
@@ -80,12 +62,12 @@ namespace Unity.Entities
 
         public T GetOrCreateSystem<T>() where T : ComponentSystemBase, new()
         {
-            return GetExistingSystem<T>() ?? CreateSystem<T>();
+            return GetExistingSystem<T>() ?? (T)AddSystem(new T());
         }
 
         public ComponentSystemBase GetOrCreateSystem(Type type)
         {
-            return GetExistingSystem(type) ?? CreateSystem(type);
+            return GetExistingSystem(type) ?? AddSystem((ComponentSystemBase)Activator.CreateInstance(type));
         }
 
         public T GetExistingSystem<T>() where T : ComponentSystemBase
@@ -103,25 +85,12 @@ namespace Unity.Entities
             return GetExistingSystem<T>();
         }
 
-        public void DestroySystem(ComponentSystemBase system)
-        {
-            if (m_Systems.Remove(system))
-            {
-                foreach (var group in m_Systems.OfType<ComponentSystemGroup>())
-                {
-                    group.RemoveSystemFromUpdateList(system);
-                }
-                system.Destroy();
-            }
-        }
-
         public void Dispose()
         {
             if (!IsCreated)
             {
                 return;
             }
-            Disposing?.Invoke();
             for (var i = m_Systems.Count - 1; i >= 0; i--)
             {
                 try
@@ -135,7 +104,6 @@ namespace Unity.Entities
             }
             m_Systems.Clear();
             m_Store.Dispose();
-            s_All.Remove(this);
             if (DefaultGameObjectInjectionWorld == this)
             {
                 DefaultGameObjectInjectionWorld = null;
@@ -147,9 +115,5 @@ namespace Unity.Entities
             Console.Error.WriteLine(exception);
         }
 
-        public override string ToString()
-        {
-            return Name;
-        }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity.Jobs.IJob and its Schedule/Run extensions: the job runs inline on the calling thread.
+// Stand-in for Unity.Jobs.IJob and its Schedule extension: the job runs inline on the calling thread.
 namespace Unity.Jobs
 {
     public interface IJob
@@ -12,11 +12,6 @@ namespace Unity.Jobs
         {
             jobData.Execute();
             return default;
-        }
-
-        public static void Run<T>(this T jobData) where T : struct, IJob
-        {
-            jobData.Execute();
         }
     }
 }

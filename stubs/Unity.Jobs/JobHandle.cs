@@ -5,19 +5,12 @@ namespace Unity.Jobs
 {
     public struct JobHandle
     {
-        public bool IsCompleted => true;
-
         public void Complete()
         {
         }
 
         public static void CompleteAll(NativeArray<JobHandle> jobs)
         {
-        }
-
-        public static JobHandle CombineDependencies(JobHandle job0, JobHandle job1)
-        {
-            return default;
         }
     }
 }
