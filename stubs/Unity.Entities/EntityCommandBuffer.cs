@@ -11,8 +11,14 @@ namespace Unity.Entities
         internal sealed class Data
         {
             public readonly List<Action<EntityManager>> Commands = new List<Action<EntityManager>>();
+            public readonly Dictionary<int, Entity> Created = new Dictionary<int, Entity>();
             public bool Disposed;
             public bool Played;
+
+            public Entity Map(Entity entity)
+            {
+                return entity.Index >= 0 ? entity : Created[entity.Index];
+            }
         }
 
         internal Data m_Data;
@@ -24,33 +30,42 @@ namespace Unity.Entities
 
         public bool IsCreated => m_Data != null && !m_Data.Disposed;
 
-        void Record(Action<EntityManager> command)
+        void Record(Entity entity, Action<EntityManager, Entity> command)
         {
             if (!IsCreated)
             {
                 throw new InvalidOperationException("The EntityCommandBuffer has been disposed.");
             }
-            m_Data.Commands.Add(command);
+            var data = m_Data;
+            data.Commands.Add(m => command(m, data.Map(entity)));
+        }
+
+        public Entity CreateEntity()
+        {
+            var data = m_Data;
+            var entity = new Entity { Index = -(data.Created.Count + data.Commands.Count + 1), Version = 1 };
+            Record(Entity.Null, (m, _) => data.Created[entity.Index] = m.CreateEntity());
+            return entity;
         }
 
         public void DestroyEntity(Entity entity)
         {
-            Record(m => m.DestroyEntity(entity));
+            Record(entity, (m, e) => m.DestroyEntity(e));
         }
 
         public void AddComponent<T>(Entity entity) where T : struct, IComponentData
         {
-            Record(m => m.AddComponent<T>(entity));
+            Record(entity, (m, e) => m.AddComponent<T>(e));
         }
 
         public void AddComponent<T>(Entity entity, T component) where T : struct, IComponentData
         {
-            Record(m => m.AddComponentData(entity, component));
+            Record(entity, (m, e) => m.AddComponentData(e, component));
         }
 
         public void AddComponent<T>(EntityQuery query)
         {
-            Record(m =>
+            Record(Entity.Null, (m, _) =>
             {
                 foreach (var entity in query.Entities(true))
                 {
@@ -61,28 +76,28 @@ namespace Unity.Entities
 
         public void SetComponent<T>(Entity entity, T component) where T : struct, IComponentData
         {
-            Record(m => m.SetComponentData(entity, component));
+            Record(entity, (m, e) => m.SetComponentData(e, component));
         }
 
         public void RemoveComponent<T>(Entity entity)
         {
-            Record(m => m.RemoveComponent<T>(entity));
+            Record(entity, (m, e) => m.RemoveComponent<T>(e));
         }
 
         public DynamicBuffer<T> AddBuffer<T>(Entity entity) where T : struct, IBufferElementData
         {
             var recorded = new DynamicBuffer<T>(new BufferStorage());
-            Record(m =>
+            Record(entity, (m, e) =>
             {
-                m.AddComponent<T>(entity);
-                m.GetBuffer<T>(entity).m_Storage.CopyFrom(recorded.m_Storage);
+                m.AddComponent<T>(e);
+                m.GetBuffer<T>(e).m_Storage.CopyFrom(recorded.m_Storage);
             });
             return recorded;
         }
 
         public void AppendToBuffer<T>(Entity entity, T element) where T : struct, IBufferElementData
         {
-            Record(m => m.GetBuffer<T>(entity).Add(element));
+            Record(entity, (m, e) => m.GetBuffer<T>(e).Add(element));
         }
 
         public void Playback(EntityManager manager)
