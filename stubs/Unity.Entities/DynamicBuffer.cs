@@ -7,7 +7,7 @@ using Unity.Collections;
 
 namespace Unity.Entities
 {
-    public unsafe struct DynamicBuffer<T> : IEnumerable<T> where T : struct
+    public unsafe struct DynamicBuffer<T> : INativeList<T>, IEnumerable<T> where T : struct
     {
         static readonly int s_Size = MemoryMarshal.AsBytes(new T[1].AsSpan()).Length;
 

@@ -87,8 +87,8 @@ namespace Unity.Transforms
                 return world;
             }
             var position = manager.HasComponent<Translation>(entity) ? manager.GetComponentData<Translation>(entity).Value : default;
-            var rotation = manager.HasComponent<Rotation>(entity) ? manager.GetComponentData<Rotation>(entity).Value : new quaternion { value = new float4 { w = 1 } };
-            var scale = manager.HasComponent<NonUniformScale>(entity) ? manager.GetComponentData<NonUniformScale>(entity).Value : Uniform(manager.HasComponent<Scale>(entity) ? manager.GetComponentData<Scale>(entity).Value : 1);
+            var rotation = manager.HasComponent<Rotation>(entity) ? manager.GetComponentData<Rotation>(entity).Value : quaternion.identity;
+            var scale = manager.HasComponent<NonUniformScale>(entity) ? manager.GetComponentData<NonUniformScale>(entity).Value : (float3)(manager.HasComponent<Scale>(entity) ? manager.GetComponentData<Scale>(entity).Value : 1);
             var local = new LocalToWorld { m_Position = position, m_Rotation = rotation, m_Scale = scale };
             var parent = hasParent ? manager.GetComponentData<Parent>(entity).Value : Entity.Null;
             if (hasParent && depth < 64 && manager.HasComponent<LocalToWorld>(parent))
@@ -96,9 +96,9 @@ namespace Unity.Transforms
                 var up = Compute(parent, depth + 1);
                 local = new LocalToWorld
                 {
-                    m_Position = Add(up.m_Position, Rotate(up.m_Rotation, Mul(up.m_Scale, position))),
+                    m_Position = up.m_Position + Rotate(up.m_Rotation, up.m_Scale * position),
                     m_Rotation = Mul(up.m_Rotation, rotation),
-                    m_Scale = Mul(up.m_Scale, scale)
+                    m_Scale = up.m_Scale * scale
                 };
             }
             if (!local.Equals(world))
@@ -109,41 +109,21 @@ namespace Unity.Transforms
             return local;
         }
 
-        static float3 Uniform(float value)
-        {
-            return new float3 { x = value, y = value, z = value };
-        }
-
-        static float3 Add(float3 a, float3 b)
-        {
-            return new float3 { x = a.x + b.x, y = a.y + b.y, z = a.z + b.z };
-        }
-
-        static float3 Mul(float3 a, float3 b)
-        {
-            return new float3 { x = a.x * b.x, y = a.y * b.y, z = a.z * b.z };
-        }
-
         static quaternion Mul(quaternion a, quaternion b)
         {
             var p = a.value;
             var q = b.value;
-            return new quaternion
-            {
-                value = new float4
-                {
-                    x = p.w * q.x + p.x * q.w + p.y * q.z - p.z * q.y,
-                    y = p.w * q.y - p.x * q.z + p.y * q.w + p.z * q.x,
-                    z = p.w * q.z + p.x * q.y - p.y * q.x + p.z * q.w,
-                    w = p.w * q.w - p.x * q.x - p.y * q.y - p.z * q.z
-                }
-            };
+            return new quaternion(
+                p.w * q.x + p.x * q.w + p.y * q.z - p.z * q.y,
+                p.w * q.y - p.x * q.z + p.y * q.w + p.z * q.x,
+                p.w * q.z + p.x * q.y - p.y * q.x + p.z * q.w,
+                p.w * q.w - p.x * q.x - p.y * q.y - p.z * q.z);
         }
 
         static float3 Rotate(quaternion q, float3 v)
         {
-            var r = Mul(Mul(q, new quaternion { value = new float4 { x = v.x, y = v.y, z = v.z } }), new quaternion { value = new float4 { x = -q.value.x, y = -q.value.y, z = -q.value.z, w = q.value.w } });
-            return new float3 { x = r.value.x, y = r.value.y, z = r.value.z };
+            var r = Mul(Mul(q, new quaternion(v.x, v.y, v.z, 0)), new quaternion(-q.value.x, -q.value.y, -q.value.z, q.value.w));
+            return new float3(r.value.x, r.value.y, r.value.z);
         }
     }
 }
