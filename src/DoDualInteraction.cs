@@ -4,8 +4,6 @@ using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
 using Oblelin.Engine;
 using Oblelin.Game.Building.Interactions;
-using BehaviorDesigner.Runtime.Tasks.Unity.UnityTransform;
-using BehaviorDesigner.Runtime.Tasks.Unity.Variables;
 using Debug = UnityEngine.Debug;
 using Oblelin.Game.AI;
 

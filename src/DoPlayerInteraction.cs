@@ -9,8 +9,6 @@ using UnityEngine;
 using Oblelin.Engine;
 using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.Visitor;
-using BehaviorDesigner.Runtime.Tasks.Unity.UnityTransform;
-using BehaviorDesigner.Runtime.Tasks.Unity.Variables;
 
 public class DoPlayerInteraction : BaseVisitorInteraction
 {

@@ -14,7 +14,6 @@ using Sirenix.Serialization;
 using UnityEngine;
 using Random = UnityEngine.Random;
 using AK.Wwise;
-using Aoiti.Pathfinding;
 
 public class LootboxLogic : LootSpawnerLogic
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using DG.Tweening.Plugins.Core.PathCore;
 using Game.Combat.Scripts.Weapons;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.VFX;

@@ -4,7 +4,6 @@ using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.Tooling;
 using General.Audio.AudioSourceSystem;
-using Siccity.SerializableCallback;
 using UnityEngine;
 using EventBus = Oblelin.Engine.Events.EventBus;
 

@@ -3,7 +3,6 @@ using BehaviorDesigner.Runtime.Tasks;
 using Oblelin.Game.Combat;
 using Oblelin.Game.Character;
 using UnityEngine;
-using BehaviorDesigner.Runtime.Tasks.Movement;
 using Game.Combat.Scripts.Weapons_New;
 
 namespace Oblelin.Game.AI

@@ -2,7 +2,6 @@ using System.Collections;
 using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
 using Game.Combat.Scripts.Weapons_New;
-using HighlightPlus;
 using UnityEngine;
 using UnityEngine.Rendering.HighDefinition;
 using UnityEngine.VFX;

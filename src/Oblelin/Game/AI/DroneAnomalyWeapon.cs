@@ -1,4 +1,3 @@
-using Siccity.SerializableCallback;
 using Oblelin.Game.Combat;
 using Oblelin.Engine;
 using Game.Combat.Scripts.Weapons_New;

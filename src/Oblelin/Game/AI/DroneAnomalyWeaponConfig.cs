@@ -1,4 +1,3 @@
-using Siccity.SerializableCallback;
 using Engine.Game.Combat.Scripts.Weapons;
 using Game.Combat.Scripts.Decals;
 using Game.Combat.Scripts.Weapons_New;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.AI;
 using BehaviorDesigner.Runtime;
-using BehaviorDesigner.Runtime.Attributes;
 using Oblelin.Engine;
 using Oblelin.Engine.Extensions;
 using BehaviorDesigner.Runtime.Tasks;

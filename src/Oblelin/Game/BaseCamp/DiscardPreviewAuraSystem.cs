@@ -8,7 +8,6 @@ using Oblelin.Game.Characters.Common;
 using Oblelin.Game.Characters.Common.Components;
 using Oblelin.Game.ShelterArea;
 using Oblelin.Selection;
-using TiltBrush;
 using Unity.Entities;
 using Unity.Jobs;
 using Unity.Mathematics;

@@ -15,7 +15,6 @@ using UnityEngine.UI;
 using AtomEngine;
 using I2.Loc;
 using TMPro;
-using Cysharp.Threading.Tasks;
 using Task = System.Threading.Tasks.Task;
 
 namespace Oblelin.Game.Dialog

@@ -1,6 +1,5 @@
 using System;
 using I2.Loc;
-using Siccity.SerializableCallback;
 using UnityEngine;
 
 namespace Oblelin.Game.Dialog

@@ -8,7 +8,6 @@ using Oblelin.Game.Input;
 using Oblelin.Game.Character;
 using Oblelin.Game.Phase;
 using Game.General.Scripts.Player.Base;
-using MoreMountains.Feedbacks;
 using Unity.Entities;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using AOT;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.Serialization;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using Cysharp.Threading.Tasks;
 using Unity.Entities;
 using UnityEngine;
 using UnityEngine.Serialization;
