@@ -6,11 +6,14 @@ namespace UnityEngine
     public class Renderer : Component
     {
         private Material[] m_Materials = new Material[0];
+        [System.NonSerialized]
         private bool m_Instanced;
+        [System.NonSerialized]
         private readonly MaterialPropertyBlock m_PropertyBlock = new MaterialPropertyBlock();
 
         public bool enabled { get; set; } = true;
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
+        public Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
         public Material sharedMaterial
         {
