@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's physics enums: QueryTriggerInteraction, RigidbodyConstraints, RigidbodyInterpolation, CollisionDetectionMode, ForceMode.
+// Stand-in for UnityEngine's physics enums: QueryTriggerInteraction, RigidbodyConstraints, RigidbodyInterpolation, CollisionDetectionMode.
 using System;
 
 namespace UnityEngine
@@ -38,13 +38,5 @@ namespace UnityEngine
         Continuous,
         ContinuousDynamic,
         ContinuousSpeculative
-    }
-
-    public enum ForceMode
-    {
-        Force = 0,
-        Impulse = 1,
-        VelocityChange = 2,
-        Acceleration = 5
     }
 }

@@ -34,7 +34,7 @@ namespace UnityEngine
             result.AddRange(m_Vertices);
         }
 
-        public void SetIndices(int[] indices, MeshTopology topology, int submesh, bool calculateBounds = true, int baseVertex = 0)
+        public void SetIndices(int[] indices, MeshTopology topology, int submesh, bool updateBoundingBox = true, int baseVertex = 0)
         {
             m_Indices = (int[])indices.Clone();
         }
