@@ -10,10 +10,10 @@ namespace UnityEngine.AddressableAssets
 {
     public static class Addressables
     {
-        private static readonly Dictionary<string, object> s_Registry = new Dictionary<string, object>();
+        private static readonly Dictionary<string, Object> s_Registry = new Dictionary<string, Object>();
         private static readonly Dictionary<KeyValuePair<string, Type>, AddressableOperation> s_Loads = new Dictionary<KeyValuePair<string, Type>, AddressableOperation>();
 
-        internal static void Register(string key, object asset)
+        internal static void Register(string key, Object asset)
         {
             s_Registry[key] = asset;
         }
@@ -33,7 +33,7 @@ namespace UnityEngine.AddressableAssets
                 return new AsyncOperationHandle<TObject>(existing);
             }
             var op = new AddressableOperation();
-            if (keyString != null && s_Registry.TryGetValue(keyString, out object asset) && asset is TObject)
+            if (keyString != null && s_Registry.TryGetValue(keyString, out Object asset) && asset is TObject)
             {
                 s_Loads[loadKey] = op;
                 op.OnRelease = () => s_Loads.Remove(loadKey);
