@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Component: a part attached to a GameObject; forwards the GameObject's lookups.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -33,8 +32,6 @@ namespace UnityEngine
         }
 
         public bool CompareTag(string tag) => m_GameObject.CompareTag(tag);
-
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
 

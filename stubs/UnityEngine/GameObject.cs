@@ -126,7 +126,7 @@ namespace UnityEngine
             }
         }
 
-        public Component GetComponent(Type type)
+        internal Component GetComponent(Type type)
         {
             foreach (Component c in m_Components)
             {
