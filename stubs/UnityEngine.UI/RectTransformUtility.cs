@@ -5,13 +5,20 @@ namespace UnityEngine
     {
         public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
         {
-            return new Vector2(worldPoint.x, worldPoint.y);
+            if (cam == null)
+            {
+                return new Vector2(worldPoint.x, worldPoint.y);
+            }
+            Vector3 screen = cam.WorldToScreenPoint(worldPoint);
+            return new Vector2(screen.x, screen.y);
         }
 
         public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
         {
             worldPoint = Vector3.zero;
-            var ray = new Ray(new Vector3(screenPoint.x, screenPoint.y, -100f), Vector3.forward);
+            Ray ray = cam == null
+                ? new Ray(new Vector3(screenPoint.x, screenPoint.y, -100f), Vector3.forward)
+                : cam.ScreenPointToRay(new Vector3(screenPoint.x, screenPoint.y, 0f));
             Plane plane = new Plane(rect.rotation * Vector3.back, rect.position);
             if (!plane.Raycast(ray, out float distance))
             {
