@@ -13,5 +13,14 @@ namespace UnityEngine.UI
             get => m_Padding;
             set => m_Padding = value;
         }
+
+        [SerializeField]
+        protected TextAnchor m_ChildAlignment = TextAnchor.UpperLeft;
+
+        public TextAnchor childAlignment
+        {
+            get => m_ChildAlignment;
+            set => m_ChildAlignment = value;
+        }
     }
 }
