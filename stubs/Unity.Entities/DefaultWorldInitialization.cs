@@ -15,6 +15,7 @@ namespace Unity.Entities
             var world = new World(defaultWorldName);
             World.DefaultGameObjectInjectionWorld = world;
             AddSystemsToRootLevelSystemGroups(world, GetAllSystems());
+            WorldPlayerLoop.Add(world);
             return world;
         }
 

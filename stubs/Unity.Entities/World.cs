@@ -104,6 +104,7 @@ namespace Unity.Entities
             }
             m_Systems.Clear();
             m_Store.Dispose();
+            WorldPlayerLoop.Remove(this);
             if (DefaultGameObjectInjectionWorld == this)
             {
                 DefaultGameObjectInjectionWorld = null;
@@ -112,7 +113,7 @@ namespace Unity.Entities
 
         internal static void LogException(Exception exception)
         {
-            Console.Error.WriteLine(exception);
+            UnityEngine.Debug.LogException(exception);
         }
 
     }
