@@ -185,7 +185,10 @@ namespace Unity.Entities
 
         static void SetData<T>(EntityManager manager, Entity entity, T value) where T : struct
         {
-            manager.m_Store.Ref<T>(entity, TypeManager.GetTypeIndex<T>(), true) = value;
+            if (manager.m_Store.Has(entity, TypeManager.GetTypeIndex<T>()))
+            {
+                manager.m_Store.Ref<T>(entity, TypeManager.GetTypeIndex<T>(), true) = value;
+            }
         }
 
         static DynamicBuffer<T> GetBuffer<T>(EntityManager manager, Entity entity) where T : struct
