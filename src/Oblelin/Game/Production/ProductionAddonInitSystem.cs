@@ -44,7 +44,7 @@ namespace Oblelin.Game.Production
             }
         }
 
-        protected internal override void OnCreateForCompiler()
+        protected override void OnCreateForCompiler()
         {
             base.OnCreateForCompiler();
             // The query is built once at creation and reused every update, so its component list

@@ -84,7 +84,7 @@ namespace Oblelin.Game.Production
             EntityManager.DestroyEntity(entity);
         }
         
-        protected internal override void OnCreateForCompiler()
+        protected override void OnCreateForCompiler()
         {
             base.OnCreateForCompiler();
             m_entityQuery = InternalGetEntityQuery(this);

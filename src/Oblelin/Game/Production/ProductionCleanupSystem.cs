@@ -99,7 +99,7 @@ namespace Oblelin.Game.Production
         /// Builds both queries and the profiler markers once, and registers the Burst and non-Burst
         /// run delegates for the count reset job.
         /// </summary>
-        protected internal override unsafe void OnCreateForCompiler()
+        protected override unsafe void OnCreateForCompiler()
         {
             base.OnCreateForCompiler();
             finishedProductionQuery = CreateFinishedProductionQuery(this);

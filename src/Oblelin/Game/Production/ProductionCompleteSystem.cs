@@ -73,7 +73,7 @@ namespace Oblelin.Game.Production
 
         private Unity.Profiling.ProfilerMarker __OnUpdate_LambdaJob0_profilerMarker;
 
-        protected internal override void OnCreateForCompiler()
+        protected override void OnCreateForCompiler()
         {
             base.OnCreateForCompiler();
             finishedProductionQuery = CreateFinishedProductionQuery(this);

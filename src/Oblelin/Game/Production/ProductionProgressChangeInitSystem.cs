@@ -18,7 +18,7 @@ namespace Oblelin.Game.Production
         /// <summary>
         /// The query and profiler marker are built at creation so each update reuses them.
         /// </summary>
-        protected internal override void OnCreateForCompiler()
+        protected override void OnCreateForCompiler()
         {
             base.OnCreateForCompiler();
             m_query = CreateQuery(this);

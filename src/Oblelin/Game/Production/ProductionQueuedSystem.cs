@@ -19,7 +19,7 @@ namespace Oblelin.Game.Production
         {
         }
         
-        protected internal override void OnCreateForCompiler()
+        protected override void OnCreateForCompiler()
         {
             base.OnCreateForCompiler();
             _lambdaJob0Query = __lambdaJob0_EntityQuery0(this);

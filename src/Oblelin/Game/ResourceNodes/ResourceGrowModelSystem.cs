@@ -34,7 +34,7 @@ namespace Oblelin.Game.ResourceNodes
 		/// Builds both queries and profiler markers once at creation; each job's
 		/// run-without-job-system delegate is set before any update can use it.
 		/// </summary>
-		protected internal unsafe override void OnCreateForCompiler()
+		protected unsafe override void OnCreateForCompiler()
 		{
 			base.OnCreateForCompiler();
 			this.m_growStageQuery = ResourceGrowModelSystem.CreateGrowStageQuery(this);

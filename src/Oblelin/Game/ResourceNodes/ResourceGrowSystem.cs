@@ -32,7 +32,7 @@ namespace Oblelin.Game.ResourceNodes
 		{
 		}
 
-		protected internal unsafe override void OnCreateForCompiler()
+		protected unsafe override void OnCreateForCompiler()
 		{
 			base.OnCreateForCompiler();
 			this.m_growStageQuery = ResourceGrowSystem.CreateGrowStageQuery(this);

@@ -14,16 +14,16 @@ namespace Oblelin.Engine.GeneralECS.Common
 		}
 		
 		/// <summary>
-		/// Sealed so every subclass records into a fresh buffer each update, played back by the
-		/// end-of-simulation buffer system.
+		/// Records into a fresh buffer each update, played back by the end-of-simulation buffer
+		/// system; a subclass that overrides this updates without one.
 		/// </summary>
-		protected sealed override void OnUpdate() {
+		protected override void OnUpdate() {
 			OnUpdate(m_endSimulationEcbSystem.CreateCommandBuffer());
 		}
 		
 		/// <summary>
 		/// Use the provided EntityCommandBuffer here to record actions.
 		/// </summary>
-		protected abstract void OnUpdate(EntityCommandBuffer ecb);
+		protected virtual void OnUpdate(EntityCommandBuffer ecb) { }
 	}
 }

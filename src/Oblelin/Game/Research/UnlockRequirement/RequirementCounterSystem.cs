@@ -16,7 +16,7 @@ namespace Oblelin.Game.Research.UnlockRequirement
     /// </summary>
     public class RequirementCounterSystem : MainThreadSystemBase
     {
-        protected internal override void OnCreateForCompiler()
+        protected override void OnCreateForCompiler()
         {
             base.OnCreateForCompiler();
             // The query must exist before the first update, since the per-entity body runs only
