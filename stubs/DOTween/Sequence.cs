@@ -1,6 +1,5 @@
 // Stand-in for DG.Tweening.Sequence: tweens and callbacks laid out on one timeline and played together.
 using System.Collections.Generic;
-using DG.Tweening.Core.Easing;
 
 namespace DG.Tweening
 {
@@ -54,7 +53,7 @@ namespace DG.Tweening
 
         internal override void ApplyAt(float time)
         {
-            float t = m_Ease == Ease.Linear ? time : EaseManager.Evaluate(m_Ease, time, m_Duration) * m_Duration;
+            float t = m_Ease == Ease.Linear && m_EaseCurve == null ? time : EasedRatio(time) * m_Duration;
             float previous = m_Time;
             m_Time = t;
             bool forward = t >= previous;

@@ -1,4 +1,7 @@
 // Stand-in for DG.Tweening.Tween: a timed animation with delay, loops, ease and callbacks, advanced each frame.
+using DG.Tweening.Core.Easing;
+using UnityEngine;
+
 namespace DG.Tweening
 {
     public abstract class Tween
@@ -14,6 +17,7 @@ namespace DG.Tweening
         internal int m_Loops = 1;
         internal LoopType m_LoopType;
         internal Ease m_Ease = Ease.OutQuad;
+        internal AnimationCurve m_EaseCurve;
         internal bool m_AutoKill = true;
         internal bool m_Relative;
         internal bool m_Unscaled;
@@ -33,6 +37,16 @@ namespace DG.Tweening
         public float position { get; internal set; }
 
         internal float FullDuration => m_Loops < 0 ? float.PositiveInfinity : m_Duration * m_Loops;
+
+        internal float EasedRatio(float time)
+        {
+            if (m_EaseCurve == null || m_EaseCurve.length == 0)
+            {
+                return EaseManager.Evaluate(m_Ease, time, m_Duration);
+            }
+            float t = m_Duration > 0f ? time / m_Duration : 1f;
+            return m_EaseCurve.Evaluate(t * m_EaseCurve[m_EaseCurve.length - 1].time);
+        }
 
         internal virtual void Startup()
         {

@@ -1,5 +1,7 @@
-// Stand-in for DOTween's tween manager: the running tweens, advanced once a frame.
+// Stand-in for DOTween's tween manager: the running tweens, advanced once a frame from the player loop's Update phase.
 using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.LowLevel;
 
 namespace DG.Tweening
 {
@@ -10,6 +12,10 @@ namespace DG.Tweening
 
         internal static void Add(Tween tween)
         {
+            if (s_Tweens.Count == 0)
+            {
+                EnsureInPlayerLoop();
+            }
             s_Tweens.Add(tween);
         }
 
@@ -47,6 +53,29 @@ namespace DG.Tweening
                 }
             }
             return killed;
+        }
+
+        private static void EnsureInPlayerLoop()
+        {
+            PlayerLoopSystem loop = PlayerLoop.GetCurrentPlayerLoop();
+            for (int i = 0; i < loop.subSystemList.Length; i++)
+            {
+                PlayerLoopSystem phase = loop.subSystemList[i];
+                if (phase.type != typeof(UnityEngine.PlayerLoop.Update))
+                {
+                    continue;
+                }
+                var systems = new List<PlayerLoopSystem>(phase.subSystemList ?? new PlayerLoopSystem[0]);
+                if (systems.Exists(s => s.type == typeof(TweenManager)))
+                {
+                    return;
+                }
+                systems.Add(new PlayerLoopSystem { type = typeof(TweenManager), updateDelegate = () => Update(Time.deltaTime, Time.unscaledDeltaTime) });
+                phase.subSystemList = systems.ToArray();
+                loop.subSystemList[i] = phase;
+                PlayerLoop.SetPlayerLoop(loop);
+                return;
+            }
         }
     }
 }

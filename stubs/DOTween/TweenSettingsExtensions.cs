@@ -1,4 +1,6 @@
 // Stand-in for DG.Tweening.TweenSettingsExtensions: chained settings, callbacks and sequence building.
+using UnityEngine;
+
 namespace DG.Tweening
 {
     public static class TweenSettingsExtensions
@@ -8,6 +10,16 @@ namespace DG.Tweening
             if (t != null)
             {
                 t.m_Ease = ease;
+                t.m_EaseCurve = null;
+            }
+            return t;
+        }
+
+        public static T SetEase<T>(this T t, AnimationCurve animCurve) where T : Tween
+        {
+            if (t != null)
+            {
+                t.m_EaseCurve = animCurve;
             }
             return t;
         }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.ZoneManagement;
-using Sirenix.Utilities;
 using UnityEngine;
 
 namespace Oblelin.Engine

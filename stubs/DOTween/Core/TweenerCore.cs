@@ -1,6 +1,5 @@
 // Stand-in for DG.Tweening.Core.TweenerCore: a tweener of one value type, set through a setter each frame.
 using System;
-using DG.Tweening.Core.Easing;
 
 namespace DG.Tweening.Core
 {
@@ -53,7 +52,7 @@ namespace DG.Tweening.Core
 
         internal override void ApplyAt(float time)
         {
-            m_Setter(m_Lerp(m_StartValue, endValue, EaseManager.Evaluate(m_Ease, time, m_Duration)));
+            m_Setter(m_Lerp(m_StartValue, endValue, EasedRatio(time)));
         }
     }
 }

@@ -1,7 +1,6 @@
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
-using Sirenix.Utilities;
 using Unity.Entities;
 using UnityEngine;
 using Oblelin.Engine.GeneralECS.Common;

@@ -3,7 +3,6 @@ using Oblelin.Engine.UI;
 using Oblelin.Game.Input;
 using Game.Combat.Scripts.Skills.Base;
 using Game.General.Scripts.Player;
-using Sirenix.Utilities;
 using Unity.Entities;
 using UnityEngine;
 using UnityEngine.Events;

@@ -4,7 +4,6 @@ using Oblelin.Engine;
 using Oblelin.Game.Destructibles;
 using Oblelin.Game.Forest;
 using Oblelin.Game.Interactions;
-using Sirenix.Utilities;
 using UnityEngine;
 
 namespace Oblelin.Game.ZoneManagement

@@ -30,7 +30,6 @@ using TMPro;
 using UnityEngine.UI;
 using Engine.Input.Equip;
 using Game.General.Sprite_Addin;
-using Sirenix.Utilities;
 using UnityEngine.Playables;
 using Oblelin.Game.VoicePack;
 using Engine.Utility;

@@ -11,7 +11,6 @@ using Game.General.Scripts.RandomUtils;
 using Game.General.Scripts.Player.Base;
 using Game.Combat.Scripts.Equipment;
 using Environment.Enum;
-using Sirenix.Utilities;
 using System.Collections.Generic;
 using Sirenix.Serialization;
 using System;

@@ -7,7 +7,6 @@ using Oblelin.Game.Visitor;
 using UnityEngine;
 using System;
 using Oblelin.Game.UI;
-using Sirenix.Utilities;
 using I2.Loc;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI.Extensions;

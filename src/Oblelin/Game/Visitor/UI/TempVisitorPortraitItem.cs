@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using I2.Loc;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Building;
-using Sirenix.Utilities;
 using Oblelin.Game.UI;
 using Oblelin.Engine;
 using UnityEngine.Events;

@@ -3,7 +3,6 @@ using Oblelin.Game.Character;
 using Game.Combat.Scripts.Weapons_New.Damages.Base;
 using Game.Combat.Scripts.Weapons_New.StatusEffects;
 using Sirenix.OdinInspector;
-using Sirenix.Utilities;
 
 namespace Game.Combat.Scripts.Weapons_New.Damages
 {

@@ -4,7 +4,6 @@ using Game.Combat.Scripts.Weapons_New.Damages.Base;
 using Game.Combat.Scripts.Weapons_New.StatusEffects;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;
-using Sirenix.Utilities;
 using UnityEngine;
 
 namespace Game.Combat.Scripts.Weapons_New.Damages

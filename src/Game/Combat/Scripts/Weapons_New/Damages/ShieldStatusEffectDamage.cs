@@ -1,7 +1,6 @@
 using Oblelin.Game.AI;
 using Game.Combat.Scripts.Weapons_New.Damages.Base;
 using Game.Combat.Scripts.Weapons_New.StatusEffects;
-using Sirenix.Utilities;
 using UnityEngine;
 
 namespace Game.Combat.Scripts.Weapons_New.Damages

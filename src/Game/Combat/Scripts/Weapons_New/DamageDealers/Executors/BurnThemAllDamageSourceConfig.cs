@@ -3,7 +3,6 @@ using Oblelin.Game.AI;
 using Oblelin.Game.Character;
 using Game.General.Scripts.Player.Base;
 using General.DataStructures;
-using Sirenix.Utilities;
 using UnityEngine;
 using Utilities;
 using Utilities.ObjectPool.LooseNonAlloc;

@@ -1,0 +1,7 @@
+// Stand-in for BehaviorDesigner.Runtime.Tasks.Action: a leaf task that does something.
+namespace BehaviorDesigner.Runtime.Tasks
+{
+    public abstract class Action : Task
+    {
+    }
+}
