@@ -1,5 +1,6 @@
 // Stand-in for I2.Loc.Localize: writes the translation of its term, parameters applied, into the text on its GameObject.
 using System.Collections.Generic;
+using TMPro;
 using UnityEngine;
 
 namespace I2.Loc
@@ -14,8 +15,6 @@ namespace I2.Loc
         public int MaxCharactersInRTL;
         public bool IgnoreNumbersInRTL;
         public bool AllowLocalizedParameters = true;
-
-        private string m_Translation;
 
         public string Term
         {
@@ -37,7 +36,11 @@ namespace I2.Loc
             }
             string translation = LocalizationManager.GetTranslation(mTerm);
             LocalizationManager.ApplyLocalizationParams(ref translation, gameObject);
-            m_Translation = translation;
+            TMP_Text text = GetComponent<TMP_Text>();
+            if (text != null)
+            {
+                text.text = translation;
+            }
         }
 
         internal static void LocalizeAll()
