@@ -6,7 +6,7 @@ namespace Cinemachine
 {
     public abstract class CinemachineComponentBase : MonoBehaviour
     {
-        public CinemachineVirtualCamera VirtualCamera => GetComponentInParent<CinemachineVirtualCamera>();
+        private CinemachineVirtualCamera VirtualCamera => GetComponentInParent<CinemachineVirtualCamera>();
 
         public Transform FollowTarget => VirtualCamera?.Follow;
 

@@ -8,9 +8,7 @@ namespace Cinemachine
         public enum Stage
         {
             Body,
-            Aim,
-            Noise,
-            Finalize
+            Aim
         }
 
         private static CinemachineCore m_Instance;

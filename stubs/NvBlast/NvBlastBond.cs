@@ -11,5 +11,4 @@ public struct NvBlastBond
     public float c0;
     public float c1;
     public float c2;
-    public uint userData;
 }

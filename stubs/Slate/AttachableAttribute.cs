@@ -6,11 +6,8 @@ namespace Slate
     [AttributeUsage(AttributeTargets.Class, Inherited = true)]
     public class AttachableAttribute : Attribute
     {
-        public readonly Type[] types;
-
         public AttachableAttribute(params Type[] types)
         {
-            this.types = types;
         }
     }
 }

@@ -6,7 +6,7 @@ using UnityEngine;
 
 public static class AkSoundEngine
 {
-    public const uint AK_INVALID_PLAYING_ID = 0;
+    private const uint AK_INVALID_PLAYING_ID = 0;
 
     private static readonly Dictionary<uint, float> m_GlobalRtpcValues = new Dictionary<uint, float>();
 
