@@ -19,6 +19,7 @@ namespace UnityEngine
         public bool keepAnimatorControllerStateOnDisable { get; set; }
         public AnimatorUpdateMode updateMode { get; set; }
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public bool isInitialized => runtimeAnimatorController != null && isActiveAndEnabled;
         public Vector3 velocity => Vector3.zero;
         public Vector3 deltaPosition => Vector3.zero;
         public Quaternion deltaRotation => Quaternion.identity;
@@ -51,19 +52,19 @@ namespace UnityEngine
             return (int)~crc;
         }
 
-        public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
+        public void SetBool(string name, bool value) => Set(name, AnimatorControllerParameterType.Bool, value ? 1f : 0f);
         public void SetBool(int id, bool value) => Set(id, AnimatorControllerParameterType.Bool, value ? 1f : 0f);
         public bool GetBool(string name) => GetBool(StringToHash(name));
         public bool GetBool(int id) => Get(id) != 0f;
-        public void SetTrigger(string name) => SetTrigger(StringToHash(name));
+        public void SetTrigger(string name) => Set(name, AnimatorControllerParameterType.Trigger, 1f);
         public void SetTrigger(int id) => Set(id, AnimatorControllerParameterType.Trigger, 1f);
-        public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
+        public void ResetTrigger(string name) => Set(name, AnimatorControllerParameterType.Trigger, 0f);
         public void ResetTrigger(int id) => Set(id, AnimatorControllerParameterType.Trigger, 0f);
-        public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
+        public void SetFloat(string name, float value) => Set(name, AnimatorControllerParameterType.Float, value);
         public void SetFloat(int id, float value) => Set(id, AnimatorControllerParameterType.Float, value);
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public float GetFloat(int id) => Get(id);
-        public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
+        public void SetInteger(string name, int value) => Set(name, AnimatorControllerParameterType.Int, value);
         public void SetInteger(int id, int value) => Set(id, AnimatorControllerParameterType.Int, value);
         public int GetInteger(string name) => GetInteger(StringToHash(name));
         public int GetInteger(int id) => (int)Get(id);
@@ -100,6 +101,13 @@ namespace UnityEngine
 
         public void Update(float deltaTime)
         {
+        }
+
+        private void Set(string name, AnimatorControllerParameterType type, float value)
+        {
+            int id = StringToHash(name);
+            Set(id, type, value);
+            m_Parameters[id].name = name;
         }
 
         private void Set(int id, AnimatorControllerParameterType type, float value)

@@ -3,6 +3,7 @@ namespace UnityEngine
 {
     public sealed class AnimatorControllerParameter
     {
+        public string name { get; set; }
         public int nameHash { get; set; }
         public AnimatorControllerParameterType type { get; set; }
     }

@@ -8,7 +8,9 @@ namespace UnityEngine
 
         public Bounds bounds => new Bounds(transform.TransformPoint(LocalCenter), WorldSize());
 
-        public Vector3 ClosestPoint(Vector3 position)
+        public Vector3 ClosestPoint(Vector3 position) => ClosestPointOnBounds(position);
+
+        public Vector3 ClosestPointOnBounds(Vector3 position)
         {
             Bounds b = bounds;
             return Vector3.Max(b.min, Vector3.Min(b.max, position));
