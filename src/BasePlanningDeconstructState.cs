@@ -2,6 +2,8 @@ using Oblelin.Game.BaseCamp.BasePlanning.Deconstruction;
 using Oblelin.Game.Input;
 using UnityEngine;
 using Oblelin.Engine.Events;
+using Oblelin.Engine;
+using Oblelin.Game.BaseCamp;
 
 /// <summary>
 /// Demolition mode: signals deconstruction start and stop around the shared planning behaviour.

@@ -9,6 +9,7 @@ using Oblelin.Game.Phase;
 
 using UnityEngine;
 using Unity.Mathematics;
+using Oblelin.Game.BaseCamp;
 
 [UpdateAfter(typeof(CantinaServeFoodSystem))]
 public partial class EmployeeHappinessSystem : MainThreadSystemBase

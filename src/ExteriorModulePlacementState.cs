@@ -13,6 +13,7 @@ using Oblelin.Game.Input;
 using Oblelin.Game.Item;
 using Oblelin.Game.Storage;
 using Oblelin.Engine;
+using Oblelin.Game.BaseCamp;
 
 /// <summary>
 /// Places an exterior module attached to a building chosen elsewhere; entered through

@@ -20,6 +20,7 @@ using UnityEngine;
 using I2.Loc;
 using Oblelin.Game.CloudSave;
 using Sirenix.Serialization;
+using UnlockRequirement = Oblelin.Game.Research.UnlockRequirement;
 
 [System.Serializable]
 public class LootDrop : ISerializationCallbackReceiver

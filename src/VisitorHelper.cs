@@ -14,6 +14,7 @@ using Oblelin.Game.Visitor;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Visitor.Needs;
 using Game.Visitor.Scripts;
+using Oblelin.Game.BaseCamp;
 
 /// <summary>
 /// Shared entity queries and helpers for visitors, employees and merchants. Each query is built

@@ -107,7 +107,7 @@ namespace Oblelin.Game.BaseCamp
                     adjacentGridPos, mapSettings.MapSize, mapSettings.GridSize);
 
                 int oneDTileIndex = GridUtils.GridToIndex(adjacentGridPos, mapSettings.MapSize);
-                bool isFoundation = terrainDataArray[oneDTileIndex].FoundationType != BuildableType.None;
+                bool isFoundation = terrainDataArray[oneDTileIndex].FoundationType != FoundationType.None;
                 if(isFoundationRemoved)
                     graph.RemoveEdge(currentFoundationIndex, adjacentFoundationIndex);
                 else if(!isFoundationRemoved && isFoundation)

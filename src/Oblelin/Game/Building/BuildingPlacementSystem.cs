@@ -1,5 +1,6 @@
 using Oblelin.Game.BaseCamp;
 using Oblelin.Game.BaseCamp.BasePlanning.Foundation;
+using Oblelin.Game.General.Planning;
 
 namespace Oblelin.Game.Building
 {

@@ -42,8 +42,8 @@ namespace Oblelin.Game.PrefabEntitySpawner
 			.WithAll<FoundationChangeRequestComponent>()
 			.ForEach((Entity entity, in FoundationChangeRequestComponent changeRequestComponent) =>
 			{
-				// An invalid foundation type builds nothing, so no sparkles are cleared.
-				if (changeRequestComponent.FoundationType == FoundationType.Invalid)
+				// A request without a foundation type builds nothing, so no sparkles are cleared.
+				if (changeRequestComponent.FoundationType == FoundationType.None)
 				{
 					return;
 				}

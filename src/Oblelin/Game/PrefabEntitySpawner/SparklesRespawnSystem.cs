@@ -10,6 +10,7 @@ using Unity.Collections;
 using Unity.Entities;
 using Unity.Mathematics;
 using UnityEngine;
+using Oblelin.Game.BaseCamp.BasePlanning.Foundation;
 
 namespace Oblelin.Game.PrefabEntitySpawner
 {

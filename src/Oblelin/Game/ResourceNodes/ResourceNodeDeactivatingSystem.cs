@@ -77,7 +77,7 @@ namespace Oblelin.Game.ResourceNodes
             /// </summary>
             internal void OriginalLambdaBody(Entity entity, in FoundationChangeRequestComponent changeRequestComponent)
             {
-                if (changeRequestComponent.FoundationType == FoundationTypes.None)
+                if (changeRequestComponent.FoundationType == FoundationType.None)
                 {
                     return;
                 }

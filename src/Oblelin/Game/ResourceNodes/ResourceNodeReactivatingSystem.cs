@@ -36,7 +36,7 @@ namespace Oblelin.Game.ResourceNodes
                     {
                         // Only foundation deletions free up cells; any other request type leaves
                         // blocked nodes as they are.
-                        if (changeRequestComponent.FoundationType != FoundationType.Delete)
+                        if (changeRequestComponent.FoundationType != FoundationType.None)
                         {
                             return;
                         }

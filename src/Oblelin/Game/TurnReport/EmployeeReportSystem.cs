@@ -7,6 +7,7 @@ using Oblelin.Engine.Database;
 using Unity.Entities;
 using Oblelin.Engine.Events;
 using Game.Harvesting.Scripts;
+using Oblelin.Game.BaseCamp;
 
 namespace Oblelin.Game.TurnReport
 {

@@ -5,6 +5,7 @@ using Unity.Collections;
 using Oblelin.Game.Visitor;
 using Oblelin.Game.Space;
 using Unity.Entities;
+using Oblelin.Game.BaseCamp;
 
 namespace Oblelin.Game.TurnReport
 {

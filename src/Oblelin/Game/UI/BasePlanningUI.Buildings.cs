@@ -13,6 +13,7 @@ using Unity.Entities;
 using Unity.Transforms;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using Oblelin.Engine;
 
 namespace Oblelin.Game.UI
 {

@@ -14,6 +14,7 @@ using System;
 using System.Collections.Generic;
 using Unity.Mathematics;
 using UnityEngine;
+using Foundation = Oblelin.Game.BaseCamp.BasePlanning.Foundation;
 
 namespace Oblelin.Game.UI
 {

@@ -3,6 +3,7 @@ using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
 using UnityEngine;
 using Unity.Entities;
+using Oblelin.Game.BaseCamp;
 
 namespace Oblelin.Game.UI
 {

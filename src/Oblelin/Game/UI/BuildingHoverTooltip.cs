@@ -5,6 +5,7 @@ using Unity.Entities;
 using UnityEngine;
 using Oblelin.Game.Production;
 using Unity.Collections;
+using Oblelin.Game.BaseCamp;
 
 namespace Oblelin.Game.UI
 {

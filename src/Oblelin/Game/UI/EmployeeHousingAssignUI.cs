@@ -11,6 +11,7 @@ using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Core.UI;
 using Oblelin.Game.UI;
 using UnityEngine.UI;
+using Oblelin.Game.BaseCamp;
 
 namespace Oblelin.Game.UI
 {

@@ -4,6 +4,7 @@ using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
 using Unity.Entities;
+using Oblelin.Game.BaseCamp;
 
 namespace Oblelin.Game.UI
 {

@@ -3,6 +3,7 @@ using Oblelin.Engine.UI;
 using Oblelin.Engine.Events;
 using System.Threading;
 using Oblelin.Engine.Activity;
+using Oblelin.Game.Production;
 
 namespace Oblelin.Game.UI 
 {

@@ -4,6 +4,7 @@ using Oblelin.Engine.UI;
 using Unity.Collections;
 using Unity.Entities;
 using UnityEngine;
+using Oblelin.Game.BaseCamp;
 
 namespace Oblelin.Game.UI
 {

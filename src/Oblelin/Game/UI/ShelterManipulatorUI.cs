@@ -8,6 +8,7 @@ using System.Threading;
 using Unity.Entities;
 using Unity.Transforms;
 using UnityEngine;
+using Oblelin.Game.BaseCamp;
 
 namespace Oblelin.Game.UI
 {

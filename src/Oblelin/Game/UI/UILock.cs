@@ -2,6 +2,7 @@ using Oblelin.Engine;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Research;
 using UnityEngine;
+using UnlockRequirement = Oblelin.Game.Research.UnlockRequirement;
 
 namespace Oblelin.Game.UI
 {

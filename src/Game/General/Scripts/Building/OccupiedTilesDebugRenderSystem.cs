@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using Mesh = UnityEngine.Mesh;
 using Math = System.Math;
-using MapSettings = Oblelin.Game.BaseCamp.BasePlanning.Terrain.MapSettings;
+using MapSettings = Oblelin.Game.BaseCamp.BasePlanning.Terrain.MapSettingsComponent;
 using Random = UnityEngine.Random;
 
 namespace Game.General.Scripts.Building

@@ -29,7 +29,7 @@ namespace Oblelin.Game.General.Building
         {
             Entity mapEntity = GetSingletonEntity<MapSettingsComponent>();
             MapSettingsComponent mapSettings = EntityManager.GetComponentData<MapSettingsComponent>(mapEntity);
-            DynamicBuffer<Entity> entitiesBuffer = EntityManager.GetBuffer<MapEntityElement>(mapEntity).Reinterpret<Entity>();
+            DynamicBuffer<Entity> entitiesBuffer = EntityManager.GetBuffer<MapEntityData>(mapEntity).Reinterpret<Entity>();
             DynamicBuffer<MapTerrainData> mapTerrainData = EntityManager.GetBuffer<MapTerrainData>(mapEntity);
             // Destruction of displaced entities is deferred to the end of simulation; the buffer
             // slot is overwritten at once.

@@ -16,6 +16,7 @@ using Unity.Mathematics;
 using Unity.Transforms;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using Oblelin.Engine;
 
 namespace Oblelin.Game.BaseCamp.BasePlanning.Deconstruction
 {

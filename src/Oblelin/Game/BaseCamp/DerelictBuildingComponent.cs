@@ -1,0 +1,7 @@
+using Unity.Entities;
+
+namespace Oblelin.Game.BaseCamp;
+
+public struct DerelictBuildingComponent : IComponentData
+{
+}

@@ -1,0 +1,7 @@
+namespace Oblelin.Game.Building;
+
+public enum BuildingPromotionObjectiveType
+{
+    RestoreBuildings,
+    HaveBuildingAmount,
+}

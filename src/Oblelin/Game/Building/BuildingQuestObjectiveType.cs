@@ -1,0 +1,9 @@
+namespace Oblelin.Game.Building;
+
+public enum BuildingQuestObjectiveType
+{
+    BuildBuilding,
+    HaveBuildingAmount,
+    AssignCompanionToBuilding,
+    AssignCompanionToHousing,
+}

@@ -1,0 +1,7 @@
+using Unity.Entities;
+
+namespace Oblelin.Game.Building;
+
+public struct BuildingUpgradeComponent : IComponentData
+{
+}

@@ -1,0 +1,8 @@
+namespace Oblelin.Game.Building.Interactions;
+
+public enum QuestMarkerTargetType
+{
+    Default,
+    Resource,
+    BuildingConsole,
+}

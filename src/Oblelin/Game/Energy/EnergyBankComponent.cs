@@ -1,0 +1,7 @@
+using Oblelin.Engine.GeneralECS.Common;
+
+namespace Oblelin.Game.Energy;
+
+public struct EnergyBankComponent : IConfigComponentData
+{
+}

@@ -1,0 +1,6 @@
+namespace Oblelin.Game.Energy;
+
+public enum EnergyQuestObjectiveType
+{
+    EnergyLevel,
+}

@@ -1,0 +1,7 @@
+using Unity.Entities;
+
+namespace Oblelin.Game.Energy;
+
+public struct EnergyStorageAppliedComponent : IComponentData
+{
+}

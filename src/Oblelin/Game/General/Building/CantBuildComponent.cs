@@ -1,0 +1,7 @@
+using Unity.Entities;
+
+namespace Oblelin.Game.General.Building;
+
+public struct CantBuildComponent : IComponentData
+{
+}

@@ -1,0 +1,7 @@
+namespace Oblelin.Game.Item;
+
+public enum EquipItemQuestObjectiveType
+{
+    EquipItem,
+    PlayerEquipItemSlot,
+}

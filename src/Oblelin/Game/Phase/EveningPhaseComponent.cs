@@ -1,0 +1,7 @@
+using Unity.Entities;
+
+namespace Oblelin.Game.Phase;
+
+public struct EveningPhaseComponent : IComponentData
+{
+}

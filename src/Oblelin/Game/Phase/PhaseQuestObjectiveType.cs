@@ -1,0 +1,7 @@
+namespace Oblelin.Game.Phase;
+
+public enum PhaseQuestObjectiveType
+{
+    NextDay,
+    NextPhase,
+}

@@ -1,0 +1,7 @@
+using Unity.Entities;
+
+namespace Oblelin.Game.PrefabEntitySpawner;
+
+public struct SparkleCleanUpComponent : IComponentData
+{
+}

@@ -1,0 +1,7 @@
+using Oblelin.Engine.GeneralECS.Common;
+
+namespace Oblelin.Game.Production;
+
+public struct AutofillProductionQueue : IConfigComponentData
+{
+}

@@ -1,0 +1,7 @@
+using Unity.Entities;
+
+namespace Oblelin.Game.Production;
+
+public struct ProductionQueuedComponent : IComponentData
+{
+}

@@ -1,0 +1,6 @@
+namespace Oblelin.Game.Research;
+
+public enum ResearchQuestObjectiveType
+{
+    PurchaseResearch,
+}

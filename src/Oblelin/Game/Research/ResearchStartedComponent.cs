@@ -1,0 +1,7 @@
+using Unity.Entities;
+
+namespace Oblelin.Game.Research;
+
+public struct ResearchStartedComponent : IComponentData
+{
+}

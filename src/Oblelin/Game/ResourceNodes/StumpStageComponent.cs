@@ -1,0 +1,7 @@
+using Unity.Entities;
+
+namespace Oblelin.Game.ResourceNodes;
+
+public struct StumpStageComponent : IComponentData
+{
+}

@@ -1,0 +1,7 @@
+using Unity.Entities;
+
+namespace Oblelin.Game.Storage;
+
+public struct WarehouseDeconstructionStateUpdateRequest : IComponentData
+{
+}
