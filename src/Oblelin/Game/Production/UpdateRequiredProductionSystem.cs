@@ -72,7 +72,7 @@ namespace Oblelin.Game.Production
 
                 // Only workshop buildings have their costs reduced; other production building
                 // types keep their default work.
-                if (productionBuildingComponent.Type != ProductionBuildingType.Workshop)
+                if (productionBuildingComponent.Type != ProductionBuildingType.Production)
                     continue;
 
                 var children = EntityManager.GetBuffer<ChildEntityGroup>(buildingEntity);

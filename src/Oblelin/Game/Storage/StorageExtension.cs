@@ -22,7 +22,7 @@ namespace Oblelin.Game.Storage
 
         #region predicate
 
-        public static Predicate<ItemStackInstance> IfItemConfigIdMatch(ConfigId configId)
+        public static Predicate<ItemStackInstance> IfItemConfigIdMatch(this ConfigId configId)
         {
             return itemInstance => itemInstance.ItemConfigId == configId;
         }

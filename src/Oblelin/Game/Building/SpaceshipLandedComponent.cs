@@ -1,8 +1,0 @@
-using Unity.Entities;
-
-namespace Oblelin.Game.Building;
-
-public struct SpaceshipLandedComponent : IComponentData
-{
-    public Entity Spaceship;
-}
