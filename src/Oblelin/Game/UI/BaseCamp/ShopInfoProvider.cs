@@ -24,7 +24,7 @@ namespace Oblelin.Game.UI.BaseCamp
             {
                 All = new ComponentType[]
                 {
-                    ComponentType.ReadOnly<ShopBuildingComponent>()
+                    ComponentType.ReadOnly<StoreBuildingComponent>()
                 }
             };
 
