@@ -1,12 +1,9 @@
 /// <summary>
 /// Bit mask of the operations a building animates; an animation controller switches every
-/// BuildingOperationCommon whose type shares a bit with its own.
+/// BuildingOperationCommon whose type shares a bit with its own. The bits come from the prefabs;
+/// no code names one.
 /// </summary>
 [System.Flags]
 public enum BuildingOperationType
 {
-    Active = 1 << 0,
-    Light = 1 << 1,
-    Solar = 1 << 2,
-    Wind = 1 << 3,
 }
