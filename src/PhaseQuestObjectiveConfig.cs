@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Oblelin.Game.Phase;
 
 /// <summary>
 /// Config for objectives met by the next day or the next phase change.

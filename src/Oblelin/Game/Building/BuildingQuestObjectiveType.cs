@@ -1,9 +1,0 @@
-namespace Oblelin.Game.Building;
-
-public enum BuildingQuestObjectiveType
-{
-    BuildBuilding,
-    HaveBuildingAmount,
-    AssignCompanionToBuilding,
-    AssignCompanionToHousing,
-}

@@ -1,6 +1,0 @@
-namespace Oblelin.Game.Energy;
-
-public enum EnergyQuestObjectiveType
-{
-    EnergyLevel,
-}

@@ -1,7 +1,0 @@
-namespace Oblelin.Game.Item;
-
-public enum EquipItemQuestObjectiveType
-{
-    EquipItem,
-    PlayerEquipItemSlot,
-}

@@ -1,7 +1,0 @@
-namespace Oblelin.Game.Phase;
-
-public enum PhaseQuestObjectiveType
-{
-    NextDay,
-    NextPhase,
-}

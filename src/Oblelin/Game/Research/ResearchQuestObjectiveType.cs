@@ -1,6 +1,0 @@
-namespace Oblelin.Game.Research;
-
-public enum ResearchQuestObjectiveType
-{
-    PurchaseResearch,
-}
