@@ -8,6 +8,7 @@ using Oblelin.Game.Research;
 using Unity.Entities;
 using Unity.Jobs;
 using UnityEngine;
+using Events = Oblelin.Engine.Events;
 
 namespace Oblelin.Game.Production
 {
