@@ -156,6 +156,11 @@ namespace UnityEngine
             return Quaternion.AngleAxis(step * Mathf.Rad2Deg, axis) * from * newMag;
         }
 
+        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
+        {
+            return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
+        }
+
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
         {
             // Critically damped spring (Game Programming Gems 4, 1.10), as Unity documents SmoothDamp.
