@@ -37,6 +37,8 @@ namespace UnityEngine
             Encapsulate(bounds.m_Center + bounds.m_Extents);
         }
 
+        public Vector3 ClosestPoint(Vector3 point) => Vector3.Max(min, Vector3.Min(max, point));
+
         public bool IntersectRay(Ray ray)
         {
             // Slab test: the ray's parameter interval inside each axis' pair of planes must overlap ahead of the origin.
