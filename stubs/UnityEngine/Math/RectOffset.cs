@@ -1,6 +1,9 @@
 // Stand-in for UnityEngine.RectOffset: left, right, top and bottom offsets.
+using System;
+
 namespace UnityEngine
 {
+    [Serializable]
     public class RectOffset
     {
         public RectOffset()
