@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
-        public static explicit operator uint(LayerMask mask) => (uint)mask.m_Mask;
 
         public static int NameToLayer(string layerName)
         {

@@ -228,7 +228,7 @@ namespace Oblelin.Engine.UI
                 var camera = ctx.hdCamera.camera;
 
                 camera.TryGetCullingParameters(out var cullingParameters);
-                cullingParameters.cullingMask = (uint)m_uiMask;
+                cullingParameters.cullingMask = (uint)m_uiMask.value;
                 cullingParameters.cullingMatrix = m_uiCamera.cullingMatrix;
                 cullingParameters.cullingOptions = CullingOptions.None;
                 var planes = GeometryUtility.CalculateFrustumPlanes(cullingParameters.cullingMatrix);
