@@ -7,6 +7,7 @@ using UnityEngine.AI;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS;
+using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.AI;
 using Oblelin.Game.Building;
 
@@ -35,8 +36,8 @@ namespace Oblelin.Game
                 // listeners of EnemySpawned can read both.
                 var callback = new System.Action<global::Game.General.Scripts.Player.Base.BaseCharacterLogic>((character) =>
             {
-                Common.ECS.Add(character.CharacterEntity, new LevelComponent() { Level = level });
-                Common.ECS.Add(character.CharacterEntity, new AICharacterClassComponent() { CharacterClass = characterClass });
+                ECS.Add(character.CharacterEntity, new LevelComponent() { Level = level });
+                ECS.Add(character.CharacterEntity, new AICharacterClassComponent() { CharacterClass = characterClass });
                 if (character is AICharacterLogic logic)
                 {
                     EventBus.WithContext(this).Dispatch(EnemySpawnerEvents.EnemySpawned, logic);

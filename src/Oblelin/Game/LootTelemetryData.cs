@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Oblelin.Engine.Events;
+using Oblelin.Engine;
 using Oblelin.Game.Fishing;
 using Oblelin.Game.Harvesting;
 using Oblelin.Game.Item;

@@ -1,4 +1,5 @@
 using Oblelin.Engine.Events;
+using Oblelin.Engine;
 using Oblelin.Game.Combat.Missions;
 using UnityEngine;
 using Sirenix.OdinInspector;

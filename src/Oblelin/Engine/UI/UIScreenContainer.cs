@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 
-using IPooledExtensions = Oblelin.Engine.Pooling.PooledExtensions;
+using IPooledExtensions = Oblelin.Engine.UI.IPooledExtensions;
 
 using UnityEngine;
 

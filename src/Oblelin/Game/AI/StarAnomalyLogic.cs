@@ -7,6 +7,7 @@ using UnityEngine.VFX;
 using AK.Wwise;
 using Oblelin.Engine.General.Runtime.BitMasks;
 using Oblelin.Engine.GeneralECS;
+using Oblelin.Engine.GeneralECS.Common;
 using Event = AK.Wwise.Event;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageDealers.Executors;
@@ -101,7 +102,7 @@ namespace Oblelin.Game.AI
         protected override void OnDeath()
         {
             base.OnDeath();
-            Common.ECS.EntityManager.DestroyEntity(CharacterEntity);
+            ECS.EntityManager.DestroyEntity(CharacterEntity);
         }
 
         #endregion

@@ -1,6 +1,7 @@
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS;
+using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Character;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.VFX;
@@ -155,7 +156,7 @@ namespace Oblelin.Game.AI
             {
                 m_weaponLogic.RemoveAt(0);
             }
-            Common.ECS.EntityManager.DestroyEntity(CharacterEntity);
+            ECS.EntityManager.DestroyEntity(CharacterEntity);
         }
 
         public override void ResetTarget()

@@ -9,6 +9,7 @@ using UnityEngine.InputSystem;
 
 using Oblelin.Game.Input;
 using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine;
 using Oblelin.Game.Calendar;
 
 namespace Oblelin.Game.Localization

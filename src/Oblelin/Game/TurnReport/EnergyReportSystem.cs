@@ -1,5 +1,6 @@
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
+using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Energy;
 using Unity.Entities;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Oblelin.Engine;
 using Oblelin.Engine.Augments;
 using Oblelin.Engine.UI;
+using Oblelin.Engine.Database;
 using Oblelin.Game.Item;
 using Oblelin.Game.Production;
 using Oblelin.Game.Storage;

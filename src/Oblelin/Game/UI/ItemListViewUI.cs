@@ -103,7 +103,7 @@ namespace Oblelin.Game.UI
             IReadOnlyList<ItemStackInstance> items = Data;
             for (var i = 0; i < m_itemListView.Count; i++)
             {
-                ViewWidget itemUI = m_itemListView[i];
+                Component itemUI = m_itemListView[i];
                 if (itemUI is not BoundlessElementUI boundlessElementUI)
                 {
                     continue;

@@ -5,7 +5,7 @@ using Oblelin.Game.Character;
 using System.Threading;
 using Unity.Entities;
 using UnityEngine;
-using ViewFilter = Oblelin.Engine.UI.ViewFilter<Oblelin.Game.UI.JobSlotReference, Oblelin.Game.Character.CharacterAttribute>;
+using ViewFilter = Oblelin.Engine.UI.ViewFilter<global::JobSlotReference, Oblelin.Game.Character.CharacterAttribute>;
 
 namespace Oblelin.Game.UI
 {

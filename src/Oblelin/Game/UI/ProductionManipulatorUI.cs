@@ -3,6 +3,7 @@ using Oblelin.Engine.UI;
 using Oblelin.Engine.Events;
 using System.Threading;
 using Oblelin.Engine.Activity;
+using Oblelin.Engine.GeneralECS.Common;
 
 namespace Oblelin.Game.UI 
 {

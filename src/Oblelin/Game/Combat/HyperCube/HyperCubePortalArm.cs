@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.Playables;
 using UnityEngine.VFX;
-using static Oblelin.Engine.Singleton<Oblelin.GameData>;
+using static Oblelin.Engine.Singleton<global::GameData>;
 
 namespace Oblelin.Game.Combat.HyperCube
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.Events;
 using Oblelin.Game.Input;
 using Oblelin.Game.UI;
 using Unity.Entities;

@@ -3,6 +3,8 @@ using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Engine.Singletons;
 using Oblelin.Engine.Unique;
+using Oblelin.Engine;
+using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.Building;
 using Unity.Entities;
 using Unity.Mathematics;

@@ -1,0 +1,6 @@
+/// <summary>
+/// The debug visualizations a configuration can switch; none is defined yet.
+/// </summary>
+public enum DebugVisualizationType
+{
+}

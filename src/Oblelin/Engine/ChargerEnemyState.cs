@@ -1,0 +1,9 @@
+namespace Oblelin.Engine
+{
+    public enum ChargerEnemyState
+    {
+        Chasing,
+        ChargeTargetting,
+        Charging
+    }
+}

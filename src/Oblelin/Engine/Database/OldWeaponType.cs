@@ -1,0 +1,9 @@
+namespace Oblelin.Engine.Database
+{
+    public enum OldWeaponType
+    {
+        Sword,
+        Bow,
+        SMG
+    }
+}

@@ -1,0 +1,9 @@
+namespace Oblelin.Engine
+{
+    public enum DroneActionType
+    {
+        ActivateDrone,
+        DeactivateDrone,
+        ScanArea
+    }
+}

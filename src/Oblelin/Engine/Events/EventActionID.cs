@@ -1,0 +1,10 @@
+namespace Oblelin.Engine.Events
+{
+    public enum EventActionID
+    {
+        BaseLoaded,
+        ZoneLoaded,
+        CinematicStarted,
+        CinematicFinished
+    }
+}

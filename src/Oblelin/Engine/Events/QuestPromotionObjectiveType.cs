@@ -1,0 +1,8 @@
+namespace Oblelin.Engine.Events
+{
+    public enum QuestPromotionObjectiveType
+    {
+        CompleteQuest,
+        CompleteQuestObjective
+    }
+}

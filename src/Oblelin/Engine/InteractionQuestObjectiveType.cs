@@ -1,0 +1,8 @@
+namespace Oblelin.Engine
+{
+    public enum InteractionQuestObjectiveType
+    {
+        InteractWithObject,
+        InteractWithObjects
+    }
+}

@@ -1,0 +1,7 @@
+namespace Oblelin.Engine
+{
+    public enum KillQuestObjectiveType
+    {
+        Kill
+    }
+}

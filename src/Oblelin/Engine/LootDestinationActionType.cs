@@ -1,0 +1,8 @@
+namespace Oblelin.Engine
+{
+    public enum LootDestinationActionType
+    {
+        SetLootDestination,
+        ResetLootDestination
+    }
+}

@@ -1,0 +1,8 @@
+namespace Oblelin.Engine
+{
+    public enum MoneyActionType
+    {
+        Add,
+        Reduce
+    }
+}
