@@ -7,6 +7,7 @@ using Engine.GeneralECS.Runtime.Common;
 
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.GeneralECS.Transform;
+using Oblelin.Engine;
 using Oblelin.Game.BaseCamp;
 using Oblelin.Game.BaseCamp.BasePlanning.Foundation;
 using Oblelin.Game.BaseCamp.BasePlanning.Terrain;

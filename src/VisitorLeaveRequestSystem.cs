@@ -3,6 +3,7 @@ using Unity.Transforms;
 using Oblelin.Engine.Events;
 using Oblelin.Game.Visitor;
 using Oblelin.Engine.Transforms;
+using Oblelin.Engine.GeneralECS.Common;
 
 /// <summary>
 /// Handles LEAVE events by freeing the visitor's room and market booth and then destroying the

@@ -6,7 +6,8 @@ namespace Oblelin.Engine.UI
 {
     /// <summary>
     /// Shows an instance of its tooltip prefab while the pointer is over this element, under the
-    /// root canvas. The binder fills the shown tooltip; without a binder or a prefab nothing shows.
+    /// root canvas (under this element without a UI manager). The binder fills the shown tooltip;
+    /// without a binder or a prefab nothing shows.
     /// </summary>
     public class TooltipElement : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
     {
@@ -59,7 +60,7 @@ namespace Oblelin.Engine.UI
                 return;
             }
 
-            Transform parent = UIManager.Instance != null ? UIManager.Instance.RootCanvas.transform : transform.root;
+            Transform parent = UIManager.Instance != null ? UIManager.Instance.RootCanvas.transform : transform;
             m_tooltip = Instantiate(m_prefab, parent);
             m_binder(m_tooltip.gameObject);
             m_tooltip.Show();

@@ -10,6 +10,7 @@ using Unity.Transforms;
 using Oblelin.Engine;
 using System;
 using Oblelin.Engine.Events;
+using Oblelin.Engine.Serialization;
 
 namespace Oblelin.Game.BaseCamp
 {

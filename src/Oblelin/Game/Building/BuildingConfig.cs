@@ -3,6 +3,7 @@ using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.Serialization;
 using Oblelin.Engine.GeneralECS.Transform;
 using Oblelin.Engine.Events;
+using Oblelin.Engine;
 using Engine.GeneralECS.Runtime.Common;
 using Unity.Entities;
 using Unity.Transforms;

@@ -4,6 +4,7 @@ using Oblelin.Game.CommonECS;
 using Oblelin.Game.Research.UnlockRequirement;
 using Unity.Collections;
 using Unity.Entities;
+using Oblelin.Engine.GeneralECS.Common;
 using static Oblelin.Engine.GeneralECS.Common.ECS;
 
 namespace Oblelin.Game.Research

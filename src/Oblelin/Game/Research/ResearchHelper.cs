@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.CommonECS;
 using Oblelin.Game.Item;
 using Oblelin.Game.Research.UnlockRequirement;

@@ -117,7 +117,7 @@ namespace Oblelin.Game.UI
             var data = eventData.Data;
             
             // side quests cannot have active timer UI (they are shown as quest objectives)
-            if(config.IsTimed && config.TimerDisplay != MissionTimerDisplay.NONE)
+            if(config.IsTimed && config.TimerDisplay != TimerDisplayMode.Hidden)
             {
                 m_currentObjEventData = eventData;
                 ShowTimerDisplay();

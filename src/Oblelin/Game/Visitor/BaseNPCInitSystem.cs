@@ -1,6 +1,7 @@
 using Oblelin.Localization.Zone;
 using Unity.Entities;
 using UnityEngine;
+using Oblelin.Engine.GeneralECS.Common;
 
 namespace Oblelin.Game.Visitor
 {

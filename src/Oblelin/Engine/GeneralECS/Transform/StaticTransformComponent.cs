@@ -12,7 +12,7 @@ namespace Oblelin.Engine.GeneralECS.Transform
 	[UpdateAfter(typeof(TransformSystemGroup))]
 	public class StaticTransformSystem : MainThreadSystemBase
 	{
-		protected override void OnUpdate()
+		protected override void OnUpdate(EntityCommandBuffer ecb)
 		{
 			Entities.WithAll<StaticTransformComponent>().WithoutBurst().ForEach(
 				(Entity               entity

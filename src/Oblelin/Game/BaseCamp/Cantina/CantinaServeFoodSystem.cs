@@ -2,6 +2,7 @@ using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.Localization;
 using Oblelin.Engine.Serialization;
+using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.BaseCamp.Cantina;
 using Oblelin.Game.BaseCamp.Economy;
 using Oblelin.Game.Building.Cantina;

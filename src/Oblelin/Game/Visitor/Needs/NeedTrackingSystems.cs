@@ -5,6 +5,7 @@ namespace Oblelin.Game.Visitor.Needs
     using Unity.Collections;
     using Unity.Burst;
     using Oblelin.Engine.Events;
+    using Oblelin.Engine.GeneralECS.Common;
     using Oblelin.Engine.Time;
 
     /// <summary>

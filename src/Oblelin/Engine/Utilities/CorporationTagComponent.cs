@@ -1,0 +1,11 @@
+using Unity.Entities;
+
+namespace Oblelin.Engine.Utilities
+{
+    /// <summary>
+    /// Marks a corporation entity.
+    /// </summary>
+    public struct CorporationTagComponent : IComponentData
+    {
+    }
+}
