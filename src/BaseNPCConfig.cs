@@ -3,6 +3,7 @@ using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Engine.Utilities;
 using Oblelin.Engine.ZoneManagement;
+using Oblelin.Engine;
 using Oblelin.Game.Character;
 using Oblelin.Game.Dialog;
 using Oblelin.Game.Item;

@@ -6,6 +6,7 @@ using Unity.Mathematics;
 using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.Serialization;
+using Oblelin.Engine;
 using float3 = Unity.Mathematics.float3;
 using Random = UnityEngine.Random;
 
