@@ -2,6 +2,7 @@ using Oblelin.Engine.Events;
 using Oblelin.Game.Localization;
 using System;
 using UnityEngine;
+using Oblelin.Game.Promotion;
 
 /// <summary>
 /// Runtime state of one objective. Events are subscribed only while the status is Active, and

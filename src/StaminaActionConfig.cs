@@ -1,5 +1,6 @@
 using UnityEngine;
 using Oblelin.Engine;
+using Oblelin.Game.ActionPoint;
 
 [CreateAssetMenu(fileName = "StaminaActionConfig", menuName = "Oblelin/Config/Actions/StaminaActionConfig")]
 public class StaminaActionConfig : ActionConfig

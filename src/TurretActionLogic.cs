@@ -1,6 +1,7 @@
 using Oblelin.Engine.Events;
 using Oblelin.Game.Combat;
 using UnityEngine;
+using Oblelin.Game;
 
 public class TurretActionLogic : ActionLogic
 {

@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using Oblelin.Game.Combat;
 
 namespace Oblelin.Game
 {

@@ -1,4 +1,5 @@
 using Oblelin.Engine.Events;
+using Oblelin.Game.Combat;
 
 namespace Oblelin.Game
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.VFX;
+using Oblelin.Game.Combat;
 
 namespace Oblelin.Game
 {

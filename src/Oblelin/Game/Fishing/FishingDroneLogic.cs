@@ -7,6 +7,7 @@ using Oblelin.Game.Storage;
 using Game.Character.Scripts.Mastery;
 using UnityEngine;
 using UnityEngine.VFX;
+using Oblelin.Game.ActionPoint;
 
 namespace Oblelin.Game.Fishing {
     /// <summary>

@@ -11,6 +11,7 @@ using Game.Character.Scripts.Mastery;
 using Unity.Entities;
 using Unity.Transforms;
 using UnityEngine;
+using Oblelin.Game.ActionPoint;
 
 namespace Oblelin.Game.Production
 {

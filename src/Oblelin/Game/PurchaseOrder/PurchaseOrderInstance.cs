@@ -53,8 +53,8 @@ namespace Oblelin.Game.PurchaseOrder
 			m_orderState = PurchaseOrderState.Insufficient;
 			m_visitorHead = MonoSingleton<CharacterPortraitManager>.Instance.GetPortrait(visitor);
 			
-			var entity = GeneralECS.Common.ECS.EntityManager.GetComponentData<HasSpaceshipComponent>(visitor).Ship;
-			m_remainingDays = GeneralECS.Common.ECS.Get<RemainingDaysComponent>(entity).Value;
+			var entity = Engine.GeneralECS.Common.ECS.EntityManager.GetComponentData<HasSpaceshipComponent>(visitor).Ship;
+			m_remainingDays = Engine.GeneralECS.Common.ECS.Get<RemainingDaysComponent>(entity).Value;
 		}
 
 		public int GetDayLeft()
@@ -126,7 +126,7 @@ namespace Oblelin.Game.PurchaseOrder
 			// Marked Unavailable so a second TryComplete returns false and pays nothing.
 			m_orderState = PurchaseOrderState.Unavailable;
 
-			var ecs = GeneralECS.Common.ECS.EntityManager;
+			var ecs = Engine.GeneralECS.Common.ECS.EntityManager;
 			ecs.AddComponent<PurchaseOrderCompletionComponent>(m_visitor);
 			
 			// Merchant orders also need MerchantCorporationComponent on the visitor; the
@@ -134,11 +134,11 @@ namespace Oblelin.Game.PurchaseOrder
 			// experience.
 			if (m_isMerchantPurchaseOrder)
 			{
-				ecs = GeneralECS.Common.ECS.EntityManager;
+				ecs = Engine.GeneralECS.Common.ECS.EntityManager;
 				var corporation = ecs.GetComponentData<MerchantCorporationComponent>(m_visitor).Corporation;
 				var amount = m_orderInfo.RewardAmount;
 
-				ecs = GeneralECS.Common.ECS.EntityManager;
+				ecs = Engine.GeneralECS.Common.ECS.EntityManager;
 				ecs.AddComponentData<CorporationAddExpComponent>(corporation,
 					new CorporationAddExpComponent {Experience = amount});
 			}

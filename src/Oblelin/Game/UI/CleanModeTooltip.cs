@@ -5,6 +5,7 @@ using Oblelin.Game.Input;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using Oblelin.Game.ActionPoint;
 
 namespace Oblelin.Game.UI
 {

@@ -11,6 +11,7 @@ using Game.General.Scripts.Player.Base;
 using Unity.Entities;
 using UnityEngine;
 using UnityEngine.UI;
+using Oblelin.Game.ActionPoint;
 
 namespace Oblelin.Game.UI
 {

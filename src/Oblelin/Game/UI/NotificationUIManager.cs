@@ -70,7 +70,7 @@ namespace Oblelin.Game.UI
             // Play quest notification here
             // Must check main quest and side quest
 
-            NotificationPriority priority = completedQuest.QuestCategory == QuestCategory.Main ? NotificationPriority.MainQuestComplete : NotificationPriority.SideQuestComplete;
+            NotificationPriority priority = completedQuest.QuestCategory == QuestCategory.MainQuest ? NotificationPriority.MainQuestComplete : NotificationPriority.SideQuestComplete;
 
             EnqueueNotification(new NotificationPack(m_questCompleteNotificationUI, priority, completedQuest));
         }

@@ -12,6 +12,7 @@ using System.Threading.Tasks;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Oblelin.Game.Quest;
 
 namespace Oblelin.Game.UI
 {

@@ -7,6 +7,7 @@ namespace Oblelin.Game.UI
     using System;
     using UnityEngine;
     using Entity = Unity.Entities.Entity;
+    using Oblelin.Game.ActionPoint;
 
     /// <summary>
     /// One queue slot: holds a pooled entry for the research at SlotIndex, or shows empty.

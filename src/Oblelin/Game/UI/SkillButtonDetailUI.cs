@@ -28,7 +28,7 @@ namespace Oblelin.Game.UI
             m_skillConfig = tipData.RelatedSkillConfig;
 
             m_name.text = m_skillConfig.Name;
-            var attribs = GeneralECS.Common.ECS.Get<Character.CharacterAttributesComponent>(m_target);
+            var attribs = Engine.GeneralECS.Common.ECS.Get<Character.CharacterAttributesComponent>(m_target);
             m_description.text  = m_skillConfig.GetLocalizedDescription(attribs);
 
             // The cooldown field shows only for skills with a positive cooldown.

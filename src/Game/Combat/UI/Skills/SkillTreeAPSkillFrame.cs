@@ -8,6 +8,7 @@ namespace Game.Combat.UI.Skills
     using Scripts.Skills.SkillTree;
 
     using Oblelin.Engine.UI;
+    using Oblelin.Game.UI;
 
     /// <summary>
     /// This class is a widget for the AP distribution

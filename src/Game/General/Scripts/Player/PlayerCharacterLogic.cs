@@ -45,6 +45,7 @@ using Wwise;
 using Debug = UnityEngine.Debug;
 using GameStateManager = Oblelin.Engine.MonoSingleton<Oblelin.Engine.Game.GameStateManager>;
 using PVec3 = Game.Combat.Scripts.Weapons_New.PValue.PVector3;
+using Oblelin.Game.ActionPoint;
 
 namespace Game.General.Scripts.Player
 {

@@ -1,4 +1,5 @@
 using Oblelin.Engine;
+using Oblelin.Game.ActionPoint;
 
 namespace Oblelin.Game.Interactions.InteractionRequirements
 {

@@ -10,6 +10,7 @@ using UnityEngine.InputSystem;
 using Oblelin.Game.BaseCamp;
 using Oblelin.Game.Harvesting;
 using Game.Harvesting.Scripts;
+using Oblelin.Game.ActionPoint;
 
 namespace Game.BaseCamp.BasePlanning.Scripts.ResourceCleanup
 {

@@ -14,6 +14,7 @@ using Oblelin.Game.BaseCamp.BasePlanning;
 using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
 using Oblelin.Game.ResourceNodes;
 using Game.Harvesting.Scripts;
+using Oblelin.Game.ActionPoint;
 
 namespace Game.BaseCamp.BasePlanning.Scripts.ResourceCleanup
 {

@@ -1,0 +1,6 @@
+public enum CrewExpeditionQuestObjectiveType
+{
+    StartExpedition,
+    CompleteExpedition,
+    CollectExpeditionRewards
+}

@@ -1,0 +1,7 @@
+public enum GoToQuestObjectiveType
+{
+    GoToLocation,
+    GoToZone,
+    GoToZoneNode,
+    GoToMission
+}

@@ -1,0 +1,5 @@
+public enum InteractionQuestObjectiveType
+{
+    InteractWithObject,
+    InteractWithObjects
+}

@@ -1,0 +1,4 @@
+public enum KillQuestObjectiveType
+{
+    Kill
+}

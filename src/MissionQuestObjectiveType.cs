@@ -1,0 +1,5 @@
+public enum MissionQuestObjectiveType
+{
+    StartMission,
+    CompleteMission
+}

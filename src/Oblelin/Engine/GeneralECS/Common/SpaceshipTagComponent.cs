@@ -1,0 +1,8 @@
+using Unity.Entities;
+
+namespace Oblelin.Engine.GeneralECS.Common
+{
+    public struct SpaceshipTagComponent : IComponentData
+    {
+    }
+}

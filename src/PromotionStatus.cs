@@ -1,0 +1,9 @@
+/// <summary>
+/// Inactive is the default, so a new promotion or objective is inactive until set.
+/// </summary>
+public enum PromotionStatus
+{
+    Inactive,
+    Active,
+    Completed
+}

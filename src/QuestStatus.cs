@@ -1,0 +1,5 @@
+public enum QuestStatus
+{
+    Active,
+    Completed
+}

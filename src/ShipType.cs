@@ -1,0 +1,5 @@
+public enum ShipType
+{
+    VisitorShip,
+    MerchantShip
+}
