@@ -1,7 +1,0 @@
-public enum BuildingQuestObjectiveType
-{
-    BuildBuilding,
-    HaveBuildingAmount,
-    AssignCompanionToBuilding,
-    AssignCompanionToHousing
-}

@@ -1,5 +1,0 @@
-public enum EquipItemQuestObjectiveType
-{
-    EquipItem,
-    PlayerEquipItemSlot
-}

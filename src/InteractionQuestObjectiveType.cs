@@ -1,5 +1,0 @@
-public enum InteractionQuestObjectiveType
-{
-    InteractWithObject,
-    InteractWithObjects
-}

@@ -1,5 +1,0 @@
-public enum PhaseQuestObjectiveType
-{
-    NextPhase,
-    NextDay
-}
