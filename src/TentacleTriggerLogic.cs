@@ -15,7 +15,7 @@ public class TentacleTriggerLogic : MonoBehaviour
         // Proximity starts a slam only after the boss has left PHASE_0.
         if (other.tag.Equals("Player"))
         {
-            if(m_tentacleLogic.HyperCubeLogic.Phase != HyperCubePhase.PHASE_0)
+            if(m_tentacleLogic.HyperCubeLogic.Phase != HyperCubePhase.Phase0)
                 m_tentacleLogic.TriggerSlamAttack();
         }
     }

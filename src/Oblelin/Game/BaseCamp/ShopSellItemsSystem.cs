@@ -122,7 +122,7 @@ namespace Oblelin.Game.BaseCamp
             aura = Entity.Null;
             foreach(var activity in activities)
             {
-                if(activity.ActivityType == ActivityType.Shopping)
+                if(activity.ActivityType == Activity.Shopping)
                 {
                     aura = activity.ActivityProvider;
                     return true;

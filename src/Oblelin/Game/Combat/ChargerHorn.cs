@@ -26,7 +26,7 @@ namespace Oblelin.Game.Combat
 
         public bool HitTarget
         {
-            // True once any target survived a hit during the current activation.
+            // True once any hit dealt damage during the current activation.
             get => m_colliders.Count > 0;
         }
 
@@ -51,9 +51,9 @@ namespace Oblelin.Game.Combat
 
         protected override void HandleCollision(Collider collider, Vector3 collisionPoint)
         {
-            // Only hits that leave the target alive get impact VFX and are recorded, so a killed
-            // target is not added to the set.
-            if (!m_colliders.Contains(collider) && DamageDealer.DealTo(collider, this, collisionPoint) == DamageResultEnum.TARGET_ALIVE)
+            // Only hits that deal damage get impact VFX and are recorded, so a target already dead
+            // or not damageable is not added to the set.
+            if (!m_colliders.Contains(collider) && DamageDealer.DealTo(collider, this, collisionPoint) == BaseDamageDealer.Result.SUCCESS)
             {
                 // Lift the VFX to a fixed height above the target's feet so it does not play at
                 // ground contact.
@@ -77,7 +77,7 @@ namespace Oblelin.Game.Combat
             var list = Physics.OverlapSphere(Collider.transform.position, m_collider.radius * Collider.transform.lossyScale.y, LayerMask, QueryTriggerInteraction.Ignore);
             for (int i = 0; i < list.Length ; i++)
             {
-                if (DamageDealer.DealTo(list[i], this, transform.position) == DamageResultEnum.TARGET_ALIVE)
+                if (DamageDealer.DealTo(list[i], this, transform.position) == BaseDamageDealer.Result.SUCCESS)
                 {
                     var vfx = BehaviourPool<BaseVfx, BaseVfxPool>.Get(Config.ImpactVFX).Pop().Play(list[i].transform).transform;
                     vfx.position = transform.position + new Vector3(0.0f, DEFAULT_IMPACT_HEIGHT, 0.0f);

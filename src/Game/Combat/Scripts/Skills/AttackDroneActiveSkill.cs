@@ -103,7 +103,7 @@ namespace Game.Combat.Scripts.Skills
         /// </summary>
         public override bool Execute()
         {
-            if (m_skillProcessor.Process() != NRunningStatus.Completed) return false;
+            if (m_skillProcessor.Process() != NState.COMPLETE) return false;
 
             return true;
         }

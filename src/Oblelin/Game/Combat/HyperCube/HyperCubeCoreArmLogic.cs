@@ -167,7 +167,7 @@ namespace Oblelin.Game.Combat.HyperCube
             // when damage is actually dealt.
             if (other.CompareTag("Player") && Time.time - m_damageTime >= m_coreConfig.DamageCooldown)
             {
-                if (m_damageDealer.DealTo(other, m_swipeArmLogic, transform.position) == DamageOutcome.Dealt)
+                if (m_damageDealer.DealTo(other, m_swipeArmLogic, transform.position) == BaseDamageDealer.Result.SUCCESS)
                 {
                     // The impact effect plays at the centre of the player's collider bounds.
                     BehaviourPool<BaseVfx, BaseVfxPool>.Get(m_coreCollideVFX.Value).Pop().Play(other.bounds.center);

@@ -75,7 +75,7 @@ namespace Oblelin.Game.UI.Interaction
 
             // A non-None console type picks the console look; which group is showing later decides
             // how RefreshExecutableState computes its flag.
-            if (m_target.BuildingConsoleType != InteractableObjectType.None)
+            if (m_target.BuildingConsoleType != BuildingConsoleType.None)
             {
                 m_normalIndicatorGroup.HideInstant();
                 m_buildingConsoleGroup.ShowInstant();

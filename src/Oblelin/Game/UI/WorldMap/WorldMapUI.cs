@@ -565,7 +565,7 @@ namespace Oblelin.Game.UI.WorldMap
 			DispatchSoundEvents(false);
 			
 			// Choosing the base point just closes the map and does not end the day.
-			if (poiData.Config.Type == WorldMapPointType.Base)
+			if (poiData.Config.Type == PointOfInterestType.BasePoint)
 			{
 				UIManager.Instance.PopScreen(false);
 				return;

@@ -1,0 +1,6 @@
+public enum ArrowIndicatorType
+{
+    MainQuest,
+    SideQuest,
+    Mission
+}

@@ -1,0 +1,5 @@
+public enum HandbookActionType
+{
+    UnlockPoolHandbookEntry,
+    UnlockCompanyEntry
+}

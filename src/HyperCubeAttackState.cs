@@ -1,0 +1,5 @@
+public enum HyperCubeAttackState
+{
+    Slam,
+    Sweep
+}

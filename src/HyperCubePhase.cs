@@ -1,0 +1,6 @@
+public enum HyperCubePhase
+{
+    Phase0,
+    Phase1,
+    Phase2
+}

@@ -1,0 +1,5 @@
+public enum ItemActionType
+{
+    Add,
+    Remove
+}
