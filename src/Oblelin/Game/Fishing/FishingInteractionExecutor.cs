@@ -8,6 +8,7 @@ using Oblelin.Game.UI;
 using General.DataStructures;
 using UnityEngine;
 using Game.General.Scripts.Player.Base;
+using InteractionRequirements = Oblelin.Game.Interactions.InteractionRequirements;
 
 namespace Oblelin.Game.Fishing
 {

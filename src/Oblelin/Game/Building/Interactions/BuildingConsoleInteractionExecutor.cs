@@ -5,6 +5,7 @@ using UnityEngine;
 using Oblelin.Engine.Events;
 using Game.General.Scripts.New_Interactions;
 using Unity.Entities;
+using InteractionRequirements = Oblelin.Game.Interactions.InteractionRequirements;
 
 namespace Oblelin.Game.Building.Interactions
 {
