@@ -19,6 +19,7 @@ using Unity.Profiling;
 using UnityEngine;
 using GrowStageComponent = Oblelin.Game.ResourceNodes.GrowStageComponent;
 using ConfigComponent = Engine.GeneralECS.Runtime.Common.ConfigComponent;
+using Oblelin.Game.Damages.Battle.Data;
 
 namespace Oblelin.Game.Harvesting
 {

@@ -157,7 +157,7 @@ namespace Oblelin.Game.UI
         /// </summary>
         private async Task RefreshStartButtonText()
         {
-            SaveFileManager fileManager = Singleton<SaveManager>.Instance.FileManager;
+            SavefileManager fileManager = Singleton<SaveManager>.Instance.FileManager;
             await fileManager.Refresh();
             bool hasSaveFile = false;
             foreach (var pair in Singleton<SaveManager>.Instance.FileManager.SaveSlots)

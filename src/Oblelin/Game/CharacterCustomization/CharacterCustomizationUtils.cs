@@ -1,0 +1,24 @@
+using Oblelin.Engine.GeneralECS.Common;
+using Unity.Entities;
+
+namespace Oblelin.Game.CharacterCustomization
+{
+    public static class CharacterCustomizationUtils
+    {
+        /// <summary>
+        /// Loads the entity's gender and customization into the logic; Apply shows them.
+        /// </summary>
+        public static void SetEntityCustomization(CustomizationLogic logic, Entity entity)
+        {
+            logic.Setup(ECS.Get<GenderComponent>(entity).Gender, ECS.GetObject<CustomizationComponent>(entity));
+        }
+
+        /// <summary>
+        /// Drops every override, so the logic is back to its default parts.
+        /// </summary>
+        public static void ClearAll(CustomizationLogic logic)
+        {
+            logic.ClearOverrides();
+        }
+    }
+}
