@@ -14,6 +14,7 @@ using Game.General.Scripts.Player.Base;
 using Oblelin.Engine;
 using General.DataStructures;
 using Key = UnityEngine.InputSystem.Key;
+using StatusEffects = Game.Combat.Scripts.Weapons_New.StatusEffects;
 
 namespace Oblelin.Game.AI
 {

@@ -32,7 +32,7 @@ namespace Oblelin.Game.TurnReport
         protected override void OnFinalize()
         {
             // Only the basecamp zone is reported, regardless of which zone is loaded.
-            var basecampId = SingletonScriptableObject<Global.GameConfiguration>.Instance.BasecampZone;
+            var basecampId = SingletonScriptableObject<global::GameConfiguration>.Instance.BasecampZone;
             var energySystemGroup =  ECS.GetExistingSystem<EnergySystemGroup>();
             var overview = energySystemGroup.GetOverview(basecampId);
 
