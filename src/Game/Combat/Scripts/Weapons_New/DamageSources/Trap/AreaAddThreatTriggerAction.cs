@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using static Oblelin.Game.AI.AIThreatManager;
+using static Oblelin.Game.AI.ThreatManager;
 using AIThreatSource = Oblelin.Game.AI.ThreatSource;
 
 namespace Game.Combat.Scripts.Weapons_New.DamageSources.Trap
