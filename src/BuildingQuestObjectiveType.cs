@@ -1,0 +1,7 @@
+public enum BuildingQuestObjectiveType
+{
+    BuildBuilding,
+    HaveBuildingAmount,
+    AssignCompanionToBuilding,
+    AssignCompanionToHousing
+}

@@ -1,0 +1,5 @@
+public enum EquipItemQuestObjectiveType
+{
+    EquipItem,
+    PlayerEquipItemSlot
+}

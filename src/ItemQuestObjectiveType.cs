@@ -1,0 +1,10 @@
+public enum ItemQuestObjectiveType
+{
+    HasItem,
+    HasQuestItem,
+    CraftItem,
+    QueueItem,
+    HarvestItem,
+    AddShopItem,
+    CompletePurchaseOrder
+}

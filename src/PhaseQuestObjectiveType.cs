@@ -1,0 +1,5 @@
+public enum PhaseQuestObjectiveType
+{
+    NextPhase,
+    NextDay
+}
