@@ -85,7 +85,7 @@ public class SpaceshipLogic : MonoBehaviour, IEntityRefHandler
             var character = m_cinematicPassengers[i];
             var passangerCustomization = ECS.GetObject<CustomizationComponent>(passanger);
             var gender = ECS.Get<GenderComponent>(passanger);
-            character.SetCustomization(passangerCustomization, gender.Gender);
+            character.Setup(gender.Gender, passangerCustomization);
             character.Apply();
         }
     }
