@@ -10,7 +10,7 @@ namespace Oblelin.Game.UI
     /// Shows an enemy level for a point of interest. It uses the mission's fixed level when one is
     /// set, otherwise the player's level clamped to the zone.
     /// </summary>
-    public class MissionEnemiesLevelView : ViewUI<WorldMap.PointOfInterestData>
+    public class MissionEnemiesLevelView : ViewUI<Oblelin.Game.WorldMap.PointOfInterestData>
     {
         [SerializeField]
         private NumberTarget m_enemiesLevel = null;
