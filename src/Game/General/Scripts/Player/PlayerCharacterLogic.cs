@@ -44,6 +44,7 @@ using UnityEngine.Events;
 using Wwise;
 using Debug = UnityEngine.Debug;
 using PVec3 = Game.Combat.Scripts.Weapons_New.PValue.PVector3;
+using Oblelin.Game.ActionPoint;
 
 namespace Game.General.Scripts.Player
 {
