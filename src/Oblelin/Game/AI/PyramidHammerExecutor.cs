@@ -55,7 +55,7 @@ namespace Oblelin.Game.AI
 			BaseDamageDealer dealer = ComponentPool<BaseDamageDealer, BaseDamageDealerPool>.Get(DealerConfig).Pop();
 			dealer.DamageHandler = GetDamageHandler().ApplyWeaponType(Type);
 
-			if (dealer.DealTo(collider, source, source.transform.position) == DealResult.Damage)
+			if (dealer.DealTo(collider, source, source.transform.position) == BaseDamageDealer.Result.SUCCESS)
 			{
 				// The hit effect plays only when real damage was dealt, not when a hit is blocked
 				// or ignored.

@@ -43,7 +43,7 @@ namespace Oblelin.Game.AI
 			if (m_isExploded || !m_landed)
 				return;
 
-			if (DamageDealer.Check(collider, this) == DealResult.Damage)
+			if (DamageDealer.Check(collider, this) == BaseDamageDealer.Result.SUCCESS)
 			{
 				Explode();
 			}

@@ -171,4 +171,85 @@ namespace Engine.NGraph.Runtime.Generated
                         }
                 }
         }
+        [System.Serializable]
+        public class GameCombatScriptsSkillsCombatDashActiveSkill_Void_ReverseDash_ : Parameters
+        {
+                [UnityEngine.SerializeField]
+                private NGeneratedParam<Game.Combat.Scripts.Skills.CombatDashActiveSkill > m_propertyInstance;
+                protected override bool ShowUsePropertyInstance
+                {
+                        get
+                        {
+                                return true;
+                        }
+                }
+                public override bool UsePropertyInstance
+                {
+                        get
+                        {
+                                return ShowUsePropertyInstance && base.UsePropertyInstance;
+                        }
+                }
+                public NGeneratedParam<Game.Combat.Scripts.Skills.CombatDashActiveSkill > PropertyInstance
+                {
+                        get
+                        {
+                                return m_propertyInstance;
+                        }
+                }
+        }
+        [System.Serializable]
+        public class GameCombatScriptsSkillsCombatDashActiveSkill_Void_Dash_ : Parameters
+        {
+                [UnityEngine.SerializeField]
+                private NGeneratedParam<Game.Combat.Scripts.Skills.CombatDashActiveSkill > m_propertyInstance;
+                protected override bool ShowUsePropertyInstance
+                {
+                        get
+                        {
+                                return true;
+                        }
+                }
+                public override bool UsePropertyInstance
+                {
+                        get
+                        {
+                                return ShowUsePropertyInstance && base.UsePropertyInstance;
+                        }
+                }
+                public NGeneratedParam<Game.Combat.Scripts.Skills.CombatDashActiveSkill > PropertyInstance
+                {
+                        get
+                        {
+                                return m_propertyInstance;
+                        }
+                }
+        }
+        [System.Serializable]
+        public class GameCombatScriptsSkillsCombatDashActiveSkill_Void_DashWithMovement_ : Parameters
+        {
+                [UnityEngine.SerializeField]
+                private NGeneratedParam<Game.Combat.Scripts.Skills.CombatDashActiveSkill > m_propertyInstance;
+                protected override bool ShowUsePropertyInstance
+                {
+                        get
+                        {
+                                return true;
+                        }
+                }
+                public override bool UsePropertyInstance
+                {
+                        get
+                        {
+                                return ShowUsePropertyInstance && base.UsePropertyInstance;
+                        }
+                }
+                public NGeneratedParam<Game.Combat.Scripts.Skills.CombatDashActiveSkill > PropertyInstance
+                {
+                        get
+                        {
+                                return m_propertyInstance;
+                        }
+                }
+        }
 }

@@ -127,8 +127,8 @@ namespace Game.Combat.Scripts.Skills
                 return false;
             }
             
-            // Returns true only while the graph is running and this tick succeeds.
-            return (m_processor.Process() == NResult.Succeed) ? true : false;
+            // Returns true only while the graph is running.
+            return (m_processor.Process() == NState.RUNNING) ? true : false;
         }
     }
 }

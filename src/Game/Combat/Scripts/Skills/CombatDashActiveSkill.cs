@@ -87,11 +87,11 @@ namespace Game.Combat.Scripts.Skills
         }
 
         /// <summary>
-        /// Each call advances the graph; the skill reports done only when the graph finishes.
+        /// Each call advances the graph; true keeps the skill running until the graph finishes.
         /// </summary>
         public override bool Execute()
         {
-            return m_processor.Process() == NProcessorResult.Completed;
+            return m_processor.Process() == NState.RUNNING;
         }
 
         /// <summary>

@@ -93,10 +93,10 @@ namespace Game.Combat.Scripts.Skills
 
         public override bool Execute()
         {
-            // Returns true only when the graph reports DONE.
+            // Returns true while the graph is still running.
             return m_processor.Process() switch
             {
-                NProcessingResult.DONE => true,
+                NState.RUNNING => true,
                 _ => false
             };
         }

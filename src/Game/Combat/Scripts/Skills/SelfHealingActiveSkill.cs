@@ -42,9 +42,9 @@ namespace Game.Combat.Scripts.Skills
         }
 
         /// <summary>
-        /// The skill stays active only while the graph reports Ongoing; any other status ends it.
+        /// The skill stays active only while the graph reports RUNNING; any other state ends it.
         /// </summary>
-        public override bool Execute() => m_processor.Process() == NProcessor.EStatus.Ongoing;
+        public override bool Execute() => m_processor.Process() == NState.RUNNING;
 
         public bool Action(SelfHealingActiveSkillAction action)
         {

@@ -59,7 +59,7 @@ namespace Game.Combat.Scripts.Skills
 			var result = m_processor.Process();
 
 			// True keeps the skill running across frames until the graph finishes.
-			if (result == NodeResult.RUNNING)
+			if (result == NState.RUNNING)
 			{
 				return true;
 			}

@@ -38,7 +38,7 @@ namespace Oblelin.Game.Combat.HyperCube
             if (other.CompareTag("Player"))
             {
                 var canDeal = m_simpleDamageDealer.DealTo(other, this, other.transform.position);
-                if (canDeal == DealResult.Success)
+                if (canDeal == BaseDamageDealer.Result.SUCCESS)
                 {
                     // The impact effect plays at the collider's bounds center, and only when the
                     // damage succeeds.

@@ -78,7 +78,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources
             
             // A target is recorded only after a successful deal, so a failed attempt can be tried
             // again on a later contact.
-            if (DamageDealer.DealTo(collider, this, collisionPoint) == DealResult.SUCCESS)
+            if (DamageDealer.DealTo(collider, this, collisionPoint) == BaseDamageDealer.Result.SUCCESS)
             {
                 var rotation = m_useRotationForHitVFX ? transform.rotation : Quaternion.identity;
                 BehaviourPool<BaseVfx, BaseVfxPool>.Get(m_hitVFX.Value).Pop().Play(collisionPoint, rotation);

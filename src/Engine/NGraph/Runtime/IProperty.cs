@@ -1,0 +1,6 @@
+namespace Engine.NGraph.Runtime
+{
+    public interface IProperty
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Engine.OperationGraph
+{
+    public interface IEndOperationNodeConfig : IOperationNodeConfig
+    {
+    }
+}

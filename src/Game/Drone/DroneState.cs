@@ -1,0 +1,9 @@
+namespace Game.Drone
+{
+    public enum DroneState
+    {
+        Normal,
+        Combat,
+        Patrol,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Game.Drone
+{
+    public interface IBaseSpringDroneLogic
+    {
+        DroneState DroneState { get; }
+    }
+}

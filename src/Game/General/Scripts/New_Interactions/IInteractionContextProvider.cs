@@ -1,0 +1,7 @@
+namespace Game.General.Scripts.New_Interactions
+{
+    public interface IInteractionContextProvider
+    {
+        object InteractionContext { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Game.General.Scripts.Player
+{
+    public enum RollType
+    {
+        NONE,
+        REGULAR,
+        POWER,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Game.General.Scripts.RandomUtils
+{
+    public enum RandUpdateMode
+    {
+        SuccessPity,
+        FailurePity,
+        ConstantDelta,
+    }
+}

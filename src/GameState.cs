@@ -1,0 +1,7 @@
+public enum GameState
+{
+    Default,
+    Normal,
+    Combat,
+    BasePlanning,
+}

@@ -1,0 +1,5 @@
+public struct GameStateChangeData
+{
+    public GameState BeforeState;
+    public GameState AfterState;
+}

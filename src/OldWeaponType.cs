@@ -1,0 +1,6 @@
+public enum OldWeaponType
+{
+    Sword,
+    Bow,
+    SMG,
+}

@@ -1,0 +1,5 @@
+public enum RangedWeaponActionType
+{
+    Projectile,
+    Ray,
+}

@@ -1,0 +1,5 @@
+public enum RangedWeaponImpactType
+{
+    DestroyOnHit,
+    Piercing,
+}
