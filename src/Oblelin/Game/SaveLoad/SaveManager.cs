@@ -6,6 +6,7 @@ using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using UnityEngine;
 using Game.Character.Scripts.Mastery;
+using Debug = UnityEngine.Debug;
 
 namespace Oblelin.Game.SaveLoad
 {

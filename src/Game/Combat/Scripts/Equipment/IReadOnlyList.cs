@@ -6,7 +6,7 @@ namespace Game.Combat.Scripts.Equipment
     /// <summary>
     /// Read-only equipment list searchable by a typed key.
     /// </summary>
-    public interface IReadOnlyList<in T> : IReadOnlyList<BaseEquipmentConfig>
+    public interface IReadOnlyList<in T> : System.Collections.Generic.IReadOnlyList<BaseEquipmentConfig>
     {
         bool Contains(T value);
 

@@ -217,13 +217,13 @@ namespace Game.Combat.Scripts.Weapons_New
 			return this;
 		}
 
-		public DamageHandler ApplyDealingAffects(IReadOnlyList<BaseDamageAffect> affects)
+		public DamageHandler ApplyDealingAffects(System.Collections.Generic.IReadOnlyList<BaseDamageAffect> affects)
 		{
 			m_data.DealingDamageAffects = affects;
 			return this;
 		}
 
-		private DamageHandler ActivateAffects(IReadOnlyList<BaseDamageAffect> affects, HashSet<Type> ignoreTypes)
+		private DamageHandler ActivateAffects(System.Collections.Generic.IReadOnlyList<BaseDamageAffect> affects, HashSet<Type> ignoreTypes)
 		{
 			for (var i = 0; i < affects.Count; ++i)
 			{
@@ -236,7 +236,7 @@ namespace Game.Combat.Scripts.Weapons_New
 			return this;
 		}
 
-		private DamageHandler ActivateAffects(IReadOnlyList<BaseDamageAffect> affects)
+		private DamageHandler ActivateAffects(System.Collections.Generic.IReadOnlyList<BaseDamageAffect> affects)
 		{
 			for (var i = 0; i < affects.Count; ++i)
 			{
@@ -252,7 +252,7 @@ namespace Game.Combat.Scripts.Weapons_New
 			return ActivateAffects(m_data.DealingDamageAffects, ignoreTypes);
 		}
 
-		public DamageHandler ActivateReceivingAffects(IReadOnlyList<BaseDamageAffect> affects, HashSet<Type> ignoreTypes)
+		public DamageHandler ActivateReceivingAffects(System.Collections.Generic.IReadOnlyList<BaseDamageAffect> affects, HashSet<Type> ignoreTypes)
 		{
 			return ActivateAffects(affects, ignoreTypes);
 		}

@@ -1,6 +1,7 @@
 using Oblelin.Engine;
 using Unity.Mathematics;
 using UnityEngine;
+using Random = UnityEngine.Random;
 
 namespace Game.General.Scripts.RandomUtils
 {

@@ -2,6 +2,7 @@ using BehaviorDesigner.Runtime.Tasks;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Action = System.Action;
 
 namespace Oblelin.Game.Combat.HyperCube
 {

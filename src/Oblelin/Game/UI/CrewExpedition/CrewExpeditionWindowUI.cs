@@ -54,8 +54,8 @@ namespace Oblelin.Game.UI.CrewExpedition {
 		[SerializeField]
 		private TextTarget                  m_missionCounterText;
 
-		private IReadOnlyList<CrewExpeditionMissionDataPack> m_onGoingMissions;
-		private IReadOnlyList<CrewExpeditionMissionDataPack> m_availableMissions;
+		private System.Collections.Generic.IReadOnlyList<CrewExpeditionMissionDataPack> m_onGoingMissions;
+		private System.Collections.Generic.IReadOnlyList<CrewExpeditionMissionDataPack> m_availableMissions;
 
 		public void Setup(Entity buildingEntity) {
 			m_buildingView.Setup(buildingEntity);

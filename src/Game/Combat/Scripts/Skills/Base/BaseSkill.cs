@@ -251,7 +251,7 @@ namespace Game.Combat.Scripts.Skills.Base
 
         public event Action<int> SkillsChanged;
 
-        public IReadOnlyList<BaseSkill> GetSkills() => Skills.Values;
+        public System.Collections.Generic.IReadOnlyList<BaseSkill> GetSkills() => Skills.Values;
 
         /// <summary>
         /// Keys are copied first because RemoveAt edits the collection while iterating.

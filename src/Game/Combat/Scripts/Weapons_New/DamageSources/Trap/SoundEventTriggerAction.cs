@@ -1,6 +1,7 @@
 using System;
 using AK.Wwise;
 using UnityEngine;
+using Event = AK.Wwise.Event;
 
 namespace Game.Combat.Scripts.Weapons_New.DamageSources.Trap
 {
