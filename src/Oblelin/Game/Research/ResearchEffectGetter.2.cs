@@ -4,10 +4,11 @@ using Oblelin.Game.CommonECS;
 using Oblelin.Game.Research.UnlockRequirement;
 using Unity.Collections;
 using Unity.Entities;
-using static Oblelin.Engine.GeneralECS.Common.ECS;
 
 namespace Oblelin.Game.Research
 {
+    using static Oblelin.Engine.GeneralECS.Common.ECS;
+
     /// <summary>
     /// Sums the float values of every finished research that carries component U with a matching
     /// enum type; research without ResearchDoneComponent never contributes.

@@ -9,11 +9,12 @@ using Game.Character.Scripts.Mastery;
 using Unity.Collections;
 using Unity.Entities;
 using UnityEngine;
-using static Oblelin.Engine.GeneralECS.Common.ECS;
 using EntityUnlockedComponent = Oblelin.Game.Research.UnlockRequirement.EntityUnlockedComponent;
 
 namespace Oblelin.Game.Research
 {
+    using static Oblelin.Engine.GeneralECS.Common.ECS;
+
     /// <summary>
     /// Static entry points for starting, stopping, resuming and reordering research, checking its
     /// state and cost, and estimating progress per lab.
