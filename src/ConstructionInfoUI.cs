@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
-using Oblelin.Engine.TransformExtensions;
+using static Oblelin.Engine.TransformExtensions;
 using Oblelin.Game.Item;
 using Oblelin.Game.Research.UnlockRequirement;
 using Oblelin.Game.Storage;

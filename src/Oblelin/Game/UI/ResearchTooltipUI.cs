@@ -5,7 +5,8 @@ using Oblelin.Engine.UI;
 using Oblelin.Game.Storage;
 using Unity.Collections;
 using Oblelin.Game.Research;
-using Oblelin.Game.BaseCamp.Economy.MoneyEvents;
+using Oblelin.Game.BaseCamp.Economy;
+using static Oblelin.Game.BaseCamp.Economy.MoneyEvents;
 using Oblelin.Engine.Events;
 using UnityEngine;
 

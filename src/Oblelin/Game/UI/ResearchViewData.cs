@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
 using Oblelin.Game;
-using Oblelin.Game.BaseCamp.Economy.MoneyEvents;
+using static Oblelin.Game.BaseCamp.Economy.MoneyEvents;
 using Oblelin.Game.Research;
 
 using Unity.Entities;

@@ -1,6 +1,7 @@
 using Oblelin.Engine.Events;
 using Oblelin.Engine.UI;
-using Oblelin.Game.BaseCamp.Economy.MoneyEvents;
+using Oblelin.Game.BaseCamp.Economy;
+using static Oblelin.Game.BaseCamp.Economy.MoneyEvents;
 using Oblelin.Game.Research;
 
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Character;
-using Oblelin.Engine.GeneralECS.Common.ECS;
 using Oblelin.Engine.Events;
 using Unity.Entities;
 using Game.Character.Scripts.Level;
@@ -13,6 +12,8 @@ using UnityEngine;
 
 namespace Oblelin.Game.UI
 {
+    using static Oblelin.Engine.GeneralECS.Common.ECS;
+
     /// <summary>
     /// Input for the skill tooltip. A null node config hides the skill point cost and all
     /// learning-state output.

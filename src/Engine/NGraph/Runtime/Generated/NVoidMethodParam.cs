@@ -37,7 +37,7 @@ using Unity.Mathematics;
 using Oblelin.Inventory;
 using Game.General.Scripts;
 using Engine.Audio;
-using Game.General.Scripts.Player.PlayerCharacterLogic;
+using static Game.General.Scripts.Player.PlayerCharacterLogic;
 using UnityEngine.Timeline;
 using Game.Drone;
 using Game.Combat.Scripts.Skills;

@@ -232,7 +232,7 @@ namespace Game.General.Scripts.Player {
         }
 
         #region Actions
-        public void Knockback(Vector3 direction, Action completionCallback) {
+        public void Knockback(Vector3 direction, System.Action completionCallback) {
             StartCoroutine(KnockbackCoroutine(direction, completionCallback));
         }
 
@@ -286,7 +286,7 @@ namespace Game.General.Scripts.Player {
             }
         }
 
-        private IEnumerator KnockbackCoroutine(Vector3 direction, Action completionCallback) {
+        private IEnumerator KnockbackCoroutine(Vector3 direction, System.Action completionCallback) {
             AnimationLogic.Knockback();
 
             var origin = transform;

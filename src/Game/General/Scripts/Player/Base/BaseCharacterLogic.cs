@@ -65,8 +65,8 @@ namespace Game.General.Scripts.Player.Base
 
         public Entity CharacterEntity { get; protected set; }
 
-        public event Action OnDisableEvent;
-        public event Action OnEnableEvent;
+        public event System.Action OnDisableEvent;
+        public event System.Action OnEnableEvent;
 
         public ActionType DisallowedActions { get { return m_disallowedActions; } protected set { m_disallowedActions = value; } }
         public CombatStatsComponent CombatStats
