@@ -136,7 +136,7 @@ public static class BasePlanningUtils
                     continue;
                 }
 
-                qt.QueryData(new(x, y), new(x + mapSettings.GridSize.x, y + mapSettings.GridSize.y), tmpResults);
+                qt.QueryData(new float2(x, y), new float2(x + mapSettings.GridSize.x, y + mapSettings.GridSize.y), tmpResults);
 
                 bool isBlockedByResource = false;
 

@@ -47,7 +47,7 @@ namespace Oblelin.Game.BaseCamp
                             {
                                 for (int y = 0; y < mapSettings.GridSize.y; y++)
                                 {
-                                    int index = GridUtils.GridToIndex(new(request.Rect.x + dx + x, request.Rect.y + dy + y), mapSettings.MapSize);
+                                    int index = GridUtils.GridToIndex(new int2(request.Rect.x + dx + x, request.Rect.y + dy + y), mapSettings.MapSize);
                                     
                                     MapTerrainData terrainData = mapTerrainData[index];
                                     // Only derelict tiles change; tiles of any other type are left

@@ -209,7 +209,7 @@ namespace Oblelin.Game.BaseCamp.BasePlanning.Foundation
             int2 actualPosition = grid + mapSettings.GridSize / 2;
             // The model sits at the centre of its grid block: cell (8,4) with grid (4,4) lands at
             // (10, 0, 6) plus the terrain offset.
-            var position = new Vector3(actualPosition.x, 0, actualPosition.y) + mapSettings.TerrainOffset;
+            var position = new float3(actualPosition.x, 0, actualPosition.y) + mapSettings.TerrainOffset;
 
             instance.transform.position = position;
             
