@@ -1,5 +1,6 @@
  using System.Collections.Generic;
 using System.IO;
+using Oblelin.Engine;
 using BehaviorDesigner.Runtime.Tasks;
 using Unity.Serialization.Json;
 using UnityEngine;

@@ -1,3 +1,4 @@
+using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Input;

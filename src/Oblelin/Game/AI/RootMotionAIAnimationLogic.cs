@@ -1,3 +1,4 @@
+using Oblelin.Engine;
 using UnityEngine;
 
 namespace Oblelin.Game.AI

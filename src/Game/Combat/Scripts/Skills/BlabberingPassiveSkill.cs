@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Oblelin.Engine;
 using Oblelin.Engine.General.Runtime.BitMasks;
 using Oblelin.Game.AI;
 using General.DataStructures;

@@ -1,4 +1,5 @@
 using Game.UI.WorldMap;
+using Oblelin.Engine;
 using Oblelin.Engine.ConfigSerialization;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Input;
