@@ -25,7 +25,7 @@ public static class BasePlanningUtils
     private const                          int    ANGLE_180 = 180;
     private const                          int    ANGLE_270 = 270;
 
-    public static float3 WorldToGrid(float3 worldPos) =>
+    public static float3 WorldToGrid(this float3 worldPos) =>
         math.floor(worldPos);
 
     /// <summary>

@@ -15,7 +15,7 @@ namespace Oblelin.Engine
         /// done is always called exactly once: with the exception that MoveNext or Current threw,
         /// or with null on normal completion.
         /// </summary>
-        public static IEnumerator RunCoroutineIterator(IEnumerator enumerator, Action<Exception> done)
+        public static IEnumerator RunCoroutineIterator(this IEnumerator enumerator, Action<Exception> done)
         {
             while (true)
             {

@@ -77,7 +77,7 @@ namespace Oblelin.Engine
         /// </summary>
         private static System.Text.StringBuilder m_stringBuilder = new StringBuilder();
         
-        public static string PrintMask<TEnum>(TEnum mask) where TEnum : struct, Enum
+        public static string PrintMask<TEnum>(this TEnum mask) where TEnum : struct, Enum
         {
             m_stringBuilder.Clear();
             int count = EnumTraits<TEnum>.Count;

@@ -8,7 +8,7 @@ namespace Oblelin.Engine.UI
         /// <summary>
         /// Returns false and does nothing when the target is missing.
         /// </summary>
-        public static bool TrySetSprite(Image target, Sprite sprite)
+        public static bool TrySetSprite(this Image target, Sprite sprite)
         {
             if (target != null)
             {

@@ -182,7 +182,7 @@ namespace Oblelin.Game.Production
             Singleton<ActionPointManager>.Instance.SpendActionPoint(pointsAmount);
         }
         
-        public static NonCombatMasteryType GetProductionMasteryType(Entity production)
+        public static NonCombatMasteryType GetProductionMasteryType(this Entity production)
         {
             // Recycling and energy jobs earn Extraction before the farming check, matching the
             // order used in GetRecycleType.
@@ -218,7 +218,7 @@ namespace Oblelin.Game.Production
             return (int) Mathf.Max(1f, production - production * productionModifier);
         }
 
-        public static Entity GetBuildingEntity(Entity production)
+        public static Entity GetBuildingEntity(this Entity production)
         {
             // A production's parent is the module and the module's parent is the building.
             return ECS.Get<Parent>(ECS.Get<Parent>(production).Value).Value;

@@ -229,7 +229,7 @@ namespace Oblelin.Game.Production
         {
             public Entity owner;
             public Entity entity;
-            internal void Invoke() => owner.BroadcastProductionEvent(new ProductionEvents.ProgressChangedEvent(owner, entity));
+            internal void Invoke() => ProductionEvents.BroadcastProductionEvent(owner, new ProductionEvents.ProgressChangedEvent(owner, entity));
         }
         
         [global::Unity.Entities.DOTSCompilerGeneratedAttribute]

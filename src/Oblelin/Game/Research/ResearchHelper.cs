@@ -34,7 +34,7 @@ namespace Oblelin.Game.Research
         /// </summary>
         public static bool IsAllResearchDone => allResearchDone.Query.CalculateEntityCount() == 0;
 
-        public static Entity FindResearchEntity(ResearchConfig researchConfig)
+        public static Entity FindResearchEntity(this ResearchConfig researchConfig)
         {
             return GetExistingSystem<ResearchSystemGroup>().FindResearchEntity(researchConfig);
         }
@@ -167,7 +167,7 @@ namespace Oblelin.Game.Research
         /// indices must be inside the queue. Example: [A,B,C,D] with from 0 and to 2 becomes
         /// [B,C,A,D].
         /// </summary>
-        public static void ReorderQueue(Entity scienceLab, int from, int to)
+        public static void ReorderQueue(this Entity scienceLab, int from, int to)
         {
             var queue = GetQueue(scienceLab);
 
@@ -242,12 +242,12 @@ namespace Oblelin.Game.Research
             return queue.Length < GetMaxQueueSize(building);
         }
 
-        public static int GetMaxQueueSize(Entity building)
+        public static int GetMaxQueueSize(this Entity building)
         {
             return Get<ScienceLabComponent>(building).DefaultQueueSize;
         }
 
-        public static INativeList<QueuedResearch> GetQueue(Entity building)
+        public static INativeList<QueuedResearch> GetQueue(this Entity building)
         {
             return EntityManager.GetBuffer<QueuedResearch>(building);
         }
@@ -335,7 +335,7 @@ namespace Oblelin.Game.Research
         /// Combines flags; a research is always either Unlocked or Locked, and may also be Done,
         /// Started and Queued.
         /// </summary>
-        public static ResearchState GetState(Entity research)
+        public static ResearchState GetState(this Entity research)
         {
             return (ResearchState)((0
             | (CheckIfDone(research) ? ResearchState.Done : 0)
@@ -405,7 +405,7 @@ namespace Oblelin.Game.Research
             return true;
         }
 
-        public static bool TryGetProgress(Entity research, out ResearchProgressComponent progress)
+        public static bool TryGetProgress(this Entity research, out ResearchProgressComponent progress)
         {
             if (!Has<ResearchProgressComponent>(research))
             {
@@ -428,7 +428,7 @@ namespace Oblelin.Game.Research
         /// still needs. Example: 10 points a day with an entry ahead needing 6 leaves 4 for this
         /// research.
         /// </summary>
-        public static int GetAddedPointsNextDay(Entity research)
+        public static int GetAddedPointsNextDay(this Entity research)
         {
             int result = 0;
 

@@ -22,7 +22,7 @@ namespace Oblelin.Game.Storage
 
         #region predicate
 
-        public static Predicate<ItemStackInstance> IfItemConfigIdMatch(ConfigId configId)
+        public static Predicate<ItemStackInstance> IfItemConfigIdMatch(this ConfigId configId)
         {
             return itemInstance => itemInstance.ItemConfigId == configId;
         }
@@ -80,7 +80,7 @@ namespace Oblelin.Game.Storage
         /// exists, the stack holds at least the first result's quantity. Without a disassembly
         /// config the recycler's answer stands.
         /// </summary>
-        public static bool IsItemRecyclable(ItemStackInstance itemInstance)
+        public static bool IsItemRecyclable(this ItemStackInstance itemInstance)
         {
             var itemQuantity = itemInstance.QuantityData;
             bool isRecyclable = RecyclerHelper.CanItemBeRecycled(itemQuantity.ItemID);

@@ -7,14 +7,14 @@ namespace Oblelin.Game.UI
         /// <summary>
         /// A difference within float tolerance counts as Equal, so 1e-7 gives Equal.
         /// </summary>
-        public static ComparisonResult FromFloat(float difference)
+        public static ComparisonResult FromFloat(this float difference)
         {
             if (Mathf.Approximately(difference, 0f)) return ComparisonResult.Equal;
             if (difference < 0f) return ComparisonResult.Inferior;
             return ComparisonResult.Superior;
         }
 
-        public static ComparisonResult FromInt(int difference)
+        public static ComparisonResult FromInt(this int difference)
         {
             if (difference < 0) return ComparisonResult.Inferior;
             if (difference > 0) return ComparisonResult.Superior;

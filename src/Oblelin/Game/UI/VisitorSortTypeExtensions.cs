@@ -106,7 +106,7 @@ namespace Oblelin.Game.UI
         /// <summary>
         /// A sorting function for names.
         /// </summary>
-        public static int NameSort(Entity a, Entity b)
+        public static int NameSort(this Entity a, Entity b)
         {
             var aName = ECS.GetObject<EntityNameComponent>(a).Name;
             var bName = ECS.GetObject<EntityNameComponent >(b).Name;

@@ -7,14 +7,14 @@ namespace Oblelin.Game.BaseCamp.BasePlanning.Terrain
 {
     public static class GridUtils
     {
-        public static int GridToIndex(int2 grid, int2 mapSize)
+        public static int GridToIndex(this int2 grid, int2 mapSize)
         {
             // Row-major layout: x varies fastest. On a 64x64 map, tile (3,2) is 3 + 2*64 = 131.
             // Bounds are not checked, so x outside [0, mapSize.x) wraps into a neighbouring row.
             return grid.x + grid.y * mapSize.x;
         }
 
-        public static int GridToIndex(float3 grid, int2 mapSize)
+        public static int GridToIndex(this float3 grid, int2 mapSize)
         {
             // World x maps to grid x and world z maps to grid y. The int cast truncates toward
             // zero, so -0.5 becomes 0, not -1.
@@ -28,7 +28,7 @@ namespace Oblelin.Game.BaseCamp.BasePlanning.Terrain
             return new int2(index % mapSize.x, index / mapSize.x);
         }
 
-        public static int GridToFoundationInstanceIndex(int2 grid, int2 mapSize, int2 gridSize)
+        public static int GridToFoundationInstanceIndex(this int2 grid, int2 mapSize, int2 gridSize)
         {
             // Index of the foundation cell containing a tile. It is row-major over a map of
             // mapSize/gridSize cells. With a 64-wide map and 4x4 cells, tile (9,6) is 2 + 1*16 =
