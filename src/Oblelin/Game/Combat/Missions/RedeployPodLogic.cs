@@ -61,7 +61,7 @@ namespace Oblelin.Game.Combat.Missions
         {
             m_player = player;
             m_owner = new MapNullable<BaseCharacterLogic>(m_player);
-            m_damageDealer.DamageHandler = new DamageHandler().ApplyDealingAffects(new () { m_damageAffect });
+            m_damageDealer.DamageHandler = new DamageHandler().ApplyDealingAffects(new List<BaseDamageAffect> { m_damageAffect });
             transform.position = m_player.transform.position + new Vector3(0, REDEPLOY_HEIGHT, 0);
             transform.rotation = GetPodRotation();
             m_explodeVFX.gameObject.SetActive(false);
