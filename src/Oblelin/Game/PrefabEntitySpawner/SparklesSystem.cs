@@ -98,7 +98,7 @@ namespace Oblelin.Game.PrefabEntitySpawner
           /// Builds a tree for each map zone whose database entry has an ObjectsSpawnerComponent.
           /// Running it twice for the same zone throws in RegisterTree.
           /// </summary>
-          private void RegisterZones()
+          public void RegisterZones()
           {
                Entities
                     .WithoutBurst()
