@@ -48,7 +48,7 @@ public class ItemActionConfig : ActionConfig
             }
 
             // Weapons are never added or removed by this action.
-            if (m_items[i].Config.ItemType is ItemType.Weapon)
+            if (m_items[i].Config.ItemType is ItemType.Equipment)
             {
                 continue;
             }
