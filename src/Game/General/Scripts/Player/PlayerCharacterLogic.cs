@@ -43,7 +43,6 @@ using UnityEngine.Assertions;
 using UnityEngine.Events;
 using Wwise;
 using Debug = UnityEngine.Debug;
-using GameStateManager = Oblelin.Engine.MonoSingleton<Oblelin.Engine.Game.GameStateManager>;
 using PVec3 = Game.Combat.Scripts.Weapons_New.PValue.PVector3;
 
 namespace Game.General.Scripts.Player
