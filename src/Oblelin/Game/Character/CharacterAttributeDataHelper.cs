@@ -17,7 +17,7 @@ namespace Oblelin.Game.Character
         {
             // Requires the entity to have both CharacterAttributesComponent and
             // CombatStatsComponent.
-            ref var attributesComponent = ref ECS.Get<CharacterAttributesComponent>(entity);
+            var attributesComponent = ECS.Get<CharacterAttributesComponent>(entity);
             var combatStatsComponent = ECS.GetObject<CombatStatsComponent>(entity);
 
             var provider = new CharacterAttributesDataProvider(attributesComponent, combatStatsComponent);

@@ -173,7 +173,7 @@ namespace Oblelin.Game.UI
             m_totalStorageFood = 0;
             var preferenceList = CreateProductionHelper.GetPreferenceDict();
             List<ItemStackInstance> itemStackInstances = new List<ItemStackInstance>();
-            m_cantinaStorage.GetItemInstances(item => item.Config.ItemType == ItemType.Cuisine, ref itemStackInstances);
+            m_cantinaStorage.GetItemInstances(item => item.Config.ItemType == ItemType.Cuisine, in itemStackInstances);
             m_fridgeListView.Clear();
 
             // Records the item IDs already listed so the second pass adds no duplicate rows.

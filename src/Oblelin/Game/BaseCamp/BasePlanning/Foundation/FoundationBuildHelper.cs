@@ -14,7 +14,7 @@ namespace Oblelin.Game.BaseCamp.BasePlanning.Foundation
         /// Checks every tile of one foundation grid cell starting at position; the caller must keep
         /// position plus GridSize inside the map, since the index is not range-checked here.
         /// </summary>
-        public static bool CanBuild(MapSettingsComponent mapSettings, int2 position, DynamicBuffer<MapTerrainData> terrainData, FoundationChangeRequestComponent buildRequest, bool skipBuiltTiles)
+        public static bool CanBuild(MapSettingsComponent mapSettings, int2 position, DynamicBuffer<MapTerrainData> terrainData, in FoundationChangeRequestComponent buildRequest, bool skipBuiltTiles)
         {
             for (int x = 0; x < mapSettings.GridSize.x; x++)
             {
