@@ -18,7 +18,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Trap
         /// </summary>
         public override bool Run(Trigger trigger)
         {
-            for (var count = m_areaComponent.Damageables.Count, i = 0; i < count; i++)
+            for (int count = m_areaComponent.Damageables.Count, i = 0; i < count; i++)
             {
                 var damageable = m_areaComponent.Damageables[i];
                 if (global::General.DataStructures.Map<Oblelin.Game.AI.BaseDamageable, Game.General.Scripts.Player.Base.BaseCharacterLogic>.TryGetValue(damageable, out var characterLogic)

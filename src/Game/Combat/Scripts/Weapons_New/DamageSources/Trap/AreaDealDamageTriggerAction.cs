@@ -46,7 +46,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Trap
             trigger.TargetMask = TargetMask;
             var dealer = ComponentPool<BaseDamageDealer, BaseDamageDealerPool>.Get(m_config.Value).Pop();
             var handler = trigger.GetDamageHandler();
-            for (var count = m_areaComponent.Damageables.Count, i = 0; i < count; i++)
+            for (int count = m_areaComponent.Damageables.Count, i = 0; i < count; i++)
             {
                 var damageable = m_areaComponent.Damageables[i];
                 // Damageables whose layer is outside the narrowed mask are skipped before any

@@ -22,7 +22,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Trap
         public override bool Run(Trigger trigger)
         {
             var percentage = SkillUtils.Calculate(trigger.GetDamageHandler(), m_healPercentage);
-            for (var count = m_areaComponent.Damageables.Count, i = 0; i < count; i++)
+            for (int count = m_areaComponent.Damageables.Count, i = 0; i < count; i++)
             {
                 var damageable = m_areaComponent.Damageables[i];
                 CombatHealOverTimeLogic(damageable, percentage);
