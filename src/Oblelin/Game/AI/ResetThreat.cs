@@ -11,7 +11,7 @@ namespace Oblelin.Game.AI
     public class ResetThreat : Action
     {
         private ThreatManager m_threatManager = null;
-        private AICombatSettingsComponent m_combatSettings = null;
+        private AICombatSettingsComponent m_combatSettings = default;
 
         public override void OnAwake()
         {

@@ -16,7 +16,7 @@ namespace Oblelin.Game.UI
     public class CharacterPreviewView : EntityViewUI
     {
         [SerializeField] private RawImage m_uiView = null;
-        [SerializeField] private CameraPreviewPortraitTaker.CameraSetup m_cameraSetup = null;
+        [SerializeField] private CameraPreviewPortraitTaker.CameraSetup m_cameraSetup = default;
         [SerializeField] private bool m_animated;
 
         private RenderTexture m_renderTexture;

@@ -11,7 +11,7 @@ namespace Oblelin.Game.UI
     /// </summary>
     public class CharacterTotalGearScoreView : EntityViewUI
     {
-        [SerializeField] private TextTarget m_scoreText = null;
+        [SerializeField] private TextTarget m_scoreText = default;
 
         protected override void Refresh(IAnimationProcess process, bool instant, CancellationToken cancellationToken)
         {

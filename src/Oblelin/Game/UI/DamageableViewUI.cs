@@ -13,7 +13,7 @@ namespace Oblelin.Game.UI
     /// </summary>
     public class DamageableViewUI : StateView<BaseDamageable, DamageableViewUI.DamageableEvent>
     {
-        [SerializeField] private FloatBehaviour.DispatchList m_life = null;
+        [SerializeField] private FloatBehaviour.DispatchList m_life = default;
 
         [Flags]
         public enum DamageableEvent

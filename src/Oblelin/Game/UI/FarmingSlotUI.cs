@@ -13,7 +13,7 @@ namespace Oblelin.Game.UI
         [SerializeField] private UIEventDispatcher m_dispatcher = null;
 
         [SerializeField] private DataReceiver<ProductionViewData> m_slotProduction = null;
-        [SerializeField] private NumberTarget m_harvestStaminaCost = null;
+        [SerializeField] private NumberTarget m_harvestStaminaCost = default;
 
         public UIEvent BuiltInEvents => UIEvent.IsEmpty;
         public UIEventDispatcher LinkedDispatcher => m_dispatcher;

@@ -13,8 +13,8 @@ namespace Oblelin.Game.UI
         [SerializeField] private UIWidget m_forwardFeedBackWidget;
         [SerializeField] private UIWidget m_timeLeftBetweenTwoSubmits;
         [SerializeField] private TMP_Text m_timeLeftBetwennTwoSubmitText;
-        [SerializeField] private TextTarget m_minutes = null;
-        [SerializeField] private TextTarget m_seconds = null;
+        [SerializeField] private TextTarget m_minutes = default;
+        [SerializeField] private TextTarget m_seconds = default;
         private struct FormatTime
         {
             public string seconds;

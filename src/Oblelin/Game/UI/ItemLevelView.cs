@@ -10,7 +10,7 @@ namespace Oblelin.Game.UI
     /// </summary>
     public class ItemLevelView : ViewUI<ItemQuantity>
     {
-        [SerializeField] TextTarget m_levelText = null;
+        [SerializeField] TextTarget m_levelText = default;
 
         protected override void Refresh(IAnimationProcess process, bool instant, System.Threading.CancellationToken cancellationToken)
         {

@@ -12,7 +12,7 @@ namespace Oblelin.Game.UI
     /// </summary>
     public class ItemNameView : ViewUI<ItemQuantity>
     {
-        [SerializeField] TextTarget m_textTarget = null;
+        [SerializeField] TextTarget m_textTarget = default;
 
         protected override void Refresh(IAnimationProcess process, bool instant, System.Threading.CancellationToken cancellationToken)
         {

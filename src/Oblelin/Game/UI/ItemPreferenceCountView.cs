@@ -34,7 +34,7 @@ namespace Oblelin.Game.UI
         }
 
         [SerializeField] protected UIEventDispatcher m_dispatcher = null;
-        [SerializeField] private TextTarget m_textTarget = null;
+        [SerializeField] private TextTarget m_textTarget = default;
         [SerializeField] StorageType m_storageType = StorageType.Inventory;
         [SerializeField] SatisfiedType m_satisfiedType = SatisfiedType.SufficientInStorage;
         UIEventDispatcher IUIEventProvider.LinkedDispatcher => m_dispatcher;

@@ -10,7 +10,7 @@ namespace Oblelin.Game.UI
     /// </summary>
     public class ItemPriceView : ViewUI<ItemQuantity>
     {
-        [SerializeField] TextTarget m_priceText = null;
+        [SerializeField] TextTarget m_priceText = default;
 
         protected override void Refresh(IAnimationProcess process, bool instant, System.Threading.CancellationToken cancellationToken)
         {

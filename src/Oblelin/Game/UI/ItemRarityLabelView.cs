@@ -11,7 +11,7 @@ namespace Oblelin.Game.UI
     /// </summary>
     public class ItemRarityLabelView : ViewUI<ItemQuantity>
     {
-        [SerializeField] TextTarget m_rarityText = null;
+        [SerializeField] TextTarget m_rarityText = default;
 
         protected override void Refresh(IAnimationProcess process, bool instant, System.Threading.CancellationToken cancellationToken)
         {

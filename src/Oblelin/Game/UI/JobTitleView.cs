@@ -7,7 +7,7 @@ namespace Oblelin.Game.UI
     /// </summary>
     public class JobTitleView : JobSlotView
     {
-        [UnityEngine.SerializeField] TextTarget m_jobTitle = null;
+        [UnityEngine.SerializeField] TextTarget m_jobTitle = default;
 
         protected override void Refresh(IAnimationProcess process, bool instant, System.Threading.CancellationToken cancellationToken)
         {

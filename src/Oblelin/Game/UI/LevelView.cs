@@ -15,7 +15,7 @@ namespace Oblelin.Game.UI
         [SerializeField]
         private IntegerTextTarget m_levelText = null;
         [SerializeField]
-        private FloatBehaviour.DispatchList m_progression = null;
+        private FloatBehaviour.DispatchList m_progression = default;
 
         protected override bool IsValid(Unity.Entities.Entity data)
         {

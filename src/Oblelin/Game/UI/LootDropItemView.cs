@@ -18,7 +18,7 @@ namespace Oblelin.Game.UI
         [SerializeField] Image m_rarityIcon = null;
         [SerializeField] Graphic m_questionMark = null;
 
-        [SerializeField] TextTarget m_amountText = null;
+        [SerializeField] TextTarget m_amountText = default;
         [SerializeField] Sprite m_lootIcon = null;
 
         public LocalizedString LootDropName => Data.LootDropName;

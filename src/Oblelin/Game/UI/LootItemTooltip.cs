@@ -15,9 +15,9 @@ namespace Oblelin.Game.UI
     public class LootItemTooltip : ViewWidget<LootDrop>
     {
         [SerializeField]
-        private TextTarget m_title = null;
+        private TextTarget m_title = default;
         [SerializeField]
-        private TextTarget m_description = null;
+        private TextTarget m_description = default;
 
         [SerializeField]
         private ItemViewDispatcher m_itemView = null;

@@ -9,7 +9,7 @@ namespace Oblelin.Game.UI
     public class MasteryDescriptionView : ViewUI<MasteryUIData>
     {
         [SerializeField]
-        private TextTarget m_target = null;
+        private TextTarget m_target = default;
 
         protected override void Refresh(IAnimationProcess process, bool instant, System.Threading.CancellationToken cancellationToken)
         {

@@ -10,7 +10,7 @@ namespace Oblelin.Game.UI
     public class MasteryNameView : ViewUI<MasteryUIData>
     {
         [SerializeField]      
-        private TextTarget m_name = null;
+        private TextTarget m_name = default;
 
         protected override void Refresh(IAnimationProcess process, bool instant, System.Threading.CancellationToken cancellationToken)
         {

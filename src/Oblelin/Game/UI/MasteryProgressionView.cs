@@ -12,13 +12,13 @@ namespace Oblelin.Game.UI
     public class MasteryProgressionView : ViewUI<MasteryUIData>
     {
         [SerializeField]
-        private TextTarget m_levelText = null;
+        private TextTarget m_levelText = default;
         [SerializeField]
-        private TextTarget m_currentText = null;
+        private TextTarget m_currentText = default;
         [SerializeField]
-        private TextTarget m_maxText = null;
+        private TextTarget m_maxText = default;
         [SerializeField]
-        private FloatBehaviour.DispatchList m_valueDispatch = null;
+        private FloatBehaviour.DispatchList m_valueDispatch = default;
 
         /// <summary>
         /// Holds no value until the first refresh. That first refresh always jumps straight to the

@@ -13,7 +13,7 @@ namespace Oblelin.Game.UI
     public class MissionEnemiesLevelView : ViewUI<WorldMap.PointOfInterestData>
     {
         [SerializeField]
-        private NumberTarget m_enemiesLevel = null;
+        private NumberTarget m_enemiesLevel = default;
 
         protected override void Refresh(IAnimationProcess process, bool instant, System.Threading.CancellationToken cancellationToken)
         {

@@ -11,7 +11,7 @@ namespace Oblelin.Game.UI
     public class MissionGearScoreView : ViewUI<MissionConfig>, ISetupable<MissionData>
     {
         [SerializeField]
-        private NumberTarget m_gearScore = null;
+        private NumberTarget m_gearScore = default;
 
         public void Setup(MissionData data)
         {

@@ -11,7 +11,7 @@ namespace Oblelin.Game.UI
     public class MissionNameView : ViewUI<MissionData>
     {
         [SerializeField]      
-        private TextTarget m_name = null;
+        private TextTarget m_name = default;
         
         protected override void Refresh(IAnimationProcess process, bool instant, System.Threading.CancellationToken cancellationToken)
         {

@@ -11,7 +11,7 @@ namespace Oblelin.Game.UI
     public class POITypeView : StateView<PointOfInterestData, PointOfInterestType>
     {
         [SerializeField]
-        private TextTarget m_typeName = null;
+        private TextTarget m_typeName = default;
 
         protected override void UpdateState(IAnimationProcess process, bool instant, System.Threading.CancellationToken cancellationToken)
         {

@@ -18,7 +18,7 @@ namespace Oblelin.Game.UI
     {
         [UnityEngine.SerializeField] OblelinRightClickButton m_cancelButton = null;
         [UnityEngine.SerializeField] OblelinButton m_boostButton = null;
-        [UnityEngine.SerializeField] NumberTarget m_boostCost = null;
+        [UnityEngine.SerializeField] NumberTarget m_boostCost = default;
         [UnityEngine.SerializeField] NumberRangeInputer m_countInput = null; 
 
         protected override void OnDataRelease(ProductionViewData data) 

@@ -27,7 +27,7 @@ namespace Oblelin.Game.UI
         [SerializeField] private QuestTrackerElementUI m_sideQuestElementTracker = null;
         [SerializeField] private NewQuestNotificationUI m_newQuestNotification = null;
         [SerializeField] private float m_newQuestNotificationTime;
-        [SerializeField] private OblelinInputBindingReference m_trackNewQuestInput = null;
+        [SerializeField] private OblelinInputBindingReference m_trackNewQuestInput = default;
 
         private IUIProcess m_mainQuestElementProcess = UICancellationScope.Empty;
         private IAnimationProcess m_mainQuestAnimProcess = AnimationFactory.None;

@@ -5,8 +5,8 @@ namespace Oblelin.Game.Character.UI
 {
     public class CharacterBasicAttributeUI : AttributeUIBase
     {
-        [SerializeField] private TextTarget m_valueTMP = null;
-        [SerializeField] private TextTarget m_compareValueTMP = null;
+        [SerializeField] private TextTarget m_valueTMP = default;
+        [SerializeField] private TextTarget m_compareValueTMP = default;
 
         /// <summary>
         /// Clears the comparison text so a previous comparison is not left on screen.

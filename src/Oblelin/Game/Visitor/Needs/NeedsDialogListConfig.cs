@@ -14,7 +14,7 @@ namespace Oblelin.Game.Visitor.Needs
     public class NeedsDialogListConfig : DatabaseObject
     {
         [SerializeField]
-        private StoryNPC m_storyNPC = null;
+        private StoryNPC m_storyNPC = default;
 
         [SerializeField]
         private NeedsEvent m_needsEvent;

@@ -20,7 +20,7 @@ namespace Oblelin.Game.Visitor.UI
         //basic info
         [Header("basic info group")]
         [SerializeField]
-        private TextTarget m_visitorNameText = null;
+        private TextTarget m_visitorNameText = default;
 
         [SerializeField]
         private TMP_Text m_femaleGenderTextImg = null;
