@@ -96,9 +96,9 @@ namespace Oblelin.Game.UI
                         }
                         else if(dilemmaOutcome.OutcomeType == DilemmaOutcomeType.Items)
                         {
-                            for (int j = 0; j < (dilemmaOutcome as DilemmaItemOutcome).RewardItems.Count; j++)
+                            for (int j = 0; j < ((DilemmaItemOutcome)dilemmaOutcome).RewardItems.Count; j++)
                             { 
-                                data.ItemList.Add(((dilemmaOutcome as DilemmaItemOutcome).RewardItems[j], (dilemmaOutcome as DilemmaItemOutcome).IsAdd));
+                                data.ItemList.Add((((DilemmaItemOutcome)dilemmaOutcome).RewardItems[j], ((DilemmaItemOutcome)dilemmaOutcome).IsAdd));
                             }
                         }
                     }

@@ -120,7 +120,7 @@ namespace Oblelin.Game.UI
                 }
                 else if (requirement is RequiredBuildings)
                 {
-                    var buildingRequirement = requirement as RequiredBuildings;
+                    var buildingRequirement = (RequiredBuildings)requirement;
 
                     foreach (var req in buildingRequirement.BuildingRequirements)
                     {
