@@ -38,7 +38,7 @@ public partial class EmployeeHappinessSystem : MainThreadSystemBase
 
                 VisitorRarityType rarity = visitorRarityComponent.Value;
 
-                int slot = JobSystemHelper.GetAssignedSlot(employeeEntity);
+                JobSlotReference slot = JobSystemHelper.GetAssignedSlot(employeeEntity);
 
                 // Target depends on rarity, home region (Entity.Null if not living anywhere), job
                 // slot and food bought.
