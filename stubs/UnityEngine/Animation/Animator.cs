@@ -103,6 +103,10 @@ namespace UnityEngine
         {
         }
 
+        public void StopPlayback()
+        {
+        }
+
         private void Set(string name, AnimatorControllerParameterType type, float value)
         {
             int id = StringToHash(name);
