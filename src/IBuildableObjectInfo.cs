@@ -1,4 +1,5 @@
 using Oblelin.Engine.Database;
+using Oblelin.Engine;
 using Oblelin.Game.Research.UnlockRequirement;
 
 /// <summary>
