@@ -7,9 +7,7 @@ using Oblelin.Game.General.Building;
 using Unity.Collections;
 using Unity.Entities;
 using Unity.Mathematics;
-using Unity.Rendering;
 using Unity.Transforms;
-using Unity.Transforms.Generic;
 using UnityEngine;
 
 /// <summary>

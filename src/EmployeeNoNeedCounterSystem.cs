@@ -3,7 +3,6 @@ using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Phase;
 
 using Unity.Entities;
-using Unity.Entities.LowLevel.Unsafe;
 
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.Rendering.HighDefinition;
 using UnityEngine.Rendering;
 using UnityEngine.Experimental.Rendering;
-using UnityEngine.Profiling;
 using Sirenix.OdinInspector;
 using Oblelin.Engine;
 #if ENABLE_INPUT_SYSTEM

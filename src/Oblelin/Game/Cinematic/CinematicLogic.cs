@@ -12,7 +12,6 @@ using Oblelin.Game.Save;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.Playables;
-using UnityEngine.Profiling;
 using UnityEngine.SceneManagement;
 
 namespace Oblelin.Game.Cinematic

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Animations;
-using UnityEngine.Jobs;
 
 using Oblelin.Engine;
 

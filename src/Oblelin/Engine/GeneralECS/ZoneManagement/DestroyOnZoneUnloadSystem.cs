@@ -1,10 +1,8 @@
 using Unity.Burst;
-using Unity.Burst.Intrinsics;
 using Unity.Collections;
 using Oblelin.Engine.GeneralECS.Common;
 using System.Runtime.CompilerServices;
 using Unity.Entities;
-using Unity.Entities.LowLevel.Unsafe;
 
 namespace Oblelin.Engine.GeneralECS.ZoneManagement
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Oblelin.Game.Item;
 using Unity.Entities;
 using Unity.Jobs;
-using UnityEngine.Profiling;
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.ZoneManagement;

@@ -7,7 +7,6 @@ using Unity.Collections;
 using Unity.Entities;
 using Unity.Transforms;
 using UnityEngine;
-using UnityEngine.Jobs;
 using UnityEngine.Scripting;
 using Debug = System.Diagnostics.Debug;
 using Oblelin.Engine;

@@ -1,7 +1,0 @@
-// Stand-in for the UnityEngine.Scripting.APIUpdating namespace, which one file imports and uses nothing from.
-namespace UnityEngine.Scripting.APIUpdating
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
