@@ -16,7 +16,7 @@ namespace Oblelin.Game.BaseCamp
 		EntityQuery query;
 		ProfilerMarker profilerMarker;
 		
-		protected override void OnCreateForCompiler()
+		protected override unsafe void OnCreateForCompiler()
 		{
 			base.OnCreateForCompiler();
 			query = GetEntityQueryInternal(this);

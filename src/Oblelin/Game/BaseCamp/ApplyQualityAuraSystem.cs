@@ -22,7 +22,7 @@ namespace Oblelin.Game.BaseCamp
 			RequireForUpdate(GetEntityQuery(new ComponentType[] { ComponentType.ReadOnly<ApplyAuraComponent>() }));
 		}
 
-		protected override void OnCreateForCompiler()
+		protected override unsafe void OnCreateForCompiler()
 		{
 			base.OnCreateForCompiler();
 			// Only the non-Burst delegate is set here; this job has no Burst attribute and no

@@ -23,7 +23,7 @@ namespace Oblelin.Game.BaseCamp
 			RequireForUpdate(EntityManager.CreateEntityQuery(ComponentType.ReadOnly<ApplyAuraComponent>()));
 		}
 
-		protected override void OnCreateForCompiler()
+		protected override unsafe void OnCreateForCompiler()
 		{
 			base.OnCreateForCompiler();
 			query = GetEntityQueryInternal(this);

@@ -17,7 +17,7 @@ namespace Oblelin.Game.Production
     /// BuildingInitComponent, marks its production add-ons and gives each one empty
     /// QueuedProduction and FinishedProduction buffers.
     /// </summary>
-    public class ProductionAddonInitSystem : MainThreadSystemBase
+    public partial class ProductionAddonInitSystem : MainThreadSystemBase
     {
         private EntityQuery m_entityQuery;
         private ProfilerMarker m_profilerMarker;
@@ -77,7 +77,7 @@ namespace Oblelin.Game.Production
         }
 
         [DOTSCompilerGenerated]
-        private struct __RunChangeScope1__Ref
+        private partial struct __RunChangeScope1__Ref
         {
             public ProductionAddonInitSystem hostInstance;
             public EntityCommandBuffer ecb;

@@ -14,7 +14,7 @@ using Unity.Transforms;
 namespace Oblelin.Game.Production
 {
     [UpdateInGroup(typeof(ProductionSystemGroup))]
-    public class ProductionCancelSystem : MainThreadSystemBase
+    public partial class ProductionCancelSystem : MainThreadSystemBase
     {
         private EntityQuery m_entityQuery;
         private ProfilerMarker m_profilerMarker;
@@ -110,7 +110,7 @@ namespace Oblelin.Game.Production
         }
 
         [DOTSCompilerGenerated]
-        private struct __RunChangeScope1__Ref
+        private partial struct __RunChangeScope1__Ref
         {
             public ProductionCancelSystem hostInstance;
             private LambdaParameterValueProviders _lambdaParameterValueProviders;

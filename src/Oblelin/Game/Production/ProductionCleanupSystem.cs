@@ -16,7 +16,7 @@ namespace Oblelin.Game.Production
     /// </summary>
     [UpdateInGroup(typeof(ProductionSystemGroup), OrderFirst = true)]
     [UpdateBefore(typeof(GeneratedProductionSystem))]
-    public class ProductionCleanupSystem : MainThreadSystemBase
+    public partial class ProductionCleanupSystem : MainThreadSystemBase
     {
         /// <summary>
         /// Update is gated on a NextDayComponent singleton, so finished productions are destroyed
@@ -133,7 +133,7 @@ namespace Oblelin.Game.Production
         /// </summary>
         [Unity.Entities.DOTSCompilerGeneratedAttribute]
         [global::System.Runtime.InteropServices.StructLayoutAttribute(global::System.Runtime.InteropServices.LayoutKind.Sequential, Size=1)]
-        unsafe private struct DestroyFinishedProductionJob
+        unsafe private partial struct DestroyFinishedProductionJob
         {
             public ProductionCleanupSystem hostInstance;
             private DestroyFinishedProductionJob.LambdaParameterValueProviders _lambdaParameterValueProviders;

@@ -10,7 +10,7 @@ namespace Oblelin.Game.Production
     /// System that handles production that have finished
     /// </summary>
     [UpdateInGroup(typeof(ProductionSystemGroup))]
-    public class ProductionCompleteSystem : MainThreadSystemBase
+    public partial class ProductionCompleteSystem : MainThreadSystemBase
     {
         /// <summary>
         /// Moves one completed production into the finished state: out of the queue, no longer
@@ -90,7 +90,7 @@ namespace Oblelin.Game.Production
         }
         [Unity.Entities.DOTSCompilerGeneratedAttribute]
         [global::System.Runtime.InteropServices.StructLayoutAttribute(global::System.Runtime.InteropServices.LayoutKind.Sequential, Size=1)]
-        unsafe private struct CompleteProductionJob
+        unsafe private partial struct CompleteProductionJob
         {
             public ProductionCompleteSystem hostInstance;
             private CompleteProductionJob.LambdaParameterValueProviders _lambdaParameterValueProviders;

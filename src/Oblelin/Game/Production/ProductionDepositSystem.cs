@@ -7,6 +7,7 @@ using Unity.Collections.LowLevel.Unsafe;
 using Oblelin.Game;
 using System.Diagnostics.CodeAnalysis;
 using Unity.Profiling;
+using CodeGeneratedJobForEach = Unity.Entities.CodeGeneratedJobForEach;
 
 namespace Oblelin.Game.Production
 {
@@ -16,7 +17,7 @@ namespace Oblelin.Game.Production
     /// </summary>
     [UpdateInGroup(typeof(ProductionSystemGroup))]
     [UpdateAfter(typeof(ProductionRunningSystem))]
-    public class ProductionDepositSystem : MainThreadSystemBase
+    public partial class ProductionDepositSystem : MainThreadSystemBase
     {
         protected override void OnCreate()
         {
@@ -99,7 +100,7 @@ namespace Oblelin.Game.Production
         }
         
         [DOTSCompilerGenerated]
-        struct LambdaJob
+        partial struct LambdaJob
         {
             public ProductionDepositSystem ecb_team;
             public EntityCommandBuffer ecb;

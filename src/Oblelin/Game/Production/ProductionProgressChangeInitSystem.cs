@@ -9,7 +9,7 @@ namespace Oblelin.Game.Production
     /// component can be added once.
     /// </summary>
     [UpdateInGroup(typeof(ProductionSystemGroup))]
-    public class ProductionProgressChangeInitSystem : MainThreadSystemBase
+    public partial class ProductionProgressChangeInitSystem : MainThreadSystemBase
     {
         private EntityQuery m_query;
         

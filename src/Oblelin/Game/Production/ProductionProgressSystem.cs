@@ -24,7 +24,7 @@ namespace Oblelin.Game.Production
 {
     [UpdateInGroup(typeof(ProductionSystemGroup))]
     [UpdateBefore(typeof(ProductionCompleteSystem))]
-    public class ProductionProgressSystem : MainThreadSystemBase
+    public partial class ProductionProgressSystem : MainThreadSystemBase
     {
         private EntityQuery _lambdaJob0Query;
         private ProfilerMarker _lambdaJob0ProfilerMarker;
@@ -233,7 +233,7 @@ namespace Oblelin.Game.Production
         }
         
         [global::Unity.Entities.DOTSCompilerGeneratedAttribute]
-        private struct Lambdaj_0_JobData
+        private partial struct Lambdaj_0_JobData
         {
             public ProductionProgressSystem __this;
             public EntityCommandBuffer ecb;

@@ -11,7 +11,7 @@ namespace Oblelin.Game.Production
     /// the query.
     /// </summary>
     [UpdateInGroup(typeof(ProductionSystemGroup))]
-    public class ProductionQueuedSystem : MainThreadSystemBase
+    public partial class ProductionQueuedSystem : MainThreadSystemBase
     {
         private EntityQuery _lambdaJob0Query;
         private ProfilerMarker _lambdaJob0ProfilerMarker;
@@ -48,7 +48,7 @@ namespace Oblelin.Game.Production
         }
         
         [global::Unity.Entities.DOTSCompilerGeneratedAttribute]
-        private struct Lambdaj_0_JobData
+        private partial struct Lambdaj_0_JobData
         {
             public EntityCommandBuffer ecb;
             public ProductionQueuedSystem __this;

@@ -10,7 +10,7 @@ using Unity.Profiling;
 
 namespace Oblelin.Game.ResourceNodes
 {
-	public class ResourceGrowSystem : SystemBase
+	public partial class ResourceGrowSystem : SystemBase
 	{
 		private EntityQuery m_growStageQuery;
 
@@ -102,7 +102,7 @@ namespace Oblelin.Game.ResourceNodes
 		}
 
 		[DOTSCompilerGenerated]
-		private struct GrowStageJob
+		private partial struct GrowStageJob
 		{
 			public EntityCommandBuffer ecb;
 
@@ -221,7 +221,7 @@ namespace Oblelin.Game.ResourceNodes
 		}
 
 		[DOTSCompilerGenerated]
-		private struct StumpGrowJob
+		private partial struct StumpGrowJob
 		{
 			public EntityCommandBuffer ecb;
 

@@ -9,6 +9,7 @@ using Unity.Entities;
 using Unity.Mathematics;
 using Unity.Profiling;
 using UnityEngine;
+using CodeGeneratedJobForEach = Unity.Entities.CodeGeneratedJobForEach;
 
 namespace Oblelin.Game.ResourceNodes
 {
@@ -207,7 +208,7 @@ namespace Oblelin.Game.ResourceNodes
             }
         }
 
-        protected override void OnCreateForCompiler()
+        protected override unsafe void OnCreateForCompiler()
         {
             base.OnCreateForCompiler();
             // The job's entities come from this query: every entity with a

@@ -13,7 +13,7 @@ namespace Oblelin.Localization.Zone
     /// Spawns every placed object of the current zone once, then tags the zone entity so the query
     /// no longer matches it.
     /// </summary>
-    public class SpawnZoneObjectsSystem : SystemBase
+    public partial class SpawnZoneObjectsSystem : SystemBase
     {
         EntityQuery _query;
         ProfilerMarker _profilerMarker;
@@ -83,7 +83,7 @@ namespace Oblelin.Localization.Zone
         }
 
         [DOTSCompilerGenerated]
-        struct SpawnZoneObjectsSystem_StructuralChangesLambdaJob_e5944ba389704db69f599ca952b63e24
+        partial struct SpawnZoneObjectsSystem_StructuralChangesLambdaJob_e5944ba389704db69f599ca952b63e24
         {
             public SpawnZoneObjectsSystem hostInstance;
             LambdaParameterValueProviders _lambdaParameterValueProviders;

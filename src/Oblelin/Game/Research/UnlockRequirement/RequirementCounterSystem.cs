@@ -14,7 +14,7 @@ namespace Oblelin.Game.Research.UnlockRequirement
     /// locked tag for the unlocked tag and announces research unlocks. It runs on the main thread
     /// because it makes structural changes.
     /// </summary>
-    public class RequirementCounterSystem : MainThreadSystemBase
+    public partial class RequirementCounterSystem : MainThreadSystemBase
     {
         protected override void OnCreateForCompiler()
         {
@@ -75,7 +75,7 @@ namespace Oblelin.Game.Research.UnlockRequirement
         }
         
         [DOTSCompilerGenerated]
-        private struct LambdaJob0Job
+        private partial struct LambdaJob0Job
         {
             public RequirementCounterSystem hostInstance;
             private LambdaParameterValueProviders _lambdaParameterValueProviders;

@@ -19,7 +19,7 @@ namespace Oblelin.Game.Visitor.Corporation
     /// <summary>
     /// 公司升级系统
     /// </summary>
-    public class CorporationSystem : MainThreadSystemBase
+    public partial class CorporationSystem : MainThreadSystemBase
     {
         /// <summary>
         /// Built in OnCreateForCompiler. It matches corporations that have a pending
@@ -127,7 +127,7 @@ namespace Oblelin.Game.Visitor.Corporation
         /// entity. Only corpComponent is written back after the body runs.
         /// </summary>
         [DOTSCompilerGenerated]
-        private struct GainExperienceLambdaJob
+        private partial struct GainExperienceLambdaJob
         {
             public CorporationSystem hostInstance;
             private LambdaParameterValueProviders _lambdaParameterValueProviders;
