@@ -3,7 +3,7 @@ using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.Serialization;
 using Unity.Entities;
 
-public class BaseNpcIconGenerateSystem : MainThreadSystemBase
+public partial class BaseNpcIconGenerateSystem : MainThreadSystemBase
 {
     private void HandleOnCreated(Entity entity)
     {

@@ -11,7 +11,7 @@ namespace Oblelin.Game.BaseCamp
     /// Turns preview aura events into entities that each link one aura to one building, and later
     /// attaches or removes the arrow instance for each link.
     /// </summary>
-    public class AuraToBuildingInstanceSystem : MainThreadSystemBase
+    public partial class AuraToBuildingInstanceSystem : MainThreadSystemBase
     {
         protected override void OnCreate()
         {

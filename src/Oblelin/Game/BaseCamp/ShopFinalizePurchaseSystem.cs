@@ -15,7 +15,7 @@ namespace Oblelin.Game.BaseCamp
     /// Runs after the sell system has filled the day's purchases.
     /// </summary>
     [UpdateAfter(typeof(ShopSellItemsSystem))]
-    public class ShopFinalizePurchaseSystem : MainThreadSystemBase
+    public partial class ShopFinalizePurchaseSystem : MainThreadSystemBase
     {
         Entity m_resultEntity;
         EntityQuery m_storeQuery;

@@ -17,7 +17,7 @@ namespace Oblelin.Game.BaseCamp
     /// Runs after building quality has been calculated for the day.
     /// </summary>
     [UpdateAfter(typeof(BuildingQualityCalculationSystem))]
-    class ShopSellItemsSystem : MainThreadSystemBase
+    partial class ShopSellItemsSystem : MainThreadSystemBase
     {
         Entity m_systemEntity;
         #region Methods

@@ -8,7 +8,7 @@ namespace Oblelin.Game.Building
     /// deactivate helpers.
     /// </summary>
     [UpdateInGroup(typeof(BuildingActivationSystemGroup))]
-    public class BuildingActivationSystem: MainThreadSystemBase
+    public partial class BuildingActivationSystem: MainThreadSystemBase
     {
         private BuildingActivationSystemGroup m_activationSystemGroup;
 

@@ -8,7 +8,7 @@ namespace Oblelin.Game.Building
     /// <summary>
     /// Selects entities that still have site state but no AssetReferenceComponent.
     /// </summary>
-    public class ConstructionSiteCleanUpSystem : MainThreadSystemBase
+    public partial class ConstructionSiteCleanUpSystem : MainThreadSystemBase
     {
         private EntityQuery m_query;
 

@@ -13,7 +13,7 @@ namespace Oblelin.Game.Energy
 /// group reads them.
 /// </summary>
 [UpdateInGroup(typeof(InitializationSystemGroup))]
-public class InitZoneEnergySystem : MainThreadSystemBase
+public partial class InitZoneEnergySystem : MainThreadSystemBase
 {
     /// <summary>
     /// Adds an empty energy bank and a buffer for pending storage changes to each zone entity.

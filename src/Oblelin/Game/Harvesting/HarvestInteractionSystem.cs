@@ -43,7 +43,7 @@ namespace Oblelin.Game.Harvesting
     /// that frame.
     /// </summary>
     [UpdateBefore(typeof(DaySystem))]
-    public class HarvestInteractionSystem : MainThreadSystemBase
+    public partial class HarvestInteractionSystem : MainThreadSystemBase
     {
         /// <summary>
         /// Totals per item ID for items that actually entered the warehouse; quantities of the same

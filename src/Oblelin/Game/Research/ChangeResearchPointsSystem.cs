@@ -10,7 +10,7 @@ namespace Oblelin.Game.Research
     /// research queue.
     /// </summary>
     [UpdateInGroup(typeof(ResearchSystemGroup))]
-    public class ChangeResearchPointsSystem : MainThreadSystemBase
+    public partial class ChangeResearchPointsSystem : MainThreadSystemBase
     {
         /// <summary>
         /// 将累积的研究点分发给研究项目

@@ -8,7 +8,7 @@ namespace Oblelin.Game.Research
     /// Pushes each lab's daily output into its change buffer for ChangeResearchPointsSystem.
     /// </summary>
     [UpdateInGroup(typeof(ResearchSystemGroup))]
-    public class GeneratedResearchSystem : MainThreadSystemBase
+    public partial class GeneratedResearchSystem : MainThreadSystemBase
     {
         protected override void OnCreate()
         {

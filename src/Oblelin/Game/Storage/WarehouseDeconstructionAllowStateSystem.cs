@@ -13,7 +13,7 @@ namespace Oblelin.Game.Storage
     /// this system exists.
     /// </summary>
     [DisableAutoCreation]
-    public class WarehouseDeconstructionAllowStateSystem : MainThreadSystemBase
+    public partial class WarehouseDeconstructionAllowStateSystem : MainThreadSystemBase
     {
         /// <summary>
         /// Holder entity for the update request tag; it lives from OnCreate to OnDestroy and is

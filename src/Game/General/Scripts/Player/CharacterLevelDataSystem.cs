@@ -169,7 +169,7 @@ namespace Game.General.Scripts.Player
     /// Routes mastery events to a per-character handler and applies pending stat updates on the
     /// main thread.
     /// </summary>
-    public class CharacterLevelDataSystem : MainThreadSystemBase
+    public partial class CharacterLevelDataSystem : MainThreadSystemBase
     {
         protected override void OnCreate()
         {

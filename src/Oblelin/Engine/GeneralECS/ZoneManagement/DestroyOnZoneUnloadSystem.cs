@@ -12,7 +12,7 @@ namespace Oblelin.Engine.GeneralECS.ZoneManagement
     /// Destroys every entity marked for destroy-on-unload that belongs to a zone when an entity
     /// leaves that zone.
     /// </summary>
-    public class DestroyOnZoneUnloadSystem : SystemBase
+    public partial class DestroyOnZoneUnloadSystem : SystemBase
     {
 
         protected override void OnCreate()

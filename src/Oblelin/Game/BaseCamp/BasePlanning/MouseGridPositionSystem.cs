@@ -14,7 +14,7 @@ using Cursor = Oblelin.Game.UI.Cursor;
 
 namespace Oblelin.Game.BaseCamp.BasePlanning
 {
-    public class MouseGridPositionSystem : SystemBase
+    public partial class MouseGridPositionSystem : SystemBase
     {
         private Camera m_camera;
 

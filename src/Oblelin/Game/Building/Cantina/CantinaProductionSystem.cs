@@ -22,7 +22,7 @@ namespace Oblelin.Game.Building.Cantina
     /// System that tracks dish order and creates them as needed
     /// </summary>
     [UpdateAfter(typeof(ProductionSystemGroup))]
-    public class CantinaProductionSystem : MainThreadSystemBase
+    public partial class CantinaProductionSystem : MainThreadSystemBase
     {
         private const int DEFAULT_ADD_AMOUNT = 1;
 

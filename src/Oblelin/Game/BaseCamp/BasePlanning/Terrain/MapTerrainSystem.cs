@@ -64,7 +64,7 @@ namespace Oblelin.Game.BaseCamp.BasePlanning.Terrain
     }
     
     [UpdateInGroup(typeof(InitializationSystemGroup))]
-    public class MapTerrainSystem : MainThreadSystemBase
+    public partial class MapTerrainSystem : MainThreadSystemBase
     {
         private void CreateMapTerrainData(Entity entity, ZoneGridComponent zoneGrid)
         {

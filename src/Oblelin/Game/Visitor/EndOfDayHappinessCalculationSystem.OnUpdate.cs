@@ -1,0 +1,29 @@
+using Oblelin.Game.Character;
+using Unity.Entities;
+
+#nullable enable
+namespace Oblelin.Game.Visitor
+{
+  public partial class EndOfDayHappinessCalculationSystem
+  {
+    /// <summary>
+    /// Rebuilds the day's housing report, charges every lodger and pays the total rent to the
+    /// player at once.
+    /// </summary>
+    protected override void OnUpdate()
+    {
+      Entity housingReportEntity = this.GetSingletonEntity<EndOfDayVisitorHousingData>();
+      this.EntityManager.GetBuffer<EndOfDayVisitorHousingData>(housingReportEntity).Clear();
+      Entity player = this.GetSingletonEntity<PlayerCharacterComponent>();
+      ulong money = 0;
+      this.Entities
+        .WithoutBurst()
+        .ForEach((Entity entity, ref DynamicBuffer<HappinessChangeData> happinessChangeBuffer, ref DynamicBuffer<SpentMoneyChangeData> spentMoney, in LivingComponent livingComponent) =>
+        {
+          this.CalculateVisitorHousing(entity, ref happinessChangeBuffer, ref spentMoney, in livingComponent, player, ref money, housingReportEntity);
+        }).Run();
+      if (money > 0)
+        MoneyHelper.TryAddMoney(money);
+    }
+  }
+}
