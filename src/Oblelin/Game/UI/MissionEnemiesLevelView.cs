@@ -10,10 +10,10 @@ namespace Oblelin.Game.UI
     /// Shows an enemy level for a point of interest. It uses the mission's fixed level when one is
     /// set, otherwise the player's level clamped to the zone.
     /// </summary>
-    public class MissionEnemiesLevelView : ViewUI<WorldMap.PointOfInterestData>
+    public class MissionEnemiesLevelView : ViewUI<Oblelin.Game.WorldMap.PointOfInterestData>
     {
         [SerializeField]
-        private NumberTarget m_enemiesLevel = null;
+        private NumberTarget m_enemiesLevel = default;
 
         protected override void Refresh(IAnimationProcess process, bool instant, System.Threading.CancellationToken cancellationToken)
         {

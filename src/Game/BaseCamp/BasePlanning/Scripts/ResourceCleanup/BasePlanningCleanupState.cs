@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.Events;
 using Oblelin.Game.Input;
 using Oblelin.Game.UI;
 using Unity.Entities;
@@ -10,6 +11,7 @@ using UnityEngine.InputSystem;
 using Oblelin.Game.BaseCamp;
 using Oblelin.Game.Harvesting;
 using Game.Harvesting.Scripts;
+using Oblelin.Game.ActionPoint;
 
 namespace Game.BaseCamp.BasePlanning.Scripts.ResourceCleanup
 {
