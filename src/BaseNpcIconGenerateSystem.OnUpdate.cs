@@ -1,3 +1,4 @@
+using Oblelin.Game.Visitor;
 using Unity.Entities;
 
 public partial class BaseNpcIconGenerateSystem

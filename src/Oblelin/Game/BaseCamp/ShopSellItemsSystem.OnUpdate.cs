@@ -1,3 +1,4 @@
+using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Storage;
 using Oblelin.Game.Visitor;
 using Unity.Entities;

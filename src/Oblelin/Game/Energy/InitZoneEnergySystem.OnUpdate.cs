@@ -1,4 +1,4 @@
-using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Unity.Entities;
 
 namespace Oblelin.Game.Energy

@@ -1,3 +1,4 @@
+using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Character;
 using Unity.Entities;
 

@@ -1,4 +1,5 @@
 using Oblelin.Engine.GeneralECS.Common;
+using Game.Outposts.Scripts.Visitors.VisitorGenerator;
 using Unity.Entities;
 
 namespace Game.General.Scripts.Player
