@@ -156,6 +156,14 @@ namespace Unity.Entities
             return GetEntityQuery(ComponentType.ReadOnly<T>()).GetSingletonEntity();
         }
 
+        public bool TryGetSingletonEntity<T>(out Entity value)
+        {
+            var query = GetEntityQuery(ComponentType.ReadOnly<T>());
+            bool single = query.CalculateEntityCount() == 1;
+            value = single ? query.GetSingletonEntity() : Entity.Null;
+            return single;
+        }
+
         public ComponentDataFromEntity<T> GetComponentDataFromEntity<T>(bool isReadOnly = false) where T : struct, IComponentData
         {
             return new ComponentDataFromEntity<T>(EntityManager.m_Store, isReadOnly);

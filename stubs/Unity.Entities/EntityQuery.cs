@@ -82,6 +82,11 @@ namespace Unity.Entities
             return new NativeArray<Entity> { m_Buffer = Entities(true).ToArray() };
         }
 
+        public NativeArray<ArchetypeChunk> CreateArchetypeChunkArray(Allocator allocator)
+        {
+            return new NativeArray<ArchetypeChunk> { m_Buffer = Chunks(true).Select(c => new ArchetypeChunk(m_Store, c)).ToArray() };
+        }
+
         public NativeArray<T> ToComponentDataArray<T>(Allocator allocator) where T : struct, IComponentData
         {
             var typeIndex = TypeManager.GetTypeIndex<T>();

@@ -11,6 +11,11 @@ namespace Unity.Collections.LowLevel.Unsafe
             return ref SysUnsafe.AsRef<T>(ptr);
         }
 
+        public static void* AddressOf<T>(ref T output) where T : struct
+        {
+            return SysUnsafe.AsPointer(ref output);
+        }
+
         public static ref T ArrayElementAsRef<T>(void* ptr, int index) where T : struct
         {
             return ref SysUnsafe.AsRef<T>((byte*)ptr + (long)index * SysUnsafe.SizeOf<T>());
