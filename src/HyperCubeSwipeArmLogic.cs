@@ -172,7 +172,7 @@ public class HyperCubeSwipeArmLogic : MonoBehaviour, IDamageSource, IOwner
       // While the second phase-2 skill key is casting, a hit turns the colliders off outright
       // regardless of auto-reenable.
       if (m_coreArmLogic != null && m_coreArmLogic.HyperCubeSkill.CheckSkillCasting(m_coreArmLogic.HyperCubeConfig.SkillConfig.Phase2SkillKeys[1])
-          && m_simpleDamageDealer.DealTo(other, this, other.transform.position) == DamageState.Dealt)
+          && m_simpleDamageDealer.DealTo(other, this, other.transform.position) == BaseDamageDealer.Result.SUCCESS)
       {
          BehaviourPool<BaseVfx, BaseVfxPool>.Get(m_swipeHitVFX.Value).Pop().Play(other.bounds.center);
          ForceColliderState(false);
@@ -182,7 +182,7 @@ public class HyperCubeSwipeArmLogic : MonoBehaviour, IDamageSource, IOwner
 
       // DealTo can run twice per enter when the skill check passes but the first deal does not
       // return Dealt.
-      if (m_simpleDamageDealer.DealTo(other, this, other.transform.position) == DamageState.Dealt)
+      if (m_simpleDamageDealer.DealTo(other, this, other.transform.position) == BaseDamageDealer.Result.SUCCESS)
       {
          BehaviourPool<BaseVfx, BaseVfxPool>.Get(m_swipeHitVFX.Value).Pop().Play(other.bounds.center);
          if (!m_autoReenable)

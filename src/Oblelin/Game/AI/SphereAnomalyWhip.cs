@@ -56,7 +56,7 @@ namespace Oblelin.Game.AI
 			if (!Map<Collider, BaseDamageable>.TryGetValue(collider, out var damagable) ||
 			    m_damagees.Contains(damagable)) return;
 
-			if (DamageDealer.TryDealTo(collider, this, collisionPoint) == DamageResult.Success)
+			if (DamageDealer.TryDealTo(collider, this, collisionPoint) == BaseDamageDealer.Result.SUCCESS)
 			{
 				// The impact effect plays only when damage succeeds, so blocked or failed hits
 				// show no effect.

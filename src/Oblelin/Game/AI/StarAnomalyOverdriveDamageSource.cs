@@ -57,8 +57,8 @@ namespace Oblelin.Game.AI
 			if (!m_colliders.Contains(collider))
 			{
 				// The damage point is this source's center, not the point of contact.
-				DamageResult result = DamageDealer.DealTo(collider, this, transform.position);
-				if (result == DamageResult.Success) 
+				BaseDamageDealer.Result result = DamageDealer.DealTo(collider, this, transform.position);
+				if (result == BaseDamageDealer.Result.SUCCESS) 
 				{
 					m_colliders.Add(collider);
 				}

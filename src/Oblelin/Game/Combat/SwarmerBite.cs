@@ -36,7 +36,7 @@ namespace Oblelin.Game.Combat
         /// </summary>
         protected override void HandleCollision(Collider collider, Vector3 collisionPoint)
         {
-            if (DamageDealer.TryDealTo(collider, this, collisionPoint) == DamageResult.SUCCESS)
+            if (DamageDealer.TryDealTo(collider, this, collisionPoint) == BaseDamageDealer.Result.SUCCESS)
             {
                 var rotation = Quaternion.identity;
                 if (Owner.IsNull() == false)

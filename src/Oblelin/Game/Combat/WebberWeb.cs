@@ -48,7 +48,7 @@ namespace Oblelin.Game.Combat
                 if (m_targets.Contains(target)) return;
             }
 
-            if (DamageDealer.DealTo(collider, this, collisionPoint) == DamageResult.SUCCESS)
+            if (DamageDealer.DealTo(collider, this, collisionPoint) == BaseDamageDealer.Result.SUCCESS)
             {
                 m_targets.Add(target);
                 // The slow effect is parented to the target and removed after LifeTime, 3 seconds

@@ -15,6 +15,8 @@ namespace Oblelin.Game.Dialog
         [SerializeField, ReflectionHandle(nameof(Next))]
         ExecutionNode m_next;
 
+        public ExecutionNode Next => m_next;
+
         /// <summary>
         /// Runs every configured action in order and completes synchronously with the next node.
         /// </summary>

@@ -32,6 +32,10 @@ namespace Oblelin.Game.Dialog
         [SerializeField, ReflectionHandle(nameof(ChoicesResult))]
         ExecutionNode[] m_choicesResult;
 
+        public ExecutionNode Next => m_next;
+        public LocalizedString[] Choices => m_choices;
+        public ExecutionNode[] ChoicesResult => m_choicesResult;
+
         CancellationTokenSource m_cancellationTokenSource;
 
         /// <summary>

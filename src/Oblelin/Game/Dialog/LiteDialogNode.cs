@@ -21,7 +21,7 @@ namespace Oblelin.Game.Dialog
     {
         [SerializeField, Input, HideInInspector] private GraphProperty<Entity> m_actorEntity = Entity.Null;
         [SerializeField] private LiteDialogActor m_dialogActor = null!;
-        [SerializeField] private LiteDialogEntry m_dialogEntry = null!;
+        [SerializeField] private LiteDialogEntry m_dialogEntry = default;
 
         [HideInInspector]
         [OdinSerialize] private ExecutionNode m_nextNode = null!;

@@ -43,7 +43,7 @@ namespace Oblelin.Game.Combat.HyperCube
             // Retries each frame only after a dodge on entry, and only once it lands.
             if (m_overlappedCollider != null && m_colliderGroup.DodgedMechanism)
             {
-                if (m_simpleDamageDealer.DealTo(m_overlappedCollider, this, m_overlappedCollider.transform.position) == DamageResult.Success)
+                if (m_simpleDamageDealer.DealTo(m_overlappedCollider, this, m_overlappedCollider.transform.position) == BaseDamageDealer.Result.SUCCESS)
                 {
                     m_colliderGroup.DodgedMechanism = false;
 
@@ -60,7 +60,7 @@ namespace Oblelin.Game.Combat.HyperCube
                 // Skips damage when another collider in the group already holds the player.
                 if (m_colliderGroup.OverlapCount == 0)
                 {
-                    if (m_simpleDamageDealer.DealTo(other, this, other.transform.position) == DamageResult.Success)
+                    if (m_simpleDamageDealer.DealTo(other, this, other.transform.position) == BaseDamageDealer.Result.SUCCESS)
                     {
                         BehaviourPool<BaseVfx, BaseVfxPool>.Get(m_impactVFX.Value).Pop().Play(other.bounds.center);
                     }

@@ -31,7 +31,7 @@ namespace Oblelin.Game.Combat.HyperCube
             // the trigger, so standing inside the cube hurts at most once per entry.
             if (other.CompareTag("Player") && m_owner.IsPortalCubeDamagingReady)
             {
-                if (m_simpleDamageDealer.DealTo(other, this, other.transform.position) == DamageResult.DamageDone)
+                if (m_simpleDamageDealer.DealTo(other, this, other.transform.position) == BaseDamageDealer.Result.SUCCESS)
                 {
                     var vfx = BehaviourPool<BaseVfx, BaseVfxPool>.Get(m_impactVFX.Value).Pop();
                     vfx.Play(other.bounds.center);

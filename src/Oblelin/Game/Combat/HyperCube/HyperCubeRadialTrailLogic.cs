@@ -135,7 +135,7 @@ namespace Oblelin.Game.Combat.HyperCube
 
         private void DealDamage()
         {
-            if (m_damageDealer.DealTo(m_targetCollider, this, transform.position) == DamageResult.DamageDone)
+            if (m_damageDealer.DealTo(m_targetCollider, this, transform.position) == BaseDamageDealer.Result.SUCCESS)
             {
                 var vfx = BehaviourPool<BaseVfx, BaseVfxPool>.Get(m_hitPlayerVFX.Value).Pop();
                 vfx.Play(m_targetCollider.bounds.center);

@@ -90,7 +90,7 @@ namespace Oblelin.Game.Combat.HyperCube
         /// </summary>
         public bool DealDamage(Collider other)
         {
-            if (m_simpleDamageDealer.DealTo(other, this, other.transform.position) != DamageResult.Success)
+            if (m_simpleDamageDealer.DealTo(other, this, other.transform.position) != BaseDamageDealer.Result.SUCCESS)
             {
                 return false;
             }
