@@ -10,7 +10,7 @@ using Unity.Entities.LowLevel.Unsafe;
 using Unity.Mathematics;
 using Unity.Transforms;
 using UnityEngine;
-using Cursor = Oblelin.Game.UI.Cursor;
+using Cursor = Oblelin.Game.UI.CursorUI;
 
 namespace Oblelin.Game.BaseCamp.BasePlanning
 {
