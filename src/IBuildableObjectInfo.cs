@@ -1,5 +1,6 @@
 using Oblelin.Engine.Database;
 using Oblelin.Game.Research.UnlockRequirement;
+using Oblelin.Engine;
 
 /// <summary>
 /// What the build menu needs of a buildable config: its id, display info, cost and limits, and

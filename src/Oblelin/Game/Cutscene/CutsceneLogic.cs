@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Oblelin.Engine.Events;
+using Oblelin.Engine.ActionGraph.Nodes;
 
 namespace Oblelin.Game.Cutscene
 {

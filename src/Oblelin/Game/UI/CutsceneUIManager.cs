@@ -2,6 +2,7 @@ using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Game.Cutscene;
 using UnityEngine;
+using Oblelin.Engine.ActionGraph.Nodes;
 
 namespace Oblelin.Game.UI
 {
