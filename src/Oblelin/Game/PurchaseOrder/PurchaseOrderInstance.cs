@@ -1,6 +1,7 @@
 using System;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Item;
 using Oblelin.Game.Storage;
 using Oblelin.Game.UI;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Oblelin.Engine;
 using Oblelin.Engine.Augments;
 using Oblelin.Engine.UI;
+using Oblelin.Engine.Database;
 using Oblelin.Game.Item;
 using Oblelin.Game.Production;
 using Oblelin.Game.Storage;
@@ -173,7 +174,7 @@ namespace Oblelin.Game.UI
             m_totalStorageFood = 0;
             var preferenceList = CreateProductionHelper.GetPreferenceDict();
             List<ItemStackInstance> itemStackInstances = new List<ItemStackInstance>();
-            m_cantinaStorage.GetItemInstances(item => item.Config.ItemType == ItemType.Cuisine, ref itemStackInstances);
+            m_cantinaStorage.GetItemInstances(item => item.Config.ItemType == ItemType.Cuisine, in itemStackInstances);
             m_fridgeListView.Clear();
 
             // Records the item IDs already listed so the second pass adds no duplicate rows.

@@ -3,6 +3,7 @@ using Oblelin.Engine.UI;
 using Oblelin.Engine.Events;
 using System.Threading;
 using Oblelin.Engine.Activity;
+using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Production;
 
 namespace Oblelin.Game.UI 
@@ -19,7 +20,7 @@ namespace Oblelin.Game.UI
     {
         [UnityEngine.SerializeField] OblelinRightClickButton m_cancelButton = null;
         [UnityEngine.SerializeField] OblelinButton m_boostButton = null;
-        [UnityEngine.SerializeField] NumberTarget m_boostCost = null;
+        [UnityEngine.SerializeField] NumberTarget m_boostCost = default;
         [UnityEngine.SerializeField] NumberRangeInputer m_countInput = null; 
 
         protected override void OnDataRelease(ProductionViewData data) 
