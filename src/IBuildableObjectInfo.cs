@@ -1,6 +1,7 @@
 using Oblelin.Engine.Database;
 using Oblelin.Engine;
 using Oblelin.Game.Research.UnlockRequirement;
+using Oblelin.Engine;
 
 /// <summary>
 /// What the build menu needs of a buildable config: its id, display info, cost and limits, and
