@@ -252,6 +252,11 @@ namespace Oblelin.Engine
             });
         }
         
+        public static Task UnityDebugCatch(this Task task)
+        {
+            return task.UnityDebugCatch<Exception>();
+        }
+
         public static Task UnityDebugCatch<TException>(this Task task) where TException : Exception
         {
             return task.Catch<TException>(exception => Debug.LogException(exception));

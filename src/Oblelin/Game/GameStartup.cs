@@ -1,5 +1,6 @@
 using Oblelin.Engine.Events;
 using Oblelin.Engine.UI;
+using Oblelin.Engine;
 using Oblelin.Game.Input;
 using Oblelin.Game.UI;
 using System.Collections;

@@ -23,7 +23,7 @@ namespace Oblelin.Engine.UI
         /// <summary>
         /// Valid only when the text target points at some text component.
         /// </summary>
-        bool IValidable.IsValid() => m_target.TargetType != TextTargetType.None;
+        bool IValidable.IsValid() => m_target.TargetType != TextTarget.Type.None;
 
         protected override void Refresh( IAnimationProcess process, bool instant, CancellationToken cancellationToken )
         {

@@ -83,7 +83,7 @@ namespace Oblelin.Engine.UI
         private void OnAdded(int index)
         {
             AddButtonForIndex(index);
-            DispatchDataChanged();
+            DispatchDataChanged(false, AnimationFactory.None);
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace Oblelin.Engine.UI
         {
             m_listView.Remove(m_selectionButtons[index], false);
             m_selectionButtons.RemoveAt(index);
-            DispatchDataChanged();
+            DispatchDataChanged(false, AnimationFactory.None);
         }
 
         private void OnSelectElement(int index, bool instant)

@@ -14,7 +14,7 @@ namespace Oblelin.Engine.UI
     /// </summary>
     public static class SetupableExtensions
     {
-        public static void IClear() { }
+        public static void IClear(this Component component) => component.IClear(true, AnimationFactory.None);
 
         /// <summary>
         /// Clears each element in array order, all sharing one animation process, so a caller can
@@ -38,10 +38,10 @@ namespace Oblelin.Engine.UI
             }
         }
 
-        public static Task IClearData<TData>(this Component component, bool broadcast, bool instant)
+        public static Task IClearData<TData>(this Component component, bool broadcast, bool instant = true)
             => IClearData<TData>(component.gameObject, broadcast, instant);
 
-        public static Task IClearData<TData>(this GameObject gameObject, bool broadcast, bool instant)
+        public static Task IClearData<TData>(this GameObject gameObject, bool broadcast, bool instant = true)
         {
             // With broadcast set, every descendant clearable is reached as well as the object's
             // own.

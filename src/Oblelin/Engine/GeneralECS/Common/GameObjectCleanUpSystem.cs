@@ -27,7 +27,7 @@ namespace Oblelin.Engine.GeneralECS.Common
                     // UnityInstanceComponent is system state, so the entity lingers until it is
                     // removed here. The Transform added with it goes too.
                     EntityManager.RemoveComponent<UnityInstanceComponent>(entity);
-                    EntityManager.RemoveComponent<Transform>(entity);
+                    EntityManager.RemoveComponent<UnityEngine.Transform>(entity);
                 })
                 .Run();
         }

@@ -1,0 +1,9 @@
+namespace Oblelin.Engine.UI
+{
+    /// <summary>
+    /// Common base of the comparers, whatever the data they compare with.
+    /// </summary>
+    public interface IViewComparer
+    {
+    }
+}
