@@ -21,6 +21,29 @@ namespace Oblelin.Engine.UI
     [Serializable]
     public struct UIEventMask
     {
+        public const int Highlight = (int)UIEvent.Highlight;
+        public const int Pressed = (int)UIEvent.Pressed;
+
+        /// <summary>
+        /// Spare bits above the built-in UIEvent flags, named for the custom states that take
+        /// them. Names of different groups may share a bit; one dispatcher uses one group.
+        /// </summary>
+        public const int Custom0 = 1 << 14;
+        public const int Custom1 = 1 << 15;
+        public const int Custom2 = 1 << 16;
+        public const int Custom3 = 1 << 17;
+        public const int Custom4 = 1 << 18;
+        public const int Custom5 = 1 << 19;
+        public const int BIT19 = 1 << 19;
+        public const int BIT20 = 1 << 20;
+        public const int State_01 = 1 << 21;
+        public const int State_02 = 1 << 22;
+        public const int State_03 = 1 << 23;
+        public const int ElementOption1 = 1 << 24;
+        public const int ElementOption3 = 1 << 26;
+        public const int ElementOption4 = 1 << 27;
+        public const int CrewListNotEnough = 1 << 29;
+
         private int m_mask;
 
         public static implicit operator UIEventMask( int mask )
@@ -36,6 +59,20 @@ namespace Oblelin.Engine.UI
         public static implicit operator UIEventMask( UIEvent mask )
         {
             return new UIEventMask { m_mask = ( int ) mask };
+        }
+
+        public static implicit operator UIEventMask( uint mask )
+        {
+            return new UIEventMask { m_mask = unchecked( ( int ) mask ) };
+        }
+
+        /// <summary>
+        /// Any enum of custom states converts by its value, so its bits must be free in the
+        /// dispatcher it is sent to.
+        /// </summary>
+        public static implicit operator UIEventMask( Enum mask )
+        {
+            return new UIEventMask { m_mask = unchecked( ( int ) Convert.ToInt64( mask ) ) };
         }
 
         public static implicit operator int( UIEventMask mask )
