@@ -59,6 +59,17 @@ namespace Oblelin.Engine.UI
             Refresh(process, instant, default);
         }
 
+        /// <summary>
+        /// With auto refresh on, held data is shown again at once whenever the view is enabled.
+        /// </summary>
+        protected virtual void OnEnable()
+        {
+            if (m_autoRefreshOnEnable && HasData)
+            {
+                Refresh(AnimationFactory.None, true, default);
+            }
+        }
+
         protected virtual void OnDisable() { }
     }
 }

@@ -79,7 +79,7 @@ namespace Oblelin.Game.UI
                 bool isActive = false;
                 // A building counts as busy if any child entity is producing or has an existing
                 // queued production.
-                foreach (var child in Data.GetDynamicBuffer<ChildEntityGroup>())
+                foreach (Entity child in Data.GetDynamicBuffer<ChildEntityGroup>())
                 {
                     if (child.Has<ActiveProductionComponent>())
                     {

@@ -225,7 +225,7 @@ namespace Oblelin.Game.UI
             // does not grow.
             if (UIManager.Instance.CurrentScreen is OverviewMenuUI)
             {
-                UIManager.Instance.Push<T>(instant ? TransitionType.Instant : TransitionType.Default, screen =>
+                UIManager.Instance.Push<T>(instant ? TransitionType.Instant : TransitionType.DontHide, screen =>
                 {
                     screen.SetCancelOverride(() =>
                     {

@@ -10,5 +10,13 @@ namespace Oblelin.Engine.GeneralECS.Common
     public class UnityInstanceComponent : ISystemStateComponentData
     {
         public GameObject Instance { get; set; }
+
+        /// <summary>
+        /// The object spawned for the entity, read through the system's EntityManager.
+        /// </summary>
+        public static GameObject GetInstance(ComponentSystemBase system, Entity entity)
+        {
+            return system.EntityManager.GetComponentObject<UnityInstanceComponent>(entity).Instance;
+        }
     }
 }

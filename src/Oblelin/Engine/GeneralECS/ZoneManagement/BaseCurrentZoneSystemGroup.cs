@@ -2,6 +2,7 @@ using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
 using Unity.Entities;
+using Unity.Mathematics;
 using Unity.Transforms;
 
 namespace Oblelin.Engine.GeneralECS.ZoneManagement
@@ -42,5 +43,30 @@ namespace Oblelin.Engine.GeneralECS.ZoneManagement
         /// </summary>
         public ref MapSettingsComponent MapSettings => ref m_mapSettings;
         public ConfigId ZoneId => m_zoneId;
+
+        public bool HasActiveZone => !ECS.CurrentZoneQuery.IsEmpty;
+        public Entity ActiveZoneEntity => m_currentZoneEntity;
+        public int2 CurrentZoneGridSize => m_mapSettings.GridSize;
+
+        /// <summary>
+        /// The entity standing on each tile of the zone, indexed by tile.
+        /// </summary>
+        public DynamicBuffer<Entity> OccupiedTiles => EntityManager.GetBuffer<MapEntityData>(m_currentZoneEntity).Reinterpret<Entity>();
+
+        public bool TryGetMapSettings(out MapSettingsComponent mapSettings)
+        {
+            mapSettings = HasActiveZone ? m_mapSettings : default;
+            return HasActiveZone;
+        }
+
+        public T GetZoneComponent<T>() where T : struct, IComponentData
+        {
+            return EntityManager.GetComponentData<T>(m_currentZoneEntity);
+        }
+
+        public DynamicBuffer<T> GetZoneBuffer<T>() where T : struct, IBufferElementData
+        {
+            return EntityManager.GetBuffer<T>(m_currentZoneEntity);
+        }
     }
 }

@@ -1,4 +1,5 @@
 using Oblelin.Engine.GeneralECS.ZoneManagement;
+using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.BaseCamp.BasePlanning;
 using Oblelin.Game.BaseCamp.BasePlanning.Foundation;
 using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
@@ -25,8 +26,8 @@ namespace Oblelin.Game.General.Building
             if (!m_zoneProvider.HasActiveZone)
                 return;
 
-            MapSettingsComponent mapSettings = m_zoneProvider.ActiveZoneEntity.GetComponent<MapSettingsComponent>();
-            DynamicBuffer<MapTerrainData> mapTerrainData = m_zoneProvider.ActiveZoneEntity.GetBuffer<MapTerrainData>();
+            MapSettingsComponent mapSettings = m_zoneProvider.ActiveZoneEntity.Get<MapSettingsComponent>();
+            DynamicBuffer<MapTerrainData> mapTerrainData = m_zoneProvider.ActiveZoneEntity.GetDynamicBuffer<MapTerrainData>();
 
             Entities
                 .WithoutBurst()

@@ -35,9 +35,9 @@ namespace Oblelin.Game.UI.CrewExpedition
 			m_archetypeIcon.TrySetSprite(
 				SingletonScriptableObject<GlobalUIConfig>.Instance.GetBaseAttributeIcon(
 					archetypeData.CharacterArchetype));
-			// P13 carries true when the requirement is met, letting the prefab switch its met and
+			// MetRequirment carries true when the requirement is met, letting the prefab switch its met and
 			// unmet looks.
-			m_dispatcher.Dispatch((UIEventMask)UIEvent.P13, data.RequireMeet);
+			m_dispatcher.Dispatch((UIEventMask)UIEvent.MetRequirment, data.RequireMeet);
 		}
 	}
 }
