@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.Events;
 using Oblelin.Game.Building.Farmhouse;
 using Oblelin.Game.Combat.Region.Customization.Data;
 using Oblelin.Game.Common;
