@@ -41,15 +41,15 @@ public class CrewExpeditionMemberLevelupUI : UIWidget, ISetupable<bool>
     private void OnEnable()
     {
         EventBus.AddListener(
-            eventId: CrewExpeditionEvents.ON_EXPEDITION_SUCCESS_ANIMATION_FINISHED,
-            action: OnExpeditionSuccessMissionFinished);
+            e: CrewExpeditionEvents.ON_EXPEDITION_SUCCESS_ANIMATION_FINISHED,
+            listener: OnExpeditionSuccessMissionFinished);
     }
 
     private void OnDisable()
     {
         EventBus.RemoveListener(
-            eventId: CrewExpeditionEvents.ON_EXPEDITION_SUCCESS_ANIMATION_FINISHED,
-            action: OnExpeditionSuccessMissionFinished);
+            e: CrewExpeditionEvents.ON_EXPEDITION_SUCCESS_ANIMATION_FINISHED,
+            listener: OnExpeditionSuccessMissionFinished);
     }
 
     /// <summary>

@@ -38,7 +38,7 @@ namespace Oblelin.Engine.ActionGraph
 
                     CommunicatorDialogEntry entry = m_dialogs[i];
 
-                    communicator.Setup(entry, sourceRef: this);
+                    communicator.Setup(entry, context: this);
 
                     //wait until current entry is finished
                     await TaskUtils.WaitUntil(() => m_currentEntryEnd || Canceled, default);

@@ -62,13 +62,13 @@ namespace Oblelin.Engine.UI
 					setup(instance, listModel[index], index);
 
 					instance.transform.SetDraggable(this,
-					onDragged: (transform, data) =>
+					onBegin: (transform, data) =>
 					{
 						// The captured index is the data index at setup time, not the entry's
 						// current display slot.
 						OnBeginDragged(transform, index);
 					},
-					onEndElement: (transform, data, dropped) =>
+					onEnd: (transform, data, dropped) =>
 					{
 						OnEndElement(index, dropped);
 					});

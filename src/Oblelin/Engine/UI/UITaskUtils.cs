@@ -149,7 +149,7 @@ namespace Oblelin.Engine.UI
         /// Returns once the tween is killed or complete. On cancellation the tween is killed, and
         /// completed first when killCompleteOnCancel is true.
         /// </summary>
-        public static async Task WaitForCompletion(this Tween tween, CancellationToken cancellationToken, bool killCompleteOnCancel)
+        public static async Task WaitForCompletion(this Tween tween, CancellationToken cancellationToken, bool killCompleteOnCancel = true)
         {
             while (tween.active && !tween.IsComplete())
             {

@@ -17,11 +17,11 @@ namespace Oblelin.Game.AI
         //this is where a specific DamageDealer will calculate who to damage. Example - a projectile checks if the map of colliders to receivers contains the collider is was colliding with,
         public abstract void DealTo(Vector3 position, DamageStats stats, BaseCharacterLogic owner);
 
-        public abstract void DealTo(Collider collider, DamageStats stats, BaseCharacterLogic owner);
+        public abstract void DealTo(Collider collider, DamageStats stats = default, BaseCharacterLogic owner = null);
 
         public abstract void DealTo(Collision collision, DamageStats stats, BaseCharacterLogic owner);
 
-        public abstract void DealTo(RaycastHit hit, DamageStats stats, BaseCharacterLogic owner);
+        public abstract void DealTo(RaycastHit hit, DamageStats stats = default, BaseCharacterLogic owner = null);
 
 
         public TargetBitMask TargetMask

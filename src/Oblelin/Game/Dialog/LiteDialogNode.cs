@@ -35,7 +35,7 @@ namespace Oblelin.Game.Dialog
 
         protected override void OnPause()
         {
-            m_currentDialog?.Pause(pauseVO: !UIManager.IsCurrent<PauseMenuUI>());
+            m_currentDialog?.Pause(hide: !UIManager.IsCurrent<PauseMenuUI>());
         }
 
         protected override void OnResume()
@@ -65,8 +65,8 @@ namespace Oblelin.Game.Dialog
             // the new dialog is paused at once to match.
             if (Paused)
             {
-                // Voice-over keeps playing only while the pause menu is the current UI.
-                m_currentDialog.Pause(pauseVO: !UIManager.IsCurrent<PauseMenuUI>());
+                // The dialog stays on screen only while the pause menu is the current UI.
+                m_currentDialog.Pause(hide: !UIManager.IsCurrent<PauseMenuUI>());
             }
             
             // Completes once the dialog reports Finished, which covers cancellation through

@@ -223,7 +223,7 @@ namespace Oblelin.Game.SaveLoad
                     // parameters.
                     if (zoneId == SingletonScriptableObject<GameConfiguration>.Instance.BasecampZone)
                     {
-                        parameters = new ZoneLoadingParameters(new PlayerSpawnParameter(isNewGame: true));
+                        parameters = new ZoneLoadingParameters(new PlayerSpawnParameter(-1, true));
                     }
                 }
 

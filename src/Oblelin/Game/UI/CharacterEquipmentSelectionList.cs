@@ -108,9 +108,9 @@ namespace Oblelin.Game.UI
                 var equipmentButton = container.Add(m_equipmentItemButtonPrefab);
 
                 equipmentButton.Setup(new EquipmentItemButton.DataPack(
-                    instance: equipmentItemInstance,
-                    targetEntity: m_target,
-                    fromSlot: slot
+                    equipmentItemInstance: equipmentItemInstance,
+                    currentCharacter: m_target,
+                    relatedSlot: slot
                 ));
 
                 // The lambda captures the loop's slot and m_target at build time. If Setup is

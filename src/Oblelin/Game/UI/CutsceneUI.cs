@@ -16,8 +16,8 @@ namespace Oblelin.Game.UI
         private void OnEnable()
         {
             InputManager.UI.Cancel.performed += OnCancelKey;
-            MonoSingleton<InputManager>.Instance.SetOnlyUI   (this, enable: true);
-            MonoSingleton<InputManager>.Instance.SetUICancelOnly(this, enable: true);
+            MonoSingleton<InputManager>.Instance.SetOnlyUI   (this, active: true);
+            MonoSingleton<InputManager>.Instance.SetUICancelOnly(this, active: true);
         }
         
         protected override void OnBeforeShow()
@@ -43,8 +43,8 @@ namespace Oblelin.Game.UI
 
         private void OnDisable()
         {
-            MonoSingleton<InputManager>.Instance.SetUICancelOnly(this, enable: false);
-            MonoSingleton<InputManager>.Instance.SetOnlyUI(this, enable: false);
+            MonoSingleton<InputManager>.Instance.SetUICancelOnly(this, active: false);
+            MonoSingleton<InputManager>.Instance.SetOnlyUI(this, active: false);
             InputManager.UI.Cancel.performed -= OnCancelKey;
         }
 

@@ -109,7 +109,7 @@ namespace Oblelin.Game.UI
 
             // Skip input or the next button during typing only completes the text; the scope is
             // disposed before the second wait so one press cannot both finish and dismiss.
-            using (var actionScope = new UICancellationScope(InputManager.UI.Skip, cancellationToken, action: m_dialogText.Skip))
+            using (var actionScope = new UICancellationScope(InputManager.UI.Skip, cancellationToken, onCancel: m_dialogText.Skip))
             {
                 m_nextButton.OnClick.AddListener(m_dialogText.Skip);
                 await UITaskUtils.WaitForUnityEvent(m_dialogText.PrintCompleted, actionScope.Token);

@@ -115,7 +115,7 @@ namespace Oblelin.Game.UI
                 talkingIconAnchor.Setup(
                     targetTransform,
                     dialogEntry.DialogActor.LiteTextOffsetWorldSpace,
-                    autoDisable: false,
+                    applyRotation: false,
                     updateType: UpdateType.Update);
             }
 

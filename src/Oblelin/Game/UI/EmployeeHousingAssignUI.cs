@@ -244,7 +244,7 @@ namespace Oblelin.Game.UI
                 var data = m_employeeSelection[index];
 
                 button.ISetup(data);
-                button.SetDraggable((data), viewElement: new PoolElement<EntityViewUI, Entity>(m_dragProxyPrefab, data));
+                button.SetDraggable((data), proxy: new PoolElement<EntityViewUI, Entity>(m_dragProxyPrefab, data));
             });
             
             m_employees.Setup(m_employeeSelection);

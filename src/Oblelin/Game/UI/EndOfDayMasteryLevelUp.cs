@@ -104,7 +104,7 @@ namespace Oblelin.Game.UI
 
         private async Task FinalizeAnimation(CancellationToken cancellationToken)
         {
-            await UITaskUtils.WaitForEvent(EndOfDayReportEvents.LEVELUP_ANIMATION_END, cancellationToken: cancellationToken);
+            await UITaskUtils.WaitForEvent(EndOfDayReportEvents.LEVELUP_ANIMATION_END, token: cancellationToken);
             m_level.Set(Data.Level);
             await m_dispatcher.Dispatch((UIEventMask)LevelAnimation.ShowIncrease, false, false, cancellationToken);
         }

@@ -195,7 +195,7 @@ namespace Oblelin.Game.UI
 
         private async Task Finalize(global::Game.Character.Scripts.Level.BaseLevelData to, CancellationToken cancellationToken)
         {
-            await UITaskUtils.WaitForEvent(EndOfDayReportEvents.LEVELUP_ANIMATION_END, cancellationToken: cancellationToken);
+            await UITaskUtils.WaitForEvent(EndOfDayReportEvents.LEVELUP_ANIMATION_END, token: cancellationToken);
 
             m_attribute.Set(to.AttributePoints);
             m_skillPoint.Set(to.SkillPoints);

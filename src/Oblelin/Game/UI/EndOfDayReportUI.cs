@@ -162,7 +162,7 @@ namespace Oblelin.Game.UI
             // Publishing the scope lets the flow poll Finished; the scope is disposed when the
             // event arrives.
             m_waitForLevelEnd = scope;
-            await UITaskUtils.WaitForEvent(EndOfDayReportEvents.LEVELUP_ANIMATION_END, cancellationToken: scope.Token);
+            await UITaskUtils.WaitForEvent(EndOfDayReportEvents.LEVELUP_ANIMATION_END, token: scope.Token);
         }
 
         private void OnSelectPage(int page, bool instant)

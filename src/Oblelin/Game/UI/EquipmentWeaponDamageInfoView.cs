@@ -61,14 +61,14 @@ namespace Oblelin.Game.UI
             // DPS is shown as the middle of the range: a range of 10 to 20 shows as 15.
             IStatValue dps     = new FloatStatValue(0.5f * (dpsMin + dpsMax), valueType: StatValueType.Normal);
             IStatValue damage_type = new StringStatValue(type.ToLocalizationKey(), valueType: StatValueType.Localize);
-            IStatValue dot     = new RangeStatValue(min: dotMin, max: dotMax);
+            IStatValue dot     = new RangeStatValue(minValue: dotMin, maxValue: dotMax);
             IStatValue ammo    = new FloatStatValue(weaponConfig.Capacity, valueType: StatValueType.Integer);
             // Weapons that build up heat show an infinity sign instead of their capacity.
             if(weaponConfig.PrimaryHeatAccumulationRate > 0f)
             {
                 ammo = new StringStatValue("UI/ui_general_infinite_sign", valueType: StatValueType.Localize);
             }
-            IStatValue damage  = new RangeStatValue(min: damageMin, max: damageMax);
+            IStatValue damage  = new RangeStatValue(minValue: damageMin, maxValue: damageMax);
             IStatValue rate    = new FloatStatValue(fireRate, valueType: StatValueType.Normal);
 
             IStatValue comparedDps   = new EmptyStatValue();
@@ -77,7 +77,7 @@ namespace Oblelin.Game.UI
             IStatValue comparedDmg   = new EmptyStatValue();
             // The compared damage over time starts as a zero range, not the empty value, so the
             // zero check below can read it even when nothing is compared.
-            IStatValue comparedDot   = new RangeStatValue(min: 0f, max: 0f);
+            IStatValue comparedDot   = new RangeStatValue(minValue: 0f, maxValue: 0f);
             IStatValue comparedRate  = new EmptyStatValue();
 
             if(Data.ComparedEquipmentItem != ItemQuantity.Empty)
@@ -109,14 +109,14 @@ namespace Oblelin.Game.UI
                     }
 
                     comparedDps    = new FloatStatValue(0.5f * (dpsMin + dpsMax), valueType: StatValueType.Normal);
-                    comparedDot    = new RangeStatValue(min: dotMin, max: dotMax);
+                    comparedDot    = new RangeStatValue(minValue: dotMin, maxValue: dotMax);
                     comparedDT     = new StringStatValue(type.ToLocalizationKey(), valueType: StatValueType.Localize);
                     comparedAmmo   = new FloatStatValue(comparedWeaponConfig.Capacity, valueType: StatValueType.Integer);
                     if(comparedWeaponConfig.PrimaryHeatAccumulationRate > 0f)
                     {
                         comparedAmmo = new StringStatValue("UI/ui_general_infinite_sign", valueType: StatValueType.Localize);
                     }
-                    comparedDmg    = new RangeStatValue(min: damageMin, max: damageMax);
+                    comparedDmg    = new RangeStatValue(minValue: damageMin, maxValue: damageMax);
                     comparedRate   = new FloatStatValue(fireRate, valueType: StatValueType.Normal);
                 }
             }

@@ -28,7 +28,7 @@ namespace Oblelin.Game.UI
             // make sure this is in sync with inventory toggle
 
             m_inventoryToggle.SetValueWithoutNotify(
-                ModalWindowContainer.CurrentScreenHasWindow<InventoryWindowUI>(), broadcastUpdate: true);
+                ModalWindowContainer.CurrentScreenHasWindow<InventoryWindowUI>(), force: true);
 
             // The toggle is on only while the game is in BasePlanning, so it tracks state changes
             // made elsewhere.
@@ -100,7 +100,7 @@ namespace Oblelin.Game.UI
         void OnGameStateChange(GameStateChangeData changeData)
         {
             // if we left buildmode by other means, sync the toggle to that
-            m_buildToggle.SetValueWithoutNotify(changeData.AfterState == GameState.BasePlanning, broadcastUpdate: true);
+            m_buildToggle.SetValueWithoutNotify(changeData.AfterState == GameState.BasePlanning, force: true);
         }
 
         /// <summary>

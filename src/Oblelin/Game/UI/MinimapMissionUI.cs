@@ -83,7 +83,7 @@ namespace Oblelin.Game.UI
             {
                 foreach (var m in marker.Value)
                 {
-                    MonoSingleton<UIPool>.Instance.Store(m.MarkerUI, released: true);
+                    MonoSingleton<UIPool>.Instance.Store(m.MarkerUI, forceStopAnimation: true);
                 }
             }
             
@@ -105,7 +105,7 @@ namespace Oblelin.Game.UI
                     var m = allMarker[i];
                     if (m.TargetId == evt.id)
                     {
-                        MonoSingleton<UIPool>.Instance.Store(m.MarkerUI, released: true);
+                        MonoSingleton<UIPool>.Instance.Store(m.MarkerUI, forceStopAnimation: true);
                         allMarker.RemoveAt(i);
                     }
                 }
@@ -145,7 +145,7 @@ namespace Oblelin.Game.UI
             {
                 foreach (var marker in markers)
                 {
-                    MonoSingleton<UIPool>.Instance.Store(marker.MarkerUI, released: true);
+                    MonoSingleton<UIPool>.Instance.Store(marker.MarkerUI, forceStopAnimation: true);
                 }
 
                 // Removes the key only after every marker in the list is stored. Removing it
@@ -267,7 +267,7 @@ namespace Oblelin.Game.UI
                     
                     if (m.IsDestroyed())
                     {
-                        MonoSingleton<UIPool>.Instance.Store(m.MarkerUI, released: true);
+                        MonoSingleton<UIPool>.Instance.Store(m.MarkerUI, forceStopAnimation: true);
                         objectives.RemoveAt(i);
                         // Steps the index back after RemoveAt so the element that moved into slot
                         // i is not skipped.
@@ -276,7 +276,7 @@ namespace Oblelin.Game.UI
                         continue;
                     }
 
-                    var minimapPosition = m_minimapUI.GetMinimapPosition(m.GetTargetPosition(), out var snappedOnMapBorder, snapOnBorders: true, m_edgeOffset);
+                    var minimapPosition = m_minimapUI.GetMinimapPosition(m.GetTargetPosition(), out var snappedOnMapBorder, clampPosition: true, m_edgeOffset);
                     m.MarkerUI.RectTransform.position = minimapPosition;
 
                     // Markers pinned to the map edge are shown big so that off-screen targets

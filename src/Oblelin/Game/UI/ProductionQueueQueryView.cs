@@ -80,7 +80,7 @@ namespace Oblelin.Game.UI
                             outputEntity,
                             m_addedDays, 
                             true, 
-                            showDoneState: m_showDone);
+                            showDone: m_showDone);
                         // The queue data is cached even when every row it holds is filtered out
                         // below.
                         m_queueData.Add(forgeData);

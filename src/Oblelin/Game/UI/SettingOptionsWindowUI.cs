@@ -313,7 +313,7 @@ namespace Oblelin.Game.UI
             switch (m_currentCategory)
             {
                 case OptionCategory.KeyBindings:
-                    InputManager.ResetMappingToDefault(saveChange: false);
+                    InputManager.ResetMappingToDefault(withoutNotify: false);
                     SaveSettings();
                     break;
                 case OptionCategory.Graphics:

@@ -43,7 +43,7 @@ namespace Oblelin.Game.UI
             }
 
             // The first state is set silently, so no transition plays on enable.
-            m_dispatcher.SetState(GetCurrentState(), silent: true);
+            m_dispatcher.SetState(GetCurrentState(), instant: true);
         }
 
         void OnDisable()

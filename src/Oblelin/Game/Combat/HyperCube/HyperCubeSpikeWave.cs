@@ -70,17 +70,17 @@ namespace Oblelin.Game.Combat.HyperCube {
             for (int waveIdx = 0; waveIdx < m_waves.Count; waveIdx++) {
                 var wave = m_waves[waveIdx];
                 wave.Init(
-                    spawnInterval : segInverseSpawnSpeed,
-                    spreadSfx     : m_coreConfig.SoundConfig.SpikeWaveAppearVariants[waveIdx],
-                    spreadSfxStop : m_coreConfig.SoundConfig.SpikeWaveAppearStopVariants[waveIdx],
-                    vanishSfx     : m_coreConfig.SoundConfig.SpikeWaveVanishVariants[waveIdx],
-                    vanishSfxStop : m_coreConfig.SoundConfig.SpikeWaveVanishStopVariants[waveIdx],
+                    spreadSpeed   : segInverseSpawnSpeed,
+                    waveAppearSfx : m_coreConfig.SoundConfig.SpikeWaveAppearVariants[waveIdx],
+                    waveAppearSfxStop : m_coreConfig.SoundConfig.SpikeWaveAppearStopVariants[waveIdx],
+                    waveVanishSfx : m_coreConfig.SoundConfig.SpikeWaveVanishVariants[waveIdx],
+                    waveVanishSfxStop : m_coreConfig.SoundConfig.SpikeWaveVanishStopVariants[waveIdx],
                     boundingWalls : boundingWalls
                 );
                 wave.PrepareSegments(
-                    segPopulation    : m_preWaveSegPopulation,
-                    segWidth         : m_coreConfig.SkillConfig.Skill_thorn_waveSegmentLength,
-                    widthScaleOffset : m_coreConfig.SkillConfig.Skill_thorn_waveSegmentWidthScaleDelta
+                    numSegments      : m_preWaveSegPopulation,
+                    segLength        : m_coreConfig.SkillConfig.Skill_thorn_waveSegmentLength,
+                    deltaWidthScale  : m_coreConfig.SkillConfig.Skill_thorn_waveSegmentWidthScaleDelta
                 );
             }
         }
@@ -145,9 +145,9 @@ namespace Oblelin.Game.Combat.HyperCube {
                 // Each single wave spreads in its own coroutine on this component, so disabling
                 // this object stops all of them.
                 StartCoroutine(wave.SpreadWave(
-                    segSetupLength      : segLength,
-                    segWidthScaleDelta  : segWidthScaleDelta,
-                    segDisappearDelay   : segLifetime,
+                    segLength           : segLength,
+                    deltaWidthScale     : segWidthScaleDelta,
+                    segLifetime         : segLifetime,
                     segTimingGap        : timingGap));
             }
         }

@@ -468,11 +468,11 @@ namespace Oblelin.Game.Combat.Missions
 
             if (shouldRedeploy)
             {
-                MonoSingleton<UIManager>.Instance.Push<DeathScreenUI>(animated: true, onSetup: screen =>
+                MonoSingleton<UIManager>.Instance.Push<DeathScreenUI>(TransitionType.DontHide, onOpen: screen =>
                 {
                     screen.Setup(m_config, OnDeathScreenConfirmed, OnDeathScreenReturn);
                 },
-                    postCloseAction: null);
+                    onClose: null);
             }
             else
             {
@@ -530,7 +530,7 @@ namespace Oblelin.Game.Combat.Missions
                 MonoSingleton<CombatManager>.Instance.RenableEnemies();
 
                 // Pop back before this to the main hud.
-                MonoSingleton<UIManager>.Instance.PopBackTo<MainHUD>(closeIncluded: false);
+                MonoSingleton<UIManager>.Instance.PopBackTo<MainHUD>(false);
             }
             else
             {
@@ -549,7 +549,7 @@ namespace Oblelin.Game.Combat.Missions
 
                 // The current zone is reloaded with force so the same zone restarts with the
                 // mission parameters and target objective.
-                ZoneManager.Instance.LoadZone(ZoneManager.Instance.CurrentZone, parameters, force: true);
+                ZoneManager.Instance.LoadZone(ZoneManager.Instance.CurrentZone, parameters, reload: true);
             }
         }
 
@@ -634,7 +634,7 @@ namespace Oblelin.Game.Combat.Missions
             MonoSingleton<MusicManager>.Instance.OnLeaveMission(currentZone);
 
             // Push the stats screen
-            MonoSingleton<UIManager>.Instance.Push<MissionResultUI>(TransitionType.DontHide, onSetup: window =>
+            MonoSingleton<UIManager>.Instance.Push<MissionResultUI>(TransitionType.DontHide, onOpen: window =>
             {
                 window.Setup(m_missionData);
             });

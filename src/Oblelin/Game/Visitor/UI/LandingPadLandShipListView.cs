@@ -105,7 +105,7 @@ namespace Oblelin.Game.Visitor.UI
 
             if (m_emptySlotsListView.Count > 0)
             {
-                m_emptySlotsListView.RemoveAt(m_emptySlotsListView.Count - 1, isSoft: false);
+                m_emptySlotsListView.RemoveAt(m_emptySlotsListView.Count - 1, instant: true);
             }
             UpdateShipCountText();
             m_acceptButton.Interactable = m_totalLandingPadCount > m_landedMerchantShipList.Count + m_landedVisitorShipList.Count && m_selectLandShipList.Count > 0;
@@ -124,7 +124,7 @@ namespace Oblelin.Game.Visitor.UI
                 if (m_selectLandShipListView[i] is LandingPadLandShipListElement shipElement && shipElement.ShipData.ShipEntity == shipDataPack.ShipEntity)
                 {
                     shipElement.OnShipRemoveClicked -= OnShipRemoveClicked;
-                    m_selectLandShipListView.RemoveAt(i, isSoft:false);
+                    m_selectLandShipListView.RemoveAt(i, instant: true);
                     break;
                 }
             }
@@ -145,7 +145,7 @@ namespace Oblelin.Game.Visitor.UI
         {
             while (shipDataList.Count > listView.Count)
             {
-                listView.Add(m_basecampShipElementPrefab, isAnimated:true).OnShipRemoveClicked += OnShipRemoveClicked;
+                listView.Add(m_basecampShipElementPrefab, instant: false).OnShipRemoveClicked += OnShipRemoveClicked;
             }
 
             while (shipDataList.Count < listView.Count)
@@ -155,8 +155,8 @@ namespace Oblelin.Game.Visitor.UI
                 {
                     lastShipElement.OnShipRemoveClicked -= OnShipRemoveClicked;
                 }
-                // Soft removal here, unlike the hard removal of empty slots, is kept as written.
-                listView.RemoveAt(index, isSoft: true);
+                // Animated removal here, unlike the instant removal of empty slots.
+                listView.RemoveAt(index, instant: false);
             }
 
             for (int i =  0; i < listView.Count; i++)
@@ -178,13 +178,13 @@ namespace Oblelin.Game.Visitor.UI
 
             while (totalEmptySlots > m_emptySlotsListView.Count)
             {
-                m_emptySlotsListView.Add(m_basecampShipElementPrefab, isAnimated:true).SetEmptyInstant();
+                m_emptySlotsListView.Add(m_basecampShipElementPrefab, instant: false).SetEmptyInstant();
             }
 
             while (totalEmptySlots < m_emptySlotsListView.Count)
             {
                 int index = m_emptySlotsListView.Count - 1;
-                m_emptySlotsListView.RemoveAt(index, isSoft: false);
+                m_emptySlotsListView.RemoveAt(index, instant: true);
             }
 
             for (int i =  0; i < m_emptySlotsListView.Count; i++)
