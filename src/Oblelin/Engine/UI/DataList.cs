@@ -121,7 +121,7 @@ namespace Oblelin.Engine.UI
             Set(m_cache, fillAmount, filter, refreshSetup);
         }
 
-        public void Set(IEnumerable<TData> dataList, int fillAmount, System.Func<TData, bool> filter = null, bool refreshSetup = false)
+        public void Set(IEnumerable<TData> dataList, int fillAmount = 0, System.Func<TData, bool> filter = null, bool refreshSetup = false)
         {
             // After this, the set holds only previously shown data that is absent from the new
             // input.

@@ -38,7 +38,7 @@ namespace Oblelin.Engine.UI
             }
         }
 
-        public static Task IClearData<TData>(this Component component, bool broadcast, bool instant)
+        public static Task IClearData<TData>(this Component component, bool broadcast, bool instant = false)
             => IClearData<TData>(component.gameObject, broadcast, instant);
 
         public static Task IClearData<TData>(this GameObject gameObject, bool broadcast, bool instant)

@@ -54,7 +54,7 @@ namespace Oblelin.Game.SaveLoad
             return entries;
         }
 
-        public async Task Save(bool isBeforeNextDay)
+        public async Task Save(bool isBeforeNextDay = false)
         {
             await Save(m_autosave.AutosaveFilename, isBeforeNextDay);
         }

@@ -157,7 +157,7 @@ namespace Oblelin.Game.Character.UI
 
         }
 
-        public void SetCharacter(Entity entity, bool forceRefreshRenderer)
+        public void SetCharacter(Entity entity, bool forceRefreshRenderer = false)
         {
             // Both components are needed to build the look; without them the current model is left
             // unchanged.
@@ -175,7 +175,7 @@ namespace Oblelin.Game.Character.UI
             m_currentCharacter.ForceRefreshRenderers();
         }
 
-        public void SetCharacter(CharacterCustomizationPreset preset, bool forceRefreshRenderer)
+        public void SetCharacter(CharacterCustomizationPreset preset, bool forceRefreshRenderer = false)
         {
             // Only hair and head are overridden from the preset; other parts keep their current
             // setup.
