@@ -149,7 +149,7 @@ namespace UnityEngine
             }
         }
 
-        private static FieldInfo[] Fields(Type type)
+        internal static FieldInfo[] Fields(Type type)
         {
             if (s_Fields.TryGetValue(type, out FieldInfo[] fields))
             {

@@ -1,4 +1,4 @@
-// The stand-in player's entry for a host program: start (RuntimeInitializeOnLoadMethod methods, the boot scene), run frames, quit.
+// The stand-in player's entry for a host program: start (the shipped data, RuntimeInitializeOnLoadMethod methods, the boot scene), run frames, quit.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -25,6 +25,10 @@ namespace UnityEngine
             SynchronizationContext.SetSynchronizationContext(s_Context);
             Application.isPlaying = true;
             List<(RuntimeInitializeLoadType type, MethodInfo method)> methods = s_Initialized ? new List<(RuntimeInitializeLoadType, MethodInfo)>() : FindInitializeMethods();
+            if (!s_Initialized)
+            {
+                ShippedData.Load();
+            }
             RuntimeInitializeLoadType[] order = { RuntimeInitializeLoadType.SubsystemRegistration, RuntimeInitializeLoadType.AfterAssembliesLoaded, RuntimeInitializeLoadType.BeforeSplashScreen, RuntimeInitializeLoadType.BeforeSceneLoad };
             foreach (RuntimeInitializeLoadType type in order)
             {

@@ -1,9 +1,9 @@
-// Stand-in for UnityEngine.LayerMask: a 32-bit layer mask over the builtin layer names.
+// Stand-in for UnityEngine.LayerMask: a 32-bit layer mask over the layer names (builtin, then the project's from the shipped data).
 namespace UnityEngine
 {
     public struct LayerMask
     {
-        private static readonly string[] s_LayerNames =
+        internal static readonly string[] s_LayerNames =
         {
             "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
             "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", ""
