@@ -1,0 +1,22 @@
+// The host's part of the start, as Unity's player does it: the boot scene's object carrying GameStartup, then the player loop.
+using System.Reflection;
+using Oblelin.Engine.UI;
+using Oblelin.Game;
+using UnityEngine;
+
+int frames = args.Length > 0 ? int.Parse(args[0]) : 600;
+PlayerHost.Start(() =>
+{
+    UIWidget splashScreen = PlayerHost.NewPrefab("SplashScreen").AddComponent<UIWidget>();
+    var boot = new GameObject("GameStartup");
+    boot.SetActive(false);
+    GameStartup startup = boot.AddComponent<GameStartup>();
+    typeof(GameStartup).GetField("m_splashScreen", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(startup, splashScreen);
+    boot.SetActive(true);
+});
+PlayerHost.RunFrames(frames, 1f / 60f);
+if (!PlayerHost.Quit())
+{
+    // The game may hold quitting back until it has released its resources.
+    PlayerHost.RunFrames(frames, 1f / 60f);
+}
