@@ -1,6 +1,7 @@
 using System;
 using Oblelin.Game.SaveLoad;
 using UnityEngine;
+using Oblelin.Engine;
 
 [CreateAssetMenu(fileName = "SaveActionConfig", menuName = "Oblelin/Config/Actions/SaveActionConfig")]
 public class SaveActionConfig : ActionConfig

@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 using Oblelin.Engine.UI;
-using Oblelin.Engine.GeneralECS.Common.ECS;
+using static Oblelin.Engine.GeneralECS.Common.ECS;
 using Oblelin.Engine.Events;
 using Oblelin.Game.Input;
 using Oblelin.Game.Character;

@@ -1,7 +1,7 @@
 using System;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Character;
-using Oblelin.Engine.GeneralECS.Common.ECS;
+using static Oblelin.Engine.GeneralECS.Common.ECS;
 using Oblelin.Engine.Events;
 using Unity.Entities;
 using Game.Character.Scripts.Level;
