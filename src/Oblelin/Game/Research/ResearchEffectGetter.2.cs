@@ -44,7 +44,7 @@ namespace Oblelin.Game.Research
         /// matches entities holding ResearchComponent, ResearchDoneComponent and U together.
         /// </summary>
         private static EntityQueryWrapper m_queryWrapper = new(() =>
-                                                                   EntityManager.CreateEntityQuery(
+                                                                   ECS.EntityManager.CreateEntityQuery(
                                                                                                    ComponentType
                                                                                                       .ReadOnly<ResearchComponent>(),
                                                                                                    ComponentType

@@ -22,7 +22,7 @@ namespace Oblelin.Game.Research
     public static class ResearchHelper
     {
         private static EntityQueryWrapper allResearchDone =
-            new EntityQueryWrapper(() => EntityManager.CreateEntityQuery(new EntityQueryDesc
+            new EntityQueryWrapper(() => ECS.EntityManager.CreateEntityQuery(new EntityQueryDesc
             {
                 All = new[] { ComponentType.ReadOnly<ResearchComponent>() },
                 None = new[] { ComponentType.ReadOnly<ResearchDoneComponent>() }
@@ -59,7 +59,7 @@ namespace Oblelin.Game.Research
             if (!CheckRequirements(researchEntity))
                 return false;
 
-            var requiredItems = EntityManager.GetBuffer<ResourceInput>(researchEntity);
+            var requiredItems = ECS.EntityManager.GetBuffer<ResourceInput>(researchEntity);
             if (!CheckRequiredResources(ref requiredItems))
                 return false;
 
@@ -88,9 +88,9 @@ namespace Oblelin.Game.Research
         public static void StartResearch(Entity building, ResearchConfig config)
         {
             ResearchSystemGroup researchGroup = GetExistingSystem<ResearchSystemGroup>();
-            var em = EntityManager;
+            var em = ECS.EntityManager;
             var entity = researchGroup.FindResearchEntity(config);
-            var requiredItems = EntityManager.GetBuffer<ResourceInput>(entity);
+            var requiredItems = ECS.EntityManager.GetBuffer<ResourceInput>(entity);
             DeductRequiredResources(ref requiredItems);
             DeductRequiredMoney(config, building);
 
@@ -125,7 +125,7 @@ namespace Oblelin.Game.Research
         public static void StopResearch(Entity building, ResearchConfig config)
         {
             ResearchSystemGroup researchGroup = GetExistingSystem<ResearchSystemGroup>();
-            var em = EntityManager;
+            var em = ECS.EntityManager;
             var entity = researchGroup.FindResearchEntity(config);
 
             var queue = em.GetBuffer<QueuedResearch>(building);
@@ -203,7 +203,7 @@ namespace Oblelin.Game.Research
         public static void ResumeResearch(Entity building, ResearchConfig config)
         {
             ResearchSystemGroup researchGroup = GetExistingSystem<ResearchSystemGroup>();
-            var em = EntityManager;
+            var em = ECS.EntityManager;
             var entity = researchGroup.FindResearchEntity(config);
 
             var queue = em.GetBuffer<QueuedResearch>(building);
@@ -238,7 +238,7 @@ namespace Oblelin.Game.Research
         /// </summary>
         public static bool CheckQueueSize(Entity building)
         {
-            var queue = EntityManager.GetBuffer<QueuedResearch>(building);
+            var queue = ECS.EntityManager.GetBuffer<QueuedResearch>(building);
             return queue.Length < GetMaxQueueSize(building);
         }
 
@@ -249,7 +249,7 @@ namespace Oblelin.Game.Research
 
         public static INativeList<QueuedResearch> GetQueue(Entity building)
         {
-            return EntityManager.GetBuffer<QueuedResearch>(building);
+            return ECS.EntityManager.GetBuffer<QueuedResearch>(building);
         }
 
         public static int GetIndexInQueue(Entity building, Entity research)

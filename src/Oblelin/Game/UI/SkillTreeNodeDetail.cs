@@ -3,6 +3,7 @@ using Oblelin.Engine.UI;
 using Oblelin.Game.Character;
 using static Oblelin.Engine.GeneralECS.Common.ECS;
 using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
 using Unity.Entities;
 using Game.Character.Scripts.Level;
 using Game.Combat.Scripts.Skills.Base;
@@ -128,8 +129,8 @@ namespace Oblelin.Game.UI
             
             if (NodeConfig)
             {
-                var playable = EntityManager.HasComponent<PlayerCharacterComponent>(entity);
-                var levelData = EntityManager.GetComponentObject<BaseLevelData>(entity);
+                var playable = ECS.EntityManager.HasComponent<PlayerCharacterComponent>(entity);
+                var levelData = ECS.EntityManager.GetComponentObject<BaseLevelData>(entity);
                 int skillPointsCost = SkillTreeHandler.GetSkillPointsCost(entity, NodeConfig);
                 bool skillPointsEnough = levelData.SkillPoints >= skillPointsCost;
                 

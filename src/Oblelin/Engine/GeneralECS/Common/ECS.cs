@@ -133,12 +133,12 @@ namespace Oblelin.Engine.GeneralECS.Common
             query.SetSharedComponentFilter(new global::Engine.GeneralECS.Runtime.Common.ConfigComponent{Value = config});
         }
 
-        public static T GetObject<T>(this Entity entity) where T : IComponentData
+        public static T GetObject<T>(Entity entity) where T : IComponentData
         {
             return EntityManager.GetComponentObject<T>(entity);
         }
 
-        public static T Get<T>(this Entity entity) where T : struct, IComponentData
+        public static T Get<T>(Entity entity) where T : struct, IComponentData
         {
             return EntityManager.GetComponentData<T>(entity);
         }
@@ -148,32 +148,32 @@ namespace Oblelin.Engine.GeneralECS.Common
             return EntityManager.GetSharedComponentData<T>(entity);
         }
 
-        public static T GetConfig<T>(this Entity entity) where T : EntityConfig
+        public static T GetConfig<T>(Entity entity) where T : EntityConfig
         {
             return EntityManagerHelper.GetConfig<T>(EntityManager, entity);
         }
 
-        public static bool HasConfig<T>(this Entity entity) where T : EntityConfig
+        public static bool HasConfig<T>(Entity entity) where T : EntityConfig
         {
             return EntityManagerHelper.HasConfig<T>(EntityManager, entity);
         }
 
-        public static bool Has<T>(this Entity entity) where T : struct, IComponentData
+        public static bool Has<T>(Entity entity) where T : struct, IComponentData
         {
             return EntityManager.HasComponent<T>(entity);
         }
 
-        public static bool HasObject<T>(this Entity entity) where T : class, IComponentData
+        public static bool HasObject<T>(Entity entity) where T : class, IComponentData
         {
             return EntityManager.HasComponent<T>(entity);
         }
 
-        public static bool Add<T>(this Entity entity, T component) where T : struct, IComponentData
+        public static bool Add<T>(Entity entity, T component) where T : struct, IComponentData
         {
             return EntityManager.AddComponentData(entity, component);
         }
 
-        public static bool Add<T>(this Entity entity) where T : IComponentData
+        public static bool Add<T>(Entity entity) where T : IComponentData
         {
             return EntityManager.AddComponent<T>(entity);
         }
@@ -183,12 +183,12 @@ namespace Oblelin.Engine.GeneralECS.Common
             return EntityManager.AddSharedComponentData(entity, component);
         }
 
-        public static void AddObject<T>(this Entity entity, T component) where T : class
+        public static void AddObject<T>(Entity entity, T component) where T : class
         {
             EntityManager.AddComponentObject(entity, component);
         }
 
-        public static void Set<T>(this Entity entity, T component) where T : struct, IComponentData
+        public static void Set<T>(Entity entity, T component) where T : struct, IComponentData
         {
             EntityManager.SetComponentData(entity, component);
         }
@@ -203,12 +203,12 @@ namespace Oblelin.Engine.GeneralECS.Common
             return EntityManager.AddBuffer<T>(entity);
         }
 
-        public static DynamicBuffer<T> GetDynamicBuffer<T>(this Entity entity) where T : struct, IBufferElementData
+        public static DynamicBuffer<T> GetDynamicBuffer<T>(Entity entity) where T : struct, IBufferElementData
         {
             return EntityManager.GetBuffer<T>(entity);
         }
 
-        public static bool HasDynamicBuffer<T>(this Entity entity) where T : struct, IBufferElementData
+        public static bool HasDynamicBuffer<T>(Entity entity) where T : struct, IBufferElementData
         {
             return EntityManager.HasComponent<T>(entity);
         }
@@ -218,7 +218,7 @@ namespace Oblelin.Engine.GeneralECS.Common
             return EntityManager.Exists(entity);
         }
 
-        public static bool Remove<T>(this Entity entity) where T : IComponentData
+        public static bool Remove<T>(Entity entity) where T : IComponentData
         {
             return EntityManager.RemoveComponent<T>(entity);
         }
