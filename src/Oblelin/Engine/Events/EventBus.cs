@@ -19,7 +19,7 @@ namespace Oblelin.Engine.Events
         /// Creates and caches the bus on first use. A null context throws, because Dictionary
         /// rejects null keys.
         /// </summary>
-        public static IContextEventBus WithContext(object context)
+        public static IContextEventBus WithContext(this object context)
         {
             if (!s_contextMap.ContainsKey(context))
             {
