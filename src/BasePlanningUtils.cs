@@ -25,7 +25,7 @@ public static class BasePlanningUtils
     private const                          int    ANGLE_180 = 180;
     private const                          int    ANGLE_270 = 270;
 
-    public static float3 WorldToGrid(float3 worldPos) =>
+    public static float3 WorldToGrid(this float3 worldPos) =>
         math.floor(worldPos);
 
     /// <summary>
@@ -136,7 +136,7 @@ public static class BasePlanningUtils
                     continue;
                 }
 
-                qt.QueryData(new(x, y), new(x + mapSettings.GridSize.x, y + mapSettings.GridSize.y), tmpResults);
+                qt.QueryData(new float2(x, y), new float2(x + mapSettings.GridSize.x, y + mapSettings.GridSize.y), tmpResults);
 
                 bool isBlockedByResource = false;
 

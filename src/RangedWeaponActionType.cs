@@ -1,4 +1,5 @@
 public enum RangedWeaponActionType
 {
-    Projectile
+    Projectile,
+    Ray,
 }

@@ -41,7 +41,7 @@ namespace Oblelin.Engine.UI
         public static Task IClearData<TData>(this Component component, bool broadcast, bool instant = true)
             => IClearData<TData>(component.gameObject, broadcast, instant);
 
-        public static Task IClearData<TData>(this GameObject gameObject, bool broadcast, bool instant = true)
+        public static Task IClearData<TData>(this GameObject gameObject, bool broadcast, bool instant)
         {
             // With broadcast set, every descendant clearable is reached as well as the object's
             // own.

@@ -19,6 +19,7 @@ using Unity.Profiling;
 using UnityEngine;
 using GrowStageComponent = Oblelin.Game.ResourceNodes.GrowStageComponent;
 using ConfigComponent = Engine.GeneralECS.Runtime.Common.ConfigComponent;
+using Oblelin.Game.Damages.Battle.Data;
 
 namespace Oblelin.Game.Harvesting
 {
@@ -43,7 +44,7 @@ namespace Oblelin.Game.Harvesting
     /// that frame.
     /// </summary>
     [UpdateBefore(typeof(DaySystem))]
-    public class HarvestInteractionSystem : MainThreadSystemBase
+    public partial class HarvestInteractionSystem : MainThreadSystemBase
     {
         /// <summary>
         /// Totals per item ID for items that actually entered the warehouse; quantities of the same

@@ -12,6 +12,7 @@ using System.Threading.Tasks;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Oblelin.Game.Quest;
 
 namespace Oblelin.Game.UI
 {
@@ -27,7 +28,7 @@ namespace Oblelin.Game.UI
         [SerializeField] private QuestTrackerElementUI m_sideQuestElementTracker = null;
         [SerializeField] private NewQuestNotificationUI m_newQuestNotification = null;
         [SerializeField] private float m_newQuestNotificationTime;
-        [SerializeField] private OblelinInputBindingReference m_trackNewQuestInput = null;
+        [SerializeField] private OblelinInputBindingReference m_trackNewQuestInput = default;
 
         private IUIProcess m_mainQuestElementProcess = UICancellationScope.Empty;
         private IAnimationProcess m_mainQuestAnimProcess = AnimationFactory.None;

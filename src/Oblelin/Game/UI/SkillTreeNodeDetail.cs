@@ -14,6 +14,8 @@ using UnityEngine;
 
 namespace Oblelin.Game.UI
 {
+    using static Oblelin.Engine.GeneralECS.Common.ECS;
+
     /// <summary>
     /// Input for the skill tooltip. A null node config hides the skill point cost and all
     /// learning-state output.
