@@ -1,3 +1,4 @@
+using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.GeneralECS.ZoneManagement;

@@ -72,8 +72,8 @@ public class CharacterClassData
         }
         foreach (var e in EnumTraits<WeaponType>.Values)
         {
-            // NormalAttack has no combat mastery and is never given a weight entry.
-            if (e == WeaponType.NormalAttack)
+            // NONE has no combat mastery and is never given a weight entry.
+            if (e == WeaponType.NONE)
             {
                 continue;
             }

@@ -1,4 +1,5 @@
 using System;
+using Oblelin.Engine;
 using Oblelin.Game.SaveLoad;
 using UnityEngine;
 

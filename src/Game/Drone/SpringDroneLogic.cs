@@ -5,6 +5,7 @@ using Engine.NGraph.Runtime;
 using Engine.NGraph.Runtime.Common;
 using Game.Combat.Scripts.Mastery;
 using Game.Combat.Scripts.Weapons_New;
+using Game.Combat.Scripts.Weapons_New.Weapons;
 using Game.Drone.Models;
 using Game.General.Scripts.Player.Base;
 using UnityEngine;
@@ -81,8 +82,8 @@ namespace Game.Drone
     private void SetCombatState(Oblelin.Game.AI.BaseDamageEventArgs args)
     {
       DroneState = DroneState.Combat;
-      // Melee hits enter combat without redirecting the drone's primary target.
-      if (MasteryHandler.GetDamageSourceWeaponType(args.Source) == WeaponType.Melee) return;
+      // Hits without a weapon type enter combat without redirecting the drone's primary target.
+      if (MasteryHandler.GetDamageSourceWeaponType(args.Source) == WeaponType.NONE) return;
       DroneCombatLogic.PrimaryAttackTarget = args.Damageable;
     }
   }

@@ -2,6 +2,7 @@ using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using Oblelin.Game.Combat;
 using Oblelin.Engine;
+using WeaponInputData = Game.Combat.Scripts.Weapons_New.WeaponInputData;
 using UnityEngine;
 
 namespace Oblelin.Game.AI

@@ -43,10 +43,10 @@ namespace Oblelin.Game.AI
             
             var se = m_aiCharacterLogic.CurrentStatusEffectType;
             
-            // Written before the None check, so the variable is cleared to None on that failure.
+            // Written before the NONE check, so the variable is cleared to NONE on that failure.
             m_statusEffectType.Value = se;
 
-            if (se != StatusEffectType.None)
+            if (se != StatusEffectType.NONE)
             {
                 return TaskStatus.Success;
             }

@@ -4,6 +4,7 @@ using Oblelin.Engine.UI;
 using Oblelin.Game.AI;
 using Game.AI.Scripts;
 using Game.Combat.Scripts.Weapons_New;
+using Game.Combat.Scripts.Weapons_New.StatusEffects.Base;
 using Game.General.Scripts.Player;
 using UnityEngine;
 
@@ -61,7 +62,7 @@ namespace Oblelin.Game.UI
         private void OnStatusAttached(BaseStatusEffectEventArgs evt)
         {
             // Ignored while dead, since death already cleared the lists.
-            if (evt.BaseDamageable.IsDead || evt.StatusEffectType == StatusEffectType.None)
+            if (evt.BaseDamageable.IsDead || evt.StatusEffectType == StatusEffectType.NONE)
             {
                 return;
             }
@@ -72,7 +73,7 @@ namespace Oblelin.Game.UI
                 return;
             }
 
-            ListView list = evt.StatusEffectGroupType == StatusEffectGroupType.Buff ? m_buffList : m_debuffList;
+            ListView list = evt.StatusEffectGroupType == StatusEffectGroupType.BUFF ? m_buffList : m_debuffList;
 
             BuffDebuffItemUI instance = list.Add<BuffDebuffItemUI>(m_prefab);
             instance.Setup(new StatusEffectInfo(){StatusEffect = evt.StatusEffect, Type = evt.StatusEffectType, GroupType = evt.StatusEffectGroupType});

@@ -7,6 +7,8 @@ using Oblelin.Engine.UI;
 using Oblelin.Game.Character;
 using Game.Combat.Scripts.Skills.SkillTree;
 using Game.Combat.Scripts.Skills.StatusEffect;
+using Game.Combat.UI.Skills;
+using Game.Character.Scripts;
 using Sirenix.OdinInspector;
 using Unity.Entities;
 using UnityEngine;

@@ -14,8 +14,8 @@ namespace Oblelin.Game.UI
         {
             foreach (var weaponType in EnumTraits<WeaponType>.Values)
             {
-                // None is skipped so that no empty mastery row is created for it.
-                if (weaponType == WeaponType.None)
+                // NONE is skipped so that no empty mastery row is created for it.
+                if (weaponType == WeaponType.NONE)
                     continue;
                 
                 yield return weaponType;

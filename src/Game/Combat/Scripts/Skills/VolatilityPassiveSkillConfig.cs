@@ -7,7 +7,7 @@ namespace Game.Combat.Scripts.Skills
 {
     /// <summary>
     /// Settings asset for a passive that holds a damage dealer, an explosion effect and a sound
-    /// event. This file shows only the settings; the skill it builds is defined elsewhere.
+    /// event. The skill it builds is VolatilityPassiveSkill.
     /// </summary>
     [CreateAssetMenu(fileName = "VolatilityPassiveSkillConfig", menuName = "Skills/Passive/VolatilityPassiveSkillConfig")]
     public class VolatilityPassiveSkillConfig : BasePassiveSkillConfig

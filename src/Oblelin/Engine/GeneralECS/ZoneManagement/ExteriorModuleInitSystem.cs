@@ -12,6 +12,7 @@ using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
 using Oblelin.Game.BaseCamp.BasePlanning.Foundation;
 using Oblelin.Engine.GeneralECS.Runtime.Assets;
 using Oblelin.Engine.GeneralECS.Runtime.Common;
+using Engine.GeneralECS.Runtime.Common;
 using Oblelin.Game.BaseCamp.Terrain.Baking;
 using Oblelin.Game.General.Building;
 using Oblelin.Game.Production;

@@ -102,7 +102,7 @@ namespace Oblelin.Game.Combat.HyperCube {
         }
 
         void Update() {
-            // The cooldown only restarts after DealTo reports RegisterSuccess. A failed attempt
+            // The cooldown only restarts after DealTo reports SUCCESS. A failed attempt
             // leaves it at or below zero, so a retry happens on the next frame.
             if (m_currentSlowCD <= 0) {
                 if (m_colliderGroup.OverlapCount > 0) {
@@ -110,7 +110,7 @@ namespace Oblelin.Game.Combat.HyperCube {
                     // overlap.
                     var target = m_colliderGroup.Target;
                     var isSuccess = DamageDealer.DealTo(target, this, 
-                        target.transform.position) == CharacterCollision.RegisterSuccess;
+                        target.transform.position) == BaseDamageDealer.Result.SUCCESS;
                     if (isSuccess) {
                         m_currentSlowCD = m_slowApplyInterval;
                     }

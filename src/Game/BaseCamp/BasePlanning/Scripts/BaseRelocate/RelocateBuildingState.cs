@@ -14,6 +14,7 @@ using Unity.Transforms;
 using Oblelin.Engine;
 using Oblelin.Game.BaseCamp;
 using Oblelin.Engine.GeneralECS.Runtime.Common;
+using Engine.GeneralECS.Runtime.Common;
 using Oblelin.Game.General.Building;
 
 namespace Game.BaseCamp.BasePlanning.Scripts.BaseRelocate

@@ -1,0 +1,5 @@
+public enum AlarmActionType
+{
+    ActivateAlarm,
+    DeactivateAlarm,
+}

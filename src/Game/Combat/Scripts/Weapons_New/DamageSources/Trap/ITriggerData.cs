@@ -1,0 +1,6 @@
+namespace Game.Combat.Scripts.Weapons_New.DamageSources.Trap
+{
+    public interface ITriggerData
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Game.CrewExpedition
+{
+    public enum CrewExpeditionQuestObjectiveType
+    {
+        StartExpedition,
+        CompleteExpedition,
+        CollectExpeditionRewards,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Game.General.Scripts.Player.Base
+{
+    public interface ITarget
+    {
+        bool IsAvailable();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Game.Tutorials
+{
+    public enum GameEventType
+    {
+        PlayerSpawned,
+    }
+}

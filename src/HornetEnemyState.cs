@@ -1,0 +1,5 @@
+public enum HornetEnemyState
+{
+    Flying,
+    DiveAttacking,
+}

@@ -1,0 +1,5 @@
+public enum HyperCubeMiniState
+{
+    Chase,
+    Barrage,
+}

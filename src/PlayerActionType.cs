@@ -1,0 +1,6 @@
+public enum PlayerActionType
+{
+    ActivatePlayer,
+    DeactivatePlayer,
+    TeleportPlayer,
+}

@@ -1,0 +1,5 @@
+public enum SkillQuestObjectiveType
+{
+    UnlockSkill,
+    EquipSkill,
+}

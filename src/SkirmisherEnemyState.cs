@@ -1,0 +1,6 @@
+public enum SkirmisherEnemyState
+{
+    Chasing,
+    DetonateTargetting,
+    DetonateCharging,
+}

@@ -1,0 +1,5 @@
+public enum SkirmisherType
+{
+    ProximityDetonator,
+    KamikazeCharger,
+}
