@@ -13,6 +13,7 @@ using Oblelin.Engine;
 using Oblelin.Game.UI;
 using UnityEngine;
 using UnityEngine.Serialization;
+using Unity.Entities;
 using UnpackedTuples;
 
 namespace Game.CrewExpedition
