@@ -1,0 +1,7 @@
+namespace Game.General.Scripts.Player
+{
+    public enum IKState
+    {
+        Aim,
+    }
+}
