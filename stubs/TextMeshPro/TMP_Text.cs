@@ -82,5 +82,10 @@ namespace TMPro
         {
             text = sourceText;
         }
+
+        public void SetText(string sourceText, bool syncTextInputBox = true)
+        {
+            text = sourceText;
+        }
     }
 }

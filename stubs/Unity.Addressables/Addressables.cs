@@ -12,6 +12,7 @@ namespace UnityEngine.AddressableAssets
     {
         private static readonly Dictionary<string, Object> s_Registry = new Dictionary<string, Object>();
         private static readonly Dictionary<KeyValuePair<string, Type>, AddressableOperation> s_Loads = new Dictionary<KeyValuePair<string, Type>, AddressableOperation>();
+        private static readonly Dictionary<GameObject, AddressableOperation> s_Instances = new Dictionary<GameObject, AddressableOperation>();
 
         internal static void Register(string key, Object asset)
         {
@@ -63,8 +64,10 @@ namespace UnityEngine.AddressableAssets
             if (load.Status == AsyncOperationStatus.Succeeded)
             {
                 GameObject instance = Object.Instantiate(load.Result, position, rotation, parent);
+                s_Instances[instance] = op;
                 op.OnRelease = () =>
                 {
+                    s_Instances.Remove(instance);
                     Object.Destroy(instance);
                     Release(load);
                 };
@@ -75,6 +78,16 @@ namespace UnityEngine.AddressableAssets
                 op.Fail(load.OperationException);
             }
             return new AsyncOperationHandle<GameObject>(op);
+        }
+
+        internal static bool ReleaseInstance(GameObject instance)
+        {
+            if (instance is null || !s_Instances.TryGetValue(instance, out AddressableOperation op))
+            {
+                return false;
+            }
+            op.Release();
+            return true;
         }
 
         internal static AsyncOperationHandle<SceneInstance> LoadSceneAsync(object key, LoadSceneMode loadMode)

@@ -65,6 +65,11 @@ namespace UnityEngine.AddressableAssets
             return Addressables.InstantiateAsync(RuntimeKey, position, rotation, parent);
         }
 
+        public virtual void ReleaseInstance(GameObject obj)
+        {
+            Addressables.ReleaseInstance(obj);
+        }
+
         public virtual void ReleaseAsset()
         {
             if (!m_Operation.IsValid())

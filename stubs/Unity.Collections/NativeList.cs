@@ -60,7 +60,7 @@ namespace Unity.Collections
             }
         }
 
-        public void Add(T value)
+        public void Add(in T value)
         {
             m_Data.Reserve(m_Data.Length + 1);
             m_Data.Items[m_Data.Length++] = value;

@@ -9,7 +9,6 @@ namespace UnityEngine
         public int order { get; set; }
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute
     {
     }
@@ -24,6 +23,7 @@ namespace UnityEngine
     {
     }
 
+    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
     public sealed class HeaderAttribute : PropertyAttribute
     {
         public readonly string header;

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Component: a part attached to a GameObject; forwards the GameObject's lookups.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -40,6 +41,8 @@ namespace UnityEngine
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
 
         public void GetComponents<T>(List<T> results) => m_GameObject.GetComponents(results);
+
+        public Component[] GetComponents(Type type) => Array.FindAll(m_GameObject.GetComponents<Component>(), type.IsInstanceOfType);
 
         public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>(false);
 

@@ -192,6 +192,8 @@ namespace UnityEngine
             return results.ToArray();
         }
 
+        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
+
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
             results.Clear();

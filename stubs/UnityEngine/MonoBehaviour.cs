@@ -36,5 +36,7 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) => ScriptRunner.StopCoroutines(this, routine);
 
         public void StopAllCoroutines() => ScriptRunner.StopCoroutines(this, null);
+
+        public void Invoke(string methodName, float time) => ScriptRunner.Invoke(this, methodName, time);
     }
 }

@@ -43,6 +43,7 @@ namespace UnityEngine
         private static readonly List<MonoBehaviour> s_Scripts = new List<MonoBehaviour>();
         private static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         private static readonly List<(Object target, float time)> s_PendingDestroy = new List<(Object, float)>();
+        private static readonly List<(MonoBehaviour owner, string method, float time)> s_Invokes = new List<(MonoBehaviour, string, float)>();
 
         private static ScriptInfo Info(Type type)
         {
@@ -348,8 +349,40 @@ namespace UnityEngine
             }
         }
 
+        internal static void Invoke(MonoBehaviour owner, string methodName, float time)
+        {
+            s_Invokes.Add((owner, methodName, Time.time + time));
+        }
+
+        private static void RunInvokes()
+        {
+            foreach ((MonoBehaviour owner, string method, float time) entry in s_Invokes.ToArray())
+            {
+                if (Object.IsAlive(entry.owner) && entry.time > Time.time)
+                {
+                    continue;
+                }
+                s_Invokes.Remove(entry);
+                if (!Object.IsAlive(entry.owner))
+                {
+                    continue;
+                }
+                MethodInfo method = FindMessage(entry.owner.GetType(), entry.method);
+                if (method == null)
+                {
+                    Debug.LogError($"Trying to Invoke method: {entry.owner.GetType().Name}.{entry.method} couldn't be called.", entry.owner);
+                    continue;
+                }
+                Send(entry.owner, method);
+            }
+        }
+
         internal static void RunCoroutines(Phase phase)
         {
+            if (phase == Phase.Update)
+            {
+                RunInvokes();
+            }
             foreach (Coroutine c in s_Coroutines.ToArray())
             {
                 if (!c.m_Done && IsReady(c, phase))

@@ -21,6 +21,11 @@ namespace UnityEngine.UI
             m_Vertices.Add(v);
         }
 
+        public void AddVert(Vector3 position, Color32 color, Vector4 uv0)
+        {
+            m_Vertices.Add(new UIVertex { position = position, color = color, uv0 = uv0 });
+        }
+
         public void AddTriangle(int idx0, int idx1, int idx2)
         {
             m_Indices.Add(idx0);

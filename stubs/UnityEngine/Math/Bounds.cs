@@ -39,6 +39,13 @@ namespace UnityEngine
 
         public Vector3 ClosestPoint(Vector3 point) => Vector3.Max(min, Vector3.Min(max, point));
 
+        public bool Contains(Vector3 point)
+        {
+            Vector3 lo = min;
+            Vector3 hi = max;
+            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
+        }
+
         public bool IntersectRay(Ray ray)
         {
             // Slab test: the ray's parameter interval inside each axis' pair of planes must overlap ahead of the origin.
