@@ -3,7 +3,8 @@ using Unity.Entities;
 namespace Oblelin.Engine.GeneralECS.Common
 {
     /// <summary>
-    /// Marks an employee sent on a crew expedition, in the given slot.
+    /// An employee away on an expedition. SlotIndex is the required archetype slot the employee
+    /// meets, or -1 when none.
     /// </summary>
     public struct CrewExpeditionMissionOnDutyComponent : IComponentData
     {
