@@ -238,7 +238,7 @@ public static class BasePlanningRenderer
     /// <param name="rect">Area in terrain coordinate.</param>
     /// <param name="mapSettings"></param>
     /// <param name="aboveFoundation"></param>
-    public static void DrawTile(Camera camera, RectInt rect, Material material, Quaternion rotation, MapSettingsComponent mapSettings, bool aboveFoundation, RectInt exclude = default)
+    public static void DrawTile(Camera camera, RectInt rect, Material material, Quaternion rotation, MapSettingsComponent mapSettings, bool aboveFoundation = false, RectInt exclude = default)
     {
         // Steps by grid size, so rect sizes that are not multiples of GridSize still draw whole
         // grid groups at the stepped positions.

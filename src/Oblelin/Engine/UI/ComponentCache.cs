@@ -12,7 +12,7 @@ namespace Oblelin.Engine.UI
         /// </summary>
         private static List<TType> m_components = new List<TType>(10);
 
-        public static IReadOnlyList<TType> GetComponentsInChildren(GameObject source, bool includeInactive)
+        public static IReadOnlyList<TType> GetComponentsInChildren(GameObject source, bool includeInactive = false)
         {
             // Unity clears and refills the list passed in, so no new list is allocated per call.
             source.GetComponentsInChildren<TType>(includeInactive, m_components);

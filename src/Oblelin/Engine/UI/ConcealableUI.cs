@@ -30,7 +30,7 @@ namespace Oblelin.Engine.UI
 		/// <summary>
 		/// Task completes when the conceal or reveal animation finishes or the token cancels.
 		/// </summary>
-		public Task Set(bool concealed, bool instant, CancellationToken token)
+		public Task Set(bool concealed, bool instant = false, CancellationToken token = default)
 		{
 			if(!concealed)
 				return Reveal(instant, token);

@@ -96,7 +96,7 @@ namespace Oblelin.Engine.UI
         /// <summary>
         /// Drops every instance and all tracking state before building the list from scratch.
         /// </summary>
-        public void Initialize(IEnumerable<TData> dataList, int fillAmount, System.Func<TData, bool> filter = null)
+        public void Initialize(IEnumerable<TData> dataList, int fillAmount = 0, System.Func<TData, bool> filter = null)
         {
             m_listView.Clear();
             m_instances.Clear();

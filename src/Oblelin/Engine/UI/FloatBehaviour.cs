@@ -25,7 +25,7 @@ namespace Oblelin.Engine.UI
 			/// them. Inactive ones are set instantly because their tweens would not run. Exceptions
 			/// are logged and a completed task is returned.
 			/// </summary>
-			public Task Dispatch(float value, bool instant, CancellationToken cancellationToken = default)
+			public Task Dispatch(float value, bool instant = false, CancellationToken cancellationToken = default)
 			{
 				try
 				{
@@ -88,7 +88,7 @@ namespace Oblelin.Engine.UI
 		/// Values approximately equal to the previous one are ignored, so repeated dispatches cost
 		/// nothing.
 		/// </summary>
-		public void ChangeValue(float value, bool instant, IAnimationProcess process, CancellationToken cancellationToken)
+		public void ChangeValue(float value, bool instant, IAnimationProcess process, CancellationToken cancellationToken = default)
 		{
 			if (!m_previous.HasValue || !Mathf.Approximately(m_previous.Value, value))
 			{

@@ -22,7 +22,7 @@ namespace Oblelin.Engine.UI
         public void ResetColor() => m_textValue.ResetColor();
         public void SetColor(Color color) => m_textValue.SetColor(color);
 
-        public void Set(int value, IAnimationProcess process, bool instant)
+        public void Set(int value, IAnimationProcess process, bool instant = false)
         {
             if(instant)
             {

@@ -89,7 +89,7 @@ namespace Oblelin.Engine.UI
         /// are appended in input order. `elements` is enumerated twice, so it must be
         /// re-enumerable.
         /// </summary>
-        public void Update(IEnumerable<TElement> elements, bool instant)
+        public void Update(IEnumerable<TElement> elements, bool instant = false)
         {
             var current = Selected;
             m_compareHashset.Clear();

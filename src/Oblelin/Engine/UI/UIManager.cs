@@ -217,7 +217,7 @@ namespace Oblelin.Engine.UI
 		/// <summary>
 		/// CurrentScreen is read for the log, so this throws on an empty stack.
 		/// </summary>
-		public Task SwitchScreen<T>(bool instant, Action<T> onOpen = null, Action onClose = null) where T : UIScreen
+		public Task SwitchScreen<T>(bool instant = false, Action<T> onOpen = null, Action onClose = null) where T : UIScreen
 		{
 			Log($"Switch screen from {CurrentScreen.GetType()} to {typeof(T).Name}");
 			m_currentOperationCancellation = this.GetNextTokenSource(true);

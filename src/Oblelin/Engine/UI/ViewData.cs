@@ -19,7 +19,7 @@ namespace Oblelin.Engine.UI
         /// </summary>
         public abstract bool IsValid { get; }
 
-        public void Update(IAnimationProcess process, bool instant)
+        public void Update(IAnimationProcess process, bool instant = false)
         {
             // Refresh the data
             Refresh(process, instant);

@@ -30,7 +30,7 @@ namespace Oblelin.Engine.UI
             }
         }
 
-        public System.Threading.Tasks.Task SetupAndWait(TData data, System.Threading.CancellationToken cancellationToken)
+        public System.Threading.Tasks.Task SetupAndWait(TData data, System.Threading.CancellationToken cancellationToken = default)
         {
             var process = AnimationFactory.Create();
             Setup(data, process, false, cancellationToken);
@@ -41,7 +41,7 @@ namespace Oblelin.Engine.UI
         /// Unlike Setup(data), this always releases and sets the data again, even when it is equal,
         /// then refreshes with the given animation.
         /// </summary>
-        public void Setup(TData data, IAnimationProcess process, bool instant, System.Threading.CancellationToken cancellationToken)
+        public void Setup(TData data, IAnimationProcess process, bool instant, System.Threading.CancellationToken cancellationToken = default)
         {
             if (!IsValid(data))
                 return;
@@ -54,7 +54,7 @@ namespace Oblelin.Engine.UI
         /// <summary>
         /// Sealed, so every data update leads to the view's Refresh.
         /// </summary>
-        protected sealed override void OnDataUpdated(IAnimationProcess process, bool instant)
+        protected sealed override void OnDataUpdated(IAnimationProcess process, bool instant = false)
         {
             Refresh(process, instant, default);
         }

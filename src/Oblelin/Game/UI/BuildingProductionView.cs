@@ -25,7 +25,7 @@ namespace Oblelin.Game.UI
         {
             return base.IsValid(data) && (ECS.Has<ProductionBuildingComponent>(data) || ECS.Has<ScienceLabComponent>(data));
         }
-        protected override void Refresh(IAnimationProcess process, bool instant, CancellationToken cancellationToken)
+        protected override void Refresh(IAnimationProcess process, bool instant, CancellationToken cancellationToken = default)
         {
             // Both values are set instantly, with no animation.
             m_baseProduction.SetInstant(ProductionUtils.GetDefaultProductionOrResearch(Data));

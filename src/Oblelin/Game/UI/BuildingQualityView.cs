@@ -26,7 +26,7 @@ namespace Oblelin.Game.UI
             return base.IsValid(data) && ECS.Has<QualityComponent>(data)  && ECS.Has<DefaultQualityComponent>(data);
         }
         
-        protected override void Refresh(IAnimationProcess process, bool instant, CancellationToken cancellationToken)
+        protected override void Refresh(IAnimationProcess process, bool instant, CancellationToken cancellationToken = default)
         {
             // The config is read without checking for it; IsValid does not require a
             // BuildingConfig.

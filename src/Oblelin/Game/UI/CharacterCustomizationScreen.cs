@@ -191,7 +191,7 @@ namespace Oblelin.Game.UI
         
         private void OnDisable()
         {
-            CharacterPreviewController.Instance.SetActive(this);
+            CharacterPreviewController.Instance.SetActive(this, false);
             m_confirmButton.OnClick.RemoveListener(CreateCharacter);
             m_backButton.OnClick.RemoveListener(OnCancel);
         }

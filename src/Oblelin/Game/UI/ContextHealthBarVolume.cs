@@ -104,7 +104,7 @@ namespace Oblelin.Game.UI
             }
         }
 
-        public void SetShielded(bool shielded, bool instant)
+        public void SetShielded(bool shielded, bool instant = false)
         {
             ShieldStateChanged?.Invoke(shielded,instant);
         }

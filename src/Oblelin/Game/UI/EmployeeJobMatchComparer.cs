@@ -17,7 +17,7 @@ namespace Oblelin.Game.UI
         {
             // For a missing entity the current state is left as it is.
             if (!ECS.Exists(sourceData)) return;
-            var match = JobSystemHelper.MatchJob(sourceData, compareData) ? JobMatch.PerfectMatch : JobMatch.NotMatch;
+            var match = JobSystemHelper.MatchJob(sourceData, compareData, true) ? JobMatch.PerfectMatch : JobMatch.NotMatch;
             process.Add(Dispatcher.SetState(match, instant));
         }
 

@@ -61,7 +61,7 @@ namespace Oblelin.Game.UI
             }
         }
 
-        public void RemoveAll(bool instant)
+        public void RemoveAll(bool instant = false)
         {
             ClearQueuedData();
 

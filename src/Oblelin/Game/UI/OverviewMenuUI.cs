@@ -93,7 +93,7 @@ namespace Oblelin.Game.UI
             m_categorySelection.Deselect();
         }
 
-        public void Select(Category category, bool instant)
+        public void Select(Category category, bool instant = false)
         {
             m_categorySelection.Select(category, instant);
         }

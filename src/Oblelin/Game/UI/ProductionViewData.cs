@@ -149,7 +149,7 @@ namespace Oblelin.Game.UI
         /// Owner must already be set by a queue; the whole queue is recalculated because a boost
         /// changes how much daily production is left for later entries.
         /// </summary>
-        public void SetPreviewBoost(bool enable, bool instant)
+        public void SetPreviewBoost(bool enable, bool instant = false)
         {
             m_applyBoost = enable;
             UpdateInternalState();

@@ -138,7 +138,7 @@ namespace Oblelin.Game.UI
         /// <param name="interactable">Whether this instance should be interactable.</param>
         /// <param name="scienceLab">The lab to read research points from.</param>
         /// <returns>Returns the built <see cref="ResearchViewData"/> based on the entity.</returns>
-        public static ResearchViewData Build(Entity research, int addedDays, bool interactable, Entity scienceLab)
+        public static ResearchViewData Build(Entity research, int addedDays, bool interactable, Entity scienceLab = default)
         {
             var data = new ResearchViewData
             {

@@ -60,7 +60,7 @@ namespace Oblelin.Game.UI
 
         public UIEventDispatcher LinkedDispatcher => m_dispatcher;
 
-        protected override void Refresh(IAnimationProcess process, bool instant, CancellationToken cancellationToken)
+        protected override void Refresh(IAnimationProcess process, bool instant, CancellationToken cancellationToken = default)
         {
             // The room's parent building and the room itself together determine the price, shown
             // truncated to an integer.

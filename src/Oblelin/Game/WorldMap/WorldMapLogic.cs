@@ -210,7 +210,7 @@ namespace Oblelin.Game.WorldMap
         }
         #endregion
 
-        public void SetOutline(bool enable, bool instant)
+        public void SetOutline(bool enable, bool instant = false)
         {
             foreach(var keyValuePair in m_zones)
             {

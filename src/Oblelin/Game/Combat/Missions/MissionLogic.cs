@@ -205,7 +205,7 @@ namespace Oblelin.Game.Combat.Missions
         /// Runs the delayed result sequence; forceExit leaves the mission even when the config has
         /// AutoExit off.
         /// </summary>
-        public void StartMissionObjectiveResultSequence(MissionStatus resultStatus, float delay, bool forceExit = false)
+        public void StartMissionObjectiveResultSequence(MissionStatus resultStatus, float delay = 0f, bool forceExit = false)
         {
             StartCoroutine(MissionObjectiveResultSequence(resultStatus, delay, forceExit));
         }
