@@ -52,14 +52,14 @@ namespace Oblelin.Game.UI.Visitor
             m_numberRangeInput.Setup(itemQuantityRange.MinAmount, itemQuantityRange.MaxAmount, itemQuantityRange.CurrentAmount);
             m_itemViewDispatcher.Setup(itemQuantity);
             // Clearing Sold on every refresh keeps a reused row from showing sold for new data.
-            m_dispatcher.Dispatch(UIEventMask((int)State.Sold), false, false);
-            m_dispatcher.Dispatch(UIEventMask((int)State.IsEquipment), itemQuantity.IsEquipment);
-            m_dispatcher.Trigger(UIEventMask((int)State.Refresh));
+            m_dispatcher.Dispatch((UIEventMask)(int)State.Sold, false, false);
+            m_dispatcher.Dispatch((UIEventMask)(int)State.IsEquipment, itemQuantity.IsEquipment);
+            m_dispatcher.Trigger((UIEventMask)(int)State.Refresh);
         }
 
         public void SetSold(bool sold)
         {
-            m_dispatcher.Dispatch(UIEventMask((int)State.Sold), sold);
+            m_dispatcher.Dispatch((UIEventMask)(int)State.Sold, sold);
         }
         
         protected override void OnEnable()

@@ -44,7 +44,7 @@ namespace Oblelin.Game.UI.Visitor
             var totalPrice = Data.ExtractItemQuantity();
             m_itemUILogic.Setup(totalPrice);
             // Insufficient is set when the quantity on offer is zero.
-            m_dispatcher.Dispatch(UIEventMask((int)State.Insufficient), totalPrice.Quantity == 0);
+            m_dispatcher.Dispatch((UIEventMask)(int)State.Insufficient, totalPrice.Quantity == 0);
             
             // price display
             m_priceText.Set(UITextUtils.ToRawCurrencyString(Data.CurrentUnitPrice));

@@ -50,7 +50,7 @@ namespace Oblelin.Game.UI.Visitor
 
         public Task SetSold(bool sold, bool instant = false)
         {
-            return m_dispatcher.Dispatch(UIEventMask((int)State.Moved), sold, instant);
+            return m_dispatcher.Dispatch((UIEventMask)(int)State.Moved, sold, instant);
         }
 
         protected override void Refresh(IAnimationProcess process, bool instant, CancellationToken cancellationToken)
@@ -74,12 +74,12 @@ namespace Oblelin.Game.UI.Visitor
             
             m_itemViewDispatcher.Setup(itemQuantity);
             
-            m_dispatcher.Dispatch(UIEventMask((int)State.IsEquipment), itemQuantity.IsEquipment);
+            m_dispatcher.Dispatch((UIEventMask)(int)State.IsEquipment, itemQuantity.IsEquipment);
             // Each refresh clears the sold mark, so a rebound row never shows sold from earlier
             // data.
-            m_dispatcher.Dispatch(UIEventMask((int)State.Moved), false, false);
+            m_dispatcher.Dispatch((UIEventMask)(int)State.Moved, false, false);
             // The Refresh trigger is added to the process so callers can await its animation.
-            process.Add(m_dispatcher.Trigger(UIEventMask((int)State.Refresh)));
+            process.Add(m_dispatcher.Trigger((UIEventMask)(int)State.Refresh));
         }
         
         protected override void OnEnable()
