@@ -42,6 +42,11 @@ namespace Oblelin.Engine.UI
         {
             return mask.m_mask;
         }
+
+        public static explicit operator UIEventMask( Enum mask )
+        {
+            return new UIEventMask { m_mask = Convert.ToInt32( mask ) };
+        }
     }
 
     /// <summary>
