@@ -121,7 +121,7 @@ namespace Oblelin.Engine.UI
                 Set = true,
                 State = m_dispatcher.State,
                 TypeId = -1,
-                Event = UIEvent.None,
+                Event = (int)UIEvent.None,
                 Instant = true,
                 Enable = true,
             };

@@ -114,7 +114,7 @@ namespace Oblelin.Engine.UI
                            Set = false,
                            State = m_dispatcher.State,
                            TypeId = -1,
-                           Event = UIEvent.None,
+                           Event = (int)UIEvent.None,
                            Instant = true,
                            Enable = true
                        };

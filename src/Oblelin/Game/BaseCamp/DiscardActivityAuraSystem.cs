@@ -64,7 +64,7 @@ namespace Oblelin.Game.BaseCamp
         {
             // Both jobs record into this one buffer, so removals and recalculation flags are
             // applied together once it plays back.
-            var ecb = EntityCommandBuffer;
+            var ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
 
             Entities
             .WithAll<ActivityAuraComponent>()

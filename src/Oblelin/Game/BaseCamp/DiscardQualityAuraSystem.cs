@@ -63,7 +63,7 @@ namespace Oblelin.Game.BaseCamp
         protected override void OnUpdate()
         {
             // Removals and additions share this buffer and take effect together at playback.
-            var ecb = EntityCommandBuffer;
+            var ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
 
             Entities
             .WithAll<QualityAuraComponent>()

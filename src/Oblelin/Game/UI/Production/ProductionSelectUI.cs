@@ -171,7 +171,7 @@ namespace Oblelin.Game.UI.Production
 
         public IUIElementInstance Create(Transform parent)
         {
-            return UIPool.Instance.Get(m_productItemPrefab, parent);
+            return new PoolElementInstance<ProductionSelectorItemUI>(UIPool.Instance.Get(m_productItemPrefab, parent));
         }
     }
 }
