@@ -64,7 +64,7 @@ namespace Oblelin.Game.UI
             // the list is filled.
             m_slotList.SetSetupOverride((instance, slot) => {
                 instance.Setup((slot, Data.selection));
-                instance.SetDroppable((employee) =>
+                instance.SetDroppable((Entity employee) =>
                 {
                     // Only entities with EmployeeTagComponent are accepted; anything else is
                     // refused by returning false.

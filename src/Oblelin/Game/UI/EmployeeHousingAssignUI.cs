@@ -154,7 +154,7 @@ namespace Oblelin.Game.UI
                     
                 m_shelterList.SetSetupOverride((button, index) => {
                     button.ISetup(m_shelterSelection[index]);
-                    button.SetDroppable((employee) =>
+                    button.SetDroppable((Entity employee) =>
                     {
                         // Only entities with EmployeeTagComponent are accepted; anything else is
                         // refused by returning false.
