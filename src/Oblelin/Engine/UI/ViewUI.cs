@@ -59,6 +59,8 @@ namespace Oblelin.Engine.UI
             Refresh(process, instant, default);
         }
 
+        protected virtual void OnEnable() { }
+
         protected virtual void OnDisable() { }
     }
 }
