@@ -13,7 +13,7 @@ namespace Oblelin.Engine.UI
     /// </summary>
     [RequireComponent(typeof(UIEventDispatcher))]
     [DefaultExecutionOrder(-20)]
-    public class UIWidget : MonoBehaviour, IUIWidget
+    public class UIWidget : MonoBehaviour, IUIWidget, IUIEventProvider
     {
         [SerializeField] protected UIEventDispatcher m_dispatcher = null;
         [SerializeField, Tooltip("Children will also receive Hide/Show events from this widget")]

@@ -231,7 +231,11 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources
 
 		public DamageSourceType DamageSourceType => m_damageSourceType;
 
-		public abstract BaseDamageSource Create(GameObject gameObject);
+		public virtual BaseDamageSource Create(GameObject gameObject)
+		{
+			// Only configs that override this method can create a source. The others throw.
+			throw new NotSupportedException();
+		}
 
 		public virtual IDamageSourceExecutor CreateExecutor()
 		{
