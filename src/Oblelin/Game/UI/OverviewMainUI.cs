@@ -42,8 +42,8 @@ namespace Oblelin.Game.UI
         public enum OverviewState
         {
             /// <summary>
-            /// The raw bit values matter: OnCharacterSelected dispatches 1UL &lt;&lt; 20 and
-            /// triggers 1U &lt;&lt; 28 and 1U &lt;&lt; 29 as literals, so changing a value here
+            /// The raw bit values matter: OnCharacterSelected dispatches 1 &lt;&lt; 20 and
+            /// triggers 1 &lt;&lt; 28 and 1 &lt;&lt; 29 as literals, so changing a value here
             /// without changing those call sites breaks the link between them.
             /// </summary>
             IsPlayer = 1 << 20,
@@ -148,7 +148,7 @@ namespace Oblelin.Game.UI
             var isPlayer = ECS.Has<PlayerCharacterComponent>(entity);
             // This is the same bit as OverviewState.IsPlayer. UpdateCameraState reads it to choose
             // the preview state.
-            m_dispatcher.Dispatch(1UL << 20,
+            m_dispatcher.Dispatch(1 << 20,
                 isPlayer);
 
             // The tab list is rebuilt on every selection so the tabs set themselves up again for
@@ -167,7 +167,7 @@ namespace Oblelin.Game.UI
                 CharacterPreviewController.Instance.SetCharacter(m_selectedCharacterEntity);
                 // This is the same bit as OverviewState.SwitchCharacterTrigger. It is sent only
                 // after the preview holds the new character.
-                m_dispatcher.Trigger(1U << 28);
+                m_dispatcher.Trigger(1 << 28);
             }
         }
 
@@ -262,7 +262,7 @@ namespace Oblelin.Game.UI
                 CharacterPreviewController.Instance.SetCharacter(m_selectedCharacterEntity);
                 // This is the same bit as OverviewState.SwitchGearTrigger. It is sent only after
                 // the preview holds the updated gear.
-                m_dispatcher.Trigger(1U << 29);
+                m_dispatcher.Trigger(1 << 29);
                 m_characterEquipmentSelectionUI.SetupAndSelectLastEquipmentSlot(m_selectedCharacterEntity);
             }
         }
@@ -274,7 +274,7 @@ namespace Oblelin.Game.UI
             if (CharacterPreviewController.Instance != null && ECS.Exists(m_selectedCharacterEntity))
             {
                 CharacterPreviewController.Instance.SetCharacter(m_selectedCharacterEntity);
-                m_dispatcher.Trigger(1U << 29);
+                m_dispatcher.Trigger(1 << 29);
                 m_characterEquipmentSelectionUI.SetupAndSelectLastEquipmentSlot(m_selectedCharacterEntity);
             }
         }
