@@ -43,7 +43,7 @@ namespace Oblelin.Engine.UI
             return mask.m_mask;
         }
 
-        public static explicit operator UIEventMask( Enum mask )
+        public static implicit operator UIEventMask( Enum mask )
         {
             return new UIEventMask { m_mask = Convert.ToInt32( mask ) };
         }
