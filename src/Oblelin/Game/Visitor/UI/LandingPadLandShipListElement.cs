@@ -53,8 +53,8 @@ namespace Oblelin.Game.Visitor.UI
             IsEmptySloty = true;
             m_merchantGroup.HideInstant();
             m_normalVisitorGroup.HideInstant();
-            m_dispatcher.Dispatch((UIEventMask)LandingPadLandShipListElementState.ShipLanded, false, isInstant: true);
-            m_dispatcher.Dispatch((UIEventMask)LandingPadLandShipListElementState.Empty, true, isInstant: true);
+            m_dispatcher.Dispatch((UIEventMask)LandingPadLandShipListElementState.ShipLanded, false, instant: true);
+            m_dispatcher.Dispatch((UIEventMask)LandingPadLandShipListElementState.Empty, true, instant: true);
         }
 
         /// <summary>
@@ -65,7 +65,7 @@ namespace Oblelin.Game.Visitor.UI
         {
             ShipData = shipDataPack;
             IsEmptySloty = false;
-            m_dispatcher.Dispatch((UIEventMask)LandingPadLandShipListElementState.Empty, false, isInstant: true);
+            m_dispatcher.Dispatch((UIEventMask)LandingPadLandShipListElementState.Empty, false, instant: true);
 
             switch (ShipData)
             {
@@ -92,7 +92,7 @@ namespace Oblelin.Game.Visitor.UI
                 m_visitorListView.Add(m_visitorPortraitPrefab).Setup(visitorDataList[i]);
             }
 
-            m_dispatcher.Dispatch((UIEventMask)LandingPadLandShipListElementState.IsMerchantShip, false, isInstant: true);
+            m_dispatcher.Dispatch((UIEventMask)LandingPadLandShipListElementState.IsMerchantShip, false, instant: true);
         }
 
         public void SetupMerchantShipData(MerchantShipDataPack merchantShipData)
@@ -107,7 +107,7 @@ namespace Oblelin.Game.Visitor.UI
                 m_merchantInfoListView.Add(m_merchantInfoPrefab).Setup(merchantDataList[i]);
             }
 
-            m_dispatcher.Dispatch((UIEventMask)LandingPadLandShipListElementState.IsMerchantShip, true, isInstant: true);
+            m_dispatcher.Dispatch((UIEventMask)LandingPadLandShipListElementState.IsMerchantShip, true, instant: true);
         }
 
         private void OnEnable()
