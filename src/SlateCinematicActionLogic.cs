@@ -17,7 +17,7 @@ public class SlateCinematicActionLogic : ActionLogic
         {
             m_slateCinematicLogic.Play();
         }
-        else if (m_cinematicID != CinematicID.INVALID)
+        else if (m_cinematicID != CinematicID.None)
         {
             EventBus.Dispatch(CinematicEvents.PLAY_CINEMATIC, m_cinematicID);
         }

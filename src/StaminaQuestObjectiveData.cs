@@ -21,7 +21,7 @@ public class StaminaQuestObjectiveData : QuestObjectiveData
                 = (StaminaQuestObjectiveConfig) questObjectiveConfig;
 
         // Only the Use type subscribes to stamina changes.
-        if (m_staminaQuestObjectiveConfig.StaminaQuestObjectiveType == StaminaQuestObjectiveType.Use)
+        if (m_staminaQuestObjectiveConfig.StaminaQuestObjectiveType == StaminaQuestObjectiveType.SpendStamina)
         {
             EventBus.AddListener<ActionPointEvent.EventData>(ActionPointEvent.ON_CHANGED, OnStaminaChanged);
         }
@@ -32,7 +32,7 @@ public class StaminaQuestObjectiveData : QuestObjectiveData
         // Unsubscribes only while unfinished, because completion already removed the listener.
         if (QuestObjectiveStatus != QuestObjectiveStatus.Completed
             &&
-            m_staminaQuestObjectiveConfig.StaminaQuestObjectiveType == StaminaQuestObjectiveType.Use)
+            m_staminaQuestObjectiveConfig.StaminaQuestObjectiveType == StaminaQuestObjectiveType.SpendStamina)
         {
             EventBus.RemoveListener<ActionPointEvent.EventData>(ActionPointEvent.ON_CHANGED, OnStaminaChanged);
         }
@@ -41,7 +41,7 @@ public class StaminaQuestObjectiveData : QuestObjectiveData
     protected override void OnQuestObjectiveCompleted()
     {
         base.OnQuestObjectiveCompleted();
-        if (m_staminaQuestObjectiveConfig.StaminaQuestObjectiveType == StaminaQuestObjectiveType.Use)
+        if (m_staminaQuestObjectiveConfig.StaminaQuestObjectiveType == StaminaQuestObjectiveType.SpendStamina)
         {
             EventBus.RemoveListener<ActionPointEvent.EventData>(ActionPointEvent.ON_CHANGED, OnStaminaChanged);
         }
@@ -52,7 +52,7 @@ public class StaminaQuestObjectiveData : QuestObjectiveData
         // Only Cost events add progress. Other change types still fall through to the threshold
         // check below.
         if (actionPointEventData.EventDataType == ActionPointEvent.EventType.Cost &&
-            m_staminaQuestObjectiveConfig.StaminaQuestObjectiveType == StaminaQuestObjectiveType.Use)
+            m_staminaQuestObjectiveConfig.StaminaQuestObjectiveType == StaminaQuestObjectiveType.SpendStamina)
         {
             // The spent amount is previous minus current, with the fraction truncated. For
             // example, 10.7 to 7.2 gives (int)3.5, which is 3.

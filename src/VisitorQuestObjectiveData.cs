@@ -11,7 +11,7 @@ public class VisitorQuestObjectiveData : QuestObjectiveData
 
         // Only the OnVisitorHired type listens for anything; any other type never completes
         // through this class.
-        if (m_visitorQuestObjectiveConfig.VisitorQuestObjectiveType == VisitorQuestObjectiveType.OnVisitorHired)
+        if (m_visitorQuestObjectiveConfig.VisitorQuestObjectiveType == VisitorQuestObjectiveType.HireVisitor)
         {
             EventBus.AddListener<(Entity entity, VisitorHireType visitorHireType)>(VisitorEvents.HIRE, OnVisitorHired);
         }
@@ -26,7 +26,7 @@ public class VisitorQuestObjectiveData : QuestObjectiveData
         // if we are destroying automatically/manually, we should unregister events
         if (QuestObjectiveStatus != QuestObjectiveStatus.Completed)
         {
-            if (m_visitorQuestObjectiveConfig.VisitorQuestObjectiveType == VisitorQuestObjectiveType.OnVisitorHired)
+            if (m_visitorQuestObjectiveConfig.VisitorQuestObjectiveType == VisitorQuestObjectiveType.HireVisitor)
             {
                 EventBus.RemoveListener<(Entity entity, VisitorHireType visitorHireType)>(VisitorEvents.HIRE, OnVisitorHired);
             }
@@ -39,7 +39,7 @@ public class VisitorQuestObjectiveData : QuestObjectiveData
 
         // The tuple type arguments must match those used in AddListener or the removal will not
         // find the listener.
-        if (m_visitorQuestObjectiveConfig.VisitorQuestObjectiveType == VisitorQuestObjectiveType.OnVisitorHired)
+        if (m_visitorQuestObjectiveConfig.VisitorQuestObjectiveType == VisitorQuestObjectiveType.HireVisitor)
         {
             EventBus.RemoveListener<(Entity entity, VisitorHireType visitorHireType)>(VisitorEvents.HIRE, OnVisitorHired);
         }

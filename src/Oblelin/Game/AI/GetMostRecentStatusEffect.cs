@@ -46,7 +46,7 @@ namespace Oblelin.Game.AI
             // Written before the None check, so the variable is cleared to None on that failure.
             m_statusEffectType.Value = se;
 
-            if (se != StatusEffectType.None)
+            if (se != StatusEffectType.NONE)
             {
                 return TaskStatus.Success;
             }

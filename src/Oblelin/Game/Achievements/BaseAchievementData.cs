@@ -94,8 +94,8 @@ namespace Oblelin.Game.Achievements
                 SetCompletionCount(total);
             }
 
-            // NONE skips the stat broadcast while still tracking progress.
-            if (achievementStatID != AchievementStatID.NONE)
+            // INVALID_STAT_ID skips the stat broadcast while still tracking progress.
+            if (achievementStatID != AchievementStatID.INVALID_STAT_ID)
             {
                 EventBus.Dispatch(AchievementEvents.ACHIEVEMENT_STAT_INCREASED, (achievementStatID, total));
             }

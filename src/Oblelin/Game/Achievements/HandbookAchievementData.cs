@@ -111,8 +111,8 @@ namespace Oblelin.Game.Achievements
             }
 
             // The stat event is sent on both branches, so it still fires after completion.
-            // COUNT_NONE suppresses it.
-            if (achievementStatID != AchievementStatID.COUNT_NONE)
+            // INVALID_STAT_ID suppresses it.
+            if (achievementStatID != AchievementStatID.INVALID_STAT_ID)
             {
                 // The payload is a value tuple of (stat id, current total). Listeners must unpack
                 // that exact shape.

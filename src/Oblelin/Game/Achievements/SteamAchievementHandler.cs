@@ -27,7 +27,7 @@ namespace Oblelin.Game.Achievements
             {
                 AchievementID achievementID = achievementData.AchievementConfig.AchievementID;
                 // None means no achievement ID was assigned, so nothing is sent to Steam.
-                if (achievementID == AchievementID.None)
+                if (achievementID == AchievementID.INVALID_ACHIEVEMENT_ID)
                 {
                     Debug.LogError("Invalid Achievement ID set for Achievement: " + achievementData.AchievementConfig.AchievementID.ToString());
                     return;

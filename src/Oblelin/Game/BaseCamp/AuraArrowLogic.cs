@@ -28,7 +28,7 @@ namespace Oblelin.Game.BaseCamp
             m_lineLogic.LineRenderer.GetPropertyBlock(m_materialPropertyBlock);
             // Positive effects send 0 and every other type sends 1, so any non-positive highlight
             // draws as negative.
-            m_materialPropertyBlock.SetInt(PROPERTY_NAME, highlightType == HighlightType.POSITIVE ? 0 : 1);
+            m_materialPropertyBlock.SetInt(PROPERTY_NAME, highlightType == HighlightType.Positive ? 0 : 1);
             m_lineLogic.LineRenderer.SetPropertyBlock(m_materialPropertyBlock);
         }
     }

@@ -59,7 +59,7 @@ namespace Oblelin.Game.Dialog
         /// </summary>
         private void ValidateDialogVO()
         {
-            if (m_contentType == DialogContentType.Dialog )
+            if (m_contentType == DialogContentType.Normal )
             {
                 // Marks the entry as needing validation whenever its sound event key is
                 // regenerated.

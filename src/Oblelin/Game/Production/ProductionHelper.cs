@@ -206,7 +206,7 @@ namespace Oblelin.Game.Production
             
             // Only normal production buildings get the mastery reduction; other types use the
             // configured amount unchanged.
-            if (productionType != ProductionBuildingType.NormalProduction)
+            if (productionType != ProductionBuildingType.Production)
             {
                 return production;
             }

@@ -339,7 +339,7 @@ namespace Oblelin.Game.Research
         {
             return (ResearchState)((0
             | (CheckIfDone(research) ? ResearchState.Done : 0)
-            | (CheckIfUnlocked(research) ? ResearchState.Unlocked : ResearchState.Locked)
+            | (CheckIfUnlocked(research) ? ResearchState.Unlocked : ResearchState.NotUnlocked)
             | (CheckIfStarted(research) ? ResearchState.Started : 0)
             | (CheckIfQueued(research) ? ResearchState.Queued : 0)));
         }

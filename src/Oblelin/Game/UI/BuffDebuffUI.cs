@@ -61,7 +61,7 @@ namespace Oblelin.Game.UI
         private void OnStatusAttached(BaseStatusEffectEventArgs evt)
         {
             // Ignored while dead, since death already cleared the lists.
-            if (evt.BaseDamageable.IsDead || evt.StatusEffectType == StatusEffectType.None)
+            if (evt.BaseDamageable.IsDead || evt.StatusEffectType == StatusEffectType.NONE)
             {
                 return;
             }

@@ -85,7 +85,7 @@ namespace Oblelin.Game.UI
 
             switch (dialogEntry.EntryContentType)
             {
-                case CommunicatorEntryType.Text:
+                case CommunicatorEntryType.TextOnly:
                     // Text entries have no Wwise playback, so both ids are cleared and the end is
                     // timed only by the estimated read time.
                     m_currentPauseWwiseID = m_currentPlayingWwiseID = 0;

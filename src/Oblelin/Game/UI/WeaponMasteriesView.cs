@@ -15,7 +15,7 @@ namespace Oblelin.Game.UI
             foreach (var weaponType in EnumTraits<WeaponType>.Values)
             {
                 // None is skipped so that no empty mastery row is created for it.
-                if (weaponType == WeaponType.None)
+                if (weaponType == WeaponType.NONE)
                     continue;
                 
                 yield return weaponType;

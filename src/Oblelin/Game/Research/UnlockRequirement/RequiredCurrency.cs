@@ -18,7 +18,7 @@ namespace Oblelin.Game.Research.UnlockRequirement
         /// The amount is unsigned, so the requirement can never be negative.
         /// </summary>
         [SerializeField] private ulong m_requiredCurrencyAmount = 0;
-        [SerializeField] private CompareChoices m_compareChoice = CompareChoices.Greater;
+        [SerializeField] private CompareChoices m_compareChoice = CompareChoices.MoreThanOrEqual;
 
         #region Interface
         public int RequirementCount => 1;
@@ -30,7 +30,7 @@ namespace Oblelin.Game.Research.UnlockRequirement
         {
             switch (m_compareChoice)
             {
-                case CompareChoices.Greater: return MoneyHelper.HasEnoughMoney(m_requiredCurrencyAmount);
+                case CompareChoices.MoreThanOrEqual: return MoneyHelper.HasEnoughMoney(m_requiredCurrencyAmount);
             }
 
             return false;

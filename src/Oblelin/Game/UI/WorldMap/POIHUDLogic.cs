@@ -75,11 +75,11 @@ namespace Oblelin.Game.UI.WorldMap
                 m_poiTypeText.gameObject.SetActive(true);
             m_poiTypeText.SetTerm(Data.Config.Type.GetLocalizationTerm());
             m_dispatcher.Dispatch(PointOfInterestStateType.New, !Data.WasHovered);
-            m_dispatcher.Dispatch(PointOfInterestStateType.IsQuest, IsQuest());
-            m_dispatcher.Dispatch(PointOfInterestStateType.IsCompleted, false);
-            m_dispatcher.Dispatch(PointOfInterestStateType.IsInProgress, IsInProgress());
+            m_dispatcher.Dispatch(PointOfInterestStateType.Quest, IsQuest());
+            m_dispatcher.Dispatch(PointOfInterestStateType.Complete, false);
+            m_dispatcher.Dispatch(PointOfInterestStateType.InProgress, IsInProgress());
             // A lifetime of exactly zero counts as expiring.
-            m_dispatcher.Dispatch(PointOfInterestStateType.IsExpiring, Data.Lifetime == 0);
+            m_dispatcher.Dispatch(PointOfInterestStateType.HasNoTime, Data.Lifetime == 0);
         }
         /// <summary>
         /// Mission points need a linked mission and saved mission data; without this check
@@ -115,7 +115,7 @@ namespace Oblelin.Game.UI.WorldMap
             m_dispatcher.Dispatch(UIEvent.On, selected);
         }
         public Task SetComplete(bool completed, bool instant, CancellationToken cancellationToken = default) =>
-            m_dispatcher.Dispatch(PointOfInterestStateType.IsCompleted, completed, instant, cancellationToken);
+            m_dispatcher.Dispatch(PointOfInterestStateType.Complete, completed, instant, cancellationToken);
 
         bool IsQuest()
         {

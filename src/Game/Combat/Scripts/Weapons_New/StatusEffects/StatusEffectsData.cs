@@ -18,8 +18,8 @@ namespace Game.Combat.Scripts.Weapons_New.StatusEffects
         
         private static readonly Dictionary<DamageType, StatusEffectType> TYPE_CAST_DICT = new()
         {
-            {DamageType.FIRE, StatusEffectType.BURNING},
-            {DamageType.POISON, StatusEffectType.POISONED}
+            {DamageType.Fire, StatusEffectType.BURNING},
+            {DamageType.Poison, StatusEffectType.POISONED}
         };
 
         static StatusEffectsData()

@@ -25,7 +25,7 @@ namespace Oblelin.Game.BaseCamp.BasePlanning.Foundation
 
                     // With skipBuiltTiles and NoOverride, any existing non-derelict foundation
                     // blocks building; derelict or empty tiles fall through to the terrain check.
-                    if (skipBuiltTiles && tile.FoundationType != FoundationType.Empty && tile.FoundationType.IsNotDerelict() && buildRequest.NoOverride)
+                    if (skipBuiltTiles && tile.FoundationType != FoundationType.None && tile.FoundationType.IsNotDerelict() && buildRequest.NoOverride)
                     {
                         return false;
                     }
