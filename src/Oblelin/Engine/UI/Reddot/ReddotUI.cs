@@ -48,8 +48,8 @@ namespace Oblelin.Engine.UI.Reddot
             
             m_targetEvent = m_option.ReddotType switch
             {
-                ReddotInteractType.Hover => (int)UIEventMask.Highlight,
-                ReddotInteractType.Click => (int)UIEventMask.Pressed,
+                ReddotInteractType.Hover => (int)UIEvent.Highlight,
+                ReddotInteractType.Click => (int)UIEvent.Pressed,
                 _ => 0
             };
 
