@@ -41,7 +41,7 @@ public class BaseNpcDataManager : Singleton<BaseNpcDataManager>
 		
 		if (visitor.Has<VisitorRarityComponent>())
 		{
-			var rarity = visitor.Get<VisitorRarityComponent>().Rarity;
+			var rarity = visitor.Get<VisitorRarityComponent>().Value;
 		}
 
 		// -1 means the visitor has no spaceship; otherwise the ship must carry

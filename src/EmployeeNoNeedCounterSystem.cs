@@ -19,7 +19,7 @@ public partial class EmployeeNoNeedCounterSystem : MainThreadSystemBase
 
     protected override void OnUpdate()
     {
-        var ecb = ECS.EntityCommandBuffer;
+        var ecb = ECS.CreateEntityCommandBuffer();
         Entities
             .WithAll<EmployeeTagComponent>()
             .ForEach((Entity entity, ref EmployeeNoNeedCounterComponent noNeedCounterComponent) =>

@@ -27,7 +27,7 @@ namespace Oblelin.Game.BaseCamp
         {
             var mapSettings = m_group.MapSettings;
             var hqBuildingGridIndex = m_group.HQBuildingGridIndex;
-            var graph = m_group.HQConnection.ConnectionGraph;
+            var graph = m_group.HQConnection.Graph;
             var ecb = _entityCommandBufferSystem.CreateCommandBuffer();
             Entities
                 .WithAll<FoundationChangeRequestComponent>()

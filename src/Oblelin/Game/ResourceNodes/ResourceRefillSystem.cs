@@ -39,7 +39,7 @@ namespace Oblelin.Game.ResourceNodes
             // request.
             Entities
                 .WithAll<TerrainComponent>()
-                .WithChangedFilter<TerrainComponent>()
+                .WithChangeFilter<TerrainComponent>()
                 .ForEach((Entity entity, in ZoneComponent zoneComponent) =>
                 {
                     var zoneDefinition = SingletonScriptableObject<ObjectDatabase>.Instance.GetObject<Zone>(zoneComponent.Zone);

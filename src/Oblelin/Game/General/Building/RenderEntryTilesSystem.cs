@@ -53,7 +53,7 @@ namespace Oblelin.Game.General.Building
             var material = ZoneResources.Instance.PlacementMaskMaterial;
             var mapSettings = GetComponent<MapSettingsComponent>(m_zoneProvider.CurrentZoneEntity);
             var previewEntity = m_buildingPreviewQuery.GetSingletonEntity();
-            var occupiedTiles = GetComponent<CalculatedOccupiedTilesComponent>(previewEntity).OccupiedTiles;
+            var occupiedTiles = GetComponent<CalculatedOccupiedTilesComponent>(previewEntity).Value;
             // The preview's rotation is converted to Euler angles once, and every entry tile is
             // oriented from it.
             var entryTileRotation = ((Quaternion)GetComponent<Rotation>(previewEntity).Value).eulerAngles;
