@@ -38,7 +38,7 @@ namespace Oblelin.Engine.Events
             s_defaultContext.Dispatch(e);
         }
         
-        public static void Dispatch<T>(EventBusEvent<T> e, T data)
+        public static void Dispatch<T>(this EventBusEvent<T> e, T data)
         {
             s_defaultContext.Dispatch(e, data);
         }
@@ -52,7 +52,7 @@ namespace Oblelin.Engine.Events
             Dispatch(e);
         }
         
-        public static void Broadcast<T>(EventBusEvent<T> e, T data, object context)
+        public static void Broadcast<T>(this EventBusEvent<T> e, T data, object context)
         {
             WithContext(context).Dispatch(e, data);   
             Dispatch(e, data);
