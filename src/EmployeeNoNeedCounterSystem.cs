@@ -3,7 +3,6 @@ using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Phase;
 
 using Unity.Entities;
-using Unity.Entities.LowLevel.Unsafe;
 
 using UnityEngine;
 
@@ -19,7 +18,7 @@ public partial class EmployeeNoNeedCounterSystem : MainThreadSystemBase
 
     protected override void OnUpdate()
     {
-        var ecb = ECS.EntityCommandBuffer;
+        var ecb = ECS.CreateEntityCommandBuffer();
         Entities
             .WithAll<EmployeeTagComponent>()
             .ForEach((Entity entity, ref EmployeeNoNeedCounterComponent noNeedCounterComponent) =>

@@ -1,5 +1,5 @@
 public enum SkillQuestObjectiveType
 {
     UnlockSkill,
-    EquipSkill,
+    EquipSkill
 }

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.Rendering.HighDefinition;
 using UnityEngine.Rendering;
 using UnityEngine.Experimental.Rendering;
-using UnityEngine.Profiling;
 using Sirenix.OdinInspector;
 using Oblelin.Engine;
 #if ENABLE_INPUT_SYSTEM
@@ -228,7 +227,7 @@ namespace Oblelin.Engine.UI
                 var camera = ctx.hdCamera.camera;
 
                 camera.TryGetCullingParameters(out var cullingParameters);
-                cullingParameters.cullingMask = (uint)m_uiMask;
+                cullingParameters.cullingMask = (uint)m_uiMask.value;
                 cullingParameters.cullingMatrix = m_uiCamera.cullingMatrix;
                 cullingParameters.cullingOptions = CullingOptions.None;
                 var planes = GeometryUtility.CalculateFrustumPlanes(cullingParameters.cullingMatrix);

@@ -10,6 +10,7 @@ using Unity.Transforms;
 using Oblelin.Engine;
 using System;
 using Oblelin.Engine.Events;
+using Oblelin.Engine.Serialization;
 
 namespace Oblelin.Game.BaseCamp
 {
@@ -17,7 +18,7 @@ namespace Oblelin.Game.BaseCamp
     /// Runs after building quality has been calculated for the day.
     /// </summary>
     [UpdateAfter(typeof(BuildingQualityCalculationSystem))]
-    class ShopSellItemsSystem : MainThreadSystemBase
+    partial class ShopSellItemsSystem : MainThreadSystemBase
     {
         Entity m_systemEntity;
         #region Methods
@@ -122,7 +123,7 @@ namespace Oblelin.Game.BaseCamp
             aura = Entity.Null;
             foreach(var activity in activities)
             {
-                if(activity.ActivityType == ActivityType.Shopping)
+                if(activity.ActivityType == Activity.Shopping)
                 {
                     aura = activity.ActivityProvider;
                     return true;

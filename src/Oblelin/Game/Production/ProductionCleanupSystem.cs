@@ -16,7 +16,7 @@ namespace Oblelin.Game.Production
     /// </summary>
     [UpdateInGroup(typeof(ProductionSystemGroup), OrderFirst = true)]
     [UpdateBefore(typeof(GeneratedProductionSystem))]
-    public class ProductionCleanupSystem : MainThreadSystemBase
+    public partial class ProductionCleanupSystem : MainThreadSystemBase
     {
         /// <summary>
         /// Update is gated on a NextDayComponent singleton, so finished productions are destroyed
@@ -99,7 +99,7 @@ namespace Oblelin.Game.Production
         /// Builds both queries and the profiler markers once, and registers the Burst and non-Burst
         /// run delegates for the count reset job.
         /// </summary>
-        protected internal override unsafe void OnCreateForCompiler()
+        protected override unsafe void OnCreateForCompiler()
         {
             base.OnCreateForCompiler();
             finishedProductionQuery = CreateFinishedProductionQuery(this);
@@ -133,7 +133,7 @@ namespace Oblelin.Game.Production
         /// </summary>
         [Unity.Entities.DOTSCompilerGeneratedAttribute]
         [global::System.Runtime.InteropServices.StructLayoutAttribute(global::System.Runtime.InteropServices.LayoutKind.Sequential, Size=1)]
-        unsafe private struct DestroyFinishedProductionJob
+        unsafe private partial struct DestroyFinishedProductionJob
         {
             public ProductionCleanupSystem hostInstance;
             private DestroyFinishedProductionJob.LambdaParameterValueProviders _lambdaParameterValueProviders;

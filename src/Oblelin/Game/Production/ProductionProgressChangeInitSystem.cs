@@ -9,7 +9,7 @@ namespace Oblelin.Game.Production
     /// component can be added once.
     /// </summary>
     [UpdateInGroup(typeof(ProductionSystemGroup))]
-    public class ProductionProgressChangeInitSystem : MainThreadSystemBase
+    public partial class ProductionProgressChangeInitSystem : MainThreadSystemBase
     {
         private EntityQuery m_query;
         
@@ -18,7 +18,7 @@ namespace Oblelin.Game.Production
         /// <summary>
         /// The query and profiler marker are built at creation so each update reuses them.
         /// </summary>
-        protected internal override void OnCreateForCompiler()
+        protected override void OnCreateForCompiler()
         {
             base.OnCreateForCompiler();
             m_query = CreateQuery(this);

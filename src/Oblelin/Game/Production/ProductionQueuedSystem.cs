@@ -11,7 +11,7 @@ namespace Oblelin.Game.Production
     /// the query.
     /// </summary>
     [UpdateInGroup(typeof(ProductionSystemGroup))]
-    public class ProductionQueuedSystem : MainThreadSystemBase
+    public partial class ProductionQueuedSystem : MainThreadSystemBase
     {
         private EntityQuery _lambdaJob0Query;
         private ProfilerMarker _lambdaJob0ProfilerMarker;
@@ -19,7 +19,7 @@ namespace Oblelin.Game.Production
         {
         }
         
-        protected internal override void OnCreateForCompiler()
+        protected override void OnCreateForCompiler()
         {
             base.OnCreateForCompiler();
             _lambdaJob0Query = __lambdaJob0_EntityQuery0(this);
@@ -48,7 +48,7 @@ namespace Oblelin.Game.Production
         }
         
         [global::Unity.Entities.DOTSCompilerGeneratedAttribute]
-        private struct Lambdaj_0_JobData
+        private partial struct Lambdaj_0_JobData
         {
             public EntityCommandBuffer ecb;
             public ProductionQueuedSystem __this;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.CommonECS;
 using Oblelin.Game.Item;
 using Oblelin.Game.Research.UnlockRequirement;
@@ -9,11 +10,12 @@ using Game.Character.Scripts.Mastery;
 using Unity.Collections;
 using Unity.Entities;
 using UnityEngine;
-using static Oblelin.Engine.GeneralECS.Common.ECS;
 using EntityUnlockedComponent = Oblelin.Game.Research.UnlockRequirement.EntityUnlockedComponent;
 
 namespace Oblelin.Game.Research
 {
+    using static Oblelin.Engine.GeneralECS.Common.ECS;
+
     /// <summary>
     /// Static entry points for starting, stopping, resuming and reordering research, checking its
     /// state and cost, and estimating progress per lab.
@@ -21,7 +23,7 @@ namespace Oblelin.Game.Research
     public static class ResearchHelper
     {
         private static EntityQueryWrapper allResearchDone =
-            new EntityQueryWrapper(() => EntityManager.CreateEntityQuery(new EntityQueryDesc
+            new EntityQueryWrapper(() => ECS.EntityManager.CreateEntityQuery(new EntityQueryDesc
             {
                 All = new[] { ComponentType.ReadOnly<ResearchComponent>() },
                 None = new[] { ComponentType.ReadOnly<ResearchDoneComponent>() }
@@ -33,7 +35,7 @@ namespace Oblelin.Game.Research
         /// </summary>
         public static bool IsAllResearchDone => allResearchDone.Query.CalculateEntityCount() == 0;
 
-        public static Entity FindResearchEntity(ResearchConfig researchConfig)
+        public static Entity FindResearchEntity(this ResearchConfig researchConfig)
         {
             return GetExistingSystem<ResearchSystemGroup>().FindResearchEntity(researchConfig);
         }
@@ -58,7 +60,7 @@ namespace Oblelin.Game.Research
             if (!CheckRequirements(researchEntity))
                 return false;
 
-            var requiredItems = EntityManager.GetBuffer<ResourceInput>(researchEntity);
+            var requiredItems = ECS.EntityManager.GetBuffer<ResourceInput>(researchEntity);
             if (!CheckRequiredResources(ref requiredItems))
                 return false;
 
@@ -87,9 +89,9 @@ namespace Oblelin.Game.Research
         public static void StartResearch(Entity building, ResearchConfig config)
         {
             ResearchSystemGroup researchGroup = GetExistingSystem<ResearchSystemGroup>();
-            var em = EntityManager;
+            var em = ECS.EntityManager;
             var entity = researchGroup.FindResearchEntity(config);
-            var requiredItems = EntityManager.GetBuffer<ResourceInput>(entity);
+            var requiredItems = ECS.EntityManager.GetBuffer<ResourceInput>(entity);
             DeductRequiredResources(ref requiredItems);
             DeductRequiredMoney(config, building);
 
@@ -124,7 +126,7 @@ namespace Oblelin.Game.Research
         public static void StopResearch(Entity building, ResearchConfig config)
         {
             ResearchSystemGroup researchGroup = GetExistingSystem<ResearchSystemGroup>();
-            var em = EntityManager;
+            var em = ECS.EntityManager;
             var entity = researchGroup.FindResearchEntity(config);
 
             var queue = em.GetBuffer<QueuedResearch>(building);
@@ -166,7 +168,7 @@ namespace Oblelin.Game.Research
         /// indices must be inside the queue. Example: [A,B,C,D] with from 0 and to 2 becomes
         /// [B,C,A,D].
         /// </summary>
-        public static void ReorderQueue(Entity scienceLab, int from, int to)
+        public static void ReorderQueue(this Entity scienceLab, int from, int to)
         {
             var queue = GetQueue(scienceLab);
 
@@ -202,7 +204,7 @@ namespace Oblelin.Game.Research
         public static void ResumeResearch(Entity building, ResearchConfig config)
         {
             ResearchSystemGroup researchGroup = GetExistingSystem<ResearchSystemGroup>();
-            var em = EntityManager;
+            var em = ECS.EntityManager;
             var entity = researchGroup.FindResearchEntity(config);
 
             var queue = em.GetBuffer<QueuedResearch>(building);
@@ -237,18 +239,18 @@ namespace Oblelin.Game.Research
         /// </summary>
         public static bool CheckQueueSize(Entity building)
         {
-            var queue = EntityManager.GetBuffer<QueuedResearch>(building);
+            var queue = ECS.EntityManager.GetBuffer<QueuedResearch>(building);
             return queue.Length < GetMaxQueueSize(building);
         }
 
-        public static int GetMaxQueueSize(Entity building)
+        public static int GetMaxQueueSize(this Entity building)
         {
             return Get<ScienceLabComponent>(building).DefaultQueueSize;
         }
 
-        public static INativeList<QueuedResearch> GetQueue(Entity building)
+        public static INativeList<QueuedResearch> GetQueue(this Entity building)
         {
-            return EntityManager.GetBuffer<QueuedResearch>(building);
+            return ECS.EntityManager.GetBuffer<QueuedResearch>(building);
         }
 
         public static int GetIndexInQueue(Entity building, Entity research)
@@ -334,11 +336,11 @@ namespace Oblelin.Game.Research
         /// Combines flags; a research is always either Unlocked or Locked, and may also be Done,
         /// Started and Queued.
         /// </summary>
-        public static ResearchState GetState(Entity research)
+        public static ResearchState GetState(this Entity research)
         {
             return (ResearchState)((0
             | (CheckIfDone(research) ? ResearchState.Done : 0)
-            | (CheckIfUnlocked(research) ? ResearchState.Unlocked : ResearchState.Locked)
+            | (CheckIfUnlocked(research) ? ResearchState.Unlocked : ResearchState.NotUnlocked)
             | (CheckIfStarted(research) ? ResearchState.Started : 0)
             | (CheckIfQueued(research) ? ResearchState.Queued : 0)));
         }
@@ -404,7 +406,7 @@ namespace Oblelin.Game.Research
             return true;
         }
 
-        public static bool TryGetProgress(Entity research, out ResearchProgressComponent progress)
+        public static bool TryGetProgress(this Entity research, out ResearchProgressComponent progress)
         {
             if (!Has<ResearchProgressComponent>(research))
             {
@@ -427,7 +429,7 @@ namespace Oblelin.Game.Research
         /// still needs. Example: 10 points a day with an entry ahead needing 6 leaves 4 for this
         /// research.
         /// </summary>
-        public static int GetAddedPointsNextDay(Entity research)
+        public static int GetAddedPointsNextDay(this Entity research)
         {
             int result = 0;
 

@@ -6,6 +6,7 @@ using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using UnityEngine;
 using Game.Character.Scripts.Mastery;
+using Debug = UnityEngine.Debug;
 
 namespace Oblelin.Game.SaveLoad
 {
@@ -53,7 +54,7 @@ namespace Oblelin.Game.SaveLoad
             return entries;
         }
 
-        public async Task Save(bool isBeforeNextDay)
+        public async Task Save(bool isBeforeNextDay = false)
         {
             await Save(m_autosave.AutosaveFilename, isBeforeNextDay);
         }

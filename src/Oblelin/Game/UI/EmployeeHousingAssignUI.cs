@@ -11,6 +11,7 @@ using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Core.UI;
 using Oblelin.Game.UI;
 using UnityEngine.UI;
+using Oblelin.Game.BaseCamp;
 
 namespace Oblelin.Game.UI
 {
@@ -154,7 +155,7 @@ namespace Oblelin.Game.UI
                     
                 m_shelterList.SetSetupOverride((button, index) => {
                     button.ISetup(m_shelterSelection[index]);
-                    button.SetDroppable((employee) =>
+                    button.SetDroppable((Entity employee) =>
                     {
                         // Only entities with EmployeeTagComponent are accepted; anything else is
                         // refused by returning false.
@@ -244,7 +245,7 @@ namespace Oblelin.Game.UI
                 var data = m_employeeSelection[index];
 
                 button.ISetup(data);
-                button.SetDraggable((data), viewElement: new PoolElement<EntityViewUI, Entity>(m_dragProxyPrefab, data));
+                button.SetDraggable((data), proxy: new PoolElement<EntityViewUI, Entity>(m_dragProxyPrefab, data));
             });
             
             m_employees.Setup(m_employeeSelection);

@@ -93,7 +93,7 @@ namespace Oblelin.Game.UI
             m_categorySelection.Deselect();
         }
 
-        public void Select(Category category, bool instant)
+        public void Select(Category category, bool instant = false)
         {
             m_categorySelection.Select(category, instant);
         }
@@ -225,7 +225,7 @@ namespace Oblelin.Game.UI
             // does not grow.
             if (UIManager.Instance.CurrentScreen is OverviewMenuUI)
             {
-                UIManager.Instance.Push<T>(instant ? TransitionType.Instant : TransitionType.Default, screen =>
+                UIManager.Instance.Push<T>(instant ? TransitionType.Instant : TransitionType.DontHide, screen =>
                 {
                     screen.SetCancelOverride(() =>
                     {

@@ -1,8 +1,9 @@
 using System;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Character;
-using Oblelin.Engine.GeneralECS.Common.ECS;
+using static Oblelin.Engine.GeneralECS.Common.ECS;
 using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
 using Unity.Entities;
 using Game.Character.Scripts.Level;
 using Game.Combat.Scripts.Skills.Base;
@@ -13,6 +14,8 @@ using UnityEngine;
 
 namespace Oblelin.Game.UI
 {
+    using static Oblelin.Engine.GeneralECS.Common.ECS;
+
     /// <summary>
     /// Input for the skill tooltip. A null node config hides the skill point cost and all
     /// learning-state output.
@@ -128,8 +131,8 @@ namespace Oblelin.Game.UI
             
             if (NodeConfig)
             {
-                var playable = EntityManager.HasComponent<PlayerCharacterComponent>(entity);
-                var levelData = EntityManager.GetComponentObject<BaseLevelData>(entity);
+                var playable = ECS.EntityManager.HasComponent<PlayerCharacterComponent>(entity);
+                var levelData = ECS.EntityManager.GetComponentObject<BaseLevelData>(entity);
                 int skillPointsCost = SkillTreeHandler.GetSkillPointsCost(entity, NodeConfig);
                 bool skillPointsEnough = levelData.SkillPoints >= skillPointsCost;
                 

@@ -2,6 +2,7 @@ using Oblelin.Engine;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Research;
 using UnityEngine;
+using UnlockRequirement = Oblelin.Game.Research.UnlockRequirement;
 
 namespace Oblelin.Game.UI
 {
@@ -43,7 +44,7 @@ namespace Oblelin.Game.UI
             }
 
             // The first state is set silently, so no transition plays on enable.
-            m_dispatcher.SetState(GetCurrentState(), silent: true);
+            m_dispatcher.SetState(GetCurrentState(), instant: true);
         }
 
         void OnDisable()

@@ -11,7 +11,6 @@ using Game.General.Scripts.RandomUtils;
 using Game.General.Scripts.Player.Base;
 using Game.Combat.Scripts.Equipment;
 using Environment.Enum;
-using Sirenix.Utilities;
 using System.Collections.Generic;
 using Sirenix.Serialization;
 using System;
@@ -218,13 +217,13 @@ namespace Game.Combat.Scripts.Weapons_New
 			return this;
 		}
 
-		public DamageHandler ApplyDealingAffects(IReadOnlyList<BaseDamageAffect> affects)
+		public DamageHandler ApplyDealingAffects(System.Collections.Generic.IReadOnlyList<BaseDamageAffect> affects)
 		{
 			m_data.DealingDamageAffects = affects;
 			return this;
 		}
 
-		private DamageHandler ActivateAffects(IReadOnlyList<BaseDamageAffect> affects, HashSet<Type> ignoreTypes)
+		private DamageHandler ActivateAffects(System.Collections.Generic.IReadOnlyList<BaseDamageAffect> affects, HashSet<Type> ignoreTypes)
 		{
 			for (var i = 0; i < affects.Count; ++i)
 			{
@@ -237,7 +236,7 @@ namespace Game.Combat.Scripts.Weapons_New
 			return this;
 		}
 
-		private DamageHandler ActivateAffects(IReadOnlyList<BaseDamageAffect> affects)
+		private DamageHandler ActivateAffects(System.Collections.Generic.IReadOnlyList<BaseDamageAffect> affects)
 		{
 			for (var i = 0; i < affects.Count; ++i)
 			{
@@ -253,7 +252,7 @@ namespace Game.Combat.Scripts.Weapons_New
 			return ActivateAffects(m_data.DealingDamageAffects, ignoreTypes);
 		}
 
-		public DamageHandler ActivateReceivingAffects(IReadOnlyList<BaseDamageAffect> affects, HashSet<Type> ignoreTypes)
+		public DamageHandler ActivateReceivingAffects(System.Collections.Generic.IReadOnlyList<BaseDamageAffect> affects, HashSet<Type> ignoreTypes)
 		{
 			return ActivateAffects(affects, ignoreTypes);
 		}

@@ -1,10 +1,8 @@
 using Unity.Burst;
-using Unity.Burst.Intrinsics;
 using Unity.Collections;
 using Oblelin.Engine.GeneralECS.Common;
 using System.Runtime.CompilerServices;
 using Unity.Entities;
-using Unity.Entities.LowLevel.Unsafe;
 
 namespace Oblelin.Engine.GeneralECS.ZoneManagement
 {
@@ -12,7 +10,7 @@ namespace Oblelin.Engine.GeneralECS.ZoneManagement
     /// Destroys every entity marked for destroy-on-unload that belongs to a zone when an entity
     /// leaves that zone.
     /// </summary>
-    public class DestroyOnZoneUnloadSystem : SystemBase
+    public partial class DestroyOnZoneUnloadSystem : SystemBase
     {
 
         protected override void OnCreate()

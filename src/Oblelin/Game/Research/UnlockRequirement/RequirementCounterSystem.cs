@@ -14,9 +14,9 @@ namespace Oblelin.Game.Research.UnlockRequirement
     /// locked tag for the unlocked tag and announces research unlocks. It runs on the main thread
     /// because it makes structural changes.
     /// </summary>
-    public class RequirementCounterSystem : MainThreadSystemBase
+    public partial class RequirementCounterSystem : MainThreadSystemBase
     {
-        protected internal override void OnCreateForCompiler()
+        protected override void OnCreateForCompiler()
         {
             base.OnCreateForCompiler();
             // The query must exist before the first update, since the per-entity body runs only
@@ -75,7 +75,7 @@ namespace Oblelin.Game.Research.UnlockRequirement
         }
         
         [DOTSCompilerGenerated]
-        private struct LambdaJob0Job
+        private partial struct LambdaJob0Job
         {
             public RequirementCounterSystem hostInstance;
             private LambdaParameterValueProviders _lambdaParameterValueProviders;

@@ -1,11 +1,11 @@
 namespace I2.Loc.Game.Combat.Scripts.UI
 {
     /// <summary>
-    /// The stat an entry describes; the name is part of its localization term.
+    /// Key of a UI data entry; the stat localization key is built from the value's name.
     /// </summary>
     public enum UiDataKey
     {
         EQUIPMENT_TYPE,
-        SECONDARY_DESCRIPTION,
+        SECONDARY_DESCRIPTION
     }
 }
