@@ -1,5 +1,0 @@
-public struct GameStateChangeData
-{
-    public GameState BeforeState;
-    public GameState AfterState;
-}

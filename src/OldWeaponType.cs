@@ -1,6 +1,0 @@
-public enum OldWeaponType
-{
-    Sword,
-    Bow,
-    SMG,
-}
