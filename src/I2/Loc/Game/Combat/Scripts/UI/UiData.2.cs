@@ -21,6 +21,22 @@ namespace I2.Loc.Game.Combat.Scripts.UI
         public override W GetValue<W>() => (W)(object)Value;
 
         /// <summary>
+        /// The safe form of GetValue: false, with value left default, when the stored value is not
+        /// a W.
+        /// </summary>
+        public override bool TryGetValue<W>(out W value)
+        {
+            if (Value is W result)
+            {
+                value = result;
+                return true;
+            }
+
+            value = default;
+            return false;
+        }
+
+        /// <summary>
         /// Records typeof(T) so callers can check ValueType before calling GetValue.
         /// </summary>
         protected UiData(UiDataType type) : base(type, typeof(T)) { }
