@@ -22,5 +22,5 @@ public enum UIQuestObjectiveType
 /// </summary>
 public enum VisitorQuestObjectiveType
 {
-    OnVisitorHired
+    HireVisitor
 }

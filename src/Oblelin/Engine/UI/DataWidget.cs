@@ -110,7 +110,6 @@ namespace Oblelin.Engine.UI
             m_data = default;
         }
 
-        protected virtual bool IsValid => true;
         protected virtual void OnMonoEnable() { }
         protected virtual void OnMonoDisable() { }
     }

@@ -79,11 +79,6 @@ namespace Oblelin.Engine.UI
         {
             return mask.m_mask;
         }
-
-        public static implicit operator UIEventMask( Enum mask )
-        {
-            return new UIEventMask { m_mask = Convert.ToInt32( mask ) };
-        }
     }
 
     /// <summary>
