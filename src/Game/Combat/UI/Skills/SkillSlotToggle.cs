@@ -10,6 +10,8 @@ namespace Game.Combat.UI.Skills
 
     using Oblelin.Game.Character;
 
+    using Oblelin.Game.UI;
+
     using Scripts.Skills.Base;
 
     using Unity.Entities;
