@@ -98,12 +98,12 @@ namespace Game.Combat.Scripts.Skills
         }
 
         /// <summary>
-        /// Execute reports success only once the skill graph has run to completion. Any other
-        /// status returns false, so the graph resumes on the next call.
+        /// Execute returns true while the skill graph is still running, so the execute node calls
+        /// it again on the next tick; once the graph has finished it returns false.
         /// </summary>
         public override bool Execute()
         {
-            if (m_skillProcessor.Process() != NState.COMPLETE) return false;
+            if (m_skillProcessor.Process() != NState.RUNNING) return false;
 
             return true;
         }
