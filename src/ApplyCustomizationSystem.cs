@@ -1,9 +1,7 @@
 using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.CharacterCustomization;
-using Oblelin.Game.NPC.AIStates;
 using Oblelin.Game.NpcStatistics;
-using DefaultNamespace;
 using Unity.Collections;
 using Unity.Entities;
 using Unity.Profiling;

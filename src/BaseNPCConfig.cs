@@ -11,7 +11,6 @@ using Oblelin.Game.Item;
 using Oblelin.Game.Visitor;
 using Game.Character.Scripts;
 using Game.Character.Scripts.Level;
-using Game.Item;
 using System.Collections.Generic;
 using System.Linq;
 using Unity.Entities;

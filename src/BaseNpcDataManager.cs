@@ -5,9 +5,7 @@ using Oblelin.Game.UI;
 using Oblelin.Game.Visitor;
 using System.Collections.Generic;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Engine.GeneralECS.Common.Essential;
 using Oblelin.Engine;
-using Couch.EXTENSIONS;
 using Game.Character.Scripts.Mastery;
 using Unity.Entities;
 

@@ -3,7 +3,6 @@ using Oblelin.Game.BaseCamp.BasePlanning;
 using Oblelin.Game.General.Building;
 using Oblelin.Game.Input;
 using Oblelin.Engine;
-using Oblelin.Game.General.Common;
 
 /// <summary>
 /// Uses the base behaviour unchanged.

@@ -1,6 +1,5 @@
 using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Engine.GeneralECS.Common.Iterator;
 using Oblelin.Game.BaseCamp;
 using Oblelin.Game.Building;
 using Oblelin.Game.General.Building;

@@ -1,10 +1,7 @@
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using Oblelin.Engine.Dialog;
-using Oblelin.Engine.Dialog.DialogNode;
 using Oblelin.Engine.Events;
 using Oblelin.Game;
-using Oblelin.Game.BaseCamp.Initializer;
 using UnityEngine;
 using Oblelin.Engine;
 using Oblelin.Game.Building.Interactions;

@@ -3,7 +3,6 @@ using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Engine.Serialization;
 using Oblelin.Engine.Serialization.Codecs;
-using Oblelin.Engine.Serialization.Json;
 using Oblelin.Game.BaseCamp.Cantina;
 using Oblelin.Game.PrefabEntitySpawner;
 using Oblelin.Game.ResourceNodes;

@@ -1,10 +1,8 @@
 using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Engine.GeneralECS.Runtime.Character;
 using Oblelin.Engine.Serialization;
 using Oblelin.Game;
 using Oblelin.Game.BaseCamp;
-using Oblelin.Game.BaseCamp.Bedroom;
 using Oblelin.Game.BaseCamp.Economy;
 using Oblelin.Game.Energy;
 using Oblelin.Game.Item;

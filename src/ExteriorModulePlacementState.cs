@@ -1,14 +1,10 @@
-using Game.DataDriven;
 using Oblelin.Engine.Events;
-using Oblelin.Engine.GeneralECS.Movement;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Building;
-using Oblelin.Game.BaseCamp.Bonfire;
 using Oblelin.Game.General.Building;
 using Unity.Entities;
 using Unity.Transforms;
 using UnityEngine;
-using Oblelin.Engine.Frame;
 using Oblelin.Game.Input;
 using Oblelin.Game.Item;
 using Oblelin.Game.Storage;

@@ -4,14 +4,11 @@ using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.BaseCamp;
 using Oblelin.Game.BaseCamp.BasePlanning.Foundation;
-using Oblelin.Game.BaseCamp.BasePlanning.Tooltips;
 using Oblelin.Game.Building;
-using Oblelin.Game.Hint;
 using Oblelin.Game.Input;
 using Oblelin.Game.Item;
 using Oblelin.Game.Storage;
 using Oblelin.Game.UI;
-using Game.DataDriven;
 using UnityEngine.InputSystem;
 
 

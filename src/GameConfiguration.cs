@@ -1,5 +1,4 @@
 using Oblelin.Engine;
-using Oblelin.Engine.Common;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Rendering;
 using Oblelin.Engine.ZoneManagement;

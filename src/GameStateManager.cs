@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
-using Oblelin.Engine.Init;
 using Oblelin.Engine.UI;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.Input;

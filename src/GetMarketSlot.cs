@@ -2,11 +2,8 @@ using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.AI;
-using Oblelin.Game.MarketPlace;
 using Game.General.Scripts.Player;
-using Game.Dialogue.Common;
 using Unity.Mathematics;
-using Oblelin.Engine.MeowBT;
 using Unity.Transforms;
 using UnityEngine;
 

@@ -5,10 +5,8 @@ using Oblelin.Engine.GeneralECS;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.BaseCamp;
 using Oblelin.Game.BaseCamp.Cantina;
-using Oblelin.Game.BaseCamp.CombatRoyaleRooms;
 using Oblelin.Game.Energy;
 using Oblelin.Game.Item;
-using Oblelin.Game.Job;
 using Unity.Entities;
 using UnityEngine;
 

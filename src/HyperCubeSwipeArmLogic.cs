@@ -1,7 +1,6 @@
 using System.Collections;
 using Oblelin.Engine;
 using Oblelin.Engine.General.Runtime.BitMasks;
-using Oblelin.ExtensionMethods;
 using Oblelin.Game.Combat.HyperCube;
 using General.DataStructures;
 using Game.Combat.Scripts.Weapons_New;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Oblelin.Game;
-using Oblelin.Game.Char;
 using Oblelin.Game.Item;
 using UnityEngine;
 

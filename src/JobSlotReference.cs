@@ -1,6 +1,5 @@
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
-using Oblelin.Engine.General.Guid;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
 using Oblelin.Game.BaseCamp;

@@ -1,7 +1,5 @@
 using Oblelin.Engine;
-using Oblelin.Engine.GeneralECS.Authoring;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Engine.GeneralECS.Components;
 using Oblelin.Game.BaseCamp;
 using Oblelin.Game.Character;
 using System;

@@ -1,9 +1,7 @@
 using BehaviorDesigner.Runtime.Tasks;
-using Game.Common;
 using BehaviorDesigner.Runtime;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.AI;
-using Oblelin.Engine.MeowBT;
 using UnityEngine;
 
 /// <summary>

@@ -1,12 +1,10 @@
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Item;
-using Oblelin.Game.Nav;
 using Oblelin.Game.UI;
 using Oblelin.Game.Visitor;
 using Game.General.Scripts;
 using Oblelin.Engine;
 using System.Collections.Generic;
-using Oblelin.Engine.GeneralECS.MapGen;
 using Unity.Collections;
 using Unity.Entities;
 using Unity.Transforms;

@@ -1,24 +1,12 @@
 using System.Collections.Generic;
-using Oblelin.Analytics;
 using Oblelin.Engine;
-using Oblelin.Engine.Collections;
-using Oblelin.Engine.Core;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
-using Oblelin.Engine.Sequences;
-using Oblelin.Game.Analytics;
-using Oblelin.Game.Char;
-using Oblelin.Game.Combats;
-using Oblelin.Game.Config.Item;
 using Oblelin.Game.Item;
 using Oblelin.Game.Loot;
-using Oblelin.Game.Popups;
 using Oblelin.Game.Research;
-using Oblelin.Game.Research.Systematic;
-using Oblelin.UI.Common;
 using UnityEngine;
 using I2.Loc;
-using Oblelin.Game.CloudSave;
 using Sirenix.Serialization;
 using UnlockRequirement = Oblelin.Game.Research.UnlockRequirement;
 

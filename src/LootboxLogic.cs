@@ -1,12 +1,9 @@
 using System;
 using System.Collections;
 using Oblelin.Engine;
-using Oblelin.Engine.Collections;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.AI;
-using Oblelin.Game.Char;
-using Oblelin.Game.Config.Interactions;
 using Oblelin.Game.Interactions;
 using Oblelin.Game.Item;
 using Oblelin.Game.Loot;

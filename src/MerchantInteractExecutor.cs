@@ -6,7 +6,6 @@ using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.UI;
 using General.DataStructures;
 using Oblelin.Game.Visitor;
-using Engine.UI.DataProvider;
 using Oblelin.Game.UI.Visitor;
 using Game.General.Scripts.Player;
 

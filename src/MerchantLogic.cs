@@ -1,4 +1,3 @@
-using Oblelin.Action;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.AddressableAssets;

@@ -1,6 +1,5 @@
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
-using Oblelin.Engine.General.Localization;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.BaseCamp.Economy;
 using Unity.Entities;

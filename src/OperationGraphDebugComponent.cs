@@ -1,8 +1,6 @@
-using Oblelin.Engine.CharacterInput;
 using Engine.OperationGraph;
 using Engine.OperationGraph.Base;
 using Engine.OperationGraph.Operations.Interfaces;
-using Game.General.Scripts.GamePlay.CharacterActionSystem.Input.Base;
 using UnityEngine;
 using UnityEngine.InputSystem;
 

@@ -2,7 +2,6 @@ using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Game;
-using Oblelin.Game.Character.Scripts.Info;
 using Oblelin.Game.Promotion;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,11 +1,8 @@
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using Oblelin.Game.AI;
-using Oblelin.Game.MarketPlace;
 using Game.General.Scripts.Player;
-using Game.Dialogue.Common;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Engine.MeowBT;
 using Unity.Mathematics;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
-using Oblelin.Game.Player;
 using Oblelin.Game.Visitor;
 using Unity.Entities;
 

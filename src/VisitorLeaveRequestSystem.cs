@@ -2,7 +2,6 @@ using Unity.Entities;
 using Unity.Transforms;
 using Oblelin.Engine.Events;
 using Oblelin.Game.Visitor;
-using Oblelin.Engine.Transforms;
 using Oblelin.Engine.GeneralECS.Common;
 
 /// <summary>

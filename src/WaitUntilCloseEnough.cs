@@ -1,6 +1,5 @@
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using Oblelin.Engine.Utility;
 using Sirenix.OdinInspector;
 using UnityEngine;
 

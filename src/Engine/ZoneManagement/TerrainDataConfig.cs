@@ -1,6 +1,5 @@
 using Oblelin.Engine.Database;
 using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
-using Oblelin.Tools.ObjectPooling;
 using UnityEngine;
 
 namespace Engine.ZoneManagement

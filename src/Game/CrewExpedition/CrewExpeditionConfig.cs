@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Game.Character.Scripts.Mastery;
-using Game.CrewExpedition.AI;
 using Game.CrewExpedition.UI;
 using I2.Loc;
 using Oblelin.Game.Character;
@@ -14,7 +13,6 @@ using Oblelin.Game.UI;
 using UnityEngine;
 using UnityEngine.Serialization;
 using Unity.Entities;
-using UnpackedTuples;
 
 namespace Game.CrewExpedition
 {

@@ -2,7 +2,6 @@ using System.Collections;
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
-using Oblelin.Engine.UI.Dynamic.Scripts.Widgets.Data;
 using Oblelin.Game.AI;
 using Oblelin.Game.Interactions;
 using Engine.NGraph.Runtime;

@@ -2,7 +2,6 @@ using System;
 using Oblelin.Engine;
 using Oblelin.Engine.General.Runtime.BitMasks;
 using Oblelin.Game.AI;
-using Oblelin.Game.Combat.Scripts.FX_Asset.VFX_New;
 using Engine.NGraph.Runtime;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.Weapons.Shooter;

@@ -1,8 +1,6 @@
 using Oblelin.Engine.General.Runtime.BitMasks;
-using Oblelin.Engine.Log;
 using Oblelin.Game.AI;
 using Engine.NGraph.Runtime;
-using Engine.NGraph.Runtime.Common;
 using Game.Combat.Scripts.Mastery;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.Weapons;

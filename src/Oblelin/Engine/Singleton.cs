@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Utils;
 
 namespace Oblelin.Engine
 {

@@ -13,7 +13,6 @@ using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.ResourceManagement.ResourceProviders;
 using System.Threading.Tasks;
 using System;
-using Oblelin.Engine.GeneralECS.Resources;
 
 namespace Oblelin.Game
 {

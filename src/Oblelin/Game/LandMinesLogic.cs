@@ -7,10 +7,6 @@ using Oblelin.Engine.General.Runtime.BitMasks;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageDealers.Executors;
 using Game.Combat.Scripts.Weapons_New.VFX;
-using Game.Combat.Scripts.Weapons_New.VFX.Dependencies;
-using Game.Combat.Scripts.Weapons_New.VFX.Pool;
-using Game.GeneralGame.Resource;
-using Game.GeneralGame.Sound;
 
 using General.DataStructures;
 

@@ -5,7 +5,6 @@ using Oblelin.Engine.GeneralECS;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Engine.ZoneManagement;
-using Oblelin.Engine.SpatialMap;
 using Oblelin.Game.Energy;
 using Oblelin.Game.SaveLoad;
 using Oblelin.Game.Weather;

@@ -3,7 +3,6 @@ using Game.AI.Scripts;
 using Game.Combat.Scripts.Skills;
 using Game.Combat.Scripts.Weapons_New;
 using UnityEngine;
-using Utilities;
 namespace Game.AI.Scripts
 {
     [Serializable]

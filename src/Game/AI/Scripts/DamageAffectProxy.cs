@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Oblelin.Engine.Events;
-using Oblelin.Engine.Services;
 using Oblelin.Game.AI;
 using Game.AI.Scripts;
 using General.DataStructures;

@@ -1,4 +1,3 @@
-using Engine.NGraph.Extensions;
 using Engine.NGraph.Runtime;
 using Game.Character.Scripts.Base;
 using Game.Character.Scripts.Equipment;

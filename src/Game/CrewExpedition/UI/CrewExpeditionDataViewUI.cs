@@ -1,7 +1,6 @@
 using System.Threading;
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
-using Oblelin.Engine.System.Resource;
 
 using Oblelin.Engine.UI;
 using Oblelin.Game.Item;

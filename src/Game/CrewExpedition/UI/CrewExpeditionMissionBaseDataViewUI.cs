@@ -2,16 +2,12 @@ using System.Threading;
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
-using Oblelin.Engine.System.Resource;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Character.UI;
-using Oblelin.Game.Character.UI.Mastery;
 using Oblelin.Game.Item;
-using Oblelin.Game.Item.ItemView.Base;
 using Oblelin.Game.UI;
 using UnityEngine;
 using UnityEngine.UI;
-using UnpackedTuples;
 
 namespace Game.CrewExpedition.UI
 {

@@ -1,10 +1,5 @@
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Engine.GeneralECS.LogicStateMachine.Components;
-using Oblelin.Engine.GeneralECS.Unit.Components;
-using Oblelin.Engine.GeneralECS.Unit.Systems;
-using Oblelin.Engine.Tween;
 using Oblelin.Game.Story;
-using Game.General.Scripts.Character.Component;
 using Game.General.Scripts.Player;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using Unity.Entities;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.Events;
-using Oblelin.Game.Common;
 using Oblelin.Game.Storage;
 using Oblelin.Game.Item;
 

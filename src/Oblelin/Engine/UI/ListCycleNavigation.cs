@@ -5,7 +5,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Oblelin.Serial;
 using Sirenix.OdinInspector;
 using Oblelin.Game.UI;
 

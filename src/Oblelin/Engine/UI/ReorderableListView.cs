@@ -1,4 +1,3 @@
-using Oblelin.Serial;
 using System;
 using System.Collections;
 using UnityEngine;

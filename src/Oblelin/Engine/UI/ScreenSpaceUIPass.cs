@@ -8,7 +8,6 @@ using Sirenix.OdinInspector;
 using Oblelin.Engine;
 #if ENABLE_INPUT_SYSTEM
 #if UNITY_2020_2_OR_NEWER
-using UnityEngine.InputSystem.UI;
 #endif
 #endif
 

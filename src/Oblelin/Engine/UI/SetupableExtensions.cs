@@ -1,4 +1,3 @@
-using Oblelin.Engine.Pooling;
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -1,4 +1,3 @@
-using Oblelin.Engine.Ex;
 using UnityEngine;
 
 namespace Oblelin.Engine.UI

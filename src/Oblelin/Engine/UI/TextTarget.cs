@@ -3,7 +3,6 @@ using I2.Loc;
 using UnityEngine;
 using TMPro;
 using Oblelin.Game.Localization;
-using Oblelin.Engine.Localization;
 using UnityEngine.Assertions;
 using System.Threading.Tasks;
 

@@ -2,7 +2,6 @@ using System.Threading;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Oblelin.Engine.Localization;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.InputSystem;

@@ -1,8 +1,4 @@
 using Oblelin.Engine;
-using Oblelin.Engine.Animation.Rigging;
-using Oblelin.Engine.Pooling;
-using Oblelin.Game.Player.Interaction;
-using Engine.Runtime.Pool;
 using Game.General.Scripts.Player.Base;
 using RootMotion.FinalIK;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using System;
-using Oblelin.Game.Combat.Data;
 using Game.Combat.Scripts.Weapons_New;
-using Game.Combat.Scripts.Weapons_New.Health;
 using Game.Combat.Scripts.Weapons_New.StatusEffects;
 using Game.Combat.Scripts.Weapons_New.VFX;
 using UnityEngine;

@@ -1,9 +1,6 @@
 using Oblelin.Engine.Events;
 using Oblelin.Engine.General.Runtime.BitMasks;
-using Oblelin.Game.AI.Runtime;
-using Oblelin.Game.AI.Runtime.Events;
 using Oblelin.Game.Character;
-using Oblelin.Util;
 using General.DataStructures;
 using Game.AI.Scripts;
 using Game.Combat.Scripts.Weapons_New;

@@ -1,6 +1,5 @@
 using Oblelin.Engine;
 using Game.Combat.Scripts.Weapons_New.DamageSources;
-using Game.General.Scripts.ObjectSpawnning;
 using UnityEngine;
 
 namespace Oblelin.Game.AI

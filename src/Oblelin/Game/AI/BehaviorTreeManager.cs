@@ -3,7 +3,6 @@ using BehaviorDesigner.Runtime;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.Tooling;
-using General.Audio.AudioSourceSystem;
 using UnityEngine;
 using EventBus = Oblelin.Engine.Events.EventBus;
 

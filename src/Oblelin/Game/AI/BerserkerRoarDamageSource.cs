@@ -1,5 +1,4 @@
 using Game.Combat.Scripts.Weapons_New;
-using Game.Combat.Scripts.Weapons_New.DamageHandlers;
 using Game.Combat.Scripts.Weapons_New.DamageSources;
 using General.DataStructures;
 using UnityEngine;

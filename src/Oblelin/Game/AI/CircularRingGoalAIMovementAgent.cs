@@ -1,5 +1,4 @@
 using Engine.NGraph.Runtime;
-using Game.AI.Movement;
 using Game.General.Scripts.RandomUtils;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using AK.Wwise;
-using Oblelin.Engine.VFX.Runtime;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Oblelin.Game.AI;
-using Oblelin.Engine.VFX.Runtime;
 
 namespace Oblelin.Game.AI
 {

@@ -1,7 +1,6 @@
 using Oblelin.Engine.Events;
 using Oblelin.Engine.General.Runtime.BitMasks;
 using Oblelin.Game.Character;
-using Oblelin.Game.Character.Compound;
 using Game.AI.Scripts;
 using UnityEngine;
 

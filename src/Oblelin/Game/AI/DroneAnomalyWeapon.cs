@@ -3,14 +3,9 @@ using Oblelin.Engine;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles;
 using Game.Combat.Scripts.Weapons_New.Weapons;
-using Game.Scripts.Weapons_New;
 using UnityEngine;
 using System;
-using Oblelin.Engine.Settings;
 using Game.Combat.Scripts.Weapons_New;
-using Attributes;
-using Other.CustomAttributes.NaughtyAttributes.Scripts.CustomAttributes;
-using Engine.Source.Commons.Variables;
 
 namespace Oblelin.Game.AI {
 

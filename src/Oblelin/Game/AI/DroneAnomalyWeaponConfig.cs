@@ -1,15 +1,11 @@
-using Engine.Game.Combat.Scripts.Weapons;
-using Game.Combat.Scripts.Decals;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles;
 using Game.Combat.Scripts.Weapons_New.Weapons;
 using UnityEngine;
 using System;
 using Oblelin.Engine;
-using Engine.Source.Commons.Variables;
 using Game.Combat;
 using Game.Combat.Scripts.Weapons;
-using Oblelin.Engine.Settings;
 using Game.Combat.Scripts.Weapons_New;
 
 namespace Oblelin.Game.AI {

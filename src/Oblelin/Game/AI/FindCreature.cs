@@ -2,7 +2,6 @@ using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
-using General.Common.ECS;
 using Unity.Collections;
 using UnityEngine;
 using UnityEngine.AI;

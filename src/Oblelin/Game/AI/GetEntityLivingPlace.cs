@@ -1,4 +1,3 @@
-using General.Common.ECS;
 using BehaviorDesigner.Runtime.Tasks;
 using Oblelin.Engine.GeneralECS.Common;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using Oblelin.Engine.GeneralECS.Common;
-using General.Common.ECS;
 using Unity.Transforms;
 using UnityEngine;
 

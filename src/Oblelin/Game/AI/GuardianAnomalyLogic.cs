@@ -1,7 +1,6 @@
 using System.Collections;
 using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Game.Characters_New.Scripts;
 using Engine.NGraph.Runtime;
 using Engine.NGraph.Runtime.Nodes.Base;
 using Game.Combat.Scripts.Weapons_New;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Game.General.Scripts.RandomUtils;
-using Game.Utility.Scripts;
 using UnityEngine;
 using Oblelin.Engine;
 

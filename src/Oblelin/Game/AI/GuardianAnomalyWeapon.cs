@@ -1,6 +1,4 @@
 using Oblelin.Game.Combat;
-using Oblelin.Game.Combat.Events;
-using Oblelin.Game.Core.Events;
 using DG.Tweening;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageSources;

@@ -1,6 +1,4 @@
-using Oblelin.Engine.UnitLogic.Runtime;
 using Oblelin.Game.Character;
-using Oblelin.Game.Character.Compound;
 using Oblelin.Game.Combat;
 using Game.AI.Scripts;
 using Game.Combat.Scripts.Weapons_New;

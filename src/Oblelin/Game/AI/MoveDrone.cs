@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.AI;
 using Oblelin.Engine;
 using Oblelin.Game.AI;
-using Game.General.Utils;
 
 namespace Oblelin.Game.AI
 {

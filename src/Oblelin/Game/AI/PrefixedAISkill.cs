@@ -1,5 +1,4 @@
 using System;
-using Oblelin.Game.AI.Extensions;
 
 namespace Oblelin.Game.AI
 {

@@ -1,4 +1,3 @@
-using Game.Combat.Scripts.Weapons.WeaponsComponents;
 using General;
 using UnityEngine;
 

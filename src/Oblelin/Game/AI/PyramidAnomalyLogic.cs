@@ -3,7 +3,6 @@ using AK.Wwise;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.VFX;
 using Game.Combat.Scripts.Weapons_New.Weapons;
-using Game.General.Scripts.Player.General;
 using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
 using Unity.AI.Navigation;

@@ -6,7 +6,6 @@ using Oblelin.Engine.General.Runtime.BitMasks;
 using Oblelin.Game.Combat;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageSources.Rays;
-using Game.Player;
 using UnityEngine;
 
 namespace Oblelin.Game.AI

@@ -1,4 +1,3 @@
-using Oblelin.Core.AI;
 using Game.Combat.Scripts.Weapons;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageSources.Explosive;

@@ -1,4 +1,3 @@
-using Oblelin.Core.AI;
 using Game.Combat.Scripts.Weapons_New.DamageSources;
 using Game.Combat.Scripts.Weapons_New.DamageSources.Explosive;
 using UnityEngine;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.AI;
 using BehaviorDesigner.Runtime;
 using Oblelin.Engine;
-using Oblelin.Engine.Extensions;
 using BehaviorDesigner.Runtime.Tasks;
 
 namespace Oblelin.Game.AI

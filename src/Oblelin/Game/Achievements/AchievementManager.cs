@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Oblelin.Engine;
-using Oblelin.Engine.Attributes;
 using Oblelin.Engine.Database;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Building;
 using Oblelin.Game.UI;
-using Oblelin.Game.UI.WorldUI;
 using System.Collections.Generic;
 using Unity.Entities;
 using UnityEngine;

@@ -1,13 +1,6 @@
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Engine.System;
-using Oblelin.Game.BaseCamp.BasePlanning.Placement;
-using Oblelin.Game.BaseCamp.BasePlanning.Preview;
 using Oblelin.Game.Building;
-using Oblelin.Game.Characters.Common;
-using Oblelin.Game.Characters.Common.Components;
-using Oblelin.Game.ShelterArea;
-using Oblelin.Selection;
 using Unity.Entities;
 using Unity.Jobs;
 using Unity.Mathematics;

@@ -4,13 +4,9 @@ using UnityEngine;
 using Unity.Collections;
 using Unity.Entities;
 using Unity.Jobs;
-using Oblelin.Engine.System;
 using Unity.Mathematics;
 using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
-using Oblelin.Game.ShelterArea;
-using Oblelin.Game.ShelterArea.HQ.Common;
 using Oblelin.Game.Building;
-using Oblelin.Game.Building.Common;
 
 namespace Oblelin.Game.BaseCamp
 {

@@ -1,14 +1,9 @@
 using Oblelin.Game.Building;
-using Oblelin.Game.Online;
 using Oblelin.Game.BaseCamp.BasePlanning.Foundation;
 using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
-using Oblelin.Game.Building.PLacement;
-using Oblelin.Game.Resource;
 using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Engine.GeneralECS.Save;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
-using Tango.Save;
 using Unity.Collections;
 using Unity.Entities;
 using Unity.Mathematics;

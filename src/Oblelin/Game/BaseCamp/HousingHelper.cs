@@ -4,7 +4,6 @@ using Oblelin.Engine.Events;
 using Unity.Collections;
 using Unity.Entities;
 using Unity.Transforms;
-using Oblelin.Game.Visitor.Scripts;
 
 namespace Oblelin.Game.BaseCamp
 {

@@ -3,7 +3,6 @@ using Oblelin.Engine.GeneralECS;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.BaseCamp.BasePlanning;
 using Oblelin.Game.Building;
-using Oblelin.Core.Assets.Scripts.MapGeneration.Tiles;
 using Engine.GeneralECS.Runtime.Common;
 using Unity.Mathematics;
 using Unity.Collections;

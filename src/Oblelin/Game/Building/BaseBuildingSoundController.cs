@@ -2,7 +2,6 @@ using AK.Wwise;
 
 namespace Oblelin.Game.Building
 {
-    using Common;
     using Oblelin.Engine.Events;
     using Oblelin.Engine.GeneralECS.Common;
     using Oblelin.Engine.UI;

@@ -1,16 +1,12 @@
 using System;
-using Oblelin.Engine.Animation;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.Serialization;
 using Game.General.Scripts.New_Interactions;
-using isogame.Clicking;
 using Unity.Entities;
 using Unity.Mathematics;
 using Unity.Transforms;
 using UnityEngine;
-using Oblelin.Engine.CameraSystem.Targeting;
 using Oblelin.Engine.Events;
-using Oblelin.Engine.Input;
 using Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn;
 using Oblelin.Engine.GeneralECS.Transform;
 

@@ -6,7 +6,6 @@ using Oblelin.Game.BaseCamp.BasePlanning.Foundation;
 using Oblelin.Game.Item;
 using Unity.Entities;
 using UnityEngine;
-using Oblelin.Game.NewInventory.Runtime;
 
 namespace Oblelin.Game.Building
 {

@@ -1,4 +1,3 @@
-using Oblelin.Game.BaseCamp.BasePlanning.Foundation.Systems;
 
 namespace Oblelin.Game.Building
 {

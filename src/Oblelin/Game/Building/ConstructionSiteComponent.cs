@@ -1,4 +1,3 @@
-using Oblelin.Engine.GeneralECS.Common.Systems;
 using Unity.Entities;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using Oblelin.Engine.GeneralECS.Common;
 using Unity.Entities;
 using UnityEngine;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Game.Office.OfficePlanning;
 using Oblelin.Game.UI;
 
 namespace Oblelin.Game.Building

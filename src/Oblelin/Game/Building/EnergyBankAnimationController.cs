@@ -1,6 +1,5 @@
 namespace Oblelin.Game.Building
 {
-    using Common;
     using Oblelin.Engine.Events;
     using Oblelin.Engine.GeneralECS.Common;
     using Oblelin.Game.Phase;

@@ -1,6 +1,5 @@
 namespace Oblelin.Game.Building
 {
-    using Common;
     using Oblelin.Engine.GeneralECS.Common;
     using Game.Weather;
     using Unity.Entities;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.UI;
-using Game.Combat.Scripts.Equipment.Weapons_New;
 using Unity.Entities;
 
 namespace Oblelin.Game.Character

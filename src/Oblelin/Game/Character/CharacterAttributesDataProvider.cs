@@ -1,4 +1,3 @@
-using Oblelin.Engine.Equipment;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.Weapons;
 

@@ -1,4 +1,3 @@
-using Oblelin.Game.Combat.Weapons_New.StatusEffects;
 using Oblelin.Game.Character;
 using Game.Combat.Scripts.Weapons_New.StatusEffects.Base;
 using UnityEngine;

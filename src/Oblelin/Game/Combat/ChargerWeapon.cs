@@ -1,13 +1,7 @@
-using Oblelin.Audio;
 using Oblelin.Game.AI;
-using Oblelin.Game.Entities.Systems;
-using Oblelin.Game.Units;
-using Oblelin.Game.UtilComponents;
-using Oblelin.Game.Weapons;
 using Game.Combat.Scripts;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageSources;
-using Game.Combat.Scripts.Weapons_New.Impl;
 using Game.Combat.Scripts.Weapons_New.Weapons;
 using Game.Combat.Scripts.Weapons_New.Weapons.Melee;
 using UnityEngine;

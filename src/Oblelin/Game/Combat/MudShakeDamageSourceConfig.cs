@@ -1,5 +1,4 @@
 using Game.Combat.Scripts.Weapons_New.DamageSources;
-using Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles.Raycaster;
 using UnityEngine;
 
 namespace Oblelin.Game.Combat

@@ -1,8 +1,6 @@
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageSources;
-using Game.Combat.Scripts.Weapons_New.EffectsHelpers;
 using Game.Combat.Scripts.Weapons_New.VFX;
-using General.Optional;
 using UnityEngine;
 
 namespace Oblelin.Game.Combat

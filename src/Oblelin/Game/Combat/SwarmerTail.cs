@@ -1,6 +1,5 @@
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageSources;
-using Game.Combat.Scripts.Weapons_New.EffectsHelpers;
 using Game.Combat.Scripts.Weapons_New.VFX;
 using UnityEngine;
 using UnityEngine.VFX;

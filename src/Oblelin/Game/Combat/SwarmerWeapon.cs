@@ -1,8 +1,6 @@
 using Oblelin.Game.AI;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageSources;
-using Game.Combat.Scripts.Weapons_New.Constants;
-using Game.Combat.Scripts.Weapons_New.Utils;
 using Game.Combat.Scripts.Weapons_New.VFX;
 using Game.Combat.Scripts.Weapons_New.Weapons;
 using Game.Combat.Scripts.Weapons_New.Weapons.Melee;

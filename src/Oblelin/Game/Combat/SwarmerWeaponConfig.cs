@@ -1,7 +1,6 @@
 using AK.Wwise;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageSources;
-using Game.Combat.Scripts.Weapons_New.Utils;
 using Game.Combat.Scripts.Weapons_New.Weapons;
 using Game.Combat.Scripts.Weapons_New.Weapons.Melee;
 using Game.Combat.Scripts.Weapons_New.VFX;

@@ -8,7 +8,6 @@ using Game.Combat.Scripts.Weapons_New.Weapons;
 using Oblelin.Game.AI;
 using Oblelin.Engine;
 
-using HyperPhysics;
 
 namespace Oblelin.Game.Combat
 {

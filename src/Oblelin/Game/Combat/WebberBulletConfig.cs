@@ -2,7 +2,6 @@ using AK.Wwise;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageSources;
 using Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles;
-using Game.Combat.Scripts.Weapons_New.Utils;
 using Game.Combat.Scripts.Weapons_New.VFX;
 using UnityEngine;
 using Event = AK.Wwise.Event;

@@ -1,6 +1,5 @@
 using Oblelin.Game.AI;
 using Game.Combat.Scripts.Weapons_New;
-using Game.Combat.Scripts.Weapons_New.Utils;
 using Game.Combat.Scripts.Weapons_New.VFX;
 using UnityEngine;
 

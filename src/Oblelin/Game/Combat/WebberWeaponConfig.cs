@@ -2,7 +2,6 @@ using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles;
 using Game.Combat.Scripts.Weapons_New.Weapons;
 using Game.Combat.Scripts.Weapons_New.Weapons.Ranged;
-using Game.Combat.Scripts.Weapons_New.Weapons.Ranged.Bullets;
 using UnityEngine;
 
 namespace Oblelin.Game.Combat

@@ -1,4 +1,3 @@
-using Engine.Database;
 using Oblelin.Game.Destructibles;
 using System;
 using Unity.Properties;

@@ -2,7 +2,6 @@ using Oblelin.Engine.ActionGraph;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Tooling;
 using Oblelin.Game.UI;
-using Oblelin.Game.UI.Dialog;
 using I2.Loc;
 using System.Threading;
 using System.Threading.Tasks;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System;
 using UnityEngine;
 using Oblelin.Game.UI;
-using Oblelin.Game.UI.Dialog;
 using Unity.Entities;
 using Oblelin.Engine.ActionGraph;
 using Sirenix.Serialization;

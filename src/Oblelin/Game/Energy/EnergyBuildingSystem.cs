@@ -3,7 +3,6 @@ using Oblelin.Engine.Events;
 using Oblelin.Game.BaseCamp;
 using Oblelin.Game.Building;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Engine.GeneralECS.EntityHelpers.Jobs;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Unity.Entities;
 

@@ -1,20 +1,10 @@
-using oblelin.mapgeneration;
-using Oblelin.Engine.BehaviorSystem.Structures;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Engine.GeneralECS.Pathfinding;
 using Oblelin.Engine.GeneralECS.Session;
-using Oblelin.Engine.GeneralECS.Simulation;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Game.BaseCamp;
 using Oblelin.Game.Building;
-using Oblelin.Game.BuildingPieces;
-using Oblelin.Game.Common.Structures;
-using Oblelin.Game.FactionSystem;
-using Oblelin.Game.SpawnerSystem;
-using Oblelin.Game.Storages;
-using Oblelin.Game.TeamManagement;
 using Unity.Collections;
 using Unity.Entities;
 

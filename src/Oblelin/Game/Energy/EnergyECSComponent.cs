@@ -1,6 +1,5 @@
 using Unity.Entities;
 using Engine.GeneralECS;
-using Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
 
 namespace Oblelin.Game.Energy

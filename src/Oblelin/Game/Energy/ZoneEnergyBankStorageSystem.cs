@@ -1,11 +1,7 @@
 #nullable enable
 
-using Oblelin.Core.CygLogging;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
-using Oblelin.Engine.GeneralECS.Farm;
-using Oblelin.Engine.GeneralECS.Grid;
-using Oblelin.Engine.GeneralECS.Tile;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Unity.Collections;
 using Unity.Entities;

@@ -3,7 +3,6 @@ using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Engine.Inventory;
 using Oblelin.Game.Character;
 using Oblelin.Game.Item;
 using Oblelin.Game.Storage;

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Oblelin.Game.CameraCulling;
-using Oblelin.Game.Culling;
 using Unity.Mathematics;
 
 namespace Oblelin.Game.Grass

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Oblelin.Game.CameraCulling;
 using Unity.Mathematics;
 
 namespace Oblelin.Game.Grass

@@ -1,5 +1,3 @@
-using Oblelin.Game.EntityLowPrio;
-using Oblelin.Game.StaticTransformsSystem;
 using UnityEngine;
 
 namespace Oblelin.Game.Grass

@@ -1,7 +1,5 @@
 using System;
 using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
-using Oblelin.Game.CameraCulling;
-using Oblelin.Game.StaticTransformsSystem;
 using Unity.Mathematics;
 using UnityEngine;
 

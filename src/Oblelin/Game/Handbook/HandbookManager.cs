@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
-using Oblelin.Game.SaveFiles;
 using Oblelin.Game.AI;
 using Oblelin.Game.UI;
 using UnityEngine;

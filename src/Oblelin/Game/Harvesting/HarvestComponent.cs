@@ -1,8 +1,6 @@
-using Oblelin.Game.Items.Harvesting;
 using Unity.Entities;
 using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
-using Engine.Database;
 
 namespace Oblelin.Game.Harvesting
 {

@@ -4,7 +4,6 @@ using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.Serialization;
-using Oblelin.Game.Character.Skill;
 using Oblelin.Game.Harvesting;
 using Oblelin.Game.Harvesting.HarvesterBuilding;
 using Oblelin.Game.Item;

@@ -2,9 +2,7 @@
 using System.Collections.Generic;
 using Oblelin.Engine.Events;
 using Oblelin.Game.Item;
-using Oblelin.Game.Sentry;
 using Oblelin.Game.UI;
-using Oblelin.UI;
 using Game.Harvesting.Scripts;
 using UnityEngine;
 

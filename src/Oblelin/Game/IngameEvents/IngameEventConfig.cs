@@ -4,8 +4,6 @@ using Oblelin.Engine.Database;
 using Oblelin.Game.ResourceNodes;
 using UnityEngine;
 using UnityEngine.Serialization;
-using Oblelin.Game.BaseCamp.BasePlanning.Foundations;
-using Oblelin.Game.SpawnerPresets;
 using Unity.Mathematics;
 
 namespace Oblelin.Game.IngameEvents

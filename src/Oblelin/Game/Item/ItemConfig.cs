@@ -3,7 +3,6 @@ using UnityEngine;
 using Oblelin.Engine.UI;
 using Oblelin.Engine.Database;
 using Game.Character.Scripts.Mastery;
-using Oblelin.Game.Territory;
 
 namespace Oblelin.Game.Item
 {

@@ -1,4 +1,3 @@
-using Engine.Database;
 using System;
 
 namespace Oblelin.Game.Item

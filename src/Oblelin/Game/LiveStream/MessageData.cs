@@ -1,6 +1,5 @@
 using System;
 using Oblelin.Engine;
-using Engine.Database;
 using I2.Loc;
 using Sirenix.OdinInspector;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Item;
-using Oblelin.Game.Item.Consumable;
 using Unity.Entities;
 using UnityEngine;
 

@@ -1,7 +1,5 @@
-using Oblelin.Engine.Animation;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Game.Dialogue;
 using Unity.Entities;
 using UnityEngine;
 

@@ -8,7 +8,6 @@ using Unity.Entities;
 using Sirenix.OdinInspector;
 using System.Collections;
 using System.Linq;
-using Oblelin.Builder.Authoring.Attributes;
 
 namespace Oblelin.Game.Production
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Unity.Entities;
-using Engine.Database;
 using Oblelin.Game.Storage;
 using Oblelin.Game.Item;
 

@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn;
 using Oblelin.Game.Building;
 using Oblelin.Game.Building.Interactions;
-using Oblelin.Game.Planets;
 using Oblelin.Engine.GeneralECS.Common;
 using Unity.Burst;
 using Unity.Collections;

@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using Oblelin.Engine;
 using Oblelin.Game.CommonECS;
 using Oblelin.Game.Storage;
-using Oblelin.Game.Planets;
 using Oblelin.Engine.GeneralECS.Common;
 using Unity.Burst;
 using Unity.Collections;

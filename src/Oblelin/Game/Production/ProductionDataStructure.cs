@@ -1,4 +1,3 @@
-using Engine.Database;
 using Oblelin.Game.Item;
 using Oblelin.Game.Storage;
 using Unity.Entities;

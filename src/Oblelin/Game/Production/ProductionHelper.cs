@@ -3,8 +3,6 @@ using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.Events;
 using Oblelin.Game.Building.Farmhouse;
-using Oblelin.Game.Combat.Region.Customization.Data;
-using Oblelin.Game.Common;
 using Oblelin.Game.Item;
 using Oblelin.Game.Production.Recycling;
 using Oblelin.Game.Storage;

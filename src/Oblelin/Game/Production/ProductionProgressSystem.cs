@@ -4,7 +4,6 @@ using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
-using Oblelin.Engine.GeneralECS.ZoneManagement.ZoneQuery;
 using Oblelin.Game.Character;
 using Oblelin.Game.CommonECS;
 using Oblelin.Game.Energy;

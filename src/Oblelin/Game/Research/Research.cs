@@ -1,10 +1,7 @@
-using Engine.Database;
-using Oblelin.Game.Unlockables;
 using System;
 using Unity.Entities;
 using UnityEngine;
 using Sirenix.OdinInspector;
-using UnityUtilities;
 using Oblelin.Engine.Database;
 
 namespace Oblelin.Game.Research

@@ -1,4 +1,3 @@
-using Engine.Database;
 using Unity.Entities;
 using Oblelin.Engine.Database;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Oblelin.Engine;
-using Oblelin.Engine.ActionGraph.Action;
 using Unity.Properties;
 using Unity.Serialization.Json;
 using UnityEngine;

@@ -8,12 +8,9 @@ using Oblelin.Game.Production;
 using Engine.GeneralECS.Runtime.Common;
 using Game.Character.Scripts;
 using Game.Character.Scripts.Level;
-using Game.Combat.Scripts.Components;
-using Game.Combat.Scripts.Components.Weapons;
 using Game.Combat.Scripts.Equipment.Base;
 using Game.General.Scripts.Player;
 using Unity.Entities;
-using Game.Combat.Scripts.Generics;
 using Unity.Collections;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Engine.Database;
 using System;
 using Unity.Properties;
 using UnityEngine.Serialization;

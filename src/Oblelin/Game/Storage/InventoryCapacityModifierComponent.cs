@@ -1,7 +1,6 @@
 using System;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Engine.Localization;
 using Oblelin.Game.Research;
 using Oblelin.Game.Research.UnlockRequirement;
 using Sirenix.OdinInspector;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Oblelin.Engine;
-using Oblelin.Engine.Database.Attribute;
 using Oblelin.Engine.Events;
 using UnityEngine;
 using Oblelin.Game.Item;

@@ -1,5 +1,3 @@
-using Engine.Database;
-using Oblelin.Game.Unlockables;
 using Sirenix.OdinInspector;
 using static Oblelin.Game.Quests.MissionSettings;
 using UnityEngine;

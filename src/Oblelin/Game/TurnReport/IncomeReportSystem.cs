@@ -1,7 +1,6 @@
 using Oblelin.Engine.GeneralECS.Common;
 using Game.BaseCamp;
 using Oblelin.Game.Phase;
-using Oblelin.Game.Forest;
 using Oblelin.Game.Research;
 using Oblelin.Game.Visitor;
 using Oblelin.Engine.Events;

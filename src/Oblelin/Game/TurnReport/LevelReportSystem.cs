@@ -5,14 +5,11 @@ using Unity.Entities;
 using Oblelin.Game.Visitor;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
-using Oblelin.Game.Character.Scripts.Skill;
 using Game.Character.Scripts.Level;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Game.Character.Scripts.Mastery;
-using Game.Mining;
 using Game.Harvesting.Scripts;
 using Oblelin.Game.Phase;
-using Oblelin.Game.Global;
 
 namespace Oblelin.Game.TurnReport
 {

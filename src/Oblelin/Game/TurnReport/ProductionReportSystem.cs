@@ -1,7 +1,6 @@
 using Oblelin.Engine.Events;
 using Oblelin.Game.Phase;
 using Game.Harvesting.Scripts;
-using Game.Mining.Scripts.ResourceNodes;
 using static UnityEngine.EventSystems.EventTrigger;
 
 namespace Oblelin.Game.TurnReport

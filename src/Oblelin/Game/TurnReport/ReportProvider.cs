@@ -14,7 +14,6 @@ using Game.Character.Scripts.Mastery;
 using Oblelin.Game.Phase;
 using Oblelin.Game.BaseCamp;
 using Oblelin.Game.SaveLoad;
-using Oblelin.Game.Forest;
 using Oblelin.Game.Energy;
 using Game.Harvesting.Scripts;
 

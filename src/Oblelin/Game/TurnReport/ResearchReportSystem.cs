@@ -1,11 +1,8 @@
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Game.Cutscenes;
 using Oblelin.Game.Phase;
 using Oblelin.Game.Research;
-using Oblelin.Game.Sdc;
-using Oblelin.Game.Research.Node;
 using static Oblelin.Game.Research.ResearchEvents;
 
 namespace Oblelin.Game.TurnReport

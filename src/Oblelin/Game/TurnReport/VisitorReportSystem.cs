@@ -3,7 +3,6 @@ using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Engine.Events;
 using Unity.Collections;
 using Oblelin.Game.Visitor;
-using Oblelin.Game.Space;
 using Unity.Entities;
 using Oblelin.Game.BaseCamp;
 

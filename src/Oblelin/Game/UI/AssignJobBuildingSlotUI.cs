@@ -3,14 +3,12 @@ using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Building;
-using Oblelin.Game.Building.Register;
 using Oblelin.Game.UI;
 using Unity.Collections;
 using Unity.Entities;
 using Unity.Mathematics;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 namespace Oblelin.Game.UI
 {

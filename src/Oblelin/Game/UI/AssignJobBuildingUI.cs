@@ -2,14 +2,11 @@ using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Building;
-using Oblelin.Game.Building.Register;
-using Oblelin.Game.Core.UI;
 using Oblelin.Game.UI;
 using TMPro;
 using Unity.Entities;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 namespace Oblelin.Game.UI
 {

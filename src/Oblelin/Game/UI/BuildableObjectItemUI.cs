@@ -4,8 +4,6 @@ using Oblelin.Engine.GeneralECS;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Building;
-using Oblelin.Game.BuildMode;
-using Oblelin.Game.BuildModeECS;
 using Oblelin.Game.Research;
 using Oblelin.Game.Storage;
 using System;

@@ -1,5 +1,3 @@
-using Oblelin.Engine.RP;
-using Oblelin.Engine.Activity;
 using Oblelin.Engine.GeneralECS;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Oblelin.Engine;
-using Oblelin.Engine.Augments;
 using Oblelin.Engine.UI;
 using Oblelin.Engine.Database;
 using Oblelin.Game.Item;

@@ -1,5 +1,4 @@
 using System;
-using Oblelin.Engine.Augments;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Item;
 using Oblelin.Game.Production;

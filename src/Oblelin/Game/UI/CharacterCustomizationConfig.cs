@@ -4,7 +4,6 @@ using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Game.CharacterCustomization;
-using Oblelin.Game.Events;
 using Game.General.Scripts.CharacterCustomization.Runtime;
 using I2.Loc;
 using UnityEngine;

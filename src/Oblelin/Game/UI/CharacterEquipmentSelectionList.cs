@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Oblelin.Engine;
-using Oblelin.Engine.DataStore;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Character.UI;
 using Oblelin.Game.Equipment;

@@ -1,13 +1,9 @@
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
-using Oblelin.Engine.DataStore;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Character.UI;
 using Oblelin.Game.Equipment;
-using Oblelin.Game.Models;
-using Oblelin.Game.Models.Items;
-using Oblelin.Game.Skills;
 using Game.Combat.Scripts.Equipment.Base;
 using Game.Combat.Scripts.Skills.Base;
 using I2.Loc;

@@ -5,7 +5,6 @@ namespace Oblelin.Game.UI
     using Oblelin.Engine;
     using Oblelin.Game.Character.UI;
 
-    using ScriptableObjects;
 
     using Unity.Entities;
 

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using AK.Wwise;
 using Oblelin.Game.BaseCamp;
-using Oblelin.Game.WorldCore;
 
 namespace Oblelin.Game.UI
 {

@@ -1,8 +1,6 @@
 using Oblelin.Engine;
 using Oblelin.Game.Character;
 using Oblelin.Game.Item;
-using Oblelin.Lib.StateMachine;
-using Oblelin.Lib.Timeline;
 using Game.Combat.Scripts.Skills.SkillTree;
 using I2.Loc;
 using Sirenix.OdinInspector;

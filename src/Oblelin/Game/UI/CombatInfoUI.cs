@@ -1,10 +1,8 @@
 using Oblelin.Engine.UI;
 using Oblelin.Engine;
-using Game.Character.Scripts.Settings.Limiter;
 using Game.Combat.Scripts.Weapons_New.Weapons;
 using Game.General.Scripts.Player;
 using Game.General.Scripts.Player.Base;
-using Game.Player.Scripts.Limiter;
 using UnityEngine;
 
 namespace Oblelin.Game.UI

@@ -8,7 +8,6 @@ using UnityEngine;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Game.Core.UI;
 using Oblelin.Game.UI;
 using UnityEngine.UI;
 using Oblelin.Game.BaseCamp;

@@ -1,13 +1,10 @@
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
-using Oblelin.Game.Building.Register;
-using Oblelin.Game.Building.UI.LivingUI;
 using TMPro;
 using Unity.Collections;
 using Unity.Entities;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 namespace Oblelin.Game.UI
 {

@@ -1,7 +1,5 @@
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Engine.Transforms.Scripts;
 using Oblelin.Engine.UI;
-using Oblelin.Game.Map;
 using Unity.Entities;
 using UnityEngine;
 using Oblelin.Game.BaseCamp;

@@ -1,4 +1,3 @@
-using Oblelin.Game.Overview;
 using Oblelin.Game.TurnReport;
 
 namespace Oblelin.Game.UI

@@ -1,7 +1,5 @@
 using System;
 using Oblelin.Engine.UI;
-using Game.Character.Scripts.Player.Investigation;
-using Game.Character.Scripts.Settings.Limiter;
 using Game.General.Scripts.Player.Base;
 using TMPro;
 using UnityEngine;

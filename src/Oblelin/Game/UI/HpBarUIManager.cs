@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Oblelin.Engine;
 using Oblelin.Engine.UI;
 using UnityEngine;
-using Oblelin.Engine.Enums;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.AI;

@@ -4,8 +4,6 @@ namespace Oblelin.Game.UI
     using Oblelin.Engine.UI;
     using I2.Loc;
     using System;
-    using Oblelin.Game.Audio;
-    using Oblelin.Game.Common;
     using Oblelin.Game.Input;
     using UnityEngine;
 

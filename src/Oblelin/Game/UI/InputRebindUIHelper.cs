@@ -2,7 +2,6 @@ using System.Linq;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.UI;
 using Oblelin.Engine.Database;
-using Oblelin.Game.Audio;
 using Oblelin.Game.Input;
 using I2.Loc;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using Oblelin.Engine.UI;
 using Oblelin.Game.Item;
-using Oblelin.Utility;
 using UnityEngine;
 
 #pragma warning disable 0649

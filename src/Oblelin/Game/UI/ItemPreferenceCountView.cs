@@ -2,7 +2,6 @@ using Oblelin.Engine;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Item;
 using Oblelin.Game.Storage;
-using Oblelin.Utility;
 using System;
 using UnityEngine;
 

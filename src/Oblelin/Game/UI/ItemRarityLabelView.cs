@@ -1,7 +1,6 @@
 using Oblelin.Engine;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Item;
-using Oblelin.Utility;
 using UnityEngine;
 
 namespace Oblelin.Game.UI

@@ -2,7 +2,6 @@ using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
 using Oblelin.Game.BaseCamp;
-using Oblelin.Game.Characters;
 using Oblelin.Game.Character;
 using UnityEngine;
 

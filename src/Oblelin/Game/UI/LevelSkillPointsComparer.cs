@@ -1,4 +1,3 @@
-using Oblelin.Engine.Collections;
 using Game.Character.Scripts.Level;
 
 namespace Oblelin.Game.UI

@@ -1,5 +1,4 @@
 using Oblelin.Engine;
-using Oblelin.Engine.Input;
 using Oblelin.Engine.UI;
 using Oblelin.Game.ZoneManagement;
 using Oblelin.Game.Input;
@@ -10,7 +9,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using I2.Loc;
-using Game.General.Scripts.UI;
 using TMPro;
 
 namespace Oblelin.Game.UI

@@ -1,5 +1,4 @@
 using Oblelin.Engine;
-using Oblelin.Engine.Database.CompositeId;
 using Oblelin.Engine.UI;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.Item;

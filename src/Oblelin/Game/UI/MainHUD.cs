@@ -9,19 +9,12 @@ using Oblelin.Game;
 using Oblelin.Game.App;
 using Oblelin.Game.Storage;
 using Oblelin.Game.Input;
-using Oblelin.Game.Options;
 using Oblelin.Game.Cutscene;
-using Oblelin.Game.BuildingSystem;
-using Oblelin.Game.Upgrade;
 using Oblelin.Game.Building.Interactions;
-using Oblelin.Game.Notification;
 using Oblelin.Game.Skill;
-using Oblelin.Game.Tutorial;
 using UnityEngine;
 using System;
-using Oblelin.Game.Npc;
 using Object = UnityEngine.Object;
-using Oblelin.Game.UI.NPCDialogueUI;
 
 namespace Oblelin.Game.UI {
     /// <summary>

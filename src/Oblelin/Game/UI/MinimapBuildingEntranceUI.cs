@@ -3,7 +3,6 @@ using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Game.Building;
-using Oblelin.Utilities;
 using Oblelin.Engine.ZoneManagement;
 using Unity.Collections;
 using Unity.Entities;

@@ -1,11 +1,9 @@
 using System;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
-using Oblelin.Engine.GeneralECS.Time;
 using Oblelin.Engine.UI;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.Combat.Missions;
-using Oblelin.Game.Factions;
 using Unity.Mathematics;
 using UnityEngine;
 

@@ -5,7 +5,6 @@ using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Character;
 using Oblelin.Game.Equipment;
-using Oblelin.Game.HUD;
 using Game.Character.Scripts.Level;
 using UnityEngine;
 

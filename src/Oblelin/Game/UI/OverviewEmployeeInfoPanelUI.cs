@@ -3,7 +3,6 @@ using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Localization;
-using Game.Building.Data;
 using I2.Loc;
 using Unity.Entities;
 using UnityEngine;

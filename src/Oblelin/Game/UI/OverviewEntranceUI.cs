@@ -4,7 +4,6 @@ using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Character;
 using Oblelin.Game.Equipment;
-using Oblelin.Game.HUD;
 using Oblelin.Game.Promotion;
 using Unity.Entities;
 using UnityEngine;

@@ -2,7 +2,6 @@ using Oblelin.Engine;
 using Oblelin.Engine.UI;
 using Oblelin.Engine.Events;
 using System.Threading;
-using Oblelin.Engine.Activity;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Production;
 

@@ -1,5 +1,4 @@
 using System.Threading;
-using Oblelin.Engine.Management;
 using Oblelin.Engine.UI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Oblelin.Engine.Utils;
 using Oblelin.Game.Quest;
 using TMPro;
 using UnityEngine;

@@ -1,8 +1,5 @@
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
-using Oblelin.Engine.Feedbacks;
-using Oblelin.Engine.Localization;
-using Oblelin.Engine.RP;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Combat.Missions;

@@ -12,7 +12,6 @@ using Oblelin.Game.Storage;
 using Oblelin.Game.Building;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.Events;
-using Oblelin.Game.Character.Worker;
 using Oblelin.Engine.UI;
 
 namespace Oblelin.Game.UI

@@ -1,8 +1,6 @@
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
-using Oblelin.Game.Housing;
-using Oblelin.Game.Items;
 using System;
 using System.Threading;
 using Unity.Entities;

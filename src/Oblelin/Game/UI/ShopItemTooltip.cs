@@ -2,7 +2,6 @@ using Oblelin.Engine.UI;
 using Oblelin.Game.Item;
 using Unity.Entities;
 using UnityEngine;
-using Oblelin.Engine.DataFragment;
 using Oblelin.Game.BaseCamp.Economy;
 
 namespace Oblelin.Game.UI

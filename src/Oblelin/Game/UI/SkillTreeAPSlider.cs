@@ -1,7 +1,6 @@
 using AK.Wwise;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Engine.GeneralECS.ComponentSignals;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Character;
 using Oblelin.Game.Character.UI;

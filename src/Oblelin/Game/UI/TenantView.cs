@@ -1,8 +1,5 @@
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
-using Oblelin.Game.Characters;
-using Oblelin.Game.Housing;
-using Oblelin.Game.Items;
 using System.Threading;
 using Unity.Entities;
 using Unity.Transforms;

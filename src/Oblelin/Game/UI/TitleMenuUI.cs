@@ -9,7 +9,6 @@ using Oblelin.Engine.UI;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.SaveLoad;
 using UnityEngine;
-using Oblelin.Game.Sfx;
 
 namespace Oblelin.Game.UI
 {

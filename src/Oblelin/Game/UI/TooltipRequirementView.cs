@@ -1,5 +1,4 @@
 using Oblelin.Engine;
-using Oblelin.Engine.DataManagement;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Research.UnlockRequirement;
 using UnityEngine;

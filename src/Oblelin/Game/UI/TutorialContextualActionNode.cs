@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using Oblelin.Engine.ActionGraph;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.UI;
-using Oblelin.Engine.Wwise;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using AK.Wwise;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.UI;
-using Oblelin.Engine.Utility;
 using Sirenix.OdinInspector;
 using UnityEngine;
 

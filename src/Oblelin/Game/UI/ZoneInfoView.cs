@@ -1,6 +1,5 @@
 using Oblelin.Engine.UI;
 using Oblelin.Game.WorldMap;
-using Oblelin.Game.WorldMap.UI;
 
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Game.BaseCamp.BasePlanning.Building.UI.Mouse;
 using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
 using Oblelin.Game.Building;
 using Unity.Collections;

@@ -1,17 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Oblelin.Engine;
-using Oblelin.Engine.Combat;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.BaseCamp;
-using Oblelin.Game.BaseCamp.BaseVisitors.BasePlanning.Terrain.Collider;
 using Oblelin.Game.Character;
 using Oblelin.Game.Visitor.Needs;
 using Game.Visitor.Scripts;
-using Scripts.BaseGame.BaseCamp;
-using Scripts.BaseGame.BaseCamp.VisitorSpawning;
-using Scripts.BaseGame.BaseVisitors.VisitorSpawning;
 using Unity.Collections;
 using Unity.Entities;
 using Unity.Transforms;

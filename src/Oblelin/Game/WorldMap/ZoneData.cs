@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Oblelin.Game.Combat.Missions;
-using Oblelin.Game.Fleets;
 using Game.Combat.Missions;
 
 namespace Oblelin.Game.WorldMap

@@ -5,7 +5,6 @@ using Oblelin.Engine.ZoneManagement;
 using System;
 using System.Threading.Tasks;
 using Game.UI;
-using Game.UI.Scripts;
 
 namespace Oblelin.Game.ZoneManagement
 {

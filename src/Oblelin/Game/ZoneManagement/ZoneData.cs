@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Oblelin.Engine;
 using Oblelin.Game.Destructibles;
-using Oblelin.Game.Forest;
 using Oblelin.Game.Interactions;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.ZoneManagement;
-using Oblelin.Game.Cutscenes;
 using Oblelin.Game.SaveLoad;
 
 namespace Oblelin.Game.ZoneManagement

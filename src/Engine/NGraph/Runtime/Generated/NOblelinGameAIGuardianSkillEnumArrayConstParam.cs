@@ -1,5 +1,4 @@
 using UnityEngine;
-using Engine.NGraph.Runtime.Attributes;
 
 namespace Engine.NGraph.Runtime.Generated
 {

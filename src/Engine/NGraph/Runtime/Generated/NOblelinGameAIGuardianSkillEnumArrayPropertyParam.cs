@@ -1,7 +1,6 @@
 using System;
 using Oblelin.Game.AI;
 using UnityEngine;
-using Engine.NGraph.Runtime.Attributes;
 using System.Collections.Generic;
 
 namespace Engine.NGraph.Runtime.Generated

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Engine.NGraph.Runtime.Attributes;
 
 namespace Engine.NGraph.Runtime.Generated
 {

@@ -5,11 +5,6 @@ using Oblelin.Game.BaseCamp.BasePlanning.Foundation;
 using Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn;
 using Unity.Entities;
 using UnityEngine;
-using Oblelin.Selection;
-using Oblelin.Game.BaseCamp.Buildings.BaseLevel;
-using Oblelin.Game.BaseCamp.Buildings.BaseLevel.BuildingManager;
-using Oblelin.Game.BaseCamp.Buildings.BaseLevel.ConstructionSite;
-using Oblelin.Game.BaseCamp.BasePlanning.GridMovement;
 using Oblelin.Game.BaseCamp.BasePlanning.Relocate;
 
 namespace Game.AI.Scripts.NMesh

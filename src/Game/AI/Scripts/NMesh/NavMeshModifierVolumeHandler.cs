@@ -1,6 +1,4 @@
 using Oblelin.Engine.Events;
-using Oblelin.Game.BaseCamp.Buildings.BaseLevel.BuildingManager;
-using Oblelin.Game.Environment.ExplosiveBarrel;
 using Fracturing;
 using UnityEngine;
 using Unity.AI.Navigation;

@@ -6,8 +6,6 @@ using Oblelin.Game;
 using Oblelin.Game.Character;
 using Oblelin.Game.Equipment;
 using Game.Character.Scripts.Equipment.Base;
-using Oblelin.Game.Stats;
-using Game.Character.Scripts.Equipment.Weapon;
 using Game.Character.Scripts.Level;
 using Game.Character.Scripts.Mastery;
 using Game.Character.Scripts.Skills.Base;

@@ -1,4 +1,3 @@
-using Oblelin.Game.Character.Configs;
 using Game.Character.Scripts.Equipment.Base;
 using UnityEngine;
 

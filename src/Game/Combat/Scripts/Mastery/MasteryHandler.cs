@@ -3,7 +3,6 @@ using Oblelin.Engine.Events;
 using Oblelin.Game.AI;
 using Oblelin.Game.Character;
 using Oblelin.Game.Combat.Missions;
-using Game.Character.Scripts.Crew.Missions.Combat;
 using Game.Character.Scripts.Mastery;
 using Game.General.Scripts.Player.Base;
 using Unity.Entities;

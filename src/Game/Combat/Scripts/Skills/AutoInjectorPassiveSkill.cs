@@ -1,7 +1,6 @@
 using General.DataStructures;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.General.Runtime.BitMasks;
-using FENDATRO.mono;
 using Oblelin.Game.AI;
 using Game.AI.Scripts;
 using Game.Combat.Scripts.Skills.Base;

@@ -1,4 +1,3 @@
-using FENDATRO.mono;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.General.Runtime.BitMasks;
 using Engine.NGraph.Runtime;

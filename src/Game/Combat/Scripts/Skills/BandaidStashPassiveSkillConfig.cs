@@ -4,7 +4,6 @@ using Game.Combat.Scripts.Skills.Base;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.StatusEffects;
 using Game.Combat.Scripts.Weapons_New.VFX;
-using Game.General.Scripts.Heal;
 using UnityEngine;
 
 namespace Game.Combat.Scripts.Skills

@@ -3,7 +3,6 @@ using Game.Combat.Scripts.Skills.Base;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.StatusEffects.Base;
 using Game.Combat.Scripts.Weapons_New.VFX;
-using Game.General.Scripts.Heal;
 using UnityEngine;
 
 namespace Game.Combat.Scripts.Skills

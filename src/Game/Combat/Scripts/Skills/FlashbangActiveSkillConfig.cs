@@ -4,7 +4,6 @@ using Oblelin.Engine.General.Runtime.BitMasks;
 using Game.AI.Scripts;
 using Game.Combat.Scripts.Skills.Base;
 using General.DataStructures;
-using General.Time;
 using JacksonDunstan.NativeCollections;
 using UnityEngine;
 using Game.General.Scripts;

@@ -1,4 +1,3 @@
-using AssetReferences.General.Scripts.Runtime;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Game.Combat.Scripts.Skills.Base;

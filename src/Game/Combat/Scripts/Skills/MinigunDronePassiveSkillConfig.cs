@@ -1,5 +1,4 @@
 using Game.Combat.Scripts.Skills.Base;
-using Game.Combat.Scripts.Skills.Base.Pool;
 using Game.Drone;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using Game.AI.Scripts;
 using Game.Combat.Scripts.Skills.Base;
 using Game.Combat.Scripts.Weapons_New;
-using Game.Combat.Scripts.Weapons_New.ImpactResults;
 using Game.Combat.Scripts.Weapons_New.StatusEffects;
 using UnityEngine;
 using UnityEngine.Assertions;

@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using Oblelin.Engine.General.Runtime;
 using Oblelin.Game.AI;
-using Oblelin.Engine.Layers.Scripts;
 using Game.Combat.Scripts.Skills.Base;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.StatusEffects;
 using Game.Combat.Scripts.Weapons_New.VFX;
 using Game.General.Scripts.RandomUtils;
-using General.Time;
 using UnityEngine;
 using UnityEngine.Assertions;
 using Ease = DG.Tweening.Ease;

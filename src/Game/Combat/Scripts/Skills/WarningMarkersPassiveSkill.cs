@@ -1,11 +1,9 @@
 using Oblelin.Engine.Events;
 using Oblelin.Engine.General.Runtime;
-using Oblelin.Engine.Layers.Scripts;
 using Oblelin.Game.AI;
 using Game.Combat.Scripts.Skills.Base;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageSources.Trap;
-using Game.Combat.Scripts.Weapons_New.ImpactResults;
 using Game.Combat.Scripts.Weapons_New.DamageSources;
 using Game.Combat.Scripts.Weapons_New.StatusEffects;
 using Game.General.Scripts;

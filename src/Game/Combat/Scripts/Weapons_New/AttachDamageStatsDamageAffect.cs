@@ -1,5 +1,4 @@
 using System;
-using Oblelin.Game.AI.General.Stats.BaseStats;
 using Oblelin.Game.Character;
 using Sirenix.OdinInspector;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Oblelin.Engine.General.Runtime.BitMasks;
 using Fracturing;
 using UnityEngine;
-using UtilityPack;
 using Game.AI.Scripts;
 using Game.Combat.Scripts.Weapons_New.Damages.Base;
 using Oblelin.Game.AI;

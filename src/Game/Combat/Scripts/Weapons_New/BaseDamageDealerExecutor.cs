@@ -1,7 +1,6 @@
 using Oblelin.Game.AI;
 using Fracturing;
 using UnityEngine;
-using UtilityPack;
 using General.DataStructures;
 using Game.Combat.Scripts.Weapons_New.Damages.Base;
 using System.Collections.Generic;

@@ -10,13 +10,11 @@ using Game.Combat.Scripts.Weapons_New.Weapons;
 using Game.General.Scripts.RandomUtils;
 using Game.General.Scripts.Player.Base;
 using Game.Combat.Scripts.Equipment;
-using Environment.Enum;
 using System.Collections.Generic;
 using Sirenix.Serialization;
 using System;
 using Game.Combat.Scripts.Weapons_New.Damages;
 using Oblelin.Game.Item;
-using Game.Common.Scripts;
 using Game.AI.Scripts;
 using General.DataStructures;
 

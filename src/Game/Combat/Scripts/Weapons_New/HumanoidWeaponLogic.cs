@@ -1,5 +1,4 @@
 using Game.Combat.Scripts.Equipment.Base;
-using Game.Combat.Scripts.Weapons_New.Data;
 using Game.Combat.Scripts.Weapons_New.Weapons;
 using UnityEngine;
 

@@ -2,19 +2,12 @@ namespace Game.General.Scripts.Energy
 {
     using Oblelin.Engine.Database;
     using Oblelin.Engine.Events;
-    using Oblelin.Engine.FPGet.UI;
     using Oblelin.Engine.GeneralECS;
     using Oblelin.Engine.GeneralECS.Common;
-    using Oblelin.Engine.Localization;
     using Oblelin.Game.Energy;
     using Oblelin.Game.Research;
     using Oblelin.Game.Research.UnlockRequirement;
-    using Oblelin.Game.Research.UpgradeRewards;
-    using Oblelin.Game.TechTree;
     using Oblelin.Game.UI;
-    using Oblelin.Game.UI.Tooltips;
-    using Game.General.Scripts.UI.NodeComponents;
-    using TechTree;
     using Unity.Entities;
     using Unity.Jobs;
     using Unity.Properties;

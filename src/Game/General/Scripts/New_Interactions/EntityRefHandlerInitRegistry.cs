@@ -4,10 +4,8 @@ namespace Game.General.Scripts.New_Interactions
     using System.Collections.Generic;
     using Oblelin.Engine.Events;
     using Oblelin.Engine.GeneralECS.Common;
-    using Oblelin.Engine.Misc;
     using Oblelin.Engine.ZoneManagement;
     using Oblelin.Game;
-    using Oblelin.Game.RootBreakdown.EntityRefHandlers;
     using Unity.Entities;
     using UnityEngine;
     using UnityEngine.Rendering;

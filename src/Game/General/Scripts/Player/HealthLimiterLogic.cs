@@ -1,6 +1,5 @@
 using System;
 using Oblelin.Engine;
-using Game.General.Scripts.Enums;
 using Game.General.Scripts.Player.Base;
 using UnityEngine;
 

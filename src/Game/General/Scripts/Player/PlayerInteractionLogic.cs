@@ -3,9 +3,7 @@ using Game.General.Scripts.Player.Base;
 using UnityEngine;
 using Oblelin.Engine.Events;
 using Oblelin.Game.Interactions;
-using Oblelin.Utility;
 using Game.General.Scripts.New_Interactions;
-using Game.Managers;
 
 namespace Game.General.Scripts.Player {
     [RequireComponent(typeof(DroneComponent))]

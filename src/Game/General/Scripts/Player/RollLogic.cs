@@ -4,7 +4,6 @@ using Game.Combat.Scripts.Weapons_New.VFX;
 using Game.Combat.Scripts.Weapons_New;
 using Engine.NGraph.Runtime;
 using System;
-using Game.Combat.Scripts.Weapons_New.States;
 using Animator = UnityEngine.Animator;
 
 // ReSharper disable once CheckNamespace

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Oblelin.Engine.Events;
-using Oblelin.Engine.Utility;
 using Oblelin.Game.AI;
 using Oblelin.Game.CharacterCustomization;
 using Oblelin.Game.Sound;

@@ -1,6 +1,5 @@
 using BehaviorDesigner.Runtime;
 using Oblelin.Engine.GeneralECS.Common;
-using Game.AI.Scripts.ECS.BehaviorDesignerTasks.Runtime;
 using Unity.Entities;
 using UnityEngine;
 

@@ -5,7 +5,6 @@ using Oblelin.Game.Localization;
 using Oblelin.Game.UI.BaseCamp;
 using Oblelin.Game.Visitor;
 using Game.CrewExpedition;
-using Game.CrewExpedition.Config;
 using UnityEngine;
 
 namespace Game.UI.Notification.OverviewNotification

@@ -2,7 +2,6 @@ using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.Serialization;
 using Oblelin.Engine.Serialization.Codecs;
-using Oblelin.Engine.Views;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
 using Engine.GeneralECS.Runtime.Common;

@@ -1,5 +1,4 @@
 using Engine.GeneralECS.Runtime.Common;
-using Engine.GeneralECS.Runtime.Spawner;
 using Unity.Collections;
 using Unity.Entities;
 using Unity.Transforms;

@@ -1,7 +1,6 @@
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Engine.GeneralECS.Runtime.Common;
-using Engine.GeneralECS.Runtime.Spawner;
 using System;
 using Unity.Collections;
 using Unity.Entities;

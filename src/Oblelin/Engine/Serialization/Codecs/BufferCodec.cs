@@ -1,4 +1,3 @@
-using Oblelin.Engine.GeneralECS.Serialization.Codecs;
 using Oblelin.Engine.Serialization;
 using Unity.Entities;
 

@@ -1,5 +1,4 @@
 using Oblelin.Engine.UI;
-using Oblelin.Game.Container;
 using Oblelin.Game.Item;
 using Oblelin.Game.UI;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Oblelin.Utility.Extensions;
 using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
 using Unity.Entities;
 using Unity.Mathematics;

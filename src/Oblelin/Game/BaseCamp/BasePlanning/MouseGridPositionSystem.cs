@@ -1,7 +1,5 @@
 using Oblelin.Engine.GeneralECS.ZoneManagement;
-using Oblelin.Engine.Input;
 using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
-using Game.Scripts.OtherPlanetCharacters;
 using Unity.Burst;
 using Unity.Collections;
 using Unity.Entities;

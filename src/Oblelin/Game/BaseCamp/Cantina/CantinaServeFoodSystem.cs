@@ -1,6 +1,5 @@
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
-using Oblelin.Engine.Localization;
 using Oblelin.Engine.Serialization;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.BaseCamp.Cantina;

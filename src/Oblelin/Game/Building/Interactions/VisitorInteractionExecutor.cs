@@ -3,7 +3,6 @@ using Oblelin.Engine.ActionGraph;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Engine.GeneralECS.Comp;
 using Oblelin.Game.Dialog;
 using Game.General.Scripts.Player;
 using Oblelin.Game.Interactions;

@@ -4,7 +4,6 @@ using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
-using Oblelin.Game.Combat.Skills;
 using Oblelin.Game.Item;
 using Oblelin.Game.Storage;
 using Oblelin.Game.UI;

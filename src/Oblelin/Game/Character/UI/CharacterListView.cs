@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
-using Oblelin.Game.Combat.Skills;
 using Oblelin.Game.UI;
 using Game.Combat.Scripts.Equipment.Base;
 using Game.Combat.Scripts.Skills.Base;

@@ -2,7 +2,6 @@ using Oblelin.Engine.UI;
 using Unity.Entities;
 using UnityEngine;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Engine.UI.TextLocalization;
 using Game.Combat.Scripts.Skills.Base;
 using UnityEngine.UI;
 using TMPro;

@@ -8,7 +8,6 @@ using Oblelin.Engine;
 using Game.General.Scripts.Player;
 using UnityEngine.VFX;
 using Oblelin.Engine.UI;
-using Unity.Animation.Rigging;
 using Oblelin.Game.Handbook;
 using Game.Combat.Scripts.Weapons_New.DamageDealers.Executors;
 using Game.Character.Scripts.Settings.Base;

@@ -1,6 +1,5 @@
 using Oblelin.Engine;
 using UnityEngine;
-using Oblelin.Engine.ConfigSerialization;
 using OblelinEvent = Oblelin.Engine.Events.EventBus;
 using Game.Combat.Missions;
 

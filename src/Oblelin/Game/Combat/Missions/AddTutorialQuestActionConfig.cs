@@ -1,7 +1,6 @@
 using Oblelin.Engine;
 using Game.AI.Scripts;
 using UnityEngine;
-using Oblelin.Engine.ConfigSerialization;
 using Game.Tutorials;
 
 namespace Oblelin.Game.Combat.Missions

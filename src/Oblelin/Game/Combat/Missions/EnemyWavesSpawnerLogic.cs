@@ -4,7 +4,6 @@ using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.AI;
 using Oblelin.Game.Building;
 using Oblelin.Game.Combat;
-using Oblelin.Game.PlayerSystem;
 using Steamworks;
 using System;
 using System.Collections;

@@ -6,7 +6,6 @@ using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.Item;
-using Oblelin.Game.Railroad;
 using Oblelin.Game.Story;
 using Oblelin.Game.WorldMap;
 using global::Game.Combat.Missions;

@@ -5,7 +5,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using Oblelin.Engine;
-using Game.Scripts.VFX;
 using Oblelin.Game.WorldMap;
 using Oblelin.Game.CameraSettings;
 using Oblelin.Engine.Events;
@@ -15,21 +14,18 @@ using Oblelin.Game.Input;
 using Oblelin.Game.Character;
 using Game.Combat.Scripts.Weapons_New;
 using Game.General.Scripts.Building.CloningFacility;
-using Oblelin.Animations;
 using Oblelin.Game.AI;
 using Game.General.Scripts.Player;
 using Game.General.Scripts.Player.Base;
 using Game.Combat.Missions;
 using Oblelin.Game.UI;
 using Oblelin.Engine.UI;
-using Game.AI.Scripts.Basic;
 using Game.AI.Scripts;
 using Game.Combat.Scripts.Skills.Base;
 using Oblelin.Game.Interactions;
 using Oblelin.Engine.Assets;
 using System.Linq;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Game.AI.Scripts.Enemies.StatsNew;
 
 namespace Oblelin.Game.Combat.Missions
 {

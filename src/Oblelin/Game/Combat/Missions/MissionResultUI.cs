@@ -1,6 +1,4 @@
-using Game.UI.WorldMap;
 using Oblelin.Engine;
-using Oblelin.Engine.ConfigSerialization;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Input;
 using Sirenix.OdinInspector;

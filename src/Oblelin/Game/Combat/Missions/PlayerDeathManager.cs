@@ -4,7 +4,6 @@ using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.AI;
 using Oblelin.Game.Equipment;
 using Oblelin.Game.Storage;
-using Game.AI.Scripts.CustomDamageSources;
 using UnityEngine;
 using System.Collections;
 using System.Threading.Tasks;

@@ -7,7 +7,6 @@ using Game.AI.Scripts;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageDealers.Executors;
 using Game.Combat.Scripts.Weapons_New.DamageSources;
-using Game.Combat.Scripts.Weapons_New.NonAllocRaycasts;
 using Game.Combat.Scripts.Weapons_New.Weapons;
 using Game.General.Scripts.Player;
 using Game.General.Scripts.Player.Base;

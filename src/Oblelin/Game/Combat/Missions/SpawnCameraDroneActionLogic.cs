@@ -1,10 +1,6 @@
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Game.Drone;
-using Oblelin.Game.General.Runtime.Models;
-using Oblelin.Game.Player;
-using Oblelin.Game.Player.Extensions;
-using Oblelin.Game.Player.Scripts;
 using Game.General.Scripts.Player;
 using Game.General.Scripts.Player.Base;
 using General.DataStructures;

@@ -1,8 +1,6 @@
 using System.Linq;
 using Oblelin.Engine;
 using UnityEngine;
-using Game.AI.QuestCondition;
-using Oblelin.Engine.AI.Quest.Conditions;
 
 namespace Oblelin.Game.Combat.Missions
 {

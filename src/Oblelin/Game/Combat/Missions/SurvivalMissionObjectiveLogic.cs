@@ -1,5 +1,4 @@
 using Oblelin.Game.AI;
-using Oblelin.Engine.Items;
 using UnityEngine;
 using System;
 using Oblelin.Engine;

@@ -4,7 +4,6 @@ using Oblelin.Game.BaseCamp.BasePlanning;
 using Oblelin.Game.BaseCamp.BasePlanning.Foundation;
 using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
 using Oblelin.Game.Item;
-using Oblelin.Game.VoxelTerrain;
 using JacksonDunstan.NativeCollections;
 using Unity.Burst;
 using Unity.Collections;

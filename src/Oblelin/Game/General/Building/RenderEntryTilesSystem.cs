@@ -1,6 +1,5 @@
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Game.BaseCamp.BasePlanning;
-using Oblelin.Game.BaseCamp.BasePlanning.Building;
 using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
 using Oblelin.Game.Building;
 using Unity.Entities;

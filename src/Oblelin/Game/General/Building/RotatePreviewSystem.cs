@@ -4,8 +4,6 @@ using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
 using Oblelin.Game.Input;
 using Oblelin.Game.General.Planning;
-using Oblelin.Game.World;
-using Oblelin.Generated;
 using Unity.Collections;
 using Unity.Entities;
 using Unity.Mathematics;

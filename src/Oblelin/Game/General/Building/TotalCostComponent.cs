@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Oblelin.Engine.Database;
-using Oblelin.Game.World;
 
 namespace Oblelin.Game.General.Building
 {

@@ -1,6 +1,5 @@
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
-using Oblelin.Game.zone;
 using Unity.Entities;
 using Unity.Mathematics;
 using Unity.Profiling;

@@ -5,7 +5,6 @@ using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Engine.Events;
 using Oblelin.Game.Damages.Battle;
 using Oblelin.Game.Damages.Battle.Data;
-using Oblelin.Game.GlobalEvent;
 using Oblelin.Game.Harvesting;
 using Oblelin.Game.Phase;
 using Oblelin.Game.ResourceNodes;

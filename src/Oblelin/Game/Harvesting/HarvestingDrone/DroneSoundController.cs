@@ -2,8 +2,6 @@ using AK.Wwise;
 using Oblelin.Engine.Events;
 using Game.Harvesting.Scripts;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Game.Audio;
-using Oblelin.Game.Forest;
 using Unity.Entities;
 using UnityEngine;
 using Oblelin.Game.Destructibles;

@@ -1,5 +1,4 @@
 using Unity.Entities;
-using Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
 
 namespace Oblelin.Game.Production.Recycling

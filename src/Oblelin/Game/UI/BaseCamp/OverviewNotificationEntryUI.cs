@@ -1,4 +1,3 @@
-using Oblelin.Engine.Tween;
 using Oblelin.Engine.UI;
 using Oblelin.Game.BaseCamp;
 using Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn;

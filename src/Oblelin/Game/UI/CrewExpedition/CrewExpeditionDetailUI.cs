@@ -8,16 +8,10 @@ using UnityEngine.UI;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Engine.Scriptables;
 using Oblelin.Engine.UI;
 using Game.Character.Scripts.Mastery;
-using Game.Character.Scripts.Skill;
-using Game.Character.Scripts.Stats;
 using Game.Combat.Scripts.Equipment;
 using Game.CrewExpedition;
-using Game.Inventory;
-using Game.Item.Config.Scripts;
-using Game.MasterScene.Scripts.CrewExpedition;
 
 namespace Oblelin.Game.UI.CrewExpedition
 {

@@ -6,14 +6,10 @@ using UnityEngine;
 using Oblelin.Engine;
 using Oblelin.Engine.UI;
 using UnityEngine.UI;
-using Oblelin.Common;
 using Oblelin.Engine.Events;
 using Game.Character.Scripts.Mastery;
 using Game.Combat.Scripts.Weapons_New.Weapons;
 using Game.CrewExpedition;
-using Game.Inventory;
-using Game.Item.Config.Scripts;
-using Game.MasterScene.Scripts.CrewExpedition;
 
 namespace Oblelin.Game.UI.CrewExpedition
 {

@@ -3,16 +3,11 @@ using System.Threading;
 using UnityEngine;
 using Unity.Entities;
 using UnityEngine.Serialization;
-using Oblelin.Common;
 using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
-using Game.Character.Scripts.Inventory;
 using Game.Character.Scripts.Mastery;
 using Game.CrewExpedition;
-using Game.Inventory;
-using Game.Item.Config.Scripts;
-using Game.MasterScene.Scripts.CrewExpedition;
 
 namespace Oblelin.Game.UI.CrewExpedition
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Oblelin.Engine.UI;
 using Game.Character;
-using Game.Character.Scripts.CharacterBase;
-using Game.Character.Scripts.StatusCalculator;
 using Game.CrewExpedition;
 using UnityEngine;
 using UnityEngine.Assertions;

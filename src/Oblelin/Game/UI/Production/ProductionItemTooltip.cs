@@ -11,7 +11,6 @@ using TMPro;
 using Unity.Entities;
 using UnityEngine;
 using Game.Combat.Scripts.Equipment.Base;
-using UnityEngine.U2D;
 using UnityEngine.InputSystem;
 
 namespace Oblelin.Game.UI.Production

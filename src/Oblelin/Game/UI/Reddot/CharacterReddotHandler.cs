@@ -9,7 +9,6 @@ using Oblelin.Game.BaseCamp;
 using Oblelin.Game.Building.Cantina;
 using Oblelin.Game.UI.Production;
 using Oblelin.Game.Character;
-using Oblelin.Game.Combat.BehaviorTree.Tasks;
 using Game.Combat.Scripts.Skills.Base;
 using Game.Combat.Scripts.Skills.SkillTree;
 using Unity.Collections;

@@ -1,10 +1,7 @@
 using Oblelin.Engine;
-using Oblelin.Engine.Database.Attributes;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Engine.Scripting;
 using Oblelin.Engine.UI;
-using Oblelin.Game.Animation;
 using Oblelin.Game.Calendar;
 using Game.Character.Scripts.Level;
 using DG.Tweening;

@@ -4,7 +4,6 @@ using System.Linq;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Achievements;
 using Oblelin.Game.Combat.Missions;
-    using Oblelin.Game.Health;
 using Oblelin.Game.Item;
     using Oblelin.Game.WorldMap;
 using Game.Combat.Missions;

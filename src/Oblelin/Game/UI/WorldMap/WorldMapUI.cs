@@ -10,7 +10,6 @@ using Oblelin.Engine.Events;
 using System.Linq;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.ZoneManagement;
-using Oblelin.Engine.Utils;
 using Oblelin.Game.WorldMap;
 using Oblelin.Game.Phase;
 using Oblelin.Game.Storage;
@@ -23,11 +22,9 @@ using DG.Tweening;
 using UnityEngine.AddressableAssets;
 using UnityEngine.InputSystem;
 using UnityEngine.Serialization;
-using Oblelin.Engine.Patterns;
 using UnityEngine.ResourceManagement.AsyncOperations;
 using Oblelin.Game;
 using Oblelin.Game.Item;
-using Oblelin.Game.Serialization;
 
 namespace Oblelin.Game.UI.WorldMap
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Game.Event;
 using Unity.Burst;
 using Unity.Collections;
 using Unity.Entities;

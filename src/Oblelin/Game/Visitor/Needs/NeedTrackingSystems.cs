@@ -6,7 +6,6 @@ namespace Oblelin.Game.Visitor.Needs
     using Unity.Burst;
     using Oblelin.Engine.Events;
     using Oblelin.Engine.GeneralECS.Common;
-    using Oblelin.Engine.Time;
 
     /// <summary>
     /// Reports employees gaining or losing the need for work; each pass dispatches one event per

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Oblelin.Common;
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Game.Story;

@@ -2,11 +2,9 @@ using UnityEngine;
 using TMPro;
 using Oblelin.Engine;
 using Oblelin.Engine.UI;
-using Oblelin.Engine.UI.Animation;
 using Oblelin.Game.Item;
 using Oblelin.Game.Character;
 using System.Collections.Generic;
-using Oblelin.Game.Customs.Merchant.Goods;
 
 namespace Oblelin.Game.Visitor.UI
 {

@@ -9,12 +9,9 @@ using System;
 using Oblelin.Game.UI;
 using I2.Loc;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Engine.UI.Extensions;
-using Oblelin.Game.Office;
 using System.Linq;
 using UnityEngine.Assertions;
 using Unity.Mathematics;
-using Oblelin.Engine.Audio;
 
 namespace Oblelin.Game.Visitor.UI
 {

@@ -1,5 +1,4 @@
 using Oblelin.Game.AI;
-using Engine.NGraph.Runtime.Attributes;
 using Engine.NGraph.Runtime.Nodes.Base;
 
 namespace Engine.NGraph.Runtime.Nodes.AI

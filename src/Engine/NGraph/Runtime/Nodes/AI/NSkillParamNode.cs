@@ -1,6 +1,5 @@
 using System;
 using Oblelin.Game.AI;
-using Engine.NGraph.Runtime.Attributes;
 using Engine.NGraph.Runtime.Nodes.Base;
 using Engine.OperationGraph.Operations.Interfaces;
 using Game.Combat.Scripts.Weapons_New;

@@ -1,4 +1,3 @@
-using Engine.NGraph.Runtime.Attributes;
 using Engine.NGraph.Runtime.Nodes.Base;
 using UnityEngine;
 

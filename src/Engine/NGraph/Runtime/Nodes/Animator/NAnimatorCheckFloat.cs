@@ -1,6 +1,4 @@
 using System;
-using Engine.NGraph.Runtime.Attributes;
-using Engine.NGraph.Runtime.Nodes.Animator.Base;
 using Engine.NGraph.Runtime.Nodes.Base;
 using UnityEngine;
 

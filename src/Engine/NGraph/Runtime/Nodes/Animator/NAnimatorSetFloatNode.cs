@@ -1,5 +1,3 @@
-using Engine.NGraph.Runtime.Attributes;
-using Engine.NGraph.Runtime.Nodes.Animator.Base;
 using Engine.NGraph.Runtime.Nodes.Base;
 using UnityEngine;
 

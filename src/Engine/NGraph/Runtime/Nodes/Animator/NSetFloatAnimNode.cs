@@ -1,4 +1,3 @@
-using Engine.NGraph.Runtime.Attributes;
 
 namespace Engine.NGraph.Runtime.Nodes.Animator
 {

@@ -1,4 +1,3 @@
-using Engine.NGraph.Runtime.Attributes;
 using UnityEngine;
 
 namespace Engine.NGraph.Runtime.Nodes.Animator

@@ -13,7 +13,6 @@ using Unity.Mathematics;
 using Unity.Transforms;
 using Oblelin.Engine;
 using Oblelin.Game.BaseCamp;
-using Oblelin.Engine.GeneralECS.Runtime.Common;
 using Engine.GeneralECS.Runtime.Common;
 using Oblelin.Game.General.Building;
 

@@ -9,7 +9,6 @@ using Game.Combat.Scripts.Weapons_New.Weapons;
 using Game.General.Scripts.CharacterCustomization.Runtime;
 using JetBrains.Annotations;
 using UnityEngine;
-using UtilityPack;
 
 namespace Game.Combat.Scripts.Equipment.Base {
 	/// <summary>

@@ -5,7 +5,6 @@ using Oblelin.Game.AI;
 using Engine.NGraph.Runtime;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.Weapons.Shooter;
-using Game.Combat.Scripts.Weapons_New.Weapons.Shooter.Shot;
 using Game.Drone;
 using General.DataStructures;
 using Game.General.Scripts.Player.Base;

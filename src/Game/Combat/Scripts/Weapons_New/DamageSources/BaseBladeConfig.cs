@@ -1,4 +1,3 @@
-using Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles.Rays;
 using UnityEngine;
 
 namespace Game.Combat.Scripts.Weapons_New.DamageSources

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.General.Runtime.BitMasks;
-using DataStructures;
 using General.DataStructures;
 using Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles;
 using Game.Combat.Scripts.Weapons_New.VFX;

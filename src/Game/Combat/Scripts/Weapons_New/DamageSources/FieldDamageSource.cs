@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Oblelin.Game.AI;
-using DataStructures;
 using General.DataStructures;
 using Game.Combat.Scripts.Weapons_New.VFX;
 using Game.Combat.Scripts.Weapons_New.Weapons;

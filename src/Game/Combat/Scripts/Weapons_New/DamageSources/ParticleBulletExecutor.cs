@@ -5,15 +5,12 @@ using Cinemachine.Utility;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.General.Runtime.BitMasks;
 using Oblelin.Game.AI;
-using Game.Combat.Scripts.Weapons.WeaponData.DataObjects;
 using Game.Combat.Scripts.Weapons_New.DamageDealers;
 using Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles;
 using Game.Combat.Scripts.Weapons_New.VFX;
 using Game.Combat.Scripts.Weapons_New.Weapons;
-using Game.General.Scripts.Data.Base;
 using Game.General.Scripts.Player.Base;
 using General.DataStructures;
-using General.DataStructures.Pools.ObjectPool;
 using UnityEngine;
 
 namespace Game.Combat.Scripts.Weapons_New.DamageSources

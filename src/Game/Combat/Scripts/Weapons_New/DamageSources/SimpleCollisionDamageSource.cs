@@ -6,7 +6,6 @@ using Game.Combat.Scripts.Weapons_New.DamageDealers;
 using Game.Combat.Scripts.Weapons_New.DamageDealers.Executors;
 using Game.Combat.Scripts.Weapons_New.VFX;
 using Game.Combat.Scripts.Weapons_New.Weapons;
-using Game.General.Scripts.Data.Base;
 using Game.General.Scripts.Player.Base;
 using General.DataStructures;
 using UnityEngine;

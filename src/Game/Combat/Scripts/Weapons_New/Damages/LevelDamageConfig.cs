@@ -1,9 +1,5 @@
 using System.Collections;
-using Oblelin.Experience;
 using Oblelin.Game.Character;
-using Oblelin.Game.Inventory;
-using Oblelin.Game.Items;
-using Oblelin.Game.Obtaining;
 using Game.Combat.Scripts.Weapons_New.Damages.Base;
 using Game.Combat.Scripts.Weapons_New.StatusEffects.Base;
 using Sirenix.OdinInspector;

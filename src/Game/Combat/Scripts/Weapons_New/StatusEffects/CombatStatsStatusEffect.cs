@@ -1,4 +1,3 @@
-using Game.AI.Scripts.StatusEffects;
 using Game.Combat.Scripts.Weapons_New.StatusEffects.Base;
 using Game.General.Scripts.Player.Base;
 

@@ -1,11 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Oblelin.Common.Extensions;
 using Oblelin.Engine.Events;
 using Oblelin.Game.Character;
 using Game.AI.Scripts;
-using Game.AI.Scripts.StatusEffects;
 using Game.Combat.Scripts.Weapons_New.StatusEffects.Base;
 using Game.General.Scripts.Player.Base;
 using Sirenix.OdinInspector;

@@ -1,8 +1,6 @@
 using Oblelin.Engine.Events;
 using Game.AI.Scripts;
-using Game.AI.Scripts.StatusEffects;
 using Game.Combat.Scripts.Weapons_New.StatusEffects.Base;
-using Game.Combat.Scripts.Weapons_New.StatusEffects.States;
 using UnityEngine;
 
 namespace Game.Combat.Scripts.Weapons_New.StatusEffects

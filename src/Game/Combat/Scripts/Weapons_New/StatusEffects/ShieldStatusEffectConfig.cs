@@ -1,7 +1,6 @@
 using Oblelin.Engine.Events;
 using Oblelin.Game.Character;
 using Game.AI.Scripts;
-using Game.AI.Scripts.StatusEffects;
 using Game.Combat.Scripts.Weapons_New.StatusEffects.Base;
 using Sirenix.OdinInspector;
 using UnityEngine;

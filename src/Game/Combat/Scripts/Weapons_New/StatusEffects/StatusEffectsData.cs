@@ -3,11 +3,9 @@ using System.Linq;
 using Oblelin.Engine.Events;
 using Oblelin.Game.AI;
 using Game.AI.Scripts;
-using Game.AI.Scripts.StatusEffects;
 using Game.Combat.Scripts.Weapons_New.Damages;
 using Game.Combat.Scripts.Weapons_New.Damages.Base;
 using Game.Combat.Scripts.Weapons_New.StatusEffects.Base;
-using Game.Combat.Scripts.Weapons_New.StatusEffects.States;
 using UnityEngine;
 
 namespace Game.Combat.Scripts.Weapons_New.StatusEffects

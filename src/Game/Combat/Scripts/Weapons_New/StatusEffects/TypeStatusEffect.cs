@@ -1,8 +1,6 @@
 using Game.AI.Scripts;
-using Game.AI.Scripts.StatusEffects;
 using Game.Combat.Scripts.Weapons_New.StatusEffects.Base;
 using Game.General.Scripts.Player.Base;
-using Game.PlayerScripts.Scripts.Character;
 using UnityEngine;
 
 namespace Game.Combat.Scripts.Weapons_New.StatusEffects

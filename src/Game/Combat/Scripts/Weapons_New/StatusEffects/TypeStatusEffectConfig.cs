@@ -1,8 +1,5 @@
 using Game.AI.Scripts;
-using Game.AI.Scripts.StatusEffects;
-using Game.AI.Scripts.StatusEffects.States;
 using Game.Combat.Scripts.Weapons_New.StatusEffects.Base;
-using Game.PlayerScripts.Scripts.Character;
 using UnityEngine;
 
 namespace Game.Combat.Scripts.Weapons_New.StatusEffects

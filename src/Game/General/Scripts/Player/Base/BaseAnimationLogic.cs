@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Game.UI.Scripts.Debugger;
 using UnityEngine;
 
 namespace Game.General.Scripts.Player.Base

@@ -2,7 +2,6 @@ using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Engine.Singletons;
-using Oblelin.Engine.Unique;
 using Oblelin.Engine;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.Building;

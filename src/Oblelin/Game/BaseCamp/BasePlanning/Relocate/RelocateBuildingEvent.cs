@@ -1,6 +1,5 @@
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
-using Oblelin.Game.BaseCamp.BasePlanning.Building;
 using Oblelin.Game.BaseCamp.BasePlanning.Foundation;
 using Sirenix.OdinInspector;
 using Unity.Entities;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using AK.Wwise;
 using Oblelin.Engine;
 using Oblelin.Game.AI;
-using Game.Combat.Scripts.Player;
 using Game.General.Scripts.Player.Base;
 using UnityEngine;
 using UnityEngine.AI;

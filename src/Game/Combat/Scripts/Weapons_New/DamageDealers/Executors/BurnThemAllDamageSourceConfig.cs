@@ -1,12 +1,8 @@
-using Oblelin.Engine.Services;
 using Oblelin.Game.AI;
 using Oblelin.Game.Character;
 using Game.General.Scripts.Player.Base;
 using General.DataStructures;
 using UnityEngine;
-using Utilities;
-using Utilities.ObjectPool.LooseNonAlloc;
-using Utilities.Release;
 
 namespace Game.Combat.Scripts.Weapons_New.DamageDealers.Executors
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Oblelin.Engine.Events;
-using Oblelin.Engine.Services;
 using Oblelin.Game.AI;
 using Oblelin.Game.Character;
 using Game.Combat.Scripts.Weapons_New.Damages.Base;
@@ -9,9 +8,6 @@ using Game.Combat.Scripts.Weapons_New.DamageSources;
 using Game.General.Scripts.Player.Base;
 using General.DataStructures;
 using UnityEngine;
-using Utilities;
-using Utilities.ObjectPool.LooseNonAlloc;
-using Utilities.Release;
 
 namespace Game.Combat.Scripts.Weapons_New.DamageDealers.Executors
 {

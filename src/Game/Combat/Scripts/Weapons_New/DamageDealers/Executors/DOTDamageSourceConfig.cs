@@ -1,11 +1,7 @@
-using Oblelin.Engine.Services;
 using Oblelin.Game.AI;
 using Game.Combat.Scripts.Weapons_New.Damages.Base;
 using Game.Combat.Scripts.Weapons_New.Weapons;
 using UnityEngine;
-using Utilities;
-using Utilities.ObjectPool.LooseNonAlloc;
-using Utilities.Release;
 
 namespace Game.Combat.Scripts.Weapons_New.DamageDealers.Executors
 {

@@ -7,8 +7,6 @@ using Game.AI.Scripts;
 using Game.Combat.Scripts.Weapons_New.DamageDealers.Base;
 using General.DataStructures;
 using UnityEngine;
-using Utilities;
-using Utilities.ObjectPool.LooseNonAlloc;
 
 namespace Game.Combat.Scripts.Weapons_New.DamageDealers.Executors
 {

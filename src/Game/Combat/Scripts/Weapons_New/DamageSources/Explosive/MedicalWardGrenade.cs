@@ -1,6 +1,5 @@
 using System;
 using Oblelin.Game.AI;
-using Game.Combat.Scripts.Weapons.DamageSources.Projectiles;
 using Game.Combat.Scripts.Weapons_New.VFX;
 using General.DataStructures;
 using System.Collections;

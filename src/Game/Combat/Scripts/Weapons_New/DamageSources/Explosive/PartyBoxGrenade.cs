@@ -1,4 +1,3 @@
-using Game.Combat.Scripts.Weapons.DamageSources.Projectiles;
 using UnityEngine;
 
 namespace Game.Combat.Scripts.Weapons_New.DamageSources.Explosive

@@ -4,7 +4,6 @@ using Game.Combat.Scripts.Weapons;
 using Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles;
 using Game.Combat.Scripts.Weapons_New.VFX;
 using Game.Combat.Scripts.Weapons_New.Weapons;
-using Game.General.Scripts.Cameras;
 
 namespace Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles
 {

@@ -3,7 +3,6 @@ using UnityEngine;
 using Game.Combat.Scripts.Weapons;
 using Game.Combat.Scripts.Weapons_New.Weapons;
 using Game.Combat.Scripts.Weapons_New.VFX;
-using Game.General.Scripts.Cameras;
 
 namespace Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles
 {

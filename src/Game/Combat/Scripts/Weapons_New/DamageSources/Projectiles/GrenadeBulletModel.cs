@@ -4,8 +4,6 @@ using Oblelin.Engine.General.Runtime.BitMasks;
 using System;
 
 using Game.General.Scripts.Player.Base;
-using Game.General.Scripts.Physics.Interfaces;
-using Game.Scripts.General.Physics;
 
 using General.DataStructures;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using Game.Combat.Scripts.Weapons_New.AI;
 using Game.Combat.Scripts.Weapons_New.VFX;
 using Sirenix.OdinInspector;
 using UnityEngine;

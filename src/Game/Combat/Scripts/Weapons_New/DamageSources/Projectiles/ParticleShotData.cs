@@ -1,5 +1,4 @@
 using System;
-using ProgressBars.Private;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using Random = UnityEngine.Random;

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Oblelin.Game.AI;
-using Oblelin.Game.Player;
-using Game.Combat.Scripts.DamageSourceSystem;
-using Game.Combat.Scripts.Weapons_New.Defines;
 using Game.Combat.Scripts.Weapons_New.Weapons;
 using Game.General.Scripts.RandomUtils;
 using UnityEngine;

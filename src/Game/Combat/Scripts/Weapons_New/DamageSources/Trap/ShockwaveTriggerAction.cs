@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Oblelin.Game.AI;
-using Game.Combat.Scripts.DamageSourceSystem;
-using Game.Combat.Scripts.Weapons_New.Defines;
 using Game.Combat.Scripts.Weapons_New.VFX;
 using Game.Combat.Scripts.Weapons_New.Weapons;
 using UnityEngine;

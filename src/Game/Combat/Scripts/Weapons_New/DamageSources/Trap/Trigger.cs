@@ -16,7 +16,6 @@ using Game.Combat.Scripts.Weapons_New.Weapons;
 using Game.General.Scripts.Player.Base;
 using General.DataStructures;
 using UnityEngine;
-using Utils;
 
 namespace Game.Combat.Scripts.Weapons_New.DamageSources.Trap
 {

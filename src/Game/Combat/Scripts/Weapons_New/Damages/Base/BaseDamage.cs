@@ -1,4 +1,3 @@
-using Oblelin.Data;
 using UnityEngine;
 
 namespace Game.Combat.Scripts.Weapons_New.Damages.Base

@@ -1,4 +1,3 @@
-using Oblelin.Data;
 using Game.Combat.Scripts.Weapons_New.StatusEffects.Base;
 
 namespace Game.Combat.Scripts.Weapons_New.Damages.Base

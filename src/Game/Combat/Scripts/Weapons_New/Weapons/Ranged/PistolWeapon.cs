@@ -1,25 +1,16 @@
 using System;
 using System.Collections.Generic;
-using Oblelin.Common.Game;
-using Oblelin.Common.Objects.Recyclable;
 using Oblelin.Engine.Events;
 using Engine.NGraph.Runtime;
 using Engine.OperationGraph.Operations.Interfaces;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Character;
 using Game.Combat.Scripts.Skills.Base;
-using Game.Combat.Scripts.Targeting.Profiles;
-using Game.Combat.Scripts.Weapons_New.BehaviorEvents;
-using Game.Combat.Scripts.Weapons_New.Damage;
-using Game.Combat.Scripts.Weapons_New.Interfaces;
-using Game.Combat.Scripts.Weapons_New.Status;
 using General.DataStructures;
-using Physics;
 using UnityEngine;
 using Game.Combat.Scripts.Weapons_New.VFX;
 using Game.Combat.Scripts.Weapons_New.Weapons;
 using Game.General.Scripts.Player;
-using General.Recyclable;
 using JetBrains.Annotations;
 using Object = UnityEngine.Object;
 

@@ -1,5 +1,4 @@
 using System;
-using Oblelin.Engine.Extensions;
 using Oblelin.Engine.General.Runtime.BitMasks;
 using Engine.NGraph.Runtime;
 using General.DataStructures;
