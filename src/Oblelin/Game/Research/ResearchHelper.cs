@@ -10,6 +10,7 @@ using Unity.Collections;
 using Unity.Entities;
 using UnityEngine;
 using EntityUnlockedComponent = Oblelin.Game.Research.UnlockRequirement.EntityUnlockedComponent;
+using ECS = Oblelin.Engine.GeneralECS.Common.ECS;
 
 namespace Oblelin.Game.Research
 {
@@ -74,10 +75,10 @@ namespace Oblelin.Game.Research
         {
             Entity researchEntity = GetExistingSystem<ResearchSystemGroup>().FindResearchEntity(config);
 
-            if (!Has<ResearchStartedComponent>(researchEntity))
+            if (!ECS.Has<ResearchStartedComponent>(researchEntity))
                 return false;
 
-            return CheckQueueSize(building) && !Has<ScheduledResearchComponent>(researchEntity);
+            return CheckQueueSize(building) && !ECS.Has<ScheduledResearchComponent>(researchEntity);
         }
 
         /// <summary>
@@ -143,7 +144,7 @@ namespace Oblelin.Game.Research
             // Every remaining queued research is notified because its position, and thus its
             // estimate, may have shifted.
             for (int i = 0; i < queue.Length; i++)
-                EventBus.Broadcast(ResearchEvents.ON_RESEARCH_STATE_CHANGED, GetConfig<ResearchConfig>(queue[i].Value));
+                EventBus.Broadcast(ResearchEvents.ON_RESEARCH_STATE_CHANGED, ECS.GetConfig<ResearchConfig>(queue[i].Value));
 
             em.RemoveComponent<ResearchFacilityComponent>(entity);
             em.RemoveComponent<ScheduledResearchComponent>(entity);
@@ -184,7 +185,7 @@ namespace Oblelin.Game.Research
             // Notifies every slot in the closed range from to to, since each of those entries
             // changed position.
             for (int i = from; i != to + step; i += step)
-                EventBus.WithContext(GetConfig<ResearchConfig>(queue[i].Value))
+                EventBus.WithContext(ECS.GetConfig<ResearchConfig>(queue[i].Value))
                         .Dispatch(ResearchEvents.ON_RESEARCH_STATE_CHANGED);
 
             EventBus.Dispatch(ResearchEvents.ON_RESEARCH_STATE_CHANGED);
@@ -230,7 +231,7 @@ namespace Oblelin.Game.Research
         /// </summary>
         public static int GetDefaultQueueSize(Entity building)
         {
-            return Get<ScienceLabComponent>(building).DefaultQueueSize;
+            return ECS.Get<ScienceLabComponent>(building).DefaultQueueSize;
         }
 
         /// <summary>
@@ -244,7 +245,7 @@ namespace Oblelin.Game.Research
 
         public static int GetMaxQueueSize(this Entity building)
         {
-            return Get<ScienceLabComponent>(building).DefaultQueueSize;
+            return ECS.Get<ScienceLabComponent>(building).DefaultQueueSize;
         }
 
         public static INativeList<QueuedResearch> GetQueue(this Entity building)
@@ -313,22 +314,22 @@ namespace Oblelin.Game.Research
 
         public static bool CheckIfUnlocked(Entity research)
         {
-            return Has<EntityUnlockedComponent>(research);
+            return ECS.Has<EntityUnlockedComponent>(research);
         }
 
         public static bool CheckIfDone(Entity research)
         {
-            return Has<ResearchDoneComponent>(research);
+            return ECS.Has<ResearchDoneComponent>(research);
         }
 
         public static bool CheckIfStarted(Entity research)
         {
-            return Has<ResearchStartedComponent>(research);
+            return ECS.Has<ResearchStartedComponent>(research);
         }
 
         public static bool CheckIfQueued(Entity research)
         {
-            return Has<ScheduledResearchComponent>(research);
+            return ECS.Has<ScheduledResearchComponent>(research);
         }
 
         /// <summary>
@@ -349,10 +350,10 @@ namespace Oblelin.Game.Research
         /// </summary>
         public static bool CheckRequirements(Entity research)
         {
-            if (!Has<RequirementCounterComponent>(research))
+            if (!ECS.Has<RequirementCounterComponent>(research))
                 return true;
 
-            return Get<RequirementCounterComponent>(research).Value == 0;
+            return ECS.Get<RequirementCounterComponent>(research).Value == 0;
         }
 
         public static bool CheckRequiredMoney(ResearchConfig config, Entity building)
@@ -407,13 +408,13 @@ namespace Oblelin.Game.Research
 
         public static bool TryGetProgress(this Entity research, out ResearchProgressComponent progress)
         {
-            if (!Has<ResearchProgressComponent>(research))
+            if (!ECS.Has<ResearchProgressComponent>(research))
             {
                 progress = default;
                 return false;
             }
 
-            progress = Get<ResearchProgressComponent>(research);
+            progress = ECS.Get<ResearchProgressComponent>(research);
             return true;
         }
 

@@ -38,8 +38,8 @@ namespace Oblelin.Game.General.Building
         private void OnReadyToSpawn()
         {
             // The building to spawn is the parent of the tracked entity.
-            var buildingEntity = Get<Parent>(m_entity).Value;
-            Add<SpawnComponent>(buildingEntity);
+            var buildingEntity = ECS.Get<Parent>(m_entity).Value;
+            ECS.Add<SpawnComponent>(buildingEntity);
         }
 
         private void OnComplete()
