@@ -19,7 +19,7 @@ namespace Oblelin.Engine.Events
         /// Creates and caches the bus on first use. A null context throws, because Dictionary
         /// rejects null keys.
         /// </summary>
-        public static IContextEventBus WithContext(this object context)
+        public static IContextEventBus WithContext(object context)
         {
             if (!s_contextMap.ContainsKey(context))
             {
@@ -38,7 +38,7 @@ namespace Oblelin.Engine.Events
             s_defaultContext.Dispatch(e);
         }
         
-        public static void Dispatch<T>(this EventBusEvent<T> e, T data)
+        public static void Dispatch<T>(EventBusEvent<T> e, T data)
         {
             s_defaultContext.Dispatch(e, data);
         }

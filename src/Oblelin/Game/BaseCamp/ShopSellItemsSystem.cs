@@ -107,7 +107,7 @@ namespace Oblelin.Game.BaseCamp
 
                         if (item.IsWeapon())
                         {
-                            ShopEvents.ON_WEAPON_SOLD.Dispatch(item);
+                            EventBus.Dispatch(ShopEvents.ON_WEAPON_SOLD, item);
                         }
                     }
                 }

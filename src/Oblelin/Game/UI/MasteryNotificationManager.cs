@@ -116,14 +116,14 @@ namespace Oblelin.Game.UI
         {
             // Both listeners are scoped to this entity's context, so OnDataRelease must remove the
             // same pair or handlers stay attached to the old entity.
-            data.WithContext().AddListener<(Entity, NonCombatMasteryType, float)>(MasteryEvents.NONCOMBAT_MASTERY_POINTS_RECEIVED, NonCombatMasteryPointsReceived);
-            data.WithContext().AddListener<(Entity, WeaponType, float)>(MasteryEvents.COMBAT_TIME_WEAPON_MASTERY_RECEIVED, WeaponMasteryPointsReceived);
+            EventBus.WithContext(data).AddListener<(Entity, NonCombatMasteryType, float)>(MasteryEvents.NONCOMBAT_MASTERY_POINTS_RECEIVED, NonCombatMasteryPointsReceived);
+            EventBus.WithContext(data).AddListener<(Entity, WeaponType, float)>(MasteryEvents.COMBAT_TIME_WEAPON_MASTERY_RECEIVED, WeaponMasteryPointsReceived);
         }
 
         protected override void OnDataRelease(Entity data)
         {
-                        data.WithContext().RemoveListener<(Entity, NonCombatMasteryType, float)>(MasteryEvents.NONCOMBAT_MASTERY_POINTS_RECEIVED, NonCombatMasteryPointsReceived);
-                        data.WithContext().RemoveListener<(Entity, WeaponType, float)>(MasteryEvents.COMBAT_TIME_WEAPON_MASTERY_RECEIVED, WeaponMasteryPointsReceived);
+                        EventBus.WithContext(data).RemoveListener<(Entity, NonCombatMasteryType, float)>(MasteryEvents.NONCOMBAT_MASTERY_POINTS_RECEIVED, NonCombatMasteryPointsReceived);
+                        EventBus.WithContext(data).RemoveListener<(Entity, WeaponType, float)>(MasteryEvents.COMBAT_TIME_WEAPON_MASTERY_RECEIVED, WeaponMasteryPointsReceived);
         }
 
         protected override bool IsValid(Entity data)

@@ -536,7 +536,7 @@ namespace Game.Combat.Scripts.Weapons_New.Weapons.Ranged
         private void OnFinalizeAction()
         {
             CapacityChanged?.Invoke(this);
-            Owner.Value.gameObject.WithContext().Dispatch(UIEvents.ON_PLAYER_SHOOT);
+            EventBus.WithContext(Owner.Value.gameObject).Dispatch(UIEvents.ON_PLAYER_SHOOT);
         }
 
         private void PlayRecoil(bool enabled)
