@@ -101,7 +101,7 @@ namespace Oblelin.Game.AI
         protected override void OnDeath()
         {
             base.OnDeath();
-            Common.ECS.EntityManager.DestroyEntity(CharacterEntity);
+            Engine.GeneralECS.Common.ECS.EntityManager.DestroyEntity(CharacterEntity);
         }
 
         #endregion

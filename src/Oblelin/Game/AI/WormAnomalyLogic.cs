@@ -155,7 +155,7 @@ namespace Oblelin.Game.AI
             {
                 m_weaponLogic.RemoveAt(0);
             }
-            Common.ECS.EntityManager.DestroyEntity(CharacterEntity);
+            Engine.GeneralECS.Common.ECS.EntityManager.DestroyEntity(CharacterEntity);
         }
 
         public override void ResetTarget()

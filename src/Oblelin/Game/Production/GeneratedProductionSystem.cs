@@ -111,7 +111,7 @@ public class GeneratedProductionSystem : MainThreadSystemBase
 				 // Zero-point buildings dispatch no event.
 				 if (point == 0) return;
 
-				 Events.EventBus.Dispatch(ProductionEvents.ADD_PRODUCTION_POINTS, (entity, point));
+				 Engine.Events.EventBus.Dispatch(ProductionEvents.ADD_PRODUCTION_POINTS, (entity, point));
 			 }).Run();
 	}
 }

@@ -1,4 +1,5 @@
 using Oblelin.Engine;
+using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.Database;
 using Oblelin.Game.Energy;
 using Unity.Entities;

@@ -17,6 +17,7 @@ using Sirenix.OdinInspector;
 using Unity.Entities;
 using UnityEngine;
 using UnityEngine.UI;
+using Events = Oblelin.Engine.Events;
 
 namespace Oblelin.Game.UI
 {

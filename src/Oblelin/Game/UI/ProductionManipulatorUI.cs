@@ -1,6 +1,7 @@
 using Oblelin.Engine;
 using Oblelin.Engine.UI;
 using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
 using System.Threading;
 using Oblelin.Engine.Activity;
 

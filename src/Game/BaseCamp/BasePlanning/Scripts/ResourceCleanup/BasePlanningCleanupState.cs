@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Oblelin.Engine;
+using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Input;
 using Oblelin.Game.UI;
