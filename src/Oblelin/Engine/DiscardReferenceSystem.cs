@@ -9,7 +9,7 @@ namespace Oblelin.Engine
 	{
 		protected override void OnUpdate()
 		{
-			var ecb = CreateCommandBuffer();
+			var ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
 
 			// Picks entities that kept UniqueIdComponent but lost the dead flag that is added with
 			// it.

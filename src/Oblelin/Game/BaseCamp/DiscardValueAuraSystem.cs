@@ -26,7 +26,7 @@ namespace Oblelin.Game.BaseCamp
 
         protected override void OnUpdate()
         {
-            EntityCommandBuffer ecb = CommandBuffer;
+            EntityCommandBuffer ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
             // Changes go through the command buffer, so removal is deferred until playback.
             Entities.WithAll<ValueAuraComponent>().WithNone<AuraComponent>().ForEach((Entity entity) =>
             {

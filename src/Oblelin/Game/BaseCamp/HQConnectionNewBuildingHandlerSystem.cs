@@ -28,7 +28,7 @@ namespace Oblelin.Game.BaseCamp
             var mapSettings = m_group.MapSettings;
             var hqBuildingGridIndex = m_group.HQBuildingGridIndex;
             var graph = m_group.HQConnection.Graph;
-            var ecb = _entityCommandBufferSystem.CreateCommandBuffer();
+            var ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
             Entities
                 .WithAll<FoundationChangeRequestComponent>()
                 .ForEach((Entity entity, in FoundationChangeBuildingComponent buildingData) =>
@@ -69,7 +69,7 @@ namespace Oblelin.Game.BaseCamp
                 })
                 .WithoutBurst()
                 .Run();
-            _entityCommandBufferSystem.AddJobHandleForProducer(Dependency);
+            m_endSimulationEcbSystem.AddJobHandleForProducer(Dependency);
         }
     }
 }

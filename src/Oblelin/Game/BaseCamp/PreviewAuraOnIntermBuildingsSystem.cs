@@ -62,7 +62,7 @@ namespace Oblelin.Game.BaseCamp
             if (m_building == Entity.Null)
                 return;
 
-            EntityCommandBuffer ecb = CommandBuffer;
+            EntityCommandBuffer ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
             var occupiedTiles = BuildingHelper.GetOccupiedTiles(EntityManager, m_building);
 
             Entities.WithAll<AuraComponent>().ForEach((Entity auraEntity, in AuraComponent aura, in LocalToWorld localToWorld) =>

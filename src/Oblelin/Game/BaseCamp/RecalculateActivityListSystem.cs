@@ -15,7 +15,7 @@ namespace Oblelin.Game.BaseCamp
     {
         protected override void OnUpdate()
         {
-            var ecb = ecbs.CreateCommandBuffer();
+            var ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
             var auras = GetEntityQuery(
                 ComponentType.ReadOnly<AuraComponent>(),
                 ComponentType.ReadOnly<ActivityAuraComponent>(),
@@ -61,7 +61,7 @@ namespace Oblelin.Game.BaseCamp
                             continue;
                         }
 
-                        var activityType = entityManager.GetComponentData<ActivityAuraComponent>(auraEntity).ActivityType;
+                        var activityType = EntityManager.GetComponentData<ActivityAuraComponent>(auraEntity).ActivityType;
                         activityList.Add(new ActivityComponent()
                         {
                             ActivityProvider = auraEntity,

@@ -26,7 +26,7 @@ namespace Oblelin.Game.BaseCamp
                 {
                     if (!auraComponent.IsGlobal) return;
 
-                    var activityType = entityManager.GetComponentData<ActivityAuraComponent>(auraEntity).ActivityType;
+                    var activityType = EntityManager.GetComponentData<ActivityAuraComponent>(auraEntity).ActivityType;
                     globalActivityList.Add(new ActivityComponent()
                     {
                         ActivityProvider = auraEntity,

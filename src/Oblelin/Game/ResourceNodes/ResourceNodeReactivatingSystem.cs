@@ -26,7 +26,7 @@ namespace Oblelin.Game.ResourceNodes
         protected override void OnUpdate()
         {
             var mapEntityDatas = GetBufferFromEntity<MapEntityData>(isReadOnly: true);
-            var ecb = m_ecbSystem.CreateCommandBuffer();
+            var ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
             Entities
                 .WithStructuralChanges()
                 .WithoutBurst()

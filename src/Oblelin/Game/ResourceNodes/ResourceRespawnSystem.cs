@@ -19,7 +19,7 @@ namespace Oblelin.Game.ResourceNodes
 
         protected override void OnUpdate()
         {
-            var ecb = m_ecbSystem.CreateCommandBuffer();
+            var ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
             Entities
                 .WithAll<ResourceNodeComponent>()
                 .WithNone<ResourceNodeBlockedComponent, UnityInstanceComponent>()

@@ -27,7 +27,7 @@ namespace Oblelin.Engine.GeneralECS.Common
 
 	public class ChildEntityGroupSystem : MainThreadSystemBase
 	{
-		protected override void OnUpdate()
+		protected override void OnUpdate(EntityCommandBuffer ecb)
 		{
 			// Runs only on entities that have lost their children marker, including destroyed ones
 			// kept alive by the system-state buffer.
