@@ -49,7 +49,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Rays
       Vector3 forward = transform.forward;
       Quaternion rotation = transform.rotation;
 
-      bool canPlayVfx = IsNotLocked(VfxFilter.ENABLE);
+      bool canPlayVfx = BaseLock<VfxLock, VfxFilter>.IsNotLocked(VfxFilter.ENABLE, this);
 
       if (canPlayVfx && Config.ShootEvent.IsValid())
       {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Game.Combat.Scripts.Weapons_New.Weapons;
 using Cinemachine.Utility;
 using Oblelin.Engine.General.Runtime.BitMasks;
-using static Game.Combat.Scripts.Weapons_New.DamageSources.TriggerUtils;
+using static Game.Combat.Scripts.Weapons_New.DamageSources.Trap.TriggerUtils;
 using IDamageSourceExecutor = Game.Combat.Scripts.Weapons_New.Weapons.IDamageSourceExecutor;
 
 namespace Game.Combat.Scripts.Weapons_New.DamageSources.Trap
