@@ -202,8 +202,8 @@ namespace Game.Combat.Scripts.Mastery
         {
             switch (data.MissionStatus)
             {
-                case MissionStatus.Complete:
-                case MissionStatus.Fail:
+                case MissionStatus.Success:
+                case MissionStatus.Lose:
                 {
                     can();
                     return;
