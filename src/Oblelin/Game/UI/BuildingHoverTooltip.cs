@@ -80,13 +80,13 @@ namespace Oblelin.Game.UI
                 // queued production.
                 foreach (var child in Data.GetDynamicBuffer<ChildEntityGroup>())
                 {
-                    if (child.Has<ActiveProductionComponent>())
+                    if (child.Value.Has<ActiveProductionComponent>())
                     {
                         isActive = true;
                     }
-                    else if (child.HasDynamicBuffer<QueuedProduction>())
+                    else if (child.Value.HasDynamicBuffer<QueuedProduction>())
                     {
-                        foreach (var queuedProduction in child.GetDynamicBuffer<QueuedProduction>())
+                        foreach (var queuedProduction in child.Value.GetDynamicBuffer<QueuedProduction>())
                         {
                             if (queuedProduction.Value.Exists())
                             {

@@ -18,7 +18,7 @@ namespace Oblelin.Game.UI
             // unchanged.
             if (Data.Research.TryGetProgress(out var progress))
             {
-                m_progressRatio.Set($"{progress.Current.ApplyToText(m_progressColor)} / {progress.Required}");
+                m_progressRatio.Set($"{m_progressColor.ApplyToText(progress.Current)} / {progress.Required}");
 
                 // Chooses between this research's own time and its time including the queue ahead.
                 int remainingDays = m_queueEstimation ? Data.CompletionEstimation.RemainingDaysInQueue : Data.CompletionEstimation.RemainingDaysSelf;
