@@ -1,8 +1,10 @@
+using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Engine.Utilities;
 using Oblelin.Engine.ZoneManagement;
+using Oblelin.Engine;
 using Oblelin.Game.Character;
 using Oblelin.Game.Dialog;
 using Oblelin.Game.Item;

@@ -1,6 +1,7 @@
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.UI;
+using Oblelin.Engine;
 using Oblelin.Game.Input;
 using Oblelin.Game.UI;
 using System.Collections;

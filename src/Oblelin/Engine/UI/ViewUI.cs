@@ -59,7 +59,16 @@ namespace Oblelin.Engine.UI
             Refresh(process, instant, default);
         }
 
-        protected virtual void OnEnable() { }
+        /// <summary>
+        /// With auto refresh on, held data is shown again at once whenever the view is enabled.
+        /// </summary>
+        protected virtual void OnEnable()
+        {
+            if (m_autoRefreshOnEnable && HasData)
+            {
+                Refresh(AnimationFactory.None, true, default);
+            }
+        }
 
         protected virtual void OnDisable() { }
     }

@@ -7,6 +7,7 @@ using UnityEngine.VFX;
 using AK.Wwise;
 using Oblelin.Engine.General.Runtime.BitMasks;
 using Oblelin.Engine.GeneralECS;
+using Oblelin.Engine.GeneralECS.Common;
 using Event = AK.Wwise.Event;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageDealers.Executors;
@@ -14,6 +15,7 @@ using Game.General.Scripts.Player.Base;
 using Oblelin.Engine;
 using General.DataStructures;
 using Key = UnityEngine.InputSystem.Key;
+using StatusEffects = Game.Combat.Scripts.Weapons_New.StatusEffects;
 
 namespace Oblelin.Game.AI
 {
@@ -101,7 +103,7 @@ namespace Oblelin.Game.AI
         protected override void OnDeath()
         {
             base.OnDeath();
-            Engine.GeneralECS.Common.ECS.EntityManager.DestroyEntity(CharacterEntity);
+            ECS.EntityManager.DestroyEntity(CharacterEntity);
         }
 
         #endregion

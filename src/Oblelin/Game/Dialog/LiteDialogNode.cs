@@ -65,7 +65,7 @@ namespace Oblelin.Game.Dialog
             // the new dialog is paused at once to match.
             if (Paused)
             {
-                // The dialog stays on screen only while the pause menu is the current UI.
+                // The line stays on screen, paused, only while the pause menu is the current UI.
                 m_currentDialog.Pause(hide: !UIManager.IsCurrent<PauseMenuUI>());
             }
             

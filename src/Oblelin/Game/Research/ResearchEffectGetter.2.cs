@@ -4,6 +4,7 @@ using Oblelin.Game.CommonECS;
 using Oblelin.Game.Research.UnlockRequirement;
 using Unity.Collections;
 using Unity.Entities;
+using Oblelin.Engine.GeneralECS.Common;
 
 namespace Oblelin.Game.Research
 {
@@ -44,7 +45,7 @@ namespace Oblelin.Game.Research
         /// matches entities holding ResearchComponent, ResearchDoneComponent and U together.
         /// </summary>
         private static EntityQueryWrapper m_queryWrapper = new(() =>
-                                                                   EntityManager.CreateEntityQuery(
+                                                                   ECS.EntityManager.CreateEntityQuery(
                                                                                                    ComponentType
                                                                                                       .ReadOnly<ResearchComponent>(),
                                                                                                    ComponentType

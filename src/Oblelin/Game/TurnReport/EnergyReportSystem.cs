@@ -1,6 +1,7 @@
 using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.Database;
+using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Energy;
 using Unity.Entities;
 
@@ -33,7 +34,7 @@ namespace Oblelin.Game.TurnReport
         protected override void OnFinalize()
         {
             // Only the basecamp zone is reported, regardless of which zone is loaded.
-            var basecampId = SingletonScriptableObject<Global.GameConfiguration>.Instance.BasecampZone;
+            var basecampId = SingletonScriptableObject<global::GameConfiguration>.Instance.BasecampZone;
             var energySystemGroup =  ECS.GetExistingSystem<EnergySystemGroup>();
             var overview = energySystemGroup.GetOverview(basecampId);
 

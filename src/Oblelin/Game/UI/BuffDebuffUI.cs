@@ -4,6 +4,7 @@ using Oblelin.Engine.UI;
 using Oblelin.Game.AI;
 using Game.AI.Scripts;
 using Game.Combat.Scripts.Weapons_New;
+using Game.Combat.Scripts.Weapons_New.StatusEffects.Base;
 using Game.General.Scripts.Player;
 using UnityEngine;
 
@@ -72,7 +73,7 @@ namespace Oblelin.Game.UI
                 return;
             }
 
-            ListView list = evt.StatusEffectGroupType == StatusEffectGroupType.Buff ? m_buffList : m_debuffList;
+            ListView list = evt.StatusEffectGroupType == StatusEffectGroupType.BUFF ? m_buffList : m_debuffList;
 
             BuffDebuffItemUI instance = list.Add<BuffDebuffItemUI>(m_prefab);
             instance.Setup(new StatusEffectInfo(){StatusEffect = evt.StatusEffect, Type = evt.StatusEffectType, GroupType = evt.StatusEffectGroupType});

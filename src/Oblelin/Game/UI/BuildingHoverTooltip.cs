@@ -5,6 +5,7 @@ using Unity.Entities;
 using UnityEngine;
 using Oblelin.Game.Production;
 using Unity.Collections;
+using Oblelin.Game.BaseCamp;
 
 namespace Oblelin.Game.UI
 {
@@ -78,7 +79,7 @@ namespace Oblelin.Game.UI
                 bool isActive = false;
                 // A building counts as busy if any child entity is producing or has an existing
                 // queued production.
-                foreach (var child in Data.GetDynamicBuffer<ChildEntityGroup>())
+                foreach (Entity child in Data.GetDynamicBuffer<ChildEntityGroup>())
                 {
                     if (child.Value.Has<ActiveProductionComponent>())
                     {

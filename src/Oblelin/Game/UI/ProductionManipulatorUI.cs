@@ -4,6 +4,8 @@ using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using System.Threading;
 using Oblelin.Engine.Activity;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Game.Production;
 
 namespace Oblelin.Game.UI 
 {

@@ -3,18 +3,16 @@ using Oblelin.Engine.Input;
 using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
 using Game.Scripts.OtherPlanetCharacters;
 using Unity.Burst;
-using Unity.Burst.Intrinsics;
 using Unity.Collections;
 using Unity.Entities;
-using Unity.Entities.LowLevel.Unsafe;
 using Unity.Mathematics;
 using Unity.Transforms;
 using UnityEngine;
-using Cursor = Oblelin.Game.UI.Cursor;
+using Cursor = Oblelin.Game.UI.CursorUI;
 
 namespace Oblelin.Game.BaseCamp.BasePlanning
 {
-    public class MouseGridPositionSystem : SystemBase
+    public partial class MouseGridPositionSystem : SystemBase
     {
         private Camera m_camera;
 
