@@ -81,13 +81,13 @@ namespace Oblelin.Game.UI
                 // queued production.
                 foreach (Entity child in Data.GetDynamicBuffer<ChildEntityGroup>())
                 {
-                    if (child.Value.Has<ActiveProductionComponent>())
+                    if (child.Has<ActiveProductionComponent>())
                     {
                         isActive = true;
                     }
-                    else if (child.Value.HasDynamicBuffer<QueuedProduction>())
+                    else if (child.HasDynamicBuffer<QueuedProduction>())
                     {
-                        foreach (var queuedProduction in child.Value.GetDynamicBuffer<QueuedProduction>())
+                        foreach (var queuedProduction in child.GetDynamicBuffer<QueuedProduction>())
                         {
                             if (queuedProduction.Value.Exists())
                             {
