@@ -7,7 +7,6 @@ using Oblelin.Game.Storage;
 using Oblelin.Game.UI;
 using Unity.Entities;
 using UnityEngine;
-using GeneralECS = Oblelin.Engine.GeneralECS;
 
 namespace Oblelin.Game.PurchaseOrder
 {

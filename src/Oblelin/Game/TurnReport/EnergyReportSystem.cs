@@ -1,5 +1,4 @@
 using Oblelin.Engine;
-using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Energy;

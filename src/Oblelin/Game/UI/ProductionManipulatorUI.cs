@@ -1,7 +1,6 @@
 using Oblelin.Engine;
 using Oblelin.Engine.UI;
 using Oblelin.Engine.Events;
-using Oblelin.Engine.GeneralECS.Common;
 using System.Threading;
 using Oblelin.Engine.Activity;
 using Oblelin.Engine.GeneralECS.Common;
