@@ -210,11 +210,11 @@ namespace Game.Combat.Missions
                 {
                     foreach (var variable in m_behaviourTreeVariables)
                     {
-                        tree.SetVariable(variable.Name, variable.Value);
+                        tree.SetVariableValue(variable.Name, variable.Value);
                     }
 
                     // HQ is set only when overriding, alongside the configured variables.
-                    tree.SetVariable("HQ", m_hqTarget);
+                    tree.SetVariableValue("HQ", m_hqTarget);
                 }
             }
             // Any instance spawned here must carry a BaseDamageable, or GetComponent returns null

@@ -145,7 +145,7 @@ namespace Oblelin.Game.AI
         /// skip the readiness check once a higher one is chosen. With priorities [5, 9, 9], if all
         /// are castable, index 1 is returned. With an empty array, m_nullSkillKey is returned.
         /// </summary>
-        public virtual SkillEnum SelectSkill(SkillEnum[] skillKeys)
+        public virtual SkillEnum SelectSkill(params SkillEnum[] skillKeys)
         {
             int maxPriority = int.MinValue;
             SkillEnum selectedSkillKey = m_nullSkillKey;

@@ -153,8 +153,8 @@ namespace Oblelin.Game.AI
             StatusEffectHandler.RecalculateCombatStats();
             
             m_behaviorTreeManager.SetVariableValue("MovementLogic", m_movementLogic);
-            m_behaviorTreeManager.SetVariable("Character", (BaseCharacterLogic)this);
-            m_behaviorTreeManager.SetVariable("IsChampion", IsChampion);
+            m_behaviorTreeManager.SetVariableValue("Character", (BaseCharacterLogic)this);
+            m_behaviorTreeManager.SetVariableValue("IsChampion", IsChampion);
             // The class enum indexes m_classMaterials, so the array must cover every class.
             m_renderer.sharedMaterial = m_classMaterials[(int)CharacterClass];
             if (AutoEnableAI)

@@ -52,7 +52,7 @@ namespace Oblelin.Game.AI
 
             if (SteeringLogic.TryGet(Target, out SteeringLogic steering))
             {
-                targetPos += steering.Velocity * Time.deltaTime;
+                targetPos += (Vector3)(steering.Velocity * Time.deltaTime);
             }
             
             // If the target shares the agent's XZ position the direction is zero and LookRotation

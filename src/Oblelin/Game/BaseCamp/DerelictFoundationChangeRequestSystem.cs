@@ -29,7 +29,7 @@ namespace Oblelin.Game.BaseCamp
             // Fetched once per update; the lookup is indexed by the current zone entity inside the
             // loop.
             BufferFromEntity<MapTerrainData> mapTerrainDatas = GetBufferFromEntity<MapTerrainData>();
-            EntityCommandBuffer ecb    = GetCommandBuffer();
+            EntityCommandBuffer ecb    = m_endSimulationEcbSystem.CreateCommandBuffer();
             
             Entities
                 .ForEach((Entity entity, in DerelictFoundationChangeRequest request) =>

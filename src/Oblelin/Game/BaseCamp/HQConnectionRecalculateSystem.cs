@@ -33,7 +33,7 @@ namespace Oblelin.Game.BaseCamp
             var mapSettings = m_group.MapSettings;
             var hqBuildingGridIndex = m_group.HQBuildingGridIndex;
             var graph = m_group.HQConnection.Graph;
-            var ecb = _entityCommandBufferSystem.CreateCommandBuffer();
+            var ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
 
             // Full pass over the zone's buildings that need a link, setting each from the current
             // graph regardless of pending changes.
@@ -68,7 +68,7 @@ namespace Oblelin.Game.BaseCamp
                 .WithoutBurst()
                 .Run();
 
-            _entityCommandBufferSystem.AddJobHandleForProducer(Dependency);
+            m_endSimulationEcbSystem.AddJobHandleForProducer(Dependency);
         }
     }
 }
