@@ -48,7 +48,7 @@ public class BaseNPCConfig : CharacterEntityConfig
 
     private static IEnumerable<EquipmentItemConfig> GetAllWeapons()
     {
-        List<EquipmentItemConfig> equipmentItemConfigs = SingletonScriptableObject<ObjectDatabase>.Instance.GetObjectsList<EquipmentItemConfig>(null, null);
+        ICollection<EquipmentItemConfig> equipmentItemConfigs = SingletonScriptableObject<ObjectDatabase>.Instance.GetObjectsList<EquipmentItemConfig>(null, null);
         return equipmentItemConfigs.Where(x => x.IsWeapon());
     }
 

@@ -225,7 +225,7 @@ public class QuestManager : Singleton<QuestManager>
         {
             if (m_mainQuestArrowIndicator == null)
             {
-                m_mainQuestArrowIndicator = Instantiate(SingletonScriptableObject<QuestSystemConfiguration>.Instance.ArrowIndicatorPrefab);
+                m_mainQuestArrowIndicator = GameObject.Instantiate(SingletonScriptableObject<QuestSystemConfiguration>.Instance.ArrowIndicatorPrefab);
                 ArrowIndicatorLogic arrowIndicatorLogic = m_mainQuestArrowIndicator.GetComponent<ArrowIndicatorLogic>();
                 if (arrowIndicatorLogic)
                     arrowIndicatorLogic.SetArrowIndicatorType(ArrowIndicatorType.MainQuest);
@@ -236,7 +236,7 @@ public class QuestManager : Singleton<QuestManager>
         {
             if (m_sideQuestArrowIndicator == null)
             {
-                m_sideQuestArrowIndicator = Instantiate(SingletonScriptableObject<QuestSystemConfiguration>.Instance.ArrowIndicatorSideQuestPrefab);
+                m_sideQuestArrowIndicator = GameObject.Instantiate(SingletonScriptableObject<QuestSystemConfiguration>.Instance.ArrowIndicatorSideQuestPrefab);
                 ArrowIndicatorLogic arrowIndicatorLogic = m_sideQuestArrowIndicator.GetComponent<ArrowIndicatorLogic>();
                 if(arrowIndicatorLogic)
                     arrowIndicatorLogic.SetArrowIndicatorType(ArrowIndicatorType.SideQuest);

@@ -47,7 +47,7 @@ public class StoryManager : Singleton<StoryManager>, IInitializable
 
     private void InitializeStoryDialogs()
     {
-        List<StoryDialogListConfig> storyDialogConfigs = ObjectDatabase.Instance.GetObjectsList<StoryDialogListConfig>();
+        ICollection<StoryDialogListConfig> storyDialogConfigs = ObjectDatabase.Instance.GetObjectsList<StoryDialogListConfig>();
 
         foreach (StoryDialogListConfig storyDialogList in storyDialogConfigs)
         {

@@ -88,7 +88,7 @@ namespace Game.BaseCamp.BasePlanning.Scripts.ResourceCleanup
 
         private void CreateGridObject()
         {
-            m_gridPreview  = Instantiate(SingletonScriptableObject<BasePlanningConfig>.Instance.GridPreview);
+            m_gridPreview  = GameObject.Instantiate(SingletonScriptableObject<BasePlanningConfig>.Instance.GridPreview);
         }
 
         private void DestroyStateEntity()
@@ -98,7 +98,7 @@ namespace Game.BaseCamp.BasePlanning.Scripts.ResourceCleanup
 
         private void DestroyGridObject()
         {
-            Destroy(m_gridPreview.gameObject);
+            GameObject.Destroy(m_gridPreview.gameObject);
         }
 
         private void OnClick(InputAction.CallbackContext obj)
