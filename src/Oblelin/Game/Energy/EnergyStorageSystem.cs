@@ -66,7 +66,7 @@ namespace Oblelin.Game.Energy
 
         protected override void OnUpdate()
         {
-            var ecb = CreateEntityCommandBuffer();
+            var ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
 
             // The applied marker keeps a building's capacity from being added twice while it stays
             // connected.

@@ -18,7 +18,7 @@ namespace Oblelin.Game.Production
     {
         protected override void OnUpdate()
         {
-            var ecb = _commandBufferSystem.CreateCommandBuffer();
+            var ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
             Entities
                 .WithStructuralChanges()
                 .WithAll<DepositInProgressComponent>()

@@ -126,7 +126,7 @@ namespace Oblelin.Game.Research
         /// </summary>
         private void CreateResearchEntities()
         {
-            IReadOnlyCollection<ResearchConfig> researches = SingletonScriptableObject<ObjectDatabase>.Instance.GetObjectsList<ResearchConfig>(null, null);
+            ICollection<ResearchConfig> researches = SingletonScriptableObject<ObjectDatabase>.Instance.GetObjectsList<ResearchConfig>(null, null);
 
             foreach (var research in researches)
             {

@@ -89,7 +89,7 @@ namespace Oblelin.Game.ResourceNodes
 
         protected override void OnUpdate()
         {
-            var ecb = m_EndSimulationEcbSystem.CreateCommandBuffer();
+            var ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
             
             Entities
                 .WithoutBurst()
@@ -142,7 +142,7 @@ namespace Oblelin.Game.ResourceNodes
             
             // Registers this system's dependency so the end-simulation command buffer waits for it
             // before playback.
-            m_EndSimulationEcbSystem.AddJobHandleForProducer(Dependency);
+            m_endSimulationEcbSystem.AddJobHandleForProducer(Dependency);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace Oblelin.Game.ResourceNodes {
         protected override void OnUpdate() {
             // Structural changes go through the command buffer because components cannot be added
             // inside the ForEach iteration.
-            var ecb = GetEntityCommandBuffer();
+            var ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
             var mapSettings = GetSingleton<MapSettingsComponent>();
             var mapTerrain = GetSingletonBuffer<MapTerrainData>();
 
