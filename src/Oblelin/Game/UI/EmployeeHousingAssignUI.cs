@@ -189,7 +189,7 @@ namespace Oblelin.Game.UI
                     // drag left from the entity this button showed before.
                     if (HousingHelper.TryGetTenant(m_shelterSelection[index], out var tenant))
                     {
-                        button.SetDraggable(tenant,viewElement: new PoolElement<EntityViewUI, Entity>(m_dragProxyPrefab, tenant));
+                        button.SetDraggable(tenant,proxy: new PoolElement<EntityViewUI, Entity>(m_dragProxyPrefab, tenant));
                     }
                     else
                     {

@@ -85,7 +85,7 @@ namespace Oblelin.Game.UI
                             PopupWindowHelper.Instance.ShowDoubleChoice(
                                 SettingsKeyBindingConfig.Instance.RebindingConflictPrompt.mTerm,
                                 GetInputConflictPromptParams(otherBinding.Value, binding),
-                                confirm: () =>
+                                onConfirm: () =>
                                 {
                                     // On confirm, the conflicting binding takes the key this
                                     // binding had before, so the two inputs swap keys.
@@ -93,7 +93,7 @@ namespace Oblelin.Game.UI
                                     EventBus.Dispatch(InputEvents.INPUT_REBOUND, new InputEvents.InputReboundPair(binding.Guid, previousPath));
                                     
                                 },
-                                cancel: () =>
+                                onCancel: () =>
                                 {
                                     // On decline, the earlier key is restored. If it equals the
                                     // default path, the override is removed instead of storing a

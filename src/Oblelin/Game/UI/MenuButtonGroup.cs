@@ -33,7 +33,7 @@ namespace Oblelin.Game.UI
             // The toggle is on only while the game is in BasePlanning, so it tracks state changes
             // made elsewhere.
             m_buildToggle.SetValueWithoutNotify(MonoSingleton<GameStateManager>.Instance.CurrentGameState
-                                                == GameState.BasePlanning, broadcastUpdate: true);
+                                                == GameState.BasePlanning, force: true);
         }
 
         /// <summary>
