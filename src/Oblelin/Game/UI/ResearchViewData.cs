@@ -222,15 +222,15 @@ namespace Oblelin.Game.UI
                 // When no lab was given, the lab that owns the assigned queue is used.
                 if (!ECS.Exists(ScienceLab))
                 {
-                    ScienceLab = queue.LaboratoryEntity;
+                    ScienceLab = queue.scienceLab;
                 }
 
                 // Overwrite research points, based on the queue we're into.
                 remainingDaysInQueue = ResearchHelper.GetProducedTechPoints(ScienceLab);
 
-                for (int i = 0; i < queue.Queue.Length; i++)
+                for (int i = 0; i < queue.queue.Length; i++)
                 {
-                    if (queue.Queue[i].Value == Research)
+                    if (queue.queue[i].Value == Research)
                     {
                         IndexInQueue = i;
                     }
