@@ -500,7 +500,7 @@ namespace Oblelin.Engine.UI
         /// </summary>
         public override Selectable FindSelectableOnLeft()
         {
-            if (this.navigation.mode == Navigation.Mode.Automatic && this.axis == Axis.Horizontal)
+            if (this.navigation.mode == UnityEngine.UI.Navigation.Mode.Automatic && this.axis == Axis.Horizontal)
             {
                 return null;
             }
@@ -508,7 +508,7 @@ namespace Oblelin.Engine.UI
         }
         public override Selectable FindSelectableOnRight()
         {
-            if (this.navigation.mode == Navigation.Mode.Automatic && this.axis == Axis.Horizontal)
+            if (this.navigation.mode == UnityEngine.UI.Navigation.Mode.Automatic && this.axis == Axis.Horizontal)
             {
                 return null;
             }
@@ -516,7 +516,7 @@ namespace Oblelin.Engine.UI
         }
         public override Selectable FindSelectableOnUp()
         {
-            if (this.navigation.mode == Navigation.Mode.Automatic && this.axis == Axis.Vertical)
+            if (this.navigation.mode == UnityEngine.UI.Navigation.Mode.Automatic && this.axis == Axis.Vertical)
             {
                 return null;
             }
@@ -524,7 +524,7 @@ namespace Oblelin.Engine.UI
         }
         public override Selectable FindSelectableOnDown()
         {
-            if (this.navigation.mode == Navigation.Mode.Automatic && this.axis == Axis.Vertical)
+            if (this.navigation.mode == UnityEngine.UI.Navigation.Mode.Automatic && this.axis == Axis.Vertical)
             {
                 return null;
             }
