@@ -201,8 +201,8 @@ namespace Game.Combat.Scripts.Mastery
         {
             switch (data.MissionStatus)
             {
-                case MissionStatus.Complete:
-                case MissionStatus.Fail:
+                case MissionStatus.Success:
+                case MissionStatus.Lose:
                 {
                     can();
                     return;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Oblelin.Engine;
+using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.Events;
 using Oblelin.Game.Input;
@@ -87,7 +88,7 @@ namespace Game.BaseCamp.BasePlanning.Scripts.ResourceCleanup
 
         private void CreateGridObject()
         {
-            m_gridPreview  = Instantiate(SingletonScriptableObject<BasePlanningConfig>.Instance.GridPreview);
+            m_gridPreview  = GameObject.Instantiate(SingletonScriptableObject<BasePlanningConfig>.Instance.GridPreview);
         }
 
         private void DestroyStateEntity()
@@ -97,7 +98,7 @@ namespace Game.BaseCamp.BasePlanning.Scripts.ResourceCleanup
 
         private void DestroyGridObject()
         {
-            Destroy(m_gridPreview.gameObject);
+            GameObject.Destroy(m_gridPreview.gameObject);
         }
 
         private void OnClick(InputAction.CallbackContext obj)
