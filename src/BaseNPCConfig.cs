@@ -1,3 +1,4 @@
+using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
@@ -10,7 +11,6 @@ using Oblelin.Game.Item;
 using Oblelin.Game.Visitor;
 using Game.Character.Scripts;
 using Game.Character.Scripts.Level;
-using Game.Item;
 using System.Collections.Generic;
 using System.Linq;
 using Unity.Entities;
@@ -47,7 +47,7 @@ public class BaseNPCConfig : CharacterEntityConfig
 
     private static IEnumerable<EquipmentItemConfig> GetAllWeapons()
     {
-        List<EquipmentItemConfig> equipmentItemConfigs = SingletonScriptableObject<ObjectDatabase>.Instance.GetObjectsList<EquipmentItemConfig>(null, null);
+        ICollection<EquipmentItemConfig> equipmentItemConfigs = SingletonScriptableObject<ObjectDatabase>.Instance.GetObjectsList<EquipmentItemConfig>(null, null);
         return equipmentItemConfigs.Where(x => x.IsWeapon());
     }
 

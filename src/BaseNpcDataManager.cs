@@ -5,9 +5,7 @@ using Oblelin.Game.UI;
 using Oblelin.Game.Visitor;
 using System.Collections.Generic;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Engine.GeneralECS.Common.Essential;
 using Oblelin.Engine;
-using Couch.EXTENSIONS;
 using Game.Character.Scripts.Mastery;
 using Unity.Entities;
 
@@ -41,7 +39,7 @@ public class BaseNpcDataManager : Singleton<BaseNpcDataManager>
 		
 		if (visitor.Has<VisitorRarityComponent>())
 		{
-			var rarity = visitor.Get<VisitorRarityComponent>().Rarity;
+			var rarity = visitor.Get<VisitorRarityComponent>().Value;
 		}
 
 		// -1 means the visitor has no spaceship; otherwise the ship must carry

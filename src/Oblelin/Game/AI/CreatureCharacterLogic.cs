@@ -7,13 +7,11 @@ using Oblelin.Engine.Tooling;
 using Oblelin.Engine.Events;
 using Oblelin.Game.Character;
 using Oblelin.Localization.Zone;
-using Game.Building;
 using Game.Character;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.StatusEffects;
 using Game.Combat.Scripts.Weapons_New.Weapons;
 using Game.General.Scripts.Player.Base;
-using Game.Slices.LootSystem.SpawnLoot;
 using Unity.Entities;
 using Unity.Transforms;
 using UnityEngine;
@@ -153,8 +151,8 @@ namespace Oblelin.Game.AI
             StatusEffectHandler.RecalculateCombatStats();
             
             m_behaviorTreeManager.SetVariableValue("MovementLogic", m_movementLogic);
-            m_behaviorTreeManager.SetVariable("Character", (BaseCharacterLogic)this);
-            m_behaviorTreeManager.SetVariable("IsChampion", IsChampion);
+            m_behaviorTreeManager.SetVariableValue("Character", (BaseCharacterLogic)this);
+            m_behaviorTreeManager.SetVariableValue("IsChampion", IsChampion);
             // The class enum indexes m_classMaterials, so the array must cover every class.
             m_renderer.sharedMaterial = m_classMaterials[(int)CharacterClass];
             if (AutoEnableAI)

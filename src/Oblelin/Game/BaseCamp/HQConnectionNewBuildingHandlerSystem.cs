@@ -27,8 +27,8 @@ namespace Oblelin.Game.BaseCamp
         {
             var mapSettings = m_group.MapSettings;
             var hqBuildingGridIndex = m_group.HQBuildingGridIndex;
-            var graph = m_group.HQConnection.ConnectionGraph;
-            var ecb = _entityCommandBufferSystem.CreateCommandBuffer();
+            var graph = m_group.HQConnection.Graph;
+            var ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
             Entities
                 .WithAll<FoundationChangeRequestComponent>()
                 .ForEach((Entity entity, in FoundationChangeBuildingComponent buildingData) =>
@@ -69,7 +69,7 @@ namespace Oblelin.Game.BaseCamp
                 })
                 .WithoutBurst()
                 .Run();
-            _entityCommandBufferSystem.AddJobHandleForProducer(Dependency);
+            m_endSimulationEcbSystem.AddJobHandleForProducer(Dependency);
         }
     }
 }

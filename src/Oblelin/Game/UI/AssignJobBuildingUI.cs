@@ -2,14 +2,11 @@ using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Building;
-using Oblelin.Game.Building.Register;
-using Oblelin.Game.Core.UI;
 using Oblelin.Game.UI;
 using TMPro;
 using Unity.Entities;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 namespace Oblelin.Game.UI
 {
@@ -64,7 +61,7 @@ namespace Oblelin.Game.UI
             // the list is filled.
             m_slotList.SetSetupOverride((instance, slot) => {
                 instance.Setup((slot, Data.selection));
-                instance.SetDroppable((employee) =>
+                instance.SetDroppable((Entity employee) =>
                 {
                     // Only entities with EmployeeTagComponent are accepted; anything else is
                     // refused by returning false.

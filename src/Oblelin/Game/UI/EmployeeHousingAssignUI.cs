@@ -8,7 +8,6 @@ using UnityEngine;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Game.Core.UI;
 using Oblelin.Game.UI;
 using UnityEngine.UI;
 using Oblelin.Game.BaseCamp;
@@ -155,7 +154,7 @@ namespace Oblelin.Game.UI
                     
                 m_shelterList.SetSetupOverride((button, index) => {
                     button.ISetup(m_shelterSelection[index]);
-                    button.SetDroppable((employee) =>
+                    button.SetDroppable((Entity employee) =>
                     {
                         // Only entities with EmployeeTagComponent are accepted; anything else is
                         // refused by returning false.
@@ -189,7 +188,7 @@ namespace Oblelin.Game.UI
                     // drag left from the entity this button showed before.
                     if (HousingHelper.TryGetTenant(m_shelterSelection[index], out var tenant))
                     {
-                        button.SetDraggable(tenant,viewElement: new PoolElement<EntityViewUI, Entity>(m_dragProxyPrefab, tenant));
+                        button.SetDraggable(tenant,proxy: new PoolElement<EntityViewUI, Entity>(m_dragProxyPrefab, tenant));
                     }
                     else
                     {

@@ -5,10 +5,7 @@ using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
 using Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn;
-using Oblelin.Game.Common;
 using Oblelin.Game.Production;
-using Oblelin.Game.Transport.Truck;
-using Oblelin.Game.WorldSpaceLocation;
 using Unity.Entities;
 using Unity.Transforms;
 using UnityEngine;
@@ -149,7 +146,7 @@ namespace Oblelin.Game.UI
         /// Owner must already be set by a queue; the whole queue is recalculated because a boost
         /// changes how much daily production is left for later entries.
         /// </summary>
-        public void SetPreviewBoost(bool enable, bool instant)
+        public void SetPreviewBoost(bool enable, bool instant = false)
         {
             m_applyBoost = enable;
             UpdateInternalState();

@@ -138,7 +138,7 @@ namespace Oblelin.Game.UI
         /// <param name="interactable">Whether this instance should be interactable.</param>
         /// <param name="scienceLab">The lab to read research points from.</param>
         /// <returns>Returns the built <see cref="ResearchViewData"/> based on the entity.</returns>
-        public static ResearchViewData Build(Entity research, int addedDays, bool interactable, Entity scienceLab)
+        public static ResearchViewData Build(Entity research, int addedDays, bool interactable, Entity scienceLab = default)
         {
             var data = new ResearchViewData
             {
@@ -222,15 +222,15 @@ namespace Oblelin.Game.UI
                 // When no lab was given, the lab that owns the assigned queue is used.
                 if (!ECS.Exists(ScienceLab))
                 {
-                    ScienceLab = queue.LaboratoryEntity;
+                    ScienceLab = queue.scienceLab;
                 }
 
                 // Overwrite research points, based on the queue we're into.
                 remainingDaysInQueue = ResearchHelper.GetProducedTechPoints(ScienceLab);
 
-                for (int i = 0; i < queue.Queue.Length; i++)
+                for (int i = 0; i < queue.queue.Length; i++)
                 {
-                    if (queue.Queue[i].Value == Research)
+                    if (queue.queue[i].Value == Research)
                     {
                         IndexInQueue = i;
                     }

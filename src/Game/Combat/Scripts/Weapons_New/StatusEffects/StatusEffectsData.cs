@@ -3,11 +3,9 @@ using System.Linq;
 using Oblelin.Engine.Events;
 using Oblelin.Game.AI;
 using Game.AI.Scripts;
-using Game.AI.Scripts.StatusEffects;
 using Game.Combat.Scripts.Weapons_New.Damages;
 using Game.Combat.Scripts.Weapons_New.Damages.Base;
 using Game.Combat.Scripts.Weapons_New.StatusEffects.Base;
-using Game.Combat.Scripts.Weapons_New.StatusEffects.States;
 using UnityEngine;
 
 namespace Game.Combat.Scripts.Weapons_New.StatusEffects
@@ -18,8 +16,8 @@ namespace Game.Combat.Scripts.Weapons_New.StatusEffects
         
         private static readonly Dictionary<DamageType, StatusEffectType> TYPE_CAST_DICT = new()
         {
-            {DamageType.FIRE, StatusEffectType.BURNING},
-            {DamageType.POISON, StatusEffectType.POISONED}
+            {DamageType.Fire, StatusEffectType.BURNING},
+            {DamageType.Poison, StatusEffectType.POISONED}
         };
 
         static StatusEffectsData()
