@@ -60,7 +60,7 @@ namespace Oblelin.Game.UI
 
         protected override void OnDataRelease(Entity entity)
         {
-            m_loadoutSlotsGroup.Clear();
+            m_loadoutSlotsGroup.Clear(false, AnimationFactory.None);
         }
 
         private void SelectSkillSlot(SkillSlot slot, bool instant)

@@ -264,7 +264,7 @@ namespace Oblelin.Game.UI
 
         private void ClearInstance(CombatPopup popupInstance, bool instant = false)
         {
-            popupInstance.Clear(instant);
+            popupInstance.Clear(instant, AnimationFactory.None);
             m_instanceContainer.Remove(popupInstance, instant);
             m_combatPopupInstances.Remove(popupInstance);
         }

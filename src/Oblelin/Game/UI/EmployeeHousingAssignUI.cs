@@ -138,8 +138,8 @@ namespace Oblelin.Game.UI
                         // A negative index means nothing is selected, so both lists drop their
                         // compare highlight.
                         if (index < 0) {
-                            m_shelterList.ClearCompare(instant);
-                            m_employees.ClearCompare(instant);
+                            m_shelterList.ClearCompare<Entity>(instant, AnimationFactory.None);
+                            m_employees.ClearCompare<Entity>(instant, AnimationFactory.None);
                         }
                         else {
                             m_shelterList.Compare(m_shelterSelection.Selected, instant);

@@ -105,7 +105,7 @@ namespace Oblelin.Game.UI
         private async Task FinalizeAnimation(CancellationToken cancellationToken)
         {
             await UITaskUtils.WaitForEvent(EndOfDayReportEvents.LEVELUP_ANIMATION_END, token: cancellationToken);
-            m_level.Set(Data.Level);
+            m_level.Set(Data.Level, AnimationFactory.None);
             await m_dispatcher.Dispatch((UIEventMask)LevelAnimation.ShowIncrease, false, false, cancellationToken);
         }
     }

@@ -81,7 +81,7 @@ namespace Oblelin.Game.UI
             if (ECS.Exists(Data.Entity))
             {
                 ProductionHelper.CancelProduction(Data.Entity);
-                Clear(true);
+                Clear(true, AnimationFactory.None);
             }
         }
 

@@ -44,7 +44,7 @@ namespace Oblelin.Game.UI
                     break;
                 
                 case ProductionEvents.CountChangedEvent _:
-                    Data.Update();
+                    Data.Update(AnimationFactory.None);
                     break;
                 
                 case ProductionEvents.CanceledEvent canceledEvent:
@@ -56,7 +56,7 @@ namespace Oblelin.Game.UI
                     break;
                 
                 case ProductionEvents.ProgressChangedEvent _:
-                    Data.Update();
+                    Data.Update(AnimationFactory.None);
                     break;
                 
                 default:

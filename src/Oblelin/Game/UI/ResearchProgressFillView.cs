@@ -29,7 +29,7 @@ namespace Oblelin.Game.UI
                 m_boostPreview = value;
                 if (HasData)
                 {
-                    OnDataUpdated();
+                    OnDataUpdated(AnimationFactory.None);
                 }
             }
         }

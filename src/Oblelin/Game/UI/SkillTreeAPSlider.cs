@@ -102,7 +102,7 @@ namespace Oblelin.Game.UI
             foreach (SkillTreePivotNode node in m_pivotNodes)
             {
                 node.OnClickLevel -= OnClickNode;
-                node.Clear();
+                node.Clear(false, AnimationFactory.None);
             }
             EventBus.RemoveListener<AttributePointChangeData>(CharacterEvents.ATTRIBUTES_POINTS_TEMPORARY_CHANGED, OnAPTempChanged);
             m_plusButton.OnClick.RemoveListener(OnAddAttribute);

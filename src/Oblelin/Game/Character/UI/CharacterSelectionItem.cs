@@ -29,7 +29,7 @@ namespace Oblelin.Game.Character.UI
         {
             if (!ECS.Exists(Data))
             {
-                Clear();
+                Clear(false, AnimationFactory.None);
                 return;
             }
 

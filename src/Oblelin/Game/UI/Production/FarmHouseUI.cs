@@ -63,7 +63,7 @@ namespace Oblelin.Game.UI.Production
             m_buildingViewDispatcher.Setup(farmhouseBuilding);
             // The daily number is read once during Setup and does not refresh while the window
             // stays open.
-            m_dailyPointNumberText.Set(ECS.GetExistingSystem<GeneratedProductionSystem>().GetGeneratedProduction(farmhouseBuilding));
+            m_dailyPointNumberText.Set(ECS.GetExistingSystem<GeneratedProductionSystem>().GetGeneratedProduction(farmhouseBuilding), AnimationFactory.None);
         }
 
         /// <summary>

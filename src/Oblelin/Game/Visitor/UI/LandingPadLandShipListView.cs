@@ -47,7 +47,7 @@ namespace Oblelin.Game.Visitor.UI
         public void SetupTotalLandingPadCount(int count)
         {
             m_totalLandingPadCount = count;
-            m_landingPadCountText.Set(m_totalLandingPadCount);
+            m_landingPadCountText.Set(m_totalLandingPadCount, AnimationFactory.None);
         }
 
         /// <summary>
@@ -201,7 +201,7 @@ namespace Oblelin.Game.Visitor.UI
             int currentLandedShipCount = m_landedMerchantShipList.Count + m_landedVisitorShipList.Count;
             int currentSelectedShipCount = m_selectLandShipList.Count;
 
-            m_landedShipCountText.Set(currentLandedShipCount);
+            m_landedShipCountText.Set(currentLandedShipCount, AnimationFactory.None);
             // Shows selected over free pads, e.g. 1 selected with 6 pads and 2 landed reads
             // "(1/4)".
             m_accpetButtonShipCountText.Set($"({currentSelectedShipCount}/{(m_totalLandingPadCount - currentLandedShipCount)})");

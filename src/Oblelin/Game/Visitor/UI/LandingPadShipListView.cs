@@ -117,7 +117,7 @@ namespace Oblelin.Game.Visitor.UI
             selectedElement.OnShipElementClicked += OnShipElementClicked;
             // The count shows pending visitor ships only. It is not changed by accepting or
             // rejecting a ship, because the backing list is not edited here.
-            m_receptionShipCountText.Set(m_pendingVisitorShipList.Count);
+            m_receptionShipCountText.Set(m_pendingVisitorShipList.Count, AnimationFactory.None);
         }
 
         public void RemoveSelectLandShip(IShipDataPack removedShip)
@@ -148,7 +148,7 @@ namespace Oblelin.Game.Visitor.UI
                     element.SetListFull(IsShipSelectListFull());
                 }
             }
-            m_receptionShipCountText.Set(m_pendingVisitorShipList.Count);
+            m_receptionShipCountText.Set(m_pendingVisitorShipList.Count, AnimationFactory.None);
         }
 
         public void ForceRefresh()
@@ -200,7 +200,7 @@ namespace Oblelin.Game.Visitor.UI
                 }
                     
             }
-            m_receptionShipCountText.Set(m_pendingVisitorShipList.Count);
+            m_receptionShipCountText.Set(m_pendingVisitorShipList.Count, AnimationFactory.None);
 
             for (int i = 0, length = m_pendingVisitorShipList.Count; i < length && displayVisitorShip; i++)
             {
