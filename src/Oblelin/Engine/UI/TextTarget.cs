@@ -135,11 +135,11 @@ namespace Oblelin.Engine.UI
                     break;
 
                 case Type.Parameter: 
-                    m_parameterTarget.SetParameterValue(m_parameterName, Decorate(value), forceRefresh: true);
+                    m_parameterTarget.SetParameterValue(m_parameterName, Decorate(value), localize: true);
                     break;
 
                 case Type.TextMeshPro: 
-                    m_textTarget.SetText(Decorate(value), sync: true);
+                    m_textTarget.SetText(Decorate(value), syncTextInputBox: true);
                     break;
                 
                 case Type.TextFormatter:
@@ -166,11 +166,11 @@ namespace Oblelin.Engine.UI
                     break;
 
                 case Type.Parameter: 
-                    m_parameterTarget.SetParameterValue(m_parameterName, Decorate(value), forceRefresh: true);
+                    m_parameterTarget.SetParameterValue(m_parameterName, Decorate(value), localize: true);
                     break;
 
                 case Type.TextMeshPro: 
-                    m_textTarget.SetText(Decorate(value), sync: true);
+                    m_textTarget.SetText(Decorate(value), syncTextInputBox: true);
                     break;
                 
                 case Type.TextFormatter:
@@ -188,7 +188,7 @@ namespace Oblelin.Engine.UI
             switch (m_targetType)
             {
                 case Type.TextMeshPro: 
-                    m_textTarget.SetText(Decorate(value.TextLoc), sync: true);
+                    m_textTarget.SetText(Decorate(value.TextLoc), syncTextInputBox: true);
                     break;
                 
                 case Type.Localize: 

@@ -84,7 +84,7 @@ namespace Oblelin.Game.UI
         /// </summary>
         public void Setup(OblelinSavefile savefile)
         {
-            m_dispatcher.Dispatch((UIEventMask)SlotState.Empty);
+            m_dispatcher.Dispatch((UIEventMask)SlotState.Empty, false);
 
             IsEmptySlot = false;
             m_clicked = false;
@@ -134,7 +134,7 @@ namespace Oblelin.Game.UI
         /// </summary>
         public void Setup(Texture2D portrait, string name)
         {
-            m_dispatcher.Dispatch((UIEventMask)SlotState.Empty);
+            m_dispatcher.Dispatch((UIEventMask)SlotState.Empty, false);
 
             IsEmptySlot = false;
             m_loadButton.enabled = false;

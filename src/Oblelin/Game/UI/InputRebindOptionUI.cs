@@ -46,8 +46,8 @@ namespace Oblelin.Game.UI
             {
                 Bind(b);
             }
-            // This marks the row as illegal by default until Bind has checked the real status.
-            m_dispatcher.Dispatch((UIEventMask)AdditionalUIState.RebindingIllegal);
+            // The row's illegal flag follows the stored binding's status, as on a rebound.
+            m_dispatcher.Dispatch((UIEventMask)AdditionalUIState.RebindingIllegal, !InputManager.IsRebindingLegal(m_binding.Guid));
         }
         
         #endregion
@@ -62,7 +62,7 @@ namespace Oblelin.Game.UI
         private void OnEventReset()
         {
             Bind(m_binding);
-            m_dispatcher.Dispatch((UIEventMask)AdditionalUIState.RebindingIllegal);
+            m_dispatcher.Dispatch((UIEventMask)AdditionalUIState.RebindingIllegal, !InputManager.IsRebindingLegal(m_binding.Guid));
         }
         
         private void OnInputRebound(InputEvents.InputReboundPair inputReboundPair)

@@ -146,7 +146,7 @@ namespace Oblelin.Game.UI
             var queue = ResearchHelper.GetQueue(m_scienceLab);
             var isQueueEmpty = queue.IsEmpty;
 
-            m_dispatcher.Dispatch((UIEventMask)State.QueueEmpty, isQueueEmpty, notify: false);
+            m_dispatcher.Dispatch((UIEventMask)State.QueueEmpty, isQueueEmpty, instant: false);
 
             var pointsProduced = ResearchHelper.GetProducedTechPoints(m_scienceLab);
             // Points consumed are capped at the points produced. Queue entries are summed in order
@@ -172,7 +172,7 @@ namespace Oblelin.Game.UI
 
             m_consumedPointsText.SetInstant(alreadyConsumedPoints);
             m_remainingPoints.Set(pointsProduced - alreadyConsumedPoints);
-            m_dispatcher.Dispatch((UIEventMask)State.AllResearchDone, ResearchHelper.IsAllResearchDone, notify: false);
+            m_dispatcher.Dispatch((UIEventMask)State.AllResearchDone, ResearchHelper.IsAllResearchDone, instant: false);
         }
 
         private void SetupTooltipObject(GameObject tooltipObject)

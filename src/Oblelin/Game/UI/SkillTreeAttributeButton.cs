@@ -75,7 +75,7 @@ namespace Oblelin.Game.UI
                 });
             }
             
-            m_dispatcher.Dispatch((UIEventMask)AdditionalUIState.ValueChanged);
+            m_dispatcher.Dispatch((UIEventMask)AdditionalUIState.ValueChanged, false);
         }
 
         private void TempUpdateAP(AttributePointChangeData attributePointChangeData)

@@ -76,7 +76,7 @@ namespace Oblelin.Game.Character.UI
         {
             if (evt.Item1 == m_target)
             {
-                m_dispatcher.Dispatch((UIEventMask)SlotState.OnEquipped);
+                m_dispatcher.Dispatch((UIEventMask)SlotState.OnEquipped, true);
                 
                 UpdateEquipment();
             }
