@@ -3,6 +3,13 @@ using Unity.Serialization.Json;
 namespace Oblelin.Game.SaveLoad
 {
     /// <summary>
+    /// Untyped base of ISaveOverride&lt;TValue&gt;, so overrides of any type share one collection.
+    /// </summary>
+    public interface ISaveOverride
+    {
+    }
+
+    /// <summary>
     /// Provide additional methods to override how types are serialized/deserialized
     /// </summary>
     /// <typeparam name="TValue">The type to override</typeparam>
