@@ -423,6 +423,23 @@ namespace Oblelin.Game.UI
         [EnumArray(typeof(WeaponType))]
         [SerializeField]
         private MasteryInfo[] m_weaponMasteryIcons;
+
+        /// <summary>
+        /// Weapon and non-combat masteries each read their own array, laid out by EnumArray. Any
+        /// other enum, or a value outside its array, gives an empty info.
+        /// </summary>
+        public MasteryInfo GetMasteryInfo(System.Enum mastery)
+        {
+            switch (mastery)
+            {
+                case WeaponType weaponType:
+                    return EnumArray<WeaponType>.GetValue(m_weaponMasteryIcons, weaponType);
+                case NonCombatMasteryType nonCombatMasteryType:
+                    return EnumArray<NonCombatMasteryType>.GetValue(m_nonCombatMasteryIcons, nonCombatMasteryType);
+                default:
+                    return default;
+            }
+        }
         #endregion // Mastery ui Partial
 
         #region Item Related UI
