@@ -1,7 +1,7 @@
-using Unity.Entities;
+using Oblelin.Engine.GeneralECS.Common;
 
 namespace Oblelin.Game.BaseCamp;
 
-public struct ActivityQualityGroupComponent : IComponentData
+public struct ActivityQualityGroupComponent : IConfigComponentData
 {
 }
