@@ -35,6 +35,15 @@ public abstract class QuestObjectiveData
     private int m_completionCount;
     private QuestData m_questDataReference;
     private CancellationTokenSource m_dialogCanceller;
+
+    protected QuestObjectiveData()
+    {
+    }
+
+    protected QuestObjectiveData(QuestObjectiveConfig questObjectiveConfig)
+    {
+        m_questObjectiveConfig = questObjectiveConfig;
+    }
     
     public abstract void DestroyQuestObjectiveData();
     public virtual QuestObjectiveConfig QuestObjectiveConfig => m_questObjectiveConfig;
