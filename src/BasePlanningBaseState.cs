@@ -98,7 +98,7 @@ public class BasePlanningBaseState : FiniteState
 
     // Virtual methods
 
-    protected virtual void CreatePreview(PrefabEntityConfig config, BuildableObjectInfo info, bool requireFoundation, bool requireEntryTiles)
+    protected virtual void CreatePreview(PrefabEntityConfig config, BuildableObjectInfo info, bool requireFoundation = false, bool requireEntryTiles = false)
     {
         // Only one preview is tracked; calling this again without DestroyPreview leaves the
         // earlier entity alive but unreferenced.
