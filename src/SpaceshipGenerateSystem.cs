@@ -16,7 +16,7 @@ public class SpaceshipGenerateSystem : MainThreadSystemBase
     {
         // Deletions are recorded and play back at end of simulation, so the buffer being iterated
         // is not changed during the loop.
-        var ecb = m_World.OwnEndSimulationEntityCommandBufferSystem().CreateCommandBuffer();
+        var ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
         
         Entities
             .WithAll<SpaceshipTagComponent>()
@@ -34,6 +34,6 @@ public class SpaceshipGenerateSystem : MainThreadSystemBase
             })
             .Run();
         // The command buffer system waits on this system's dependency before playing back.
-        m_ECBeSys.AddJobHandleForProducer(Dependency);
+        m_endSimulationEcbSystem.AddJobHandleForProducer(Dependency);
     }
 }

@@ -23,7 +23,7 @@ namespace Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn
         {
             // Destruction is deferred through the command buffer, so the entity still exists for
             // the rest of this pass.
-            var ecb = World.CommandBuffer();
+            var ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
             
             Entities
                 .WithAll<BuildingAddOnSwitchComponent>()
