@@ -34,7 +34,7 @@ namespace Oblelin.Game.BaseCamp {
 
             var mouseGridPos =  mouseGridPositionQuery.GetSingleton<MouseGridPositionComponent>();
 
-            var mousePos = mouseGridPos.MouseGridPos;
+            var mousePos = BasePlanning.Terrain.GridUtils.ToVector2Int(mouseGridPos.GridPosition);
             var hoveredBuilding = Entity.Null;
 
             // If footprints overlap at the mouse cell, the last entity iterated wins; iteration
