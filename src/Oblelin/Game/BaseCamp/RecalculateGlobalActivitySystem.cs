@@ -19,7 +19,7 @@ namespace Oblelin.Game.BaseCamp
         {
             // Entries are appended without clearing, so every run adds each global aura to the
             // existing list again.
-            var globalActivityList = entityManager.GetBuffer<ActivityComponent>(entityManager.companion.globalEntity);
+            var globalActivityList = EntityManager.GetBuffer<ActivityComponent>(GlobalAura.GetEntity());
 
             Entities
                 .ForEach((Entity auraEntity, in AuraComponent auraComponent, in ActivityAuraComponent activityAuraData) =>
