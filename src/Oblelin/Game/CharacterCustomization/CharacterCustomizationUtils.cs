@@ -8,7 +8,7 @@ namespace Oblelin.Game.CharacterCustomization
         /// <summary>
         /// Loads the entity's gender and customization into the logic; Apply shows them.
         /// </summary>
-        public static void SetEntityCustomization(CustomizationLogic logic, Entity entity)
+        public static void SetEntityCustomization(this CustomizationLogic logic, Entity entity)
         {
             logic.Setup(ECS.Get<GenderComponent>(entity).Gender, ECS.GetObject<CustomizationComponent>(entity));
         }
@@ -16,7 +16,7 @@ namespace Oblelin.Game.CharacterCustomization
         /// <summary>
         /// Drops every override, so the logic is back to its default parts.
         /// </summary>
-        public static void ClearAll(CustomizationLogic logic)
+        public static void ClearAll(this CustomizationLogic logic)
         {
             logic.ClearOverrides();
         }
