@@ -20,5 +20,15 @@ namespace Oblelin.Game.CharacterCustomization
         {
             logic.ClearOverrides();
         }
+
+        /// <summary>
+        /// Turns the customization keyword on for the hair and head materials, the parts whose
+        /// colours a character chooses.
+        /// </summary>
+        public static void EnableCustomizationKeywords(this CustomizationLogic logic)
+        {
+            logic.UpdateMaterial(CustomizationPartType.HAIR, CustomizationLogic.CustomizationOn);
+            logic.UpdateMaterial(CustomizationPartType.HEAD, CustomizationLogic.CustomizationOn);
+        }
     }
 }
