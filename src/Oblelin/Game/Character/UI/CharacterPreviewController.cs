@@ -23,6 +23,7 @@ namespace Oblelin.Game.Character.UI
     {
         public enum State
         {
+            None = 0,
             /// <summary>
             /// Single bits, so SetState can take several states combined with |.
             /// </summary>
