@@ -126,7 +126,7 @@ namespace Oblelin.Game.UI
             CharacterPreviewController.Instance.SetTargetTexture(m_previewTexture);
             CharacterPreviewController.Instance.SetRotation(0f);
             CharacterPreviewController.Instance.EnableFaceCamera(true);
-            CharacterPreviewController.Instance.SetState(CharacterPreviewController.State.Idle | CharacterPreviewController.State.UIZoomed);
+            CharacterPreviewController.Instance.SetState(CharacterPreviewController.State.Customization);
 
             m_target = CharacterPreviewController.Instance.TargetCharacter;
 
