@@ -139,7 +139,7 @@ namespace Oblelin.Engine.UI
                     break;
 
                 case Type.TextMeshPro: 
-                    m_textTarget.SetText(Decorate(value), sync: true);
+                    m_textTarget.SetText(Decorate(value), syncTextInputBox: true);
                     break;
                 
                 case Type.TextFormatter:
@@ -170,7 +170,7 @@ namespace Oblelin.Engine.UI
                     break;
 
                 case Type.TextMeshPro: 
-                    m_textTarget.SetText(Decorate(value), sync: true);
+                    m_textTarget.SetText(Decorate(value), syncTextInputBox: true);
                     break;
                 
                 case Type.TextFormatter:
@@ -188,7 +188,7 @@ namespace Oblelin.Engine.UI
             switch (m_targetType)
             {
                 case Type.TextMeshPro: 
-                    m_textTarget.SetText(Decorate(value.TextLoc), sync: true);
+                    m_textTarget.SetText(Decorate(value.TextLoc), syncTextInputBox: true);
                     break;
                 
                 case Type.Localize: 

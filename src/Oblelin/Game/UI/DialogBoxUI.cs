@@ -73,11 +73,11 @@ namespace Oblelin.Game.UI
             if (ECS.Exists(targetVisitor) && ECS.HasObject<EntityNameComponent>(targetVisitor))
             {
                 EntityNameComponent entityName = ECS.GetObject<EntityNameComponent>(targetVisitor);
-                m_name.SetText(entityName.Name, synchronizeTextBounds: true);
+                m_name.SetText(entityName.Name, syncTextInputBox: true);
             }
             else
             {
-                m_name.SetText(dialogEntry.Name, synchronizeTextBounds: true);
+                m_name.SetText(dialogEntry.Name, syncTextInputBox: true);
             }
             // Setup bold style
             m_dialogText.TextComponent.fontStyle = dialogEntry.IsBold ? FontStyles.Bold : FontStyles.Normal;
