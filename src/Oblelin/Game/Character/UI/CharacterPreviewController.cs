@@ -125,7 +125,7 @@ namespace Oblelin.Game.Character.UI
         /// Every view flag is dispatched each call, so flags missing from state are switched off,
         /// not left as they were.
         /// </summary>
-        public void SetState(State state, bool instant)
+        public void SetState(State state, bool instant = false)
         {
             m_dispatcher.Dispatch(State.IsPlayer, state.HasFlag(State.IsPlayer), instant);
             m_dispatcher.Dispatch(State.Loadout, state.HasFlag(State.Loadout), instant);
