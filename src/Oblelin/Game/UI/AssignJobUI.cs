@@ -134,7 +134,7 @@ namespace Oblelin.Game.UI
             var buildsOrder = SingletonScriptableObject<BasePlanningUIConfig>.Instance.BuildingGroupOrder;
             foreach (var groupType in buildsOrder)
             {
-                var index = buildingGroups.FindIndex(g => g.GroupType == groupType);
+                var index = buildingGroups.FindIndex(g => BasePlanningUIConfig.ConvertCategory(g.GroupType) == groupType);
                 if (index >= 0)
                 {
                     m_filterGroups.Add(buildingGroups[index]);
