@@ -140,7 +140,7 @@ namespace Oblelin.Game.UI.BaseCamp
                                 continue;
                             }
 
-                            LocalizationStringParmPack locPack = ECS.Has<Production.Recycling.RecyclerModuleComponent>(addon) ? m_recyclerNotificationLocPack : m_craftNotificationLocPack;
+                            LocalizationStringParmPack locPack = ECS.Has<Game.Production.Recycling.RecyclerModuleComponent>(addon) ? m_recyclerNotificationLocPack : m_craftNotificationLocPack;
 
                             TryAddEntryIfNotExist(buildingConfig, locPack);
 
