@@ -205,7 +205,7 @@ namespace Oblelin.Game.UI
 					bool isSelectedRelocatable = ECS.GetExistingSystem<RelocateBuildingSystem>().CurrentSelectedBuilding != Entity.Null;
 					if( isSelectedRelocatable )
 					{
-						UITooltipManager.Hide<object>( m_buildingTooltipContext );
+						UITooltipManager.Hide( m_buildingTooltipContext );
 						break;
 					}
 
@@ -247,7 +247,7 @@ namespace Oblelin.Game.UI
 		{
 			if( m_currentBuildState == BasePlanningState.Deconstruction )
 			{
-				UITooltipManager.Hide<object>( m_tileHoverTooltipContext );
+				UITooltipManager.Hide( m_tileHoverTooltipContext );
 
 				// Leaving a tile back onto a building restores that building's deconstruction
 				// tooltip.
@@ -287,13 +287,13 @@ namespace Oblelin.Game.UI
 		private void HideAllTooltips()
 		{
 			UITooltipManager.Hide( this );
-			UITooltipManager.Hide<object>( m_buildingTooltipContext );
-			UITooltipManager.Hide<object>( m_tileHoverTooltipContext );
+			UITooltipManager.Hide( m_buildingTooltipContext );
+			UITooltipManager.Hide( m_tileHoverTooltipContext );
 		}
 
 		private void HideBuildingTooltip()
 		{
-			UITooltipManager.Hide<object>( m_buildingTooltipContext );
+			UITooltipManager.Hide( m_buildingTooltipContext );
 		}
 	}
 }

@@ -128,7 +128,7 @@ namespace Oblelin.Game.UI
 		{
 			// While a building is being carried, its hover tooltip is removed so it does not
 			// follow the cursor.
-			UITooltipManager.Hide<object>(m_buildingTooltipContext);
+			UITooltipManager.Hide(m_buildingTooltipContext);
 		}
 		
 		protected override void OnShowBegin()
