@@ -9,6 +9,7 @@ namespace Oblelin.Game.AI
         Run,
         Death,
         Sleep,
-        Idle
+        Idle,
+        FLOAT
     }
 }

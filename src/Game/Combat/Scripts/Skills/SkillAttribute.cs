@@ -11,6 +11,7 @@ namespace Game.Combat.Scripts.Skills
         Science = 3,
         Medical = 4,
         Piloting = 5,
-        Social = 6
+        Social = 6,
+        Moving = 7
     }
 }

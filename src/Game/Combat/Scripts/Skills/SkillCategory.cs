@@ -8,6 +8,7 @@ namespace Game.Combat.Scripts.Skills
     [Flags, Serializable]
     public enum SkillCategory
     {
+        NONE = 0,
         GrenadeSkill = 1 << 0,
         DroneSkill = 1 << 1,
         HealingSkill = 1 << 2,

@@ -8,5 +8,7 @@ public enum MissionStatus
     Inactive,
     Active,
     Complete,
-    Fail
+    Fail,
+    Success,
+    Lose
 }
