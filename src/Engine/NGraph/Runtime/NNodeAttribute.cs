@@ -12,6 +12,9 @@ namespace Engine.NGraph.Runtime
         public bool DisableInput { get; }
         public bool DisableOutput { get; }
         public bool SolidColor { get; }
+        public bool Head { get; }
+        public bool IsEntry { get; }
+        public bool Comment { get; }
         public string HSV { get; }
         public Color Color { get; }
 
@@ -40,13 +43,17 @@ namespace Engine.NGraph.Runtime
         /// Fills name and category first, then the style options.
         /// </summary>
         public NNodeAttribute(string name, string category, string hsv, bool disableInput = false,
-            bool disableOutput = false, bool solidColor = false)
+            bool disableOutput = false, bool solidColor = false, bool head = false, bool isEntry = false,
+            bool comment = false)
             : this(name, category)
         {
             HSV = hsv;
             DisableInput = disableInput;
             DisableOutput = disableOutput;
             SolidColor = solidColor;
+            Head = head;
+            IsEntry = isEntry;
+            Comment = comment;
             ColorUtility.TryParseHtmlString(HSV, out Color color);
             Color = color;
         }

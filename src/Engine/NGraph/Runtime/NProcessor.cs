@@ -120,6 +120,19 @@ namespace Engine.NGraph.Runtime
 
        
 
+        /// <summary>
+        /// Shortcut for NTarget.Add and NTarget.Remove with this processor.
+        /// </summary>
+        public void Add<T>(T component)
+        {
+            NTarget.Add(this, component);
+        }
+
+        public void Remove<T>(T component)
+        {
+            NTarget.Remove(this, component);
+        }
+
         public void Destroy()
         {
             if (m_activeNodeActive)
