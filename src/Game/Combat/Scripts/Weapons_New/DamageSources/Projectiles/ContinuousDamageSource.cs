@@ -213,6 +213,15 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles
         }
 
         /// <summary>
+        /// A single contact outside a pass counts as the pass's first hit.
+        /// </summary>
+        protected override void HandleCollision(Collider collider, Vector3 collisionPoint)
+        {
+            int collisionsCount = 0;
+            HandleCollision(collider, collisionPoint, ref collisionsCount);
+        }
+
+        /// <summary>
         /// A collider on cooldown is only checked, never damaged, so it can still block the beam
         /// without taking damage again.
         /// </summary>
