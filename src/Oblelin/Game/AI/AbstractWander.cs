@@ -13,7 +13,7 @@ namespace Oblelin.Game.AI
         [SerializeField] private BehaviorDesigner.Runtime.SharedFloat m_duration;
         [SerializeField] private BehaviorDesigner.Runtime.SharedFloat m_minTime;
         [SerializeField] private BehaviorDesigner.Runtime.SharedFloat m_maxTime;
-        [SerializeField, BitMask] private CreatureActionType m_patrolAction = CreatureActionType.None;
+        [SerializeField, BitMask] private CreatureActionType m_patrolAction = CreatureActionType.NONE;
         [SerializeField] private BehaviorDesigner.Runtime.SharedBool m_setPatrolAction;
         
         private const string ATTRACTION_POINT_AREA = "AttractionPoint";
@@ -133,7 +133,7 @@ namespace Oblelin.Game.AI
             if (m_setPatrolAction.Value)
             {
                 // Null-conditional because the manager may already be gone when the task ends.
-                CombatManager.Instance?.SetCreatureAction(transform, CreatureActionType.None);
+                CombatManager.Instance?.SetCreatureAction(transform, CreatureActionType.NONE);
             }
         }
     }

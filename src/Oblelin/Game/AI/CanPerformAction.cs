@@ -14,7 +14,7 @@ namespace Oblelin.Game.AI
         [SerializeField] 
         private ActionMode m_mode = ActionMode.Fixed;
         [SerializeField, BitMask]
-        private CreatureActionType m_action = CreatureActionType.None;
+        private CreatureActionType m_action = CreatureActionType.NONE;
         [SerializeField]
         private SharedInt m_maxActions = 0;
         [SerializeField]

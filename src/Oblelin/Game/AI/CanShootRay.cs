@@ -11,7 +11,7 @@ namespace Oblelin.Game.AI
         [SerializeField] private BehaviorDesigner.Runtime.SharedTransform m_target;
         [SerializeField] private BehaviorDesigner.Runtime.SharedFloat m_maxDistance;
         [SerializeField] private BehaviorDesigner.Runtime.SharedFloat m_minDistance;
-        [SerializeField, BitMask] private CreatureActionType m_action = CreatureActionType.None;
+        [SerializeField, BitMask] private CreatureActionType m_action = CreatureActionType.NONE;
         [SerializeField] private BehaviorDesigner.Runtime.SharedInt m_maxActionCount;
         
         public override BehaviorDesigner.Runtime.Tasks.TaskStatus OnUpdate()

@@ -233,7 +233,7 @@ namespace Oblelin.Game.AI
             // The transform may be destroyed at scene end.
             if (transform == null) return; // Scene end
             
-            CombatManager.Instance.SetCreatureAction(transform, CreatureActionType.None);
+            CombatManager.Instance.SetCreatureAction(transform, CreatureActionType.NONE);
             
             m_telegraph.gameObject.SetActive(false);
             m_weaponLogic.Disable();

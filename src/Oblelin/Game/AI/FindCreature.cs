@@ -26,7 +26,7 @@ namespace Oblelin.Game.AI
         private SharedFloat m_maxDistance;
         [BitMask]
         [SerializeField]
-        private CreatureActionType m_allowedActions = CreatureActionType.All;
+        private CreatureActionType m_allowedActions = CreatureActionType.EVERYTHING;
 
         public override TaskStatus OnUpdate()
         {
@@ -88,7 +88,7 @@ namespace Oblelin.Game.AI
                 
                 // A creature doing nothing is always allowed; otherwise its action must be in the
                 // allowed mask.
-                if (currentAction != CreatureActionType.None && !m_allowedActions.Contains(currentAction))
+                if (currentAction != CreatureActionType.NONE && !m_allowedActions.Contains(currentAction))
                 {
                     continue;
                 }

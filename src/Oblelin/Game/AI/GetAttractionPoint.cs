@@ -16,7 +16,7 @@ namespace Oblelin.Game.AI
         private bool m_getClosest = true;
         [SerializeField]
         [BitMask]
-        private AttractionTypeBitMask m_attractionType = AttractionTypeBitMask.None;
+        private AttractionTypeBitMask m_attractionType = AttractionTypeBitMask.NONE;
         [SerializeField]
         private bool m_overridePosition = false;
         [SerializeField]

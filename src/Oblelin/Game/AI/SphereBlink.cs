@@ -224,7 +224,7 @@ namespace Oblelin.Game.AI
         {
             base.OnEnd();
             // Resets the combat manager's record of this creature's action.
-            MonoSingleton<CombatManager>.Instance.SetCreatureAction(transform, CreatureActionType.None);
+            MonoSingleton<CombatManager>.Instance.SetCreatureAction(transform, CreatureActionType.NONE);
             // clear target in case BT is running in multiple trees
             // to prevent already attacked problem from previous tree
             // like that rather than OnEnter usage

@@ -100,7 +100,7 @@ namespace Oblelin.Game.Combat.Missions
 			{
 				// Once a timed objective with a timeout action runs out, enemies lose their "HQ"
 				// target so they stop chasing the payload.
-				if (m_config.IsTimed && m_config.TimeoutStatus != TimeoutStatusAction.None && m_data.TimeElapsed >= m_data.TimerDuration)
+				if (m_config.IsTimed && m_config.TimeoutStatus != TimeoutStatusAction.Continue && m_data.TimeElapsed >= m_data.TimerDuration)
 				{
 					foreach (var enemy in m_enemies)
 					{

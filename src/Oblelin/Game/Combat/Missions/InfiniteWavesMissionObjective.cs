@@ -187,7 +187,7 @@ namespace Oblelin.Game.Combat.Missions
             {
                 // On timeout with an action set, creatures lose their HQ target so they stop
                 // pushing the defend target.
-                if(m_config.IsTimed && m_config.TimeoutStatus != TimeoutStatusAction.None && m_data.TimeElapsed >= m_data.TimerDuration)
+                if(m_config.IsTimed && m_config.TimeoutStatus != TimeoutStatusAction.Continue && m_data.TimeElapsed >= m_data.TimerDuration)
                 {
                     foreach (var creature in m_creatures)
                     {

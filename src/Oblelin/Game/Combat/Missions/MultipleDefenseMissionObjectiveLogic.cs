@@ -445,7 +445,7 @@ namespace Oblelin.Game.Combat.Missions
             {
                 // When the base timer ends the objective, enemies stop targeting HQs unless
                 // timeout is set to do nothing.
-                if (m_config.IsTimed && m_data.TimeElapsed >= m_data.TimerDuration && m_config.TimeoutStatus != TimeoutStatusAction.Nothing)
+                if (m_config.IsTimed && m_data.TimeElapsed >= m_data.TimerDuration && m_config.TimeoutStatus != TimeoutStatusAction.Continue)
                 {
                     foreach(var logic in m_defensePointLogics)
                     {

@@ -150,7 +150,7 @@ namespace Oblelin.Game.Combat.Missions
             if (base.Update())
             {
                 if (m_config.IsTimed
-                    && m_config.TimeoutStatus != TimeoutStatusAction.None
+                    && m_config.TimeoutStatus != TimeoutStatusAction.Continue
                     && m_data.TimeElapsed >= m_data.TimerDuration)
                 {
                     foreach (var enemy in m_enemies)
