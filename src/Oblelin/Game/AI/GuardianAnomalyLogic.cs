@@ -592,8 +592,8 @@ namespace Oblelin.Game.AI
         {
             // The search masks are rewritten on every call from the global settings before
             // searching.
-            m_damageableSearch.LayerMask = Oblelin.Game.Config.SettingsConfig.TargetLayerMask;
-            m_damageableSearch.TargetMask = Oblelin.Game.Config.SettingsConfig.TargetBitMask;
+            m_damageableSearch.LayerMask = Config.SettingsConfig.TargetLayerMask;
+            m_damageableSearch.TargetMask = Config.SettingsConfig.TargetBitMask;
             return m_aiTargetSearchAgent.SearchTargetsInRange();
         }
 

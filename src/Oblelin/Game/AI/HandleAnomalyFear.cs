@@ -36,7 +36,7 @@ namespace Oblelin.Game.AI
             
             // The stopping distance and speed multiplier are saved here and put back in OnEnd.
             m_stopDistance = m_movementLogic.Agent.stoppingDistance;
-            m_speed = m_movementLogic.SpeedMultiplier;
+            m_speed = m_movementLogic.AnimationLogic.SpeedMultiplier;
             // Zero stopping distance keeps the agent from halting short of the moving destination.
             m_movementLogic.Agent.stoppingDistance = 0f;
             m_movementLogic.SpeedMultiplier = m_fearSpeed;

@@ -6,6 +6,8 @@ using Oblelin.Engine.General.Runtime.BitMasks;
 using Oblelin.Game.Combat;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageSources.Rays;
+using Game.General.Scripts.Player.Base;
+using General.DataStructures;
 using UnityEngine;
 
 namespace Oblelin.Game.AI
@@ -135,7 +137,7 @@ namespace Oblelin.Game.AI
             {
                 // Skips this creature itself. Other pyramid anomalies are also excluded, as are
                 // anomalies that can't be seen.
-                if( BaseDamageable.AllDamageables.TryGetValue( item, out var character ) && character != Character )
+                if( Map<BaseDamageable, BaseCharacterLogic>.TryGetValue( item, out var character ) && character != Character )
                 {
                     if( character is AnomalyCharacterLogic anomaly &&
                         anomaly.Config.Archetype != AIArchetype.PyramidAnomaly &&

@@ -64,8 +64,7 @@ namespace Game.Combat.Scripts.Skills.AttackDrone
         /// </summary>
         public void Activate()
         {
-            Owner
-                .EventBus()
+            EventBus.WithContext(Owner)
                 .AddListener<BaseDamageEventArgs>(DamageEvent.DEAL_DAMAGE_EVENT, SetCombatState);
 
             m_droneProcessor = ObjectPool<NProcessor>.Pop().Init(Config.DroneGraphConfig.EntryNode, Config.DroneGraphConfig);
@@ -85,12 +84,12 @@ namespace Game.Combat.Scripts.Skills.AttackDrone
             if (IsActive == false)
                 return;
 
-            m_droneProcessor.DestroyPush();
+            NProcessorPool.DestroyPush(m_droneProcessor);
             NTarget.Remove(m_droneProcessor, this);
             NTarget.Remove(m_droneProcessor, m_movementLogic);
             NTarget.Remove(m_droneProcessor, m_rotateLogic);
 
-            Owner.EventBus().RemoveListener<BaseDamageEventArgs>(DamageEvent.DEAL_DAMAGE_EVENT, SetCombatState);
+            EventBus.WithContext(Owner).RemoveListener<BaseDamageEventArgs>(DamageEvent.DEAL_DAMAGE_EVENT, SetCombatState);
             IsActive = false;
         }
 

@@ -22,7 +22,7 @@ namespace Game.Combat.Scripts.Skills.Base
         public override void Init()
         {
             base.Init();
-            Owner.EventBus().Dispatch<BaseSkill>(SkillEvents.ACTIVE_SKILL_INIT, this);
+            EventBus.WithContext(Owner).Dispatch<BaseSkill>(SkillEvents.ACTIVE_SKILL_INIT, this);
         }
 
         public override void Update(float deltaTime)
