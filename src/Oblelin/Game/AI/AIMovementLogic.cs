@@ -93,7 +93,7 @@ namespace Oblelin.Game.AI
 
     public abstract void RotateToTargetWithSource(Transform sourceTransform, Vector3 targetPos, bool lerp = true);
 
-    public abstract void SetTargetRotation(float angle, bool lerp = true);
+    public abstract void SetTargetRotation(float angle = 0f, bool lerp = true);
 
     void Update()
     {

@@ -108,7 +108,7 @@ namespace Oblelin.Game.AI
             }
         }
 
-        public override void SetTargetRotation(float angle, bool lerp = true)
+        public override void SetTargetRotation(float angle = 0f, bool lerp = true)
         {
             // The angle is relative to the current forward, so with lerp each frame moves by at
             // most angularSpeed * deltaTime degrees.

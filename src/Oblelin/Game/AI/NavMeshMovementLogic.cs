@@ -80,7 +80,7 @@ namespace Oblelin.Game.AI
             }
         }
 
-        public override void SetTargetRotation(float angle, bool lerp = true)
+        public override void SetTargetRotation(float angle = 0f, bool lerp = true)
         {
             // The rotation is relative to the current forward, not an absolute heading.
             Vector3 dir = Quaternion.Euler(0, angle, 0) * transform.forward;

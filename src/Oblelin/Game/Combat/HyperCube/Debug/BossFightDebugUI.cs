@@ -133,7 +133,7 @@ namespace Oblelin.Game.Combat.HyperCube.Debug
             {
                 if (item.EquipmentConfig is BaseWeaponConfig && item.EquipmentConfig.name == "OblelinPistolConfig")
                 {
-                    player.ReplaceWeapon(item, global::Game.Combat.Scripts.Equipment.Base.EquipmentSlot.PrimaryWeapon);
+                    player.ReplaceWeapon(item, global::Game.Combat.Scripts.Equipment.Base.EquipmentSlot.PrimaryWeapon, 1);
                     break;
                 }
             }
