@@ -119,7 +119,7 @@ namespace Game.Combat.Scripts.Weapons_New
             }
         }
         
-        public void Add(WeaponData[] data)
+        public void Add(Equipment.Base.WeaponData[] data)
         {
             var count = data.Length;
             for (var i = 0; i < count; i++)
@@ -160,7 +160,7 @@ namespace Game.Combat.Scripts.Weapons_New
             Add(index, config);
         }
         
-        public virtual void Replace(int index, WeaponData data)
+        public virtual void Replace(int index, Equipment.Base.WeaponData data)
         {
             RemoveAt(index);
             
@@ -179,7 +179,7 @@ namespace Game.Combat.Scripts.Weapons_New
         /// <summary>
         /// Level and Rarity are set before Init, so Init can use them.
         /// </summary>
-        public void Add(int index, WeaponData data)
+        public void Add(int index, Equipment.Base.WeaponData data)
         {
             var weapon = CreateWeapon(data.Config);
             weapon.Level = data.Data.Level;

@@ -133,7 +133,7 @@ namespace Game.Combat.Scripts.Weapons_New
             }
         }
 
-        public override void Replace(int index, WeaponData data)
+        public override void Replace(int index, Equipment.Base.WeaponData data)
         {
             // The new weapon is built and initialized before the slot changes, so a stored weapon
             // is always ready.

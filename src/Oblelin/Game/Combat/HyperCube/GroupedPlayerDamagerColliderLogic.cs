@@ -13,7 +13,7 @@ namespace Oblelin.Game.Combat.HyperCube
     /// Lets the player take a hit once across a group of colliders: only the first one touched
     /// deals damage, and a dodged hit can still land later while overlapping.
     /// </summary>
-    public class GroupedPlayerDamagerColliderLogic : MonoBehaviour, IDamageSource, IOwner<BaseCharacterLogic>
+    public class GroupedPlayerDamagerColliderLogic : MonoBehaviour, IDamageSource, IOwner
     {
         [SerializeField] private SimpleDamageDealer m_simpleDamageDealer;
 

@@ -52,7 +52,7 @@ namespace Oblelin.Game.Combat.HyperCube
             if (validCount == 0)
             {
                 // may rarely happen
-                Debug.LogError("No valid portal for selection, defaults to the first portal (may be due to the angle limit being to tight)");
+                UnityEngine.Debug.LogError("No valid portal for selection, defaults to the first portal (may be due to the angle limit being to tight)");
                 // The fallback does not mark the first portal as used and assumes the list is not
                 // empty.
                 return m_portals[0].gameObject;

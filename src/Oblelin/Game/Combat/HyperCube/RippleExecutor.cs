@@ -16,7 +16,7 @@ namespace Oblelin.Game.Combat.HyperCube
     /// Drives one round of ripple rings and is the damage source every RippleWave reports hits
     /// through.
     /// </summary>
-    public class RippleExecutor : MonoBehaviour, IDamageSource, IOwner<BaseCharacterLogic>
+    public class RippleExecutor : MonoBehaviour, IDamageSource, IOwner
     {
         [SerializeField] private RippleWave[] m_ripples;
 

@@ -11,6 +11,6 @@ namespace Engine.NGraph.Runtime.Nodes.Base
         /// <summary>
         /// The hash is recomputed on every access. A null or empty name still produces a hash.
         /// </summary>
-        public int Hash => Animator.StringToHash(m_name);
+        public int Hash => UnityEngine.Animator.StringToHash(m_name);
     }
 }

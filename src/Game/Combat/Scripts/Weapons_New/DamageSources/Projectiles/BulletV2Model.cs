@@ -14,7 +14,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles {
    /// Pooled bullet: optional homing, a sphere-swept move each frame, and release back to the pool
    /// once its range or hit limit is reached.
    /// </summary>
-   public class BulletV2Model : BulletModel, IBulletV2Model {
+   public class BulletV2Model : BulletModel, IBulletV2Model, IReleasable<BulletV2Model> {
       private const int MAX_COLLISION_COUNT = 1;
 
       private static readonly AngleComparer ANGLE_COMPARER = new AngleComparer();
