@@ -349,7 +349,13 @@ public enum StatKey
     HPRegBoostBonus,
     SkillCooldownReduction,
     /// <summary>
-    /// Last key; add new keys after this one to keep existing numbers.
+    /// New keys go at the end, to keep existing numbers.
     /// </summary>
-    DotDamageMultiplierBonus
+    DotDamageMultiplierBonus,
+    /// <summary>
+    /// The skill power-up bonus keys run from AssaultLance_TimerSlow to Skill_TimerBonus: the
+    /// equipment views list this range as skill bonuses rather than as stats.
+    /// </summary>
+    AssaultLance_TimerSlow,
+    Skill_TimerBonus
 }
