@@ -1,6 +1,7 @@
 using Oblelin.Engine;
 using Oblelin.Engine.UI;
 using ElementUIMask = Oblelin.Engine.UI.UIEventMask;
+using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.Interactions;
 using Game.General.Scripts.New_Interactions;
 using UnityEngine;
@@ -253,7 +254,7 @@ namespace Oblelin.Game.UI.Interaction
                             // The tooltip sits above the indicator, with its pivot at the bottom
                             // edge so it grows upward.
                             m_objectTooltip = UITooltipManager.Show(this, m_derelictTooltipPrefab, transform as RectTransform, UIUtility.UIOffsetType.Top, UIUtility.GetPivot(UIUtility.UIOffsetType.Bottom));
-                            m_objectTooltip.ISetup(SingletonScriptableObject<Engine.Database.ObjectDatabase>.Instance.GetObject<BaseCamp.DerelictBuildingConfig>(m_target.ConfigId));
+                            m_objectTooltip.ISetup(SingletonScriptableObject<Engine.Database.ObjectDatabase>.Instance.GetObject<Game.BaseCamp.DerelictBuildingConfig>(m_target.ConfigId));
 
                             UIPosition.SetUIAnchor(m_objectTooltip.gameObject, transform as RectTransform, m_objectTooltipPosition);
                         }
