@@ -15,11 +15,12 @@ namespace Oblelin.Game.Storage
     }
 
     /// <summary>
-    /// Values are explicit and 1 is unused; saved dictionaries key on these numbers.
+    /// Values are explicit; saved dictionaries key on these numbers.
     /// </summary>
     public enum StorageType
     {
         Warehouse = 0,
+        Inventory = 1,
         ShopInventory = 2,
         Cantina = 3
     }
