@@ -47,6 +47,11 @@ public static class VisitorHelper
 
     public static int EmployeeCount => m_employeeQuery.Query.CalculateEntityCount();
 
+    /// <summary>
+    /// The base is run by the player character, who heads the employee roster.
+    /// </summary>
+    public static Entity Manager => Singleton<GameData>.Instance.PlayerEntity;
+
     public static bool HasReachedMaxEmployee()
     {
         // Uses only the initial hiring cap from the spawn-order config, so a count at or above it
