@@ -11,7 +11,7 @@ namespace Oblelin.Game.UI
     /// Fills the reward list for mission points and for resource collection points. Other point
     /// types get an empty list.
     /// </summary>
-    public class POIRewardsView : ViewUI<WorldMap.PointOfInterestData>
+    public class POIRewardsView : ViewUI<Game.WorldMap.PointOfInterestData>
     {
         [SerializeField]      
         private GameObject m_rewardGroup;

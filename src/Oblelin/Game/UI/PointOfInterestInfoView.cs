@@ -7,7 +7,7 @@ namespace Oblelin.Game.UI
     /// <summary>
     /// Shows the point's localized name and its description from the config.
     /// </summary>
-    public class PointOfInterestInfoView : ViewUI<WorldMap.PointOfInterestData>
+    public class PointOfInterestInfoView : ViewUI<Game.WorldMap.PointOfInterestData>
     {
         [SerializeField]      
         private TextTarget m_name;
