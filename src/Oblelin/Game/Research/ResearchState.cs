@@ -4,11 +4,12 @@ using UnityEngine;
 namespace Oblelin.Game.Research
 {
     /// <summary>
-    /// Flags start at bit 1, so default(ResearchState) is 0 and matches no named state.
+    /// One bit per state, so default(ResearchState) is 0 and matches no named state.
     /// </summary>
     [Flags]
     public enum ResearchState
     {
+        Paused = 1 << 0,
         NotUnlocked = 1 << 1,
         Unlocked = 1 << 2,
         Started = 1 << 3,
