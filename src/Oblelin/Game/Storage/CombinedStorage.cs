@@ -561,7 +561,7 @@ namespace Oblelin.Game.Storage
             return clone;
         }
 
-        public IStorage PartialClone(ItemTypeMask typeMask, bool allowEmptyStack)
+        public IStorage PartialClone(ItemTypeMask typeMask, bool allowEmptyStack = false)
         {
             CombinedStorage clone = new CombinedStorage(ItemTypeMask.None, BaseCapacity, ExtraCapacity);
             clone.AllowEmptyStack = allowEmptyStack;
