@@ -11,6 +11,11 @@ namespace Oblelin.Game.WorldMap
         Story,
         Outpost,
         ResourceCollect,
-        Dilemma
+        Dilemma,
+        /// <summary>
+        /// A continent's base: the map draws no marker for it and starts scans and travel lines
+        /// from it.
+        /// </summary>
+        ContinentBase
     }
 }
