@@ -1,9 +1,10 @@
 /// <summary>
-/// The two Transition values sit between behaviours. Code that switches on this enum must handle
-/// them as well as Slam and Sweep.
+/// Idle is ordinal 0, so a default value means no behaviour. The two Transition values sit
+/// between behaviours. Code that switches on this enum must handle them as well as Slam and Sweep.
 /// </summary>
 public enum TentacleBehaviour
 {
+    Idle,
     Slam,
     Sweep,
     TransitionToSlam,
@@ -11,11 +12,12 @@ public enum TentacleBehaviour
 }
 
 /// <summary>
-/// Direction of a tentacle attack. This is separate from TentacleSweepDirection, which also has an
-/// Idle state.
+/// Direction of a tentacle attack, separate from TentacleSweepDirection. Idle is ordinal 0, so a
+/// default value means no movement.
 /// </summary>
 public enum TentacleDirection
 {
+    Idle,
     Left,
     Right,
     Down,
