@@ -22,6 +22,11 @@ namespace I2.Loc
             return new LocalizedString { mTerm = term };
         }
 
+        public string GetRawString()
+        {
+            return LocalizationManager.TryGetTranslation(mTerm, out string translation) ? translation : string.Empty;
+        }
+
         public override string ToString()
         {
             string translation = LocalizationManager.GetTranslation(mTerm);

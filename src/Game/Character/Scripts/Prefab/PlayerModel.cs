@@ -10,7 +10,8 @@ namespace Game.Character.Scripts.Prefab
     /// The player prefab must carry aim IK, weapon, targeting and controller components, and only
     /// one of these markers.
     /// </summary>
-    [RequireComponent(typeof(AimIK) , typeof(Animator), typeof(HumanoidWeaponLogic),typeof(TargetLogic),typeof(CharacterController))]
+    [RequireComponent(typeof(AimIK), typeof(Animator), typeof(HumanoidWeaponLogic))]
+    [RequireComponent(typeof(TargetLogic), typeof(CharacterController))]
     [DisallowMultipleComponent]
     public class PlayerModel : BaseCharacterModel
     {

@@ -9,7 +9,6 @@ using Game.General.Scripts.RandomUtils;
 using UnityEngine;
 using UnityEngine.Assertions;
 using Ease = DG.Tweening.Ease;
-using RandomUtils = General.Utils.RandomUtils;
 
 namespace Game.Combat.Scripts.Skills
 {

@@ -5,7 +5,6 @@ using Game.Combat.Scripts.Equipment;
 using Game.Combat.Scripts.Equipment.Base;
 using Game.Combat.Scripts.Weapons_New.Weapons;
 using UnityEngine;
-using Weapon = Game.Combat.Scripts.Weapons_New.Weapons.Weapon;
 
 namespace Game.Combat.Scripts.Weapons_New
 {

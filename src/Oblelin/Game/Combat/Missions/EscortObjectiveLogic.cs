@@ -10,7 +10,6 @@ using Oblelin.Game.AI;
 using Oblelin.Game.Building;
 using global::Game.AI.Scripts;
 using global::Game.General.Scripts.Player.Base;
-using global::Game.Missions.Static.Logic;
 
 namespace Oblelin.Game.Combat.Missions
 {
