@@ -125,6 +125,7 @@ namespace UnityEngine
     {
         public Type m_Type0;
         public Type m_Type1;
+        public Type m_Type2;
 
         public RequireComponent(Type requiredComponent)
         {
@@ -135,6 +136,13 @@ namespace UnityEngine
         {
             m_Type0 = requiredComponent;
             m_Type1 = requiredComponent2;
+        }
+
+        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
+        {
+            m_Type0 = requiredComponent;
+            m_Type1 = requiredComponent2;
+            m_Type2 = requiredComponent3;
         }
     }
 

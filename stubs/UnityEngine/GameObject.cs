@@ -79,7 +79,7 @@ namespace UnityEngine
             }
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type required in new[] { require.m_Type0, require.m_Type1 })
+                foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
                 {
                     if (required != null && GetComponent(required) is null)
                     {
