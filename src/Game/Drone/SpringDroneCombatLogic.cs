@@ -112,11 +112,11 @@ namespace Game.Drone
         return;
       }
 
-      // Fires only when facing within TargetFaceAngle; otherwise it charges while the drone turns.
+      // Fires only when facing within TargetFaceAngle; otherwise it is blocked while the drone turns.
       if (angleToTarget <= Config.TargetFaceAngle)
-        m_shooter.Update(ShooterAction.SHOOT);
+        m_shooter.Update(ShooterAction.ACTIVE);
       else
-        m_shooter.Update(ShooterAction.CHARGE);
+        m_shooter.Update(ShooterAction.BLOCKED);
     }
     
     [NMethod]

@@ -9,6 +9,7 @@ using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Character;
 using UnityEngine;
+using Unity.Entities;
 using UnityEngine.Serialization;
 
 namespace Game.Character.Scripts

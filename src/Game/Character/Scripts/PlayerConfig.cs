@@ -12,6 +12,7 @@ using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Character;
 using UnityEngine;
+using Unity.Entities;
 
 namespace Game.Character.Scripts
 {

@@ -11,16 +11,16 @@ namespace Game.Visitor.Scripts
         {
             var entity = visitorLogic.CharacterEntity;
 
-            // Range with ints excludes the upper bound, so this picks VISITOR_P1 up to the value
-            // just before VISITOR_P4.
+            // Range with ints excludes the upper bound, so this picks VisitorA up to the value
+            // just before VisitorD.
             if (entity.Has<VisitorTagComponent>())
                 //visitor before getting hired
-                return (StoryNPC)Random.Range((int)StoryNPC.VISITOR_P1, (int)StoryNPC.VISITOR_P4);
+                return (StoryNPC)Random.Range((int)StoryNPC.VisitorA, (int)StoryNPC.VisitorD);
             // Employee personalities sit 4 entries after the matching visitor ones in StoryNPC.
             if (entity.Has<EmployeeTagComponent>())
             {
                 //visitor after getting hired, now we are talking about employee
-                return (StoryNPC)Random.Range(((int)StoryNPC.VISITOR_P1)+4, ((int)StoryNPC.VISITOR_P4)+4);
+                return (StoryNPC)Random.Range(((int)StoryNPC.VisitorA)+4, ((int)StoryNPC.VisitorD)+4);
             }
 
             // Neither tag present means no personality applies.

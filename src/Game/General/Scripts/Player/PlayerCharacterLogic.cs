@@ -38,7 +38,6 @@ using UnityEngine.Animations.Rigging;
 using UnityEngine.Assertions;
 using UnityEngine.Events;
 using Debug = UnityEngine.Debug;
-using PVec3 = Game.Combat.Scripts.Weapons_New.PValue.PVector3;
 using Oblelin.Game.ActionPoint;
 
 namespace Game.General.Scripts.Player

@@ -81,7 +81,7 @@ namespace Game.General.Scripts.Player
                 visitorInteractionLogic.DualPartner = this;
                 // Both sides are marked busy at once, so the partner cannot start its own pairing
                 // when its trigger fires for this visitor.
-                visitorInteractionLogic.InteractionState = InteractionState = VisitorInteractState.DualInteraction;
+                visitorInteractionLogic.InteractionState = InteractionState = VisitorInteractState.InteractWithVisitor;
             }
         }
 

@@ -96,7 +96,7 @@ namespace Game.General.Scripts.Player
             }
 
             // A personality is rolled only when none was set in the inspector.
-            if (m_storyNPC == StoryNPC.None)
+            if (m_storyNPC == StoryNPC.Default)
             {
                 m_storyNPC = VisitorPersonalityHelper.GetRandomPersonality(this);
             }

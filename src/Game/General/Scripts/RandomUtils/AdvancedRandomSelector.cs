@@ -118,6 +118,28 @@ namespace Game.General.Scripts.RandomUtils
         {
             return m_numVisits + 1 >= GetForcePityNumVisits();
         }
+
+        /// <summary>
+        /// The weight counterpart of the decider's Update: the picked entry counts as a success,
+        /// every other entry as a failure. A pity reset restores PityResetWeight and the count;
+        /// otherwise a visit inside the window adds DeltaWeight.
+        /// </summary>
+        internal void Update( T selectedKey )
+        {
+            bool success = EqualityComparer< T >.Default.Equals( GetKey(), selectedKey );
+            m_numVisits += 1;
+            bool reset = GetUpdateMode() == RandUpdateMode.SuccessPity ? success
+                       : GetUpdateMode() == RandUpdateMode.FailurePity && !success;
+            if ( reset )
+            {
+                m_weight    = GetPityResetWeight();
+                m_numVisits = 0;
+            }
+            else if ( m_numVisits >= GetStartUpdateNumVisits() && m_numVisits < GetEndUpdateNumVisits() )
+            {
+                m_weight += GetDeltaWeight();
+            }
+        }
     #endregion
     }
 

@@ -6,12 +6,10 @@ namespace Oblelin.Engine.GeneralECS.ZoneManagement
 {
     using Oblelin.Engine.ZoneManagement;
     using Oblelin.Engine.GeneralECS.Common;
-    using global::Engine.GeneralECS.Runtime.Config;
     using System.Collections.Generic;
     using Unity.Collections;
     using global::Engine.GeneralECS.Runtime.Common;
     using Oblelin.Engine.Serialization;
-    using global::Engine.GeneralECS.Runtime.Services.Serialize;
 
     using Oblelin.Engine.Database;
 
