@@ -222,6 +222,14 @@ namespace Game.General.Scripts.Player {
             HandleMove(moveVector, moveMagnitude);
         }
 
+        /// <summary>
+        /// A move with no look target: the input is smoothed and handed to the animation, and the
+        /// rotation is left as it is.
+        /// </summary>
+        public override void Move(Vector2 input) {
+            HandleMove(CalcMoveVector(input, m_inputLerp), CalcMoveMagnitude(input));
+        }
+
         public void TimelineMove() {
             HandleMove(Vector2.zero, 0.0f);
         }
