@@ -11,11 +11,6 @@ namespace Oblelin.Game.WorldMap
         Story,
         Outpost,
         ResourceCollect,
-        Dilemma,
-        /// <summary>
-        /// A continent's base: the map draws no marker for it and starts scans and travel lines
-        /// from it.
-        /// </summary>
-        ContinentBase
+        Dilemma
     }
 }

@@ -15,6 +15,5 @@ namespace Oblelin.Game.WorldMap
         Outpost = 1 << 4,
         ResourceCollect = 1 << 5,
         Dilemma = 1 << 6,
-        ContinentBase = 1 << 7,
     }
 }
