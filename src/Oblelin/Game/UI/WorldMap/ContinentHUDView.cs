@@ -95,7 +95,7 @@ namespace Oblelin.Game.UI.WorldMap
                     {
                         // The continent base gets no marker; when several continents are unlocked,
                         // BasePoint ends up as the last base found.
-                        if (point.Config.Type == PointOfInterestType.ContinentBase)
+                        if (point.Config.Type == PointOfInterestType.BasePoint)
                         {
                             BasePoint = point;
                             continue;

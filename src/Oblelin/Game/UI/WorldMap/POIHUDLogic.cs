@@ -69,7 +69,7 @@ namespace Oblelin.Game.UI.WorldMap
 
             m_dispatcher.SetState(data.Config.Type);
             m_remainingTimeText.Set(Data.Lifetime);
-            if(data.Config.Type == PointOfInterestType.ContinentBase)
+            if(data.Config.Type == PointOfInterestType.BasePoint)
                 m_poiTypeText.gameObject.SetActive(false);
             else
                 m_poiTypeText.gameObject.SetActive(true);
