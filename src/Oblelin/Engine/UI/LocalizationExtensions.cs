@@ -120,15 +120,6 @@ namespace Oblelin.Engine.UI
             return "Loc key " + localizedString.mTerm + " doesnt have EN translation";
         }
 
-        /// <summary>
-        /// The term's text in the current language as stored, with no parameters applied; empty
-        /// when the term has no translation.
-        /// </summary>
-        public static string GetRawString(this I2.Loc.LocalizedString localizedString)
-        {
-            return LocalizationManager.TryGetTranslation(localizedString.mTerm, out var translation) ? translation : string.Empty;
-        }
-
         public static void SetLocalizedString(this Localize loc, LocalizationStringParmPack pack,
             LocalizationParamsManager localizationParamsManager = null)
         {
