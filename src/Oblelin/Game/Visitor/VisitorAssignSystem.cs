@@ -13,7 +13,6 @@ using Unity.Transforms;
 using UnityEngine;
 using UnityEngine.AI;
 using Random = UnityEngine.Random;
-using RandomIndexGenerator = Oblelin.Engine.RandomIndexGenerator;
 
 namespace Oblelin.Game.Visitor
 {
