@@ -1,5 +1,6 @@
 // Stand-in for NvBlastActor: the whole asset as one actor, showing its root chunks. Destruction is not
-// simulated: damage fractures nothing, so the actor never splits.
+// simulated: damage fractures nothing, so the actor never splits and no split actor is handed out.
+using System;
 using System.Collections.Generic;
 
 public class NvBlastActor
@@ -18,7 +19,17 @@ public class NvBlastActor
         visibleChunkIndices = roots.ToArray();
     }
 
+    public NvBlastActor(NvBlastFamily family, IntPtr actor)
+    {
+        visibleChunkIndices = Array.Empty<uint>();
+    }
+
     public uint[] visibleChunkIndices { get; }
+
+    public uint Split(NvBlastActorSplitEvent result, uint newActorsMaxCount)
+    {
+        return 0;
+    }
 
     public void GenerateFracture(NvBlastFractureBuffers buffers, NvBlastDamageProgram program, NvBlastExtProgramParams programParams)
     {

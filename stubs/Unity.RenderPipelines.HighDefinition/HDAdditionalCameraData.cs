@@ -5,6 +5,12 @@ namespace UnityEngine.Rendering.HighDefinition
     {
         public LayerMask volumeLayerMask { get; set; } = 1;
 
+        public AntialiasingMode antialiasing { get; set; }
+
+        public TAAQualityLevel TAAQuality { get; set; }
+
+        public SMAAQualityLevel SMAAQuality { get; set; }
+
         public enum AntialiasingMode
         {
             None,
