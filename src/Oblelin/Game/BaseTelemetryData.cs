@@ -77,8 +77,8 @@ namespace Oblelin.Game
 
         private void OnEmployeeHired((Entity, VisitorHireType) eventData)
         {
-            // Only hires of type Employee are counted. Other hire types are ignored.
-            if (eventData.Item2 == VisitorHireType.Employee)
+            // Only hires of type EmployeeConsoleHire are counted. Other hire types are ignored.
+            if (eventData.Item2 == VisitorHireType.EmployeeConsoleHire)
             {
                 m_employeesHiredCount++;
                 EventBus.Dispatch(TelemetryEvents.ON_EMPLOYEES_HIRED_INCREASED, m_employeesHiredCount);

@@ -144,7 +144,7 @@ namespace Oblelin.Game
         /// </summary>
         private void OnBuildingContructed(BuildingConstructData buildingConstructData)
         {
-            if (buildingConstructData.InitSource == BuildingInitSource.Player)
+            if (buildingConstructData.InitSource == BuildingInitSource.Default)
             {
                 m_buildingConstructedCount++;
                 EventBus.Dispatch(TelemetryEvents.ON_BUILDINGS_CONSTRUCTED_INCREASED, m_buildingConstructedCount);

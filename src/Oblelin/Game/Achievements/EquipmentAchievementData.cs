@@ -221,8 +221,8 @@ namespace Oblelin.Game.Achievements
         /// </summary>
         private void CheckEpicItemReceived(ItemStackInstance itemStackInstance)
         {
-            // Only the item just equipped is tested, and any rarity at or above Epic counts.
-            if (itemStackInstance.Config.Rarity >= ItemRarity.Epic)
+            // Only the item just equipped is tested, and any rarity at or above Elite counts.
+            if (itemStackInstance.Config.Rarity >= ItemRarity.Elite)
             {
                 CompleteAchievement();
             }

@@ -37,7 +37,7 @@ namespace Oblelin.Game.App
         public static void Quit()
         {
             // Assets are unloaded even when a listener later cancels the quit.
-            Resources.UnloadUnusedAssets();
+            UnityEngine.Resources.UnloadUnusedAssets();
             
             // The flag is set before dispatch so that a listener's CancelQuit, which clears it, is
             // seen by the check below. Swapping these two lines would ignore cancellations.

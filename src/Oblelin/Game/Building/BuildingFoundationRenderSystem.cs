@@ -7,7 +7,6 @@ namespace Oblelin.Game.Building
     using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
     using Oblelin.Game.General.Building;
     using Oblelin.Game.UI;
-    using global::Engine.GeneralECS.Runtime.Async.Components;
     using Unity.Collections;
     using Unity.Entities;
     using Unity.Mathematics;

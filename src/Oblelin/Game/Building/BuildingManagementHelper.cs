@@ -3,7 +3,6 @@ namespace Oblelin.Game.Building
     using Oblelin.Game.BaseCamp.BasePlanning;
     using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
     using Oblelin.Game.General.Building;
-    using global::Engine.Utility.Async;
     using Unity.Entities;
     using Unity.Mathematics;
     using UnityEngine;

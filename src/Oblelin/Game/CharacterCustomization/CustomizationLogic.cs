@@ -225,7 +225,7 @@ namespace Oblelin.Game.CharacterCustomization
                     switch (partVisibilityType)
                     {
                         case CustomizationData.Appearance.VISIBLE:
-                        case CustomizationData.Appearance.HIDDEN:
+                        case CustomizationData.Appearance.EMPTY:
                             container.Set(config);
                             break;
                     }
@@ -255,9 +255,9 @@ namespace Oblelin.Game.CharacterCustomization
                         switch (partVisibilityType)
                         {
                             case CustomizationData.Appearance.VISIBLE:
-                            case CustomizationData.Appearance.HIDDEN:
+                            case CustomizationData.Appearance.EMPTY:
                                 container.Set(defalutOverridePart);
-                                // Continue skips the base default. A HIDDEN override therefore
+                                // Continue skips the base default. An EMPTY override therefore
                                 // still claims the part and blocks a visible default.
                                 continue;
                         }
@@ -265,7 +265,7 @@ namespace Oblelin.Game.CharacterCustomization
                     if (m_defaultContainer.Contains(m_gender, partType))
                     {
                         CustomizationPartConfig defaultPart = m_defaultContainer.Get(m_gender, partType);
-                        // Only VISIBLE defaults are used. A HIDDEN or EMPTY default leaves the
+                        // Only VISIBLE defaults are used. An EMPTY or DEFAULT default leaves the
                         // part absent, and Apply then resets its renderer.
                         switch (defaultPart.GetData(m_gender).Visibility)
                         {

@@ -36,7 +36,7 @@ namespace Oblelin.Game.PrefabEntitySpawner
 
 		protected override void OnUpdate()
 		{
-			EntityCommandBuffer ecb = Oblelin.PostUpdateCommands;
+			EntityCommandBuffer ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
 			Entities
 			.WithoutBurst()
 			.WithAll<FoundationChangeRequestComponent>()

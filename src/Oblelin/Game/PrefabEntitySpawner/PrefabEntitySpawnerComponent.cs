@@ -3,7 +3,6 @@ using Sirenix.OdinInspector;
 using Unity.Entities;
 using Unity.Mathematics;
 using UnityEngine;
-using static Oblelin.Game.PrefabEntitySpawner.PrefabEntitySpawnerSingleton;
 
 namespace Oblelin.Game.PrefabEntitySpawner
 {

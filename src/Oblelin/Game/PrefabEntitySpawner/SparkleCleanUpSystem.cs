@@ -19,7 +19,7 @@ namespace Oblelin.Game.PrefabEntitySpawner
 
 		protected override void OnUpdate()
 		{
-			EntityCommandBuffer ecb = Oblelin.PostUpdateCommands;
+			EntityCommandBuffer ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
 			Entities
 			.WithAll<SparkleComponent, SparkleCleanUpComponent, ZoneComponent>()
 			.WithStructuralChanges()

@@ -18,7 +18,7 @@ namespace Oblelin.Game.Production
         {
             // Structural changes are deferred to the command buffer because components cannot be
             // removed while ForEach is iterating.
-            var ecb = ECBSystem.LightWeightECB.CreateCommandBuffer();
+            var ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
 
             Entities
                 .WithoutBurst()

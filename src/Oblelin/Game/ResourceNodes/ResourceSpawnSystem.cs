@@ -26,7 +26,7 @@ namespace Oblelin.Game.ResourceNodes {
             // inside the ForEach iteration.
             var ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
             var mapSettings = GetSingleton<MapSettingsComponent>();
-            var mapTerrain = GetSingletonBuffer<MapTerrainData>();
+            var mapTerrain = m_zoneProvider.GetZoneBuffer<MapTerrainData>();
 
             Entities
                 .WithAll<ResourceNodeComponent, ZoneComponent>()

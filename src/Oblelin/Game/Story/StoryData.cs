@@ -1,5 +1,4 @@
 using Sirenix.OdinInspector;
-using static Oblelin.Game.Quests.MissionSettings;
 using UnityEngine;
 using Oblelin.Engine.Database;
 

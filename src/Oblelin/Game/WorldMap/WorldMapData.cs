@@ -276,7 +276,7 @@ namespace Oblelin.Game.WorldMap
             // Basecamps are not counted, so a map holding only basecamps still triggers
             // generation.
             foreach (PointOfInterestData poi in zone.Points)
-                if (poi.Config.Type != PointOfInterestType.Basecamp)
+                if (poi.Config.Type != PointOfInterestType.BasePoint)
                     count++;
 
             return count;

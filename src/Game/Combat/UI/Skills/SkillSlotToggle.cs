@@ -39,7 +39,7 @@ namespace Game.Combat.UI.Skills
             // reading out of range.
             if (slotIndex >= activeSkills.Length)
             {
-                Clear();
+                Clear(false, AnimationFactory.None);
                 return;
             }
 
@@ -64,7 +64,7 @@ namespace Game.Combat.UI.Skills
                 m_tooltipElement.enabled = false;
 
                 // An unknown config ID is treated as an empty slot.
-                Clear();
+                Clear(false, AnimationFactory.None);
             }
         }
 

@@ -42,7 +42,7 @@ namespace Oblelin.Game.General.Building
 
         protected override void OnUpdate()
         {
-            var ecb = this.CreateECBCommandBuffer();
+            var ecb = World.GetOrCreateSystem<EndSimulationEntityCommandBufferSystem>().CreateCommandBuffer();
             // Indexed by the tile index from GridToIndex; runs after OccupiedTilesSystem so the
             // newly placed building is already listed.
             var entities = m_zoneProvider.OccupiedTiles;

@@ -82,7 +82,7 @@ namespace Game.BaseCamp.BasePlanning.Scripts.ResourceCleanup
                 return;
             
             float3 cameraPosition = m_camera.transform.position;
-            QuadTree<Entity> tree = m_resourceSystem.GetQuadTree(cameraPosition);
+            QuadTree<Entity> tree = m_resourceSystem.GetResources(m_zoneProvider.ZoneId);
 
             Entities.ForEach((Entity entity, CleanupStateComponent stateComponent, in MouseGridPositionComponent mouseComponent) =>
             {
