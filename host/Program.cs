@@ -20,3 +20,4 @@ if (!PlayerHost.Quit())
     // The game may hold quitting back until it has released its resources.
     PlayerHost.RunFrames(frames, 1f / 60f);
 }
+System.Console.WriteLine($"Ran {frames} frames; the player {(PlayerHost.IsRunning ? "is still running" : "has quit")}.");
