@@ -1,0 +1,37 @@
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+namespace Oblelin.Tests.Framework
+{
+    public class StartTests
+    {
+        /// <summary>
+        /// The program's own start, in a process of its own as the player runs it: GameStartup boots the
+        /// game to its end, and quitting goes through the game's release of its resources.
+        /// </summary>
+        [Fact]
+        public void HostStartsTheGameAndQuits()
+        {
+            string folder = Path.GetDirectoryName(typeof(StartTests).Assembly.Location);
+            var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(folder, "Host.dll")}\" 120")
+            {
+                RedirectStandardOutput = true,
+                WorkingDirectory = folder
+            };
+            string saves = Path.Combine(Path.GetTempPath(), "oblelin-start-" + System.Guid.NewGuid().ToString("N"));
+            start.Environment["OBLELIN_PERSISTENT_DATA_PATH"] = saves;
+
+            using Process host = Process.Start(start);
+            string output = host.StandardOutput.ReadToEnd();
+            Assert.True(host.WaitForExit(120000), "the host did not end");
+
+            Assert.Equal(0, host.ExitCode);
+            Assert.Contains("the player has quit", output);
+            Assert.DoesNotContain("Exception:", output);
+            Assert.DoesNotContain("Error:", output);
+            // The save manager is the last thing GameInitialization makes; it writes its autosave settings.
+            Assert.True(File.Exists(Path.Combine(saves, "Saves", "autosave-settings.json")));
+        }
+    }
+}
