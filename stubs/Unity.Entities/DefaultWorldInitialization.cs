@@ -1,4 +1,4 @@
-// Stand-in for Unity.Entities.DefaultWorldInitialization: builds the default world with every auto-created system in its group.
+// Stand-in for Unity.Entities.DefaultWorldInitialization: builds the default world with every auto-created system in its group (all systems exist before any OnCreate runs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,19 +47,7 @@ namespace Unity.Entities
             {
                 world.GetOrCreateSystem(root);
             }
-            var created = new List<ComponentSystemBase>();
-            foreach (var type in systemTypes)
-            {
-                try
-                {
-                    created.Add(world.GetOrCreateSystem(type));
-                }
-                catch (Exception exception)
-                {
-                    World.LogException(exception);
-                }
-            }
-            foreach (var system in created)
+            foreach (var system in world.GetOrCreateSystems(systemTypes))
             {
                 var type = system.GetType();
                 if (s_RootGroups.Contains(type))
