@@ -9,9 +9,7 @@ namespace Oblelin.Game.SaveLoad
     {
         private static async Task Encode(Stream outputStream, IEnumerable<SaveEntry> content)
         {
-            // ZipArchiveMode.Create only writes, so Entries is empty here and the delete loop
-            // below does nothing.
-            using var zipStream = new ZipArchive(outputStream, ZipArchiveMode.Create, leaveOpen: true);
+            using var zipStream = new ZipArchive(outputStream, ZipArchiveMode.Update, leaveOpen: true);
 
             // Delete all preexisting entries in the zip archive
             // Can happen if the savefile were to already exist
@@ -92,8 +90,6 @@ namespace Oblelin.Game.SaveLoad
 
         public static async Task WriteFile(string fullPath, IEnumerable<SaveEntry> entries)
         {
-            // OpenOrCreate does not truncate, so a shorter new archive can leave bytes of the old
-            // file after its end.
             using var fileStream = new FileStream(fullPath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite, 4096, FileOptions.Asynchronous);
             await Encode(fileStream, entries);
         }
