@@ -47,11 +47,17 @@ namespace Oblelin.Engine.GeneralECS.ZoneManagement
         }
 
         /// <summary>
-        /// The zone argument is not used, so every zone-tagged entity not yet instanced or spawning
-        /// is processed, not just the loaded zone's.
+        /// The loaded zone's entity is made on its first load and marked current; then every
+        /// zone-tagged entity not yet instanced or spawning is processed, not just the loaded zone's.
         /// </summary>
         void OnZoneLoaded(Zone zone)
         {
+            if (!m_activeZones.TryGetValue(zone.Id, out Entity zoneEntity))
+            {
+                zoneEntity = CreateZone(zone);
+            }
+            EntityManager.AddComponent<CurrentZoneComponent>(zoneEntity);
+
             Entities
             .WithAll<ZoneComponent, ConfigComponent>()
             .WithNone<UnityInstanceComponent, SpawnComponent>()
@@ -75,6 +81,11 @@ namespace Oblelin.Engine.GeneralECS.ZoneManagement
 
         void OnZoneUnloaded(Zone zone)
         {
+            if (m_activeZones.TryGetValue(zone.Id, out Entity zoneEntity))
+            {
+                EntityManager.RemoveComponent<CurrentZoneComponent>(zoneEntity);
+            }
+
             Entities
             .WithAll<ZoneComponent, UnityInstanceComponent, AssetReferenceComponent>()
             .ForEach((
