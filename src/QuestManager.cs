@@ -299,6 +299,12 @@ public class QuestManager : Singleton<QuestManager>
                 }
             }
         }
+        else if (nextQuestConfig != null)
+        {
+            // Untracked quests (tutorials, side quests added while another was tracked) go on to
+            // their next quest as well, tracked or not as any newly added quest.
+            TryAddQuest(nextQuestConfig);
+        }
         return thisCompleteOrder;
     }
 

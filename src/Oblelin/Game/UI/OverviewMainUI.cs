@@ -220,6 +220,12 @@ namespace Oblelin.Game.UI
             m_playerEntity = ECS.GetSingletonByConfig(playerEntityConfig);
         }
 
+        protected override void OnOpen()
+        {
+            base.OnOpen();
+            Events.EventBus.Dispatch(UIEvents.OPEN_CHARACTER_SCREEN);
+        }
+
         void OnDisable()
         {
             UnsubscribeEvents();

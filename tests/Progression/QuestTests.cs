@@ -1,0 +1,161 @@
+using System.Collections.Generic;
+using System.Linq;
+using Game.Tutorials;
+using Oblelin.Engine;
+using Oblelin.Engine.Events;
+using Oblelin.Engine.UI;
+using Oblelin.Game;
+using Oblelin.Game.Combat.Missions;
+using Oblelin.Game.Handbook;
+using Oblelin.Game.Quest;
+using Oblelin.Game.UI;
+using UnityEngine;
+using Xunit;
+
+namespace Oblelin.Tests.Progression
+{
+    public class QuestTests
+    {
+        [Fact]
+        public void CompletingTheTrackedMainQuestAddsAndTracksTheNext()
+        {
+            using var scope = new ProgressionScope();
+            QuestManager quests = Quests(scope);
+            QuestConfig second = Quest(scope, "Second", QuestCategory.MainQuest, UIQuestObjectiveType.OpenRecycler);
+            QuestConfig first = Quest(scope, "First", QuestCategory.MainQuest, UIQuestObjectiveType.OpenResearch, second);
+            List<QuestData> added = scope.Record(QuestEvents.QUEST_ADDED);
+            List<QuestData> tracked = scope.Record(QuestEvents.TRACKED_MAINQUEST_CHANGED);
+
+            scope.Config<TriggerQuestActionConfig>("Trigger", "m_questToTrigger", first).ExecuteAction();
+            EventBus.Dispatch(UIEvents.OPEN_RESEARCH);
+
+            Assert.True(quests.HasCompletedQuest(first));
+            Assert.True(quests.HasActiveQuest(second));
+            Assert.Equal(new[] { first, second }, added.Select(q => q.QuestConfig));
+            Assert.Equal(new[] { first, second }, tracked.Select(q => q.QuestConfig));
+            Assert.Same(second, quests.GetTrackedMainQuest().QuestConfig);
+            Assert.DoesNotContain("Exception", TestGame.Log);
+        }
+
+        [Fact]
+        public void ATutorialChainGoesOnToItsNextQuestAndUnlocksItsTutorial()
+        {
+            using var scope = new ProgressionScope();
+            QuestManager quests = Quests(scope);
+            scope.Fresh<GameData>().ShowPopOutTutorial = false;
+            HandbookManager handbook = scope.Fresh<HandbookManager>();
+            var tutorial = scope.Config<TutorialConfig>("Tutorial");
+            QuestConfig next = Quest(scope, "Next", QuestCategory.Tutorial, UIQuestObjectiveType.OpenRecycler);
+            QuestConfig first = Quest(scope, "First", QuestCategory.Tutorial, UIQuestObjectiveType.OpenResearch, next);
+            TestGame.Set(first, "m_tutorialConfig", tutorial);
+
+            scope.Config<AddTutorialQuestActionConfig>("Add", "m_tutorialQuestConfig", first).ExecuteAction();
+            EventBus.Dispatch(UIEvents.OPEN_RESEARCH);
+
+            Assert.True(quests.HasCompletedQuest(first));
+            Assert.True(quests.HasActiveQuest(next));
+            Assert.False(quests.IsTrackingMainQuest());
+            Assert.True(handbook.HasUnlockedHandbookEntry(tutorial.Id));
+        }
+
+        [Fact]
+        public void AnUntrackedSideQuestGoesOnToItsNextQuestUntracked()
+        {
+            using var scope = new ProgressionScope();
+            QuestManager quests = Quests(scope);
+            QuestConfig tracked = Quest(scope, "Tracked", QuestCategory.SideQuest, UIQuestObjectiveType.OpenProcessplant);
+            QuestConfig next = Quest(scope, "Next", QuestCategory.SideQuest, UIQuestObjectiveType.OpenRecycler);
+            QuestConfig untracked = Quest(scope, "Untracked", QuestCategory.SideQuest, UIQuestObjectiveType.OpenResearch, next);
+            List<QuestData> untrackedAdded = scope.Record(QuestEvents.UNTRACKED_SIDEQUEST_ADDED);
+
+            quests.TryAddQuest(tracked);
+            quests.TryAddQuest(untracked);
+            EventBus.Dispatch(UIEvents.OPEN_RESEARCH);
+
+            Assert.True(quests.HasActiveQuest(next));
+            Assert.Same(tracked, quests.GetTrackedSideQuest().QuestConfig);
+            Assert.Equal(new[] { untracked, next }, untrackedAdded.Select(q => q.QuestConfig));
+        }
+
+        [Fact]
+        public void OpeningTheCharacterScreenCompletesItsObjective()
+        {
+            using var scope = new ProgressionScope();
+            QuestManager quests = Quests(scope);
+            var ui = new GameObject("UIManager").AddComponent<UIManager>();
+            var screenObject = new GameObject("OverviewMainUI");
+            screenObject.SetActive(false);
+            scope.Undo(() => Object.DestroyImmediate(screenObject));
+            scope.Undo(() => Object.DestroyImmediate(ui.gameObject));
+            QuestConfig quest = Quest(scope, "Quest", QuestCategory.SideQuest, UIQuestObjectiveType.OpenCharacterScreen);
+            quests.TryAddQuest(quest);
+            Assert.True(quests.HasActiveQuest(quest));
+
+            screenObject.AddComponent<OverviewMainUI>().Open();
+
+            Assert.True(quests.HasCompletedQuest(quest));
+        }
+
+        [Fact]
+        public void AQuestConfigIsAddedOnlyOnce()
+        {
+            using var scope = new ProgressionScope();
+            QuestManager quests = Quests(scope);
+            QuestConfig quest = Quest(scope, "Quest", QuestCategory.MainQuest, UIQuestObjectiveType.OpenResearch);
+
+            Assert.True(quests.TryAddQuest(quest));
+            Assert.False(quests.TryAddQuest(quest));
+            Assert.Single(quests.Quests);
+            Assert.Contains("QuestConfig duplicated", TestGame.Log);
+        }
+
+        [Fact]
+        public void ASaveKeepsTheTrackedQuestsAndWhatIsCompleted()
+        {
+            using var scope = new ProgressionScope();
+            QuestManager quests = Quests(scope);
+            QuestConfig done = Quest(scope, "Done", QuestCategory.MainQuest, UIQuestObjectiveType.OpenResearch);
+            QuestConfig main = Quest(scope, "Main", QuestCategory.MainQuest, UIQuestObjectiveType.OpenRecycler);
+            QuestConfig side = Quest(scope, "Side", QuestCategory.SideQuest, UIQuestObjectiveType.OpenProcessplant);
+            quests.TryAddQuest(done);
+            quests.TryAddQuest(side);
+            EventBus.Dispatch(UIEvents.OPEN_RESEARCH);
+            quests.TryAddQuest(main);
+            QuestManagerSave save = quests.SaveData();
+            List<QuestData> cleared = scope.Record(QuestEvents.TRACKED_MAINQUEST_CHANGED);
+
+            quests.Clear();
+            Assert.Empty(quests.Quests);
+            Assert.Null(Assert.Single(cleared));
+            quests.LoadData(save);
+
+            Assert.Same(main, quests.GetTrackedMainQuest().QuestConfig);
+            Assert.Same(side, quests.GetTrackedSideQuest().QuestConfig);
+            Assert.True(quests.HasCompletedQuest(done));
+            EventBus.Dispatch(UIEvents.OPEN_RECYCLER);
+            Assert.True(quests.HasCompletedQuest(main));
+        }
+
+        private static QuestManager Quests(ProgressionScope scope)
+        {
+            QuestManager quests = scope.Fresh<QuestManager>();
+            scope.Undo(() =>
+            {
+                Object.DestroyImmediate((GameObject)TestGame.Get(quests, "m_mainQuestArrowIndicator"));
+                Object.DestroyImmediate((GameObject)TestGame.Get(quests, "m_sideQuestArrowIndicator"));
+            });
+            return quests;
+        }
+
+        private static QuestConfig Quest(ProgressionScope scope, string name, QuestCategory category, UIQuestObjectiveType objective, QuestConfig next = null)
+        {
+            var objectives = new List<QuestObjectiveConfig>
+            {
+                scope.Config<UIQuestObjectiveConfig>(name + " objective", "m_uiQuestObjectiveType", objective)
+            };
+            return category == QuestCategory.Tutorial
+                ? scope.Config<TutorialQuestConfig>(name, "m_category", category, "m_questObjectives", objectives, "m_nextQuest", next)
+                : scope.Config<QuestConfig>(name, "m_category", category, "m_questObjectives", objectives, "m_nextQuest", next);
+        }
+    }
+}
