@@ -52,6 +52,18 @@ namespace Oblelin.Tests.Progression
         }
 
         /// <summary>
+        /// The game singleton built anew and initialized, as the game's start does; deinitialized
+        /// at the end.
+        /// </summary>
+        public T Initialized<T>() where T : Singleton<T>, IInitializable, new()
+        {
+            T instance = Fresh<T>();
+            TestGame.Await(instance.Init());
+            m_undo.Add(() => TestGame.Await(instance.Deinit()));
+            return instance;
+        }
+
+        /// <summary>
         /// The payloads of an event, in the order they are dispatched.
         /// </summary>
         public List<T> Record<T>(EventBusEvent<T> e)

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Game.Tutorials;
 using Oblelin.Engine;
+using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.UI;
 using Oblelin.Game;
@@ -134,6 +135,25 @@ namespace Oblelin.Tests.Progression
             Assert.True(quests.HasCompletedQuest(done));
             EventBus.Dispatch(UIEvents.OPEN_RECYCLER);
             Assert.True(quests.HasCompletedQuest(main));
+        }
+
+        [Fact]
+        public void ALoadSkipsAQuestWhoseConfigIsGone()
+        {
+            using var scope = new ProgressionScope();
+            QuestManager quests = Quests(scope);
+            QuestConfig kept = Quest(scope, "Kept", QuestCategory.MainQuest, UIQuestObjectiveType.OpenResearch);
+            quests.TryAddQuest(kept);
+            QuestManagerSave save = quests.SaveData();
+            save.Quests.Insert(0, new QuestSave { ConfigId = ConfigId.CreateNew(), Objectives = new List<QuestObjectiveSave>() });
+            save.TrackedMainQuestIndex = 1;
+
+            quests.Clear();
+            quests.LoadData(save);
+
+            Assert.Same(kept, Assert.Single(quests.Quests).QuestConfig);
+            Assert.Same(kept, quests.GetTrackedMainQuest().QuestConfig);
+            Assert.Contains("Could not load Quest", TestGame.Log);
         }
 
         private static QuestManager Quests(ProgressionScope scope)
