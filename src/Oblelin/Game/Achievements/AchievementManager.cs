@@ -86,6 +86,7 @@ namespace Oblelin.Game.Achievements {
             }
 
             m_achievements.Clear();
+            m_initialized = false;
         }
 
         public void CompleteAchievement(AchievementData completedAchievement) {
@@ -109,8 +110,8 @@ namespace Oblelin.Game.Achievements {
         }
 
         public void LoadData(AchievementManagerSave data) {
-            // Clear empties the dictionary, but m_initialized stays true, so Initialize does not
-            // rebuild it. Only achievements present in the save are recreated here.
+            // Clear empties the dictionary and Initialize rebuilds every configured achievement;
+            // those present in the save are then replaced by their saved state.
             Clear();
             Initialize();
 

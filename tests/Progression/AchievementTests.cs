@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using Game.General.Scripts.Building.CloningFacility;
+using Oblelin.Engine;
+using Oblelin.Engine.Events;
+using Oblelin.Game.Achievements;
+using Oblelin.Game.Happiness;
+using Oblelin.Game.Item;
+using Oblelin.Game.Production;
+using UnityEngine;
+using Xunit;
+
+namespace Oblelin.Tests.Progression
+{
+    public class AchievementTests
+    {
+        [Fact]
+        public void CraftingAnItemCompletesTheCraftAchievementWithoutASteamClient()
+        {
+            using var scope = new ProgressionScope();
+            var sword = scope.Config<ItemConfig>("Sword", "m_itemType", ItemType.Equipment);
+            var craft = scope.Config<CraftAchievementConfig>("Craft", "m_craftAchievementType", CraftAchievementType.CraftItem, "m_requiredAmount", 1);
+            scope.Initialized<TelemetrySystem>();
+            AchievementManager achievements = scope.Fresh<AchievementManager>();
+            var steam = new GameObject("Steam").AddComponent<SteamAchievementHandler>();
+            scope.Undo(() => Object.DestroyImmediate(steam.gameObject));
+            TestGame.RunFrames();
+            List<AchievementData> completed = scope.Record(AchievementEvents.ACHIEVEMENT_COMPLETED);
+
+            EventBus.Dispatch(ProductionEvents.ON_CRAFTED, new ItemQuantity(sword, 1));
+
+            Assert.Same(craft, Assert.Single(completed).AchievementConfig);
+            Assert.True(achievements.Achievements[craft.Id].IsCompleted());
+            Assert.Contains("SteamManager not initialized.", TestGame.Log);
+        }
+
+        [Fact]
+        public void TheHappyEmployeesAchievementCountsUpToItsTargetOnce()
+        {
+            using var scope = new ProgressionScope();
+            var happy = scope.Config<BaseAchievementConfig>("Happy crew", "m_baseAchievementType", BaseAchievementType.EmployeesHappy, "m_requiredAmount", 3);
+            AchievementData achievement = scope.Fresh<AchievementManager>().Achievements[happy.Id];
+            List<AchievementData> completed = scope.Record(AchievementEvents.ACHIEVEMENT_COMPLETED);
+            List<(AchievementStatID, int)> stats = scope.Record(AchievementEvents.ACHIEVEMENT_STAT_INCREASED);
+
+            EventBus.Dispatch(HappinessEvents.ON_MAX_HAPPY_EMPLOYEES_UPDATED, 2);
+            Assert.Equal(2, achievement.CompletionCount);
+            Assert.True(achievement.IsActive());
+            EventBus.Dispatch(HappinessEvents.ON_MAX_HAPPY_EMPLOYEES_UPDATED, 3);
+            EventBus.Dispatch(HappinessEvents.ON_MAX_HAPPY_EMPLOYEES_UPDATED, 4);
+
+            Assert.True(achievement.IsCompleted());
+            Assert.Single(completed);
+            Assert.Equal(new[] { (AchievementStatID.HAPPY_EMPLOYEES, 2), (AchievementStatID.HAPPY_EMPLOYEES, 3) }, stats);
+        }
+
+        [Fact]
+        public void ALoadKeepsTheAchievementsItsSaveDoesNotHold()
+        {
+            using var scope = new ProgressionScope();
+            scope.Fresh<TelemetrySystem>();
+            var respec = scope.Config<BaseAchievementConfig>("Respec", "m_baseAchievementType", BaseAchievementType.Respec);
+            AchievementManager achievements = scope.Fresh<AchievementManager>();
+            EventBus.Dispatch(CloningEvents.ON_RESPEC);
+            AchievementManagerSave save = achievements.SaveData();
+            var later = scope.Config<BaseAchievementConfig>("Respec again", "m_baseAchievementType", BaseAchievementType.Respec);
+
+            achievements.LoadData(save);
+            Assert.True(achievements.Achievements[respec.Id].IsCompleted());
+            Assert.True(achievements.Achievements[later.Id].IsActive());
+            achievements.LoadData(default);
+
+            Assert.Equal(2, achievements.Achievements.Count);
+            EventBus.Dispatch(CloningEvents.ON_RESPEC);
+            Assert.True(achievements.Achievements[later.Id].IsCompleted());
+        }
+    }
+}
