@@ -194,7 +194,12 @@ namespace UnityEngine
             {
                 return true;
             }
-            return (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && IsSerializable(field.FieldType, true);
+            return (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && (IsSerializable(field.FieldType, true) || IsOdin(field.DeclaringType));
+        }
+
+        private static bool IsOdin(Type type)
+        {
+            return typeof(Sirenix.OdinInspector.SerializedScriptableObject).IsAssignableFrom(type) || typeof(Sirenix.OdinInspector.SerializedMonoBehaviour).IsAssignableFrom(type);
         }
 
         private static bool IsSerializable(Type type, bool allowCollection)
