@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using Oblelin.Engine.Database;
+using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Game;
+using Oblelin.Game.Item;
+using Unity.Entities;
+using UnityEngine;
+
+namespace Oblelin.Tests.Economy
+{
+    /// <summary>
+    /// A game as a session has it: the default world with every system, the game-data singletons and
+    /// the game-state manager that makes the storages; torn down after the test.
+    /// </summary>
+    internal sealed class EconomyGame : IDisposable
+    {
+        private readonly GameObject m_states;
+
+        public EconomyGame()
+        {
+            TestGame.Start();
+            ECS.CreateWorld("Default World");
+            foreach (Func<object> create in GameSingletons.CreateMethods)
+            {
+                create();
+            }
+            m_states = new GameObject("GameStateManager");
+            m_states.AddComponent<GameStateManager>();
+            TestGame.RunFrames(1);
+        }
+
+        public static EntityManager Entities => ECS.EntityManager;
+
+        public static ItemConfig Item(string name) => Database<ItemConfig>(name);
+
+        public static T Database<T>(string name) where T : DatabaseObject
+        {
+            return (T)new List<DatabaseObject>(ObjectDatabase.Instance.GetObjects()).Find(o => o.name == name);
+        }
+
+        /// <summary>
+        /// Records every dispatch of an event from now on.
+        /// </summary>
+        public static List<T> Listen<T>(EventBusEvent<T> e)
+        {
+            var heard = new List<T>();
+            EventBus.AddListener(e, heard.Add);
+            return heard;
+        }
+
+        public void Dispose()
+        {
+            UnityEngine.Object.DestroyImmediate(m_states);
+            foreach (Action destroy in GameSingletons.DestroyMethods)
+            {
+                destroy();
+            }
+            ECS.DestroyWorld();
+            TestGame.ClearEventBus();
+        }
+    }
+}
