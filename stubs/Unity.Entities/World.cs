@@ -60,6 +60,44 @@ namespace Unity.Entities
             return system;
         }
 
+        internal List<ComponentSystemBase> GetOrCreateSystems(IEnumerable<Type> types)
+        {
+            var systems = new List<ComponentSystemBase>();
+            var added = new List<ComponentSystemBase>();
+            foreach (var type in types)
+            {
+                try
+                {
+                    var system = GetExistingSystem(type);
+                    if (system == null)
+                    {
+                        system = (ComponentSystemBase)Activator.CreateInstance(type);
+                        m_Systems.Add(system);
+                        added.Add(system);
+                    }
+                    systems.Add(system);
+                }
+                catch (Exception exception)
+                {
+                    LogException(exception);
+                }
+            }
+            foreach (var system in added)
+            {
+                try
+                {
+                    system.Create(this);
+                }
+                catch (Exception exception)
+                {
+                    m_Systems.Remove(system);
+                    systems.Remove(system);
+                    LogException(exception);
+                }
+            }
+            return systems;
+        }
+
         public T GetOrCreateSystem<T>() where T : ComponentSystemBase, new()
         {
             return GetExistingSystem<T>() ?? (T)AddSystem(new T());
