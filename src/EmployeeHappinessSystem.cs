@@ -3,9 +3,11 @@ using Unity.Collections;
 using Unity.Entities;
 
 using Oblelin.Engine;
+using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.BaseCamp.Cantina;
 using Oblelin.Game.Phase;
+using Oblelin.Game.Happiness;
 
 using UnityEngine;
 using Unity.Mathematics;
@@ -98,5 +100,6 @@ public partial class EmployeeHappinessSystem : MainThreadSystemBase
 
         ecb.Playback(EntityManager);
         ecb.Dispose();
+        EventBus.Dispatch(HappinessEvents.ON_MAX_HAPPY_EMPLOYEES_UPDATED, numberOfMaxHappyEmployees);
     }
 }

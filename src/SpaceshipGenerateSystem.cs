@@ -33,6 +33,7 @@ public class SpaceshipGenerateSystem : MainThreadSystemBase
                 ecb.DestroyEntity(entity);
             })
             .Run();
+        SpaceshipGenerator.GenerateDailyShips(ecb);
         // The command buffer system waits on this system's dependency before playing back.
         m_endSimulationEcbSystem.AddJobHandleForProducer(Dependency);
     }

@@ -18,9 +18,8 @@ public static class SpaceshipGenerator
     public static void GenerateDailyShips(EntityCommandBuffer ecb)
     {
         var config = SingletonScriptableObject<SpaceshipGeneratorConfig>.Instance;
-        // The range is sampled again on every loop test, so the final count depends on repeated
-        // draws rather than one fixed number.
-        for (int i = 0; i < config.GenerateNum.Random; i++)
+        int generateNum = config.GenerateNum.Random;
+        for (int i = 0; i < generateNum; i++)
         {
             GenerateVisitorSpaceship(ecb);
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Oblelin.Engine.Events;
 using Oblelin.Engine.Tasks;
 using Oblelin.Engine.ZoneManagement;
 using Unity.Entities;
@@ -23,6 +24,7 @@ namespace Oblelin.Engine.GeneralECS.ZoneManagement
             {
                 try
                 {
+                    EventBus.Dispatch(ZoneEvents.ON_BEFORE_SPAWN_ENTITIES, zone);
                     Loaded?.Invoke(zone);
                 }
                 catch (Exception ex)

@@ -1,0 +1,138 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Oblelin.Engine;
+using Oblelin.Engine.Database;
+using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.GeneralECS.ZoneManagement;
+using Oblelin.Engine.ZoneManagement;
+using Oblelin.Game.Building;
+using Oblelin.Game.Visitor;
+using Unity.Collections;
+using Unity.Entities;
+using Unity.Mathematics;
+using Unity.Transforms;
+using UnityEngine;
+using Xunit;
+
+namespace Oblelin.Tests.Npcs
+{
+    public class VisitorShipTests
+    {
+        private static Entity[] Ships(bool landed)
+        {
+            var query = NpcWorld.EntityManager.CreateEntityQuery(new EntityQueryDesc
+            {
+                All = landed ? new ComponentType[] { typeof(SpaceshipTagComponent), typeof(HasLandingPadComponent) } : new ComponentType[] { typeof(SpaceshipTagComponent) },
+                None = landed ? new ComponentType[0] : new ComponentType[] { typeof(HasLandingPadComponent) }
+            });
+            using NativeArray<Entity> ships = query.ToEntityArray(Allocator.Temp);
+            return ships.ToArray();
+        }
+
+        private static Entity[] Passengers(Entity ship) =>
+            NpcWorld.EntityManager.GetBuffer<PassengerComponent>(ship).AsNativeArray().ToArray().Select(p => p.Passenger).ToArray();
+
+        private static Entity LandingPad()
+        {
+            Entity pad = NpcWorld.EntityManager.CreateEntity();
+            NpcWorld.EntityManager.AddComponentObject(pad, new GameObject("LandingPad").AddComponent<LandingPadLogic>());
+            return pad;
+        }
+
+        [Fact]
+        public void ShipsComeEachDayLandAndTakeTheirVisitorsAwayWhenTheStayEnds()
+        {
+            using var world = new NpcWorld();
+            Entity pad = LandingPad();
+            var left = new List<Entity>();
+            EventBus.AddListener<(Entity, EntityCommandBuffer)>(VisitorEvents.LEAVE, e => left.Add(e.Item1));
+
+            NpcWorld.NextDay();
+            Entity ship = Assert.Single(Ships(false));
+            Entity[] visitors = Passengers(ship);
+            Assert.Equal(2, visitors.Length);
+            Assert.All(visitors, v => Assert.True(ECS.Has<VisitorInSpaceshipComponent>(v)));
+
+            Assert.True(LandingPadManager.Instance.TryAcceptShips(new[] { ship }));
+            TestGame.RunFrames();
+            Assert.All(visitors, v => Assert.True(ECS.Has<VisitorTagComponent>(v) && !ECS.Has<VisitorInSpaceshipComponent>(v)));
+            Assert.Equal(0, LandingPadManager.Instance.EmptyLandingPadNum);
+
+            NpcWorld.NextDay();
+            Assert.True(ship.Exists());
+            NpcWorld.NextDay();
+            Assert.Equal(visitors, left);
+            Assert.False(ship.Exists());
+            Assert.All(visitors, v => Assert.False(v.Exists()));
+            Assert.Equal(1, LandingPadManager.Instance.EmptyLandingPadNum);
+            Assert.DoesNotContain("Exception:", TestGame.Log);
+        }
+
+        [Fact]
+        public void ShipNobodyLandedLeavesWithItsPassengersNextDay()
+        {
+            using var world = new NpcWorld();
+            NpcWorld.NextDay();
+            Entity ship = Ships(false)[0];
+            Entity[] visitors = Passengers(ship);
+
+            NpcWorld.NextDay();
+
+            Assert.False(ship.Exists());
+            Assert.All(visitors, v => Assert.False(v.Exists()));
+            Assert.DoesNotContain(ship, Ships(false));
+        }
+
+        [Fact]
+        public void DailyShipCountIsOneDrawFromTheRange()
+        {
+            using var world = new NpcWorld();
+            var config = SingletonScriptableObject<SpaceshipGeneratorConfig>.Instance;
+            object generateNum = TestGame.Get(config, "m_generateNum");
+            object passengerNum = TestGame.Get(config, "m_passengerNum");
+            TestGame.Set(config, "m_generateNum", new SerializedRangeInt { Min = 0, Max = 2 });
+            TestGame.Set(config, "m_passengerNum", new SerializedRangeInt { Min = 0, Max = 0 });
+            try
+            {
+                UnityEngine.Random.InitState(22);
+                var counts = new int[3];
+                for (int i = 0; i < 900; i++)
+                {
+                    int before = Ships(false).Length;
+                    SpaceshipGenerator.GenerateDailyShips(ECS.CreateEntityCommandBuffer());
+                    counts[Ships(false).Length - before]++;
+                }
+                // Each count a third of the time; drawing again at each loop test gives 2 only 2/9 of it.
+                Assert.All(counts, c => Assert.InRange(c, 250, 350));
+            }
+            finally
+            {
+                TestGame.Set(config, "m_generateNum", generateNum);
+                TestGame.Set(config, "m_passengerNum", passengerNum);
+            }
+        }
+
+        [Fact]
+        public void VisitorsOfTheLoadingZoneAreMovedToABuildingEntranceBeforeItsEntitiesSpawn()
+        {
+            using var world = new NpcWorld();
+            var zone = TestGame.Set(ScriptableObject.CreateInstance<Zone>(), "m_id", ConfigId.CreateNew());
+            EntityManager em = NpcWorld.EntityManager;
+            Entity visitor = em.CreateEntity(typeof(VisitorTagComponent), typeof(Translation));
+            em.AddSharedComponentData(visitor, new ZoneComponent { Zone = zone.Id });
+            Entity elsewhere = em.CreateEntity(typeof(VisitorTagComponent), typeof(Translation));
+            em.AddSharedComponentData(elsewhere, new ZoneComponent { Zone = ConfigId.CreateNew() });
+
+            TestGame.Await(new SpawnEntityZoneSystem().OnLoad(zone, new ZoneLoadingParameters()));
+            Assert.Contains("Could not teleport visitors to entry tiles", TestGame.Log);
+
+            em.AddComponentData(em.CreateEntity(), new EntryTilesComponent { EntryRect = new RectInt(4, 6, 2, 2) });
+            TestGame.Await(new SpawnEntityZoneSystem().OnLoad(zone, new ZoneLoadingParameters()));
+
+            Assert.Equal(new float3(5, 0, 7), em.GetComponentData<Translation>(visitor).Value);
+            Assert.Equal(float3.zero, em.GetComponentData<Translation>(elsewhere).Value);
+        }
+    }
+}
