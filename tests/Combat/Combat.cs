@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+using Game.Combat.Scripts.Weapons_New;
+using Game.Combat.Scripts.Weapons_New.DamageDealers.Executors;
+using Game.Combat.Scripts.Weapons_New.Damages;
+using Game.Combat.Scripts.Weapons_New.Damages.Base;
+using Game.General.Scripts.Player.Base;
+using General.DataStructures;
+using Oblelin.Engine.General.Runtime.BitMasks;
+using Oblelin.Game.AI;
+using UnityEngine;
+
+namespace Oblelin.Tests.Combat
+{
+    /// <summary>
+    /// What the combat tests build as a weapon and a target would: a damageable on a collider, a
+    /// damage source, and a damage dealer made from its config with damage configs.
+    /// </summary>
+    public static class Combat
+    {
+        private static readonly List<Object> s_made = new List<Object>();
+
+        public sealed class Source : IDamageSource
+        {
+            public MapNullable<BaseCharacterLogic> Owner { get; set; }
+            public LayerMask LayerMask => default;
+            public TargetBitMask TargetMask { get; set; } = 1;
+        }
+
+        public static T Damageable<T>(float health, float shield = 0) where T : BaseDamageable
+        {
+            var go = Made(new GameObject(typeof(T).Name));
+            go.AddComponent<BoxCollider>();
+            T damageable = go.AddComponent<T>();
+            damageable.TargetMask = 1;
+            damageable.HealthLogic.MaxValue = health;
+            damageable.Health = health;
+            damageable.ShieldLogic.MaxValue = shield;
+            damageable.Shield = shield;
+            return damageable;
+        }
+
+        public static FixedDamageConfig Fixed(float damage, DamageType type = DamageType.Physical, bool critical = false)
+        {
+            var config = ScriptableObject.CreateInstance<FixedDamageConfig>();
+            TestGame.Set(config, "m_damage", damage);
+            TestGame.Set(config, "m_damageType", type);
+            TestGame.Set(config, "m_hasCriticalDamage", critical);
+            return config;
+        }
+
+        public static SimpleDamageDealer Dealer(params BaseDamageConfig[] damages)
+        {
+            var config = ScriptableObject.CreateInstance<SimpleDamageDealerConfig>();
+            TestGame.Set(config, "m_damageConfigs", damages);
+            config.OnAfterDeserialize();
+            var dealer = (SimpleDamageDealer)config.Create(Made(new GameObject("Weapon")));
+            TestGame.Set(dealer, "m_damageHandler", new DamageHandler());
+            return dealer;
+        }
+
+        public static T Made<T>(T made) where T : Object
+        {
+            s_made.Add(made);
+            return made;
+        }
+
+        /// <summary>
+        /// Destroys what the test made and drops the listeners it added.
+        /// </summary>
+        public static void Clear()
+        {
+            foreach (Object made in s_made)
+            {
+                Object.DestroyImmediate(made);
+            }
+            s_made.Clear();
+            TestGame.ClearEventBus();
+        }
+    }
+}

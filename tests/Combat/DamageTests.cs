@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using Game.AI.Scripts;
+using DamageStats = Game.Combat.Scripts.Weapons_New.DamageStats;
+using Game.Combat.Scripts.Weapons_New;
+using Game.Combat.Scripts.Weapons_New.DamageDealers.Executors;
+using Game.Combat.Scripts.Weapons_New.Weapons;
+using Oblelin.Engine.Events;
+using Oblelin.Game.AI;
+using UnityEngine;
+using Xunit;
+
+namespace Oblelin.Tests.Combat
+{
+    public class DamageTests : IDisposable
+    {
+        public DamageTests() => TestGame.Start();
+
+        public void Dispose() => Combat.Clear();
+
+        [Fact]
+        public void AHitTakesTheShieldFirstThenHealth()
+        {
+            EnemyDamageable enemy = Combat.Damageable<EnemyDamageable>(health: 10, shield: 5);
+            bool shieldBroken = false;
+            enemy.ShieldBrokenEvent += () => shieldBroken = true;
+            var dealt = new List<float>();
+            EventBus.AddListener<BaseDamageEventArgs>(DamageEvent.DEAL_DAMAGE_EVENT, args => dealt.Add(args.DamageToHealth));
+
+            BaseDamageDealer.Result result = Combat.Dealer(Combat.Fixed(12)).TryDealTo(enemy, new Combat.Source(), Vector3.zero);
+
+            Assert.Equal(BaseDamageDealer.Result.SUCCESS, result);
+            Assert.Equal(0, enemy.Shield);
+            Assert.Equal(3, enemy.Health);
+            Assert.Equal(new[] { 7f }, dealt);
+            Assert.True(shieldBroken);
+            Assert.Equal("", TestGame.Log);
+        }
+
+        [Fact]
+        public void AKillingHitReportsTheDamageBeforeTheDeathAndTheDeadTakeNoMore()
+        {
+            EnemyDamageable enemy = Combat.Damageable<EnemyDamageable>(health: 10);
+            var order = new List<string>();
+            EventBus.AddListener<BaseDamageEventArgs>(DamageEvent.RECEIVE_DAMAGE_EVENT, args => order.Add("damage"));
+            enemy.DeathEvent += () => order.Add("death");
+            SimpleDamageDealer dealer = Combat.Dealer(Combat.Fixed(25));
+
+            dealer.TryDealTo(enemy, new Combat.Source(), Vector3.zero);
+
+            Assert.Equal(new[] { "damage", "death" }, order);
+            Assert.Equal(BaseDamageDealer.Result.FAILURE_IS_DEAD, dealer.TryDealTo(enemy, new Combat.Source(), Vector3.zero));
+            Assert.Equal(0, enemy.Damage(5));
+            Assert.Equal(0, enemy.Heal(5));
+            Assert.Equal(0, enemy.Health);
+            Assert.Equal(2, order.Count);
+        }
+
+        [Fact]
+        public void HealingStopsAtFullHealthAndIsOnlyReportedWhenItHealed()
+        {
+            EnemyDamageable enemy = Combat.Damageable<EnemyDamageable>(health: 10);
+            enemy.Damage(4);
+            var healed = new List<float>();
+            EventBus.AddListener<BaseHealEventArgs>(HealEvent.HEAL_EVENT, args => healed.Add(args.Healing));
+
+            Assert.Equal(4, enemy.Heal(20));
+            Assert.Equal(0, enemy.Heal(20));
+
+            Assert.Equal(10, enemy.Health);
+            Assert.Equal(new[] { 4f }, healed);
+        }
+
+        [Fact]
+        public void AnInvulnerableTargetIgnoresHits()
+        {
+            EnemyDamageable enemy = Combat.Damageable<EnemyDamageable>(health: 10, shield: 5);
+            enemy.AttachReceivingAffect(new InvulnerableDamageAffect());
+
+            BaseDamageDealer.Result result = Combat.Dealer(Combat.Fixed(12)).TryDealTo(enemy, new Combat.Source(), Vector3.zero);
+
+            Assert.Equal(BaseDamageDealer.Result.FAILURE_DAMAGE_IGNORED, result);
+            Assert.Equal(15, enemy.Health + enemy.Shield);
+        }
+
+        [Fact]
+        public void ASourceOnlyHitsTheTargetsOfItsMask()
+        {
+            EnemyDamageable enemy = Combat.Damageable<EnemyDamageable>(health: 10);
+
+            BaseDamageDealer.Result result = Combat.Dealer(Combat.Fixed(5)).TryDealTo(enemy, new Combat.Source { TargetMask = 2 }, Vector3.zero);
+
+            Assert.Equal(BaseDamageDealer.Result.FAILURE_TARGET_MASK, result);
+            Assert.Equal(10, enemy.Health);
+        }
+
+        [Theory]
+        [InlineData(WeaponType.PISTOL, true, 20f)]
+        [InlineData(WeaponType.RIFLE, true, 10f)]
+        [InlineData(WeaponType.PISTOL, false, 10f)]
+        public void ACriticalNeedsTheWeaponTypesChanceAndADamageThatCanCrit(WeaponType weapon, bool canCrit, float expected)
+        {
+            EnemyDamageable enemy = Combat.Damageable<EnemyDamageable>(health: 100);
+            var stats = new DamageStats().ApplyDefault();
+            stats.PistolsCritChance = 1;
+            stats.CritHitDmgMultiplier = 1;
+            SimpleDamageDealer dealer = Combat.Dealer(Combat.Fixed(10, critical: canCrit));
+            TestGame.Set(dealer, "m_damageHandler", new DamageHandler().ApplyDamageStats(stats).ApplyWeaponType(weapon));
+            bool critical = false;
+            EventBus.AddListener<BaseDamageEventArgs>(DamageEvent.DEAL_DAMAGE_EVENT, args => critical = args.Critical);
+
+            dealer.TryDealTo(enemy, new Combat.Source(), Vector3.zero);
+
+            Assert.Equal(100 - expected, enemy.Health);
+            Assert.Equal(expected > 10, critical);
+        }
+    }
+}
