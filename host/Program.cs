@@ -15,9 +15,13 @@ PlayerHost.Start(() =>
     boot.SetActive(true);
 });
 PlayerHost.RunFrames(frames, 1f / 60f);
+// The game may hold quitting back until it has released its resources, which takes frames and some real time.
+var clock = System.Diagnostics.Stopwatch.StartNew();
 if (!PlayerHost.Quit())
 {
-    // The game may hold quitting back until it has released its resources.
-    PlayerHost.RunFrames(frames, 1f / 60f);
+    while (PlayerHost.IsRunning && clock.Elapsed.TotalSeconds < 30)
+    {
+        PlayerHost.RunFrames(1, 1f / 60f);
+    }
 }
 System.Console.WriteLine($"Ran {frames} frames; the player {(PlayerHost.IsRunning ? "is still running" : "has quit")}.");
