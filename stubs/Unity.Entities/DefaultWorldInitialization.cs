@@ -48,7 +48,8 @@ namespace Unity.Entities
                 world.GetOrCreateSystem(root);
             }
             var created = new List<ComponentSystemBase>();
-            foreach (var type in systemTypes)
+            // Groups first, so a system finds its group with GetExistingSystem in OnCreate.
+            foreach (var type in systemTypes.OrderBy(t => !typeof(ComponentSystemGroup).IsAssignableFrom(t)))
             {
                 try
                 {
