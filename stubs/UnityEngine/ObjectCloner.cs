@@ -128,7 +128,7 @@ namespace UnityEngine
             foreach (FieldInfo field in Fields(target.GetType()))
             {
                 Type type = field.FieldType;
-                if (field.GetValue(target) != null || field.DeclaringType.Assembly == s_Engine || field.IsDefined(typeof(SerializeReference), false))
+                if (field.GetValue(target) != null || field.DeclaringType.Assembly == s_Engine || field.IsDefined(typeof(SerializeReference), false) || IsOdinField(field))
                 {
                     continue;
                 }
@@ -194,7 +194,15 @@ namespace UnityEngine
             {
                 return true;
             }
-            return (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && IsSerializable(field.FieldType, true);
+            return (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && IsSerializable(field.FieldType, true) || IsOdinField(field);
+        }
+
+        // Odin serializes, on its Serialized* bases, the fields Unity leaves out (interfaces, dictionaries...), and keeps null as null.
+        private static bool IsOdinField(FieldInfo field)
+        {
+            return (typeof(Sirenix.OdinInspector.SerializedScriptableObject).IsAssignableFrom(field.DeclaringType) || typeof(Sirenix.OdinInspector.SerializedMonoBehaviour).IsAssignableFrom(field.DeclaringType))
+                && (field.IsPublic || field.IsDefined(typeof(SerializeField), false) || field.IsDefined(typeof(Sirenix.Serialization.OdinSerializeAttribute), false))
+                && !IsSerializable(field.FieldType, true);
         }
 
         private static bool IsSerializable(Type type, bool allowCollection)
