@@ -6,7 +6,7 @@ namespace Oblelin.Engine
     /// A config asset read through Instance: the first asset of type T found in Resources, loaded
     /// on first access and again once the cached one is destroyed; null while there is none.
     /// </summary>
-    public abstract class SingletonScriptableObject<T> : ScriptableObject, ISerializationCallbackReceiver where T : SingletonScriptableObject<T>
+    public abstract class SingletonScriptableObject<T> : Sirenix.OdinInspector.SerializedScriptableObject where T : SingletonScriptableObject<T>
     {
         private static T m_instance;
 
@@ -22,24 +22,6 @@ namespace Oblelin.Engine
 
                 return m_instance;
             }
-        }
-
-        protected virtual void OnBeforeSerialize()
-        {
-        }
-
-        protected virtual void OnAfterDeserialize()
-        {
-        }
-
-        void ISerializationCallbackReceiver.OnBeforeSerialize()
-        {
-            OnBeforeSerialize();
-        }
-
-        void ISerializationCallbackReceiver.OnAfterDeserialize()
-        {
-            OnAfterDeserialize();
         }
     }
 }
