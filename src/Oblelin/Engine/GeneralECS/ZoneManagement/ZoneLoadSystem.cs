@@ -12,6 +12,7 @@ namespace Oblelin.Engine.GeneralECS.ZoneManagement
     using Oblelin.Engine.Serialization;
 
     using Oblelin.Engine.Database;
+    using Oblelin.Engine.Events;
 
 
     /// <summary>
@@ -47,11 +48,16 @@ namespace Oblelin.Engine.GeneralECS.ZoneManagement
         }
 
         /// <summary>
-        /// The zone argument is not used, so every zone-tagged entity not yet instanced or spawning
-        /// is processed, not just the loaded zone's.
+        /// The passes below do not filter by the zone, so every zone-tagged entity not yet instanced
+        /// or spawning is processed, not just the loaded zone's.
         /// </summary>
         void OnZoneLoaded(Zone zone)
         {
+            // The loaded zone's entity becomes the current zone, and the spawned objects get a
+            // fresh container (the previous zone's is destroyed with what is left in it).
+            EntityManager.AddComponent<CurrentZoneComponent>(m_activeZones.TryGetValue(zone.Id, out Entity zoneEntity) ? zoneEntity : CreateZone(zone));
+            World.GetExistingSystem<SpawnSystem>().SetContainer(new GameObject(zone.name));
+
             Entities
             .WithAll<ZoneComponent, ConfigComponent>()
             .WithNone<UnityInstanceComponent, SpawnComponent>()
@@ -60,6 +66,8 @@ namespace Oblelin.Engine.GeneralECS.ZoneManagement
                 configComponent.Value.InitializeZoneEntity(entity);
 
             }).WithStructuralChanges().Run();
+
+            EventBus.Dispatch(ZoneEvents.ON_BEFORE_SPAWN_ENTITIES, zone);
 
             // Runs after initialization so entities are configured before SpawnComponent queues
             // them; the WithNone filter keeps an entity from being queued twice.
@@ -75,6 +83,12 @@ namespace Oblelin.Engine.GeneralECS.ZoneManagement
 
         void OnZoneUnloaded(Zone zone)
         {
+            if (m_activeZones.TryGetValue(zone.Id, out Entity zoneEntity))
+            {
+                EntityManager.RemoveComponent<CurrentZoneComponent>(zoneEntity);
+                EntityManager.AddComponent<PrevZoneComponent>(zoneEntity);
+            }
+
             Entities
             .WithAll<ZoneComponent, UnityInstanceComponent, AssetReferenceComponent>()
             .ForEach((
