@@ -47,19 +47,8 @@ namespace Unity.Entities
             {
                 world.GetOrCreateSystem(root);
             }
-            var created = new List<ComponentSystemBase>();
-            // Groups first, so a system finds its group with GetExistingSystem in OnCreate.
-            foreach (var type in systemTypes.OrderBy(t => !typeof(ComponentSystemGroup).IsAssignableFrom(t)))
-            {
-                try
-                {
-                    created.Add(world.GetOrCreateSystem(type));
-                }
-                catch (Exception exception)
-                {
-                    World.LogException(exception);
-                }
-            }
+            // All are added before any is created, so a system finds the others in its OnCreate.
+            var created = world.GetOrCreateSystems(systemTypes);
             foreach (var system in created)
             {
                 var type = system.GetType();

@@ -12,7 +12,6 @@ namespace Oblelin.Engine.GeneralECS.ZoneManagement
     using Oblelin.Engine.Serialization;
 
     using Oblelin.Engine.Database;
-    using Oblelin.Engine.Events;
 
 
     /// <summary>
@@ -66,8 +65,6 @@ namespace Oblelin.Engine.GeneralECS.ZoneManagement
                 configComponent.Value.InitializeZoneEntity(entity);
 
             }).WithStructuralChanges().Run();
-
-            EventBus.Dispatch(ZoneEvents.ON_BEFORE_SPAWN_ENTITIES, zone);
 
             // Runs after initialization so entities are configured before SpawnComponent queues
             // them; the WithNone filter keeps an entity from being queued twice.
