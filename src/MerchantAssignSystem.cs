@@ -3,7 +3,9 @@ using JetBrains.Annotations;
 using Unity.Collections;
 using Unity.Entities;
 using Unity.Profiling;
+using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Game.Visitor;
 
 public partial class MerchantAssignSystem : MainThreadSystemBase
 {
@@ -109,5 +111,6 @@ public partial class MerchantAssignSystem : MainThreadSystemBase
         // matched.
         ecb.Playback(EntityManager);
         ecb.Dispose();
+        EventBus.Dispatch(MerchantEvents.ON_MARKET_SLOT_AVAILABLE);
     }
 }

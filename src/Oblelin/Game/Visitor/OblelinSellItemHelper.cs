@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Oblelin.Engine;
+using Oblelin.Engine.Events;
 using Oblelin.Game.Item;
 using Oblelin.Game.Storage;
 
@@ -97,6 +98,7 @@ namespace Oblelin.Game.Visitor
                     var input = pack[l];
                     m_sourceStorage.RemoveFrom(input.SourceStackId, input.InputAmount);
                 }
+                EventBus.Dispatch(MerchantEvents.ON_PLAYER_SELL, new ItemQuantity(m_movingList[j].Config, m_movingList[j].Quantity, m_movingList[j].ItemLevel));
             }
 
             m_sourceStorage.OnItemAdded += OnSourceStarogeItemAdded;
