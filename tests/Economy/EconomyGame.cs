@@ -5,7 +5,9 @@ using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game;
 using Oblelin.Game.Item;
+using Oblelin.Game.Phase;
 using Unity.Entities;
+using Unity.Transforms;
 using UnityEngine;
 
 namespace Oblelin.Tests.Economy
@@ -16,6 +18,7 @@ namespace Oblelin.Tests.Economy
     /// </summary>
     internal sealed class EconomyGame : IDisposable
     {
+        private static readonly List<GameObject> s_objects = new List<GameObject>();
         private readonly GameObject m_states;
 
         public EconomyGame()
@@ -41,6 +44,28 @@ namespace Oblelin.Tests.Economy
         }
 
         /// <summary>
+        /// Gives the entity its spawned object, as the spawn system does.
+        /// </summary>
+        public static Entity Spawned(Entity entity)
+        {
+            Entities.AddComponentData(entity, new LocalToWorld());
+            var instance = new GameObject(entity.ToString());
+            s_objects.Add(instance);
+            Entities.AddComponentObject(entity, new UnityInstanceComponent { Instance = instance });
+            return entity;
+        }
+
+        /// <summary>
+        /// Ends the day as the day system does: the next frame runs the daily systems once, the one
+        /// after drops the day's tag.
+        /// </summary>
+        public static void NextDay()
+        {
+            ECS.GetExistingSystem<DaySystem>().NextDay();
+            TestGame.RunFrames(2);
+        }
+
+        /// <summary>
         /// Records every dispatch of an event from now on.
         /// </summary>
         public static List<T> Listen<T>(EventBusEvent<T> e)
@@ -53,6 +78,8 @@ namespace Oblelin.Tests.Economy
         public void Dispose()
         {
             UnityEngine.Object.DestroyImmediate(m_states);
+            s_objects.ForEach(UnityEngine.Object.DestroyImmediate);
+            s_objects.Clear();
             foreach (Action destroy in GameSingletons.DestroyMethods)
             {
                 destroy();

@@ -1,0 +1,163 @@
+using System.Linq;
+using Oblelin.Engine.Database;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Game.BaseCamp;
+using Oblelin.Game.BaseCamp.Economy;
+using Oblelin.Game.Character;
+using Oblelin.Game.Item;
+using Oblelin.Game.Storage;
+using Oblelin.Game.Visitor;
+using Unity.Entities;
+using Unity.Transforms;
+using Xunit;
+
+namespace Oblelin.Tests.Economy
+{
+    public class MoneyTests
+    {
+        [Fact]
+        public void EarningAndSpendingChangeTheMoneyAndAnnounceOldAndNew()
+        {
+            using var game = new EconomyGame();
+            var changes = EconomyGame.Listen(MoneyEvents.MONEY_CHANGED);
+
+            Assert.True(MoneyHelper.TryAddMoney(100));
+            Assert.True(MoneyHelper.TrySpendMoney(30));
+
+            Assert.Equal(70UL, MoneyHelper.CurrentMoney);
+            Assert.Equal(new[] { (0UL, 100UL), (100UL, 70UL) }, changes.Select(c => (c.Prev, c.Next)));
+        }
+
+        [Fact]
+        public void MoneyNeitherGoesBelowZeroNorWrapsPastTheTop()
+        {
+            using var game = new EconomyGame();
+            MoneyHelper.SetMoney(ulong.MaxValue - 10);
+            var changes = EconomyGame.Listen(MoneyEvents.MONEY_CHANGED);
+
+            Assert.False(MoneyHelper.TryAddMoney(11));
+            Assert.False(MoneyHelper.TrySpendMoney(ulong.MaxValue));
+
+            Assert.Equal(ulong.MaxValue - 10, MoneyHelper.CurrentMoney);
+            Assert.Empty(changes);
+        }
+
+        [Fact]
+        public void OvernightVisitorsBuyFromTheShopDearestFirstWithinTheirWealth()
+        {
+            using var game = new EconomyGame();
+            IStorage shop = InventorySystem.Instance.GetStorage(StorageType.ShopInventory);
+            shop.Add(new ItemQuantity(EconomyGame.Item("Wood"), 5));
+            shop.Add(new ItemQuantity(EconomyGame.Item("Vest"), 1));
+            (Entity visitor, Entity store) = ShoppingVisitor(wealth: 100);
+
+            EconomyGame.NextDay();
+
+            // Selling prices are cost * 1.2: the vest 60, then wood 12 each, three of them for the 40 left.
+            Assert.Equal(96UL, MoneyHelper.CurrentMoney);
+            Assert.Equal(2, shop.GetQuantity(EconomyGame.Item("Wood").Id));
+            Assert.Equal(0, shop.GetQuantity(EconomyGame.Item("Vest").Id));
+            var results = EconomyGame.Entities.GetBuffer<EndOfDayPurchaseResult>(Singleton<EndOfDayPurchaseResult>());
+            Assert.Equal(new[] { (store, visitor, 60), (store, visitor, 36) }, results.AsNativeArray().Select(r => (r.Building, r.Visitor, r.SellingPrice)));
+            Assert.Equal(new[] { 60, 36 }, EconomyGame.Entities.GetBuffer<SpentMoneyChangeData>(visitor).AsNativeArray().Select(s => s.Value));
+        }
+
+        [Fact]
+        public void AWishedItemIsBoughtLastAtTheWishBonus()
+        {
+            using var game = new EconomyGame();
+            IStorage shop = InventorySystem.Instance.GetStorage(StorageType.ShopInventory);
+            shop.Add(new ItemQuantity(EconomyGame.Item("Wood"), 5));
+            shop.Add(new ItemQuantity(EconomyGame.Item("Vest"), 1));
+            (Entity visitor, _) = ShoppingVisitor(wealth: 100);
+            EconomyGame.Entities.GetBuffer<VisitorWishListElementData>(visitor).Add(new VisitorWishListElementData { Id = EconomyGame.Item("Wood").Id });
+
+            EconomyGame.NextDay();
+
+            // The vest (60) first, then wood at 12 * 1.25 = 15: two for the 40 left.
+            Assert.Equal(90UL, MoneyHelper.CurrentMoney);
+            Assert.Equal(3, shop.GetQuantity(EconomyGame.Item("Wood").Id));
+        }
+
+        [Fact]
+        public void SellingToTheTradeDepotPaysTheCostAndIsAnnounced()
+        {
+            using var game = new EconomyGame();
+            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
+            ItemConfig wood = EconomyGame.Item("Wood");
+            warehouse.Add(new ItemQuantity(wood, 12));
+            var sold = EconomyGame.Listen(MerchantEvents.ON_PLAYER_SELL);
+            var seller = new OblelinSellItemHelper(warehouse);
+
+            seller.MoveToSellList(seller.ProxyStorage.GetAllItems()[0], 8);
+            seller.SellAll();
+
+            Assert.Equal(80UL, MoneyHelper.CurrentMoney);
+            Assert.Equal(4, warehouse.GetQuantity(wood.Id));
+            Assert.Equal((wood.Id, 8), sold.Select(q => (q.ItemID, q.Quantity)).Single());
+        }
+
+        [Fact]
+        public void BuyingFromAMerchantMovesTheCartToTheWarehouseAndLowersItsStock()
+        {
+            using var game = new EconomyGame();
+            MoneyHelper.SetMoney(100);
+            ItemConfig wood = EconomyGame.Item("Wood");
+            Entity merchant = EconomyGame.Entities.CreateEntity();
+            EconomyGame.Entities.AddBuffer<SellItemComponent>(merchant).Add(new SellItemComponent { Item = new ItemQuantityRange(new ItemQuantity(wood, 8), 1, 8, 15, 15) });
+            var bought = EconomyGame.Listen(MerchantEvents.ON_PLAYER_BUY);
+            var trade = new MartketMerchantHelper(merchant);
+
+            trade.AddToCart(new ItemQuantity(wood, 3));
+            trade.Buy();
+
+            Assert.Equal(55UL, MoneyHelper.CurrentMoney);
+            Assert.Equal(3, InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(wood.Id));
+            Assert.Equal(5, EconomyGame.Entities.GetBuffer<SellItemComponent>(merchant)[0].Item.CurrentAmount);
+            Assert.Equal(3, Assert.Single(bought).Quantity);
+        }
+
+        [Fact]
+        public void AMerchantWaitingForAMarketSlotGetsTheNextFreeOne()
+        {
+            using var game = new EconomyGame();
+            Entity merchant = EconomyGame.Spawned(EconomyGame.Entities.CreateEntity(typeof(MerchantTagComponent), typeof(MerchantNeedSlotTagComponent)));
+            TestGame.RunFrames(1);
+            Assert.False(EconomyGame.Entities.HasComponent<MerchantNeedSlotTagComponent>(merchant));
+            int available = 0;
+            Oblelin.Engine.Events.EventBus.AddListener(MerchantEvents.ON_MARKET_SLOT_AVAILABLE, () => available++);
+
+            Entity slot = EconomyGame.Entities.CreateEntity(typeof(MarketPlaceSlotTagComponent));
+            TestGame.RunFrames(1);
+
+            Assert.Equal(slot, EconomyGame.Entities.GetComponentData<HasMarketPlaceSlotComponent>(merchant).MarketPlaceSlot);
+            Assert.Equal(merchant, EconomyGame.Entities.GetComponentData<HasMerchantComponent>(slot).Merchant);
+            Assert.Equal(1, available);
+        }
+
+        /// <summary>
+        /// A visitor living in a house whose shopping activity comes from an aura of a store.
+        /// </summary>
+        private static (Entity visitor, Entity store) ShoppingVisitor(int wealth)
+        {
+            EntityManager entities = EconomyGame.Entities;
+            entities.CreateEntity(typeof(PlayerCharacterComponent));
+            Entity store = entities.CreateEntity(typeof(StoreBuildingComponent));
+            Entity aura = entities.CreateEntity();
+            entities.AddComponentData(aura, new Parent { Value = store });
+            Entity house = entities.CreateEntity();
+            entities.AddBuffer<ActivityComponent>(house).Add(new ActivityComponent { ActivityType = Activity.Shopping, ActivityProvider = aura });
+            Entity visitor = entities.CreateEntity(typeof(VisitorTagComponent));
+            entities.AddComponentData(visitor, new WealthComponent { Value = wealth });
+            entities.AddComponentData(visitor, new LivingComponent { LivingAt = house });
+            entities.AddBuffer<VisitorWishListElementData>(visitor);
+            entities.AddBuffer<SpentMoneyChangeData>(visitor);
+            return (visitor, store);
+        }
+
+        private static Entity Singleton<T>() where T : struct, IBufferElementData
+        {
+            return EconomyGame.Entities.CreateEntityQuery(typeof(T)).GetSingletonEntity();
+        }
+    }
+}
