@@ -15,25 +15,20 @@ public class BaseNPCHireRequestSystem : SystemBase
     protected override void OnCreate()
     {
         base.OnCreate();
-        // Both handlers listen on the same event; only the dilemma one filters by hire type, so
-        // the base handler runs for every hire.
+        // The base handler runs for every hire, dilemma hires included.
         EventBus.AddListener<(Entity entity, VisitorHireType hireType)>(VisitorEvents.HIRE, OnBaseNPCHireRequest);
-        EventBus.AddListener<(Entity entity, VisitorHireType hireType)>(VisitorEvents.HIRE, OnDilemmaMissionHireRequest);
     }
 
     protected override void OnDestroy()
     {
         base.OnDestroy();
         EventBus.RemoveListener<(Entity entity, VisitorHireType hireType)>(VisitorEvents.HIRE, OnBaseNPCHireRequest);
-        EventBus.RemoveListener<(Entity entity, VisitorHireType hireType)>(VisitorEvents.HIRE, OnDilemmaMissionHireRequest);
     }
 
     private void OnDilemmaMissionHireRequest((Entity entity, VisitorHireType hireType) eventData)
     {
         if (eventData.hireType == VisitorHireType.DilemmaMissionHire)
         {
-            // A dilemma hire calls the base handler directly as well as receiving it through its
-            // own listener, so the base handler runs twice for that type.
             OnBaseNPCHireRequest(eventData);
         }
     }
