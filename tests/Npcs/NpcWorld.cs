@@ -47,6 +47,21 @@ namespace Oblelin.Tests.Npcs
             TestGame.RunFrames(2);
         }
 
+        /// <summary>
+        /// A generated visitor hired by an action, with the warehouse a new game has for its gun.
+        /// </summary>
+        public static Entity Employee()
+        {
+            var inventory = Oblelin.Game.Storage.InventorySystem.Instance;
+            if (inventory.GetStorage(Oblelin.Game.Storage.StorageType.Warehouse).MaxCapacity == 0)
+            {
+                inventory.AddStorage(Oblelin.Game.Storage.StorageType.Warehouse, inventory.CreateStorage(Oblelin.Game.Storage.StorageType.Warehouse, 100));
+            }
+            Entity employee = VisitorGenerator.GenerateVisitor();
+            Oblelin.Engine.Events.EventBus.Dispatch(VisitorEvents.HIRE, (employee, VisitorHireType.ActionConfigHire));
+            return employee;
+        }
+
         public void Dispose()
         {
             ECS.DestroyWorld();
