@@ -387,6 +387,8 @@ namespace Fracturing
       
       public override void Damage(DCollider collider, Vector3 point, float damage, float force, float radius, float upwardsModifier)
       {
+         EventBus.Dispatch(Oblelin.Game.AI.DamageEvent.DESTRUCTIBLES_DAMAGE_EVENT, new DestructiblesDamageEventArgs { Position = point, Damage = damage });
+
          radius *= m_damageRadiusMultiplier;
 
          DRigidBody[] regeneratedChunks = ApplyDamage(collider.GetRigidBody(), point, 0f, radius, damage);

@@ -6,6 +6,8 @@ using Game.Combat.Scripts.Weapons_New.Damages.Base;
 using Game.General.Scripts.Player.Base;
 using General.DataStructures;
 using Oblelin.Engine.General.Runtime.BitMasks;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.AI;
 using UnityEngine;
 
@@ -18,6 +20,8 @@ namespace Oblelin.Tests.Combat
     public static class Combat
     {
         private static readonly List<Object> s_made = new List<Object>();
+        private static bool s_world;
+        private static bool s_zone;
 
         public sealed class Source : IDamageSource
         {
@@ -58,6 +62,24 @@ namespace Oblelin.Tests.Combat
             return dealer;
         }
 
+        /// <summary>
+        /// A default world for the entities, and a current zone to spawn them in, unless there
+        /// are already.
+        /// </summary>
+        public static void World()
+        {
+            if (Unity.Entities.World.DefaultGameObjectInjectionWorld == null)
+            {
+                Unity.Entities.World.DefaultGameObjectInjectionWorld = new Unity.Entities.World("Combat");
+                s_world = true;
+            }
+            if (ZoneManager.Instance.CurrentZone == null)
+            {
+                ZoneManager.Instance.SetZone(ScriptableObject.CreateInstance<Zone>());
+                s_zone = true;
+            }
+        }
+
         public static T Made<T>(T made) where T : Object
         {
             s_made.Add(made);
@@ -74,6 +96,16 @@ namespace Oblelin.Tests.Combat
                 Object.DestroyImmediate(made);
             }
             s_made.Clear();
+            if (s_world)
+            {
+                ECS.DestroyWorld();
+                s_world = false;
+            }
+            if (s_zone)
+            {
+                ZoneManager.Instance.SetZone(null);
+                s_zone = false;
+            }
             TestGame.ClearEventBus();
         }
     }

@@ -5,6 +5,7 @@ using DamageStats = Game.Combat.Scripts.Weapons_New.DamageStats;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageDealers.Executors;
 using Game.Combat.Scripts.Weapons_New.Weapons;
+using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Game.AI;
 using UnityEngine;
@@ -113,6 +114,23 @@ namespace Oblelin.Tests.Combat
 
             Assert.Equal(100 - expected, enemy.Health);
             Assert.Equal(expected > 10, critical);
+        }
+
+        [Fact]
+        public void AKilledCreatureIsAnnouncedWithItsIdAndConfig()
+        {
+            UniqueId id = UniqueId.CreateNew();
+            Creature creature = Creature.Spawn(id);
+            var deaths = new List<AICharacterDeathData>();
+            EventBus.AddListener<AICharacterDeathData>(CreatureEvents.DEATH, deaths.Add);
+
+            Combat.Dealer(Combat.Fixed(creature.Damageable.Health)).TryDealTo(creature.Damageable, new Combat.Source(), Vector3.zero);
+
+            Assert.True(creature.Damageable.IsDead);
+            AICharacterDeathData death = Assert.Single(deaths);
+            Assert.Equal(id, death.ID);
+            Assert.Same(creature.Config, death.CharacterConfig);
+            Assert.DoesNotContain("Exception", TestGame.Log);
         }
     }
 }

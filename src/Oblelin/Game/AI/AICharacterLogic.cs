@@ -432,6 +432,8 @@ namespace Oblelin.Game.AI
     protected virtual void OnDeath()
     {
       EventBus.Dispatch(CharacterEvents.DEATH, this as BaseCharacterLogic);
+      EventBus.Dispatch(CreatureEvents.DEATH, new AICharacterDeathData(
+        ECS.Has<UniqueIdComponent>(CharacterEntity) ? ECS.Get<UniqueIdComponent>(CharacterEntity).Value : UniqueId.Empty, Config));
 
       MonoSingleton<CombatManager>.Instance?.LeaveCombat(this);
 
