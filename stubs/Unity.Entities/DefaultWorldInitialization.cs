@@ -1,4 +1,4 @@
-// Stand-in for Unity.Entities.DefaultWorldInitialization: builds the default world with every auto-created system in its group (all systems exist before any OnCreate runs).
+// Stand-in for Unity.Entities.DefaultWorldInitialization: builds the default world with every auto-created system in its group.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,7 +47,9 @@ namespace Unity.Entities
             {
                 world.GetOrCreateSystem(root);
             }
-            foreach (var system in world.GetOrCreateSystems(systemTypes))
+            // All are added before any is created, so a system finds the others in its OnCreate.
+            var created = world.GetOrCreateSystems(systemTypes);
+            foreach (var system in created)
             {
                 var type = system.GetType();
                 if (s_RootGroups.Contains(type))

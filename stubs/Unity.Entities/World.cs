@@ -60,16 +60,6 @@ namespace Unity.Entities
             return system;
         }
 
-        public T GetOrCreateSystem<T>() where T : ComponentSystemBase, new()
-        {
-            return GetExistingSystem<T>() ?? (T)AddSystem(new T());
-        }
-
-        public ComponentSystemBase GetOrCreateSystem(Type type)
-        {
-            return GetExistingSystem(type) ?? AddSystem((ComponentSystemBase)Activator.CreateInstance(type));
-        }
-
         internal List<ComponentSystemBase> GetOrCreateSystems(IEnumerable<Type> types)
         {
             var systems = new List<ComponentSystemBase>();
@@ -106,6 +96,16 @@ namespace Unity.Entities
                 }
             }
             return systems;
+        }
+
+        public T GetOrCreateSystem<T>() where T : ComponentSystemBase, new()
+        {
+            return GetExistingSystem<T>() ?? (T)AddSystem(new T());
+        }
+
+        public ComponentSystemBase GetOrCreateSystem(Type type)
+        {
+            return GetExistingSystem(type) ?? AddSystem((ComponentSystemBase)Activator.CreateInstance(type));
         }
 
         public T GetExistingSystem<T>() where T : ComponentSystemBase
