@@ -190,7 +190,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            if (field.IsDefined(typeof(SerializeReference), false))
+            if (field.IsDefined(typeof(SerializeReference), false) || field.IsDefined(typeof(Sirenix.Serialization.OdinSerializeAttribute), false))
             {
                 return true;
             }
