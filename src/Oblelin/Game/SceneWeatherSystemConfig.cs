@@ -78,6 +78,7 @@ namespace Oblelin.Game
             }
         }
 
+        [System.Serializable]
         private struct TimeOfDayData
         {
             public bool Enabled;

@@ -1,0 +1,136 @@
+using System.IO;
+using System.IO.Compression;
+using Oblelin.Engine;
+using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.ZoneManagement;
+using Oblelin.Game;
+using Oblelin.Game.Phase;
+using Oblelin.Game.SaveLoad;
+using Oblelin.Game.Story;
+using Xunit;
+
+namespace Oblelin.Tests.SaveLoad
+{
+    public class LoadTests
+    {
+        /// <summary>
+        /// Saves the game, then changes it, as a player plays on after a save.
+        /// </summary>
+        private static OblelinSavefile SaveThenPlayOn(bool isBeforeNextDay = false)
+        {
+            MoneyHelper.TryAddMoney(123);
+            PlayedGame.Finish(SaveManager.Instance.Save(isBeforeNextDay));
+            PlayedGame.AssertCleanLog();
+            MoneyHelper.TryAddMoney(77);
+            EventBus.Dispatch(StoryEvents.SET_STORY_EVENT, StoryEvent.Default);
+            PlayedGame.Finish(SaveManager.Instance.FileManager.Refresh());
+            return SaveManager.Instance.FileManager.SaveSlots[0].Savefiles[0];
+        }
+
+        private static void AssertTheSavedGame()
+        {
+            Assert.Equal(PlayedGame.BaseCamp, ZoneManager.Instance.CurrentZone);
+            Assert.Equal(GameState.Normal, GameStateManager.Instance.CurrentGameState);
+            Assert.Equal(123UL, MoneyHelper.CurrentMoney);
+            Assert.Equal(StoryEvent.NewGame_Started, StoryManager.Instance.CurrentStoryEvent);
+            Assert.Equal(PlayedGame.PLAYER_NAME, ECS.GetObject<EntityNameComponent>(GameData.Instance.PlayerEntity).Name);
+        }
+
+        [Fact]
+        public void LoadingASaveRestoresTheGameInItsZone()
+        {
+            using var game = new PlayedGame();
+            OblelinSavefile file = SaveThenPlayOn();
+            var loaded = PlayedGame.Heard(("loaded", SaveLoadEvents.AFTER_LOAD));
+
+            PlayedGame.Finish(SaveManager.Instance.Load(file));
+
+            Assert.Single(loaded);
+            AssertTheSavedGame();
+            Assert.Null(SaveManager.Instance.CurrentSavefile);
+            PlayedGame.AssertCleanLog();
+        }
+
+        [Fact]
+        public void AnOldSaveIsReadThroughTheGamesMigrations()
+        {
+            using var game = new PlayedGame();
+            OblelinSavefile file = SaveThenPlayOn();
+            // Before the entries of their own, saves held the game data under "Game"/"data", and
+            // their meta had neither a layout version nor a format version.
+            using (ZipArchive zip = ZipFile.Open(file.Fullpath, ZipArchiveMode.Update))
+            {
+                Rewrite(zip, "meta", meta => meta.Replace("\"$version\": 256,", "").Replace("\"Version\": 5", "\"Version\": 0"));
+                Rewrite(zip, "save", save => "{ \"Game\": { \"data\": " + save + " } }");
+            }
+            PlayedGame.Finish(SaveManager.Instance.FileManager.Refresh());
+            file = SaveManager.Instance.FileManager.SaveSlots[0].Savefiles[0];
+
+            PlayedGame.Finish(SaveManager.Instance.Load(file));
+
+            Assert.Equal(0, file.Meta.Version);
+            AssertTheSavedGame();
+            PlayedGame.AssertCleanLog();
+        }
+
+        [Fact]
+        public void ASaveMadeBeforeTheNextDayStartsThatDayOnceTheZoneIsLoaded()
+        {
+            using var game = new PlayedGame();
+            OblelinSavefile file = SaveThenPlayOn(isBeforeNextDay: true);
+            var heard = PlayedGame.Heard(("next day", PhaseEvents.AFTER_NEXT_DAY));
+            EventBus.AddListener<Zone>(ZoneEvents.ON_AFTER_ZONE_LOAD, _ => heard.Add("zone"));
+
+            PlayedGame.Finish(SaveManager.Instance.Load(file));
+            TestGame.RunFrames(2);
+
+            Assert.True(file.Meta.IsBeforeNextDay);
+            Assert.Equal(new[] { "zone", "next day" }, heard);
+            Assert.Equal(1, ECS.GetExistingSystem<DaySystem>().CurrentDay);
+            PlayedGame.AssertCleanLog();
+        }
+
+        [Fact]
+        public void AMissingSaveFileFailsTheLoadWithoutAfterLoad()
+        {
+            using var game = new PlayedGame();
+            var loaded = PlayedGame.Heard(("loaded", SaveLoadEvents.AFTER_LOAD));
+            var missing = new OblelinSavefile(Path.Combine(SaveSystemPaths.GetFolderPath(), "missing.zip"));
+
+            Assert.Throws<FileNotFoundException>(() => PlayedGame.Finish(SaveManager.Instance.Load(missing)));
+
+            Assert.Empty(loaded);
+            Assert.Null(SaveManager.Instance.CurrentSavefile);
+        }
+
+        [Fact]
+        public void AFileInTheSaveFolderThatIsNoSaveIsLoggedAndLeftOut()
+        {
+            TestGame.Start();
+            TestGame.RunFrames();
+            string corrupt = Path.Combine(SaveSystemPaths.GetFolderPath(), "corrupt.zip");
+            Directory.CreateDirectory(SaveSystemPaths.GetFolderPath());
+            File.WriteAllText(corrupt, "not a zip");
+
+            PlayedGame.Finish(SaveManager.Instance.FileManager.Refresh());
+            File.Delete(corrupt);
+
+            Assert.Contains($"Failed to read save file '{corrupt}'", TestGame.Log);
+            Assert.DoesNotContain(SaveManager.Instance.FileManager.SaveSlots.Values, slot => slot.Savefiles.Exists(f => f.Fullpath == corrupt));
+        }
+
+        private static void Rewrite(ZipArchive zip, string name, System.Func<string, string> change)
+        {
+            ZipArchiveEntry entry = zip.GetEntry(name);
+            string text;
+            using (var reader = new StreamReader(entry.Open()))
+            {
+                text = reader.ReadToEnd();
+            }
+            entry.Delete();
+            using var writer = new StreamWriter(zip.CreateEntry(name).Open());
+            writer.Write(change(text));
+        }
+    }
+}

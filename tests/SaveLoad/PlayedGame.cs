@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using Oblelin.Engine;
+using Oblelin.Engine.Database;
+using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.UI;
+using Oblelin.Engine.ZoneManagement;
+using Oblelin.Game;
+using Oblelin.Game.Input;
+using Oblelin.Game.SaveLoad;
+using Oblelin.Game.Story;
+using Oblelin.Game.UI;
+using Unity.Entities;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace Oblelin.Tests.SaveLoad
+{
+    /// <summary>
+    /// The game as a player has it once a new game has begun: initialized (or restarted, as loading
+    /// restarts it), the config scene's objects the jobs meet (UI manager with the HUD, input, game
+    /// states), the player made from its config and the base camp loaded. Dispose clears the game as
+    /// its own restart does and takes the config scene's objects and every listener away.
+    /// </summary>
+    internal sealed class PlayedGame : IDisposable
+    {
+        private readonly List<GameObject> m_configScene = new List<GameObject>();
+
+        public PlayedGame(bool newGame = true)
+        {
+            TestGame.Start();
+            // A frame makes the game's main-thread context current on this thread, so the game's
+            // awaits resume in the player loop and not on the test runner's context.
+            TestGame.RunFrames();
+            if (GameInitialization.Instance.IsInitialized)
+            {
+                // The game's start again, on a clean slate: other tests replace game singletons and
+                // leave worlds behind, so the initializable singletons and their manager are made
+                // anew with no listener of the old ones left, and what they log as they go is not
+                // this test's.
+                foreach (Type type in typeof(GameData).Assembly.GetTypes())
+                {
+                    if (type.IsDefined(typeof(InitializableSingletonAttribute), false) || type == typeof(InitializationManager))
+                    {
+                        SingletonReflection.GetDestroyMethod(type).Invoke(null, null);
+                    }
+                }
+                Finish(RestartGameHelper.Clear());
+                TestGame.ClearEventBus();
+                InitializationManager.Instance.CreateInstances();
+                Finish(RestartGameHelper.Init());
+                TestGame.Start();
+            }
+            else
+            {
+                Finish(GameInitialization.Instance.Initialize());
+            }
+            BuildConfigScene();
+            if (newGame)
+            {
+                // The steps of the character creation screen's new game, in the base camp.
+                Player = GameConfiguration.Instance.PlayerConfig.CreateEntity();
+                Player.AddObject(new EntityNameComponent { Name = PLAYER_NAME });
+                EventBus.Dispatch(StoryEvents.SET_STORY_EVENT, StoryEvent.NewGame_Started);
+                Finish(ZoneManager.Instance.LoadZone(BaseCamp));
+                EventBus.Dispatch(GameEvents.NEW_GAME);
+                TestGame.RunFrames(2);
+            }
+        }
+
+        public const string PLAYER_NAME = "Ada";
+
+        public Entity Player { get; }
+
+        public static Zone BaseCamp => ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.BasecampZone);
+
+        /// <summary>
+        /// Runs frames until the task ends, giving the worker threads and timers the game hands work
+        /// to (saving writes off the main thread, unloading waits) the time they take; rethrows its fault.
+        /// </summary>
+        public static void Finish(Task task)
+        {
+            for (int i = 0; i < 5000 && !task.IsCompleted; i++)
+            {
+                TestGame.RunFrames();
+                Thread.Sleep(1);
+            }
+            TestGame.Await(task).GetAwaiter().GetResult();
+        }
+
+        public static List<T> Heard<T>(EventBusEvent<T> e)
+        {
+            var heard = new List<T>();
+            EventBus.AddListener(e, heard.Add);
+            return heard;
+        }
+
+        public static List<string> Heard(params (string name, EventBusEvent e)[] events)
+        {
+            var heard = new List<string>();
+            foreach ((string name, EventBusEvent e) in events)
+            {
+                EventBus.AddListener(e, () => heard.Add(name));
+            }
+            return heard;
+        }
+
+        /// <summary>
+        /// The log holds no exception and no error.
+        /// </summary>
+        public static void AssertCleanLog()
+        {
+            string log = TestGame.Log;
+            Xunit.Assert.False(log.Contains("Exception:") || log.Contains("Error:"), log);
+        }
+
+        public void Dispose()
+        {
+            foreach (GameObject go in m_configScene)
+            {
+                Object.Destroy(go);
+            }
+            TestGame.RunFrames();
+            Finish(RestartGameHelper.Clear());
+            TestGame.ClearEventBus();
+        }
+
+        private void BuildConfigScene()
+        {
+            var ui = new GameObject("UIManager");
+            ui.SetActive(false);
+            UIManager manager = ui.AddComponent<UIManager>();
+            TestGame.Set(manager, "m_uiCamera", ui.AddComponent<Camera>());
+            TestGame.Set(manager, "m_rootCanvas", ui.AddComponent<Canvas>());
+            TestGame.Set(manager, "m_screenContainer", ui.AddComponent<UIScreenContainer>());
+            ui.SetActive(true);
+            m_configScene.Add(ui);
+            var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+            m_configScene.Add(camera);
+            m_configScene.Add(new GameObject("InputManager", typeof(InputManager)));
+            m_configScene.Add(new GameObject("GameStateManager", typeof(GameStateManager)));
+        }
+    }
+}

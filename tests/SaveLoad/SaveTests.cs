@@ -1,0 +1,101 @@
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Threading.Tasks;
+using Oblelin.Engine.Events;
+using Oblelin.Game.App;
+using Oblelin.Game.SaveLoad;
+using Xunit;
+
+namespace Oblelin.Tests.SaveLoad
+{
+    public class SaveTests
+    {
+        private static OblelinSavefile Newest()
+        {
+            PlayedGame.Finish(SaveManager.Instance.FileManager.Refresh());
+            return SaveManager.Instance.FileManager.SaveSlots[0].Savefiles[0];
+        }
+
+        [Fact]
+        public void SaveWritesTheGameToAnAutosaveOfTheSlot()
+        {
+            using var game = new PlayedGame();
+            var heard = PlayedGame.Heard(("start", SaveLoadEvents.SAVING_START), ("done", SaveLoadEvents.SAVING_DONE));
+
+            PlayedGame.Finish(SaveManager.Instance.Save());
+
+            Assert.Equal(new[] { "start", "done" }, heard);
+            OblelinSavefile file = Newest();
+            Assert.Matches(@"autosave-slot0-[0-2]\.zip$", file.Fullpath);
+            Assert.Equal(PlayedGame.PLAYER_NAME, file.Meta.PlayerName);
+            Assert.Equal(SaveManager.SAVE_VERSION, file.Meta.Version);
+            using ZipArchive zip = ZipFile.OpenRead(file.Fullpath);
+            string[] entries = zip.Entries.Select(e => e.FullName).OrderBy(n => n).ToArray();
+            Assert.Equal(new[] { "data.json", "ecssave.json", "meta", "portrait.jpg", "save", "screenshot.jpg", "statistics.json" }, entries);
+            PlayedGame.AssertCleanLog();
+        }
+
+        [Fact]
+        public void TheFourthAutosaveOfASlotOverwritesTheFirst()
+        {
+            using var game = new PlayedGame();
+            PlayedGame.Finish(SaveManager.Instance.Save());
+            string first = Newest().Fullpath;
+
+            for (int i = 0; i < 3; i++)
+            {
+                PlayedGame.Finish(SaveManager.Instance.Save());
+            }
+
+            Assert.Equal(first, Newest().Fullpath);
+            Assert.Equal(3, SaveManager.Instance.FileManager.SaveSlots[0].Savefiles.Count);
+        }
+
+        [Fact]
+        public void ASaveAskedForWhileOneRunsIsDropped()
+        {
+            using var game = new PlayedGame();
+            var heard = PlayedGame.Heard(("start", SaveLoadEvents.SAVING_START));
+
+            Task first = SaveManager.Instance.Save();
+            Task second = SaveManager.Instance.Save();
+            PlayedGame.Finish(first);
+
+            Assert.True(second.IsCompleted);
+            Assert.True(heard.Count == 1, TestGame.Log);
+            Assert.Contains("Another saving process is running already", TestGame.Log);
+        }
+
+        [Fact]
+        public void AFailedSaveIsLoggedAndStillEnds()
+        {
+            // No player and no zone yet: collecting the game's data throws.
+            using var game = new PlayedGame(newGame: false);
+            var heard = PlayedGame.Heard(("start", SaveLoadEvents.SAVING_START), ("done", SaveLoadEvents.SAVING_DONE));
+
+            PlayedGame.Finish(SaveManager.Instance.Save());
+            PlayedGame.Finish(SaveManager.Instance.Save());
+
+            Assert.Equal(new[] { "start", "done", "start", "done" }, heard);
+            Assert.Contains("Exception:", TestGame.Log);
+        }
+
+        [Fact]
+        public void AutosaveIndexesAreReadFromTheSettingsFileAndWrittenBackWhenTheGameQuits()
+        {
+            TestGame.Start();
+            TestGame.ClearEventBus();
+            string settings = Path.Combine(SaveSystemPaths.GetFolderPath(), "autosave-settings.json");
+            File.WriteAllText(settings, "{ \"MaxCount\": 3, \"SlotCurrentIndexArray\": [1, 0, 0] }");
+
+            string next = new AutosaveLogic(SaveManager.Instance).AutosaveFilename;
+            EventBus.Dispatch(AppEvents.BEFORE_APP_QUIT);
+            TestGame.ClearEventBus();
+
+            Assert.EndsWith("autosave-slot0-2.zip", next);
+            Assert.EndsWith("autosave-slot0-0.zip", new AutosaveLogic(SaveManager.Instance).AutosaveFilename);
+            TestGame.ClearEventBus();
+        }
+    }
+}
