@@ -211,9 +211,13 @@ namespace UnityEngine
             {
                 return allowCollection && IsSerializable(type.GetGenericArguments()[0], false);
             }
-            if (type.Assembly == typeof(object).Assembly || type.IsAbstract || type.IsInterface)
+            if (type.Assembly == typeof(object).Assembly)
             {
                 return false;
+            }
+            if (type.IsAbstract || type.IsInterface)
+            {
+                return type.Assembly != s_Engine;
             }
             return type.IsValueType && type.Assembly == s_Engine || type.IsDefined(typeof(SerializableAttribute), false);
         }
