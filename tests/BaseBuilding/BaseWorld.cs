@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using Oblelin.Engine;
+using Oblelin.Engine.Database;
+using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.GeneralECS.ZoneManagement;
+using Oblelin.Engine.ZoneManagement;
+using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
+using Game.Character.Scripts.Level;
+using Game.Character.Scripts.Mastery;
+using Oblelin.Game.Character;
+using Oblelin.Game.Phase;
+using Unity.Mathematics;
+using Xunit;
+using Unity.Entities;
+
+namespace Oblelin.Tests.BaseBuilding
+{
+    /// <summary>
+    /// The game's default world for one test, with the player in it; disposing it destroys the world
+    /// and drops every listener.
+    /// </summary>
+    internal sealed class BaseWorld : IDisposable
+    {
+        public BaseWorld()
+        {
+            TestGame.Start();
+            ECS.CreateWorld("Default World");
+            Player = Em.CreateEntity(typeof(PlayerCharacterComponent));
+            Em.AddComponentObject(Player, new CombatStatsComponent());
+            // Mastery curves of 100 points for level 1, so the points a job gives raise no level here.
+            var mastery = new NonCombatMastery();
+            var curves = (List<NonCombatMasteryData>)TestGame.Get(mastery, "m_masteries");
+            foreach (NonCombatMasteryType type in Enum.GetValues(typeof(NonCombatMasteryType)))
+            {
+                curves.Add(TestGame.Set(TestGame.Set(new NonCombatMasteryData { MasteryType = type }, "m_x", 100f), "m_y", 2f));
+            }
+            Em.AddComponentData(Player, mastery);
+            Em.AddComponentData(Player, new BaseLevelData(Config<PlayerEntityConfig>(0, 5).PlayerConfig.LevelDataConfig.LevelData));
+            Zone = ECS.GetExistingSystem<ZoneLoadSystem>().CreateZone(Config<Zone>(12, 100));
+            Em.AddComponent<CurrentZoneComponent>(Zone);
+            Em.AddComponent<TerrainComponent>(Zone);
+            var map = new MapSettingsComponent { MapSize = new int2(MAP_SIZE, MAP_SIZE), GridSize = new int2(2, 2) };
+            Em.AddComponentData(Zone, map);
+            DynamicBuffer<MapTerrainData> terrain = Em.AddBuffer<MapTerrainData>(Zone);
+            DynamicBuffer<MapEntityData> tiles = Em.AddBuffer<MapEntityData>(Zone);
+            for (int i = 0; i < MAP_SIZE * MAP_SIZE; i++)
+            {
+                terrain.Add(MapTerrainData.EmptyFoundation);
+                tiles.Add(new MapEntityData { Value = Entity.Null });
+            }
+        }
+
+        public const int MAP_SIZE = 16;
+
+        public Entity Player { get; }
+
+        /// <summary>
+        /// The current zone's entity: a 16x16 tile map of buildable ground with foundations, 2x2 tiles a cell.
+        /// </summary>
+        public Entity Zone { get; }
+
+        public static ConfigId ZoneId => ECS.GetShared<ZoneComponent>(ECS.CurrentZoneQuery.GetSingletonEntity()).Zone;
+
+        public static EntityManager Em => ECS.EntityManager;
+
+        public static T Config<T>(long high, long low) where T : DatabaseObject
+        {
+            return SingletonScriptableObject<ObjectDatabase>.Instance.GetObject<T>(new ConfigId { m_high = high, m_low = low });
+        }
+
+        public static List<T> Heard<T>(EventBusEvent<T> e)
+        {
+            var heard = new List<T>();
+            EventBus.AddListener(e, heard.Add);
+            return heard;
+        }
+
+        /// <summary>
+        /// Advances the day as the day's end does, and runs the frames its daily systems and their
+        /// follow-ups (buffered changes, requirement counters) take.
+        /// </summary>
+        public void NextDay()
+        {
+            ECS.GetExistingSystem<DaySystem>().NextDay();
+            TestGame.RunFrames(6);
+        }
+
+        /// <summary>
+        /// The parts of the game this world leaves out (camera, weather, crew) log their own faults;
+        /// the part under test must log none.
+        /// </summary>
+        public void AssertNoExceptionFrom(string part)
+        {
+            string[] faults = TestGame.Log.Split("Exception: ");
+            for (int i = 1; i < faults.Length; i++)
+            {
+                Assert.DoesNotContain(part, faults[i].Split("--- End of")[0]);
+            }
+        }
+
+        public void Dispose()
+        {
+            ECS.DestroyWorld();
+            TestGame.ClearEventBus();
+        }
+    }
+}

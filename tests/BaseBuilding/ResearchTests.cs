@@ -1,0 +1,70 @@
+using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Game;
+using Oblelin.Game.BaseCamp;
+using Oblelin.Game.Building;
+using Oblelin.Game.Phase;
+using Oblelin.Game.Research;
+using Unity.Entities;
+using Xunit;
+
+namespace Oblelin.Tests.BaseBuilding
+{
+    public class ResearchTests
+    {
+        private static ResearchConfig Basics => BaseWorld.Config<ResearchConfig>(15, 1);
+        private static ResearchConfig Storage => BaseWorld.Config<ResearchConfig>(15, 2);
+        private static ResearchConfig Advanced => BaseWorld.Config<ResearchConfig>(15, 3);
+
+        /// <summary>
+        /// A new game's research entities and an active lab of the given daily points, its queue made.
+        /// </summary>
+        private static Entity NewGameWithLab(int dailyPoints)
+        {
+            EventBus.Dispatch(GameEvents.NEW_GAME);
+            Entity lab = BaseWorld.Em.CreateEntity(typeof(BuildingActiveComponent), typeof(QualityComponent));
+            BaseWorld.Em.AddComponentData(lab, new ScienceLabComponent { DefaultResearch = dailyPoints, DefaultQueueSize = 2 });
+            TestGame.RunFrames(1);
+            return lab;
+        }
+
+        [Fact]
+        public void LabPointsOfADayCompleteTheQueuedResearchAndUnlockTheOneThatRequiresIt()
+        {
+            using var world = new BaseWorld();
+            Entity lab = NewGameWithLab(10);
+            ResearchSystemGroup research = ECS.GetExistingSystem<ResearchSystemGroup>();
+            Assert.True(ResearchHelper.CanStartResearch(lab, Basics));
+            Assert.False(ResearchHelper.CanStartResearch(lab, Advanced));
+            var researched = BaseWorld.Heard(ResearchEvents.ON_RESEARCH_RESEARCHED);
+
+            ResearchHelper.StartResearch(lab, Basics);
+            world.NextDay();
+
+            Assert.True(research.IsResearched(Basics));
+            Assert.Equal(new[] { Basics }, researched);
+            Assert.Equal(0, lab.GetQueue().Length);
+            Assert.True(research.IsUnlocked(Advanced));
+            Assert.True(ResearchHelper.CanStartResearch(lab, Advanced));
+            world.AssertNoExceptionFrom("Research");
+        }
+
+        [Fact]
+        public void PointsOverTheFirstResearchGoToTheNextInQueueWhichStaysQueuedBelowItsRequirement()
+        {
+            using var world = new BaseWorld();
+            Entity lab = NewGameWithLab(12);
+            ResearchHelper.StartResearch(lab, Basics);
+            ResearchHelper.StartResearch(lab, Storage);
+            Assert.False(ResearchHelper.CanStartResearch(lab, Advanced));
+
+            world.NextDay();
+
+            Assert.True(ECS.GetExistingSystem<ResearchSystemGroup>().IsResearched(Basics));
+            Entity storage = Storage.FindResearchEntity();
+            Assert.True(storage.TryGetProgress(out ResearchProgressComponent progress));
+            Assert.Equal(2, progress.Current);
+            Assert.Equal(new[] { storage }, new[] { lab.GetQueue()[0].Value });
+        }
+    }
+}
