@@ -47,18 +47,7 @@ namespace Unity.Entities
             {
                 world.GetOrCreateSystem(root);
             }
-            var created = new List<ComponentSystemBase>();
-            foreach (var type in systemTypes)
-            {
-                try
-                {
-                    created.Add(world.GetOrCreateSystem(type));
-                }
-                catch (Exception exception)
-                {
-                    World.LogException(exception);
-                }
-            }
+            var created = world.GetOrCreateSystems(systemTypes);
             foreach (var system in created)
             {
                 var type = system.GetType();

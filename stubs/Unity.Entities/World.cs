@@ -65,6 +65,31 @@ namespace Unity.Entities
             return GetExistingSystem<T>() ?? (T)AddSystem(new T());
         }
 
+        internal List<ComponentSystemBase> GetOrCreateSystems(IEnumerable<Type> types)
+        {
+            // All the systems exist before the first OnCreate, so each may look up the others there.
+            var added = new List<ComponentSystemBase>();
+            foreach (var type in types.Where(t => GetExistingSystem(t) == null))
+            {
+                var system = (ComponentSystemBase)Activator.CreateInstance(type);
+                m_Systems.Add(system);
+                added.Add(system);
+            }
+            foreach (var system in added)
+            {
+                try
+                {
+                    system.Create(this);
+                }
+                catch (Exception exception)
+                {
+                    m_Systems.Remove(system);
+                    LogException(exception);
+                }
+            }
+            return types.Select(GetExistingSystem).Where(s => s != null).ToList();
+        }
+
         public ComponentSystemBase GetOrCreateSystem(Type type)
         {
             return GetExistingSystem(type) ?? AddSystem((ComponentSystemBase)Activator.CreateInstance(type));
