@@ -27,6 +27,8 @@ namespace Oblelin.Tests.BaseBuilding
         {
             TestGame.Start();
             ECS.CreateWorld("Default World");
+            // The world runs before any zone is entered (the title), so the day entity has its weather.
+            TestGame.RunFrames(1);
             Player = Em.CreateEntity(typeof(PlayerCharacterComponent));
             Em.AddComponentObject(Player, new CombatStatsComponent());
             // Mastery curves of 100 points for level 1, so the points a job gives raise no level here.
