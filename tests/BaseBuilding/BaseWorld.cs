@@ -10,7 +10,9 @@ using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
 using Game.Character.Scripts.Level;
 using Game.Character.Scripts.Mastery;
 using Oblelin.Game.Character;
+using Oblelin.Game.Item;
 using Oblelin.Game.Phase;
+using Oblelin.Game.Storage;
 using Unity.Mathematics;
 using Xunit;
 using Unity.Entities;
@@ -80,6 +82,15 @@ namespace Oblelin.Tests.BaseBuilding
         }
 
         /// <summary>
+        /// The warehouse of a new game: every item type, the default capacity.
+        /// </summary>
+        public IStorage Warehouse()
+        {
+            InventorySystem.Instance.AddStorage(StorageType.Warehouse, new CombinedStorage(ItemTypeMaskExtensions.ItemMasksAll));
+            return InventorySystem.Instance.GetStorage(StorageType.Warehouse);
+        }
+
+        /// <summary>
         /// Advances the day as the day's end does, and runs the frames its daily systems and their
         /// follow-ups (buffered changes, requirement counters) take.
         /// </summary>
@@ -104,6 +115,7 @@ namespace Oblelin.Tests.BaseBuilding
 
         public void Dispose()
         {
+            InventorySystem.Instance.Clear();
             ECS.DestroyWorld();
             TestGame.ClearEventBus();
         }
