@@ -47,6 +47,7 @@ namespace Unity.Entities
             {
                 world.GetOrCreateSystem(root);
             }
+            // All are added before any is created, so a system finds the others in its OnCreate.
             var created = world.GetOrCreateSystems(systemTypes);
             foreach (var system in created)
             {

@@ -60,20 +60,27 @@ namespace Unity.Entities
             return system;
         }
 
-        public T GetOrCreateSystem<T>() where T : ComponentSystemBase, new()
-        {
-            return GetExistingSystem<T>() ?? (T)AddSystem(new T());
-        }
-
         internal List<ComponentSystemBase> GetOrCreateSystems(IEnumerable<Type> types)
         {
-            // All the systems exist before the first OnCreate, so each may look up the others there.
+            var systems = new List<ComponentSystemBase>();
             var added = new List<ComponentSystemBase>();
-            foreach (var type in types.Where(t => GetExistingSystem(t) == null))
+            foreach (var type in types)
             {
-                var system = (ComponentSystemBase)Activator.CreateInstance(type);
-                m_Systems.Add(system);
-                added.Add(system);
+                try
+                {
+                    var system = GetExistingSystem(type);
+                    if (system == null)
+                    {
+                        system = (ComponentSystemBase)Activator.CreateInstance(type);
+                        m_Systems.Add(system);
+                        added.Add(system);
+                    }
+                    systems.Add(system);
+                }
+                catch (Exception exception)
+                {
+                    LogException(exception);
+                }
             }
             foreach (var system in added)
             {
@@ -84,10 +91,16 @@ namespace Unity.Entities
                 catch (Exception exception)
                 {
                     m_Systems.Remove(system);
+                    systems.Remove(system);
                     LogException(exception);
                 }
             }
-            return types.Select(GetExistingSystem).Where(s => s != null).ToList();
+            return systems;
+        }
+
+        public T GetOrCreateSystem<T>() where T : ComponentSystemBase, new()
+        {
+            return GetExistingSystem<T>() ?? (T)AddSystem(new T());
         }
 
         public ComponentSystemBase GetOrCreateSystem(Type type)
