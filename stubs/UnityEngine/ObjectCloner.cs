@@ -222,6 +222,8 @@ namespace UnityEngine
             }
             if (type.IsAbstract || type.IsInterface)
             {
+                // Odin writes the game's polymorphic fields also inside the plain structs of its
+                // serialized objects (a config's unlock requirements).
                 return type.Assembly != s_Engine;
             }
             return type.IsValueType && type.Assembly == s_Engine || type.IsDefined(typeof(SerializableAttribute), false);
