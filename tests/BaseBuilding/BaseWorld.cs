@@ -41,6 +41,8 @@ namespace Oblelin.Tests.BaseBuilding
                 curves.Add(TestGame.Set(TestGame.Set(new NonCombatMasteryData { MasteryType = type }, "m_x", 100f), "m_y", 2f));
             }
             Em.AddComponentData(Player, mastery);
+            // The game keeps the player entity it found; a world before this one may have left another there.
+            TestGame.Set(Singleton<GameData>.Instance, "m_playerEntity", Player);
             Em.AddComponentData(Player, new BaseLevelData(Config<PlayerEntityConfig>(0, 5).PlayerConfig.LevelDataConfig.LevelData));
             Zone = ECS.GetExistingSystem<ZoneLoadSystem>().CreateZone(Config<Zone>(12, 100));
             Em.AddComponent<CurrentZoneComponent>(Zone);

@@ -1,0 +1,102 @@
+using System.Collections.Generic;
+using Oblelin.Engine.Database;
+using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Game.BaseCamp;
+using Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn;
+using Oblelin.Game.Building;
+using Oblelin.Game.Item;
+using Oblelin.Game.Production;
+using Oblelin.Game.Storage;
+using Unity.Entities;
+using Unity.Transforms;
+using Xunit;
+
+namespace Oblelin.Tests.BaseBuilding
+{
+    public class ProductionTests
+    {
+        private static readonly ConfigId PLANKS = new ConfigId { m_high = 12, m_low = 10 };
+        private static readonly ConfigId BEAM = new ConfigId { m_high = 12, m_low = 11 };
+
+        private static ProductionConfig Beam => BaseWorld.Config<ProductionConfig>(14, 1);
+
+        /// <summary>
+        /// An active workshop of the given daily points with one crafting module, returned.
+        /// </summary>
+        private static Entity WorkshopModule(int dailyPoints)
+        {
+            EntityManager em = BaseWorld.Em;
+            Entity building = em.CreateEntity(typeof(BuildingActiveComponent), typeof(QualityComponent));
+            em.AddComponentData(building, new ProductionBuildingComponent { DefaultProduction = dailyPoints, DefaultQueueSize = 5 });
+            Entity module = em.CreateEntity(typeof(ProductionAddonComponent), typeof(HasChildrenComponent));
+            em.AddComponentData(module, new Parent { Value = building });
+            em.AddBuffer<QueuedProduction>(module);
+            em.AddBuffer<FinishedProduction>(module);
+            em.AddBuffer<ChildEntityGroup>(module);
+            em.AddBuffer<BuildingAddOnSlotBufferComponent>(building).Add(new BuildingAddOnSlotBufferComponent { AddOnEntity = module, SlotIndex = 1 });
+            return module;
+        }
+
+        private static Entity Craft(Entity module, int amount)
+        {
+            return CreateProductionHelper.CreateProduction(new CreateProductionData
+            {
+                Config = Beam, Owner = module, Amount = amount, InputStorage = StorageType.Warehouse, OutputStorage = StorageType.Warehouse
+            });
+        }
+
+        [Fact]
+        public void ACraftQueuedInAWorkshopTakesItsInputsAndDeliversItsResultWithTheDaysPoints()
+        {
+            using var world = new BaseWorld();
+            IStorage warehouse = world.Warehouse();
+            warehouse.Add(new ItemQuantity(PLANKS, 5));
+            Entity module = WorkshopModule(5);
+            var added = BaseWorld.Heard(ProductionEvents.PRODUCTION_ITEM_ADD);
+
+            Assert.NotEqual(Entity.Null, Craft(module, 1));
+            TestGame.RunFrames(2);
+            world.NextDay();
+
+            Assert.Equal(3, warehouse.GetQuantity(PLANKS));
+            Assert.Equal(1, warehouse.GetQuantity(BEAM));
+            Assert.Equal(new[] { new ItemQuantity(BEAM, 1) }, added);
+            world.AssertNoExceptionFrom("Production");
+        }
+
+        [Fact]
+        public void ACraftIsRefusedWithoutItsInputsOrRoomInTheQueueAndTakesNothing()
+        {
+            using var world = new BaseWorld();
+            IStorage warehouse = world.Warehouse();
+            warehouse.Add(new ItemQuantity(PLANKS, 3));
+            Entity module = WorkshopModule(5);
+
+            Assert.Equal(Entity.Null, Craft(module, 2));
+            Assert.NotEqual(Entity.Null, Craft(module, 1));
+            BaseWorld.Em.GetBuffer<QueuedProduction>(module).ResizeUninitialized(4);
+            warehouse.Add(new ItemQuantity(PLANKS, 10));
+            Assert.Equal(Entity.Null, Craft(module, 1));
+
+            Assert.Equal(11, warehouse.GetQuantity(PLANKS));
+        }
+
+        [Fact]
+        public void ACancelledCraftGivesItsInputsBack()
+        {
+            using var world = new BaseWorld();
+            IStorage warehouse = world.Warehouse();
+            warehouse.Add(new ItemQuantity(PLANKS, 4));
+            Entity production = Craft(WorkshopModule(5), 2);
+            TestGame.RunFrames(2);
+            Assert.Equal(0, warehouse.GetQuantity(PLANKS));
+
+            BaseWorld.Em.AddComponent<ProductionCancelComponent>(production);
+            TestGame.RunFrames(3);
+
+            Assert.Equal(4, warehouse.GetQuantity(PLANKS));
+            Assert.Equal(0, warehouse.GetQuantity(BEAM));
+        }
+    }
+}
