@@ -1,0 +1,60 @@
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.GeneralECS.ZoneManagement;
+using Oblelin.Game.Building;
+using Oblelin.Game.General.Planning;
+using Unity.Entities;
+using Unity.Mathematics;
+using UnityEngine;
+using Xunit;
+
+namespace Oblelin.Tests.BaseBuilding
+{
+    public class PlacementTests
+    {
+        private static BuildingConfig Workshop => BaseWorld.Config<BuildingConfig>(12, 1);
+
+        /// <summary>
+        /// What the placement state does when the player places the selected building at a point.
+        /// </summary>
+        private static Entity Place(float3 position, quaternion rotation)
+        {
+            Entity building = Workshop.CreateEntity();
+            ECS.Add(building, new BuildingInitComponent { Position = position, Rotation = rotation });
+            ECS.Add(building, new BuildingPlacementInitComponent { Position = position, Rotation = rotation, Animate = true });
+            return building;
+        }
+
+        [Fact]
+        public void APlacedBuildingTakesItsTilesAndEntryAndIsConstructedInTheZone()
+        {
+            using var world = new BaseWorld();
+            var constructed = BaseWorld.Heard(BuildingEvents.ON_CONSTRUCTED);
+
+            Entity building = Place(new float3(5, 0, 5), quaternion.identity);
+            TestGame.RunFrames(3);
+
+            Assert.Equal(new RectInt(4, 3, 2, 4), ECS.Get<OccupiedTilesComponent>(building).OccupiedTiles);
+            Assert.Equal(new RectInt(4, 1, 2, 2), BaseWorld.Em.GetComponentData<EntryTilesComponent>(building).EntryRect);
+            Assert.False(ECS.Has<BuildingPlacementInitComponent>(building));
+            Assert.Equal(BaseWorld.ZoneId, ECS.GetShared<ZoneComponent>(building).Zone);
+            Assert.Equal(building, Assert.Single(constructed).BuildingEntity);
+            world.AssertNoExceptionFrom("Building");
+        }
+
+        [Theory]
+        [InlineData(false, 3, 4, 4, 2)]
+        [InlineData(true, 4, 3, 2, 4)]
+        public void ATurnedBuildingTurnsItsTilesUnlessItsRotationIsDisabled(bool rotationDisabled, int x, int y, int width, int height)
+        {
+            using var world = new BaseWorld();
+            Entity building = Place(new float3(5, 0, 5), quaternion.RotateY(math.PI / 2));
+            if (rotationDisabled)
+            {
+                ECS.Add(building, new DisableRotationComponent());
+            }
+            TestGame.RunFrames(2);
+
+            Assert.Equal(new RectInt(x, y, width, height), ECS.Get<OccupiedTilesComponent>(building).OccupiedTiles);
+        }
+    }
+}
