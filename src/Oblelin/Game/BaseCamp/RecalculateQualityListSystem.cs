@@ -54,10 +54,6 @@ namespace Oblelin.Game.BaseCamp
 
         protected override void OnUpdate()
         {
-            // With no auras, flagged buildings keep their flags and lists until an aura exists.
-            if (m_aurasQuery.IsEmptyIgnoreFilter)
-                return;
-            
             // Structural changes cannot be made inside ForEach, so removals and additions are
             // queued and played back after the loop.
             var ecb = new EntityCommandBuffer(Allocator.TempJob);
