@@ -46,10 +46,10 @@ namespace Oblelin.Tests.Economy
         /// <summary>
         /// Gives the entity its spawned object, as the spawn system does.
         /// </summary>
-        public static Entity Spawned(Entity entity)
+        public static Entity Spawned(Entity entity, GameObject instance = null)
         {
             Entities.AddComponentData(entity, new LocalToWorld());
-            var instance = new GameObject(entity.ToString());
+            instance = instance ?? new GameObject(entity.ToString());
             s_objects.Add(instance);
             Entities.AddComponentObject(entity, new UnityInstanceComponent { Instance = instance });
             return entity;

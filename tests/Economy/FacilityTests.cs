@@ -1,0 +1,226 @@
+using System.Collections.Generic;
+using System.Linq;
+using Game.Combat.Scripts.Equipment.Base;
+using Game.Combat.Scripts.Skills.SkillTree;
+using Game.General.Scripts.Building.CloningFacility;
+using Game.General.Scripts.Player;
+using Game.Character.Scripts.Level;
+using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Game;
+using Oblelin.Game.BaseCamp;
+using Oblelin.Game.BaseCamp.Cantina;
+using Oblelin.Game.Character;
+using Oblelin.Game.Equipment;
+using Oblelin.Game.Item;
+using Oblelin.Game.PurchaseOrder;
+using Oblelin.Game.Skill;
+using Oblelin.Game.Storage;
+using Oblelin.Game.Visitor.Needs;
+using Unity.Entities;
+using Unity.Transforms;
+using UnityEngine;
+using Xunit;
+
+namespace Oblelin.Tests.Economy
+{
+    public class FacilityTests
+    {
+        private static CloningFacilitySystem Cloning => ECS.GetExistingSystem<CloningFacilitySystem>();
+
+        [Fact]
+        public void ARespecSpendsACloningChargeAndHandsBackEveryPoint()
+        {
+            using var game = new EconomyGame();
+            using var skills = new PlayerSkillTree();
+            Entity player = Player(security: 5);
+            var charged = EconomyGame.Listen(CloningEvents.ON_CLONING_CHARGED);
+            Cloning.ChangeCloningCharges(2);
+
+            Assert.True(Cloning.TryReSpecUsingCloningCharge());
+
+            Assert.Equal(1, Cloning.GetCurrentCloningCharges());
+            Assert.Equal(new[] { 2, -1 }, charged);
+            Assert.Equal(1, EconomyGame.Entities.GetComponentData<CharacterAttributesComponent>(player).Security);
+            var levelData = EconomyGame.Entities.GetComponentObject<BaseLevelData>(player);
+            Assert.Equal((4f, 2f), (levelData.AttributePoints, levelData.SkillPoints));
+            Assert.Equal(ItemInstanceID.EmptyID, EconomyGame.Entities.GetBuffer<EquipmentBufferData>(player)[(int)EquipmentSlot.Armor].ItemInstanceID);
+        }
+
+        [Fact]
+        public void WithoutEnoughChargesNoRespecHappens()
+        {
+            using var game = new EconomyGame();
+            Entity player = Player(security: 5);
+            int respecs = 0;
+            EventBus.AddListener(CloningEvents.ON_RESPEC, () => respecs++);
+
+            Assert.False(Cloning.TryReSpecUsingCloningCharge());
+
+            Assert.Equal(0, respecs);
+            Assert.Equal(5, EconomyGame.Entities.GetComponentData<CharacterAttributesComponent>(player).Security);
+        }
+
+        [Fact]
+        public void ARechargeNeedsTheItemsAndRoomInTheFacilities()
+        {
+            using var game = new EconomyGame();
+            EconomyGame.Entities.AddComponentData(EconomyGame.Entities.CreateEntity(), new CloningFacilityComponent { MaxCharges = 2 });
+            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
+            ItemConfig wood = EconomyGame.Item("Wood");
+            warehouse.Add(new ItemQuantity(wood, 4));
+
+            Assert.False(CloningFacilityHelper.CheckRequiredResourcesForCharge());
+            warehouse.Add(new ItemQuantity(wood, 3));
+            Assert.True(CloningFacilityHelper.CheckRequiredResourcesForCharge());
+            CloningFacilityHelper.DeductRequiredResourcesForCharge();
+            Assert.Equal(2, warehouse.GetQuantity(wood.Id));
+
+            Assert.True(Cloning.CanAddCloningCharges(2));
+            Cloning.ChangeCloningCharges(2);
+            Assert.False(Cloning.CanAddCloningCharges(1));
+        }
+
+        [Fact]
+        public void VisitorsGetPurchaseOrdersWeightedTowardsThePlayersHighestLevel()
+        {
+            using var game = new EconomyGame();
+            PlayerWithBody(level: 3);
+            UnityEngine.Random.InitState(17);
+
+            int[] orders = OrdersOf(Visitors(120));
+
+            // Levels 1, 2, 3 with the top order's weight 3^2: 1/12, 2/12 and 9/12 of the visitors.
+            Assert.Equal(120, orders.Length);
+            Assert.InRange(orders.Count(o => o == 0), 4, 20);
+            Assert.InRange(orders.Count(o => o == 1), 10, 32);
+            Assert.InRange(orders.Count(o => o == 2), 76, 104);
+        }
+
+        [Fact]
+        public void AFreshPlayerOffersOnlyTheFirstLevelOrders()
+        {
+            using var game = new EconomyGame();
+            PlayerWithBody(level: 1);
+
+            Assert.Equal(new int[10], OrdersOf(Visitors(10)));
+        }
+
+        [Fact]
+        public void TheCantinaFeedsStaffFirstForFreeThenVisitorsTheirDearestFavouriteInStock()
+        {
+            using var game = new EconomyGame();
+            IStorage cantina = InventorySystem.Instance.GetStorage(StorageType.Cantina);
+            cantina.Add(new ItemQuantity(EconomyGame.Item("Stew"), 1));
+            cantina.Add(new ItemQuantity(EconomyGame.Item("Ration"), 1));
+            Entity house = House();
+            Entity employee = Diner<EmployeeTagComponent>(house, "Stew");
+            Entity visitor = Diner<VisitorTagComponent>(house, "Ration", "Stew");
+
+            EconomyGame.NextDay();
+
+            Assert.Equal(EconomyGame.Item("Stew").Id, EconomyGame.Entities.GetComponentData<VisitorBuyFoodComponent>(employee).Value);
+            var meal = EconomyGame.Entities.GetComponentData<VisitorBuyFoodComponent>(visitor);
+            Assert.Equal((EconomyGame.Item("Ration").Id, true), (meal.Value, meal.IsFavourite));
+            // The ration costs 4, favourites 50% more; the staff eat free.
+            Assert.Equal(6UL, MoneyHelper.CurrentMoney);
+            Assert.True(EconomyGame.Entities.HasComponent<GotFoodComponent>(visitor));
+            Assert.Empty(cantina.GetAllItems());
+        }
+
+        /// <summary>
+        /// The player's entity as new game leaves it, wearing the vest.
+        /// </summary>
+        private static Entity Player(float security)
+        {
+            EntityManager entities = EconomyGame.Entities;
+            Entity player = entities.CreateEntity(typeof(PlayerCharacterComponent));
+            entities.AddComponentData(player, new CharacterAttributesComponent { Security = security, Science = 4 });
+            var levelData = new BaseLevelData { Level = 3 };
+            TestGame.Set(levelData, "m_attributePointsPerLevel", 2f);
+            TestGame.Set(levelData, "m_skillPointsPerLevel", 1f);
+            entities.AddComponentObject(player, levelData);
+            entities.AddComponentObject(player, new SkillTree());
+            GameConfiguration.Instance.PlayerConfig.PlayerConfig.SetupEquipment(player);
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(EconomyGame.Item("Vest"), 1));
+            ItemStackInstance vest = InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetAllItems()[0];
+            EquipmentAssignSystem.Instance.GiveEquipmentTo(vest, player, EquipmentSlot.Armor);
+            return player;
+        }
+
+        /// <summary>
+        /// The player's spawned body, whose level decides the orders on offer.
+        /// </summary>
+        private static void PlayerWithBody(int level)
+        {
+            var body = new GameObject("Player");
+            body.SetActive(false);
+            body.AddComponent<PlayerInputLogic>();
+            TestGame.Set(body.AddComponent<PlayerCharacterLogic>(), "m_levelData", new BaseLevelData { Level = level });
+            EconomyGame.Spawned(EconomyGame.Entities.CreateEntity(typeof(PlayerCharacterComponent)), body);
+        }
+
+        private static List<Entity> Visitors(int count)
+        {
+            var visitors = new List<Entity>();
+            for (int i = 0; i < count; i++)
+            {
+                visitors.Add(EconomyGame.Entities.CreateEntity(typeof(VisitorTagComponent)));
+            }
+            TestGame.RunFrames(2);
+            return visitors;
+        }
+
+        private static int[] OrdersOf(List<Entity> visitors)
+        {
+            return visitors.Where(EconomyGame.Entities.HasComponent<PurchaseOrderComponent>)
+                .Select(v => EconomyGame.Entities.GetComponentData<PurchaseOrderComponent>(v).PurchaseOrderID).ToArray();
+        }
+
+        /// <summary>
+        /// A house whose cantina activity comes from the aura of a cantina, with the player to pay.
+        /// </summary>
+        private static Entity House()
+        {
+            EntityManager entities = EconomyGame.Entities;
+            Entity player = entities.CreateEntity(typeof(PlayerCharacterComponent));
+            entities.AddComponentObject(player, new CombatStatsComponent());
+            Entity cantina = entities.CreateEntity(typeof(CantinaComponent));
+            Entity aura = entities.CreateEntity();
+            entities.AddComponentData(aura, new Parent { Value = cantina });
+            Entity house = entities.CreateEntity();
+            entities.AddBuffer<ActivityComponent>(house).Add(new ActivityComponent { ActivityType = Activity.Cantina, ActivityProvider = aura });
+            return house;
+        }
+
+        private static Entity Diner<TTag>(Entity house, params string[] favourites) where TTag : struct, IComponentData
+        {
+            EntityManager entities = EconomyGame.Entities;
+            Entity diner = entities.CreateEntity(typeof(TTag), typeof(VisitorBuyFoodComponent));
+            entities.AddComponentObject(diner, new BaseLevelData());
+            entities.AddComponentData(diner, new LivingComponent { LivingAt = house });
+            DynamicBuffer<FoodPreferenceComponent> preferences = entities.AddBuffer<FoodPreferenceComponent>(diner);
+            foreach (string favourite in favourites)
+            {
+                preferences.Add(new FoodPreferenceComponent { ItemId = EconomyGame.Item(favourite).Id });
+            }
+            return diner;
+        }
+
+        /// <summary>
+        /// The player config's skill tree, which a respec resets to, for the test's length.
+        /// </summary>
+        private sealed class PlayerSkillTree : System.IDisposable
+        {
+            public PlayerSkillTree()
+            {
+                TestGame.Set(GameConfiguration.Instance.PlayerConfig.PlayerConfig, "m_skillTreeConfig", ScriptableObject.CreateInstance<SkillTreeConfig>());
+            }
+
+            public void Dispose()
+            {
+                TestGame.Set(GameConfiguration.Instance.PlayerConfig.PlayerConfig, "m_skillTreeConfig", null);
+            }
+        }
+    }
+}
