@@ -10,9 +10,11 @@ using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game;
 using Oblelin.Game.BaseCamp;
 using Oblelin.Game.BaseCamp.Cantina;
+using Oblelin.Game.Building.Farmhouse;
 using Oblelin.Game.Character;
 using Oblelin.Game.Equipment;
 using Oblelin.Game.Item;
+using Oblelin.Game.Production;
 using Oblelin.Game.PurchaseOrder;
 using Oblelin.Game.Skill;
 using Oblelin.Game.Storage;
@@ -126,6 +128,27 @@ namespace Oblelin.Tests.Economy
             Assert.Equal(6UL, MoneyHelper.CurrentMoney);
             Assert.True(EconomyGame.Entities.HasComponent<GotFoodComponent>(visitor));
             Assert.Empty(cantina.GetAllItems());
+        }
+
+        [Theory]
+        [InlineData(true, 1)]
+        [InlineData(false, 0)]
+        public void AStaffedFarmPlotStartsGrowingACropOvernight(bool staffed, int crops)
+        {
+            using var game = new EconomyGame();
+            EntityManager entities = EconomyGame.Entities;
+            Entity farm = entities.CreateEntity();
+            entities.AddComponentData(farm, new ProductionBuildingComponent { DefaultQueueSize = 5, Type = ProductionBuildingType.Farming });
+            entities.AddBuffer<JobSlotData>(farm).Add(new JobSlotData { CompanionEntity = staffed ? entities.CreateEntity() : Entity.Null });
+            Entity plot = entities.CreateEntity(typeof(QueuedProduction), typeof(ChildEntityGroup));
+            entities.AddComponentData(plot, new Parent { Value = farm });
+            entities.AddComponentData(plot, new ProductionAddonComponent { Type = ProductionBuildingType.Farming });
+
+            EconomyGame.NextDay();
+
+            var growing = entities.CreateEntityQuery(typeof(FarmingProductionComponent)).ToEntityArray(Unity.Collections.Allocator.Temp).ToArray();
+            Assert.Equal(crops, growing.Length);
+            Assert.All(growing, crop => Assert.Equal(plot, entities.GetComponentData<Parent>(crop).Value));
         }
 
         /// <summary>
