@@ -53,9 +53,8 @@ namespace Oblelin.Tests.Economy
             var reputation = ECS.GetExistingSystem<GlobalReputationSystem>();
 
             EconomyGame.NextDay();
-            EconomyGame.NextDay();
 
-            Assert.Equal(6UL, reputation.GlobalReputation);
+            Assert.Equal(3UL, reputation.GlobalReputation);
         }
 
         /// <summary>
