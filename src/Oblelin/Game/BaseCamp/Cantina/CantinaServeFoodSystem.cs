@@ -126,10 +126,10 @@ namespace Oblelin.Game.BaseCamp.Cantina
         }
 
         /// <summary>
-        /// Sums every purchase recorded since the buffer was last cleared. Because a deposit
-        /// re-runs this after an earlier pass, purchases already paid for are added again.
+        /// Sums the purchases recorded from the given index on, those of the pass that just ran, so
+        /// a deposit's re-run does not pay the day's earlier purchases again.
         /// </summary>
-        private void ApplyPlayerMoneyChange()
+        private void ApplyPlayerMoneyChange(int firstUnpaid)
         {
             DynamicBuffer<EndOfDayCantinaPurchaseData> dataBuffer =
                 EntityManager.GetBuffer<EndOfDayCantinaPurchaseData>(m_resultEntity);
@@ -140,7 +140,7 @@ namespace Oblelin.Game.BaseCamp.Cantina
                 return;
             }
 
-            for (int i = 0; i < dataBuffer.Length; i++)
+            for (int i = firstUnpaid; i < dataBuffer.Length; i++)
             {
                 // Employee purchases are recorded with price 0, so only visitor sales add money.
                 moneyEarned += (ulong)dataBuffer[i].SellingPrice;
@@ -398,9 +398,10 @@ namespace Oblelin.Game.BaseCamp.Cantina
         {
             // Employees are served before visitors, so they get first pick of limited stock and
             // are ordered by happiness rather than cost.
+            int firstUnpaid = EntityManager.GetBuffer<EndOfDayCantinaPurchaseData>(m_resultEntity).Length;
             ServeVisitors(m_employeeQuery, m_visitorLevelComparer, m_itemHappinessComparer);
             ServeVisitors(m_visitorQuery, m_visitorLevelComparer, m_itemCostComparer);
-            ApplyPlayerMoneyChange();
+            ApplyPlayerMoneyChange(firstUnpaid);
         }
 
         protected override void OnUpdate()
