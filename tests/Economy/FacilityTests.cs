@@ -130,6 +130,26 @@ namespace Oblelin.Tests.Economy
             Assert.Empty(cantina.GetAllItems());
         }
 
+        [Fact]
+        public void ACantinaRefilledDuringTheDayFeedsTheStillHungryAndChargesOnlyTheirMeals()
+        {
+            using var game = new EconomyGame();
+            IStorage cantina = InventorySystem.Instance.GetStorage(StorageType.Cantina);
+            cantina.Add(new ItemQuantity(EconomyGame.Item("Ration"), 1));
+            Entity house = House();
+            Diner<VisitorTagComponent>(house, "Ration");
+            EconomyGame.NextDay();
+            Entity late = Diner<VisitorTagComponent>(house, "Stew");
+            cantina.Add(new ItemQuantity(EconomyGame.Item("Stew"), 1));
+
+            EconomyGame.Entities.CreateEntity(typeof(DepositInProgressComponent));
+            TestGame.RunFrames(1);
+
+            // 6 for the morning's ration, then 12 * 1.5 for the stew.
+            Assert.Equal(24UL, MoneyHelper.CurrentMoney);
+            Assert.True(EconomyGame.Entities.HasComponent<GotFoodComponent>(late));
+        }
+
         [Theory]
         [InlineData(true, 1)]
         [InlineData(false, 0)]
