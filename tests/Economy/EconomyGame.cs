@@ -85,6 +85,9 @@ namespace Oblelin.Tests.Economy
                 destroy();
             }
             ECS.DestroyWorld();
+            // The game data keeps the player it found in the world just gone.
+            TestGame.Set(GameData.Instance, "m_playerEntity", Entity.Null);
+            TestGame.Set(GameData.Instance, "m_player", null);
             TestGame.ClearEventBus();
         }
     }
