@@ -1,4 +1,4 @@
-// Stand-in for Unity.Entities.DefaultWorldInitialization: builds the default world with every auto-created system in its group.
+// Stand-in for Unity.Entities.DefaultWorldInitialization: builds the default world with every auto-created system in its group (all systems exist before any OnCreate runs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
