@@ -5,10 +5,17 @@ using Game.Combat.Scripts.Weapons_New.Damages;
 using Game.Combat.Scripts.Weapons_New.Damages.Base;
 using Game.General.Scripts.Player.Base;
 using General.DataStructures;
+using Game.Character.Scripts;
+using Game.Character.Scripts.Level;
+using Game.Character.Scripts.Mastery;
+using Game.Combat.Scripts.Skills.SkillTree;
+using Oblelin.Engine;
 using Oblelin.Engine.General.Runtime.BitMasks;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.AI;
+using Oblelin.Game.Character;
+using Unity.Entities;
 using UnityEngine;
 
 namespace Oblelin.Tests.Combat
@@ -63,14 +70,14 @@ namespace Oblelin.Tests.Combat
         }
 
         /// <summary>
-        /// A default world for the entities, and a current zone to spawn them in, unless there
+        /// The game's default world with its systems, and a current zone to spawn in, unless there
         /// are already.
         /// </summary>
         public static void World()
         {
-            if (Unity.Entities.World.DefaultGameObjectInjectionWorld == null)
+            if (!ECS.WorldExists)
             {
-                Unity.Entities.World.DefaultGameObjectInjectionWorld = new Unity.Entities.World("Combat");
+                ECS.CreateWorld("Combat");
                 s_world = true;
             }
             if (ZoneManager.Instance.CurrentZone == null)
@@ -78,6 +85,27 @@ namespace Oblelin.Tests.Combat
                 ZoneManager.Instance.SetZone(ScriptableObject.CreateInstance<Zone>());
                 s_zone = true;
             }
+        }
+
+        /// <summary>
+        /// The player's part of an entity (a new one unless given): level, masteries, skill tree,
+        /// stats and attributes from the shipped player config, as a new game gives them.
+        /// </summary>
+        public static Entity Player(Entity entity = default)
+        {
+            World();
+            PlayerConfig config = SingletonScriptableObject<GameConfiguration>.Instance.PlayerConfig.PlayerConfig;
+            EntityManager manager = ECS.EntityManager;
+            if (entity == Entity.Null)
+            {
+                entity = manager.CreateEntity(typeof(PlayerCharacterComponent), typeof(CharacterAttributesComponent));
+                manager.AddComponentObject(entity, new CombatStatsComponent());
+            }
+            manager.AddComponentData(entity, new BaseLevelData(config.LevelDataConfig.LevelData));
+            manager.AddComponentData(entity, new WeaponMastery(config.WeaponMasteryConfig.WeaponMastery));
+            manager.AddComponentData(entity, new NonCombatMastery(config.NonCombatMasteryConfig.NonCombatMastery));
+            manager.AddComponentData(entity, new SkillTree());
+            return entity;
         }
 
         public static T Made<T>(T made) where T : Object

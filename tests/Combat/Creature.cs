@@ -46,13 +46,13 @@ namespace Oblelin.Tests.Combat
             TestGame.Set(entityConfig, "m_classConfigs", new[] { config });
             TestGame.Set(entityConfig, "m_configComponentDatas", new List<IConfigComponentData> { new CharacterAttributesComponent { Medical = medical } });
 
+            if (id != default)
+            {
+                ((List<IEntityComponentConfig>)TestGame.Get(entityConfig, "m_entityComponentConfigs")).Add(TestGame.Set(new ReferenceConfigComponent(), "m_value", id));
+            }
             Entity entity = entityConfig.CreateEntity(AICharacterClass.Beach);
             ECS.Add(entity, new Translation());
             ECS.Add(entity, new Rotation { Value = Quaternion.identity });
-            if (id != default)
-            {
-                ECS.Add(entity, new UniqueIdComponent { Value = id });
-            }
 
             GameObject go = Combat.Made(new GameObject("Creature"));
             go.AddComponent<BoxCollider>();

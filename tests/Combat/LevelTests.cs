@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Game.Character.Scripts.Level;
+using Game.Character.Scripts.Mastery;
+using Game.Combat.Scripts.Mastery;
+using Game.Combat.Scripts.Skills;
+using Game.Combat.Scripts.Skills.SkillTree;
+using Game.Combat.Scripts.Weapons_New;
+using Game.Combat.Scripts.Weapons_New.Weapons;
+using Game.General.Scripts.Player;
+using Game.General.Scripts.Player.Base;
+using Game.Outposts.Scripts.Visitors.VisitorGenerator;
+using General.DataStructures;
+using Oblelin.Engine;
+using Oblelin.Engine.Database;
+using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Game.AI;
+using Oblelin.Game.Character;
+using Unity.Entities;
+using UnityEngine;
+using Xunit;
+
+namespace Oblelin.Tests.Combat
+{
+    public class LevelTests : IDisposable
+    {
+        public LevelTests() => TestGame.Start();
+
+        public void Dispose() => Combat.Clear();
+
+        [Fact]
+        public void MasteryPointsRaiseTheMasteryLevelsAndThenTheCharacterLevel()
+        {
+            Entity player = Combat.Player();
+            var masteryLevels = new List<int>();
+            EventBus.AddListener<(Entity, NonCombatMasteryType, int)>(MasteryEvents.NONCOMBAT_MASTERY_LEVEL_UP, e => masteryLevels.Add(e.Item3));
+            int levelChanges = 0;
+            EventBus.AddListener<Entity>(CharacterEvents.LEVEL_CHANGED, _ => levelChanges++);
+
+            // The shipped curve asks 100 * level^2 points of a mastery, and 2 mastery levels of a
+            // character level.
+            MasteryEvents.NONCOMBAT_MASTERY_POINTS_RECEIVED.Broadcast((player, NonCombatMasteryType.Research, 50f), player);
+            Assert.Empty(masteryLevels);
+            MasteryEvents.NONCOMBAT_MASTERY_POINTS_RECEIVED.Broadcast((player, NonCombatMasteryType.Research, 950f), player);
+
+            Assert.Equal(3, ECS.GetObject<NonCombatMastery>(player).GetLevel(NonCombatMasteryType.Research));
+            Assert.Equal(new[] { 1, 2, 3 }, masteryLevels);
+            BaseLevelData level = ECS.GetObject<BaseLevelData>(player);
+            Assert.Equal((2, 3f, 1f), (level.Level, level.AttributePoints, level.SkillPoints));
+            Assert.Equal(1, levelChanges);
+            Assert.True(ECS.Get<UpdateStatsComponent>(player).LevelUp);
+        }
+
+        [Fact]
+        public void AKillSharesTheTargetsExperienceByTheDamageEachWeaponTypeDealt()
+        {
+            TestGame.ClearEventBus();
+            typeof(MasteryHandler).GetMethod("Init", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+            Creature shooter = Creature.Spawn();
+            Combat.Player(shooter.CharacterEntity);
+            Creature target = Creature.Spawn(medical: 4);
+            TestGame.Set(target.LevelData, "m_masteryA", 100f);
+            var pistol = new Combat.Source { Owner = new MapNullable<BaseCharacterLogic>(shooter) };
+            var rifle = new Combat.Source { Owner = pistol.Owner };
+            EventBus.Dispatch(DamageSourceEvent.CREATED_EVENT, new DamageSourceCreatedEventArgs { DamageSource = pistol, WeaponType = WeaponType.PISTOL });
+            EventBus.Dispatch(DamageSourceEvent.CREATED_EVENT, new DamageSourceCreatedEventArgs { DamageSource = rifle, WeaponType = WeaponType.RIFLE });
+
+            Combat.Dealer(Combat.Fixed(75)).TryDealTo(target.Damageable, pistol, Vector3.zero);
+            Combat.Dealer(Combat.Fixed(225)).TryDealTo(target.Damageable, rifle, Vector3.zero);
+
+            // A quarter of the 300 health by pistol, of a level 1 target worth MasteryA * 1^MasteryB = 100.
+            WeaponMastery mastery = ECS.GetObject<WeaponMastery>(shooter.CharacterEntity);
+            Assert.Equal((25f, 75f), (mastery.GetPoints(WeaponType.PISTOL), mastery.GetPoints(WeaponType.RIFLE)));
+        }
+
+        [Theory]
+        [InlineData(6f)]
+        [InlineData(0f)]
+        public void AnEmployeesAttributePointsAreAllSpentByItsClassWeights(float points)
+        {
+            Entity employee = Combat.Player();
+            ECS.Add(employee, new CharacterClassComponent { Class = CharacterClass.Scout });
+            ECS.GetObject<BaseLevelData>(employee).AttributePoints = points;
+
+            ECS.GetExistingSystem<CharacterLevelDataSystem>().DistributeAttributePoints(employee);
+
+            CharacterAttributesComponent attributes = ECS.Get<CharacterAttributesComponent>(employee);
+            Assert.Equal(points, EnumTraits<CharacterAttribute>.Values.Sum(a => attributes.Get(a)));
+            Assert.Equal(0, ECS.GetObject<BaseLevelData>(employee).AttributePoints);
+        }
+
+        [Fact]
+        public void ASkillIsLearnedAfterItsParentAndForItsCostInSkillPoints()
+        {
+            Entity player = Combat.Player();
+            SkillTreeNodeConfig child = Node<SkillTreeNodeConfig>(cost: 2);
+            SkillTreeNodeConfig root = Node<SkillTreeNodeConfig>(cost: 1);
+            TestGame.Set(root, "m_childSkillNodeConfigs", new[] { child });
+            var tree = Config<SkillTreeConfig>();
+            TestGame.Set(tree, "m_rootNodes", new List<SkillTreeNodeConfig> { root });
+            Database.Add(tree);
+            ScriptRunner.AwakeAndEnable(ObjectDatabase.Instance);
+            SkillTreeHandler.Init();
+            try
+            {
+                ECS.GetObject<BaseLevelData>(player).SkillPoints = 3;
+
+                Assert.False(SkillTreeHandler.TryLearn(player, child));
+                Assert.True(SkillTreeHandler.TryLearn(player, root));
+                Assert.False(SkillTreeHandler.TryLearn(player, root));
+                Assert.True(SkillTreeHandler.TryLearn(player, child));
+
+                Assert.Equal(0, ECS.GetObject<BaseLevelData>(player).SkillPoints);
+                Assert.False(SkillTreeHandler.TryLearn(player, Node<SkillGeneralNodeConfig>(cost: 1)));
+            }
+            finally
+            {
+                Database.Remove(tree);
+                ScriptRunner.AwakeAndEnable(ObjectDatabase.Instance);
+                SkillTreeHandler.Init();
+            }
+        }
+
+        private static List<DatabaseObject> Database => ((UnityObjectsStorage)TestGame.Get(ObjectDatabase.Instance, "m_storage")).Objects;
+
+        private static T Config<T>() where T : DatabaseObject
+        {
+            return TestGame.Set(ScriptableObject.CreateInstance<T>(), "m_id", ConfigId.CreateNew());
+        }
+
+        private static T Node<T>(int cost) where T : SkillNodeConfig
+        {
+            T node = Config<T>();
+            TestGame.Set(node, "m_costSkillPoints", cost);
+            return TestGame.Set(node, "m_skillConfig", Config<EmptyActiveSkillConfig>());
+        }
+    }
+}
