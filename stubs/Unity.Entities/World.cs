@@ -108,44 +108,6 @@ namespace Unity.Entities
             return GetExistingSystem(type) ?? AddSystem((ComponentSystemBase)Activator.CreateInstance(type));
         }
 
-        internal List<ComponentSystemBase> GetOrCreateSystems(IEnumerable<Type> types)
-        {
-            var systems = new List<ComponentSystemBase>();
-            var added = new List<ComponentSystemBase>();
-            foreach (var type in types)
-            {
-                try
-                {
-                    var system = GetExistingSystem(type);
-                    if (system == null)
-                    {
-                        system = (ComponentSystemBase)Activator.CreateInstance(type);
-                        m_Systems.Add(system);
-                        added.Add(system);
-                    }
-                    systems.Add(system);
-                }
-                catch (Exception exception)
-                {
-                    LogException(exception);
-                }
-            }
-            foreach (var system in added)
-            {
-                try
-                {
-                    system.Create(this);
-                }
-                catch (Exception exception)
-                {
-                    m_Systems.Remove(system);
-                    systems.Remove(system);
-                    LogException(exception);
-                }
-            }
-            return systems;
-        }
-
         public T GetExistingSystem<T>() where T : ComponentSystemBase
         {
             return (T)GetExistingSystem(typeof(T));
