@@ -132,9 +132,9 @@ public partial class CrewExpeditionSystem : MainThreadSystemBase
             var requiredLevelIndex = -1;
 
             if (requiredCharacterArchetypes[i].CharacterArchetype ==
-                CrewExpeditionMissionHelper.GetEmployeeArchetype(employees[i]) &&
+                CrewExpeditionMissionHelper.GetEmployeeArchetype(winningEmployees[i]) &&
                 requiredCharacterArchetypes[i].RequiredLevel <=
-                CrewExpeditionMissionHelper.GetEmployeeLevel(employees[i]))
+                CrewExpeditionMissionHelper.GetEmployeeLevel(winningEmployees[i]))
             {
                 requiredLevelIndex = i;
             }
