@@ -190,11 +190,16 @@ namespace UnityEngine
             {
                 return false;
             }
-            if (field.IsDefined(typeof(SerializeReference), false))
+            if (field.IsDefined(typeof(SerializeReference), false) || field.IsDefined(typeof(Sirenix.Serialization.OdinSerializeAttribute), false))
             {
                 return true;
             }
-            return (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && IsSerializable(field.FieldType, true);
+            return (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && (IsSerializable(field.FieldType, true) || IsOdin(field.DeclaringType));
+        }
+
+        private static bool IsOdin(Type type)
+        {
+            return typeof(Sirenix.OdinInspector.SerializedScriptableObject).IsAssignableFrom(type) || typeof(Sirenix.OdinInspector.SerializedMonoBehaviour).IsAssignableFrom(type);
         }
 
         private static bool IsSerializable(Type type, bool allowCollection)
