@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Game.Character.Scripts.Level;
 using Game.Character.Scripts.Mastery;
 using Game.Combat.Scripts.Mastery;
@@ -58,7 +57,6 @@ namespace Oblelin.Tests.Combat
         public void AKillSharesTheTargetsExperienceByTheDamageEachWeaponTypeDealt()
         {
             TestGame.ClearEventBus();
-            typeof(MasteryHandler).GetMethod("Init", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
             Creature shooter = Creature.Spawn();
             Combat.Player(shooter.CharacterEntity);
             Creature target = Creature.Spawn(medical: 4);
