@@ -1,0 +1,194 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using System.Threading.Tasks;
+using Oblelin.Engine;
+using Oblelin.Engine.Database;
+using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.GeneralECS.ZoneManagement;
+using Oblelin.Engine.UI;
+using Oblelin.Engine.ZoneManagement;
+using Engine.GeneralECS.Runtime.Common;
+using Oblelin.Game.Character;
+using Oblelin.Game.Combat.Missions;
+using Oblelin.Game.Input;
+using Oblelin.Game.Storage;
+using Oblelin.Game.UI;
+using Oblelin.Game.ZoneManagement;
+using Unity.Entities;
+using Unity.Transforms;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Oblelin.Tests.Framework
+{
+    /// <summary>
+    /// One test's share of the game: the default world, the config scene's UI objects, configs added
+    /// to the object database, listeners; Dispose takes them out again and clears the event bus.
+    /// </summary>
+    internal sealed class FrameworkScope : IDisposable
+    {
+        private readonly List<DatabaseObject> m_configs = new List<DatabaseObject>();
+        private readonly List<Action> m_undo = new List<Action>();
+
+        public FrameworkScope()
+        {
+            TestGame.Start();
+            // No frame: the test's thread takes the game's main-thread context, so what the game
+            // awaits from calls made here resumes on frames, not on the test runner's threads.
+            TestGame.RunFrames(0);
+            TestGame.ClearEventBus();
+        }
+
+        public void World()
+        {
+            ECS.CreateWorld("Framework");
+            m_undo.Add(() =>
+            {
+                ECS.DestroyWorld();
+                // The game data caches the player's entity, which is gone with the world.
+                SingletonReflection.GetDestroyMethod(typeof(GameData)).Invoke(null, null);
+            });
+        }
+
+        /// <summary>
+        /// A zone manager with the loading stages GameInitialization registers.
+        /// </summary>
+        public static ZoneManager ZoneManager()
+        {
+            var manager = new ZoneManager();
+            manager.RegisterSystem<UIClearZoneSystem>(-1);
+            manager.RegisterSystem<SceneLoadingSystem>(0);
+            manager.RegisterSystem<SpawnEntityZoneSystem>(1);
+            manager.RegisterSystem<PlayerSpawnSystem>(2);
+            manager.RegisterSystem<ZoneObjectsLoadAwaitSystem>(3);
+            manager.RegisterSystem<ZoneReadySystem>(4);
+            manager.RegisterSystem<MissionZoneSystem>(5);
+            manager.RegisterSystem<ZoneDataSystem>(6);
+            manager.RegisterSystem<WaitingForPlayerSystem>(7);
+            return manager;
+        }
+
+        /// <summary>
+        /// The config scene's objects: the UI manager with its canvas, camera and screen containers,
+        /// the UI sound manager, the input manager and the game state manager.
+        /// </summary>
+        public UIManager UI()
+        {
+            var root = new GameObject("UI");
+            root.SetActive(false);
+            UIManager manager = root.AddComponent<UIManager>();
+            TestGame.Set(manager, "m_rootCanvas", root.AddComponent<Canvas>());
+            TestGame.Set(manager, "m_uiCamera", root.AddComponent<Camera>());
+            TestGame.Set(manager, "m_screensCanvasGroup", root.AddComponent<CanvasGroup>());
+            TestGame.Set(manager, "m_screenContainer", Child(root, "Screens").AddComponent<UIScreenContainer>());
+            TestGame.Set(manager, "m_worldSpaceContainer", Child(root, "WorldScreens").AddComponent<UIScreenContainer>());
+            TestGame.Set(root.AddComponent<UISoundManager>(), "m_postTarget", root.AddComponent<AkGameObj>());
+            root.AddComponent<InputManager>();
+            root.AddComponent<GameStateManager>();
+            root.SetActive(true);
+            m_undo.Add(() =>
+            {
+                Object.Destroy(root);
+                TestGame.RunFrames();
+                SingletonReflection.GetDestroyMethod(typeof(InventorySystem)).Invoke(null, null);
+            });
+            return manager;
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+
+        /// <summary>
+        /// A config with a new id, indexed in the object database as a shipped one would be.
+        /// </summary>
+        public T Config<T>(string name) where T : DatabaseObject
+        {
+            var config = ScriptableObject.CreateInstance<T>();
+            config.name = name;
+            TestGame.Set(config, "m_id", ConfigId.CreateNew());
+            m_configs.Add(config);
+            Storage.Add(config);
+            ScriptRunner.AwakeAndEnable(ObjectDatabase.Instance);
+            return config;
+        }
+
+        /// <summary>
+        /// The player's entity as its config makes it (job 10 makes the whole player): its config,
+        /// its prefab, the player tag and a world transform.
+        /// </summary>
+        public static Entity Player()
+        {
+            PlayerEntityConfig config = GameConfiguration.Instance.PlayerConfig;
+            Entity player = ECS.EntityManager.CreateEntity();
+            ECS.AddShared(player, new ConfigComponent { Value = config });
+            ECS.AddShared(player, new AssetReferenceComponent { Reference = config.Prefab });
+            ECS.Add(player, new PlayerCharacterComponent());
+            ECS.Add(player, new LocalToWorld());
+            return player;
+        }
+
+        /// <summary>
+        /// The payloads of an event, in the order they are dispatched.
+        /// </summary>
+        public List<T> Record<T>(EventBusEvent<T> e)
+        {
+            var heard = new List<T>();
+            EventBus.AddListener<T>(e, heard.Add);
+            return heard;
+        }
+
+        public void Undo(Action undo) => m_undo.Add(undo);
+
+        /// <summary>
+        /// Runs frames until the task ends. The game waits on real-time delays (Task.Delay), so
+        /// frames are spread over real time, as the player's are.
+        /// </summary>
+        public static void Pump(Task task, int seconds = 10)
+        {
+            RunUntil(() => task.IsCompleted, seconds);
+            task.GetAwaiter().GetResult();
+        }
+
+        public static T Pump<T>(Task<T> task, int seconds = 10)
+        {
+            Pump((Task)task, seconds);
+            return task.Result;
+        }
+
+        public static void RunUntil(Func<bool> condition, int seconds = 10)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!condition() && clock.Elapsed.TotalSeconds < seconds)
+            {
+                TestGame.RunFrames();
+                Thread.Sleep(1);
+            }
+            Assert.True(condition(), $"not reached within {seconds} s");
+        }
+
+        public void Dispose()
+        {
+            for (int i = m_undo.Count - 1; i >= 0; i--)
+            {
+                m_undo[i]();
+            }
+            if (m_configs.Count > 0)
+            {
+                Storage.RemoveAll(m_configs.Contains);
+                ScriptRunner.AwakeAndEnable(ObjectDatabase.Instance);
+            }
+            TestGame.RunFrames();
+            TestGame.ClearEventBus();
+        }
+
+        private static List<DatabaseObject> Storage => ((UnityObjectsStorage)TestGame.Get(ObjectDatabase.Instance, "m_storage")).Objects;
+    }
+}

@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using Oblelin.Engine.UI;
+using Oblelin.Game.UI;
+using UnityEngine;
+using Xunit;
+
+namespace Oblelin.Tests.Framework
+{
+    public class UIScreenStackTests
+    {
+        /// <summary>
+        /// The title opens as the game's start sets it; its settings button stacks the settings
+        /// window; cancel goes back to the title.
+        /// </summary>
+        [Fact]
+        public void SettingsOpenOverTheTitleAndCancelGoesBack()
+        {
+            using var scope = new FrameworkScope();
+            UIManager ui = scope.UI();
+            var current = new List<UIScreen>();
+            ui.CurrentScreenChanged += current.Add;
+            TitleMenuUI title = FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>(TransitionType.Sequential));
+
+            title.OpenSettings();
+            FrameworkScope.RunUntil(() => !ui.IsBusy);
+            Assert.IsType<SettingOptionsWindowUI>(ui.CurrentScreen);
+            Assert.Equal(2, ui.StackSize);
+
+            ui.OnCancel(null);
+            FrameworkScope.RunUntil(() => !ui.IsBusy);
+
+            Assert.Same(title, ui.CurrentScreen);
+            Assert.Equal(1, ui.StackSize);
+            Assert.IsType<SettingOptionsWindowUI>(current[1]);
+            Assert.Same(title, current[current.Count - 1]);
+            Assert.DoesNotContain("Exception:", TestGame.Log);
+            Assert.DoesNotContain("Error:", TestGame.Log);
+        }
+
+        [Fact]
+        public void PushesAreRefusedWhileBusyOrFromAnotherScreen()
+        {
+            using var scope = new FrameworkScope();
+            UIManager ui = scope.UI();
+            TitleMenuUI title = FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>());
+
+            TitleMenuUI again = null;
+            FrameworkScope.Pump(ui.Push<TitleMenuUI>(onOpen: screen => again = screen));
+            Assert.Same(title, again);
+            Assert.Equal(1, ui.StackSize);
+
+            Assert.False(ui.TryPush<MainHUD, SettingOptionsWindowUI>());
+            ui.Push<SettingOptionsWindowUI>();
+            bool closed = false;
+            Assert.False(ui.TryPush<MainHUD>(onClose: () => closed = true));
+            Assert.True(closed);
+            FrameworkScope.RunUntil(() => !ui.IsBusy);
+            Assert.Equal(2, ui.StackSize);
+        }
+
+        [Fact]
+        public void AScreenWithNoPrefabIsLoggedAndNotPushed()
+        {
+            using var scope = new FrameworkScope();
+            UIManager ui = scope.UI();
+            FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>());
+
+            Assert.Null(FrameworkScope.Pump(ui.Push<PauseMenuUI>()));
+
+            Assert.Contains($"Could not find prefab for screen of type {typeof(PauseMenuUI)}", TestGame.Log);
+            Assert.IsType<TitleMenuUI>(ui.CurrentScreen);
+        }
+
+        [Fact]
+        public void TheFirstScreenOfATypeInTheConfigWins()
+        {
+            TestGame.Start();
+            var first = PlayerHost.NewPrefab("First").AddComponent<MainHUD>();
+            var second = PlayerHost.NewPrefab("Second").AddComponent<MainHUD>();
+            var config = ScriptableObject.CreateInstance<UIWindowConfig>();
+            TestGame.Set(config, "m_screens", new List<UIScreen> { first, second });
+
+            ScriptRunner.AwakeAndEnable(config);
+
+            Assert.True(config.TryGetScreenPrefab(out MainHUD found));
+            Assert.Same(first, found);
+            Assert.Contains("Two screens_", TestGame.Log);
+        }
+    }
+}
