@@ -589,28 +589,6 @@ namespace Oblelin.Game.Input
         {
             foreach(var actionMap in OblelinActions.asset.actionMaps)
             {
-                // The UI map is handled at action level first. While any context requests
-                // cancel-only, every UI action except the cancel action is disabled, and the
-                // map-level Enable below leaves these per-action states as they are.
-                if (actionMap == OblelinActions.UI.Get())
-                {
-                    // Any single context in the set is enough. Each context must remove itself
-                    // again, or cancel-only mode stays on.
-                    bool onlyCancel = m_onlyCancelInUI.Count > 0;
-                
-                    foreach (var uiAction in actionMap)
-                    {
-                        if (uiAction.id != CANCEL_ACTION_GUID && onlyCancel)
-                        {
-                            uiAction.Disable();
-                        }
-                        else
-                        {
-                            uiAction.Enable();
-                        }
-                    }
-                }
-                
                 // Debug is always enabled. UI is enabled whenever gameplay is active, and is
                 // disabled otherwise by the final branch.
                 if (
@@ -631,6 +609,28 @@ namespace Oblelin.Game.Input
                 else
                 { //disabled in other conditions.
                     actionMap.Disable();
+                }
+
+                // The enabled UI map is then handled at action level, after the map-level Enable
+                // above that enables all its actions. While any context requests cancel-only,
+                // every UI action except the cancel action is disabled.
+                if (m_gameplayActive && actionMap == OblelinActions.UI.Get())
+                {
+                    // Any single context in the set is enough. Each context must remove itself
+                    // again, or cancel-only mode stays on.
+                    bool onlyCancel = m_onlyCancelInUI.Count > 0;
+                
+                    foreach (var uiAction in actionMap)
+                    {
+                        if (uiAction.id != CANCEL_ACTION_GUID && onlyCancel)
+                        {
+                            uiAction.Disable();
+                        }
+                        else
+                        {
+                            uiAction.Enable();
+                        }
+                    }
                 }
             }
         }
