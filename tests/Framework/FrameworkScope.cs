@@ -14,6 +14,7 @@ using Engine.GeneralECS.Runtime.Common;
 using Oblelin.Game.Character;
 using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.Input;
+using Oblelin.Game.Localization;
 using Oblelin.Game.Storage;
 using Oblelin.Game.UI;
 using Oblelin.Game.ZoneManagement;
@@ -74,7 +75,7 @@ namespace Oblelin.Tests.Framework
 
         /// <summary>
         /// The config scene's objects: the UI manager with its canvas, camera and screen containers,
-        /// the UI sound manager, the input manager and the game state manager.
+        /// the UI sound manager, the input, game state and localization managers.
         /// </summary>
         public UIManager UI()
         {
@@ -89,6 +90,7 @@ namespace Oblelin.Tests.Framework
             TestGame.Set(root.AddComponent<UISoundManager>(), "m_postTarget", root.AddComponent<AkGameObj>());
             root.AddComponent<InputManager>();
             root.AddComponent<GameStateManager>();
+            root.AddComponent<OblelinLocalizationManager>();
             root.SetActive(true);
             m_undo.Add(() =>
             {
