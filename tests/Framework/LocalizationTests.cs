@@ -1,5 +1,4 @@
 using System.IO;
-using System.Reflection;
 using I2.Loc;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
@@ -70,15 +69,14 @@ namespace Oblelin.Tests.Framework
         }
 
         /// <summary>
-        /// A scope in which the game's start hooks are back and the settings file is as given; the
-        /// language and settings are reset at the end.
+        /// A scope with a fresh settings manager and the settings file as given; the language and
+        /// settings are reset at the end.
         /// </summary>
         private static FrameworkScope Language(System.Action<FrameworkScope> file)
         {
             var scope = new FrameworkScope();
             Directory.CreateDirectory(Path.GetDirectoryName(GeneralFile));
             Destroy<OblelinGeneralSettingsManager>();
-            typeof(OblelinGeneralSettingsManagerBootstrap).GetMethod("Setup", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
             file(scope);
             scope.Undo(() =>
             {
