@@ -49,6 +49,8 @@ namespace Oblelin.Tests.Framework
             ECS.CreateWorld("Framework");
             m_undo.Add(() =>
             {
+                // The zone's spawned objects go with the world.
+                Object.Destroy((GameObject)TestGame.Get(ECS.GetExistingSystem<SpawnSystem>(), "m_container"));
                 ECS.DestroyWorld();
                 // The game data caches the player's entity, which is gone with the world.
                 SingletonReflection.GetDestroyMethod(typeof(GameData)).Invoke(null, null);
