@@ -12,6 +12,7 @@ namespace Oblelin.Engine.GeneralECS.ZoneManagement
     using Oblelin.Engine.Serialization;
 
     using Oblelin.Engine.Database;
+    using Oblelin.Game.BaseCamp.BasePlanning.Foundation;
 
 
     /// <summary>
@@ -52,10 +53,12 @@ namespace Oblelin.Engine.GeneralECS.ZoneManagement
         /// </summary>
         void OnZoneLoaded(Zone zone)
         {
-            // The loaded zone's entity becomes the current zone, and the spawned objects get a
-            // fresh container (the previous zone's is destroyed with what is left in it).
+            // The loaded zone's entity becomes the current zone, and the spawned objects and the
+            // foundation models get fresh containers (the previous zone's are destroyed with what is
+            // left in them).
             EntityManager.AddComponent<CurrentZoneComponent>(m_activeZones.TryGetValue(zone.Id, out Entity zoneEntity) ? zoneEntity : CreateZone(zone));
             World.GetExistingSystem<SpawnSystem>().SetContainer(new GameObject(zone.name));
+            World.GetExistingSystem<FoundationInstanceSystem>().SetContainer(new GameObject(zone.name));
 
             Entities
             .WithAll<ZoneComponent, ConfigComponent>()
