@@ -15,7 +15,9 @@ using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.AI;
 using Oblelin.Game.Character;
+using Oblelin.Game.WorldMap;
 using Unity.Entities;
+using Unity.Transforms;
 using UnityEngine;
 
 namespace Oblelin.Tests.Combat
@@ -98,7 +100,7 @@ namespace Oblelin.Tests.Combat
             EntityManager manager = ECS.EntityManager;
             if (entity == Entity.Null)
             {
-                entity = manager.CreateEntity(typeof(PlayerCharacterComponent), typeof(CharacterAttributesComponent));
+                entity = manager.CreateEntity(typeof(PlayerCharacterComponent), typeof(CharacterAttributesComponent), typeof(LocalToWorld));
                 manager.AddComponentObject(entity, new CombatStatsComponent());
             }
             manager.AddComponentData(entity, new BaseLevelData(config.LevelDataConfig.LevelData));
@@ -106,6 +108,20 @@ namespace Oblelin.Tests.Combat
             manager.AddComponentData(entity, new NonCombatMastery(config.NonCombatMasteryConfig.NonCombatMastery));
             manager.AddComponentData(entity, new SkillTree());
             return entity;
+        }
+
+        /// <summary>
+        /// A zone of a world map region, with its player level range and chests' loot table.
+        /// </summary>
+        public static Zone RegionZone(int minLevel, int maxLevel, LootTableConfig chests = null)
+        {
+            var region = ScriptableObject.CreateInstance<ZoneConfig>();
+            TestGame.Set(region, "m_minPlayerLevel", minLevel);
+            TestGame.Set(region, "m_maxPlayerLevel", maxLevel);
+            TestGame.Set(region, "m_chestsLootTable", chests);
+            Zone zone = ScriptableObject.CreateInstance<Zone>();
+            zone.AddComponent<ZoneRegionComponent>().ZoneConfig = region;
+            return zone;
         }
 
         public static T Made<T>(T made) where T : Object

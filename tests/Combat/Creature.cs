@@ -28,8 +28,8 @@ namespace Oblelin.Tests.Combat
 
         /// <summary>
         /// Spawns a creature of the medical attribute given (1 gives 150 health) in the default
-        /// world, as a spawner of the current zone does: the entity from its config, the prefab's
-        /// instance, Init, then a frame for its Start.
+        /// world, as a spawner of the current zone does: the entity from its config (with the
+        /// unique id a referenced one has), the prefab's instance, Init, then a frame for its Start.
         /// </summary>
         public static Creature Spawn(UniqueId id = default, float medical = 1, Action<Creature> setup = null)
         {
@@ -55,15 +55,21 @@ namespace Oblelin.Tests.Combat
             ECS.Add(entity, new Rotation { Value = Quaternion.identity });
 
             GameObject go = Combat.Made(new GameObject("Creature"));
+            go.SetActive(false);
             go.AddComponent<BoxCollider>();
             go.AddComponent<EnemyDamageable>();
             go.AddComponent<AIInputLogic>();
             var weapons = go.AddComponent<AIWeaponLogic>();
             var creature = go.AddComponent<Creature>();
+            if (id != default)
+            {
+                go.AddComponent<ReferenceMonoComponent>().Value = id;
+            }
             creature.Config = config;
             TestGame.Set(creature, "m_weaponLogic", weapons);
             TestGame.Set(creature, "m_collider", go.GetComponent<Collider>());
             setup?.Invoke(creature);
+            go.SetActive(true);
             creature.Init(ECS.EntityManager, entity);
             TestGame.RunFrames();
             return creature;

@@ -4,6 +4,7 @@ using System.Linq;
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
+using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.Item;
 using Oblelin.Game.Loot;
 using UnityEngine;
@@ -24,7 +25,7 @@ namespace Oblelin.Tests.Combat
 
         public void Dispose()
         {
-            GameData.Instance.LootDestinationTarget = null;
+            SingletonReflection.GetDestroyMethod(typeof(GameData)).Invoke(null, null);
             foreach (LootLogic loot in UnityEngine.Object.FindObjectsOfType<LootLogic>())
             {
                 UnityEngine.Object.DestroyImmediate(loot.gameObject);
@@ -97,6 +98,23 @@ namespace Oblelin.Tests.Combat
             LootSpawnerLogic again = Spawner<LootSpawnerLogic>(Table(), LootSpawnerType.CHEST, id, resetAfterReload);
 
             Assert.Equal(shownAgain, again.gameObject.activeSelf);
+        }
+
+        [Theory]
+        [InlineData(true, 2)]
+        [InlineData(false, 1)]
+        public void AChestAddsItsRegionsTableOnlyWhenItIsSetToUseIt(bool useRegion, int drops)
+        {
+            Combat.Player();
+            ZoneManager.Instance.SetZone(Combat.RegionZone(1, 5, Table(Drop(100, Chance(m_stone, 1, 1)))));
+            GameData.Instance.LootDestinationTarget = Combat.Made(new GameObject("Drone")).transform;
+            LootboxLogic chest = Spawner<LootboxLogic>(Table(Drop(100, Chance(m_wood, 1, 1))), LootSpawnerType.CHEST);
+            TestGame.Set(chest, "m_useRegionLootConfig", useRegion);
+
+            chest.DropLoot();
+            TestGame.RunFrames(30);
+
+            Assert.Equal(drops, UnityEngine.Object.FindObjectsOfType<LootLogic>().Length);
         }
 
         private static ItemConfig Item(string name)

@@ -374,6 +374,7 @@ namespace Oblelin.Game.Combat.Missions
             EventBus.WithContext(m_player.gameObject).AddListener(UIEvents.ON_PLAYER_SHOOT, OnShoot);
             EventBus.WithContext(m_player).AddListener<BaseSkill>(SkillEvents.ACTIVE_SKILL_INIT, OnSkill);
             EventBus.AddListener<BaseDamageEventArgs>(DamageEvent.DEAL_DAMAGE_EVENT, OnDealDamageEvent);
+            EventBus.AddListener<BaseCharacterLogic>(CharacterEvents.DEATH, OnCharacterDeath);
         }
 
         /// <summary>

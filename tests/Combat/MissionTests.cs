@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Game.Character.Scripts.Level;
+using Game.General.Scripts.Player;
+using Game.General.Scripts.Player.Base;
+using Oblelin.Engine;
+using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.ZoneManagement;
+using Oblelin.Game.AI;
+using Oblelin.Game.Combat.Missions;
+using Oblelin.Game.Input;
+using Unity.Entities;
+using UnityEngine;
+using Xunit;
+
+namespace Oblelin.Tests.Combat
+{
+    public class MissionTests : IDisposable
+    {
+        private readonly PlayerDamageable m_player;
+        private readonly List<MissionData> m_over = new List<MissionData>();
+
+        /// <summary>
+        /// A started game's share of a mission: game data, the default world, the player (its
+        /// damageable; job 10 makes the whole character), the config scene's input and combat
+        /// managers, the mission scene's MissionLogic, and the zone stage that starts missions.
+        /// </summary>
+        public MissionTests()
+        {
+            TestGame.Start();
+            Destroy<GameData>();
+            TestGame.Await(GameData.Instance.Init());
+            Combat.World();
+            Entity player = Combat.Player();
+            GameObject go = Combat.Made(new GameObject("Player"));
+            go.SetActive(false);
+            m_player = go.AddComponent<PlayerDamageable>();
+            m_player.HealthLogic.MaxValue = m_player.Health = 100;
+            go.AddComponent<PlayerInputLogic>();
+            typeof(BaseCharacterLogic).GetProperty("Damageable").SetValue(go.AddComponent<PlayerCharacterLogic>(), m_player);
+            ECS.EntityManager.AddComponentObject(player, new UnityInstanceComponent { Instance = go });
+            GameObject config = Combat.Made(new GameObject("Config"));
+            config.AddComponent<InputManager>();
+            config.AddComponent<CombatManager>();
+            Combat.Made(new GameObject("Mission")).AddComponent<MissionLogic>();
+            ZoneManager.Instance.RegisterSystem<MissionZoneSystem>(5);
+            EventBus.AddListener<MissionData>(MissionEvent.MISSION_OVER, m_over.Add);
+        }
+
+        public void Dispose()
+        {
+            Combat.Clear();
+            TestGame.Await(GameData.Instance.Deinit());
+            Destroy<GameData>();
+            Destroy<ZoneManager>();
+        }
+
+        [Fact]
+        public void KillingAMissionsEnemiesCompletesItAndTheMissionStateRecordsIt()
+        {
+            UniqueId id = UniqueId.CreateNew();
+            MissionConfig config = Mission(Objective<KillEnemiesMissionObjectiveConfig>("m_enemies", new[] { id }));
+
+            Start(config);
+            Creature enemy = Creature.Spawn(id);
+            TestGame.RunFrames();
+            Assert.True(GameData.Instance.IsInMission);
+            Combat.Dealer(Combat.Fixed(enemy.Damageable.Health)).TryDealTo(enemy.Damageable, new Combat.Source(), Vector3.zero);
+            TestGame.RunFrames(70);
+
+            MissionData over = Assert.Single(m_over);
+            Assert.Equal((MissionStatus.Complete, 1), (over.MissionStatus, over.EnemyKilled));
+            Assert.Same(over, GameData.Instance.MissionState.GetMissionData(config));
+            Assert.False(GameData.Instance.IsInMission);
+        }
+
+        [Theory]
+        [InlineData(true, 8)]
+        [InlineData(false, 1)]
+        public void TheEnemyLevelIsThePlayersClampedToItsRegionsRange(bool region, int expected)
+        {
+            ECS.GetObject<BaseLevelData>(GameData.Instance.PlayerEntity).Level = 12;
+
+            Start(Mission(), region ? Combat.RegionZone(3, 8) : null);
+
+            Assert.Equal(expected, MissionLogic.Instance.EnemyLevel);
+        }
+
+        [Theory]
+        [InlineData(false, true)]
+        [InlineData(true, false)]
+        public void WithoutCloningChargesThePlayersDeathFailsTheMissionUnlessItsZoneRestarts(bool zoneRestarts, bool fails)
+        {
+            Zone zone = TestGame.Set(ScriptableObject.CreateInstance<Zone>(), "m_restartOnPlayerDeath", zoneRestarts);
+            Start(Mission(), zone);
+
+            m_player.Damage(m_player.Health);
+            TestGame.RunFrames(180);
+
+            Assert.Equal(fails, m_over.Count == 1 && m_over[0].MissionStatus == MissionStatus.Fail);
+        }
+
+        private static MissionConfig Mission(params MissionObjectiveConfig[] steps)
+        {
+            var config = ScriptableObject.CreateInstance<MissionConfig>();
+            TestGame.Set(config, "m_id", Engine.Database.ConfigId.CreateNew());
+            TestGame.Set(config, "m_autoExit", false);
+            MissionObjectivesGraph.Node previous = null;
+            foreach (MissionObjectiveConfig step in steps)
+            {
+                var node = new MissionObjectivesGraph.Node(step);
+                config.Objectives.Nodes.Add(node);
+                if (previous == null)
+                {
+                    config.Objectives.StartNodes.Add(node);
+                }
+                else
+                {
+                    previous.Next.Add(node);
+                }
+                previous = node;
+            }
+            return config;
+        }
+
+        private static T Objective<T>(string field, object value) where T : MissionObjectiveConfig
+        {
+            T objective = ScriptableObject.CreateInstance<T>();
+            TestGame.Set(objective, "m_id", Engine.Database.ConfigId.CreateNew());
+            return TestGame.Set(objective, field, value);
+        }
+
+        /// <summary>
+        /// Launches the mission as the world map does: its zone loaded with the mission's
+        /// parameters.
+        /// </summary>
+        private static void Start(MissionConfig config, Zone zone = null)
+        {
+            zone ??= ScriptableObject.CreateInstance<Zone>();
+            Task load = ZoneManager.Instance.LoadZone(zone, new ZoneLoadingParameters(new MissionZoneParameter { Config = config }));
+            TestGame.Await(load);
+        }
+
+        private static void Destroy<T>() where T : Singleton<T>, new()
+        {
+            SingletonReflection.GetDestroyMethod(typeof(T)).Invoke(null, null);
+        }
+    }
+}
