@@ -63,8 +63,8 @@ namespace Oblelin.Tests.Combat
             UniqueId id = UniqueId.CreateNew();
             MissionConfig config = Mission(Objective<KillEnemiesMissionObjectiveConfig>("m_enemies", new[] { id }));
 
-            Start(config);
             Creature enemy = Creature.Spawn(id);
+            Start(config);
             TestGame.RunFrames();
             Assert.True(GameData.Instance.IsInMission);
             Combat.Dealer(Combat.Fixed(enemy.Damageable.Health)).TryDealTo(enemy.Damageable, new Combat.Source(), Vector3.zero);
