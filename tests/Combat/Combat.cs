@@ -67,7 +67,7 @@ namespace Oblelin.Tests.Combat
             TestGame.Set(config, "m_damageConfigs", damages);
             config.OnAfterDeserialize();
             var dealer = (SimpleDamageDealer)config.Create(Made(new GameObject("Weapon")));
-            TestGame.Set(dealer, "m_damageHandler", new DamageHandler());
+            dealer.DamageHandler = new DamageHandler();
             return dealer;
         }
 

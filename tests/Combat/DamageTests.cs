@@ -4,6 +4,9 @@ using Game.AI.Scripts;
 using DamageStats = Game.Combat.Scripts.Weapons_New.DamageStats;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageDealers.Executors;
+using Game.Combat.Scripts.Weapons_New.Damages;
+using Game.Combat.Scripts.Weapons_New.StatusEffects;
+using Game.Combat.Scripts.Weapons_New.StatusEffects.Base;
 using Game.Combat.Scripts.Weapons_New.Weapons;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
@@ -106,7 +109,7 @@ namespace Oblelin.Tests.Combat
             stats.PistolsCritChance = 1;
             stats.CritHitDmgMultiplier = 1;
             SimpleDamageDealer dealer = Combat.Dealer(Combat.Fixed(10, critical: canCrit));
-            TestGame.Set(dealer, "m_damageHandler", new DamageHandler().ApplyDamageStats(stats).ApplyWeaponType(weapon));
+            dealer.DamageHandler = new DamageHandler().ApplyDamageStats(stats).ApplyWeaponType(weapon);
             bool critical = false;
             EventBus.AddListener<BaseDamageEventArgs>(DamageEvent.DEAL_DAMAGE_EVENT, args => critical = args.Critical);
 
@@ -114,6 +117,27 @@ namespace Oblelin.Tests.Combat
 
             Assert.Equal(100 - expected, enemy.Health);
             Assert.Equal(expected > 10, critical);
+        }
+
+        [Theory]
+        [InlineData(StatusEffectType.NONE, 1)]
+        [InlineData(StatusEffectType.STUN, 0)]
+        public void ARepeatedStunRestartsTheOneOnTheTargetUnlessTheTargetIgnoresStuns(StatusEffectType ignored, int stuns)
+        {
+            EnemyDamageable enemy = Combat.Damageable<EnemyDamageable>(health: 100);
+            enemy.IgnoredStatusEffects = ignored;
+            var stun = ScriptableObject.CreateInstance<DisallowStatusEffectConfig>();
+            TestGame.Set(stun, "m_statusEffectType", StatusEffectType.STUN);
+            TestGame.Set(stun, "m_status", ActionType.STUN);
+            TestGame.Set(stun, "m_duration", 2f);
+            var damage = TestGame.Set(ScriptableObject.CreateInstance<DisallowStatusEffectDamageConfig>(), "m_effectConfig", stun);
+            SimpleDamageDealer dealer = Combat.Dealer(damage);
+
+            dealer.TryDealTo(enemy, new Combat.Source(), Vector3.zero);
+            dealer.TryDealTo(enemy, new Combat.Source(), Vector3.zero);
+
+            Assert.Equal(stuns, enemy.DisallowStatusEffects.Collection.Count);
+            Assert.Equal(stuns == 1, enemy.StatusEffectTypeProvider.HasFlag(StatusEffectType.STUN));
         }
 
         [Fact]
