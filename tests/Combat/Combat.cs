@@ -52,11 +52,13 @@ namespace Oblelin.Tests.Combat
             return damageable;
         }
 
-        public static FixedDamageConfig Fixed(float damage, DamageType type = DamageType.Physical, bool critical = false)
+        /// <summary>
+        /// A physical damage of a fixed amount, which may be critical.
+        /// </summary>
+        public static FixedDamageConfig Fixed(float damage, bool critical = false)
         {
             var config = ScriptableObject.CreateInstance<FixedDamageConfig>();
             TestGame.Set(config, "m_damage", damage);
-            TestGame.Set(config, "m_damageType", type);
             TestGame.Set(config, "m_hasCriticalDamage", critical);
             return config;
         }
