@@ -216,9 +216,15 @@ namespace UnityEngine
             {
                 return allowCollection && IsSerializable(type.GetGenericArguments()[0], false);
             }
-            if (type.Assembly == typeof(object).Assembly || type.IsAbstract || type.IsInterface)
+            if (type.Assembly == typeof(object).Assembly)
             {
                 return false;
+            }
+            if (type.IsAbstract || type.IsInterface)
+            {
+                // Odin writes the game's polymorphic fields also inside the plain structs of its
+                // serialized objects (a config's unlock requirements).
+                return type.Assembly != s_Engine;
             }
             return type.IsValueType && type.Assembly == s_Engine || type.IsDefined(typeof(SerializableAttribute), false);
         }

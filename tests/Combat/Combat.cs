@@ -5,10 +5,19 @@ using Game.Combat.Scripts.Weapons_New.Damages;
 using Game.Combat.Scripts.Weapons_New.Damages.Base;
 using Game.General.Scripts.Player.Base;
 using General.DataStructures;
+using Game.Character.Scripts;
+using Game.Character.Scripts.Level;
+using Game.Character.Scripts.Mastery;
+using Game.Combat.Scripts.Skills.SkillTree;
+using Oblelin.Engine;
 using Oblelin.Engine.General.Runtime.BitMasks;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.AI;
+using Oblelin.Game.Character;
+using Oblelin.Game.WorldMap;
+using Unity.Entities;
+using Unity.Transforms;
 using UnityEngine;
 
 namespace Oblelin.Tests.Combat
@@ -43,11 +52,13 @@ namespace Oblelin.Tests.Combat
             return damageable;
         }
 
-        public static FixedDamageConfig Fixed(float damage, DamageType type = DamageType.Physical, bool critical = false)
+        /// <summary>
+        /// A physical damage of a fixed amount, which may be critical.
+        /// </summary>
+        public static FixedDamageConfig Fixed(float damage, bool critical = false)
         {
             var config = ScriptableObject.CreateInstance<FixedDamageConfig>();
             TestGame.Set(config, "m_damage", damage);
-            TestGame.Set(config, "m_damageType", type);
             TestGame.Set(config, "m_hasCriticalDamage", critical);
             return config;
         }
@@ -58,19 +69,19 @@ namespace Oblelin.Tests.Combat
             TestGame.Set(config, "m_damageConfigs", damages);
             config.OnAfterDeserialize();
             var dealer = (SimpleDamageDealer)config.Create(Made(new GameObject("Weapon")));
-            TestGame.Set(dealer, "m_damageHandler", new DamageHandler());
+            dealer.DamageHandler = new DamageHandler();
             return dealer;
         }
 
         /// <summary>
-        /// A default world for the entities, and a current zone to spawn them in, unless there
+        /// The game's default world with its systems, and a current zone to spawn in, unless there
         /// are already.
         /// </summary>
         public static void World()
         {
-            if (Unity.Entities.World.DefaultGameObjectInjectionWorld == null)
+            if (!ECS.WorldExists)
             {
-                Unity.Entities.World.DefaultGameObjectInjectionWorld = new Unity.Entities.World("Combat");
+                ECS.CreateWorld("Combat");
                 s_world = true;
             }
             if (ZoneManager.Instance.CurrentZone == null)
@@ -78,6 +89,41 @@ namespace Oblelin.Tests.Combat
                 ZoneManager.Instance.SetZone(ScriptableObject.CreateInstance<Zone>());
                 s_zone = true;
             }
+        }
+
+        /// <summary>
+        /// The player's part of an entity (a new one unless given): level, masteries, skill tree,
+        /// stats and attributes from the shipped player config, as a new game gives them.
+        /// </summary>
+        public static Entity Player(Entity entity = default)
+        {
+            World();
+            PlayerConfig config = SingletonScriptableObject<GameConfiguration>.Instance.PlayerConfig.PlayerConfig;
+            EntityManager manager = ECS.EntityManager;
+            if (entity == Entity.Null)
+            {
+                entity = manager.CreateEntity(typeof(PlayerCharacterComponent), typeof(CharacterAttributesComponent), typeof(LocalToWorld));
+                manager.AddComponentObject(entity, new CombatStatsComponent());
+            }
+            manager.AddComponentData(entity, new BaseLevelData(config.LevelDataConfig.LevelData));
+            manager.AddComponentData(entity, new WeaponMastery(config.WeaponMasteryConfig.WeaponMastery));
+            manager.AddComponentData(entity, new NonCombatMastery(config.NonCombatMasteryConfig.NonCombatMastery));
+            manager.AddComponentData(entity, new SkillTree());
+            return entity;
+        }
+
+        /// <summary>
+        /// A zone of a world map region, with its player level range and chests' loot table.
+        /// </summary>
+        public static Zone RegionZone(int minLevel, int maxLevel, LootTableConfig chests = null)
+        {
+            var region = ScriptableObject.CreateInstance<ZoneConfig>();
+            TestGame.Set(region, "m_minPlayerLevel", minLevel);
+            TestGame.Set(region, "m_maxPlayerLevel", maxLevel);
+            TestGame.Set(region, "m_chestsLootTable", chests);
+            Zone zone = ScriptableObject.CreateInstance<Zone>();
+            zone.AddComponent<ZoneRegionComponent>().ZoneConfig = region;
+            return zone;
         }
 
         public static T Made<T>(T made) where T : Object
