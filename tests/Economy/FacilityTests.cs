@@ -255,6 +255,8 @@ namespace Oblelin.Tests.Economy
         /// </summary>
         private sealed class PlayerSkillTree : System.IDisposable
         {
+            private readonly object m_shipped = TestGame.Get(GameConfiguration.Instance.PlayerConfig.PlayerConfig, "m_skillTreeConfig");
+
             public PlayerSkillTree()
             {
                 TestGame.Set(GameConfiguration.Instance.PlayerConfig.PlayerConfig, "m_skillTreeConfig", ScriptableObject.CreateInstance<SkillTreeConfig>());
@@ -262,7 +264,7 @@ namespace Oblelin.Tests.Economy
 
             public void Dispose()
             {
-                TestGame.Set(GameConfiguration.Instance.PlayerConfig.PlayerConfig, "m_skillTreeConfig", null);
+                TestGame.Set(GameConfiguration.Instance.PlayerConfig.PlayerConfig, "m_skillTreeConfig", m_shipped);
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Oblelin.Engine;
@@ -8,7 +9,11 @@ using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
 using Oblelin.Engine.ZoneManagement;
+using Oblelin.Engine.GeneralECS.ZoneManagement;
+using Oblelin.Game.Combat.Missions;
+using Oblelin.Game.ZoneManagement;
 using Oblelin.Game;
+using Oblelin.Game.BaseCamp;
 using Oblelin.Game.Input;
 using Oblelin.Game.SaveLoad;
 using Oblelin.Game.Story;
@@ -35,29 +40,13 @@ namespace Oblelin.Tests.SaveLoad
             // A frame makes the game's main-thread context current on this thread, so the game's
             // awaits resume in the player loop and not on the test runner's context.
             TestGame.RunFrames();
-            if (GameInitialization.Instance.IsInitialized)
-            {
-                // The game's start again, on a clean slate: other tests replace game singletons and
-                // leave worlds behind, so the initializable singletons and their manager are made
-                // anew with no listener of the old ones left, and what they log as they go is not
-                // this test's.
-                foreach (Type type in typeof(GameData).Assembly.GetTypes())
-                {
-                    if (type.IsDefined(typeof(InitializableSingletonAttribute), false) || type == typeof(InitializationManager))
-                    {
-                        SingletonReflection.GetDestroyMethod(type).Invoke(null, null);
-                    }
-                }
-                Finish(RestartGameHelper.Clear());
-                TestGame.ClearEventBus();
-                InitializationManager.Instance.CreateInstances();
-                Finish(RestartGameHelper.Init());
-                TestGame.Start();
-            }
-            else
+            if (!GameInitialization.Instance.IsInitialized)
             {
                 Finish(GameInitialization.Instance.Initialize());
             }
+            Restart();
+            TestGame.Start();
+            KeepGlobalAuraCacheListening();
             BuildConfigScene();
             if (newGame)
             {
@@ -126,6 +115,58 @@ namespace Oblelin.Tests.SaveLoad
             TestGame.RunFrames();
             Finish(RestartGameHelper.Clear());
             TestGame.ClearEventBus();
+            NewZoneManager();
+        }
+
+        /// <summary>
+        /// The game's start again, on a clean slate: other tests replace game singletons, leave
+        /// worlds and destroyed objects registered behind, so the initializable singletons, their
+        /// manager and the zone manager are made anew, with no listener of the old ones left.
+        /// </summary>
+        private static void Restart()
+        {
+            foreach (Type type in typeof(GameData).Assembly.GetTypes())
+            {
+                if (type.IsDefined(typeof(InitializableSingletonAttribute), false) || type == typeof(InitializationManager))
+                {
+                    SingletonReflection.GetDestroyMethod(type).Invoke(null, null);
+                }
+            }
+            Finish(RestartGameHelper.Clear());
+            TestGame.ClearEventBus();
+            InitializationManager.Instance.CreateInstances();
+            Finish(RestartGameHelper.Init());
+            NewZoneManager();
+        }
+
+        /// <summary>
+        /// A zone manager with no zone and no pending load, with the stages the game's
+        /// initialization gives it.
+        /// </summary>
+        private static void NewZoneManager()
+        {
+            SingletonReflection.GetDestroyMethod(typeof(ZoneManager)).Invoke(null, null);
+            ZoneManager.Instance.RegisterSystem<UIClearZoneSystem>(-1);
+            ZoneManager.Instance.RegisterSystem<SceneLoadingSystem>(0);
+            ZoneManager.Instance.RegisterSystem<SpawnEntityZoneSystem>(1);
+            ZoneManager.Instance.RegisterSystem<PlayerSpawnSystem>(2);
+            ZoneManager.Instance.RegisterSystem<ZoneObjectsLoadAwaitSystem>(3);
+            ZoneManager.Instance.RegisterSystem<ZoneReadySystem>(4);
+            ZoneManager.Instance.RegisterSystem<MissionZoneSystem>(5);
+            ZoneManager.Instance.RegisterSystem<ZoneDataSystem>(6);
+            ZoneManager.Instance.RegisterSystem<WaitingForPlayerSystem>(7);
+        }
+
+        /// <summary>
+        /// The global aura caches its entity until a world is disposed; its cache starts listening
+        /// only when first used, after the test bus took the listeners it restores, so each clearing
+        /// of the bus would leave it holding an entity of a gone world.
+        /// </summary>
+        private static void KeepGlobalAuraCacheListening()
+        {
+            var cache = (SingletonEntity<GlobalAuraComponent>)typeof(GlobalAura).GetField("m_entity", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            cache.Clear();
+            EventBus.AddListener(ECSEvents.BEFORE_WORLD_DISPOSE, cache.Clear);
         }
 
         private void BuildConfigScene()
