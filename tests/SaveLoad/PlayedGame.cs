@@ -50,19 +50,25 @@ namespace Oblelin.Tests.SaveLoad
             BuildConfigScene();
             if (newGame)
             {
-                // The steps of the character creation screen's new game, in the base camp.
-                Player = GameConfiguration.Instance.PlayerConfig.CreateEntity();
-                Player.AddObject(new EntityNameComponent { Name = PLAYER_NAME });
-                EventBus.Dispatch(StoryEvents.SET_STORY_EVENT, StoryEvent.NewGame_Started);
-                Finish(ZoneManager.Instance.LoadZone(BaseCamp));
-                EventBus.Dispatch(GameEvents.NEW_GAME);
-                TestGame.RunFrames(2);
+                NewGame(BaseCamp);
             }
         }
 
-        public const string PLAYER_NAME = "Ada";
+        /// <summary>
+        /// The steps of the character creation screen's confirm (CreateCharacter, then
+        /// CreateCharacterAnimation past its UI and cinematic), up to the first save.
+        /// </summary>
+        public static void NewGame(Zone zone)
+        {
+            Entity player = GameConfiguration.Instance.PlayerConfig.CreateEntity();
+            player.AddObject(new EntityNameComponent { Name = PLAYER_NAME });
+            EventBus.Dispatch(StoryEvents.SET_STORY_EVENT, StoryEvent.NewGame_Started);
+            Finish(ZoneManager.Instance.LoadZone(zone, null, false));
+            EventBus.Dispatch(GameEvents.NEW_GAME);
+            TestGame.RunFrames(2);
+        }
 
-        public Entity Player { get; }
+        public const string PLAYER_NAME = "Ada";
 
         public static Zone BaseCamp => ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.BasecampZone);
 
