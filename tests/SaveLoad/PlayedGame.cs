@@ -25,10 +25,10 @@ using Object = UnityEngine.Object;
 namespace Oblelin.Tests.SaveLoad
 {
     /// <summary>
-    /// The game as a player has it once a new game has begun: initialized (or restarted, as loading
-    /// restarts it), the config scene's objects the jobs meet (UI manager with the HUD, input, game
-    /// states), the player made from its config and the base camp loaded. Dispose clears the game as
-    /// its own restart does and takes the config scene's objects and every listener away.
+    /// The game as a player has it once a new game has begun: restarted as loading restarts it, the
+    /// config scene's objects the jobs meet (UI manager, input, game states), the player made from
+    /// its config and the base camp loaded. Dispose clears the game as its own restart does and
+    /// takes the config scene's objects and every listener away.
     /// </summary>
     internal sealed class PlayedGame : IDisposable
     {
@@ -45,6 +45,7 @@ namespace Oblelin.Tests.SaveLoad
                 Finish(GameInitialization.Instance.Initialize());
             }
             Restart();
+            // What the restart logged is not this test's.
             TestGame.Start();
             KeepGlobalAuraCacheListening();
             BuildConfigScene();
@@ -56,7 +57,7 @@ namespace Oblelin.Tests.SaveLoad
 
         /// <summary>
         /// The steps of the character creation screen's confirm (CreateCharacter, then
-        /// CreateCharacterAnimation past its UI and cinematic), up to the first save.
+        /// CreateCharacterAnimation past its UI and cinematic), before the first save.
         /// </summary>
         public static void NewGame(Zone zone)
         {
@@ -84,13 +85,6 @@ namespace Oblelin.Tests.SaveLoad
                 Thread.Sleep(1);
             }
             TestGame.Await(task).GetAwaiter().GetResult();
-        }
-
-        public static List<T> Heard<T>(EventBusEvent<T> e)
-        {
-            var heard = new List<T>();
-            EventBus.AddListener(e, heard.Add);
-            return heard;
         }
 
         public static List<string> Heard(params (string name, EventBusEvent e)[] events)
