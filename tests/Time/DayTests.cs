@@ -48,6 +48,25 @@ namespace Oblelin.Tests.Time
             }
         }
 
+        /// <summary>
+        /// The day's reports go into the save by their category and come back from it.
+        /// </summary>
+        [Fact]
+        public void TheDaysReportIsSavedAndLoaded()
+        {
+            using var game = new DayGame();
+            TestGame.Await(DaySystemHelper.NextDay());
+
+            TurnReportData saved = TurnReportManager.Instance.Save();
+            TurnReportManager.Instance.Clear();
+            TurnReportManager.Instance.Initialize();
+            Assert.False(TurnReportManager.Instance.TryGetData(out TurnReportEnergyData _));
+            TurnReportManager.Instance.Load(saved);
+
+            Assert.Equal(2, saved.EnergyData.Count); // the filed day and the day in progress
+            Assert.True(TurnReportManager.Instance.TryGetData(out TurnReportEnergyData _));
+        }
+
         [Fact]
         public void TwoRequestsInOneFrameAdvanceOneDay()
         {

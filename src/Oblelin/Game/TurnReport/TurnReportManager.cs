@@ -139,9 +139,7 @@ namespace Oblelin.Game.TurnReport
         /// </summary>
         private List<TData> GetSaveData<TSystem, TData>() where TSystem : ReportProvider<TData>
         {
-            // The lookup key here is the provider type, while AddSystem keys by DataType; the two
-            // must match for Save to find anything.
-            if (m_typeToProviders.TryGetValue(typeof(TSystem), out IReportProvider system))
+            if (m_typeToProviders.TryGetValue(typeof(TData), out IReportProvider system))
             {
                 return ((TSystem)system).Save();
             }
@@ -151,7 +149,7 @@ namespace Oblelin.Game.TurnReport
 
         private void LoadData<TSystem, TData>(List<TData> saveData) where TSystem : ReportProvider<TData>
         {
-            if (m_typeToProviders.TryGetValue(typeof(TSystem), out IReportProvider system))
+            if (m_typeToProviders.TryGetValue(typeof(TData), out IReportProvider system))
             {
                 ((TSystem)system).Load(saveData);
             }
