@@ -17,6 +17,7 @@ namespace Unity.Entities
         public readonly List<object> SharedValues = new List<object> { null };
         public uint GlobalVersion = 1;
         public bool IsCreated = true;
+        public int RefIterations;
         Chunk[] m_Chunks = new Chunk[256];
         int[] m_Slots = new int[256];
         int[] m_Versions = new int[256];
@@ -148,8 +149,17 @@ namespace Unity.Entities
             return entity;
         }
 
+        void CheckStructuralChange()
+        {
+            if (RefIterations > 0)
+            {
+                throw new InvalidOperationException("Structural changes are not allowed inside Entities.ForEach without WithStructuralChanges(); use an EntityCommandBuffer.");
+            }
+        }
+
         int Place(Entity entity, Archetype archetype, int[] shared, out Chunk chunk)
         {
+            CheckStructuralChange();
             chunk = archetype.Chunks.FirstOrDefault(c => c.Count < Chunk.Capacity && c.SharedIndices.SequenceEqual(shared));
             if (chunk == null)
             {
@@ -179,6 +189,7 @@ namespace Unity.Entities
 
         void Unplace(Chunk chunk, int slot)
         {
+            CheckStructuralChange();
             var last = --chunk.Count;
             if (slot != last)
             {

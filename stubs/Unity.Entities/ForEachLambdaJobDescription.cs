@@ -18,6 +18,7 @@ namespace Unity.Entities
         readonly List<(int Type, object Value)> m_Shared = new List<(int, object)>();
         EntityQueryOptions m_Options;
         EntityQuery m_StoredQuery;
+        bool m_StructuralChanges;
         Action<EntityManager, Entity> m_Body;
 
         internal ForEachLambdaJobDescription(SystemBase system)
@@ -81,7 +82,11 @@ namespace Unity.Entities
 
         public ForEachLambdaJobDescription WithoutBurst() => this;
 
-        public ForEachLambdaJobDescription WithStructuralChanges() => this;
+        public ForEachLambdaJobDescription WithStructuralChanges()
+        {
+            m_StructuralChanges = true;
+            return this;
+        }
 
         public ForEachLambdaJobDescription WithName(string name) => this;
 
@@ -104,12 +109,21 @@ namespace Unity.Entities
             }
             var manager = m_System.EntityManager;
             var entities = query.Chunks(false).Where(c => query.PassesFilter(c, m_Shared, m_Changed)).SelectMany(c => c.Entities.Take(c.Count)).ToList();
-            foreach (var entity in entities)
+            var refs = m_StructuralChanges ? 0 : 1;
+            manager.m_Store.RefIterations += refs;
+            try
             {
-                if (manager.m_Store.Exists(entity) && query.Matches(manager.m_Store.ChunkOf(entity, out _).Archetype))
+                foreach (var entity in entities)
                 {
-                    m_Body(manager, entity);
+                    if (manager.m_Store.Exists(entity) && query.Matches(manager.m_Store.ChunkOf(entity, out _).Archetype))
+                    {
+                        m_Body(manager, entity);
+                    }
                 }
+            }
+            finally
+            {
+                manager.m_Store.RefIterations -= refs;
             }
         }
 
@@ -142,10 +156,12 @@ namespace Unity.Entities
             return this;
         }
 
+        delegate ref T RefOf<T>(EntityManager manager, Entity entity, bool write);
+
         static class Arg<T>
         {
             public static readonly Func<EntityManager, Entity, T> Get;
-            public static readonly Action<EntityManager, Entity, T> Set = (m, e, v) => { };
+            static readonly RefOf<T> s_Ref;
             static readonly Type s_Component;
 
             static Arg()
@@ -163,7 +179,7 @@ namespace Unity.Entities
                 Get = (Func<EntityManager, Entity, T>)Method(getter).CreateDelegate(typeof(Func<EntityManager, Entity, T>));
                 if (!buffer && kind == TypeManager.Kind.Data)
                 {
-                    Set = (Action<EntityManager, Entity, T>)Method("SetData").CreateDelegate(typeof(Action<EntityManager, Entity, T>));
+                    s_Ref = (RefOf<T>)Method("RefData").CreateDelegate(typeof(RefOf<T>));
                 }
             }
 
@@ -176,6 +192,38 @@ namespace Unity.Entities
             {
                 return s_Component == null ? (ComponentType?)null : write ? new ComponentType(s_Component) : ComponentType.ReadOnly(s_Component);
             }
+
+            public static ref T In(ForEachLambdaJobDescription job, EntityManager manager, Entity entity, ref T copy)
+            {
+                if (s_Ref == null || job.m_StructuralChanges)
+                {
+                    copy = Get(manager, entity);
+                    return ref copy;
+                }
+                return ref s_Ref(manager, entity, false);
+            }
+
+            public static ref T Ref(ForEachLambdaJobDescription job, EntityManager manager, Entity entity, ref T copy, ref T original)
+            {
+                if (s_Ref == null || job.m_StructuralChanges)
+                {
+                    copy = original = Get(manager, entity);
+                    return ref copy;
+                }
+                return ref s_Ref(manager, entity, true);
+            }
+
+            public static void Back(ForEachLambdaJobDescription job, EntityManager manager, Entity entity, in T copy, in T original)
+            {
+                if (s_Ref != null && job.m_StructuralChanges && manager.m_Store.Has(entity, TypeManager.GetTypeIndex(s_Component)))
+                {
+                    ref var stored = ref s_Ref(manager, entity, true);
+                    if (!EqualityComparer<T>.Default.Equals(copy, original))
+                    {
+                        stored = copy;
+                    }
+                }
+            }
         }
 
         static T GetData<T>(EntityManager manager, Entity entity) where T : struct
@@ -183,12 +231,9 @@ namespace Unity.Entities
             return manager.m_Store.Ref<T>(entity, TypeManager.GetTypeIndex<T>(), false);
         }
 
-        static void SetData<T>(EntityManager manager, Entity entity, T value) where T : struct
+        static ref T RefData<T>(EntityManager manager, Entity entity, bool write) where T : struct
         {
-            if (manager.m_Store.Has(entity, TypeManager.GetTypeIndex<T>()))
-            {
-                manager.m_Store.Ref<T>(entity, TypeManager.GetTypeIndex<T>(), true) = value;
-            }
+            return ref manager.m_Store.Ref<T>(entity, TypeManager.GetTypeIndex<T>(), write);
         }
 
         static DynamicBuffer<T> GetBuffer<T>(EntityManager manager, Entity entity) where T : struct
@@ -208,122 +253,122 @@ namespace Unity.Entities
 
         public ForEachLambdaJobDescription ForEach<T0>(I<T0> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); lambda(in a0); }, Arg<T0>.Type(false));
+            return Body((m, e) => { T0 c0 = default; lambda(in Arg<T0>.In(this, m, e, ref c0)); }, Arg<T0>.Type(false));
         }
 
         public ForEachLambdaJobDescription ForEach<T0>(R<T0> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); lambda(ref a0); Arg<T0>.Set(m, e, a0); }, Arg<T0>.Type(true));
+            return Body((m, e) => { T0 c0 = default, o0 = default; lambda(ref Arg<T0>.Ref(this, m, e, ref c0, ref o0)); Arg<T0>.Back(this, m, e, c0, o0); }, Arg<T0>.Type(true));
         }
 
         public ForEachLambdaJobDescription ForEach<T0>(V<T0> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); lambda(a0); }, Arg<T0>.Type(false));
+            return Body((m, e) => { lambda(Arg<T0>.Get(m, e)); }, Arg<T0>.Type(false));
         }
 
         public ForEachLambdaJobDescription ForEach<T0, T1>(II<T0, T1> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); var a1 = Arg<T1>.Get(m, e); lambda(in a0, in a1); }, Arg<T0>.Type(false), Arg<T1>.Type(false));
+            return Body((m, e) => { T0 c0 = default; T1 c1 = default; lambda(in Arg<T0>.In(this, m, e, ref c0), in Arg<T1>.In(this, m, e, ref c1)); }, Arg<T0>.Type(false), Arg<T1>.Type(false));
         }
 
         public ForEachLambdaJobDescription ForEach<T0, T1>(VI<T0, T1> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); var a1 = Arg<T1>.Get(m, e); lambda(a0, in a1); }, Arg<T0>.Type(false), Arg<T1>.Type(false));
+            return Body((m, e) => { T1 c1 = default; lambda(Arg<T0>.Get(m, e), in Arg<T1>.In(this, m, e, ref c1)); }, Arg<T0>.Type(false), Arg<T1>.Type(false));
         }
 
         public ForEachLambdaJobDescription ForEach<T0, T1>(VR<T0, T1> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); var a1 = Arg<T1>.Get(m, e); lambda(a0, ref a1); Arg<T1>.Set(m, e, a1); }, Arg<T0>.Type(false), Arg<T1>.Type(true));
+            return Body((m, e) => { T1 c1 = default, o1 = default; lambda(Arg<T0>.Get(m, e), ref Arg<T1>.Ref(this, m, e, ref c1, ref o1)); Arg<T1>.Back(this, m, e, c1, o1); }, Arg<T0>.Type(false), Arg<T1>.Type(true));
         }
 
         public ForEachLambdaJobDescription ForEach<T0, T1>(VV<T0, T1> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); var a1 = Arg<T1>.Get(m, e); lambda(a0, a1); }, Arg<T0>.Type(false), Arg<T1>.Type(false));
+            return Body((m, e) => { lambda(Arg<T0>.Get(m, e), Arg<T1>.Get(m, e)); }, Arg<T0>.Type(false), Arg<T1>.Type(false));
         }
 
         public ForEachLambdaJobDescription ForEach<T0, T1, T2>(RII<T0, T1, T2> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); var a1 = Arg<T1>.Get(m, e); var a2 = Arg<T2>.Get(m, e); lambda(ref a0, in a1, in a2); Arg<T0>.Set(m, e, a0); }, Arg<T0>.Type(true), Arg<T1>.Type(false), Arg<T2>.Type(false));
+            return Body((m, e) => { T0 c0 = default, o0 = default; T1 c1 = default; T2 c2 = default; lambda(ref Arg<T0>.Ref(this, m, e, ref c0, ref o0), in Arg<T1>.In(this, m, e, ref c1), in Arg<T2>.In(this, m, e, ref c2)); Arg<T0>.Back(this, m, e, c0, o0); }, Arg<T0>.Type(true), Arg<T1>.Type(false), Arg<T2>.Type(false));
         }
 
         public ForEachLambdaJobDescription ForEach<T0, T1, T2>(VII<T0, T1, T2> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); var a1 = Arg<T1>.Get(m, e); var a2 = Arg<T2>.Get(m, e); lambda(a0, in a1, in a2); }, Arg<T0>.Type(false), Arg<T1>.Type(false), Arg<T2>.Type(false));
+            return Body((m, e) => { T1 c1 = default; T2 c2 = default; lambda(Arg<T0>.Get(m, e), in Arg<T1>.In(this, m, e, ref c1), in Arg<T2>.In(this, m, e, ref c2)); }, Arg<T0>.Type(false), Arg<T1>.Type(false), Arg<T2>.Type(false));
         }
 
         public ForEachLambdaJobDescription ForEach<T0, T1, T2>(VRI<T0, T1, T2> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); var a1 = Arg<T1>.Get(m, e); var a2 = Arg<T2>.Get(m, e); lambda(a0, ref a1, in a2); Arg<T1>.Set(m, e, a1); }, Arg<T0>.Type(false), Arg<T1>.Type(true), Arg<T2>.Type(false));
+            return Body((m, e) => { T1 c1 = default, o1 = default; T2 c2 = default; lambda(Arg<T0>.Get(m, e), ref Arg<T1>.Ref(this, m, e, ref c1, ref o1), in Arg<T2>.In(this, m, e, ref c2)); Arg<T1>.Back(this, m, e, c1, o1); }, Arg<T0>.Type(false), Arg<T1>.Type(true), Arg<T2>.Type(false));
         }
 
         public ForEachLambdaJobDescription ForEach<T0, T1, T2>(VRR<T0, T1, T2> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); var a1 = Arg<T1>.Get(m, e); var a2 = Arg<T2>.Get(m, e); lambda(a0, ref a1, ref a2); Arg<T1>.Set(m, e, a1); Arg<T2>.Set(m, e, a2); }, Arg<T0>.Type(false), Arg<T1>.Type(true), Arg<T2>.Type(true));
+            return Body((m, e) => { T1 c1 = default, o1 = default; T2 c2 = default, o2 = default; lambda(Arg<T0>.Get(m, e), ref Arg<T1>.Ref(this, m, e, ref c1, ref o1), ref Arg<T2>.Ref(this, m, e, ref c2, ref o2)); Arg<T1>.Back(this, m, e, c1, o1); Arg<T2>.Back(this, m, e, c2, o2); }, Arg<T0>.Type(false), Arg<T1>.Type(true), Arg<T2>.Type(true));
         }
 
         public ForEachLambdaJobDescription ForEach<T0, T1, T2>(VVI<T0, T1, T2> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); var a1 = Arg<T1>.Get(m, e); var a2 = Arg<T2>.Get(m, e); lambda(a0, a1, in a2); }, Arg<T0>.Type(false), Arg<T1>.Type(false), Arg<T2>.Type(false));
+            return Body((m, e) => { T2 c2 = default; lambda(Arg<T0>.Get(m, e), Arg<T1>.Get(m, e), in Arg<T2>.In(this, m, e, ref c2)); }, Arg<T0>.Type(false), Arg<T1>.Type(false), Arg<T2>.Type(false));
         }
 
         public ForEachLambdaJobDescription ForEach<T0, T1, T2, T3>(RIII<T0, T1, T2, T3> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); var a1 = Arg<T1>.Get(m, e); var a2 = Arg<T2>.Get(m, e); var a3 = Arg<T3>.Get(m, e); lambda(ref a0, in a1, in a2, in a3); Arg<T0>.Set(m, e, a0); }, Arg<T0>.Type(true), Arg<T1>.Type(false), Arg<T2>.Type(false), Arg<T3>.Type(false));
+            return Body((m, e) => { T0 c0 = default, o0 = default; T1 c1 = default; T2 c2 = default; T3 c3 = default; lambda(ref Arg<T0>.Ref(this, m, e, ref c0, ref o0), in Arg<T1>.In(this, m, e, ref c1), in Arg<T2>.In(this, m, e, ref c2), in Arg<T3>.In(this, m, e, ref c3)); Arg<T0>.Back(this, m, e, c0, o0); }, Arg<T0>.Type(true), Arg<T1>.Type(false), Arg<T2>.Type(false), Arg<T3>.Type(false));
         }
 
         public ForEachLambdaJobDescription ForEach<T0, T1, T2, T3>(VIII<T0, T1, T2, T3> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); var a1 = Arg<T1>.Get(m, e); var a2 = Arg<T2>.Get(m, e); var a3 = Arg<T3>.Get(m, e); lambda(a0, in a1, in a2, in a3); }, Arg<T0>.Type(false), Arg<T1>.Type(false), Arg<T2>.Type(false), Arg<T3>.Type(false));
+            return Body((m, e) => { T1 c1 = default; T2 c2 = default; T3 c3 = default; lambda(Arg<T0>.Get(m, e), in Arg<T1>.In(this, m, e, ref c1), in Arg<T2>.In(this, m, e, ref c2), in Arg<T3>.In(this, m, e, ref c3)); }, Arg<T0>.Type(false), Arg<T1>.Type(false), Arg<T2>.Type(false), Arg<T3>.Type(false));
         }
 
         public ForEachLambdaJobDescription ForEach<T0, T1, T2, T3>(VRII<T0, T1, T2, T3> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); var a1 = Arg<T1>.Get(m, e); var a2 = Arg<T2>.Get(m, e); var a3 = Arg<T3>.Get(m, e); lambda(a0, ref a1, in a2, in a3); Arg<T1>.Set(m, e, a1); }, Arg<T0>.Type(false), Arg<T1>.Type(true), Arg<T2>.Type(false), Arg<T3>.Type(false));
+            return Body((m, e) => { T1 c1 = default, o1 = default; T2 c2 = default; T3 c3 = default; lambda(Arg<T0>.Get(m, e), ref Arg<T1>.Ref(this, m, e, ref c1, ref o1), in Arg<T2>.In(this, m, e, ref c2), in Arg<T3>.In(this, m, e, ref c3)); Arg<T1>.Back(this, m, e, c1, o1); }, Arg<T0>.Type(false), Arg<T1>.Type(true), Arg<T2>.Type(false), Arg<T3>.Type(false));
         }
 
         public ForEachLambdaJobDescription ForEach<T0, T1, T2, T3>(VRRI<T0, T1, T2, T3> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); var a1 = Arg<T1>.Get(m, e); var a2 = Arg<T2>.Get(m, e); var a3 = Arg<T3>.Get(m, e); lambda(a0, ref a1, ref a2, in a3); Arg<T1>.Set(m, e, a1); Arg<T2>.Set(m, e, a2); }, Arg<T0>.Type(false), Arg<T1>.Type(true), Arg<T2>.Type(true), Arg<T3>.Type(false));
+            return Body((m, e) => { T1 c1 = default, o1 = default; T2 c2 = default, o2 = default; T3 c3 = default; lambda(Arg<T0>.Get(m, e), ref Arg<T1>.Ref(this, m, e, ref c1, ref o1), ref Arg<T2>.Ref(this, m, e, ref c2, ref o2), in Arg<T3>.In(this, m, e, ref c3)); Arg<T1>.Back(this, m, e, c1, o1); Arg<T2>.Back(this, m, e, c2, o2); }, Arg<T0>.Type(false), Arg<T1>.Type(true), Arg<T2>.Type(true), Arg<T3>.Type(false));
         }
 
         public ForEachLambdaJobDescription ForEach<T0, T1, T2, T3>(VVII<T0, T1, T2, T3> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); var a1 = Arg<T1>.Get(m, e); var a2 = Arg<T2>.Get(m, e); var a3 = Arg<T3>.Get(m, e); lambda(a0, a1, in a2, in a3); }, Arg<T0>.Type(false), Arg<T1>.Type(false), Arg<T2>.Type(false), Arg<T3>.Type(false));
+            return Body((m, e) => { T2 c2 = default; T3 c3 = default; lambda(Arg<T0>.Get(m, e), Arg<T1>.Get(m, e), in Arg<T2>.In(this, m, e, ref c2), in Arg<T3>.In(this, m, e, ref c3)); }, Arg<T0>.Type(false), Arg<T1>.Type(false), Arg<T2>.Type(false), Arg<T3>.Type(false));
         }
 
         public ForEachLambdaJobDescription ForEach<T0, T1, T2, T3>(VVRI<T0, T1, T2, T3> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); var a1 = Arg<T1>.Get(m, e); var a2 = Arg<T2>.Get(m, e); var a3 = Arg<T3>.Get(m, e); lambda(a0, a1, ref a2, in a3); Arg<T2>.Set(m, e, a2); }, Arg<T0>.Type(false), Arg<T1>.Type(false), Arg<T2>.Type(true), Arg<T3>.Type(false));
+            return Body((m, e) => { T2 c2 = default, o2 = default; T3 c3 = default; lambda(Arg<T0>.Get(m, e), Arg<T1>.Get(m, e), ref Arg<T2>.Ref(this, m, e, ref c2, ref o2), in Arg<T3>.In(this, m, e, ref c3)); Arg<T2>.Back(this, m, e, c2, o2); }, Arg<T0>.Type(false), Arg<T1>.Type(false), Arg<T2>.Type(true), Arg<T3>.Type(false));
         }
 
         public ForEachLambdaJobDescription ForEach<T0, T1, T2, T3>(VVVV<T0, T1, T2, T3> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); var a1 = Arg<T1>.Get(m, e); var a2 = Arg<T2>.Get(m, e); var a3 = Arg<T3>.Get(m, e); lambda(a0, a1, a2, a3); }, Arg<T0>.Type(false), Arg<T1>.Type(false), Arg<T2>.Type(false), Arg<T3>.Type(false));
+            return Body((m, e) => { lambda(Arg<T0>.Get(m, e), Arg<T1>.Get(m, e), Arg<T2>.Get(m, e), Arg<T3>.Get(m, e)); }, Arg<T0>.Type(false), Arg<T1>.Type(false), Arg<T2>.Type(false), Arg<T3>.Type(false));
         }
 
         public ForEachLambdaJobDescription ForEach<T0, T1, T2, T3, T4>(VIIII<T0, T1, T2, T3, T4> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); var a1 = Arg<T1>.Get(m, e); var a2 = Arg<T2>.Get(m, e); var a3 = Arg<T3>.Get(m, e); var a4 = Arg<T4>.Get(m, e); lambda(a0, in a1, in a2, in a3, in a4); }, Arg<T0>.Type(false), Arg<T1>.Type(false), Arg<T2>.Type(false), Arg<T3>.Type(false), Arg<T4>.Type(false));
+            return Body((m, e) => { T1 c1 = default; T2 c2 = default; T3 c3 = default; T4 c4 = default; lambda(Arg<T0>.Get(m, e), in Arg<T1>.In(this, m, e, ref c1), in Arg<T2>.In(this, m, e, ref c2), in Arg<T3>.In(this, m, e, ref c3), in Arg<T4>.In(this, m, e, ref c4)); }, Arg<T0>.Type(false), Arg<T1>.Type(false), Arg<T2>.Type(false), Arg<T3>.Type(false), Arg<T4>.Type(false));
         }
 
         public ForEachLambdaJobDescription ForEach<T0, T1, T2, T3, T4>(VRIII<T0, T1, T2, T3, T4> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); var a1 = Arg<T1>.Get(m, e); var a2 = Arg<T2>.Get(m, e); var a3 = Arg<T3>.Get(m, e); var a4 = Arg<T4>.Get(m, e); lambda(a0, ref a1, in a2, in a3, in a4); Arg<T1>.Set(m, e, a1); }, Arg<T0>.Type(false), Arg<T1>.Type(true), Arg<T2>.Type(false), Arg<T3>.Type(false), Arg<T4>.Type(false));
+            return Body((m, e) => { T1 c1 = default, o1 = default; T2 c2 = default; T3 c3 = default; T4 c4 = default; lambda(Arg<T0>.Get(m, e), ref Arg<T1>.Ref(this, m, e, ref c1, ref o1), in Arg<T2>.In(this, m, e, ref c2), in Arg<T3>.In(this, m, e, ref c3), in Arg<T4>.In(this, m, e, ref c4)); Arg<T1>.Back(this, m, e, c1, o1); }, Arg<T0>.Type(false), Arg<T1>.Type(true), Arg<T2>.Type(false), Arg<T3>.Type(false), Arg<T4>.Type(false));
         }
 
         public ForEachLambdaJobDescription ForEach<T0, T1, T2, T3, T4>(VRRRI<T0, T1, T2, T3, T4> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); var a1 = Arg<T1>.Get(m, e); var a2 = Arg<T2>.Get(m, e); var a3 = Arg<T3>.Get(m, e); var a4 = Arg<T4>.Get(m, e); lambda(a0, ref a1, ref a2, ref a3, in a4); Arg<T1>.Set(m, e, a1); Arg<T2>.Set(m, e, a2); Arg<T3>.Set(m, e, a3); }, Arg<T0>.Type(false), Arg<T1>.Type(true), Arg<T2>.Type(true), Arg<T3>.Type(true), Arg<T4>.Type(false));
+            return Body((m, e) => { T1 c1 = default, o1 = default; T2 c2 = default, o2 = default; T3 c3 = default, o3 = default; T4 c4 = default; lambda(Arg<T0>.Get(m, e), ref Arg<T1>.Ref(this, m, e, ref c1, ref o1), ref Arg<T2>.Ref(this, m, e, ref c2, ref o2), ref Arg<T3>.Ref(this, m, e, ref c3, ref o3), in Arg<T4>.In(this, m, e, ref c4)); Arg<T1>.Back(this, m, e, c1, o1); Arg<T2>.Back(this, m, e, c2, o2); Arg<T3>.Back(this, m, e, c3, o3); }, Arg<T0>.Type(false), Arg<T1>.Type(true), Arg<T2>.Type(true), Arg<T3>.Type(true), Arg<T4>.Type(false));
         }
 
         public ForEachLambdaJobDescription ForEach<T0, T1, T2, T3, T4>(VVIII<T0, T1, T2, T3, T4> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); var a1 = Arg<T1>.Get(m, e); var a2 = Arg<T2>.Get(m, e); var a3 = Arg<T3>.Get(m, e); var a4 = Arg<T4>.Get(m, e); lambda(a0, a1, in a2, in a3, in a4); }, Arg<T0>.Type(false), Arg<T1>.Type(false), Arg<T2>.Type(false), Arg<T3>.Type(false), Arg<T4>.Type(false));
+            return Body((m, e) => { T2 c2 = default; T3 c3 = default; T4 c4 = default; lambda(Arg<T0>.Get(m, e), Arg<T1>.Get(m, e), in Arg<T2>.In(this, m, e, ref c2), in Arg<T3>.In(this, m, e, ref c3), in Arg<T4>.In(this, m, e, ref c4)); }, Arg<T0>.Type(false), Arg<T1>.Type(false), Arg<T2>.Type(false), Arg<T3>.Type(false), Arg<T4>.Type(false));
         }
 
         public ForEachLambdaJobDescription ForEach<T0, T1, T2, T3, T4, T5>(VIIIII<T0, T1, T2, T3, T4, T5> lambda)
         {
-            return Body((m, e) => { var a0 = Arg<T0>.Get(m, e); var a1 = Arg<T1>.Get(m, e); var a2 = Arg<T2>.Get(m, e); var a3 = Arg<T3>.Get(m, e); var a4 = Arg<T4>.Get(m, e); var a5 = Arg<T5>.Get(m, e); lambda(a0, in a1, in a2, in a3, in a4, in a5); }, Arg<T0>.Type(false), Arg<T1>.Type(false), Arg<T2>.Type(false), Arg<T3>.Type(false), Arg<T4>.Type(false), Arg<T5>.Type(false));
+            return Body((m, e) => { T1 c1 = default; T2 c2 = default; T3 c3 = default; T4 c4 = default; T5 c5 = default; lambda(Arg<T0>.Get(m, e), in Arg<T1>.In(this, m, e, ref c1), in Arg<T2>.In(this, m, e, ref c2), in Arg<T3>.In(this, m, e, ref c3), in Arg<T4>.In(this, m, e, ref c4), in Arg<T5>.In(this, m, e, ref c5)); }, Arg<T0>.Type(false), Arg<T1>.Type(false), Arg<T2>.Type(false), Arg<T3>.Type(false), Arg<T4>.Type(false), Arg<T5>.Type(false));
         }
     }
 }
