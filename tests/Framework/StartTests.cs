@@ -27,6 +27,7 @@ namespace Oblelin.Tests.Framework
             Assert.True(host.WaitForExit(120000), "the host did not end");
 
             Assert.Equal(0, host.ExitCode);
+            Assert.Contains("frames the game is initialized", output);
             Assert.Contains("the player has quit", output);
             Assert.DoesNotContain("Exception:", output);
             Assert.DoesNotContain("Error:", output);
