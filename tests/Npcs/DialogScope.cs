@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using Oblelin.Engine;
+using Oblelin.Engine.ActionGraph;
+using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.UI;
+using Oblelin.Game.Dialog;
+using Oblelin.Game.Input;
+using Oblelin.Game.UI;
+using TMPro;
+using Unity.Entities;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Oblelin.Tests.Npcs
+{
+    /// <summary>
+    /// A started game in the HUD as a talk finds it: the default world with the player, the config
+    /// scene's UI objects showing the main HUD, and the dialog manager initialized; Dispose takes
+    /// them down again.
+    /// </summary>
+    internal sealed class DialogScope : IDisposable
+    {
+        private readonly NpcWorld m_world = new NpcWorld();
+        private readonly GameObject m_ui = new GameObject("UI");
+        private TextTyper m_typer;
+        private int m_printed;
+        private int m_read;
+
+        public DialogScope()
+        {
+            // Lines are voiced for the player's gender.
+            NpcWorld.EntityManager.AddComponentData(m_world.Player, new GenderComponent());
+            m_ui.SetActive(false);
+            UI = m_ui.AddComponent<UIManager>();
+            TestGame.Set(UI, "m_rootCanvas", m_ui.AddComponent<Canvas>());
+            TestGame.Set(UI, "m_uiCamera", m_ui.AddComponent<Camera>());
+            TestGame.Set(UI, "m_screensCanvasGroup", m_ui.AddComponent<CanvasGroup>());
+            var screens = new GameObject("Screens");
+            screens.transform.SetParent(m_ui.transform, false);
+            TestGame.Set(UI, "m_screenContainer", screens.AddComponent<UIScreenContainer>());
+            TestGame.Set(m_ui.AddComponent<UISoundManager>(), "m_postTarget", m_ui.AddComponent<AkGameObj>());
+            m_ui.AddComponent<InputManager>();
+            m_ui.AddComponent<GameStateManager>();
+            m_ui.SetActive(true);
+            // The test's thread takes the game's main-thread context, so awaits resume on frames.
+            TestGame.RunFrames(0);
+            Manager = Singleton<DialogExecuteManager>.Instance;
+            TestGame.Await(Manager.Init());
+            TestGame.Await(UI.SetScreen<MainHUD>());
+            EventBus.AddListener<Graph>(DialogEvents.DIALOG_FINISHED_EXECUTION, Finished.Add);
+        }
+
+        public UIManager UI { get; }
+
+        public DialogExecuteManager Manager { get; }
+
+        public Entity Player => m_world.Player;
+
+        /// <summary>
+        /// The graphs whose execution ended, in order.
+        /// </summary>
+        public List<Graph> Finished { get; } = new List<Graph>();
+
+        public DialogUI Dialog => UI.CurrentScreen as DialogUI;
+
+        private object Box => TestGame.Get(Dialog, "m_dialogBox");
+
+        /// <summary>
+        /// The dialog screen's name and next line, once the line has printed.
+        /// </summary>
+        public string Line()
+        {
+            RunUntil(() => Dialog != null);
+            var typer = (TextTyper)TestGame.Get(Box, "m_dialogText");
+            if (m_typer != typer)
+            {
+                m_typer = typer;
+                typer.PrintCompleted.AddListener(() => m_printed++);
+            }
+            RunUntil(() => m_printed > m_read);
+            m_read++;
+            return ((TMP_Text)TestGame.Get(Box, "m_name")).text + ": " + typer.TextComponent.text;
+        }
+
+        /// <summary>
+        /// The answers offered for the current line.
+        /// </summary>
+        public List<string> Answers()
+        {
+            var list = (ListView)TestGame.Get(Box, "m_answerList");
+            RunUntil(() => list.Count > 0);
+            var answers = new List<string>();
+            for (int i = 0; i < list.Count; i++)
+            {
+                answers.Add(((TMP_Text)TestGame.Get(list[i], "m_text")).text);
+            }
+            return answers;
+        }
+
+        /// <summary>
+        /// The player presses "next".
+        /// </summary>
+        public void Next()
+        {
+            var cursor = (UIWidget)TestGame.Get(Box, "m_nextDialogCursor");
+            RunUntil(() => cursor.IsShowing && !cursor.Busy);
+            TestGame.RunFrames(2);
+            ((OblelinButton)TestGame.Get(Box, "m_nextButton")).OnClick.Invoke();
+            TestGame.RunFrames(2);
+        }
+
+        public void Answer(int index)
+        {
+            var list = (ListView)TestGame.Get(Box, "m_answerList");
+            ((OblelinButton)TestGame.Get(list[index], "m_button")).OnClick.Invoke();
+            TestGame.RunFrames(2);
+        }
+
+        /// <summary>
+        /// Runs frames until the condition holds; the game also waits on real-time delays, so
+        /// frames are spread over real time as the player's are.
+        /// </summary>
+        public static void RunUntil(Func<bool> condition, int seconds = 10)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!condition() && clock.Elapsed.TotalSeconds < seconds)
+            {
+                TestGame.RunFrames();
+                Thread.Sleep(1);
+            }
+            Assert.True(condition(), $"not reached within {seconds} s");
+        }
+
+        public void Dispose()
+        {
+            TestGame.Await(Manager.Deinit());
+            SingletonReflection.GetDestroyMethod(typeof(DialogExecuteManager)).Invoke(null, null);
+            Object.Destroy(m_ui);
+            TestGame.RunFrames();
+            SingletonReflection.GetDestroyMethod(typeof(Oblelin.Game.Storage.InventorySystem)).Invoke(null, null);
+            m_world.Dispose();
+        }
+    }
+}
