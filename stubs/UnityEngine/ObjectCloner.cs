@@ -128,7 +128,8 @@ namespace UnityEngine
             foreach (FieldInfo field in Fields(target.GetType()))
             {
                 Type type = field.FieldType;
-                if (field.GetValue(target) != null || field.DeclaringType.Assembly == s_Engine || field.IsDefined(typeof(SerializeReference), false))
+                if (field.GetValue(target) != null || field.DeclaringType.Assembly == s_Engine || field.IsDefined(typeof(SerializeReference), false)
+                    || field.IsDefined(typeof(Sirenix.Serialization.OdinSerializeAttribute), false))
                 {
                     continue;
                 }
