@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
+using I2.Loc;
 using Oblelin.Engine;
 using Oblelin.Engine.ActionGraph;
+using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
@@ -122,6 +124,39 @@ namespace Oblelin.Tests.Npcs
         }
 
         /// <summary>
+        /// A dialog graph running the nodes one after the other.
+        /// </summary>
+        public static Graph Graph(params ExecutionNode[] nodes)
+        {
+            var graph = ScriptableObject.CreateInstance<Graph>();
+            TestGame.Set(graph, "m_id", ConfigId.CreateNew());
+            ExecutionNode next = null;
+            for (int i = nodes.Length - 1; i >= 0; i--)
+            {
+                graph.AddNode(nodes[i]);
+                TestGame.Set(nodes[i], nodes[i] is DialogNode ? "m_next" : "m_nextNode", next);
+                next = nodes[i];
+            }
+            TestGame.Set(graph.Nodes[0], "m_next", next);
+            return graph;
+        }
+
+        /// <summary>
+        /// A line of Veronika's on the dialog screen.
+        /// </summary>
+        public static DialogNode Line(string term) => TestGame.Set(new DialogNode(), "m_dialog", Entry(term));
+
+        public static Wait Wait(float seconds) => TestGame.Set(new Wait(), "m_waitTime", seconds);
+
+        private static DialogEntry Entry(string term)
+        {
+            object entry = new DialogEntry();
+            TestGame.Set(entry, "m_name", (LocalizedString)"Dialog/veronika_name");
+            TestGame.Set(entry, "m_dialog", (LocalizedString)term);
+            return (DialogEntry)entry;
+        }
+
+        /// <summary>
         /// Runs frames until the condition holds; the game also waits on real-time delays, so
         /// frames are spread over real time as the player's are.
         /// </summary>
@@ -134,6 +169,16 @@ namespace Oblelin.Tests.Npcs
                 Thread.Sleep(1);
             }
             Assert.True(condition(), $"not reached within {seconds} s");
+        }
+
+        public static void RunFor(float seconds)
+        {
+            var clock = Stopwatch.StartNew();
+            while (clock.Elapsed.TotalSeconds < seconds)
+            {
+                TestGame.RunFrames();
+                Thread.Sleep(1);
+            }
         }
 
         public void Dispose()

@@ -46,5 +46,33 @@ namespace Oblelin.Tests.Npcs
             Assert.DoesNotContain("Exception", TestGame.Log);
             TestGame.Await(story.Deinit());
         }
+
+        /// <summary>
+        /// A talk waits for the main HUD to start, and a running one holds still while another
+        /// screen is on top, going on when the HUD is back.
+        /// </summary>
+        [Fact]
+        public void ATalkWaitsForTheHudAndHoldsStillUnderAnotherScreen()
+        {
+            using var scope = new DialogScope();
+            Graph talk = DialogScope.Graph(DialogScope.Line("Dialog/veronika_hello"), DialogScope.Wait(0.3f), DialogScope.Line("Dialog/veronika_ask"));
+            TestGame.Await(scope.UI.Push<SettingOptionsWindowUI>());
+
+            scope.Manager.Play(talk, DialogPriority.Medium);
+            TestGame.RunFrames(10);
+            Assert.IsType<SettingOptionsWindowUI>(scope.UI.CurrentScreen);
+            TestGame.Await(scope.UI.PopScreen());
+            Assert.Equal("Veronika: Welcome to the camp.", scope.Line());
+            scope.Next();
+            DialogScope.RunUntil(() => scope.UI.CurrentScreen is MainHUD);
+            TestGame.Await(scope.UI.Push<SettingOptionsWindowUI>());
+            DialogScope.RunFor(0.6f);
+            Assert.IsType<SettingOptionsWindowUI>(scope.UI.CurrentScreen);
+            TestGame.Await(scope.UI.PopScreen());
+
+            Assert.Equal("Veronika: Will you help us?", scope.Line());
+            scope.Next();
+            DialogScope.RunUntil(() => scope.Finished.Count == 1);
+        }
     }
 }
