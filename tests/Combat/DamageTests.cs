@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
+using Fracturing;
 using Game.AI.Scripts;
 using DamageStats = Game.Combat.Scripts.Weapons_New.DamageStats;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageDealers.Executors;
+using Game.Combat.Scripts.Weapons_New.Damages;
+using Game.Combat.Scripts.Weapons_New.StatusEffects;
+using Game.Combat.Scripts.Weapons_New.StatusEffects.Base;
 using Game.Combat.Scripts.Weapons_New.Weapons;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
@@ -106,7 +110,7 @@ namespace Oblelin.Tests.Combat
             stats.PistolsCritChance = 1;
             stats.CritHitDmgMultiplier = 1;
             SimpleDamageDealer dealer = Combat.Dealer(Combat.Fixed(10, critical: canCrit));
-            TestGame.Set(dealer, "m_damageHandler", new DamageHandler().ApplyDamageStats(stats).ApplyWeaponType(weapon));
+            dealer.DamageHandler = new DamageHandler().ApplyDamageStats(stats).ApplyWeaponType(weapon);
             bool critical = false;
             EventBus.AddListener<BaseDamageEventArgs>(DamageEvent.DEAL_DAMAGE_EVENT, args => critical = args.Critical);
 
@@ -114,6 +118,54 @@ namespace Oblelin.Tests.Combat
 
             Assert.Equal(100 - expected, enemy.Health);
             Assert.Equal(expected > 10, critical);
+        }
+
+        [Theory]
+        [InlineData(StatusEffectType.NONE, 1)]
+        [InlineData(StatusEffectType.STUN, 0)]
+        public void ARepeatedStunRestartsTheOneOnTheTargetUnlessTheTargetIgnoresStuns(StatusEffectType ignored, int stuns)
+        {
+            EnemyDamageable enemy = Combat.Damageable<EnemyDamageable>(health: 100);
+            enemy.IgnoredStatusEffects = ignored;
+            var stun = ScriptableObject.CreateInstance<DisallowStatusEffectConfig>();
+            TestGame.Set(stun, "m_statusEffectType", StatusEffectType.STUN);
+            TestGame.Set(stun, "m_status", ActionType.STUN);
+            TestGame.Set(stun, "m_duration", 2f);
+            var damage = TestGame.Set(ScriptableObject.CreateInstance<DisallowStatusEffectDamageConfig>(), "m_effectConfig", stun);
+            SimpleDamageDealer dealer = Combat.Dealer(damage);
+
+            dealer.TryDealTo(enemy, new Combat.Source(), Vector3.zero);
+            dealer.TryDealTo(enemy, new Combat.Source(), Vector3.zero);
+
+            Assert.Equal(stuns, enemy.DisallowStatusEffects.Collection.Count);
+            Assert.Equal(stuns == 1, enemy.StatusEffectTypeProvider.HasFlag(StatusEffectType.STUN));
+        }
+
+        [Fact]
+        public void AnExplosionOnADestructibleReportsItsDamage()
+        {
+            GameObject body = PlayerHost.NewPrefab("Body");
+            var bodyPrefab = body.AddComponent<DRigidBody>();
+            TestGame.Set(bodyPrefab, "m_rigidBody", body.GetComponent<Rigidbody>());
+            GameObject crate = Combat.Made(new GameObject("Crate"));
+            crate.SetActive(false);
+            crate.AddComponent<DAsset>().RigidBodyPrefab = bodyPrefab;
+            var family = crate.AddComponent<DAssetFamily>();
+            family.TargetMask = 1;
+            var piece = new GameObject("Piece");
+            piece.transform.SetParent(crate.transform);
+            var collider = piece.AddComponent<DCollider>();
+            collider.SetCollider(piece.AddComponent<SphereCollider>());
+            collider.SetOwner(family);
+            crate.SetActive(true);
+            collider.SetRigidBody(crate.GetComponentInChildren<DRigidBody>());
+            var reported = new List<float>();
+            EventBus.AddListener<DestructiblesDamageEventArgs>(DamageEvent.DESTRUCTIBLES_DAMAGE_EVENT, args => reported.Add(args.Damage));
+
+            Combat.Dealer(Combat.Fixed(5)).DealTo(collider.Collider, new Combat.Source(), Vector3.zero);
+
+            Assert.InRange(Assert.Single(reported), 1, 10);
+            Assert.Equal("", TestGame.Log);
         }
 
         [Fact]
