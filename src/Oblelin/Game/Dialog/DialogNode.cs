@@ -43,6 +43,10 @@ namespace Oblelin.Game.Dialog
         /// </summary>
         public override async Task<ExecutionNode> Execute()
         {
+            // Reached after the graph was stopped: the line is not shown.
+            if (Canceled)
+                return null;
+
             Entity actorEntity = m_actorEntity != null ? m_actorEntity.Value : Entity.Null;
             // A fresh source per run so a cancel from an earlier execution cannot affect this one.
             m_cancellationTokenSource = new CancellationTokenSource();
@@ -72,8 +76,7 @@ namespace Oblelin.Game.Dialog
 
         protected override void OnCancelled()
         {
-            // Assumes Execute has already run; before that the source is null.
-            m_cancellationTokenSource.Cancel();
+            m_cancellationTokenSource?.Cancel();
         }
     }
 }
