@@ -157,8 +157,12 @@ namespace Oblelin.Game.UI
             MainHUD mainHUD = UIManager.Instance.CurrentScreen as MainHUD;
             mainHUD?.SetDialogMode(false);
 
-            // Closing the screen cancels the running dialog, which then returns -1.
-            m_cancellationScope?.Cancel();
+            // Closing the screen cancels the dialog running on it, which then returns -1; a dialog
+            // started while this screen was still hiding is not this screen's.
+            if (m_instance == this)
+            {
+                m_cancellationScope?.Cancel();
+            }
         }
 
         public static void Pause()
