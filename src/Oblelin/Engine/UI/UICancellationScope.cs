@@ -107,9 +107,8 @@ namespace Oblelin.Engine.UI
                 await Task.Yield();
             }
            
-            m_tokenSource.Cancel();
-            m_onCancel?.Invoke();
-            m_waitForMasterTokenTaskSource.Dispose();
+            // Does nothing when the scope was disposed before this poll saw the master token.
+            Cancel();
         }
 
         /// <summary>
@@ -155,6 +154,7 @@ namespace Oblelin.Engine.UI
             }
             
             m_tokenSource.Dispose();
+            m_waitForMasterTokenTaskSource.Dispose();
             m_disposed = true;
         }
 
