@@ -77,16 +77,17 @@ namespace Oblelin.Tests.Npcs
         /// </summary>
         public string Line()
         {
-            RunUntil(() => Dialog != null);
-            var typer = (TextTyper)TestGame.Get(Box, "m_dialogText");
-            if (m_typer != typer)
+            RunUntil(() =>
             {
-                m_typer = typer;
-                typer.PrintCompleted.AddListener(() => m_printed++);
-            }
-            RunUntil(() => m_printed > m_read);
+                if (Dialog != null && TestGame.Get(Box, "m_dialogText") is TextTyper typer && m_typer != typer)
+                {
+                    m_typer = typer;
+                    typer.PrintCompleted.AddListener(() => m_printed++);
+                }
+                return m_printed > m_read;
+            });
             m_read++;
-            return ((TMP_Text)TestGame.Get(Box, "m_name")).text + ": " + typer.TextComponent.text;
+            return ((TMP_Text)TestGame.Get(Box, "m_name")).text + ": " + m_typer.TextComponent.text;
         }
 
         /// <summary>
@@ -110,10 +111,14 @@ namespace Oblelin.Tests.Npcs
         public void Next()
         {
             var cursor = (UIWidget)TestGame.Get(Box, "m_nextDialogCursor");
+            var next = (OblelinButton)TestGame.Get(Box, "m_nextButton");
             RunUntil(() => cursor.IsShowing && !cursor.Busy);
-            TestGame.RunFrames(2);
-            ((OblelinButton)TestGame.Get(Box, "m_nextButton")).OnClick.Invoke();
-            TestGame.RunFrames(2);
+            // The box may show the cursor a frame before it listens: the player presses until the line goes.
+            RunUntil(() =>
+            {
+                next.OnClick.Invoke();
+                return Dialog == null || !cursor.IsShowing;
+            });
         }
 
         public void Answer(int index)

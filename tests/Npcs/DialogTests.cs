@@ -1,10 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Oblelin.Engine;
 using Oblelin.Engine.ActionGraph;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.UI;
+using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.Dialog;
 using Oblelin.Game.Story;
 using Oblelin.Game.UI;
@@ -55,7 +58,7 @@ namespace Oblelin.Tests.Npcs
         public void ATalkWaitsForTheHudAndHoldsStillUnderAnotherScreen()
         {
             using var scope = new DialogScope();
-            Graph talk = DialogScope.Graph(DialogScope.Line("Dialog/veronika_hello"), DialogScope.Wait(0.3f), DialogScope.Line("Dialog/veronika_ask"));
+            Graph talk = DialogScope.Graph(DialogScope.Line("Dialog/veronika_hello"), DialogScope.Wait(1f), DialogScope.Line("Dialog/veronika_ask"));
             TestGame.Await(scope.UI.Push<SettingOptionsWindowUI>());
 
             scope.Manager.Play(talk, DialogPriority.Medium);
@@ -66,13 +69,68 @@ namespace Oblelin.Tests.Npcs
             scope.Next();
             DialogScope.RunUntil(() => scope.UI.CurrentScreen is MainHUD);
             TestGame.Await(scope.UI.Push<SettingOptionsWindowUI>());
-            DialogScope.RunFor(0.6f);
+            DialogScope.RunFor(1.5f);
             Assert.IsType<SettingOptionsWindowUI>(scope.UI.CurrentScreen);
             TestGame.Await(scope.UI.PopScreen());
 
             Assert.Equal("Veronika: Will you help us?", scope.Line());
             scope.Next();
             DialogScope.RunUntil(() => scope.Finished.Count == 1);
+        }
+
+        /// <summary>
+        /// A higher-priority talk cuts in at the running one's pause between lines and stops it;
+        /// a low one asked for while another runs is dropped.
+        /// </summary>
+        [Fact]
+        public void AHigherPriorityTalkCutsInAndALowOneIsDropped()
+        {
+            using var scope = new DialogScope();
+            Graph talk = DialogScope.Graph(DialogScope.Line("Dialog/veronika_hello"), DialogScope.Wait(1f), DialogScope.Line("Dialog/veronika_ask"));
+            Graph urgent = DialogScope.Graph(DialogScope.Line("Dialog/veronika_thanks"));
+            scope.Manager.Play(talk, DialogPriority.Medium);
+            Assert.Equal("Veronika: Welcome to the camp.", scope.Line());
+
+            TestGame.Await(scope.Manager.Play(DialogScope.Graph(DialogScope.Line("Dialog/veronika_ask")), DialogPriority.Low));
+            scope.Manager.Play(urgent, DialogPriority.High);
+            scope.Next();
+            Assert.Equal("Veronika: Thank you.", scope.Line());
+            scope.Next();
+
+            DialogScope.RunUntil(() => scope.Finished.Count == 2);
+            Assert.Equal(new[] { talk, urgent }.ToHashSet(), scope.Finished.ToHashSet());
+            Assert.IsType<MainHUD>(scope.UI.CurrentScreen);
+            Assert.DoesNotContain("Exception", TestGame.Log);
+        }
+
+        /// <summary>
+        /// The caller's token stops its own talk mid-line and the one waiting behind it goes on;
+        /// a zone unload stops the running talk and drops those waiting.
+        /// </summary>
+        [Fact]
+        public void TheCallersTokenStopsItsTalkAndAZoneUnloadStopsAll()
+        {
+            using var scope = new DialogScope();
+            using var token = new CancellationTokenSource();
+            Graph first = DialogScope.Graph(DialogScope.Line("Dialog/veronika_hello"));
+            Graph second = DialogScope.Graph(DialogScope.Line("Dialog/veronika_ask"));
+            scope.Manager.Play(first, DialogPriority.Medium, 0, token.Token);
+            Assert.Equal("Veronika: Welcome to the camp.", scope.Line());
+            scope.Manager.Play(second, DialogPriority.Medium);
+
+            token.Cancel();
+            Assert.Equal("Veronika: Will you help us?", scope.Line());
+            Assert.Equal(new[] { first }, scope.Finished);
+
+            Task waiting = scope.Manager.Play(DialogScope.Graph(DialogScope.Line("Dialog/veronika_thanks")), DialogPriority.Medium);
+            var zones = new ZoneManager();
+            zones.SetZone(ScriptableObject.CreateInstance<Zone>());
+            TestGame.Await(zones.UnloadZone());
+            TestGame.Await(waiting);
+            DialogScope.RunUntil(() => scope.Finished.Count == 2);
+            Assert.Equal(new[] { first, second }, scope.Finished);
+            Assert.IsType<MainHUD>(scope.UI.CurrentScreen);
+            Assert.DoesNotContain("Exception", TestGame.Log);
         }
     }
 }
