@@ -8,7 +8,10 @@ using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.UI;
 using Oblelin.Engine.ZoneManagement;
+using I2.Loc;
 using Oblelin.Game.Dialog;
+using Oblelin.Game.Item;
+using Oblelin.Game.Storage;
 using Oblelin.Game.Story;
 using Oblelin.Game.UI;
 using UnityEngine;
@@ -31,7 +34,7 @@ namespace Oblelin.Tests.Npcs
             TestGame.Await(story.Init());
             Graph talk = story.GetStoryDialogs(StoryNPC.Veronika).GetDialog(0);
 
-            System.Threading.Tasks.Task played = scope.Manager.Play(talk, DialogPriority.High, 0, default, Property.Create("Visitor", scope.Player));
+            Task played = scope.Manager.Play(talk, DialogPriority.High, 0, default, Property.Create("Visitor", scope.Player));
 
             Assert.Equal("Veronika: Welcome to the camp.", scope.Line());
             Assert.Contains("Cannot post event", TestGame.Log);
@@ -131,6 +134,37 @@ namespace Oblelin.Tests.Npcs
             Assert.Equal(new[] { first, second }, scope.Finished);
             Assert.IsType<MainHUD>(scope.UI.CurrentScreen);
             Assert.DoesNotContain("Exception", TestGame.Log);
+        }
+
+        /// <summary>
+        /// The answer taken leads to its outcome: the reward behind it stocks the warehouse, and a
+        /// reward the warehouse has no room for is left out while the others are still given.
+        /// </summary>
+        [Fact]
+        public void AChosenAnswersRewardGoesToTheWarehouseAsFarAsItFits()
+        {
+            using var scope = new DialogScope();
+            // A warehouse of one stack.
+            var inventory = InventorySystem.Instance;
+            inventory.RemoveStorage(StorageType.Warehouse);
+            IStorage warehouse = inventory.CreateStorage(StorageType.Warehouse, 1);
+            inventory.AddStorage(StorageType.Warehouse, warehouse);
+            var planks = new ConfigId { m_high = 12, m_low = 10 };
+            var beam = new ConfigId { m_high = 12, m_low = 11 };
+            var reward = TestGame.Set(new DilemmaRewardActionNode(), "m_rewards", new List<ItemQuantity> { new ItemQuantity(planks, 5), new ItemQuantity(beam, 5) });
+            DialogNode ask = DialogScope.Line("Dialog/veronika_ask");
+            TestGame.Set(ask, "m_choices", new LocalizedString[] { "Dialog/veronika_answer_yes", "Dialog/veronika_answer_no" });
+            TestGame.Set(ask, "m_choicesResult", new ExecutionNode[] { reward, null });
+            Graph talk = DialogScope.Graph(ask);
+            talk.AddNode(reward);
+
+            scope.Manager.Play(talk, DialogPriority.High);
+            scope.Line();
+            scope.Answer(0);
+            DialogScope.RunUntil(() => scope.Finished.Count == 1);
+
+            Assert.Equal(5, warehouse.GetQuantity(item => item.Config.Id == planks));
+            Assert.Equal(0, warehouse.GetQuantity(item => item.Config.Id == beam));
         }
     }
 }
