@@ -1,0 +1,170 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Oblelin.Engine;
+using Oblelin.Engine.ActionGraph;
+using Oblelin.Engine.Database;
+using Oblelin.Engine.Events;
+using Oblelin.Engine.UI;
+using Oblelin.Engine.ZoneManagement;
+using I2.Loc;
+using Oblelin.Game.Dialog;
+using Oblelin.Game.Item;
+using Oblelin.Game.Storage;
+using Oblelin.Game.Story;
+using Oblelin.Game.UI;
+using UnityEngine;
+using Xunit;
+
+namespace Oblelin.Tests.Npcs
+{
+    public class DialogTests
+    {
+        /// <summary>
+        /// An NPC's story talk as the visitor's interaction starts it: the shipped dialog of the
+        /// story stage plays on the dialog screen line by line, the voiced line falls back to text
+        /// (no sound bank), the chosen answer leads to its line, and the end is announced.
+        /// </summary>
+        [Fact]
+        public void AStoryNpcTalksLineByLineAndTheChosenAnswerLeadsOn()
+        {
+            using var scope = new DialogScope();
+            var story = Singleton<StoryManager>.Instance;
+            TestGame.Await(story.Init());
+            Graph talk = story.GetStoryDialogs(StoryNPC.Veronika).GetDialog(0);
+
+            Task played = scope.Manager.Play(talk, DialogPriority.High, 0, default, Property.Create("Visitor", scope.Player));
+
+            Assert.Equal("Veronika: Welcome to the camp.", scope.Line());
+            Assert.Contains("Cannot post event", TestGame.Log);
+            scope.Next();
+            Assert.Equal("Veronika: Will you help us?", scope.Line());
+            Assert.Equal(new[] { "Yes", "Not now" }, scope.Answers());
+            scope.Answer(0);
+            Assert.Equal("Veronika: Thank you.", scope.Line());
+            Assert.Empty(scope.Finished);
+            scope.Next();
+            TestGame.Await(played);
+
+            Assert.Same(talk, Assert.Single(scope.Finished));
+            Assert.IsType<MainHUD>(scope.UI.CurrentScreen);
+            Assert.DoesNotContain("Exception", TestGame.Log);
+            TestGame.Await(story.Deinit());
+        }
+
+        /// <summary>
+        /// A talk waits for the main HUD to start, and a running one holds still while another
+        /// screen is on top, going on when the HUD is back.
+        /// </summary>
+        [Fact]
+        public void ATalkWaitsForTheHudAndHoldsStillUnderAnotherScreen()
+        {
+            using var scope = new DialogScope();
+            Graph talk = DialogScope.Graph(DialogScope.Line("Dialog/veronika_hello"), DialogScope.Wait(1f), DialogScope.Line("Dialog/veronika_ask"));
+            TestGame.Await(scope.UI.Push<SettingOptionsWindowUI>());
+
+            scope.Manager.Play(talk, DialogPriority.Medium);
+            TestGame.RunFrames(10);
+            Assert.IsType<SettingOptionsWindowUI>(scope.UI.CurrentScreen);
+            TestGame.Await(scope.UI.PopScreen());
+            Assert.Equal("Veronika: Welcome to the camp.", scope.Line());
+            scope.Next();
+            DialogScope.RunUntil(() => scope.UI.CurrentScreen is MainHUD);
+            TestGame.Await(scope.UI.Push<SettingOptionsWindowUI>());
+            DialogScope.RunFor(1.5f);
+            Assert.IsType<SettingOptionsWindowUI>(scope.UI.CurrentScreen);
+            TestGame.Await(scope.UI.PopScreen());
+
+            Assert.Equal("Veronika: Will you help us?", scope.Line());
+            scope.Next();
+            DialogScope.RunUntil(() => scope.Finished.Count == 1);
+        }
+
+        /// <summary>
+        /// A higher-priority talk cuts in at the running one's pause between lines and stops it;
+        /// a low one asked for while another runs is dropped.
+        /// </summary>
+        [Fact]
+        public void AHigherPriorityTalkCutsInAndALowOneIsDropped()
+        {
+            using var scope = new DialogScope();
+            Graph talk = DialogScope.Graph(DialogScope.Line("Dialog/veronika_hello"), DialogScope.Wait(1f), DialogScope.Line("Dialog/veronika_ask"));
+            Graph urgent = DialogScope.Graph(DialogScope.Line("Dialog/veronika_thanks"));
+            scope.Manager.Play(talk, DialogPriority.Medium);
+            Assert.Equal("Veronika: Welcome to the camp.", scope.Line());
+
+            TestGame.Await(scope.Manager.Play(DialogScope.Graph(DialogScope.Line("Dialog/veronika_ask")), DialogPriority.Low));
+            scope.Manager.Play(urgent, DialogPriority.High);
+            scope.Next();
+            Assert.Equal("Veronika: Thank you.", scope.Line());
+            scope.Next();
+
+            DialogScope.RunUntil(() => scope.Finished.Count == 2);
+            Assert.Equal(new[] { talk, urgent }.ToHashSet(), scope.Finished.ToHashSet());
+            Assert.IsType<MainHUD>(scope.UI.CurrentScreen);
+            Assert.DoesNotContain("Exception", TestGame.Log);
+        }
+
+        /// <summary>
+        /// The caller's token stops its own talk mid-line and the one waiting behind it goes on;
+        /// a zone unload stops the running talk and drops those waiting.
+        /// </summary>
+        [Fact]
+        public void TheCallersTokenStopsItsTalkAndAZoneUnloadStopsAll()
+        {
+            using var scope = new DialogScope();
+            using var token = new CancellationTokenSource();
+            Graph first = DialogScope.Graph(DialogScope.Line("Dialog/veronika_hello"));
+            Graph second = DialogScope.Graph(DialogScope.Line("Dialog/veronika_ask"));
+            scope.Manager.Play(first, DialogPriority.Medium, 0, token.Token);
+            Assert.Equal("Veronika: Welcome to the camp.", scope.Line());
+            scope.Manager.Play(second, DialogPriority.Medium);
+
+            token.Cancel();
+            Assert.Equal("Veronika: Will you help us?", scope.Line());
+            Assert.Equal(new[] { first }, scope.Finished);
+
+            Task waiting = scope.Manager.Play(DialogScope.Graph(DialogScope.Line("Dialog/veronika_thanks")), DialogPriority.Medium);
+            var zones = new ZoneManager();
+            zones.SetZone(ScriptableObject.CreateInstance<Zone>());
+            TestGame.Await(zones.UnloadZone());
+            TestGame.Await(waiting);
+            DialogScope.RunUntil(() => scope.Finished.Count == 2);
+            Assert.Equal(new[] { first, second }, scope.Finished);
+            Assert.IsType<MainHUD>(scope.UI.CurrentScreen);
+            Assert.DoesNotContain("Exception", TestGame.Log);
+        }
+
+        /// <summary>
+        /// The answer taken leads to its outcome: the reward behind it stocks the warehouse, and a
+        /// reward the warehouse has no room for is left out while the others are still given.
+        /// </summary>
+        [Fact]
+        public void AChosenAnswersRewardGoesToTheWarehouseAsFarAsItFits()
+        {
+            using var scope = new DialogScope();
+            // A warehouse of one stack.
+            var inventory = InventorySystem.Instance;
+            inventory.RemoveStorage(StorageType.Warehouse);
+            IStorage warehouse = inventory.CreateStorage(StorageType.Warehouse, 1);
+            inventory.AddStorage(StorageType.Warehouse, warehouse);
+            var planks = new ConfigId { m_high = 12, m_low = 10 };
+            var beam = new ConfigId { m_high = 12, m_low = 11 };
+            var reward = TestGame.Set(new DilemmaRewardActionNode(), "m_rewards", new List<ItemQuantity> { new ItemQuantity(planks, 5), new ItemQuantity(beam, 5) });
+            DialogNode ask = DialogScope.Line("Dialog/veronika_ask");
+            TestGame.Set(ask, "m_choices", new LocalizedString[] { "Dialog/veronika_answer_yes", "Dialog/veronika_answer_no" });
+            TestGame.Set(ask, "m_choicesResult", new ExecutionNode[] { reward, null });
+            Graph talk = DialogScope.Graph(ask);
+            talk.AddNode(reward);
+
+            scope.Manager.Play(talk, DialogPriority.High);
+            scope.Line();
+            scope.Answer(0);
+            DialogScope.RunUntil(() => scope.Finished.Count == 1);
+
+            Assert.Equal(5, warehouse.GetQuantity(item => item.Config.Id == planks));
+            Assert.Equal(0, warehouse.GetQuantity(item => item.Config.Id == beam));
+        }
+    }
+}
