@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.ActionPoint;
@@ -9,6 +10,7 @@ using Oblelin.Game.Phase;
 using Oblelin.Game.Production;
 using Oblelin.Game.TurnReport;
 using Unity.Entities;
+using UnityEngine;
 using Xunit;
 
 namespace Oblelin.Tests.Time
@@ -135,22 +137,46 @@ namespace Oblelin.Tests.Time
         }
 
         /// <summary>
-        /// The calendar's running season agrees with the config's reckoning across roll-overs.
+        /// The calendar's running season agrees with the config's reckoning across roll-overs of a
+        /// loop of seasons of different lengths.
         /// </summary>
         [Fact]
-        public void SeasonRollsOverAtItsDuration()
+        public void SeasonsFollowTheLoopAcrossRollOvers()
         {
             TestGame.Start();
-            CalendarConfig config = GameConfiguration.Instance.Calendar;
-            var calendar = new CalendarData(config);
-            int duration = config.GetSeason(0).Duration;
-
-            for (int day = 1; day <= 2 * duration + 1; day++)
+            var seasons = new[] { Config<SeasonConfig>(), Config<SeasonConfig>() };
+            TestGame.Set(seasons[0], "m_duration", 2);
+            TestGame.Set(seasons[1], "m_duration", 3);
+            foreach (SeasonConfig season in seasons)
             {
-                calendar.NextDay();
-                Assert.Equal(config.GetSeasonIndexForDay(day, out _), calendar.CurrentSeasonIndex);
+                TestGame.Set(season, "m_defaultWeather", TestGame.Get(GameConfiguration.Instance.Calendar.GetSeason(0), "m_defaultWeather"));
             }
-            Assert.Equal(2, calendar.CurrentSeasonIndex);
+            var config = Config<CalendarConfig>();
+            TestGame.Set(config, "m_seasonLoop", seasons);
+            TestGame.Set(config, "m_staticEvents", new CalendarEventConfig[0]);
+            var storage = ((UnityObjectsStorage)TestGame.Get(ObjectDatabase.Instance, "m_storage")).Objects;
+            storage.Add(config);
+            ScriptRunner.AwakeAndEnable(ObjectDatabase.Instance);
+            try
+            {
+                var calendar = new CalendarData(config);
+                for (int day = 1; day <= 12; day++)
+                {
+                    calendar.NextDay();
+                    Assert.Equal(config.GetSeasonIndexForDay(day, out _), calendar.CurrentSeasonIndex);
+                    Assert.Equal(config.GetSeasonForDay(day, out _).Duration, calendar.CurrentSeason.Duration);
+                }
+            }
+            finally
+            {
+                storage.Remove(config);
+                ScriptRunner.AwakeAndEnable(ObjectDatabase.Instance);
+            }
+        }
+
+        private static T Config<T>() where T : DatabaseObject
+        {
+            return TestGame.Set(ScriptableObject.CreateInstance<T>(), "m_id", ConfigId.CreateNew());
         }
     }
 }

@@ -60,10 +60,10 @@ namespace Oblelin.Game.Calendar
 
         private void GenerateNextSeason()
         {
-            var season = Config.GetSeason(m_currentSeasonIndex + m_nextSeasons.Count);
-            // The season before the current one is not passed in; for the first season the
-            // previous is null.
-            var prevSeason = m_currentSeasonIndex > 0 ? m_nextSeasons[m_currentSeasonIndex] : null;
+            var season = Config.GetSeason(m_nextSeasons.Count);
+            // The new season follows the last generated one; for the first season the previous is
+            // null.
+            var prevSeason = m_nextSeasons.Count > 0 ? m_nextSeasons[m_nextSeasons.Count - 1] : null;
             m_nextSeasons.Add(season.GenerateSeason(prevSeason));
         }
 
