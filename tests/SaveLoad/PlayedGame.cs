@@ -26,7 +26,7 @@ namespace Oblelin.Tests.SaveLoad
 {
     /// <summary>
     /// The game as a player has it once a new game has begun: restarted as loading restarts it, the
-    /// config scene's objects the jobs meet (UI manager, input, game states), the player made from
+    /// config scene's objects the jobs meet (UI manager and pool, input, game states), the player made from
     /// its config and the base camp loaded. Dispose clears the game as its own restart does and
     /// takes the config scene's objects and every listener away.
     /// </summary>
@@ -79,13 +79,24 @@ namespace Oblelin.Tests.SaveLoad
         /// </summary>
         public static void Finish(Task task)
         {
-            for (int i = 0; i < 5000 && !task.IsCompleted; i++)
+            RunUntil(() => task.IsCompleted);
+            TestGame.Await(task).GetAwaiter().GetResult();
+        }
+
+        public static void RunUntil(Func<bool> done)
+        {
+            for (int i = 0; i < 5000 && !done(); i++)
             {
                 TestGame.RunFrames();
                 Thread.Sleep(1);
             }
-            TestGame.Await(task).GetAwaiter().GetResult();
         }
+
+        /// <summary>
+        /// An object of the scenes the game loads beside the config scene, taken away after it
+        /// (the screens use it until they go).
+        /// </summary>
+        public void Add(GameObject go) => m_configScene.Add(go);
 
         public static List<string> Heard(params (string name, EventBusEvent e)[] events)
         {
@@ -183,6 +194,9 @@ namespace Oblelin.Tests.SaveLoad
             m_configScene.Add(camera);
             m_configScene.Add(new GameObject("InputManager", typeof(InputManager)));
             m_configScene.Add(new GameObject("GameStateManager", typeof(GameStateManager)));
+            var pool = new GameObject("UIPool");
+            TestGame.Set(pool.AddComponent<UIPool>(), "m_poolContainer", pool.transform);
+            m_configScene.Add(pool);
         }
     }
 }
