@@ -459,8 +459,8 @@ namespace Oblelin.Game.WorldMap
         }
 
         /// <summary>
-        /// Cumulative pick with negative weights counted as zero. The inclusive compare means a
-        /// roll of 0 selects the first config, even one whose weight is zero.
+        /// Cumulative pick with negative weights counted as zero: the roll in [0, total) selects
+        /// the first config whose running sum exceeds it, so a zero weight is never picked.
         /// </summary>
         private bool TrySelectPoI(int weightValue)
         {
@@ -470,7 +470,7 @@ namespace Oblelin.Game.WorldMap
             {
                 weightSum += Mathf.Max(m_weights![i], 0);
 
-                if (weightValue <= weightSum)
+                if (weightValue < weightSum)
                 {
                     m_selectedPoI = m_compatiblePoIConfigs[i];
                     return true;

@@ -433,10 +433,10 @@ namespace Oblelin.Game.WorldMap
             {
                 var poiPool = m_poiPoolDatas[poiPoolIndex];
                 var range = Config.PoIPoolConfigs[poiPoolIndex].Cooldown;
-                // Random.Range with int bounds excludes the max, so this always yields range.Min.
-                // Taking the Max keeps a longer cooldown already running; for example, a Min of 3
+                // Drawn from range.Min to range.Max inclusive (int Random.Range excludes its max).
+                // Taking the Max keeps a longer cooldown already running; for example, a draw of 3
                 // against a remaining 5 keeps 5.
-                var cooldown = Mathf.Max(UnityEngine.Random.Range(range.Min, range.Min + 1), poiPool.Cooldown);
+                var cooldown = Mathf.Max(UnityEngine.Random.Range(range.Min, range.Max + 1), poiPool.Cooldown);
                 m_poiPoolDatas[poiPoolIndex].Cooldown = cooldown;
                 Log($"index:{poiPoolIndex} pool cooldown updated {cooldown}");
             }
