@@ -57,6 +57,7 @@ namespace Oblelin.Tests.Combat
             Assert.InRange(picked.Count(p => p == second), 5, 15);
             Assert.All(cooldowns, c => Assert.InRange(c, 1, 5));
             Assert.True(cooldowns.Distinct().Count() > 2);
+            Assert.Equal("", TestGame.Log);
         }
 
         private static ScenePoI Point()
