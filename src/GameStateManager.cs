@@ -95,10 +95,11 @@ public class GameStateManager : InitializableMonoSingleton<GameStateManager>
         if (state == CurrentGameState)
             return;
 
-        // The recorded previous state is the configured ReturnState of the state being left, not
-        // that state itself, so Back() follows the configuration.
+        // Back() goes to the configured ReturnState of the state being left; the change event
+        // tells the state left itself.
+        GameState beforeState = m_gameStateMachine.CurrentState;
         m_lastState = SingletonScriptableObject<GameConfiguration>.Instance.GetGameSettingByState(
-            m_gameStateMachine.CurrentState).ReturnState;
+            beforeState).ReturnState;
         m_gameStateMachine.SwitchState(state);
 
         var gameSetting = SingletonScriptableObject<GameConfiguration>.Instance.GetGameSettingByState(state);
@@ -120,7 +121,7 @@ public class GameStateManager : InitializableMonoSingleton<GameStateManager>
         InputManager.Instance.SetEnabledActionMaps(gameSetting.AllowedInputActionMaps);
 
         EventBus.Dispatch(GameStateEvents.StateChange,
-            new GameStateChangeData() { BeforeState = m_lastState, AfterState = state});
+            new GameStateChangeData() { BeforeState = beforeState, AfterState = state});
     }
 
     public void Back()

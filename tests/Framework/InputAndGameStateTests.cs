@@ -14,7 +14,8 @@ namespace Oblelin.Tests.Framework
     {
         /// <summary>
         /// A zone's load resets the state, its data stage switches to the zone's default state;
-        /// each state enables its own input maps, Back goes to the state the last one returns to.
+        /// each state enables its own input maps, Back goes to the state the last one returns to;
+        /// the change tells the state left.
         /// </summary>
         [Fact]
         public void EachStateEnablesItsInputMapsAndBackReturns()
@@ -38,6 +39,7 @@ namespace Oblelin.Tests.Framework
             states.Back();
             FrameworkScope.RunUntil(() => !ui.IsBusy);
             Assert.Equal(GameState.Normal, states.CurrentGameState);
+            Assert.Equal(GameState.Combat, changes[changes.Count - 1].BeforeState);
             Assert.False(InputManager.OblelinActions.Combat.enabled);
             Assert.Equal(new[] { GameState.Normal, GameState.Combat, GameState.Normal }, changes.ConvertAll(c => c.AfterState));
             Assert.IsType<Oblelin.Game.UI.MainHUD>(ui.CurrentScreen);
