@@ -71,6 +71,28 @@ namespace Oblelin.Tests.Framework
             Assert.IsType<TitleMenuUI>(ui.CurrentScreen);
         }
 
+        /// <summary>
+        /// A widget hidden before it was ever shown is hidden once; hiding it again, as a HUD does
+        /// each frame, does nothing.
+        /// </summary>
+        [Fact]
+        public void AWidgetHiddenBeforeItShowsIsHiddenOnce()
+        {
+            TestGame.Start();
+            var widget = new GameObject("Widget").AddComponent<UIWidget>();
+            int hidden = 0;
+            widget.Hidden += () => hidden++;
+
+            widget.HideInstant();
+            widget.HideInstant();
+            TestGame.RunFrames();
+
+            Assert.Equal(1, hidden);
+            Assert.True(widget.HasInited);
+            Assert.False(widget.gameObject.activeSelf);
+            Object.Destroy(widget.gameObject);
+        }
+
         [Fact]
         public void TheFirstScreenOfATypeInTheConfigWins()
         {

@@ -191,7 +191,7 @@ namespace Oblelin.Engine.UI
 
             // First-ever hide: deactivates at once so a widget hidden before Start never flashes
             // on screen.
-            if (!HasInited && enabled && m_showing)
+            if (!HasInited && enabled && !m_showing)
             {
                 gameObject.SetActive(false);
                 HasInited = true;
