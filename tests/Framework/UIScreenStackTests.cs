@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Oblelin.Engine.UI;
 using Oblelin.Game.UI;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Oblelin.Tests.Framework
@@ -91,6 +92,63 @@ namespace Oblelin.Tests.Framework
             Assert.True(widget.HasInited);
             Assert.False(widget.gameObject.activeSelf);
             Object.Destroy(widget.gameObject);
+        }
+
+        /// <summary>
+        /// Closing a window behind the focused one leaves the focused one focused.
+        /// </summary>
+        [Fact]
+        public void ClosingABackWindowKeepsTheFocusedOne()
+        {
+            using var scope = new FrameworkScope();
+            UIManager ui = scope.UI();
+            TitleMenuUI title = FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>());
+            var pool = new GameObject("Pool").AddComponent<UIPool>();
+            var windows = new GameObject("Windows");
+            windows.SetActive(false);
+            TestGame.Set(windows.AddComponent<ModalWindowContainer>(), "m_screen", title);
+            windows.SetActive(true);
+            List<UIModalWindow> config = UIWindowConfig.Instance.Windows as List<UIModalWindow>;
+            int shipped = config.Count;
+            config.Add(Window<BackWindow>());
+            config.Add(Window<FrontWindow>());
+            ScriptRunner.AwakeAndEnable(UIWindowConfig.Instance);
+            scope.Undo(() =>
+            {
+                config.RemoveRange(shipped, 2);
+                ScriptRunner.AwakeAndEnable(UIWindowConfig.Instance);
+                Object.Destroy(windows);
+                Object.Destroy(pool.gameObject);
+            });
+            var focused = new List<UIModalWindow>();
+            ModalWindowContainer.OnFocusedWindowChanged += Focus;
+            scope.Undo(() => ModalWindowContainer.OnFocusedWindowChanged -= Focus);
+            void Focus(ModalWindowContainer container, UIModalWindow window) => focused.Add(window);
+
+            BackWindow back = FrameworkScope.Pump(ModalWindowContainer.AddWindowToCurrentContainer<BackWindow>());
+            FrontWindow front = FrameworkScope.Pump(ModalWindowContainer.AddWindowToCurrentContainer<FrontWindow>());
+            FrameworkScope.Pump(ModalWindowContainer.RemoveWindowFromCurrentContainer(back));
+
+            Assert.Same(front, ModalWindowContainer.CurrentFocusWindow);
+            Assert.Same(front, focused[focused.Count - 1]);
+            Assert.DoesNotContain("Exception:", TestGame.Log);
+        }
+
+        private static T Window<T>() where T : UIModalWindow
+        {
+            var prefab = PlayerHost.NewPrefab(typeof(T).Name);
+            var window = prefab.AddComponent<T>();
+            TestGame.Set(window, "m_awakeTouchButton", prefab.AddComponent<Button>());
+            TestGame.Set(window, "m_contentCanvasGroup", prefab.AddComponent<CanvasGroup>());
+            return window;
+        }
+
+        private class BackWindow : UIModalWindow
+        {
+        }
+
+        private class FrontWindow : UIModalWindow
+        {
         }
 
         [Fact]

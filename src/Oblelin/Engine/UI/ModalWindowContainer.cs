@@ -319,10 +319,8 @@ namespace Oblelin.Engine.UI
                     m_closeCallbacks.Remove(window);
                 }
 
-                // Focus only moves to the new head when the removed window was the focused one. In
-                // every other case, including removing a background window, focus is reported as
-                // null.
-                if (windowIndex == 0 && m_activatedWindowList.Count > 0)
+                // Focus goes to the head of the list, or to null once no window is left.
+                if (m_activatedWindowList.Count > 0)
                 {
                     FocusWindow(m_activatedWindowList[0]);
                 }
