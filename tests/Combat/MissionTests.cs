@@ -2,8 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Game.Character.Scripts.Level;
+using Game.Combat.Scripts.Skills;
+using Game.Combat.Scripts.Skills.Base;
 using Game.General.Scripts.Player;
 using Game.General.Scripts.Player.Base;
+using General.DataStructures;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
@@ -67,11 +70,15 @@ namespace Oblelin.Tests.Combat
             Start(config);
             TestGame.RunFrames();
             Assert.True(GameData.Instance.IsInMission);
+            // The player's skill logic gives its skills the player as owner, then a weapon readies one.
+            BaseSkill skill = ScriptableObject.CreateInstance<EmptyActiveSkillConfig>().Create();
+            skill.Owner = new MapNullable<BaseCharacterLogic>(m_player.GetComponent<PlayerCharacterLogic>());
+            skill.Init();
             Combat.Dealer(Combat.Fixed(enemy.Damageable.Health)).TryDealTo(enemy.Damageable, new Combat.Source(), Vector3.zero);
             TestGame.RunFrames(70);
 
             MissionData over = Assert.Single(m_over);
-            Assert.Equal((MissionStatus.Complete, 1), (over.MissionStatus, over.EnemyKilled));
+            Assert.Equal((MissionStatus.Complete, 1, true), (over.MissionStatus, over.EnemyKilled, over.UsedAbility));
             Assert.Same(over, GameData.Instance.MissionState.GetMissionData(config));
             Assert.False(GameData.Instance.IsInMission);
         }

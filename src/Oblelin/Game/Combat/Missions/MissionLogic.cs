@@ -17,6 +17,7 @@ using Game.General.Scripts.Building.CloningFacility;
 using Oblelin.Game.AI;
 using Game.General.Scripts.Player;
 using Game.General.Scripts.Player.Base;
+using General.DataStructures;
 using Game.Combat.Missions;
 using Oblelin.Game.UI;
 using Oblelin.Engine.UI;
@@ -372,7 +373,7 @@ namespace Oblelin.Game.Combat.Missions
 
 
             EventBus.WithContext(m_player.gameObject).AddListener(UIEvents.ON_PLAYER_SHOOT, OnShoot);
-            EventBus.WithContext(m_player).AddListener<BaseSkill>(SkillEvents.ACTIVE_SKILL_INIT, OnSkill);
+            EventBus.WithContext(new MapNullable<BaseCharacterLogic>(m_player)).AddListener<BaseSkill>(SkillEvents.ACTIVE_SKILL_INIT, OnSkill);
             EventBus.AddListener<BaseDamageEventArgs>(DamageEvent.DEAL_DAMAGE_EVENT, OnDealDamageEvent);
             EventBus.AddListener<BaseCharacterLogic>(CharacterEvents.DEATH, OnCharacterDeath);
         }
@@ -608,7 +609,7 @@ namespace Oblelin.Game.Combat.Missions
             m_player.Damageable.DamageEvent -= OnDamageReceived;
 
             EventBus.WithContext(m_player.gameObject).RemoveListener(UIEvents.ON_PLAYER_SHOOT, OnShoot);
-            EventBus.WithContext(m_player).RemoveListener<BaseSkill>(SkillEvents.ACTIVE_SKILL_INIT, OnSkill);
+            EventBus.WithContext(new MapNullable<BaseCharacterLogic>(m_player)).RemoveListener<BaseSkill>(SkillEvents.ACTIVE_SKILL_INIT, OnSkill);
 
             // Destroy the data before we reload the zone.
             foreach (var objective in m_missionData.ActiveObjectives)
