@@ -23,20 +23,7 @@ namespace Oblelin.Tests.Combat
         public void APoolPicksItsPointsByWeightAndAfterAVisitWaitsACooldownFromItsWholeRange()
         {
             ScenePoI first = Point(), second = Point();
-            var zone = ScriptableObject.CreateInstance<ZoneConfig>();
-            TestGame.Set(zone, "m_lockedTypes", (PointOfInterestTypeMask)0);
-            TestGame.Set(zone, "m_pointsOfInterest", new List<PointOfInterestConfig>());
-            TestGame.Set(zone, "m_availablePositions", new List<AvailablePoIPosition> { new AvailablePoIPosition { POIMask = PointOfInterestTypeMask.BasePoint } });
-            TestGame.Set(zone, "m_poiPoolConfigs", new[]
-            {
-                new PoIPoolConfig
-                {
-                    Count = new Range { Min = 1, Max = 1 },
-                    POIType = PointOfInterestTypeMask.BasePoint,
-                    Cooldown = new Range { Min = 2, Max = 6 },
-                    Pool = new PointOfInterestConfig[] { first, second },
-                },
-            });
+            ZoneConfig zone = Zone(first, second);
             UnityEngine.Random.InitState(3);
             var picked = new List<PointOfInterestConfig>();
             var cooldowns = new List<int>();
@@ -58,6 +45,55 @@ namespace Oblelin.Tests.Combat
             Assert.All(cooldowns, c => Assert.InRange(c, 1, 5));
             Assert.True(cooldowns.Distinct().Count() > 2);
             Assert.Equal("", TestGame.Log);
+        }
+
+        /// <summary>
+        /// A point the player went to stays visited in the save, so the day after a load clears it.
+        /// </summary>
+        [Fact]
+        public void AVisitedPointIsStillVisitedAfterALoad()
+        {
+            ScenePoI point = Point();
+            var storage = ((UnityObjectsStorage)TestGame.Get(ObjectDatabase.Instance, "m_storage")).Objects;
+            storage.Add(point);
+            ScriptRunner.AwakeAndEnable(ObjectDatabase.Instance);
+            try
+            {
+                ZoneConfig zone = Zone(point);
+                var played = new ZoneData(zone);
+                played.GeneratePoIAll();
+                Assert.Single(played.Points).IsVisited = true;
+
+                var loaded = new ZoneData(zone);
+                loaded.Load(played.Save());
+                loaded.OnNextDay();
+
+                Assert.Empty(loaded.Points);
+            }
+            finally
+            {
+                storage.Remove(point);
+                ScriptRunner.AwakeAndEnable(ObjectDatabase.Instance);
+            }
+        }
+
+        private static ZoneConfig Zone(params PointOfInterestConfig[] pool)
+        {
+            var zone = ScriptableObject.CreateInstance<ZoneConfig>();
+            TestGame.Set(zone, "m_lockedTypes", (PointOfInterestTypeMask)0);
+            TestGame.Set(zone, "m_pointsOfInterest", new List<PointOfInterestConfig>());
+            TestGame.Set(zone, "m_availablePositions", new List<AvailablePoIPosition> { new AvailablePoIPosition { POIMask = PointOfInterestTypeMask.BasePoint } });
+            TestGame.Set(zone, "m_poiPoolConfigs", new[]
+            {
+                new PoIPoolConfig
+                {
+                    Count = new Range { Min = 1, Max = 1 },
+                    POIType = PointOfInterestTypeMask.BasePoint,
+                    Cooldown = new Range { Min = 2, Max = 6 },
+                    Pool = pool,
+                },
+            });
+            return zone;
         }
 
         private static ScenePoI Point()

@@ -43,7 +43,6 @@ namespace Oblelin.Game.WorldMap
 
         /// <summary>
         /// Restores a saved point without calling Setup, so the saved turn and lifetime carry over.
-        /// WasShown and IsVisited are written by Save but not read back here.
         /// </summary>
         public PointOfInterestData(PointOfInterestSaveData saveData)
         {
@@ -53,6 +52,8 @@ namespace Oblelin.Game.WorldMap
             Lifetime = saveData.Lifetime;
             m_createdTurn = saveData.CreatedTurn;
             WasHovered = saveData.WasHovered;
+            WasShown = saveData.WasShown;
+            IsVisited = saveData.IsVisited;
             MissionData = saveData.MissionData;
         }
         #endregion
