@@ -98,6 +98,22 @@ namespace Oblelin.Tests.Economy
         }
 
         [Fact]
+        public void MoreOfASoldItemIsTakenOutOfTheShownStockFirstFromItsOwnStack()
+        {
+            using var game = new EconomyGame();
+            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
+            ItemConfig wood = EconomyGame.Item("Wood");
+            warehouse.Add(new ItemQuantity(wood, 9));
+            var seller = new OblelinSellItemHelper(warehouse);
+
+            seller.MoveToSellList(seller.ProxyStorage.GetAllItems()[0], 5);
+            seller.AddToSellItem(seller.SellList[0], 3);
+
+            Assert.Equal(8, seller.SellList[0].Quantity);
+            Assert.Equal(1, seller.ProxyStorage.GetQuantity(wood.Id));
+        }
+
+        [Fact]
         public void BuyingFromAMerchantMovesTheCartToTheWarehouseAndLowersItsStock()
         {
             using var game = new EconomyGame();

@@ -62,9 +62,9 @@ namespace Oblelin.Game.Visitor
             int inputCount = m_inputs.Count;
             if (inputCount > 0)
             {
-                // The loop runs only while quantity is zero or less, so a positive request skips
-                // straight to the lowest-stack search below.
-                for (int i = 0; i < inputCount && quantity <= 0; i++)
+                // The stacks already taken from are drawn on first, while quantity is left; the
+                // rest comes from the lowest-stack search below.
+                for (int i = 0; i < inputCount && quantity > 0; i++)
                 {
                     var input = m_inputs[i];
                     if (m_sourceStorage.TryGetInstance(input.SourceStackId, out var sourceInstance))
