@@ -98,19 +98,24 @@ namespace Oblelin.Tests.Economy
         }
 
         [Fact]
-        public void MoreOfASoldItemIsTakenOutOfTheShownStockFirstFromItsOwnStack()
+        public void MoreOfASoldItemIsTakenOutOfTheShownStockAndAllOfItComesBack()
         {
             using var game = new EconomyGame();
             IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
             ItemConfig wood = EconomyGame.Item("Wood");
-            warehouse.Add(new ItemQuantity(wood, 9));
+            warehouse.Add(new ItemQuantity(wood, 12));
             var seller = new OblelinSellItemHelper(warehouse);
 
-            seller.MoveToSellList(seller.ProxyStorage.GetAllItems()[0], 5);
+            // Stacks of 10 and 2: 5 of the 10, then 3 more from it, then its last 2 and 1 of the other.
+            seller.MoveToSellList(seller.ProxyStorage.GetAllItems().First(s => s.Quantity == 10), 5);
             seller.AddToSellItem(seller.SellList[0], 3);
-
-            Assert.Equal(8, seller.SellList[0].Quantity);
+            Assert.Equal(4, seller.ProxyStorage.GetQuantity(wood.Id));
+            seller.AddToSellItem(seller.SellList[0], 3);
             Assert.Equal(1, seller.ProxyStorage.GetQuantity(wood.Id));
+            Assert.Equal(11, seller.SellList[0].Quantity);
+
+            seller.RemoveFromSellList(new ItemQuantity(wood, 11));
+            Assert.Equal(12, seller.ProxyStorage.GetQuantity(wood.Id));
         }
 
         [Fact]

@@ -90,12 +90,7 @@ namespace Oblelin.Game.Visitor
                 }
 
                 var toMove = sourceInstance.Quantity >= quantity ? quantity : sourceInstance.Quantity;
-                // The source stack is reduced only when it is taken whole; a partial take records
-                // the pack without removing from source.
-                if (toMove == sourceInstance.Quantity)
-                {
-                    m_sourceStorage.RemoveFrom(sourceInstance.InstanceID, toMove);
-                }
+                m_sourceStorage.RemoveFrom(sourceInstance.InstanceID, toMove);
 
                 AddOrUpdateMovePack(new MovePack()
                 {
