@@ -1,5 +1,7 @@
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
+using Oblelin.Game.BaseCamp.BasePlanning.Foundation;
+using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
 using Oblelin.Game.Building;
 using Oblelin.Game.General.Planning;
 using Unity.Entities;
@@ -29,6 +31,12 @@ namespace Oblelin.Tests.BaseBuilding
         {
             using var world = new BaseWorld();
             var constructed = BaseWorld.Heard(BuildingEvents.ON_CONSTRUCTED);
+            // A derelict foundation under the building's first cell is replaced by a normal one.
+            DynamicBuffer<MapTerrainData> terrain = BaseWorld.Em.GetBuffer<MapTerrainData>(world.Zone);
+            foreach (int tile in new[] { 3 * 16 + 4, 3 * 16 + 5, 4 * 16 + 4, 4 * 16 + 5 })
+            {
+                terrain[tile] = new MapTerrainData { FoundationType = FoundationType.Derelict5, TerrainType = TerrainType.Ground, IsBuildable = true };
+            }
 
             Entity building = Place(new float3(5, 0, 5), quaternion.identity);
             TestGame.RunFrames(3);
@@ -38,6 +46,7 @@ namespace Oblelin.Tests.BaseBuilding
             Assert.False(ECS.Has<BuildingPlacementInitComponent>(building));
             Assert.Equal(BaseWorld.ZoneId, ECS.GetShared<ZoneComponent>(building).Zone);
             Assert.Equal(building, Assert.Single(constructed).BuildingEntity);
+            Assert.Equal(FoundationType.Normal, BaseWorld.Em.GetBuffer<MapTerrainData>(world.Zone)[3 * 16 + 4].FoundationType);
             world.AssertNoExceptionFrom("Building");
         }
 

@@ -2,16 +2,9 @@ namespace Oblelin.Game.BaseCamp.BasePlanning.Foundation
 {
     public static class FoundationTypeExtensions
     {
-        /// <summary>
-        /// Covers only Derelict1 to Derelict4, so Derelict5 to Derelict8 count as both derelict and
-        /// not derelict.
-        /// </summary>
         public static bool IsNotDerelict(this FoundationType value)
         {
-            return value != FoundationType.Derelict1
-                && value != FoundationType.Derelict2
-                && value != FoundationType.Derelict3
-                && value != FoundationType.Derelict4;
+            return !value.IsDerelict();
         }
 
         public static bool IsDerelict(this FoundationType value)
