@@ -66,6 +66,9 @@ namespace Oblelin.Tests.BaseBuilding
 
             Assert.Equal(-6, ECS.GetExistingSystem<EnergySystemGroup>().GetEnergyBalance(BaseWorld.ZoneId));
             Assert.Equal(0f, ECS.Get<EnergySupplyRateComponent>(consumer).Value);
+            // With no supply at all the consumer is flagged as short of energy.
+            TestGame.RunFrames(1);
+            Assert.True(ECS.Has<InsufficientEnergySupplyComponent>(consumer));
         }
     }
 }

@@ -21,7 +21,7 @@ namespace Oblelin.Game.Energy
         private EntityQuery m_energyConsumerQuery;
 
         /// <summary>
-        /// A supply rate strictly below zero counts as insufficient; exactly zero does not.
+        /// A supply rate of zero (no supply at all) counts as insufficient.
         /// </summary>
         private const float ENERGY_SUPPLY_RATE_THRESHOLD = 0f;
 
@@ -98,8 +98,8 @@ namespace Oblelin.Game.Energy
                     in EnergySupplyRateComponent supplyRateComponent
                 ) =>
                 {
-                    // With a rate of -0.5 the flag is added; with 0 or more it is removed.
-                    if (supplyRateComponent.Value < ENERGY_SUPPLY_RATE_THRESHOLD)
+                    // With a rate of 0 the flag is added; with any supply it is removed.
+                    if (supplyRateComponent.Value <= ENERGY_SUPPLY_RATE_THRESHOLD)
                     {
                         EntityManager.AddComponent<InsufficientEnergySupplyComponent>(entity);
                     }
