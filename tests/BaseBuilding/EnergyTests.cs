@@ -55,6 +55,27 @@ namespace Oblelin.Tests.BaseBuilding
         }
 
         [Fact]
+        public void OnlyAConnectedStorageAddsItsCapacityToTheZoneBank()
+        {
+            using var world = new BaseWorld();
+            Entity storage = Building(new EnergyStorageComponent { Value = 50 });
+            // A storage that needs a link to the headquarters and has none.
+            Entity apart = BaseWorld.Em.CreateEntity(typeof(BuildingComponent), typeof(RequireConnectionToHQComponent), typeof(DisconnectedBuildingComponent), typeof(OccupiedTilesComponent));
+            BaseWorld.Em.AddSharedComponentData(apart, new ZoneComponent { Zone = BaseWorld.ZoneId });
+            BaseWorld.Em.AddComponentData(apart, new EnergyStorageComponent { Value = 30 });
+            TestGame.RunFrames(3);
+
+            Assert.Equal(50, ECS.Get<ZoneEnergyBankComponent>(world.Zone).StorageSize);
+
+            EventBus.Dispatch(BuildingEvents.ON_BEFORE_REMOVED, apart);
+            TestGame.RunFrames(1);
+            Assert.Equal(50, ECS.Get<ZoneEnergyBankComponent>(world.Zone).StorageSize);
+            EventBus.Dispatch(BuildingEvents.ON_BEFORE_REMOVED, storage);
+            TestGame.RunFrames(1);
+            Assert.Equal(0, ECS.Get<ZoneEnergyBankComponent>(world.Zone).StorageSize);
+        }
+
+        [Fact]
         public void RemovingTheProducerTakesItsEnergyOutOfTheZone()
         {
             using var world = new BaseWorld();

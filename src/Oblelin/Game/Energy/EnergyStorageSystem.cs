@@ -35,11 +35,12 @@ namespace Oblelin.Game.Energy
         }
 
         /// <summary>
-        /// Handled before removal so the zone and storage value can still be read from the entity.
+        /// Handled before removal so the zone and storage value can still be read from the entity;
+        /// only a capacity that was applied (the marker) is taken back.
         /// </summary>
         private void OnBuildingRemoved(Entity entity)
         {
-            if (!EntityManager.HasComponent<EnergyStorageComponent>(entity))
+            if (!EntityManager.HasComponent<EnergyStorageAppliedComponent>(entity))
             {
                 return;
             }
@@ -90,12 +91,11 @@ namespace Oblelin.Game.Energy
                 })
                 .Run();
 
-            // Subtracts the capacity whenever the disconnect component changes, whether or not the
-            // applied marker is present.
+            // Subtracts the capacity only of a building whose capacity was applied (the marker).
             Entities
                 .WithName("EnergyStorageDisconnect")
                 .WithStructuralChanges()
-                .WithAll<DisconnectedBuildingComponent>()
+                .WithAll<DisconnectedBuildingComponent, EnergyStorageAppliedComponent>()
                 .WithChangeFilter<DisconnectedBuildingComponent>()
                 .ForEach((
                     Entity entity,
