@@ -98,6 +98,27 @@ namespace Oblelin.Tests.Economy
         }
 
         [Fact]
+        public void MoreOfASoldItemIsTakenOutOfTheShownStockAndAllOfItComesBack()
+        {
+            using var game = new EconomyGame();
+            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
+            ItemConfig wood = EconomyGame.Item("Wood");
+            warehouse.Add(new ItemQuantity(wood, 12));
+            var seller = new OblelinSellItemHelper(warehouse);
+
+            // Stacks of 10 and 2: 5 of the 10, then 3 more from it, then its last 2 and 1 of the other.
+            seller.MoveToSellList(seller.ProxyStorage.GetAllItems().First(s => s.Quantity == 10), 5);
+            seller.AddToSellItem(seller.SellList[0], 3);
+            Assert.Equal(4, seller.ProxyStorage.GetQuantity(wood.Id));
+            seller.AddToSellItem(seller.SellList[0], 3);
+            Assert.Equal(1, seller.ProxyStorage.GetQuantity(wood.Id));
+            Assert.Equal(11, seller.SellList[0].Quantity);
+
+            seller.RemoveFromSellList(new ItemQuantity(wood, 11));
+            Assert.Equal(12, seller.ProxyStorage.GetQuantity(wood.Id));
+        }
+
+        [Fact]
         public void BuyingFromAMerchantMovesTheCartToTheWarehouseAndLowersItsStock()
         {
             using var game = new EconomyGame();
