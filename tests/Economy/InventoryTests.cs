@@ -58,6 +58,12 @@ namespace Oblelin.Tests.Economy
             Assert.Equal(2, warehouse.UsedCapacity);
             Assert.Equal(new[] { ItemStackChangeData.DataType.DeleteStack, ItemStackChangeData.DataType.RemoveItem },
                 Assert.Single(removed).ItemList.Select(change => change.EventDataType));
+
+            // A purchase order's delivery takes its total across the matching stacks.
+            warehouse.RemoveFrom(stack => stack.ItemConfigId == wood.Id, 12);
+
+            Assert.Equal(new[] { 6 }, Quantities(warehouse));
+            Assert.Equal(new[] { 10, 2 }, removed[1].ItemList.Select(change => change.ChangedQuantity.Quantity));
         }
 
         [Fact]

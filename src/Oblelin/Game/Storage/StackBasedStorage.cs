@@ -509,9 +509,8 @@ namespace Oblelin.Game.Storage
         }
         
         /// <summary>
-        /// The quantity is taken from every matching stack separately, not spread across them. With
-        /// a quantity of 5 and matching stacks of 3 and 8, the first is emptied and the second
-        /// drops to 3.
+        /// The quantity is taken across the matching stacks in order. With a quantity of 5 and
+        /// matching stacks of 3 and 8, the first is emptied and the second drops to 6.
         /// </summary>
         public void RemoveFrom(Predicate<ItemStackInstance> predicate, int quantity)
         {
@@ -524,7 +523,7 @@ namespace Oblelin.Game.Storage
             List<ItemStackChangeData> changeList = new List<ItemStackChangeData>();
             var removeItems = m_itemList.FindAll(predicate);
 
-            for (int i = 0; i < removeItems.Count; i++)
+            for (int i = 0; i < removeItems.Count && quantity > 0; i++)
             {
                 var currentStack = removeItems[i];
                 // The index is looked up again by InstanceID on each pass, because earlier
@@ -535,6 +534,7 @@ namespace Oblelin.Game.Storage
                 ItemStackChangeData removeChangeData = new ItemStackChangeData();
 
                 removeChangeData.StackResult = currentStack;
+                int taken = Math.Min(currentStack.Quantity, quantity);
                 
                 if (currentStack.Quantity <= quantity)
                 {
@@ -557,7 +557,8 @@ namespace Oblelin.Game.Storage
                     removeChangeData.EventDataType = ItemStackChangeData.DataType.RemoveItem;
                 }
 
-                removeChangeData.ChangedQuantity = new ItemQuantity(currentStack.Config, quantity, currentStack.CurrentLevel);
+                removeChangeData.ChangedQuantity = new ItemQuantity(currentStack.Config, taken, currentStack.CurrentLevel);
+                quantity -= taken;
                 
                 changeList.Add(removeChangeData);
             }
