@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using Game.Combat.Scripts.Skills.SkillTree;
+using Oblelin.Engine.Events;
 using Oblelin.Engine.UI.Reddot;
 using Oblelin.Game.AI;
 using Oblelin.Game.Character;
@@ -86,6 +88,30 @@ namespace Oblelin.Tests.Progression
 
             Assert.True(ReddotManager.IsDotActivateWithData("Inventory/Resource", woodStack));
             Assert.False(ReddotManager.IsDotActivateWithData("Inventory/Resource", stoneStack));
+        }
+
+        [Fact]
+        public void ASkillThePlayerLearnsKeepsItsRedDotThroughASave()
+        {
+            using var scope = new ProgressionScope();
+            using var world = new Npcs.NpcWorld();
+            var dash = scope.Config<SkillGeneralNodeConfig>("Dash");
+            var reddots = new GameObject("Reddots");
+            reddots.SetActive(false);
+            var manager = reddots.AddComponent<ReddotManager>();
+            TestGame.Set(reddots.AddComponent<CharacterReddotHandler>(), "m_charaSkillListPath", "Character/Skills");
+            reddots.AddComponent<ReddotSaveManager>();
+            reddots.SetActive(true);
+            scope.Undo(() => TestGame.Await(manager.DestroyGameObject()));
+            var skill = new CharacterSkillPack(world.Player, dash);
+
+            EventBus.Dispatch(CharacterEvents.SKILL_LEARNED, (world.Player, (SkillNodeConfig)dash));
+            Assert.True(ReddotManager.IsDotActivateWithData("Character/Skills", skill));
+            ReddotSaveData save = ReddotSaveManager.Save();
+            ReddotManager.TrySetDotActivationByPath("Character/Skills", false, skill);
+            ReddotSaveManager.Load(save);
+
+            Assert.True(ReddotManager.IsDotActivateWithData("Character/Skills", skill));
         }
 
         private static IStorage Warehouse(ProgressionScope scope)

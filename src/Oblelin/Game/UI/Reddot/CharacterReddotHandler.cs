@@ -55,16 +55,16 @@ namespace Oblelin.Game.UI.Reddot
 
         public void AddSaveData(ref ReddotSaveData data)
         {
-            // Only SkillNodeConfig contexts are saved. When the path has no context set, an empty
-            // list is written.
+            // The skill dots' contexts are the player's skill packs; their nodes are saved. When the
+            // path has no context set, an empty list is written.
             var dots = new List<ConfigId>();
             if (ReddotManager.TryGetContextSet(m_charaSkillListPath, out var set))
             {
                 foreach (var cache in set)
                 {
-                    if (cache is SkillNodeConfig skillNode)
+                    if (cache is CharacterSkillPack skillPack)
                     {
-                        dots.Add(skillNode.Id);
+                        dots.Add(skillPack.SkillNode.Id);
                     }
                 }
             }
