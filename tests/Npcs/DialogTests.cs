@@ -107,6 +107,43 @@ namespace Oblelin.Tests.Npcs
         }
 
         /// <summary>
+        /// Two talks that start together: the later one puts the earlier one on hold. A low talk
+        /// asked for just as that one ends waits for the talk on hold instead of cutting in.
+        /// </summary>
+        [Fact]
+        public void ALowTalkAskedForAsATalkEndsWaitsForTheOneOnHold()
+        {
+            using var scope = new DialogScope();
+            Graph low = DialogScope.Graph(DialogScope.Line("Dialog/veronika_thanks"));
+            EventBus.AddListener<Graph>(DialogEvents.DIALOG_FINISHED_EXECUTION, _ =>
+            {
+                if (scope.Finished.Count == 1)
+                {
+                    scope.Manager.Play(low, DialogPriority.Low);
+                }
+            });
+            TestGame.Await(scope.UI.Push<SettingOptionsWindowUI>());
+            foreach (string term in new[] { "Dialog/veronika_hello", "Dialog/veronika_ask" })
+            {
+                scope.Manager.Play(DialogScope.Graph(DialogScope.Line(term), DialogScope.Wait(1f), DialogScope.Line(term)), DialogPriority.Medium);
+            }
+            TestGame.RunFrames(2);
+            TestGame.Await(scope.UI.PopScreen());
+
+            string line;
+            do
+            {
+                line = scope.Line();
+                scope.Next();
+                DialogScope.RunFor(0.2f);
+            }
+            while (scope.Finished.Count < 3);
+
+            Assert.Equal("Veronika: Thank you.", line);
+            Assert.Same(low, scope.Finished[2]);
+        }
+
+        /// <summary>
         /// The caller's token stops its own talk mid-line and the one waiting behind it goes on;
         /// a zone unload stops the running talk and drops those waiting.
         /// </summary>

@@ -269,7 +269,7 @@ namespace Oblelin.Game.Dialog
         {
             if (!m_current.HasValue)
             {
-                if (m_executionQueue.Count > 0 && (int) m_executionQueue.First.Value.Priority > (int) priority)
+                if (m_executionQueue.Count > 0 && (int) m_executionQueue.First.Value.Priority < (int) priority)
                 {
                     return false;
                 }
