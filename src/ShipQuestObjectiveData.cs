@@ -20,8 +20,7 @@ public class ShipQuestObjectiveData : QuestObjectiveData
             m_shipQuestObjectiveConfig
                 = (ShipQuestObjectiveConfig) questObjectiveConfig;
 
-        // Matches every landed spaceship, merchants included, since it has no filter that excludes
-        // them.
+        // Landed spaceships without a merchant component, as OnShipLanded counts visitor ships.
         m_visitorShip = ECS.GetEntityQuery(new EntityQueryDesc
         {
             All = new[]
@@ -29,7 +28,8 @@ public class ShipQuestObjectiveData : QuestObjectiveData
                 //Visitor Ship
                 ComponentType.ReadOnly<SpaceshipTagComponent>()
                 , ComponentType.ReadOnly<HasLandingPadComponent>()
-            }
+            },
+            None = new[] { ComponentType.ReadOnly<MerchantShipComponent>() }
         });
         
         
@@ -104,8 +104,6 @@ public class ShipQuestObjectiveData : QuestObjectiveData
             switch (m_shipQuestObjectiveConfig.ShipType)
             {
                 case ShipType.VisitorShip:
-                    // Unlike OnShipLanded, this count also includes merchant ships, so a merchant
-                    // already on its pad completes a visitor objective.
                     if (m_visitorShip.CalculateEntityCount() > 0)
                     {
                         CompleteQuestObjective();

@@ -4,12 +4,14 @@ using Game.Tutorials;
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
 using Oblelin.Game;
 using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.Handbook;
 using Oblelin.Game.Quest;
 using Oblelin.Game.UI;
+using Unity.Entities;
 using UnityEngine;
 using Xunit;
 
@@ -154,6 +156,24 @@ namespace Oblelin.Tests.Progression
             Assert.Same(kept, Assert.Single(quests.Quests).QuestConfig);
             Assert.Same(kept, quests.GetTrackedMainQuest().QuestConfig);
             Assert.Contains("Could not load Quest", TestGame.Log);
+        }
+
+        [Fact]
+        public void AVisitorShipObjectiveIsNotMetByAMerchantShipAlreadyOnItsPad()
+        {
+            using var scope = new ProgressionScope();
+            using var world = new Npcs.NpcWorld();
+            QuestManager quests = Quests(scope);
+            EntityManager em = Npcs.NpcWorld.EntityManager;
+            em.CreateEntity(typeof(SpaceshipTagComponent), typeof(HasLandingPadComponent), typeof(MerchantShipComponent));
+            var objective = scope.Config<ShipQuestObjectiveConfig>("Land a visitor ship", "m_shipType", ShipType.VisitorShip);
+            QuestConfig quest = scope.Config<QuestConfig>("Visitors", "m_category", QuestCategory.SideQuest, "m_questObjectives", new List<QuestObjectiveConfig> { objective });
+
+            quests.TryAddQuest(quest);
+            Assert.True(quests.HasActiveQuest(quest));
+            EventBus.Dispatch(ShipEvents.SHIP_LANDED, em.CreateEntity(typeof(SpaceshipTagComponent), typeof(HasLandingPadComponent)));
+
+            Assert.True(quests.HasCompletedQuest(quest));
         }
 
         private static QuestManager Quests(ProgressionScope scope)
