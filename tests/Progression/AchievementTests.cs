@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using Game.General.Scripts.Building.CloningFacility;
+using Game.Character.Scripts.Mastery;
 using Oblelin.Engine;
+using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.Events;
 using Oblelin.Game.Achievements;
 using Oblelin.Game.Happiness;
@@ -51,6 +53,27 @@ namespace Oblelin.Tests.Progression
             Assert.True(achievement.IsCompleted());
             Assert.Single(completed);
             Assert.Equal(new[] { (AchievementStatID.HAPPY_EMPLOYEES, 2), (AchievementStatID.HAPPY_EMPLOYEES, 3) }, stats);
+        }
+
+        [Fact]
+        public void TheEveryNonCombatMasteryAchievementWaitsForEveryMastery()
+        {
+            using var scope = new ProgressionScope();
+            using var world = new Npcs.NpcWorld();
+            var every = scope.Config<LevelAchievementConfig>("Skills to pay the bills", "m_levelAchievementType", LevelAchievementType.EveryNonCombatMasteryLevel, "m_level", 5);
+            AchievementData achievement = scope.Fresh<AchievementManager>().Achievements[every.Id];
+            var masteries = ECS.GetObject<NonCombatMastery>(world.Player);
+
+            masteries.SetLevel(NonCombatMasteryType.Production, 5);
+            MasteryEvents.NONCOMBAT_MASTERY_LEVEL_UP.Broadcast((world.Player, NonCombatMasteryType.Production, 5), world.Player);
+            Assert.True(achievement.IsActive());
+            foreach (NonCombatMasteryType type in EnumTraits<NonCombatMasteryType>.Values)
+            {
+                masteries.SetLevel(type, 5);
+            }
+            MasteryEvents.NONCOMBAT_MASTERY_LEVEL_UP.Broadcast((world.Player, NonCombatMasteryType.Research, 5), world.Player);
+
+            Assert.True(achievement.IsCompleted());
         }
 
         [Fact]

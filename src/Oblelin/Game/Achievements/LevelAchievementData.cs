@@ -110,9 +110,12 @@ namespace Oblelin.Game.Achievements
         {
             if (GameData.Instance.PlayerEntity != args.playerEntity) return;
 
-            // This handler serves both non-combat types, but only the single-type comparison is
-            // made here, so the "every" variant is not re-checked on a level up.
-            if (args.nonCombatMasteryType == m_levelAchievementConfig.NonCombatMasteryType)
+            // As for weapons, the "every" variant rescans all non-combat masteries.
+            if (m_levelAchievementConfig.LevelAchievementType == LevelAchievementType.EveryNonCombatMasteryLevel)
+            {
+                RetroactiveCompletionCheck();
+            }
+            else if (args.nonCombatMasteryType == m_levelAchievementConfig.NonCombatMasteryType)
             {
                 if (args.masteryLevel >= m_levelAchievementConfig.Level)
                 {
