@@ -102,7 +102,7 @@ namespace Oblelin.Game.Phase
 
         private void Init()
         {
-            var ecb = World.GetOrCreateSystem<BeginSimulationEntityCommandBufferSystem>().CreateCommandBuffer();
+            var ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
 
             // Runs every update but only matches day entities without a phase yet, giving them a
             // Morning start once.
