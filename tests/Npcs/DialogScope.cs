@@ -189,6 +189,8 @@ namespace Oblelin.Tests.Npcs
         public void Dispose()
         {
             TestGame.Await(Manager.Deinit());
+            // The dialog screen closes a frame after its talk and hides over frames: the UI goes once it has.
+            RunUntil(() => !(UI.CurrentScreen is DialogUI) && !UI.IsBusy);
             SingletonReflection.GetDestroyMethod(typeof(DialogExecuteManager)).Invoke(null, null);
             Object.Destroy(m_ui);
             TestGame.RunFrames();
