@@ -12,6 +12,7 @@ using Oblelin.Engine.UI;
 using Oblelin.Game.Dialog;
 using Oblelin.Game.Input;
 using Oblelin.Game.UI;
+using Oblelin.Tests.Framework;
 using TMPro;
 using Unity.Entities;
 using UnityEngine;
@@ -77,7 +78,7 @@ namespace Oblelin.Tests.Npcs
         /// </summary>
         public string Line()
         {
-            RunUntil(() =>
+            FrameworkScope.RunUntil(() =>
             {
                 if (Dialog != null && TestGame.Get(Box, "m_dialogText") is TextTyper typer && m_typer != typer)
                 {
@@ -96,7 +97,7 @@ namespace Oblelin.Tests.Npcs
         public List<string> Answers()
         {
             var list = (ListView)TestGame.Get(Box, "m_answerList");
-            RunUntil(() => list.Count > 0);
+            FrameworkScope.RunUntil(() => list.Count > 0);
             var answers = new List<string>();
             for (int i = 0; i < list.Count; i++)
             {
@@ -112,9 +113,9 @@ namespace Oblelin.Tests.Npcs
         {
             var cursor = (UIWidget)TestGame.Get(Box, "m_nextDialogCursor");
             var next = (OblelinButton)TestGame.Get(Box, "m_nextButton");
-            RunUntil(() => cursor.IsShowing && !cursor.Busy);
+            FrameworkScope.RunUntil(() => cursor.IsShowing && !cursor.Busy);
             // The box may show the cursor a frame before it listens: the player presses until the line goes.
-            RunUntil(() =>
+            FrameworkScope.RunUntil(() =>
             {
                 next.OnClick.Invoke();
                 return Dialog == null || !cursor.IsShowing;
@@ -161,21 +162,6 @@ namespace Oblelin.Tests.Npcs
             return (DialogEntry)entry;
         }
 
-        /// <summary>
-        /// Runs frames until the condition holds; the game also waits on real-time delays, so
-        /// frames are spread over real time as the player's are.
-        /// </summary>
-        public static void RunUntil(Func<bool> condition, int seconds = 10)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!condition() && clock.Elapsed.TotalSeconds < seconds)
-            {
-                TestGame.RunFrames();
-                Thread.Sleep(1);
-            }
-            Assert.True(condition(), $"not reached within {seconds} s");
-        }
-
         public static void RunFor(float seconds)
         {
             var clock = Stopwatch.StartNew();
@@ -190,7 +176,7 @@ namespace Oblelin.Tests.Npcs
         {
             TestGame.Await(Manager.Deinit());
             // The dialog screen closes a frame after its talk and hides over frames: the UI goes once it has.
-            RunUntil(() => !(UI.CurrentScreen is DialogUI) && !UI.IsBusy);
+            FrameworkScope.RunUntil(() => !(UI.CurrentScreen is DialogUI) && !UI.IsBusy);
             SingletonReflection.GetDestroyMethod(typeof(DialogExecuteManager)).Invoke(null, null);
             Object.Destroy(m_ui);
             TestGame.RunFrames();

@@ -14,6 +14,7 @@ using Oblelin.Game.Item;
 using Oblelin.Game.Storage;
 using Oblelin.Game.Story;
 using Oblelin.Game.UI;
+using Oblelin.Tests.Framework;
 using UnityEngine;
 using Xunit;
 
@@ -70,7 +71,7 @@ namespace Oblelin.Tests.Npcs
             TestGame.Await(scope.UI.PopScreen());
             Assert.Equal("Veronika: Welcome to the camp.", scope.Line());
             scope.Next();
-            DialogScope.RunUntil(() => scope.UI.CurrentScreen is MainHUD);
+            FrameworkScope.RunUntil(() => scope.UI.CurrentScreen is MainHUD);
             TestGame.Await(scope.UI.Push<SettingOptionsWindowUI>());
             DialogScope.RunFor(1.5f);
             Assert.IsType<SettingOptionsWindowUI>(scope.UI.CurrentScreen);
@@ -78,7 +79,7 @@ namespace Oblelin.Tests.Npcs
 
             Assert.Equal("Veronika: Will you help us?", scope.Line());
             scope.Next();
-            DialogScope.RunUntil(() => scope.Finished.Count == 1);
+            FrameworkScope.RunUntil(() => scope.Finished.Count == 1);
         }
 
         /// <summary>
@@ -100,7 +101,7 @@ namespace Oblelin.Tests.Npcs
             Assert.Equal("Veronika: Thank you.", scope.Line());
             scope.Next();
 
-            DialogScope.RunUntil(() => scope.Finished.Count == 2);
+            FrameworkScope.RunUntil(() => scope.Finished.Count == 2);
             Assert.Equal(new[] { talk, urgent }.ToHashSet(), scope.Finished.ToHashSet());
             Assert.IsType<MainHUD>(scope.UI.CurrentScreen);
             Assert.DoesNotContain("Exception", TestGame.Log);
@@ -167,7 +168,7 @@ namespace Oblelin.Tests.Npcs
             zones.SetZone(ScriptableObject.CreateInstance<Zone>());
             TestGame.Await(zones.UnloadZone());
             TestGame.Await(waiting);
-            DialogScope.RunUntil(() => scope.Finished.Count == 2);
+            FrameworkScope.RunUntil(() => scope.Finished.Count == 2);
             Assert.Equal(new[] { first, second }, scope.Finished);
             Assert.IsType<MainHUD>(scope.UI.CurrentScreen);
             Assert.DoesNotContain("Exception", TestGame.Log);
@@ -198,7 +199,7 @@ namespace Oblelin.Tests.Npcs
             scope.Manager.Play(talk, DialogPriority.High);
             scope.Line();
             scope.Answer(0);
-            DialogScope.RunUntil(() => scope.Finished.Count == 1);
+            FrameworkScope.RunUntil(() => scope.Finished.Count == 1);
 
             Assert.Equal(5, warehouse.GetQuantity(item => item.Config.Id == planks));
             Assert.Equal(0, warehouse.GetQuantity(item => item.Config.Id == beam));
