@@ -60,9 +60,10 @@ namespace Oblelin.Tests.Framework
         /// <summary>
         /// A zone manager with the loading stages GameInitialization registers.
         /// </summary>
-        public static ZoneManager ZoneManager()
+        public static ZoneManager ZoneManager() => WithStages(new ZoneManager());
+
+        public static ZoneManager WithStages(ZoneManager manager)
         {
-            var manager = new ZoneManager();
             manager.RegisterSystem<UIClearZoneSystem>(-1);
             manager.RegisterSystem<SceneLoadingSystem>(0);
             manager.RegisterSystem<SpawnEntityZoneSystem>(1);

@@ -18,6 +18,7 @@ using Oblelin.Game.Input;
 using Oblelin.Game.SaveLoad;
 using Oblelin.Game.Story;
 using Oblelin.Game.UI;
+using Oblelin.Tests.Framework;
 using Unity.Entities;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -157,15 +158,7 @@ namespace Oblelin.Tests.SaveLoad
         private static void NewZoneManager()
         {
             SingletonReflection.GetDestroyMethod(typeof(ZoneManager)).Invoke(null, null);
-            ZoneManager.Instance.RegisterSystem<UIClearZoneSystem>(-1);
-            ZoneManager.Instance.RegisterSystem<SceneLoadingSystem>(0);
-            ZoneManager.Instance.RegisterSystem<SpawnEntityZoneSystem>(1);
-            ZoneManager.Instance.RegisterSystem<PlayerSpawnSystem>(2);
-            ZoneManager.Instance.RegisterSystem<ZoneObjectsLoadAwaitSystem>(3);
-            ZoneManager.Instance.RegisterSystem<ZoneReadySystem>(4);
-            ZoneManager.Instance.RegisterSystem<MissionZoneSystem>(5);
-            ZoneManager.Instance.RegisterSystem<ZoneDataSystem>(6);
-            ZoneManager.Instance.RegisterSystem<WaitingForPlayerSystem>(7);
+            FrameworkScope.WithStages(ZoneManager.Instance);
         }
 
         /// <summary>
