@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.AddressableAssets.Addressables: loads by key from a registry of the data that ships with the game; a missing
-// key gives a failed handle. Scenes load empty.
+// key gives a failed handle. A scene loads through SceneManager, with the root objects its shipped data lists.
 using System;
 using System.Collections.Generic;
 using UnityEngine.ResourceManagement.AsyncOperations;

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.SceneManagement.SceneManager: scenes load empty, objects live in them, and the events fire.
+// Stand-in for UnityEngine.SceneManagement.SceneManager: a scene loads the root objects its shipped data lists (none where it has no
+// data), objects live in them, and the events fire.
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -7,6 +8,7 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         private static readonly List<SceneData> s_Scenes = new List<SceneData>();
+        private static readonly Dictionary<string, GameObject> s_Shipped = new Dictionary<string, GameObject>();
         private static SceneData s_Active;
         private static SceneData s_DontDestroy;
         private static int s_NextHandle;
@@ -50,6 +52,10 @@ namespace UnityEngine.SceneManagement
                     Unload(old);
                 }
             }
+            if (s_Shipped.TryGetValue(sceneName, out GameObject shipped))
+            {
+                MakeRoots(shipped, scene.m_Data);
+            }
             sceneLoaded?.Invoke(scene, mode);
             return new AsyncOperation(true);
         }
@@ -62,6 +68,32 @@ namespace UnityEngine.SceneManagement
             }
             Unload(scene.m_Data);
             return new AsyncOperation(true);
+        }
+
+        /// <summary>
+        /// The shipped data of a scene: a prefab whose children are the scene's root objects.
+        /// </summary>
+        internal static void RegisterScene(string sceneName, GameObject roots)
+        {
+            roots.m_ActiveSelf = false;
+            s_Shipped[sceneName] = roots;
+        }
+
+        // The roots are copied together, so that their references to each other are kept, and woken once they are in the scene.
+        private static void MakeRoots(GameObject shipped, SceneData scene)
+        {
+            var holder = (GameObject)ObjectCloner.Instantiate(shipped, null, false, null, null);
+            Transform[] roots = holder.transform.m_Children.ToArray();
+            foreach (Transform root in roots)
+            {
+                root.Detach();
+                root.gameObject.MoveToScene(scene);
+            }
+            Object.DestroyImmediate(holder);
+            foreach (Transform root in roots)
+            {
+                ScriptRunner.OnActiveChanged(root.gameObject, false);
+            }
         }
 
         private static SceneData NewScene(string sceneName)
