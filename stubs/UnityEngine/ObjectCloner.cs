@@ -128,6 +128,14 @@ namespace UnityEngine
             foreach (FieldInfo field in Fields(target.GetType()))
             {
                 Type type = field.FieldType;
+                if (type.IsValueType && !type.IsPrimitive && type.Assembly != s_Engine && type.Assembly != typeof(object).Assembly && type.IsDefined(typeof(SerializableAttribute), false) && depth < 7)
+                {
+                    // A serialized struct's arrays and lists come back empty, as Unity deserializes them.
+                    object boxed = field.GetValue(target);
+                    InitDefaults(boxed, depth + 1);
+                    field.SetValue(target, boxed);
+                    continue;
+                }
                 if (field.GetValue(target) != null || field.DeclaringType.Assembly == s_Engine || field.IsDefined(typeof(SerializeReference), false)
                     || field.IsDefined(typeof(Sirenix.Serialization.OdinSerializeAttribute), false))
                 {
