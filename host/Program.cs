@@ -15,7 +15,7 @@ PlayerHost.Start(() =>
     boot.SetActive(true);
 });
 PlayerHost.RunFrames(frames, 1f / 60f);
-string screen = UIManager.Instance == null ? "no UIManager (it lives in the config scene, which loads empty)" : UIManager.Instance.CurrentScreen?.GetType().Name ?? "none";
+string screen = UIManager.Instance == null ? "no UIManager" : UIManager.Instance.CurrentScreen?.GetType().Name ?? "none";
 System.Console.WriteLine($"After {frames} frames the game is {(GameInitialization.Instance.IsInitialized ? "" : "not ")}initialized; screen: {screen}.");
 // The game may hold quitting back until it has released its resources, which takes frames and some real time.
 var clock = System.Diagnostics.Stopwatch.StartNew();

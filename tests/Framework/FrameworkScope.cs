@@ -21,6 +21,8 @@ using Oblelin.Game.ZoneManagement;
 using Unity.Entities;
 using Unity.Transforms;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -77,38 +79,52 @@ namespace Oblelin.Tests.Framework
         }
 
         /// <summary>
-        /// The config scene's objects: the UI manager with its canvas, camera and screen containers,
-        /// the UI sound manager, the input, game state and localization managers.
+        /// The config scene's objects (the UI manager, its pool, the input, game state and localization
+        /// managers, the main camera...), loaded from the shipped scene as the game loads it; they go when
+        /// the scope ends.
         /// </summary>
         public UIManager UI()
         {
-            var root = new GameObject("UI");
-            root.SetActive(false);
-            UIManager manager = root.AddComponent<UIManager>();
-            TestGame.Set(manager, "m_rootCanvas", root.AddComponent<Canvas>());
-            TestGame.Set(manager, "m_uiCamera", root.AddComponent<Camera>());
-            TestGame.Set(manager, "m_screensCanvasGroup", root.AddComponent<CanvasGroup>());
-            TestGame.Set(manager, "m_screenContainer", Child(root, "Screens").AddComponent<UIScreenContainer>());
-            TestGame.Set(manager, "m_worldSpaceContainer", Child(root, "WorldScreens").AddComponent<UIScreenContainer>());
-            TestGame.Set(root.AddComponent<UISoundManager>(), "m_postTarget", root.AddComponent<AkGameObj>());
-            root.AddComponent<InputManager>();
-            root.AddComponent<GameStateManager>();
-            root.AddComponent<OblelinLocalizationManager>();
-            root.SetActive(true);
+            List<GameObject> roots = ConfigScene(LoadConfigScene);
             m_undo.Add(() =>
             {
-                Object.Destroy(root);
-                TestGame.RunFrames();
+                Destroy(roots);
                 SingletonReflection.GetDestroyMethod(typeof(InventorySystem)).Invoke(null, null);
             });
-            return manager;
+            return UIManager.Instance;
         }
 
-        private static GameObject Child(GameObject parent, string name)
+        public static void LoadConfigScene() => SceneManager.LoadSceneAsync(GameConfiguration.Instance.ConfigScene.AssetGUID, LoadSceneMode.Additive);
+
+        /// <summary>
+        /// The root objects that a load of the config scene makes, the input and game state managers
+        /// counted in, which move themselves out of it as they wake.
+        /// </summary>
+        public static List<GameObject> ConfigScene(Action load)
         {
-            var child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
+            var roots = new List<GameObject>();
+            UnityAction<Scene, LoadSceneMode> loaded = (scene, mode) =>
+            {
+                if (scene.name == GameConfiguration.Instance.ConfigScene.AssetGUID)
+                {
+                    roots.AddRange(scene.GetRootGameObjects());
+                    roots.Add(InputManager.Instance.gameObject);
+                    roots.Add(GameStateManager.Instance.gameObject);
+                }
+            };
+            SceneManager.sceneLoaded += loaded;
+            load();
+            SceneManager.sceneLoaded -= loaded;
+            return roots;
+        }
+
+        public static void Destroy(List<GameObject> roots)
+        {
+            foreach (GameObject root in roots)
+            {
+                Object.Destroy(root);
+            }
+            TestGame.RunFrames();
         }
 
         /// <summary>

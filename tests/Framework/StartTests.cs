@@ -8,7 +8,7 @@ namespace Oblelin.Tests.Framework
     {
         /// <summary>
         /// The program's own start, in a process of its own as the player runs it: GameStartup boots the
-        /// game to its end, and quitting goes through the game's release of its resources.
+        /// game to its end and shows the title menu, and quitting goes through the game's release of its resources.
         /// </summary>
         [Fact]
         public void HostStartsTheGameAndQuits()
@@ -27,7 +27,7 @@ namespace Oblelin.Tests.Framework
             Assert.True(host.WaitForExit(120000), "the host did not end");
 
             Assert.Equal(0, host.ExitCode);
-            Assert.Contains("frames the game is initialized", output);
+            Assert.Contains("frames the game is initialized; screen: TitleMenuUI.", output);
             Assert.Contains("the player has quit", output);
             Assert.DoesNotContain("Exception:", output);
             Assert.DoesNotContain("Error:", output);

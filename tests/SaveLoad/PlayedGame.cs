@@ -43,7 +43,8 @@ namespace Oblelin.Tests.SaveLoad
             TestGame.RunFrames();
             if (!GameInitialization.Instance.IsInitialized)
             {
-                Finish(GameInitialization.Instance.Initialize());
+                // The config scene the game loads here goes: each played game loads its own.
+                FrameworkScope.Destroy(FrameworkScope.ConfigScene(() => Finish(GameInitialization.Instance.Initialize())));
             }
             Restart();
             // What the restart logged is not this test's.
@@ -173,23 +174,6 @@ namespace Oblelin.Tests.SaveLoad
             EventBus.AddListener(ECSEvents.BEFORE_WORLD_DISPOSE, cache.Clear);
         }
 
-        private void BuildConfigScene()
-        {
-            var ui = new GameObject("UIManager");
-            ui.SetActive(false);
-            UIManager manager = ui.AddComponent<UIManager>();
-            TestGame.Set(manager, "m_uiCamera", ui.AddComponent<Camera>());
-            TestGame.Set(manager, "m_rootCanvas", ui.AddComponent<Canvas>());
-            TestGame.Set(manager, "m_screenContainer", ui.AddComponent<UIScreenContainer>());
-            ui.SetActive(true);
-            m_configScene.Add(ui);
-            var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
-            m_configScene.Add(camera);
-            m_configScene.Add(new GameObject("InputManager", typeof(InputManager)));
-            m_configScene.Add(new GameObject("GameStateManager", typeof(GameStateManager)));
-            var pool = new GameObject("UIPool");
-            TestGame.Set(pool.AddComponent<UIPool>(), "m_poolContainer", pool.transform);
-            m_configScene.Add(pool);
-        }
+        private void BuildConfigScene() => m_configScene.AddRange(FrameworkScope.ConfigScene(FrameworkScope.LoadConfigScene));
     }
 }
