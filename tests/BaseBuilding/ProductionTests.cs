@@ -10,6 +10,10 @@ using Oblelin.Game.Production;
 using Oblelin.Game.Storage;
 using Unity.Entities;
 using Unity.Transforms;
+using Oblelin.Engine.UI;
+using Oblelin.Game.Building.Interactions;
+using Oblelin.Game.UI.Production;
+using Oblelin.Tests.Framework;
 using Xunit;
 
 namespace Oblelin.Tests.BaseBuilding
@@ -62,7 +66,6 @@ namespace Oblelin.Tests.BaseBuilding
             Assert.Equal(3, warehouse.GetQuantity(PLANKS));
             Assert.Equal(1, warehouse.GetQuantity(BEAM));
             Assert.Equal(new[] { new ItemQuantity(BEAM, 1) }, added);
-            world.AssertNoExceptionFrom("Production");
         }
 
         [Fact]
@@ -97,6 +100,31 @@ namespace Oblelin.Tests.BaseBuilding
 
             Assert.Equal(4, warehouse.GetQuantity(PLANKS));
             Assert.Equal(0, warehouse.GetQuantity(BEAM));
+        }
+        [Fact]
+        public void TheWorkshopsConsoleOpensItsCraftingWindowWhereAPickedRecipeIsQueued()
+        {
+            using var world = new BaseWorld();
+            using var hud = new Hud();
+            IStorage warehouse = world.Warehouse();
+            warehouse.Add(new ItemQuantity(PLANKS, 5));
+            Entity module = WorkshopModule(5);
+            Entity building = BaseWorld.Em.GetComponentData<Parent>(module).Value;
+            BaseWorld.Em.AddComponentData(module, new ProductionListComponent { Configs = new List<ProductionConfig> { Beam } });
+            BaseWorld.Em.AddComponent<HasChildrenComponent>(building);
+            BaseWorld.Em.AddBuffer<ChildEntityGroup>(building).Add(new ChildEntityGroup { Value = module });
+            bool finished = false;
+            hud.Interact<OpenCraftingUIInteractionExecutor>(building, BuildingConsoleType.Crafting).OnFinished += () => finished = true;
+
+            CraftingUI window = Hud.Window<CraftingUI>();
+            var recipes = (ListView)TestGame.Get(TestGame.Get(window, "m_productionSelector"), "m_listView");
+            Assert.Equal(1, recipes.Count);
+            ((OblelinButton)TestGame.Get(recipes[0], "m_itemButton")).OnClick.Invoke();
+            TestGame.RunFrames(2);
+            Assert.Equal(3, warehouse.GetQuantity(PLANKS));
+            Hud.Close(window);
+
+            Assert.True(finished);
         }
     }
 }

@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using Engine.GeneralECS.Runtime.Common;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.UI;
+using Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn;
+using Oblelin.Game.Building;
+using Oblelin.Game.Building.Interactions;
+using Oblelin.Game.UI;
+using Unity.Entities;
+using Unity.Transforms;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace Oblelin.Tests.Framework
+{
+    /// <summary>
+    /// The config scene's UI showing the main HUD over a world the test made, as a building's window
+    /// finds it; Dispose takes the scene's objects down.
+    /// </summary>
+    internal sealed class Hud : IDisposable
+    {
+        private readonly List<GameObject> m_roots = FrameworkScope.ConfigScene(FrameworkScope.LoadConfigScene);
+        private readonly List<GameObject> m_consoles = new List<GameObject>();
+
+        public Hud()
+        {
+            TestGame.Await(UIManager.Instance.SetScreen<MainHUD>());
+        }
+
+        /// <summary>
+        /// The player interacts with a console of the given type that an add-on of the building
+        /// carries: its controller holds the add-on as the add-on's spawn inits it.
+        /// </summary>
+        public T Interact<T>(Entity building, BuildingConsoleType type) where T : BuildingConsoleInteractionExecutor
+        {
+            var config = ScriptableObject.CreateInstance<BuildingAddOnConfig>();
+            TestGame.Set(config, "m_buildingConsoleType", type);
+            Entity addOn = ECS.EntityManager.CreateEntity();
+            ECS.Add(addOn, new Parent { Value = building });
+            ECS.AddShared(addOn, new ConfigComponent { Value = config });
+            var console = new GameObject("Console");
+            m_consoles.Add(console);
+            var controller = console.AddComponent<BuildingAddOnController>();
+            controller.Init(ECS.EntityManager, addOn);
+            T executor = console.AddComponent<T>();
+            TestGame.Set(executor, "m_controller", controller);
+            executor.OnInteractStart(default);
+            return executor;
+        }
+
+        /// <summary>
+        /// The window of the type once it has shown over the HUD, focused.
+        /// </summary>
+        public static T Window<T>() where T : UIModalWindow
+        {
+            FrameworkScope.RunUntil(() => ModalWindowContainer.CurrentFocusWindow is T window && window.IsShowing && !window.Busy);
+            return (T)ModalWindowContainer.CurrentFocusWindow;
+        }
+
+        /// <summary>
+        /// The window's close button, pressed; runs until no window is left over the HUD.
+        /// </summary>
+        public static void Close(UIModalWindow window)
+        {
+            ((OblelinButton)TestGame.Get(window, "m_closeButton")).OnClick.Invoke();
+            FrameworkScope.RunUntil(() => ModalWindowContainer.CurrentFocusWindow == null && !window.gameObject.activeSelf);
+        }
+
+        public void Dispose()
+        {
+            m_consoles.ForEach(Object.Destroy);
+            FrameworkScope.Destroy(m_roots);
+        }
+    }
+}
