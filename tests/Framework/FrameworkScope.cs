@@ -49,8 +49,11 @@ namespace Oblelin.Tests.Framework
         public void World()
         {
             ECS.CreateWorld("Framework");
+            // The game data is initialized before a zone loads, as the game's start initializes it.
+            TestGame.Await(GameData.Instance.Init());
             m_undo.Add(() =>
             {
+                TestGame.Await(GameData.Instance.Deinit());
                 // The zone's spawned objects go with the world.
                 Object.Destroy((GameObject)TestGame.Get(ECS.GetExistingSystem<SpawnSystem>(), "m_container"));
                 ECS.DestroyWorld();
