@@ -1,5 +1,7 @@
 using System.Diagnostics;
 using System.IO;
+using Oblelin.Engine.UI;
+using Oblelin.Game.UI;
 using Xunit;
 
 namespace Oblelin.Tests.Framework
@@ -33,6 +35,28 @@ namespace Oblelin.Tests.Framework
             Assert.DoesNotContain("Error:", output);
             // The save manager is the last thing GameInitialization makes; it writes its autosave settings.
             Assert.True(File.Exists(Path.Combine(saves, "Saves", "autosave-settings.json")));
+        }
+
+        /// <summary>
+        /// The title menu, as the start shows it over the shipped config scene: its settings button opens
+        /// the settings window, whose Back button returns to the title.
+        /// </summary>
+        [Fact]
+        public void TheTitleMenuOpensTheSettingsAndBackReturnsToIt()
+        {
+            using var scope = new FrameworkScope();
+            UIManager ui = scope.UI();
+            TitleMenuUI title = FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>(TransitionType.Sequential));
+
+            title.OpenSettings();
+            FrameworkScope.RunUntil(() => !ui.IsBusy);
+            var settings = Assert.IsType<SettingOptionsWindowUI>(ui.CurrentScreen);
+            ((OblelinButton)TestGame.Get(settings, "m_backButton")).OnSubmit(null);
+            FrameworkScope.RunUntil(() => !ui.IsBusy);
+
+            Assert.Same(title, ui.CurrentScreen);
+            Assert.DoesNotContain("Exception:", TestGame.Log);
+            Assert.DoesNotContain("Error:", TestGame.Log);
         }
     }
 }
