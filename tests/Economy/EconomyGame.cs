@@ -14,12 +14,12 @@ namespace Oblelin.Tests.Economy
 {
     /// <summary>
     /// A game as a session has it: the default world with every system, the game-data singletons and
-    /// the game-state manager that makes the storages; torn down after the test.
+    /// the config scene, whose game-state manager makes the storages; torn down after the test.
     /// </summary>
     internal sealed class EconomyGame : IDisposable
     {
         private static readonly List<GameObject> s_objects = new List<GameObject>();
-        private readonly GameObject m_states;
+        private readonly List<GameObject> m_configScene;
 
         public EconomyGame()
         {
@@ -29,8 +29,7 @@ namespace Oblelin.Tests.Economy
             {
                 create();
             }
-            m_states = new GameObject("GameStateManager");
-            m_states.AddComponent<GameStateManager>();
+            m_configScene = Framework.FrameworkScope.ConfigScene(Framework.FrameworkScope.LoadConfigScene);
             TestGame.RunFrames(1);
         }
 
@@ -77,7 +76,7 @@ namespace Oblelin.Tests.Economy
 
         public void Dispose()
         {
-            UnityEngine.Object.DestroyImmediate(m_states);
+            m_configScene.ForEach(UnityEngine.Object.DestroyImmediate);
             s_objects.ForEach(UnityEngine.Object.DestroyImmediate);
             s_objects.Clear();
             foreach (Action destroy in GameSingletons.DestroyMethods)

@@ -103,7 +103,6 @@ namespace Oblelin.Tests.Framework
             using var scope = new FrameworkScope();
             UIManager ui = scope.UI();
             TitleMenuUI title = FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>());
-            var pool = new GameObject("Pool").AddComponent<UIPool>();
             var windows = new GameObject("Windows");
             windows.SetActive(false);
             TestGame.Set(windows.AddComponent<ModalWindowContainer>(), "m_screen", title);
@@ -118,7 +117,6 @@ namespace Oblelin.Tests.Framework
                 config.RemoveRange(shipped, 2);
                 ScriptRunner.AwakeAndEnable(UIWindowConfig.Instance);
                 Object.Destroy(windows);
-                Object.Destroy(pool.gameObject);
             });
             var focused = new List<UIModalWindow>();
             ModalWindowContainer.OnFocusedWindowChanged += Focus;

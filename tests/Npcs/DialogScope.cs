@@ -29,7 +29,7 @@ namespace Oblelin.Tests.Npcs
     internal sealed class DialogScope : IDisposable
     {
         private readonly NpcWorld m_world = new NpcWorld();
-        private readonly GameObject m_ui = new GameObject("UI");
+        private readonly List<GameObject> m_configScene;
         private TextTyper m_typer;
         private int m_printed;
         private int m_read;
@@ -38,18 +38,8 @@ namespace Oblelin.Tests.Npcs
         {
             // Lines are voiced for the player's gender.
             NpcWorld.EntityManager.AddComponentData(m_world.Player, new GenderComponent());
-            m_ui.SetActive(false);
-            UI = m_ui.AddComponent<UIManager>();
-            TestGame.Set(UI, "m_rootCanvas", m_ui.AddComponent<Canvas>());
-            TestGame.Set(UI, "m_uiCamera", m_ui.AddComponent<Camera>());
-            TestGame.Set(UI, "m_screensCanvasGroup", m_ui.AddComponent<CanvasGroup>());
-            var screens = new GameObject("Screens");
-            screens.transform.SetParent(m_ui.transform, false);
-            TestGame.Set(UI, "m_screenContainer", screens.AddComponent<UIScreenContainer>());
-            TestGame.Set(m_ui.AddComponent<UISoundManager>(), "m_postTarget", m_ui.AddComponent<AkGameObj>());
-            m_ui.AddComponent<InputManager>();
-            m_ui.AddComponent<GameStateManager>();
-            m_ui.SetActive(true);
+            m_configScene = FrameworkScope.ConfigScene(FrameworkScope.LoadConfigScene);
+            UI = UIManager.Instance;
             // The test's thread takes the game's main-thread context, so awaits resume on frames.
             TestGame.RunFrames(0);
             Manager = Singleton<DialogExecuteManager>.Instance;
@@ -178,8 +168,7 @@ namespace Oblelin.Tests.Npcs
             // The dialog screen closes a frame after its talk and hides over frames: the UI goes once it has.
             FrameworkScope.RunUntil(() => !(UI.CurrentScreen is DialogUI) && !UI.IsBusy);
             SingletonReflection.GetDestroyMethod(typeof(DialogExecuteManager)).Invoke(null, null);
-            Object.Destroy(m_ui);
-            TestGame.RunFrames();
+            FrameworkScope.Destroy(m_configScene);
             SingletonReflection.GetDestroyMethod(typeof(Oblelin.Game.Storage.InventorySystem)).Invoke(null, null);
             m_world.Dispose();
         }
