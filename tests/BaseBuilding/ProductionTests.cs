@@ -101,6 +101,7 @@ namespace Oblelin.Tests.BaseBuilding
             Assert.Equal(4, warehouse.GetQuantity(PLANKS));
             Assert.Equal(0, warehouse.GetQuantity(BEAM));
         }
+
         [Fact]
         public void TheWorkshopsConsoleOpensItsCraftingWindowWhereAPickedRecipeIsQueued()
         {
@@ -113,8 +114,7 @@ namespace Oblelin.Tests.BaseBuilding
             BaseWorld.Em.AddComponentData(module, new ProductionListComponent { Configs = new List<ProductionConfig> { Beam } });
             BaseWorld.Em.AddComponent<HasChildrenComponent>(building);
             BaseWorld.Em.AddBuffer<ChildEntityGroup>(building).Add(new ChildEntityGroup { Value = module });
-            bool finished = false;
-            hud.Interact<OpenCraftingUIInteractionExecutor>(building, BuildingConsoleType.Crafting).OnFinished += () => finished = true;
+            hud.Interact<OpenCraftingUIInteractionExecutor>(building, BuildingConsoleType.Crafting);
 
             CraftingUI window = Hud.Window<CraftingUI>();
             var recipes = (ListView)TestGame.Get(TestGame.Get(window, "m_productionSelector"), "m_listView");
@@ -122,9 +122,7 @@ namespace Oblelin.Tests.BaseBuilding
             ((OblelinButton)TestGame.Get(recipes[0], "m_itemButton")).OnClick.Invoke();
             TestGame.RunFrames(2);
             Assert.Equal(3, warehouse.GetQuantity(PLANKS));
-            Hud.Close(window);
-
-            Assert.True(finished);
+            hud.Close(window);
         }
     }
 }

@@ -6,6 +6,12 @@ using Oblelin.Game.Building;
 using Oblelin.Game.Phase;
 using Oblelin.Game.Research;
 using Unity.Entities;
+using Oblelin.Engine.UI;
+using Oblelin.Game.Building.Interactions;
+using Oblelin.Game.UI;
+using Oblelin.Tests.Framework;
+using Engine.GeneralECS.Runtime.Common;
+using UnityEngine;
 using Xunit;
 
 namespace Oblelin.Tests.BaseBuilding
@@ -65,6 +71,23 @@ namespace Oblelin.Tests.BaseBuilding
             Assert.True(storage.TryGetProgress(out ResearchProgressComponent progress));
             Assert.Equal(2, progress.Current);
             Assert.Equal(new[] { storage }, new[] { lab.GetQueue()[0].Value });
+        }
+
+        [Fact]
+        public void TheLabsConsoleOpensTheResearchWindowWhoseTreeStartsAResearch()
+        {
+            using var world = new BaseWorld();
+            using var hud = new Hud();
+            Entity lab = NewGameWithLab(10);
+            ECS.AddShared(lab, new ConfigComponent { Value = ScriptableObject.CreateInstance<BuildingConfig>() });
+            hud.Interact<OpenResearchUIInteractionExecutor>(lab, BuildingConsoleType.Research);
+
+            ResearchUI window = Hud.Window<ResearchUI>();
+            var tree = (ListView)TestGame.Get(TestGame.Get(window, "m_tree"), "m_researchContainer");
+            Assert.Equal(3, tree.Count);
+            ((OblelinHoldButton)TestGame.Get(tree[0], "m_holdButton")).OnActivated.Invoke();
+            Assert.Equal(new[] { Basics.FindResearchEntity() }, new[] { lab.GetQueue()[0].Value });
+            hud.Close(window);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Engine.GeneralECS.Runtime.Common;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
@@ -29,6 +30,11 @@ namespace Oblelin.Tests.Framework
         }
 
         /// <summary>
+        /// Whether the interaction a console started has ended.
+        /// </summary>
+        public bool Finished { get; private set; }
+
+        /// <summary>
         /// The player interacts with a console of the given type that an add-on of the building
         /// carries: its controller holds the add-on as the add-on's spawn inits it.
         /// </summary>
@@ -45,6 +51,7 @@ namespace Oblelin.Tests.Framework
             controller.Init(ECS.EntityManager, addOn);
             T executor = console.AddComponent<T>();
             TestGame.Set(executor, "m_controller", controller);
+            executor.OnFinished += () => Finished = true;
             executor.OnInteractStart(default);
             return executor;
         }
@@ -59,12 +66,20 @@ namespace Oblelin.Tests.Framework
         }
 
         /// <summary>
-        /// The window's close button, pressed; runs until no window is left over the HUD.
+        /// The window's close button, pressed (a window wired to it in its prefab closes as its
+        /// OnClick does); runs until the window is gone and the interaction that opened it ended.
         /// </summary>
-        public static void Close(UIModalWindow window)
+        public void Close(UIModalWindow window)
         {
-            ((OblelinButton)TestGame.Get(window, "m_closeButton")).OnClick.Invoke();
-            FrameworkScope.RunUntil(() => ModalWindowContainer.CurrentFocusWindow == null && !window.gameObject.activeSelf);
+            if (window.GetType().GetField("m_closeButton", BindingFlags.Instance | BindingFlags.NonPublic) != null)
+            {
+                ((OblelinButton)TestGame.Get(window, "m_closeButton")).OnClick.Invoke();
+            }
+            else
+            {
+                window.RemoveWinodw();
+            }
+            FrameworkScope.RunUntil(() => Finished && ModalWindowContainer.CurrentFocusWindow == null && !window.gameObject.activeSelf);
         }
 
         public void Dispose()
