@@ -9,6 +9,12 @@ using Oblelin.Game.Storage;
 using Oblelin.Game.Visitor;
 using Unity.Entities;
 using Unity.Transforms;
+using Oblelin.Engine.UI;
+using Oblelin.Game.Building.Interactions;
+using Oblelin.Game.UI;
+using Oblelin.Game.UI.Visitor;
+using Oblelin.Game.Visitor.UI;
+using Oblelin.Tests.Framework;
 using Xunit;
 
 namespace Oblelin.Tests.Economy
@@ -136,6 +142,47 @@ namespace Oblelin.Tests.Economy
             Assert.Equal(3, InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(wood.Id));
             Assert.Equal(5, EconomyGame.Entities.GetBuffer<SellItemComponent>(merchant)[0].Item.CurrentAmount);
             Assert.Equal(3, Assert.Single(bought).Quantity);
+        }
+
+        [Fact]
+        public void TheMerchantsConsoleOpensItsShopWhereAnOfferIsCartedAndBought()
+        {
+            using var game = new EconomyGame();
+            using var hud = new Hud();
+            MoneyHelper.SetMoney(100);
+            ItemConfig wood = EconomyGame.Item("Wood");
+            Entity merchant = EconomyGame.Entities.CreateEntity();
+            EconomyGame.Entities.AddBuffer<SellItemComponent>(merchant).Add(new SellItemComponent { Item = new ItemQuantityRange(new ItemQuantity(wood, 8), 1, 8, 15, 15) });
+            hud.Interact<OpenMerchantShopUIExecutor>(merchant, BuildingConsoleType.Shop);
+
+            MerchantShopWindowUI window = Hud.Window<MerchantShopWindowUI>();
+            var offers = (ListView)TestGame.Get(window, "m_sellItemListView");
+            Assert.Equal(1, offers.Count);
+            ((OblelinButton)TestGame.Get(offers[0], "m_button")).OnClick.Invoke();
+            ((OblelinButton)TestGame.Get(window, "m_buyButton")).OnClick.Invoke();
+            Assert.Equal(85UL, MoneyHelper.CurrentMoney);
+            Assert.Equal(1, InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(wood.Id));
+            hud.Close(window);
+        }
+
+        [Fact]
+        public void TheDepotsConsoleOpensTheSellWindowWhereAPickedStackIsSold()
+        {
+            using var game = new EconomyGame();
+            using var hud = new Hud();
+            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
+            ItemConfig wood = EconomyGame.Item("Wood");
+            warehouse.Add(new ItemQuantity(wood, 8));
+            hud.Interact<OpenSellUIInteractionExecutor>(EconomyGame.Entities.CreateEntity(), BuildingConsoleType.Sell);
+
+            OblelinSellWindowUI window = Hud.Window<OblelinSellWindowUI>();
+            var stacks = (ListView)TestGame.Get(TestGame.Get(TestGame.Get(window, "m_storageItemView"), "m_storageItemListViewUI"), "m_itemListView");
+            Assert.Equal(1, stacks.Count);
+            ((OblelinButton)TestGame.Get(stacks[0].GetComponent<InventoryItemUI>(), "m_oblelinButton")).OnClick.Invoke();
+            ((OblelinButton)TestGame.Get(TestGame.Get(window, "m_sellListUI"), "m_sellButton")).OnClick.Invoke();
+            Assert.Equal(10UL, MoneyHelper.CurrentMoney);
+            Assert.Equal(7, warehouse.GetQuantity(wood.Id));
+            hud.Close(window);
         }
 
         [Fact]

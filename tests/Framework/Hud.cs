@@ -16,12 +16,12 @@ using Object = UnityEngine.Object;
 namespace Oblelin.Tests.Framework
 {
     /// <summary>
-    /// The config scene's UI showing the main HUD over a world the test made, as a building's window
-    /// finds it; Dispose takes the scene's objects down.
+    /// The config scene's UI (loaded unless the test's game has it) showing the main HUD over a world
+    /// the test made, as a building's window finds it; Dispose takes down what it loaded.
     /// </summary>
     internal sealed class Hud : IDisposable
     {
-        private readonly List<GameObject> m_roots = FrameworkScope.ConfigScene(FrameworkScope.LoadConfigScene);
+        private readonly List<GameObject> m_roots = UIManager.Instance == null ? FrameworkScope.ConfigScene(FrameworkScope.LoadConfigScene) : new List<GameObject>();
         private readonly List<GameObject> m_consoles = new List<GameObject>();
 
         public Hud()
@@ -57,10 +57,12 @@ namespace Oblelin.Tests.Framework
         }
 
         /// <summary>
-        /// The window of the type once it has shown over the HUD, focused.
+        /// The window of the type once it has shown over the HUD, focused, and a frame has started
+        /// its parts, as before the player's first click.
         /// </summary>
         public static T Window<T>() where T : UIModalWindow
         {
+            TestGame.RunFrames();
             FrameworkScope.RunUntil(() => ModalWindowContainer.CurrentFocusWindow is T window && window.IsShowing && !window.Busy);
             return (T)ModalWindowContainer.CurrentFocusWindow;
         }
@@ -71,9 +73,11 @@ namespace Oblelin.Tests.Framework
         /// </summary>
         public void Close(UIModalWindow window)
         {
-            if (window.GetType().GetField("m_closeButton", BindingFlags.Instance | BindingFlags.NonPublic) != null)
+            FieldInfo close = Array.Find(window.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic),
+                f => f.Name == "m_closeButton" || f.Name == "m_exitButton");
+            if (close != null)
             {
-                ((OblelinButton)TestGame.Get(window, "m_closeButton")).OnClick.Invoke();
+                ((OblelinButton)close.GetValue(window)).OnClick.Invoke();
             }
             else
             {
