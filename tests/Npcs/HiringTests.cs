@@ -7,6 +7,14 @@ using Oblelin.Game.Item;
 using Oblelin.Game.Storage;
 using Oblelin.Game.Visitor.Needs;
 using Unity.Entities;
+using System.Collections.Generic;
+using Engine.GeneralECS.Runtime.Common;
+using Oblelin.Engine.UI;
+using Oblelin.Game.Building;
+using Oblelin.Game.Energy;
+using Oblelin.Game.Building.Interactions;
+using Oblelin.Game.UI;
+using Oblelin.Tests.Framework;
 using Xunit;
 
 namespace Oblelin.Tests.Npcs
@@ -65,6 +73,64 @@ namespace Oblelin.Tests.Npcs
 
             Assert.True(ECS.Has<EmployeeTagComponent>(visitor));
             Assert.Equal(1, Weapons());
+        }
+
+        [Fact]
+        public void TheStaffConsolesOpenTheHiringAndManagementWindowsOnTheirBuilding()
+        {
+            using var world = new NpcWorld();
+            using var hud = new Hud();
+            Entity office = Building();
+            hud.Interact<OpenHiringUIInteractionExecutor>(office, BuildingConsoleType.Hiring);
+
+            EmployeeHiringWindowUI hiring = Hud.Window<EmployeeHiringWindowUI>();
+            Assert.Equal(office, ((BuildingBasicInfoUI)TestGame.Get(hiring, "m_buildingInfoHeader")).Data);
+            hud.Close(hiring);
+            hud.Interact<OpenEmployeeManagementUIInteractionExecutor>(office, BuildingConsoleType.EmployeeManagement);
+            EmployeeManagementWindowUI management = Hud.Window<EmployeeManagementWindowUI>();
+            Assert.Equal(office, ((EntityViewDispatcher)TestGame.Get(management, "m_buildingView")).Data);
+            hud.Close(management);
+        }
+
+        [Fact]
+        public void TheDormitorysConsoleShowsItsBedsAndWhoSleepsInThem()
+        {
+            using var world = new NpcWorld();
+            using var hud = new Hud();
+            // The bed's price is the player's service price.
+            ECS.EntityManager.AddComponentObject(world.Player, new Oblelin.Game.Character.CombatStatsComponent());
+            Entity dormitory = Building();
+            ECS.EntityManager.AddComponent<HasChildrenComponent>(dormitory);
+            ECS.Add(dormitory, new HousingComponent { BasicPrice = 10 });
+            ECS.Add(dormitory, new QualityComponent());
+            ECS.Add(dormitory, new EnergySupplyRateComponent { Value = 1 });
+            DynamicBuffer<ChildEntityGroup> rooms = ECS.EntityManager.AddBuffer<ChildEntityGroup>(dormitory);
+            Entity taken = Room(dormitory);
+            Entity free = Room(dormitory);
+            ECS.Add(taken, new TenantComponent { Tenant = NpcWorld.Employee() });
+            rooms = ECS.GetDynamicBuffer<ChildEntityGroup>(dormitory);
+            rooms.Add(new ChildEntityGroup { Value = taken });
+            rooms.Add(new ChildEntityGroup { Value = free });
+            hud.Interact<OpenDormitoryUIExecutor>(dormitory, BuildingConsoleType.Dormitory);
+
+            DormitoryUI window = Hud.Window<DormitoryUI>();
+            var beds = (List<TenantUI>)TestGame.Get(window, "m_tenantUIList");
+            Assert.Equal(new[] { true, false, false }, beds.Take(3).Select(bed => bed.LinkedDispatcher.State.ContainsMask(UIEventMask.Custom1)));
+            hud.Close(window);
+        }
+
+        private static Entity Building()
+        {
+            Entity building = ECS.EntityManager.CreateEntity();
+            ECS.AddShared(building, new ConfigComponent { Value = UnityEngine.ScriptableObject.CreateInstance<BuildingConfig>() });
+            return building;
+        }
+
+        private static Entity Room(Entity building)
+        {
+            Entity room = ECS.EntityManager.CreateEntity(typeof(RoomComponent), typeof(QualityComponent));
+            ECS.Add(room, new Unity.Transforms.Parent { Value = building });
+            return room;
         }
     }
 }
