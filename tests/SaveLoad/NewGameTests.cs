@@ -1,7 +1,4 @@
-using System;
-using System.Collections;
 using System.Linq;
-using Cinemachine;
 using Game.General.Scripts.CharacterCustomization.Runtime;
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
@@ -17,7 +14,6 @@ using Oblelin.Game.SaveLoad;
 using Oblelin.Game.UI;
 using Unity.Collections;
 using Unity.Entities;
-using UnityEngine;
 using Xunit;
 
 namespace Oblelin.Tests.SaveLoad
@@ -25,10 +21,10 @@ namespace Oblelin.Tests.SaveLoad
     public class NewGameTests
     {
         [Fact]
-        public void ConfirmingANewCharacterMakesThePlayerInTheStartZoneWithTheResearchesAndWritesTheFirstSave()
+        public void StartingANewGameFromTheTitleMenuMakesThePlayerInTheStartZoneWithTheHUDAndResearchesAndWritesTheFirstSave()
         {
             using var game = new PlayedGame(newGame: false);
-            CharacterCustomizationScreen screen = Open(game);
+            CharacterCustomizationScreen screen = Open();
             var heard = PlayedGame.Heard(("new game", GameEvents.NEW_GAME), ("saved", SaveLoadEvents.SAVING_DONE));
 
             Confirm(screen);
@@ -36,6 +32,7 @@ namespace Oblelin.Tests.SaveLoad
 
             Assert.Equal(new[] { "new game", "saved" }, heard);
             Assert.Equal(ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.StartZone), ZoneManager.Instance.CurrentZone);
+            Assert.True(UIManager.IsCurrent<MainHUD>());
             using NativeArray<Entity> players = ECS.CreateReadOnlyQuery<PlayerCharacterComponent>().ToEntityArray(Allocator.Temp);
             Entity player = Assert.Single(players);
             Assert.Equal(PlayedGame.PLAYER_NAME, ECS.GetObject<EntityNameComponent>(player).Name);
@@ -59,7 +56,8 @@ namespace Oblelin.Tests.SaveLoad
         {
             using var game = new PlayedGame(newGame: false);
             int backs = 0;
-            CharacterCustomizationScreen screen = Open(game, opened => opened.SetCancelOverride(() => backs++));
+            CharacterCustomizationScreen screen = Open();
+            screen.SetCancelOverride(() => backs++);
             var back = (OblelinButton)TestGame.Get(screen, "m_backButton");
             var heard = PlayedGame.Heard(("saved", SaveLoadEvents.SAVING_DONE));
 
@@ -72,13 +70,14 @@ namespace Oblelin.Tests.SaveLoad
         }
 
         /// <summary>
-        /// The character creation screen, pushed as the title menu pushes it, beside the shared
-        /// character preview it drives.
+        /// The character creation screen, opened from the title menu as the start shows it; the
+        /// title menu readies the UI scene with the character preview the screen drives.
         /// </summary>
-        private static CharacterCustomizationScreen Open(PlayedGame game, Action<CharacterCustomizationScreen> onOpen = null)
+        private static CharacterCustomizationScreen Open()
         {
-            game.Add(Preview());
-            return TestGame.Await(UIManager.Instance.Push(TransitionType.Parallel, onOpen));
+            TestGame.Await(UIManager.Instance.SetScreen<TitleMenuUI>(TransitionType.Sequential)).StartGame();
+            PlayedGame.RunUntil(() => UIManager.IsCurrent<CharacterCustomizationScreen>() && !UIManager.Instance.IsBusy);
+            return (CharacterCustomizationScreen)UIManager.Instance.CurrentScreen;
         }
 
         /// <summary>
@@ -90,49 +89,6 @@ namespace Oblelin.Tests.SaveLoad
             screen.OnNameChanged(PlayedGame.PLAYER_NAME);
             Assert.True(confirm.Interactable);
             confirm.OnClick.Invoke();
-        }
-
-        /// <summary>
-        /// The character preview of the UI scene (engine scenes are not written): its camera, the
-        /// portrait camera and the animated and still models, each with one renderer for every part.
-        /// </summary>
-        private static GameObject Preview()
-        {
-            var root = new GameObject("CharacterPreview");
-            root.SetActive(false);
-            var camera = new GameObject("Camera", typeof(Camera));
-            camera.transform.SetParent(root.transform, false);
-            var virtualCamera = root.AddComponent<CinemachineVirtualCamera>();
-            var portrait = root.AddComponent<CameraPreviewPortraitTaker>();
-            TestGame.Set(portrait, "m_camera", camera.GetComponent<Camera>());
-            TestGame.Set(portrait, "m_cameras", new[] { virtualCamera, virtualCamera, virtualCamera });
-            var preview = root.AddComponent<CharacterPreviewController>();
-            TestGame.Set(preview, "m_camera", camera.GetComponent<Camera>());
-            TestGame.Set(preview, "m_characterRoot", root.transform);
-            TestGame.Set(preview, "m_portraitTaker", portrait);
-            TestGame.Set(preview, "m_faceCamera", virtualCamera);
-            TestGame.Set(preview, "m_animatedCharacter", Model(root, "Animated", typeof(Animator)));
-            TestGame.Set(preview, "m_nonAnimatedCharacter", Model(root, "Still"));
-            root.SetActive(true);
-            return root;
-        }
-
-        private static CustomizationLogic Model(GameObject parent, string name, params Type[] components)
-        {
-            var model = new GameObject(name, components);
-            model.transform.SetParent(parent.transform, false);
-            var renderer = model.AddComponent<SkinnedMeshRenderer>();
-            var logic = model.AddComponent<CustomizationLogic>();
-            object container = TestGame.Get(logic, "m_skinnedMeshContainer");
-            var renderers = (IList)TestGame.Get(container, "m_data");
-            foreach (CustomizationPartType part in CustomizationLogic.PARTS)
-            {
-                object entry = Activator.CreateInstance(renderers.GetType().GetGenericArguments()[0], true);
-                TestGame.Set(entry, "m_type", part);
-                renderers.Add(TestGame.Set(entry, "m_renderer", renderer));
-            }
-            ((ISerializationCallbackReceiver)container).OnAfterDeserialize();
-            return logic;
         }
     }
 }
