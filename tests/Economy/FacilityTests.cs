@@ -22,6 +22,10 @@ using Oblelin.Game.Visitor.Needs;
 using Unity.Entities;
 using Unity.Transforms;
 using UnityEngine;
+using Oblelin.Engine.UI;
+using Oblelin.Game.Building.Interactions;
+using Oblelin.Game.UI;
+using Oblelin.Tests.Framework;
 using Xunit;
 
 namespace Oblelin.Tests.Economy
@@ -106,6 +110,25 @@ namespace Oblelin.Tests.Economy
             PlayerWithBody(level: 1);
 
             Assert.Equal(new int[10], OrdersOf(Visitors(10)));
+        }
+
+        [Fact]
+        public void ThePurchaseOrderConsoleListsTheVisitorsOrders()
+        {
+            using var game = new EconomyGame();
+            using var hud = new Hud();
+            PlayerWithBody(level: 1);
+            List<Entity> visitors = Visitors(3);
+            // The orders of visitors whose ship has landed are on offer.
+            Entity ship = EconomyGame.Entities.CreateEntity();
+            EconomyGame.Entities.AddComponentData(ship, new RemainingDaysComponent { Value = 2 });
+            visitors.ForEach(v => EconomyGame.Entities.AddComponentData(v, new HasSpaceshipComponent { Ship = ship }));
+            int[] orders = OrdersOf(visitors);
+            hud.Interact<OpenPurchaseOrderUIExecutor>(EconomyGame.Entities.CreateEntity(), BuildingConsoleType.PurchaseOrder);
+
+            PurchaseOrderMainUI window = Hud.Window<PurchaseOrderMainUI>();
+            Assert.Equal(orders.Length, ((ListView)TestGame.Get(window, "m_orderList")).Count);
+            hud.Close(window);
         }
 
         [Fact]

@@ -186,6 +186,27 @@ namespace Oblelin.Tests.Economy
         }
 
         [Fact]
+        public void TheShopsConsoleOpensItsShelvesWhereAPickedStackIsStocked()
+        {
+            using var game = new EconomyGame();
+            using var hud = new Hud();
+            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
+            ItemConfig wood = EconomyGame.Item("Wood");
+            warehouse.Add(new ItemQuantity(wood, 8));
+            EconomyGame.Entities.AddComponentObject(EconomyGame.Entities.CreateEntity(typeof(PlayerCharacterComponent)), new CombatStatsComponent());
+            hud.Interact<OpenShopUIInteractionExecutor>(EconomyGame.Entities.CreateEntity(), BuildingConsoleType.Shop);
+
+            VisitorShopUI window = Hud.Window<VisitorShopUI>();
+            IStorage shop = InventorySystem.Instance.GetStorage(StorageType.ShopInventory);
+            Assert.Equal(shop.MaxCapacity, ((ListView)TestGame.Get(window, "m_shopShelfList")).Count);
+            var stacks = (ListView)TestGame.Get(TestGame.Get(TestGame.Get(window, "m_inventoryView"), "m_storageItemListViewUI"), "m_itemListView");
+            ((OblelinButton)TestGame.Get(stacks[0].GetComponent<InventoryItemUI>(), "m_oblelinButton")).OnClick.Invoke();
+            Assert.Equal(1, shop.GetQuantity(wood.Id));
+            Assert.Equal(7, warehouse.GetQuantity(wood.Id));
+            hud.Close(window);
+        }
+
+        [Fact]
         public void AMerchantWaitingForAMarketSlotGetsTheNextFreeOne()
         {
             using var game = new EconomyGame();

@@ -11,13 +11,15 @@ using Oblelin.Game.UI;
 using Unity.Entities;
 using Unity.Transforms;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
 
 namespace Oblelin.Tests.Framework
 {
     /// <summary>
-    /// The config scene's UI (loaded unless the test's game has it) showing the main HUD over a world
-    /// the test made, as a building's window finds it; Dispose takes down what it loaded.
+    /// The config scene's UI (loaded unless the test's game has it) and the UI scene, showing the main
+    /// HUD over a world the test made, as a building's window finds it; Dispose takes down what it loaded.
     /// </summary>
     internal sealed class Hud : IDisposable
     {
@@ -26,6 +28,12 @@ namespace Oblelin.Tests.Framework
 
         public Hud()
         {
+            // The UI scene (the character preview that takes portraits), which the game loads once the
+            // title menu showed.
+            UnityAction<Scene, LoadSceneMode> loaded = (scene, mode) => m_roots.AddRange(scene.GetRootGameObjects());
+            SceneManager.sceneLoaded += loaded;
+            SceneManager.LoadSceneAsync("Scenes/UI", LoadSceneMode.Additive);
+            SceneManager.sceneLoaded -= loaded;
             TestGame.Await(UIManager.Instance.SetScreen<MainHUD>());
         }
 
