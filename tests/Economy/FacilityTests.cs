@@ -22,6 +22,7 @@ using Oblelin.Game.Visitor.Needs;
 using Unity.Entities;
 using Unity.Transforms;
 using UnityEngine;
+using Engine.GeneralECS.Runtime.Common;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.UI;
@@ -85,6 +86,26 @@ namespace Oblelin.Tests.Economy
             Assert.True(Cloning.CanAddCloningCharges(2));
             Cloning.ChangeCloningCharges(2);
             Assert.False(Cloning.CanAddCloningCharges(1));
+        }
+
+        [Fact]
+        public void TheCloningConsoleShowsTheChargesAndRechargesFromTheWarehouse()
+        {
+            using var game = new EconomyGame();
+            using var hud = new Hud();
+            ECS.AddShared(Player(security: 5), new ConfigComponent { Value = GameConfiguration.Instance.PlayerConfig });
+            EconomyGame.Entities.AddComponentData(EconomyGame.Entities.CreateEntity(), new CloningFacilityComponent { MaxCharges = 2 });
+            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
+            warehouse.Add(new ItemQuantity(EconomyGame.Item("Wood"), 7));
+            hud.Interact<OpenCloningUIExecutor>(EconomyGame.Entities.CreateEntity(), BuildingConsoleType.Cloning);
+
+            CloningMainUI window = Hud.Window<CloningMainUI>();
+            var recharging = (CloningRechargingPanelUI)TestGame.Get(window, "m_cloningRechargingPanelUI");
+            Assert.Equal("0", ((TMPro.TMP_Text)TestGame.Get(recharging, "m_chargeItemCountCurrent")).text);
+            ((OblelinButton)TestGame.Get(recharging, "m_confirmButton")).OnClick.Invoke();
+            Assert.Equal(1, Cloning.GetCurrentCloningCharges());
+            Assert.Equal("1", ((TMPro.TMP_Text)TestGame.Get(recharging, "m_chargeItemCountCurrent")).text);
+            hud.Close(window);
         }
 
         [Fact]
