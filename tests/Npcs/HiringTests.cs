@@ -102,7 +102,6 @@ namespace Oblelin.Tests.Npcs
             Entity dormitory = Building();
             ECS.EntityManager.AddComponent<HasChildrenComponent>(dormitory);
             ECS.Add(dormitory, new HousingComponent { BasicPrice = 10 });
-            ECS.Add(dormitory, new QualityComponent());
             ECS.Add(dormitory, new EnergySupplyRateComponent { Value = 1 });
             DynamicBuffer<ChildEntityGroup> rooms = ECS.EntityManager.AddBuffer<ChildEntityGroup>(dormitory);
             Entity taken = Room(dormitory);
@@ -121,7 +120,7 @@ namespace Oblelin.Tests.Npcs
 
         private static Entity Building()
         {
-            Entity building = ECS.EntityManager.CreateEntity();
+            Entity building = ECS.EntityManager.CreateEntity(typeof(QualityComponent));
             ECS.AddShared(building, new ConfigComponent { Value = UnityEngine.ScriptableObject.CreateInstance<BuildingConfig>() });
             return building;
         }

@@ -7,6 +7,7 @@ using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Engine.ZoneManagement;
+using Oblelin.Game.BaseCamp;
 using Oblelin.Game.Building;
 using Oblelin.Game.Visitor;
 using Unity.Collections;
@@ -14,6 +15,13 @@ using Unity.Entities;
 using Unity.Mathematics;
 using Unity.Transforms;
 using UnityEngine;
+using Engine.GeneralECS.Runtime.Common;
+using Oblelin.Engine.UI;
+using Oblelin.Game.BaseCamp;
+using Oblelin.Game.Building;
+using Oblelin.Game.Building.Interactions;
+using Oblelin.Game.Visitor.UI;
+using Oblelin.Tests.Framework;
 using Xunit;
 
 namespace Oblelin.Tests.Npcs
@@ -68,6 +76,29 @@ namespace Oblelin.Tests.Npcs
             Assert.All(visitors, v => Assert.False(v.Exists()));
             Assert.Equal(1, LandingPadManager.Instance.EmptyLandingPadNum);
             Assert.DoesNotContain("Exception:", TestGame.Log);
+        }
+
+        [Fact]
+        public void TheLandingPadsConsoleListsTheWaitingShipAndLandsThePickedOne()
+        {
+            using var world = new NpcWorld();
+            using var hud = new Hud();
+            Entity pad = LandingPad();
+            ECS.AddShared(pad, new ConfigComponent { Value = ScriptableObject.CreateInstance<BuildingConfig>() });
+            ECS.Add(pad, new QualityComponent());
+            NpcWorld.NextDay();
+            Entity ship = Assert.Single(Ships(false));
+            hud.Interact<LandingPadInteractionExecutor>(pad, BuildingConsoleType.LandingPad);
+
+            LandingPadWindowUI window = Hud.Window<LandingPadWindowUI>();
+            object ships = TestGame.Get(window, "m_shipListView");
+            var waiting = (ListView)TestGame.Get(ships, "m_pendingShipListView");
+            Assert.Equal(1, waiting.Count);
+            ((OblelinButton)TestGame.Get(waiting[0], "m_button")).OnClick.Invoke();
+            ((OblelinButton)TestGame.Get(TestGame.Get(window, "m_landShipInfoListView"), "m_acceptButton")).OnClick.Invoke();
+            Assert.Equal(0, LandingPadManager.Instance.EmptyLandingPadNum);
+            Assert.Single(Ships(true));
+            hud.Close(window);
         }
 
         [Fact]
