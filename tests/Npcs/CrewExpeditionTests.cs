@@ -6,6 +6,10 @@ using Oblelin.Game.Character;
 using Oblelin.Game.Item;
 using Oblelin.Game.Storage;
 using Unity.Entities;
+using Oblelin.Engine.UI;
+using Oblelin.Game.Building.Interactions;
+using Oblelin.Game.UI.CrewExpedition;
+using Oblelin.Tests.Framework;
 using Xunit;
 
 namespace Oblelin.Tests.Npcs
@@ -57,6 +61,27 @@ namespace Oblelin.Tests.Npcs
             Assert.Equal(3, InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(i => i.Config is EquipmentItemConfig));
             Assert.False(ECS.Has<CrewExpeditionMissionOnDutyComponent>(security) || ECS.Has<CrewExpeditionMissionOnDutyComponent>(scientist));
             Assert.DoesNotContain("Exception:", TestGame.Log);
+        }
+
+        [Fact]
+        public void TheExpeditionConsoleShowsTheDaysMissionAndSendsThePickedCrew()
+        {
+            using var world = new NpcWorld();
+            using var hud = new Hud();
+            (Entity security, Entity scientist) = Crew();
+            NpcWorld.NextDay();
+            hud.Interact<OpenExpeditionUIInteractionExecutor>(ECS.EntityManager.CreateEntity(), BuildingConsoleType.Expedition);
+
+            CrewExpeditionWindowUI window = Hud.Window<CrewExpeditionWindowUI>();
+            var detail = (CrewExpeditionDetailUI)TestGame.Get(window, "m_missioDetailUI");
+            CrewExpeditionMissionDataPack offer = detail.Data;
+            Assert.Equal(Assert.Single(CrewExpeditionMissionHelper.GetAvailableMissions()).ExpeditionEntity, offer.ExpeditionEntity);
+            // The crew picked into the shown mission's list, as its selection list adds them.
+            offer.CrewMemberList.AddRange(CrewExpeditionMissionHelper.GetAllEmployee().Where(m => m.MemberEntity == security || m.MemberEntity == scientist));
+            ((OblelinButton)TestGame.Get(detail, "m_startMissionButton")).OnClick.Invoke();
+            Assert.Empty(CrewExpeditionMissionHelper.GetAvailableMissions());
+            Assert.True(ECS.Has<CrewExpeditionMissionOnDutyComponent>(security) && ECS.Has<CrewExpeditionMissionOnDutyComponent>(scientist));
+            hud.Close(window);
         }
 
         [Theory]
