@@ -66,10 +66,14 @@ namespace Oblelin.Tests.Framework
             UIManager ui = scope.UI();
             FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>());
 
-            Assert.Null(FrameworkScope.Pump(ui.Push<PauseMenuUI>()));
+            Assert.Null(FrameworkScope.Pump(ui.Push<UnshippedScreen>()));
 
-            Assert.Contains($"Could not find prefab for screen of type {typeof(PauseMenuUI)}", TestGame.Log);
+            Assert.Contains($"Could not find prefab for screen of type {typeof(UnshippedScreen)}", TestGame.Log);
             Assert.IsType<TitleMenuUI>(ui.CurrentScreen);
+        }
+
+        private class UnshippedScreen : UIScreen
+        {
         }
 
         /// <summary>
