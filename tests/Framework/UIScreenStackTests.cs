@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Oblelin.Engine.UI;
+using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -34,6 +35,49 @@ namespace Oblelin.Tests.Framework
             Assert.Equal(1, ui.StackSize);
             Assert.IsType<SettingOptionsWindowUI>(current[1]);
             Assert.Same(title, current[current.Count - 1]);
+            Assert.DoesNotContain("Exception:", TestGame.Log);
+            Assert.DoesNotContain("Error:", TestGame.Log);
+        }
+
+        /// <summary>
+        /// The title's credits scroll to their end and go back to the title.
+        /// </summary>
+        [Fact]
+        public void CreditsFromTheTitleEndBackOnTheTitle()
+        {
+            using var scope = new FrameworkScope();
+            UIManager ui = scope.UI();
+            TitleMenuUI title = FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>(TransitionType.Sequential));
+
+            title.OpenCredits();
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is GameCreditScreen);
+            FrameworkScope.RunUntil(() => ui.CurrentScreen == title && !ui.IsBusy);
+
+            Assert.Equal(1, ui.StackSize);
+            Assert.DoesNotContain("Exception:", TestGame.Log);
+            Assert.DoesNotContain("Error:", TestGame.Log);
+        }
+
+        /// <summary>
+        /// The credits a story action opens over the HUD end on the thanks screen, whose button
+        /// goes back to the HUD.
+        /// </summary>
+        [Fact]
+        public void TheCreditsActionEndsOnTheThanksScreenThatGoesBackToTheHud()
+        {
+            using var scope = new FrameworkScope();
+            UIManager ui = scope.UI();
+            MainHUD hud = FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            var action = new GameObject("Credits").AddComponent<CreditsActionLogic>();
+            scope.Undo(() => Object.Destroy(action.gameObject));
+
+            action.ExecuteAction();
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is ThanksForPlayingUI && !ui.IsBusy);
+            ((OblelinButton)TestGame.Get(ui.CurrentScreen, "m_button")).OnClick.Invoke();
+            FrameworkScope.RunUntil(() => !ui.IsBusy);
+
+            Assert.Same(hud, ui.CurrentScreen);
+            Assert.Equal(1, ui.StackSize);
             Assert.DoesNotContain("Exception:", TestGame.Log);
             Assert.DoesNotContain("Error:", TestGame.Log);
         }

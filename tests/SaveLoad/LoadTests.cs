@@ -8,6 +8,9 @@ using Oblelin.Game;
 using Oblelin.Game.Phase;
 using Oblelin.Game.SaveLoad;
 using Oblelin.Game.Story;
+using Oblelin.Game.UI;
+using Oblelin.Engine.UI;
+using Oblelin.Tests.Framework;
 using Xunit;
 
 namespace Oblelin.Tests.SaveLoad
@@ -37,17 +40,28 @@ namespace Oblelin.Tests.SaveLoad
             Assert.Equal(PlayedGame.PLAYER_NAME, ECS.GetObject<EntityNameComponent>(GameData.Instance.PlayerEntity).Name);
         }
 
+        /// <summary>
+        /// The title menu's Continue lists the save slots; the filled slot's click loads its save.
+        /// </summary>
         [Fact]
         public void LoadingASaveRestoresTheGameInItsZone()
         {
             using var game = new PlayedGame();
-            OblelinSavefile file = SaveThenPlayOn();
+            SaveThenPlayOn();
             var loaded = PlayedGame.Heard(("loaded", SaveLoadEvents.AFTER_LOAD));
+            FrameworkScope.Pump(UIManager.Instance.SetScreen<TitleMenuUI>()).ContinueGame();
+            CharacterSlotUI[] slots = null;
+            PlayedGame.RunUntil(() => (slots = UIManager.Instance.CurrentScreen?.GetComponentsInChildren<CharacterSlotUI>()) is { Length: > 0 });
 
-            PlayedGame.Finish(SaveManager.Instance.Load(file));
+            Assert.Equal(SaveManager.Instance.MaxSlotCount, slots.Length);
+            Assert.False(slots[0].IsEmptySlot);
+            Assert.True(slots[1].IsEmptySlot);
+            ((OblelinButton)TestGame.Get(slots[0], "m_loadButton")).OnClick.Invoke();
+            PlayedGame.RunUntil(() => loaded.Count > 0 && !ZoneManager.Instance.IsLoading && UIManager.Instance.CurrentScreen is MainHUD);
 
             Assert.Single(loaded);
             AssertTheSavedGame();
+            Assert.IsType<MainHUD>(UIManager.Instance.CurrentScreen);
             Assert.Null(SaveManager.Instance.CurrentSavefile);
             PlayedGame.AssertCleanLog();
         }
