@@ -191,11 +191,19 @@ namespace UnityEngine
             {
                 return false;
             }
-            if (field.IsDefined(typeof(SerializeReference), false) || field.IsDefined(typeof(Sirenix.Serialization.OdinSerializeAttribute), false))
+            if (field.IsDefined(typeof(SerializeReference), false) || field.IsDefined(typeof(Sirenix.Serialization.OdinSerializeAttribute), false) || IsOdinProperty(field))
             {
                 return true;
             }
             return (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && (IsSerializable(field.FieldType, true) || IsOdin(field.DeclaringType));
+        }
+
+        // Odin serializes an auto-property marked [OdinSerialize] through its backing field.
+        private static bool IsOdinProperty(FieldInfo field)
+        {
+            int end = field.Name.IndexOf(">k__BackingField", StringComparison.Ordinal);
+            PropertyInfo property = end > 1 ? field.DeclaringType.GetProperty(field.Name.Substring(1, end - 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) : null;
+            return property != null && property.IsDefined(typeof(Sirenix.Serialization.OdinSerializeAttribute), false);
         }
 
         private static bool IsOdin(Type type)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Game.Character.Scripts.Level;
 using Game.Combat.Scripts.Skills;
@@ -8,6 +9,7 @@ using Game.General.Scripts.Player;
 using Game.General.Scripts.Player.Base;
 using General.DataStructures;
 using Oblelin.Engine;
+using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.ZoneManagement;
@@ -26,9 +28,9 @@ namespace Oblelin.Tests.Combat
         private readonly List<MissionData> m_over = new List<MissionData>();
 
         /// <summary>
-        /// A started game's share of a mission: game data, the default world, the player (its
-        /// damageable; job 10 makes the whole character), the config scene's input and combat
-        /// managers, the mission scene's MissionLogic, and the zone stage that starts missions.
+        /// A started game's share of a mission: game data, the default world, the player's character,
+        /// the config scene's input manager and the zone stage that starts missions; the mission
+        /// zone's scene ships MissionLogic and CombatManager.
         /// </summary>
         public MissionTests()
         {
@@ -36,24 +38,33 @@ namespace Oblelin.Tests.Combat
             Destroy<GameData>();
             TestGame.Await(GameData.Instance.Init());
             Combat.World();
-            Entity player = Combat.Player();
-            GameObject go = Combat.Made(new GameObject("Player"));
-            go.SetActive(false);
-            m_player = go.AddComponent<PlayerDamageable>();
-            m_player.HealthLogic.MaxValue = m_player.Health = 100;
-            go.AddComponent<PlayerInputLogic>();
-            typeof(BaseCharacterLogic).GetProperty("Damageable").SetValue(go.AddComponent<PlayerCharacterLogic>(), m_player);
-            ECS.EntityManager.AddComponentObject(player, new UnityInstanceComponent { Instance = go });
-            GameObject config = Combat.Made(new GameObject("Config"));
-            config.AddComponent<InputManager>();
-            config.AddComponent<CombatManager>();
-            Combat.Made(new GameObject("Mission")).AddComponent<MissionLogic>();
+            m_player = Character(Combat.Player());
+            Combat.Made(new GameObject("Config")).AddComponent<InputManager>();
+            ZoneManager.Instance.RegisterSystem<SceneLoadingSystem>(0);
             ZoneManager.Instance.RegisterSystem<MissionZoneSystem>(5);
             EventBus.AddListener<MissionData>(MissionEvent.MISSION_OVER, m_over.Add);
         }
 
+        /// <summary>
+        /// The player's character as its mission reads it (job 10 makes the whole character): its
+        /// damageable, input and character logic, kept inactive, as the player entity's instance.
+        /// </summary>
+        internal static PlayerDamageable Character(Entity player)
+        {
+            GameObject go = Combat.Made(new GameObject("Player"));
+            go.SetActive(false);
+            var damageable = go.AddComponent<PlayerDamageable>();
+            damageable.HealthLogic.MaxValue = damageable.Health = 100;
+            go.AddComponent<PlayerInputLogic>();
+            typeof(BaseCharacterLogic).GetProperty("Damageable").SetValue(go.AddComponent<PlayerCharacterLogic>(), damageable);
+            ECS.EntityManager.AddComponentObject(player, new UnityInstanceComponent { Instance = go });
+            TestGame.Set(GameData.Instance, "m_player", go);
+            return damageable;
+        }
+
         public void Dispose()
         {
+            TestGame.Await(ZoneManager.Instance.UnloadZone());
             Combat.Clear();
             TestGame.Await(GameData.Instance.Deinit());
             Destroy<GameData>();
@@ -90,7 +101,7 @@ namespace Oblelin.Tests.Combat
         {
             ECS.GetObject<BaseLevelData>(GameData.Instance.PlayerEntity).Level = 12;
 
-            Start(Mission(), region ? Combat.RegionZone(3, 8) : null);
+            Start(Mission(), region ? Combat.RegionZone(3, 8) : ScriptableObject.CreateInstance<Zone>());
 
             Assert.Equal(expected, MissionLogic.Instance.EnemyLevel);
         }
@@ -140,13 +151,17 @@ namespace Oblelin.Tests.Combat
         }
 
         /// <summary>
-        /// Launches the mission as the world map does: its zone loaded with the mission's
-        /// parameters.
+        /// Launches the mission as the world map does: the shipped mission zone (or the one given,
+        /// with the mission scene) loaded with the mission's parameters.
         /// </summary>
         private static void Start(MissionConfig config, Zone zone = null)
         {
-            zone ??= ScriptableObject.CreateInstance<Zone>();
-            Task load = ZoneManager.Instance.LoadZone(zone, new ZoneLoadingParameters(new MissionZoneParameter { Config = config }));
+            Zone shipped = ObjectDatabase.Instance.GetObject<MissionConfig>(new ConfigId { m_high = 23, m_low = 5 }).Zone;
+            if (zone != null)
+            {
+                zone.AddComponent<StaticSceneComponent>().Scene = shipped.Components.OfType<StaticSceneComponent>().First().Scene;
+            }
+            Task load = ZoneManager.Instance.LoadZone(zone ?? shipped, new ZoneLoadingParameters(new MissionZoneParameter { Config = config }));
             TestGame.Await(load);
         }
 
