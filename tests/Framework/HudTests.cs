@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using Game.Tutorials;
+using Oblelin.Engine.UI;
+using Oblelin.Game;
+using Oblelin.Game.Handbook;
+using TMPro;
+using Oblelin.Game.UI;
+using Oblelin.Game.UI.Promotion;
+using Oblelin.Game.UI.Quest;
+using Oblelin.Tests.SaveLoad;
+using UnityEngine;
+using Xunit;
+
+namespace Oblelin.Tests.Framework
+{
+    /// <summary>
+    /// The screens the HUD's inputs open.
+    /// </summary>
+    public class HudTests
+    {
+        /// <summary>
+        /// The pause input over the HUD stops the game's time; resume gives it back. Its new game,
+        /// confirmed in the double choice window, goes back to the title menu.
+        /// </summary>
+        [Fact]
+        public void PauseResumesAndItsNewGameGoesBackToTheTitle()
+        {
+            using var game = new PlayedGame();
+            UIManager ui = UIManager.Instance;
+            MainHUD hud = FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+
+            ui.OnCancel(null);
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
+            Assert.Equal(0f, UnityEngine.Time.timeScale);
+            ((PauseMenuUI)ui.CurrentScreen).ResumeGame();
+            FrameworkScope.RunUntil(() => !ui.IsBusy);
+            Assert.Same(hud, ui.CurrentScreen);
+            Assert.Equal(1f, UnityEngine.Time.timeScale);
+
+            ui.OnCancel(null);
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
+            ((PauseMenuUI)ui.CurrentScreen).NewGame();
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is DoubleChoiceWindow && !ui.IsBusy);
+            ((OblelinButton)TestGame.Get(ui.CurrentScreen, "m_confirmButton")).OnClick.Invoke();
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is TitleMenuUI && !ui.IsBusy);
+
+            Assert.Equal(1, ui.StackSize);
+            Assert.Equal(1f, UnityEngine.Time.timeScale);
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// A tutorial's pop-out shows its pages over the HUD with the game's time stopped, and the
+        /// last page's next goes back to the HUD; the tutorial is unlocked in the handbook.
+        /// </summary>
+        [Fact]
+        public void ATutorialShowsItsPagesOverTheHudAndUnlocksItsEntry()
+        {
+            using var game = new PlayedGame();
+            UIManager ui = UIManager.Instance;
+            MainHUD hud = FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            var page = new TutorialPageData { MediaType = TutorialPageData.TutorialMediaType.Image, LocalizedImages = new List<TutorialPageData.LocalizedImage>() };
+            var tutorial = ScriptableObject.CreateInstance<TutorialConfig>();
+            TestGame.Set(tutorial, "m_tutorialPageData", new[] { page, page });
+            GameData.Instance.ShowPopOutTutorial = true;
+
+            TutorialHelper.TriggerTutorial(tutorial);
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is TutorialScreenUI && !ui.IsBusy);
+            var screen = (TutorialScreenUI)ui.CurrentScreen;
+            Assert.Equal(0f, UnityEngine.Time.timeScale);
+            Assert.StartsWith("1/", ((TMP_Text)TestGame.Get(screen, "m_pageCount")).text);
+            screen.OnNextButtonClicked();
+            Assert.StartsWith("2/", ((TMP_Text)TestGame.Get(screen, "m_pageCount")).text);
+            screen.OnNextButtonClicked();
+            FrameworkScope.RunUntil(() => !ui.IsBusy);
+
+            Assert.Same(hud, ui.CurrentScreen);
+            Assert.Equal(1f, UnityEngine.Time.timeScale);
+            Assert.True(HandbookManager.Instance.HasUnlockedHandbookEntry(tutorial.Id));
+            PlayedGame.AssertCleanLog();
+        }
+    }
+}
