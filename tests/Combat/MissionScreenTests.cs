@@ -11,7 +11,9 @@ using Oblelin.Game;
 using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.Input;
 using Oblelin.Game.Phase;
+using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.UI;
+using Oblelin.Game.UI.WorldMap;
 using Oblelin.Game.WorldMap;
 using Oblelin.Tests.Framework;
 using Oblelin.Tests.SaveLoad;
@@ -44,6 +46,28 @@ namespace Oblelin.Tests.Combat
             }
             ((IDictionary)TestGame.Get(LazySceneManager.Instance, "m_loaded")).Remove(scene.AssetGUID);
             TestGame.RunFrames();
+        }
+
+        /// <summary>
+        /// The HUD's world map key, once the world map console is unlocked in the base camp, opens
+        /// the world map over its scene; its close goes back to the HUD.
+        /// </summary>
+        [Fact]
+        public void TheWorldMapKeyOpensTheMapOverTheHudAndItsCloseGoesBack()
+        {
+            using var game = new PlayedGame();
+            UIManager ui = UIManager.Instance;
+            MainHUD hud = FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            GameData.Instance.UnlockConsoleType(BuildingConsoleType.WorldMap);
+
+            InputManager.UI.WorldMap.SetValue(1f);
+            InputManager.UI.WorldMap.SetValue(0f);
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is WorldMapUI map && (bool)TestGame.Get(map, "m_sceneLoaded") && !ui.IsBusy);
+            Assert.True(WorldMapLogic.Instance);
+            ((WorldMapUI)ui.CurrentScreen).OnCloseClick();
+            FrameworkScope.RunUntil(() => !ui.IsBusy);
+
+            Assert.Same(hud, ui.CurrentScreen);
         }
 
         /// <summary>

@@ -79,5 +79,40 @@ namespace Oblelin.Tests.Framework
             Assert.True(HandbookManager.Instance.HasUnlockedHandbookEntry(tutorial.Id));
             PlayedGame.AssertCleanLog();
         }
+
+        /// <summary>
+        /// The HUD's overview button opens the overview menu on its entrance; each tab opens its
+        /// screen over the menu (the player's character, rank, quests, handbook); cancel closes the
+        /// overview back to the HUD.
+        /// </summary>
+        [Fact]
+        public void TheOverviewButtonAndItsTabsOpenTheirScreens()
+        {
+            using var game = new PlayedGame();
+            UIManager ui = UIManager.Instance;
+            // The title menu, shown first as at the start, readies the UI scene's character preview.
+            FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>());
+            MainHUD hud = FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+
+            ((OblelinButton)TestGame.Get(hud.GetComponentInChildren<MenuButtonGroup>(), "m_overviewButton")).OnClick.Invoke();
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is OverviewEntranceUI && !ui.IsBusy);
+            var menu = ui.GetComponentInChildren<OverviewMenuUI>();
+            Open<QuestUI>(menu, OverviewMenuUI.Category.Quest);
+            Open<PromotionScreenUI>(menu, OverviewMenuUI.Category.Promotion);
+            Open<HandbookMainUI>(menu, OverviewMenuUI.Category.Handbook);
+            Open<OverviewMainUI>(menu, OverviewMenuUI.Category.Character);
+            Assert.Equal(3, ui.StackSize);
+            ui.OnCancel(null);
+            FrameworkScope.RunUntil(() => !ui.IsBusy);
+
+            Assert.Same(hud, ui.CurrentScreen);
+            Assert.DoesNotContain("Exception:", TestGame.Log);
+        }
+
+        private static void Open<T>(OverviewMenuUI menu, OverviewMenuUI.Category category) where T : UIScreen
+        {
+            menu.Select(category);
+            FrameworkScope.RunUntil(() => UIManager.Instance.CurrentScreen is T && !UIManager.Instance.IsBusy);
+        }
     }
 }
