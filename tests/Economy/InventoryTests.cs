@@ -7,6 +7,10 @@ using Oblelin.Game.Handbook;
 using Oblelin.Game.Item;
 using Oblelin.Game.Storage;
 using Unity.Entities;
+using Oblelin.Engine.UI;
+using Oblelin.Game.UI;
+using Oblelin.Tests.Framework;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Oblelin.Tests.Economy
@@ -92,6 +96,26 @@ namespace Oblelin.Tests.Economy
 
             Assert.Equal(0, shop.GetQuantity(ration.ItemID));
             Assert.Contains("there is no sub storage for Cuisine", TestGame.Log);
+        }
+
+        [Fact]
+        public void TheHudsInventoryToggleOpensTheWarehouseWindowAndClosesIt()
+        {
+            using var game = new EconomyGame();
+            using var hud = new Hud();
+            Storage(StorageType.Warehouse).Add(new ItemQuantity(EconomyGame.Item("Wood"), 8));
+            var toggle = (OblelinToggle)TestGame.Get(UIManager.Instance.CurrentScreen.GetComponentInChildren<MenuButtonGroup>(), "m_inventoryToggle");
+            var click = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+
+            toggle.OnPointerClick(click);
+            InventoryWindowUI window = Hud.Window<InventoryWindowUI>();
+            var stacks = (ListView)TestGame.Get(TestGame.Get(TestGame.Get(window, "m_storageItemView"), "m_storageItemListViewUI"), "m_itemListView");
+            Assert.Equal(8, stacks[0].GetComponent<InventoryItemUI>().Data.Quantity);
+            toggle.OnPointerClick(click);
+            FrameworkScope.RunUntil(() => !window.gameObject.activeSelf);
+
+            Assert.False(ModalWindowContainer.CurrentScreenHasWindow<InventoryWindowUI>());
+            Assert.False(toggle.IsOn);
         }
 
         [Fact]
