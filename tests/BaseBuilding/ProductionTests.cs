@@ -12,6 +12,7 @@ using Unity.Entities;
 using Unity.Transforms;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Building.Interactions;
+using Oblelin.Game.UI;
 using Oblelin.Game.UI.Production;
 using Oblelin.Tests.Framework;
 using Xunit;
@@ -40,6 +41,19 @@ namespace Oblelin.Tests.BaseBuilding
             em.AddBuffer<ChildEntityGroup>(module);
             em.AddBuffer<BuildingAddOnSlotBufferComponent>(building).Add(new BuildingAddOnSlotBufferComponent { AddOnEntity = module, SlotIndex = 1 });
             return module;
+        }
+
+        /// <summary>
+        /// A workshop whose module offers the beam, found by its console among the building's children.
+        /// </summary>
+        private static Entity ConsoleWorkshop()
+        {
+            Entity module = WorkshopModule(5);
+            Entity building = BaseWorld.Em.GetComponentData<Parent>(module).Value;
+            BaseWorld.Em.AddComponentData(module, new ProductionListComponent { Configs = new List<ProductionConfig> { Beam } });
+            BaseWorld.Em.AddComponent<HasChildrenComponent>(building);
+            BaseWorld.Em.AddBuffer<ChildEntityGroup>(building).Add(new ChildEntityGroup { Value = module });
+            return building;
         }
 
         private static Entity Craft(Entity module, int amount)
@@ -109,17 +123,31 @@ namespace Oblelin.Tests.BaseBuilding
             using var hud = new Hud();
             IStorage warehouse = world.Warehouse();
             warehouse.Add(new ItemQuantity(PLANKS, 5));
-            Entity module = WorkshopModule(5);
-            Entity building = BaseWorld.Em.GetComponentData<Parent>(module).Value;
-            BaseWorld.Em.AddComponentData(module, new ProductionListComponent { Configs = new List<ProductionConfig> { Beam } });
-            BaseWorld.Em.AddComponent<HasChildrenComponent>(building);
-            BaseWorld.Em.AddBuffer<ChildEntityGroup>(building).Add(new ChildEntityGroup { Value = module });
+            Entity building = ConsoleWorkshop();
             hud.Interact<OpenCraftingUIInteractionExecutor>(building, BuildingConsoleType.Crafting);
 
             CraftingUI window = Hud.Window<CraftingUI>();
             var recipes = (ListView)TestGame.Get(TestGame.Get(window, "m_productionSelector"), "m_listView");
             Assert.Equal(1, recipes.Count);
             ((OblelinButton)TestGame.Get(recipes[0], "m_itemButton")).OnClick.Invoke();
+            TestGame.RunFrames(2);
+            Assert.Equal(3, warehouse.GetQuantity(PLANKS));
+            hud.Close(window);
+        }
+
+        [Fact]
+        public void TheCantinasConsoleOpensItsMenuWhereAPickedMealIsQueued()
+        {
+            using var world = new BaseWorld();
+            using var hud = new Hud();
+            IStorage warehouse = world.Warehouse();
+            warehouse.Add(new ItemQuantity(PLANKS, 5));
+            hud.Interact<OpenCantinaUIExecutor>(ConsoleWorkshop(), BuildingConsoleType.Cantina);
+
+            CantinaMainUI window = Hud.Window<CantinaMainUI>();
+            var menu = (ListView)TestGame.Get(TestGame.Get(window, "m_productionSelector"), "m_listView");
+            Assert.Equal(1, menu.Count);
+            ((OblelinButton)TestGame.Get(menu[0], "m_itemButton")).OnClick.Invoke();
             TestGame.RunFrames(2);
             Assert.Equal(3, warehouse.GetQuantity(PLANKS));
             hud.Close(window);
