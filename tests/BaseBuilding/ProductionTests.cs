@@ -15,6 +15,8 @@ using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.UI;
 using Oblelin.Game.UI.Production;
 using Oblelin.Tests.Framework;
+using Engine.GeneralECS.Runtime.Common;
+using UnityEngine;
 using Xunit;
 
 namespace Oblelin.Tests.BaseBuilding
@@ -150,6 +152,29 @@ namespace Oblelin.Tests.BaseBuilding
             ((OblelinButton)TestGame.Get(menu[0], "m_itemButton")).OnClick.Invoke();
             TestGame.RunFrames(2);
             Assert.Equal(3, warehouse.GetQuantity(PLANKS));
+            hud.Close(window);
+        }
+
+        [Fact]
+        public void TheRecyclersConsoleListsTheRecyclableStacksAndQueuesAPickedOne()
+        {
+            using var world = new BaseWorld();
+            using var hud = new Hud();
+            IStorage warehouse = world.Warehouse();
+            warehouse.Add(new ItemQuantity(PLANKS, 5));
+            warehouse.Add(new ItemQuantity(BEAM, 1));
+            Entity recycler = ConsoleWorkshop();
+            Entity module = BaseWorld.Em.GetBuffer<ChildEntityGroup>(recycler)[0].Value;
+            // The recycling module, as its add-on config spawns it.
+            ECS.AddShared(module, new ConfigComponent { Value = ScriptableObject.CreateInstance<BuildingAddOnConfig>() });
+            hud.Interact<OpenRecyclerUIInteractionExecutor>(recycler, BuildingConsoleType.Recycling);
+
+            RecyclerWindowUI window = Hud.Window<RecyclerWindowUI>();
+            var stacks = (ListView)TestGame.Get(TestGame.Get(TestGame.Get(window, "m_inventoryView"), "m_storageItemListViewUI"), "m_itemListView");
+            Assert.Equal(1, stacks.Count);
+            Assert.Equal(BEAM, stacks[0].GetComponent<InventoryItemUI>().Data.ItemConfigId);
+            ((OblelinButton)TestGame.Get(stacks[0].GetComponent<InventoryItemUI>(), "m_oblelinButton")).OnClick.Invoke();
+            Assert.Equal(1, ProductionHelper.GetQueue(module).Count);
             hud.Close(window);
         }
     }
