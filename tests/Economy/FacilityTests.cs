@@ -26,6 +26,7 @@ using Engine.GeneralECS.Runtime.Common;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.UI;
+using Oblelin.Game.UI.Production;
 using Oblelin.Tests.Framework;
 using Xunit;
 
@@ -213,6 +214,31 @@ namespace Oblelin.Tests.Economy
             var growing = entities.CreateEntityQuery(typeof(FarmingProductionComponent)).ToEntityArray(Unity.Collections.Allocator.Temp).ToArray();
             Assert.Equal(crops, growing.Length);
             Assert.All(growing, crop => Assert.Equal(plot, entities.GetComponentData<Parent>(crop).Value));
+        }
+
+        [Fact]
+        public void TheFarmhousesConsoleShowsItsPlotsAndPlantsAPickedCrop()
+        {
+            using var game = new EconomyGame();
+            using var hud = new Hud();
+            EntityManager entities = EconomyGame.Entities;
+            Entity farm = entities.CreateEntity(typeof(HasChildrenComponent));
+            entities.AddComponentData(farm, new ProductionBuildingComponent { DefaultQueueSize = 5, Type = ProductionBuildingType.Farming });
+            Entity plot = entities.CreateEntity(typeof(QueuedProduction), typeof(ChildEntityGroup), typeof(HasChildrenComponent));
+            entities.AddComponentData(plot, new Parent { Value = farm });
+            entities.AddComponentData(plot, new ProductionAddonComponent { Type = ProductionBuildingType.Farming });
+            ECS.AddShared(plot, new ConfigComponent { Value = ScriptableObject.CreateInstance<Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn.BuildingAddOnConfig>() });
+            entities.AddBuffer<ChildEntityGroup>(farm).Add(new ChildEntityGroup { Value = plot });
+            hud.Interact<OpenFarmHouseUIExecutor>(farm, BuildingConsoleType.Farming);
+
+            FarmHouseUI window = Hud.Window<FarmHouseUI>();
+            var crops = (ListView)TestGame.Get(TestGame.Get(window, "m_farmingSelector"), "m_listView");
+            Assert.Equal(1, crops.Count);
+            Assert.Equal(1, ((ListView)TestGame.Get(TestGame.Get(window, "m_slots"), "m_listView")).Count);
+            ((OblelinButton)TestGame.Get(crops[0], "m_itemButton")).OnClick.Invoke();
+            TestGame.RunFrames(2);
+            Assert.Equal(1, ProductionHelper.GetQueue(plot).Count);
+            hud.Close(window);
         }
 
         /// <summary>
