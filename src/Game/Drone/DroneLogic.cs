@@ -109,7 +109,7 @@ namespace Game.Drone
 
             // Starts the drone on the follow target so the first frame does not warp from the
             // origin.
-            transform.position = FollowTarget.position;
+            m_movementLogic.SetPosition(FollowTarget.position);
             m_movementLogic.FollowTarget = FollowTarget;
             m_movementLogic.Config = DroneConfig.SpringDroneMovementConfig;
             m_rotateLogic.FollowTarget = FollowTarget;
