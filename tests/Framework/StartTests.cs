@@ -1,5 +1,7 @@
 using System.Diagnostics;
 using System.IO;
+using Oblelin.Engine.UI;
+using Oblelin.Game.UI;
 using Xunit;
 
 namespace Oblelin.Tests.Framework
@@ -8,7 +10,7 @@ namespace Oblelin.Tests.Framework
     {
         /// <summary>
         /// The program's own start, in a process of its own as the player runs it: GameStartup boots the
-        /// game to its end, and quitting goes through the game's release of its resources.
+        /// game to its end and shows the title menu, and quitting goes through the game's release of its resources.
         /// </summary>
         [Fact]
         public void HostStartsTheGameAndQuits()
@@ -27,12 +29,34 @@ namespace Oblelin.Tests.Framework
             Assert.True(host.WaitForExit(120000), "the host did not end");
 
             Assert.Equal(0, host.ExitCode);
-            Assert.Contains("frames the game is initialized", output);
+            Assert.Contains("frames the game is initialized; screen: TitleMenuUI.", output);
             Assert.Contains("the player has quit", output);
             Assert.DoesNotContain("Exception:", output);
             Assert.DoesNotContain("Error:", output);
             // The save manager is the last thing GameInitialization makes; it writes its autosave settings.
             Assert.True(File.Exists(Path.Combine(saves, "Saves", "autosave-settings.json")));
+        }
+
+        /// <summary>
+        /// The title menu, as the start shows it over the shipped config scene: its settings button opens
+        /// the settings window, whose Back button returns to the title.
+        /// </summary>
+        [Fact]
+        public void TheTitleMenuOpensTheSettingsAndBackReturnsToIt()
+        {
+            using var scope = new FrameworkScope();
+            UIManager ui = scope.UI();
+            TitleMenuUI title = FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>(TransitionType.Sequential));
+
+            title.OpenSettings();
+            FrameworkScope.RunUntil(() => !ui.IsBusy);
+            var settings = Assert.IsType<SettingOptionsWindowUI>(ui.CurrentScreen);
+            ((OblelinButton)TestGame.Get(settings, "m_backButton")).OnSubmit(null);
+            FrameworkScope.RunUntil(() => !ui.IsBusy);
+
+            Assert.Same(title, ui.CurrentScreen);
+            Assert.DoesNotContain("Exception:", TestGame.Log);
+            Assert.DoesNotContain("Error:", TestGame.Log);
         }
     }
 }
