@@ -20,10 +20,10 @@ namespace Oblelin.Tests.Combat
         /// <summary>
         /// The start zone with its player; the shipped creature made from its entity config as an
         /// enemy spawner makes it, spawned by the zone's spawn system; its behaviour tree (the
-        /// shipped one) ticked by the player loop.
+        /// shipped one) ticked by the player loop, its attacks counted by the combat manager.
         /// </summary>
         [Fact]
-        public void AnEnemysTreeFindsThePlayerCountsItsAttackAndSwingsItsWeapon()
+        public void EnemiesTreesFindThePlayerAndTakeTurnsToSwingAtIt()
         {
             using var scope = new FrameworkScope();
             scope.World();
@@ -39,17 +39,29 @@ namespace Oblelin.Tests.Combat
             GameObject playerObject = ECS.EntityManager.GetComponentObject<UnityInstanceComponent>(player).Instance;
             List<(Entity, GameObject)> spawned = scope.Record(SpawnSystemEvents.ENTITY_SPAWNED);
 
+            // Two enemies behind the player, facing it; the tree lets one attack at a time.
             var config = ObjectDatabase.Instance.GetObject<AICharacterEntityConfig>(ConfigId.Create(2401, 0));
-            Entity enemy = config.CreateEntity(AICharacterClass.Beach);
-            ECS.Add(enemy, new Translation { Value = playerObject.transform.position - new Vector3(0, 0, 3) });
-            ECS.Add(enemy, new Rotation { Value = Quaternion.identity });
-            FrameworkScope.RunUntil(() => spawned.Count == 1);
+            foreach (float distance in new[] { 3f, 4f })
+            {
+                Entity enemy = config.CreateEntity(AICharacterClass.Beach);
+                ECS.Add(enemy, new Translation { Value = playerObject.transform.position - new Vector3(0, 0, distance) });
+                ECS.Add(enemy, new Rotation { Value = Quaternion.identity });
+            }
+            FrameworkScope.RunUntil(() => spawned.Count == 2);
             TestGame.RunFrames(5);
 
-            var creature = spawned[0].Item2.GetComponent<CreatureCharacterLogic>();
-            Assert.Same(playerObject.transform, creature.BehaviorManager.BehaviorTree.GetVariable(BehaviorTreeManager.SHARED_TARGET_NAME).GetValue());
+            var creatures = spawned.ConvertAll(s => s.Item2.GetComponent<CreatureCharacterLogic>());
+            Assert.All(creatures, c => Assert.Same(playerObject.transform, c.BehaviorManager.BehaviorTree.GetVariable(BehaviorTreeManager.SHARED_TARGET_NAME).GetValue()));
             Assert.Equal(1, combat.GetCurrentActionCount(CreatureActionType.GetMask("Attack")));
-            Assert.True(creature.Animator.GetBool(AnimationParams.PRIMARY_ATTACK_HASH));
+            CreatureCharacterLogic attacker = Assert.Single(creatures, c => c.Animator.GetBool(AnimationParams.PRIMARY_ATTACK_HASH));
+
+            // The first swing's animation ends: the action is free and the other enemy takes it.
+            attacker.Animator.ResetTrigger(AnimationParams.PRIMARY_ATTACK_HASH);
+            attacker.Animator.SetBool(AnimationParams.MELEE_DAMAGE_HASH, true);
+            attacker.Animator.SetBool(AnimationParams.IS_ATTACK_OVER_HASH, true);
+            TestGame.RunFrames(3);
+            Assert.Equal(1, combat.GetCurrentActionCount(CreatureActionType.GetMask("Attack")));
+            Assert.NotSame(attacker, Assert.Single(creatures, c => c.Animator.GetBool(AnimationParams.PRIMARY_ATTACK_HASH)));
             Assert.DoesNotContain("Exception:", TestGame.Log);
         }
     }
