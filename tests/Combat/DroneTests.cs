@@ -1,12 +1,12 @@
 using System;
 using Game.Character.Scripts;
+using Game.Combat.Scripts.Base;
 using Game.Combat.Scripts.Skills;
 using Game.Combat.Scripts.Skills.Base;
 using Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles;
 using Game.Drone;
-using Game.General.Scripts.Player.Base;
-using General.DataStructures;
 using Game.General.Scripts.Player;
+using General.DataStructures;
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Game.AI;
@@ -27,6 +27,11 @@ namespace Oblelin.Tests.Combat
 
         public void Dispose()
         {
+            // The shots still in flight go too.
+            foreach (Bullet bullet in Object.FindObjectsOfType<Bullet>())
+            {
+                Combat.Made(bullet.gameObject);
+            }
             Combat.Clear();
         }
 
@@ -75,32 +80,80 @@ namespace Oblelin.Tests.Combat
         }
 
         /// <summary>
-        /// The minigun drone skill of a started character (the creature helper's; job 10 makes the
-        /// player's), readied as a character's skill logic readies it, with the collision pass and
-        /// threat source a player character registers: entering combat sends out its drone, which
-        /// follows the character and shoots the enemy that threatens it.
+        /// The minigun drone skill, readied by the passive skill logic of a started character:
+        /// entering combat sends out its drone, which follows the character and shoots the enemy
+        /// that threatens it.
         /// </summary>
         [Fact]
         public void TheMinigunDroneSkillSendsOutItsDroneInCombatToShootAThreateningEnemy()
         {
             using var scope = new FrameworkScope();
             scope.UI();
-            Creature owner = Creature.Spawn();
-            owner.transform.position = new Vector3(3, 0, 3);
-            Map<int, DronesResolveCollisionLogic>.Add(owner.GetHashCode(), owner.gameObject.AddComponent<DronesResolveCollisionLogic>());
-            Map<int, ThreatSource>.Add(owner.GetHashCode(), owner.gameObject.AddComponent<ThreatSource>());
-            scope.Undo(() => Map<int, DronesResolveCollisionLogic>.Remove(owner.GetHashCode()));
-            scope.Undo(() => Map<int, ThreatSource>.Remove(owner.GetHashCode()));
-            BaseSkill skill = ObjectDatabase.Instance.GetObject<MinigunDronePassiveSkillConfig>(ConfigId.Create(2403, 0)).Create();
-            skill.Owner = new MapNullable<BaseCharacterLogic>(owner);
-            skill.Init();
-            scope.Undo(skill.Destroy);
+            Creature owner = Owner(scope);
+            Skills<BasePassiveSkillLogic>(owner).Add(0, ObjectDatabase.Instance.GetObject<MinigunDronePassiveSkillConfig>(ConfigId.Create(2403, 0)));
 
             GameStateManager.Instance.SwitchState(GameState.Combat);
             TestGame.RunFrames(60);
             SpringDroneLogic drone = Assert.Single(Object.FindObjectsOfType<SpringDroneLogic>());
             Assert.True(Vector3.Distance(drone.transform.position, owner.transform.position + new Vector3(1, 2, 0)) < 0.5f, drone.transform.position.ToString());
 
+            ShootsAtAThreateningEnemy(owner, drone);
+        }
+
+        /// <summary>
+        /// The wingmen skill, readied by the active skill logic of a started character: its drone
+        /// waits hidden at its port until the skill is cast, flies in and shoots the enemy that
+        /// threatens the character, and when its time is up flies back to the port and hides.
+        /// </summary>
+        [Fact]
+        public void TheWingmenSkillFliesItsDroneInToShootAndBackToItsPortWhenItsTimeIsUp()
+        {
+            using var scope = new FrameworkScope();
+            Creature owner = Owner(scope);
+            var skills = Skills<BaseActiveSkillLogic>(owner);
+            skills.EnergyLogic = owner.EnergyLogic;
+            skills.Add(0, ObjectDatabase.Instance.GetObject<WingmenActiveSkillConfig>(ConfigId.Create(2404, 0)));
+            WingmenSpringDroneLogic drone = Assert.Single(Object.FindObjectsOfType<WingmenSpringDroneLogic>(true));
+            Assert.False(drone.gameObject.activeSelf);
+
+            skills.Get(0).Execute();
+            ShootsAtAThreateningEnemy(owner, drone);
+
+            TestGame.RunFrames(180);
+            Assert.False(drone.IsActive || drone.gameObject.activeSelf);
+            // Back at its port (the skill's offset from the owner), at the height and offset the drone
+            // keeps from what it follows.
+            Vector3 port = owner.transform.position + new Vector3(-2, 2, 0);
+            Assert.True(Vector3.Distance(drone.transform.position, port + new Vector3(1, 2, 0)) < 0.5f, drone.transform.position.ToString());
+        }
+
+        /// <summary>
+        /// A started character (the creature helper's; job 10 makes the player's) with the collision
+        /// pass and threat source a player character registers for its drones.
+        /// </summary>
+        private static Creature Owner(FrameworkScope scope)
+        {
+            Creature owner = Creature.Spawn();
+            owner.transform.position = new Vector3(3, 0, 3);
+            Map<int, DronesResolveCollisionLogic>.Add(owner.GetHashCode(), owner.gameObject.AddComponent<DronesResolveCollisionLogic>());
+            Map<int, ThreatSource>.Add(owner.GetHashCode(), owner.gameObject.AddComponent<ThreatSource>());
+            scope.Undo(() => Map<int, DronesResolveCollisionLogic>.Remove(owner.GetHashCode()));
+            scope.Undo(() => Map<int, ThreatSource>.Remove(owner.GetHashCode()));
+            return owner;
+        }
+
+        private static T Skills<T>(Creature owner) where T : BaseTargetingLogic
+        {
+            T skills = owner.gameObject.AddComponent<T>();
+            skills.Owner = owner;
+            return skills;
+        }
+
+        /// <summary>
+        /// An enemy takes the owner as a threat: the drone goes to combat and its shots fly at it.
+        /// </summary>
+        private static void ShootsAtAThreateningEnemy(Creature owner, BaseSpringDroneLogic drone)
+        {
             Creature enemy = Creature.Spawn(setup: c => c.gameObject.AddComponent<ThreatManager>());
             enemy.ThreatManager.AddAggroRangeThreat(owner.Damageable, false);
             TestGame.RunFrames(60);
@@ -112,7 +165,7 @@ namespace Oblelin.Tests.Combat
             Assert.NotEmpty(bullets);
             foreach (Bullet bullet in bullets)
             {
-                Assert.True(Vector3.Angle(Combat.Made(bullet.gameObject).transform.forward, toEnemy) < 10);
+                Assert.True(Vector3.Angle(bullet.transform.forward, toEnemy) < 10);
             }
             Assert.DoesNotContain("Exception:", TestGame.Log);
         }
