@@ -10,6 +10,7 @@ using General.DataStructures;
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Game.AI;
+using Oblelin.Game.Character;
 using Oblelin.Tests.Framework;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
@@ -98,6 +99,31 @@ namespace Oblelin.Tests.Combat
             Assert.True(Vector3.Distance(drone.transform.position, owner.transform.position + new Vector3(1, 2, 0)) < 0.5f, drone.transform.position.ToString());
 
             ShootsAtAThreateningEnemy(owner, drone);
+        }
+
+        /// <summary>
+        /// The orderly drone skill, readied by the passive skill logic of a started character: for
+        /// the combat only, it adds its regeneration bonus to the character and sends out its drone.
+        /// </summary>
+        [Fact]
+        public void TheOrderlyDroneSkillAddsItsRegenerationAndItsDroneForTheCombatOnly()
+        {
+            using var scope = new FrameworkScope();
+            scope.UI();
+            Creature owner = Owner(scope);
+            Skills<BasePassiveSkillLogic>(owner).Add(0, ObjectDatabase.Instance.GetObject<OrderlyDronePassiveSkillConfig>(ConfigId.Create(2405, 0)));
+            float regeneration = owner.InitialCombatStats[StatKey.HPRegBonus];
+
+            GameStateManager.Instance.SwitchState(GameState.Combat);
+            TestGame.RunFrames();
+            Assert.True(owner.InitialCombatStats[StatKey.HPRegBonus] > regeneration);
+            Assert.True(Assert.Single(Object.FindObjectsOfType<SpringDroneLogic>()).IsActive);
+
+            GameStateManager.Instance.SwitchState(GameState.Normal);
+            TestGame.RunFrames();
+            Assert.Equal(regeneration, owner.InitialCombatStats[StatKey.HPRegBonus]);
+            Assert.Empty(Object.FindObjectsOfType<SpringDroneLogic>());
+            Assert.DoesNotContain("Exception:", TestGame.Log);
         }
 
         /// <summary>
