@@ -18,7 +18,7 @@ namespace Oblelin.Tests.BaseBuilding
         /// <summary>
         /// What the placement state does when the player places the selected building at a point.
         /// </summary>
-        private static Entity Place(float3 position, quaternion rotation)
+        internal static Entity Place(float3 position, quaternion rotation)
         {
             Entity building = Workshop.CreateEntity();
             ECS.Add(building, new BuildingInitComponent { Position = position, Rotation = rotation });
