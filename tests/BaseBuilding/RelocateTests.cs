@@ -1,3 +1,4 @@
+using System;
 using Game.BaseCamp.BasePlanning.Scripts.BaseRelocate;
 using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
@@ -10,20 +11,61 @@ using Unity.Mathematics;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Oblelin.Tests.BaseBuilding
 {
-    public class RelocateTests
+    /// <summary>
+    /// A workshop built at (5, 5) in the base, the main camera straight above the map, and the
+    /// planning machine in its relocate sub-state, as BasePlanningGameState registers and enters it.
+    /// </summary>
+    public class RelocateTests : IDisposable
     {
-        /// <summary>
-        /// The player points the mouse at a world point (a camera straight above it) and clicks.
-        /// </summary>
-        private static void ClickAt(Camera camera, RelocateBuildingState state, float x, float z)
+        private readonly Camera m_camera;
+        private readonly BaseWorld m_world;
+        private readonly Entity m_building;
+        private readonly object m_loadedZone;
+        private readonly RelocateBuildingState m_state = new RelocateBuildingState();
+
+        public RelocateTests()
         {
-            camera.transform.position = new Vector3(x, 20f, z);
+            // The base planning systems take the main camera when the world starts.
+            m_camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>();
+            m_camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+            Mouse.current.position.SetValue(new Vector2(Screen.width / 2f, Screen.height / 2f));
+            m_world = new BaseWorld();
+            // The zone's load gives the spawned objects their container; the building spawns once built.
+            ECS.GetExistingSystem<SpawnSystem>().SetContainer(new GameObject("BaseCamp"));
+            m_building = PlacementTests.Place(new float3(5, 0, 5), quaternion.identity);
+            ECS.Add<SpawnComponent>(m_building);
+            TestGame.RunFrames(3);
+            // The base zone is the zone manager's current zone, as its load leaves it.
+            m_loadedZone = TestGame.Get(Singleton<ZoneManager>.Instance, "m_currentZone");
+            TestGame.Set(Singleton<ZoneManager>.Instance, "m_currentZone", BaseWorld.Config<Zone>(12, 100));
+            m_state.OnRegister();
+            m_state.OnEnter();
+        }
+
+        public void Dispose()
+        {
+            TestGame.Set(Singleton<ZoneManager>.Instance, "m_currentZone", m_loadedZone);
+            Object.Destroy(m_camera.gameObject);
+            m_world.Dispose();
+        }
+
+        private DynamicBuffer<MapEntityData> Tiles => BaseWorld.Em.GetBuffer<MapEntityData>(m_world.Zone);
+
+        private DynamicBuffer<MapTerrainData> Terrain => BaseWorld.Em.GetBuffer<MapTerrainData>(m_world.Zone);
+
+        /// <summary>
+        /// The player points the mouse at a world point and clicks; the planning machine updates
+        /// its state each frame.
+        /// </summary>
+        private void ClickAt(float x, float z)
+        {
+            m_camera.transform.position = new Vector3(x, 20f, z);
             TestGame.RunFrames(2);
-            // The planning machine updates its state each frame.
-            state.OnUpdate(1f / 60f);
+            m_state.OnUpdate(1f / 60f);
             InputAction place = InputManager.BasePlanning.PlaceBuilding;
             place.Enable();
             place.SetValue(1f);
@@ -33,40 +75,34 @@ namespace Oblelin.Tests.BaseBuilding
         [Fact]
         public void ARelocatedBuildingMovesWithItsTilesAndEntryAndFreesItsOldTiles()
         {
-            // The main camera looks straight down on the map; the base planning systems take it when the world starts.
-            var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>();
-            camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
-            Mouse.current.position.SetValue(new Vector2(Screen.width / 2f, Screen.height / 2f));
-            using var world = new BaseWorld();
-            // The zone's load gives the spawned objects their container; the building spawns once built.
-            ECS.GetExistingSystem<SpawnSystem>().SetContainer(new GameObject("BaseCamp"));
-            Entity building = PlacementTests.Place(new float3(5, 0, 5), quaternion.identity);
-            ECS.Add<SpawnComponent>(building);
+            ClickAt(5f, 5f);
+            ClickAt(11f, 9f);
             TestGame.RunFrames(3);
-            // The base zone is the zone manager's current zone, as its load leaves it.
-            object loaded = TestGame.Get(Singleton<ZoneManager>.Instance, "m_currentZone");
-            TestGame.Set(Singleton<ZoneManager>.Instance, "m_currentZone", BaseWorld.Config<Zone>(12, 100));
-            // The planning machine enters its relocate sub-state as BasePlanningGameState registers it.
-            var state = new RelocateBuildingState();
-            state.OnRegister();
-            state.OnEnter();
+            m_state.OnLeave();
 
-            ClickAt(camera, state, 5f, 5f);
-            ClickAt(camera, state, 11f, 9f);
-            TestGame.RunFrames(3);
-            state.OnLeave();
-            TestGame.Set(Singleton<ZoneManager>.Instance, "m_currentZone", loaded);
-            Object.Destroy(camera.gameObject);
+            Assert.Equal(new RectInt(10, 6, 2, 4), ECS.Get<OccupiedTilesComponent>(m_building).OccupiedTiles);
+            Assert.Equal(new RectInt(10, 4, 2, 2), BaseWorld.Em.GetComponentData<EntryTilesComponent>(m_building).EntryRect);
+            Assert.Equal(m_building, Tiles[6 * 16 + 10].Value);
+            Assert.Equal(new Vector3(11, 0, 8), ECS.GetObject<UnityInstanceComponent>(m_building).Instance.transform.position);
+            Assert.Equal(1, Terrain[4 * 16 + 10].EntryTileCount);
+            Assert.Equal(Entity.Null, Tiles[3 * 16 + 4].Value);
+            Assert.Equal(0, Terrain[1 * 16 + 4].EntryTileCount);
+            m_world.AssertNoExceptionFrom("Relocat");
+        }
 
-            DynamicBuffer<MapEntityData> tiles = BaseWorld.Em.GetBuffer<MapEntityData>(world.Zone);
-            DynamicBuffer<MapTerrainData> terrain = BaseWorld.Em.GetBuffer<MapTerrainData>(world.Zone);
-            Assert.Equal(new RectInt(10, 6, 2, 4), ECS.Get<OccupiedTilesComponent>(building).OccupiedTiles);
-            Assert.Equal(new RectInt(10, 4, 2, 2), BaseWorld.Em.GetComponentData<EntryTilesComponent>(building).EntryRect);
-            Assert.Equal(building, tiles[6 * 16 + 10].Value);
-            Assert.Equal(Entity.Null, tiles[3 * 16 + 4].Value);
-            Assert.Equal(1, terrain[4 * 16 + 10].EntryTileCount);
-            Assert.Equal(0, terrain[1 * 16 + 4].EntryTileCount);
-            world.AssertNoExceptionFrom("Relocat");
+        [Fact]
+        public void LeavingWithTheBuildingPickedUpButNotPlacedGivesItsTilesAndEntryBack()
+        {
+            ClickAt(5f, 5f);
+            Assert.Equal(Entity.Null, Tiles[3 * 16 + 4].Value);
+
+            m_state.OnLeave();
+            TestGame.RunFrames(2);
+
+            Assert.Equal(new RectInt(4, 3, 2, 4), ECS.Get<OccupiedTilesComponent>(m_building).OccupiedTiles);
+            Assert.Equal(m_building, Tiles[3 * 16 + 4].Value);
+            Assert.Equal(1, Terrain[1 * 16 + 4].EntryTileCount);
+            m_world.AssertNoExceptionFrom("Relocat");
         }
     }
 }
