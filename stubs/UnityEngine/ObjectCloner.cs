@@ -128,6 +128,14 @@ namespace UnityEngine
             foreach (FieldInfo field in Fields(target.GetType()))
             {
                 Type type = field.FieldType;
+                if (type.IsValueType && !type.IsPrimitive && type.Assembly != s_Engine && type.Assembly != typeof(object).Assembly && type.IsDefined(typeof(SerializableAttribute), false) && depth < 7)
+                {
+                    // A serialized struct's arrays and lists come back empty, as Unity deserializes them.
+                    object boxed = field.GetValue(target);
+                    InitDefaults(boxed, depth + 1);
+                    field.SetValue(target, boxed);
+                    continue;
+                }
                 if (field.GetValue(target) != null || field.DeclaringType.Assembly == s_Engine || field.IsDefined(typeof(SerializeReference), false)
                     || field.IsDefined(typeof(Sirenix.Serialization.OdinSerializeAttribute), false))
                 {
@@ -191,11 +199,19 @@ namespace UnityEngine
             {
                 return false;
             }
-            if (field.IsDefined(typeof(SerializeReference), false) || field.IsDefined(typeof(Sirenix.Serialization.OdinSerializeAttribute), false))
+            if (field.IsDefined(typeof(SerializeReference), false) || field.IsDefined(typeof(Sirenix.Serialization.OdinSerializeAttribute), false) || IsOdinProperty(field))
             {
                 return true;
             }
             return (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && (IsSerializable(field.FieldType, true) || IsOdin(field.DeclaringType));
+        }
+
+        // Odin serializes an auto-property marked [OdinSerialize] through its backing field.
+        private static bool IsOdinProperty(FieldInfo field)
+        {
+            int end = field.Name.IndexOf(">k__BackingField", StringComparison.Ordinal);
+            PropertyInfo property = end > 1 ? field.DeclaringType.GetProperty(field.Name.Substring(1, end - 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) : null;
+            return property != null && property.IsDefined(typeof(Sirenix.Serialization.OdinSerializeAttribute), false);
         }
 
         private static bool IsOdin(Type type)
