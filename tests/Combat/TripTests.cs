@@ -1,13 +1,17 @@
+using System;
 using System.Collections.Generic;
 using Oblelin.Engine;
-using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
+using Oblelin.Engine.UI;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game;
 using Oblelin.Game.AI;
 using Oblelin.Game.AI.Flowfield;
 using Oblelin.Game.BaseCamp;
+using Oblelin.Game.Input;
 using Oblelin.Game.Combat.Missions;
+using Oblelin.Game.UI;
+using Oblelin.Game.UI.WorldMap;
 using Oblelin.Game.WorldMap;
 using Oblelin.Tests.SaveLoad;
 using Xunit;
@@ -20,8 +24,9 @@ namespace Oblelin.Tests.Combat
         /// <summary>
         /// From the base camp of a new game to the shipped mission's result and back, through the
         /// shipped zones, their scenes and the world's configs: base planning opens over the base
-        /// camp's scene, the world map scene shows the mission's point, the mission zone loads and
-        /// starts its objective's wave, and its end leads back to the base camp.
+        /// camp's scene, the world map screen shows the mission's point over its scene and starts it,
+        /// the mission zone loads and runs its objective's wave, and the result screen's leave goes
+        /// back to the base camp.
         /// </summary>
         [Fact]
         public void ANewGameTravelsFromTheBaseCampToTheMissionsResultAndBack()
@@ -34,34 +39,50 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(GameState.BasePlanning, GameStateManager.Instance.CurrentGameState);
             GameStateManager.Instance.Back();
 
-            // The story's unlock actions, then the world map screen's scene.
+            // The story's unlock actions, then the HUD's world map key; a click on the mission's point
+            // and its panel's start.
             WorldMapConfig map = GameConfiguration.Instance.WorldMap;
             WorldMapData.Instance.UnlockContinent(map.Continents[0]);
             WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
-            PlayedGame.Finish(LazySceneManager.Instance.Load(map.WorldMapScene));
+            WorldMapUI screen = TestGame.Await(UIManager.Instance.Push<WorldMapUI>(TransitionType.HideInstant, window => window.OnScreenOpen()));
+            PlayedGame.RunUntil(() => WorldMapLogic.Instance && (bool)TestGame.Get(screen, "m_interactable"));
             Assert.True(WorldMapLogic.Instance.PoITransform.childCount == 2 && WorldMapCameraController.Instance);
             Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config is MissionPoIConfig, out PointOfInterestData poi));
-
-            // The world map screen's start of the point: the mission's zone with its parameters.
             var played = new List<Zone>();
             EventBus.AddListener<Zone>(ZoneEvents.ON_AFTER_ZONE_LOAD, played.Add);
-            var over = new List<string>();
-            EventBus.AddListener<MissionData>(MissionEvent.MISSION_STARTED, _ => over.Add("started"));
-            EventBus.AddListener<MissionData>(MissionEvent.MISSION_OVER, _ => over.Add("over"));
-            EventBus.AddListener(ZoneObjectsSpawnSystemEvents.PLAYER_CREATED, () => MissionTests.Character(GameData.Instance.PlayerEntity));
-            MissionConfig mission = ((MissionPoIConfig)poi.Config).Mission;
-            poi.IsVisited = true;
-            PlayedGame.Finish(ZoneManager.Instance.LoadZone(mission.Zone, new ZoneLoadingParameters(new MissionZoneParameter { Config = mission, PoI = poi })));
+            var mission = new List<string>();
+            EventBus.AddListener<MissionData>(MissionEvent.MISSION_STARTED, _ => mission.Add("started"));
+            EventBus.AddListener<MissionData>(MissionEvent.MISSION_OVER, _ => mission.Add("over"));
+            Action character = () => MissionTests.Character(GameData.Instance.PlayerEntity);
+            EventBus.AddListener(ZoneObjectsSpawnSystemEvents.PLAYER_CREATED, character);
+            EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
+            var panel = (PointOfInterestInfoLogic)TestGame.Get(screen, "m_pointOfInterestInfoLogic");
+            PlayedGame.RunUntil(() => TestGame.Get(panel, "m_data") == poi);
+            panel.OnStartPressed();
+            MissionConfig config = ((MissionPoIConfig)poi.Config).Mission;
+            PlayedGame.RunUntil(() => played.Count > 0);
+            EventBus.RemoveListener(ZoneObjectsSpawnSystemEvents.PLAYER_CREATED, character);
             Assert.True(MissionLogic.Instance && CombatManager.Instance && FlowfieldManager.Instance);
-            PlayedGame.RunUntil(() => over.Contains("over"));
+            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MissionResultUI && !UIManager.Instance.IsBusy);
 
-            Assert.Equal(new[] { "started", "over" }, over);
-            Assert.Equal(MissionStatus.Complete, GameData.Instance.MissionState.GetMissionData(mission).MissionStatus);
+            Assert.Equal(new[] { "started", "over" }, mission);
+            Assert.Equal(MissionStatus.Complete, GameData.Instance.MissionState.GetMissionData(config).MissionStatus);
 
-            // The result screen's leave: the world map's end of the day loads the base camp.
-            PlayedGame.Finish(ZoneManager.Instance.LoadZone(PlayedGame.BaseCamp, new ZoneLoadingParameters(new PlayerSpawnParameter(-1, true))));
-            Assert.Equal(new[] { mission.Zone, PlayedGame.BaseCamp }, played);
+            // Any key leaves the result screen for the world map's end of the day, and any key again
+            // ends its new day prompt; the day's report's next turn goes on to the base camp.
+            PlayedGame.RunUntil(() => PressAnyKey() && UIManager.Instance.CurrentScreen is EndOfDayReportUI && !UIManager.Instance.IsBusy);
+            TestGame.RunFrames(2);
+            ((EndOfDayReportUI)UIManager.Instance.CurrentScreen).NextTurn();
+            PlayedGame.RunUntil(() => played.Count == 2 && UIManager.Instance.CurrentScreen is MainHUD);
+            Assert.Equal(new[] { config.Zone, PlayedGame.BaseCamp }, played);
             Assert.True(BuildingSelector.Instance && !MissionLogic.Instance);
+        }
+
+        private static bool PressAnyKey()
+        {
+            InputManager.UI.AnyKey.SetValue(1f);
+            InputManager.UI.AnyKey.SetValue(0f);
+            return true;
         }
     }
 }
