@@ -36,8 +36,10 @@ namespace Oblelin.Tests.Combat
 
             // The HUD's build mode key.
             GameStateManager.Instance.SwitchState(GameState.BasePlanning);
+            TestGame.RunFrames(3);
             Assert.Equal(GameState.BasePlanning, GameStateManager.Instance.CurrentGameState);
             GameStateManager.Instance.Back();
+            PlayedGame.AssertCleanLog();
 
             // The story's unlock actions, then the HUD's world map key; a click on the mission's point
             // and its panel's start.

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
@@ -10,6 +11,8 @@ using Oblelin.Game;
 using Oblelin.Game.ActionPoint;
 using Oblelin.Game.Character;
 using Unity.Entities;
+using UnityEngine.AddressableAssets;
+using UnityEngine.SceneManagement;
 
 namespace Oblelin.Tests.Time
 {
@@ -37,11 +40,17 @@ namespace Oblelin.Tests.Time
             // The player is at the base when the day ends.
             var zone = ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.BasecampZone);
             ECS.EntityManager.AddComponent<CurrentZoneComponent>(ECS.GetExistingSystem<ZoneLoadSystem>().CreateZone(zone));
+            // Its scene holds the parent of the foundations its map lays.
+            m_scene = zone.Components.OfType<StaticSceneComponent>().First().Scene;
+            m_scene.LoadSceneAsync(LoadSceneMode.Additive);
             ((IInitializable)ActionPointManager.Instance).Init();
         }
 
+        private readonly AssetReference m_scene;
+
         public void Dispose()
         {
+            m_scene.UnLoadScene();
             ActionPointManager.Instance.Deinit();
             foreach (Action destroy in GameSingletons.DestroyMethods)
             {

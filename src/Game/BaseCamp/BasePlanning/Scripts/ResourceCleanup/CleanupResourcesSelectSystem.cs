@@ -78,11 +78,12 @@ namespace Game.BaseCamp.BasePlanning.Scripts.ResourceCleanup
 
         protected override void OnUpdate()
         {
-            if(!m_zoneProvider.TryGetMapSettings(out MapSettingsComponent mapSettings))
+            // The zone's tree is made by ResourceSystem from the resources' spawn request, which
+            // can come a frame after the zone's map settings.
+            if(!m_zoneProvider.TryGetMapSettings(out MapSettingsComponent mapSettings) || !m_resourceSystem.TryGetResources(m_zoneProvider.ZoneId, out QuadTree<Entity> tree))
                 return;
             
             float3 cameraPosition = m_camera.transform.position;
-            QuadTree<Entity> tree = m_resourceSystem.GetResources(m_zoneProvider.ZoneId);
 
             Entities.ForEach((Entity entity, CleanupStateComponent stateComponent, in MouseGridPositionComponent mouseComponent) =>
             {
