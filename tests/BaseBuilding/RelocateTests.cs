@@ -6,12 +6,12 @@ using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
 using Oblelin.Game.Building;
 using Oblelin.Game.Input;
+using Oblelin.Tests.Framework;
 using Unity.Entities;
 using Unity.Mathematics;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
-using Object = UnityEngine.Object;
 
 namespace Oblelin.Tests.BaseBuilding
 {
@@ -21,6 +21,7 @@ namespace Oblelin.Tests.BaseBuilding
     /// </summary>
     public class RelocateTests : IDisposable
     {
+        private readonly FrameworkScope m_scope = new FrameworkScope();
         private readonly Camera m_camera;
         private readonly BaseWorld m_world;
         private readonly Entity m_building;
@@ -29,8 +30,10 @@ namespace Oblelin.Tests.BaseBuilding
 
         public RelocateTests()
         {
-            // The base planning systems take the main camera when the world starts.
-            m_camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>();
+            // The config scene's main camera, which the base planning systems take when the world
+            // starts, looks straight down on the map.
+            m_scope.UI();
+            m_camera = Camera.main;
             m_camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
             Mouse.current.position.SetValue(new Vector2(Screen.width / 2f, Screen.height / 2f));
             m_world = new BaseWorld();
@@ -49,8 +52,8 @@ namespace Oblelin.Tests.BaseBuilding
         public void Dispose()
         {
             TestGame.Set(Singleton<ZoneManager>.Instance, "m_currentZone", m_loadedZone);
-            Object.Destroy(m_camera.gameObject);
             m_world.Dispose();
+            m_scope.Dispose();
         }
 
         private DynamicBuffer<MapEntityData> Tiles => BaseWorld.Em.GetBuffer<MapEntityData>(m_world.Zone);
