@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Oblelin.Engine.UI;
+using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -38,6 +39,49 @@ namespace Oblelin.Tests.Framework
             Assert.DoesNotContain("Error:", TestGame.Log);
         }
 
+        /// <summary>
+        /// The title's credits scroll to their end and go back to the title.
+        /// </summary>
+        [Fact]
+        public void CreditsFromTheTitleEndBackOnTheTitle()
+        {
+            using var scope = new FrameworkScope();
+            UIManager ui = scope.UI();
+            TitleMenuUI title = FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>(TransitionType.Sequential));
+
+            title.OpenCredits();
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is GameCreditScreen);
+            FrameworkScope.RunUntil(() => ui.CurrentScreen == title && !ui.IsBusy);
+
+            Assert.Equal(1, ui.StackSize);
+            Assert.DoesNotContain("Exception:", TestGame.Log);
+            Assert.DoesNotContain("Error:", TestGame.Log);
+        }
+
+        /// <summary>
+        /// The credits a story action opens over the HUD end on the thanks screen, whose button
+        /// goes back to the HUD.
+        /// </summary>
+        [Fact]
+        public void TheCreditsActionEndsOnTheThanksScreenThatGoesBackToTheHud()
+        {
+            using var scope = new FrameworkScope();
+            UIManager ui = scope.UI();
+            MainHUD hud = FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            var action = new GameObject("Credits").AddComponent<CreditsActionLogic>();
+            scope.Undo(() => Object.Destroy(action.gameObject));
+
+            action.ExecuteAction();
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is ThanksForPlayingUI && !ui.IsBusy);
+            ((OblelinButton)TestGame.Get(ui.CurrentScreen, "m_button")).OnClick.Invoke();
+            FrameworkScope.RunUntil(() => !ui.IsBusy);
+
+            Assert.Same(hud, ui.CurrentScreen);
+            Assert.Equal(1, ui.StackSize);
+            Assert.DoesNotContain("Exception:", TestGame.Log);
+            Assert.DoesNotContain("Error:", TestGame.Log);
+        }
+
         [Fact]
         public void PushesAreRefusedWhileBusyOrFromAnotherScreen()
         {
@@ -66,10 +110,14 @@ namespace Oblelin.Tests.Framework
             UIManager ui = scope.UI();
             FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>());
 
-            Assert.Null(FrameworkScope.Pump(ui.Push<PauseMenuUI>()));
+            Assert.Null(FrameworkScope.Pump(ui.Push<UnshippedScreen>()));
 
-            Assert.Contains($"Could not find prefab for screen of type {typeof(PauseMenuUI)}", TestGame.Log);
+            Assert.Contains($"Could not find prefab for screen of type {typeof(UnshippedScreen)}", TestGame.Log);
             Assert.IsType<TitleMenuUI>(ui.CurrentScreen);
+        }
+
+        private class UnshippedScreen : UIScreen
+        {
         }
 
         /// <summary>

@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Engine.GeneralECS.Runtime.Common;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.UI;
+using Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn;
+using Oblelin.Game.Building;
+using Oblelin.Game.Building.Interactions;
+using Oblelin.Game.UI;
+using Unity.Entities;
+using Unity.Transforms;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace Oblelin.Tests.Framework
+{
+    /// <summary>
+    /// The config scene's UI (loaded unless the test's game has it) showing the main HUD over a world
+    /// the test made, as a building's window finds it; Dispose takes down what it loaded.
+    /// </summary>
+    internal sealed class Hud : IDisposable
+    {
+        private readonly List<GameObject> m_roots = UIManager.Instance == null ? FrameworkScope.ConfigScene(FrameworkScope.LoadConfigScene) : new List<GameObject>();
+        private readonly List<GameObject> m_consoles = new List<GameObject>();
+
+        public Hud()
+        {
+            TestGame.Await(UIManager.Instance.SetScreen<MainHUD>());
+        }
+
+        /// <summary>
+        /// Whether the interaction a console started has ended.
+        /// </summary>
+        public bool Finished { get; private set; }
+
+        /// <summary>
+        /// The player interacts with a console of the given type that an add-on of the building
+        /// carries: its controller holds the add-on as the add-on's spawn inits it.
+        /// </summary>
+        public T Interact<T>(Entity building, BuildingConsoleType type) where T : BuildingConsoleInteractionExecutor
+        {
+            var config = ScriptableObject.CreateInstance<BuildingAddOnConfig>();
+            TestGame.Set(config, "m_buildingConsoleType", type);
+            Entity addOn = ECS.EntityManager.CreateEntity();
+            ECS.Add(addOn, new Parent { Value = building });
+            ECS.AddShared(addOn, new ConfigComponent { Value = config });
+            var console = new GameObject("Console");
+            m_consoles.Add(console);
+            var controller = console.AddComponent<BuildingAddOnController>();
+            controller.Init(ECS.EntityManager, addOn);
+            T executor = console.AddComponent<T>();
+            TestGame.Set(executor, "m_controller", controller);
+            executor.OnFinished += () => Finished = true;
+            executor.OnInteractStart(default);
+            return executor;
+        }
+
+        /// <summary>
+        /// The window of the type once it has shown over the HUD, focused, and a frame has started
+        /// its parts, as before the player's first click.
+        /// </summary>
+        public static T Window<T>() where T : UIModalWindow
+        {
+            TestGame.RunFrames();
+            FrameworkScope.RunUntil(() => ModalWindowContainer.CurrentFocusWindow is T window && window.IsShowing && !window.Busy);
+            return (T)ModalWindowContainer.CurrentFocusWindow;
+        }
+
+        /// <summary>
+        /// The window's close button, pressed (a window wired to it in its prefab closes as its
+        /// OnClick does); runs until the window is gone and the interaction that opened it ended.
+        /// </summary>
+        public void Close(UIModalWindow window)
+        {
+            FieldInfo close = Array.Find(window.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic),
+                f => f.Name == "m_closeButton" || f.Name == "m_exitButton");
+            if (close != null)
+            {
+                ((OblelinButton)close.GetValue(window)).OnClick.Invoke();
+            }
+            else
+            {
+                window.RemoveWinodw();
+            }
+            FrameworkScope.RunUntil(() => Finished && ModalWindowContainer.CurrentFocusWindow == null && !window.gameObject.activeSelf);
+        }
+
+        public void Dispose()
+        {
+            m_consoles.ForEach(Object.Destroy);
+            FrameworkScope.Destroy(m_roots);
+        }
+    }
+}
