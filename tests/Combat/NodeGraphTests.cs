@@ -2,7 +2,15 @@ using System;
 using System.Collections.Generic;
 using Engine.NGraph.Runtime;
 using Game.General.Scripts.Player;
+using Game.General.Scripts.Player.Base;
+using General.DataStructures;
+using Oblelin.Engine;
+using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Game.AI;
+using Unity.Entities;
+using Unity.Transforms;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using Xunit;
@@ -62,6 +70,46 @@ namespace Oblelin.Tests.Combat
             // The recharge graph reports the count again the frame after the roll spent one.
             Assert.Equal(new[] { "start", "charge 1", "end", "charge 2" }, events);
             Assert.Equal(2, roll.Charges);
+        }
+
+        /// <summary>
+        /// The shipped guardian spawned from its entity config as the spawn system spawns it: its AI
+        /// graph (the shipped one) begun at its Start, run each frame once the combat manager enables
+        /// the enemies again (as after a cinematic). A creature's hit makes the creature its target
+        /// (physics queries find nothing here, so its own search does not); the graph picks its skill
+        /// and casts it, and when the skill is over starts again from its entry.
+        /// </summary>
+        [Fact]
+        public void TheGuardiansGraphTargetsItsAttackerAndCastsItsShootCombo()
+        {
+            var combat = Combat.Made(new GameObject("Combat")).AddComponent<CombatManager>();
+            Creature shooter = Creature.Spawn();
+            var config = ObjectDatabase.Instance.GetObject<AICharacterEntityConfig>(ConfigId.Create(2402, 0));
+            Entity entity = config.CreateEntity(AICharacterClass.Beach);
+            ECS.Add(entity, new Translation { Value = new Vector3(0, 0, 8) });
+            ECS.Add(entity, new Rotation { Value = Quaternion.identity });
+            GameObject go = Combat.Made(TestGame.Await(config.Prefab.InstantiateAsync(Vector3.zero, Quaternion.identity).Task));
+            var guardian = go.GetComponent<GuardianAnomalyLogic>();
+            guardian.Init(ECS.EntityManager, entity);
+            TestGame.RunFrames();
+            var skills = (GuardianAISkillAgent)TestGame.Get(guardian, "m_skillAgent");
+            var movement = (CircularRingGoalAIMovementAgent)TestGame.Get(guardian, "m_movementAgent");
+
+            combat.RenableEnemies();
+            Combat.Dealer(Combat.Fixed(5)).TryDealTo(guardian.Damageable, new Combat.Source { Owner = new MapNullable<BaseCharacterLogic>(shooter), TargetMask = 2 }, Vector3.zero);
+            TestGame.RunFrames();
+
+            Assert.Same(shooter.transform, TestGame.Get(movement, "m_goalReferenceTransform"));
+            Assert.Equal(AISkillState.Running, skills.GetSkillState(GuardianSkillEnum.ShootCombo));
+            TestGame.RunFrames(20);
+            Assert.True(guardian.Animator.GetBool(Animator.StringToHash("Shoot")));
+            TestGame.RunFrames(90);
+            Assert.True(guardian.Animator.GetBool(Animator.StringToHash("ChargedShoot")));
+            Assert.Equal(AISkillState.Completed, skills.GetSkillState(GuardianSkillEnum.ShootCombo));
+            // Its cooldown over, the graph casts it again.
+            TestGame.RunFrames(90);
+            Assert.Equal(AISkillState.Running, skills.GetSkillState(GuardianSkillEnum.ShootCombo));
+            Assert.DoesNotContain("Exception:", TestGame.Log);
         }
     }
 }
