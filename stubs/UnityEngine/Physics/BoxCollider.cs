@@ -3,8 +3,13 @@ namespace UnityEngine
 {
     public sealed class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
+        [SerializeField]
+        private Vector3 m_Center;
+        [SerializeField]
+        private Vector3 m_Size = Vector3.one;
+
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public Vector3 size { get => m_Size; set => m_Size = value; }
 
         internal override Vector3 LocalCenter => center;
 
