@@ -65,6 +65,12 @@ namespace Oblelin.Tests.Combat
             PlayedGame.RunUntil(() => played.Count > 0);
             EventBus.RemoveListener(ZoneObjectsSpawnSystemEvents.PLAYER_CREATED, character);
             Assert.True(MissionLogic.Instance && CombatManager.Instance && FlowfieldManager.Instance);
+
+            // The objective's wave spawns its creature; the player kills it.
+            PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0);
+            BaseDamageable enemy = Assert.Single(CombatManager.Instance.Characters).Damageable;
+            TestGame.RunFrames();
+            enemy.Damage(enemy.Health);
             PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MissionResultUI && !UIManager.Instance.IsBusy);
 
             Assert.Equal(new[] { "started", "over" }, mission);
