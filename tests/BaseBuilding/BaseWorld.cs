@@ -1,21 +1,22 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Engine.ZoneManagement;
-using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
 using Game.Character.Scripts.Level;
 using Game.Character.Scripts.Mastery;
 using Oblelin.Game.Character;
 using Oblelin.Game.Item;
 using Oblelin.Game.Phase;
 using Oblelin.Game.Storage;
-using Unity.Mathematics;
 using Xunit;
 using Unity.Entities;
+using UnityEngine.AddressableAssets;
+using UnityEngine.SceneManagement;
 
 namespace Oblelin.Tests.BaseBuilding
 {
@@ -44,26 +45,25 @@ namespace Oblelin.Tests.BaseBuilding
             // The game keeps the player entity it found; a world before this one may have left another there.
             TestGame.Set(Singleton<GameData>.Instance, "m_playerEntity", Player);
             Em.AddComponentData(Player, new BaseLevelData(Config<PlayerEntityConfig>(0, 5).PlayerConfig.LevelDataConfig.LevelData));
-            Zone = ECS.GetExistingSystem<ZoneLoadSystem>().CreateZone(Config<Zone>(12, 100));
+            // The shipped base camp: its grid makes the zone's map, its scene holds the parent of the
+            // foundations the map lays.
+            Zone zone = Config<Zone>(12, 100);
+            Zone = ECS.GetExistingSystem<ZoneLoadSystem>().CreateZone(zone);
             Em.AddComponent<CurrentZoneComponent>(Zone);
-            Em.AddComponent<TerrainComponent>(Zone);
-            var map = new MapSettingsComponent { MapSize = new int2(MAP_SIZE, MAP_SIZE), GridSize = new int2(2, 2) };
-            Em.AddComponentData(Zone, map);
-            DynamicBuffer<MapTerrainData> terrain = Em.AddBuffer<MapTerrainData>(Zone);
-            DynamicBuffer<MapEntityData> tiles = Em.AddBuffer<MapEntityData>(Zone);
-            for (int i = 0; i < MAP_SIZE * MAP_SIZE; i++)
-            {
-                terrain.Add(MapTerrainData.EmptyFoundation);
-                tiles.Add(new MapEntityData { Value = Entity.Null });
-            }
+            m_scene = zone.Components.OfType<StaticSceneComponent>().First().Scene;
+            m_scene.LoadSceneAsync(LoadSceneMode.Additive);
+            TestGame.RunFrames(1);
         }
+
+        private readonly AssetReference m_scene;
 
         public const int MAP_SIZE = 16;
 
         public Entity Player { get; }
 
         /// <summary>
-        /// The current zone's entity: a 16x16 tile map of buildable ground with foundations, 2x2 tiles a cell.
+        /// The current zone's entity, the shipped base camp: a 16x16 tile map of buildable ground with
+        /// foundations, 2x2 tiles a cell.
         /// </summary>
         public Entity Zone { get; }
 
@@ -117,6 +117,7 @@ namespace Oblelin.Tests.BaseBuilding
 
         public void Dispose()
         {
+            m_scene.UnLoadScene();
             InventorySystem.Instance.Clear();
             ECS.DestroyWorld();
             TestGame.ClearEventBus();
