@@ -8,6 +8,7 @@ using Oblelin.Game;
 using Oblelin.Game.AI;
 using Oblelin.Game.AI.Flowfield;
 using Oblelin.Game.BaseCamp;
+using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.Input;
 using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.UI;
@@ -34,11 +35,13 @@ namespace Oblelin.Tests.Combat
             using var game = new PlayedGame();
             Assert.True(BuildingSelector.Instance && EntryTileSelector.Instance && RooflessCameraManager.Instance && AttractionPointManager.Instance && NeighborManager.Instance);
 
-            // The HUD's build mode key.
-            GameStateManager.Instance.SwitchState(GameState.BasePlanning);
+            // The HUD's build mode key opens base planning and closes it again.
+            Press(InputManager.UI.BuildMode);
             TestGame.RunFrames(3);
             Assert.Equal(GameState.BasePlanning, GameStateManager.Instance.CurrentGameState);
-            GameStateManager.Instance.Back();
+            Press(InputManager.UI.BuildMode);
+            TestGame.RunFrames(3);
+            Assert.Equal(GameState.Normal, GameStateManager.Instance.CurrentGameState);
             PlayedGame.AssertCleanLog();
 
             // The story's unlock actions, then the HUD's world map key; a click on the mission's point
@@ -46,8 +49,10 @@ namespace Oblelin.Tests.Combat
             WorldMapConfig map = GameConfiguration.Instance.WorldMap;
             WorldMapData.Instance.UnlockContinent(map.Continents[0]);
             WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
-            WorldMapUI screen = TestGame.Await(UIManager.Instance.Push<WorldMapUI>(TransitionType.HideInstant, window => window.OnScreenOpen()));
-            PlayedGame.RunUntil(() => WorldMapLogic.Instance && (bool)TestGame.Get(screen, "m_interactable"));
+            GameData.Instance.UnlockConsoleType(BuildingConsoleType.WorldMap);
+            Press(InputManager.UI.WorldMap);
+            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI map && WorldMapLogic.Instance && (bool)TestGame.Get(map, "m_interactable"));
+            var screen = (WorldMapUI)UIManager.Instance.CurrentScreen;
             Assert.True(WorldMapLogic.Instance.PoITransform.childCount == 2 && WorldMapCameraController.Instance);
             Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config is MissionPoIConfig, out PointOfInterestData poi));
             var played = new List<Zone>();
@@ -86,10 +91,12 @@ namespace Oblelin.Tests.Combat
             Assert.True(BuildingSelector.Instance && !MissionLogic.Instance);
         }
 
-        private static bool PressAnyKey()
+        private static bool PressAnyKey() => Press(InputManager.UI.AnyKey);
+
+        private static bool Press(UnityEngine.InputSystem.InputAction key)
         {
-            InputManager.UI.AnyKey.SetValue(1f);
-            InputManager.UI.AnyKey.SetValue(0f);
+            key.SetValue(1f);
+            key.SetValue(0f);
             return true;
         }
     }
