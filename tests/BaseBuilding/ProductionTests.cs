@@ -174,7 +174,7 @@ namespace Oblelin.Tests.BaseBuilding
             Assert.Equal(1, stacks.Count);
             Assert.Equal(BEAM, stacks[0].GetComponent<InventoryItemUI>().Data.ItemConfigId);
             ((OblelinButton)TestGame.Get(stacks[0].GetComponent<InventoryItemUI>(), "m_oblelinButton")).OnClick.Invoke();
-            Assert.Equal(1, ProductionHelper.GetQueue(module).Count);
+            Assert.Single(ProductionHelper.GetQueue(module));
             hud.Close(window);
         }
     }

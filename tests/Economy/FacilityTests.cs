@@ -237,7 +237,7 @@ namespace Oblelin.Tests.Economy
             Assert.Equal(1, ((ListView)TestGame.Get(TestGame.Get(window, "m_slots"), "m_listView")).Count);
             ((OblelinButton)TestGame.Get(crops[0], "m_itemButton")).OnClick.Invoke();
             TestGame.RunFrames(2);
-            Assert.Equal(1, ProductionHelper.GetQueue(plot).Count);
+            Assert.Single(ProductionHelper.GetQueue(plot));
             hud.Close(window);
         }
 

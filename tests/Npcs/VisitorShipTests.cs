@@ -17,8 +17,6 @@ using Unity.Transforms;
 using UnityEngine;
 using Engine.GeneralECS.Runtime.Common;
 using Oblelin.Engine.UI;
-using Oblelin.Game.BaseCamp;
-using Oblelin.Game.Building;
 using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.Visitor.UI;
 using Oblelin.Tests.Framework;
