@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
@@ -9,10 +8,9 @@ using Game.Character.Scripts.Level;
 using Game.Character.Scripts.Mastery;
 using Oblelin.Game;
 using Oblelin.Game.ActionPoint;
+using Oblelin.Game.BaseCamp.BasePlanning.Foundation;
 using Oblelin.Game.Character;
 using Unity.Entities;
-using UnityEngine.AddressableAssets;
-using UnityEngine.SceneManagement;
 
 namespace Oblelin.Tests.Time
 {
@@ -40,17 +38,13 @@ namespace Oblelin.Tests.Time
             // The player is at the base when the day ends.
             var zone = ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.BasecampZone);
             ECS.EntityManager.AddComponent<CurrentZoneComponent>(ECS.GetExistingSystem<ZoneLoadSystem>().CreateZone(zone));
-            // Its scene holds the parent of the foundations its map lays.
-            m_scene = zone.Components.OfType<StaticSceneComponent>().First().Scene;
-            m_scene.LoadSceneAsync(LoadSceneMode.Additive);
+            // As the zone's load does, the foundations its map lays get their parent.
+            ECS.GetExistingSystem<FoundationInstanceSystem>().SetContainer(new UnityEngine.GameObject(zone.name));
             ((IInitializable)ActionPointManager.Instance).Init();
         }
 
-        private readonly AssetReference m_scene;
-
         public void Dispose()
         {
-            m_scene.UnLoadScene();
             ActionPointManager.Instance.Deinit();
             foreach (Action destroy in GameSingletons.DestroyMethods)
             {
