@@ -22,6 +22,11 @@ using Oblelin.Game.Visitor.Needs;
 using Unity.Entities;
 using Unity.Transforms;
 using UnityEngine;
+using Engine.GeneralECS.Runtime.Common;
+using Oblelin.Engine.UI;
+using Oblelin.Game.Building.Interactions;
+using Oblelin.Game.UI;
+using Oblelin.Tests.Framework;
 using Xunit;
 
 namespace Oblelin.Tests.Economy
@@ -84,6 +89,26 @@ namespace Oblelin.Tests.Economy
         }
 
         [Fact]
+        public void TheCloningConsoleShowsTheChargesAndRechargesFromTheWarehouse()
+        {
+            using var game = new EconomyGame();
+            using var hud = new Hud();
+            ECS.AddShared(Player(security: 5), new ConfigComponent { Value = GameConfiguration.Instance.PlayerConfig });
+            EconomyGame.Entities.AddComponentData(EconomyGame.Entities.CreateEntity(), new CloningFacilityComponent { MaxCharges = 2 });
+            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
+            warehouse.Add(new ItemQuantity(EconomyGame.Item("Wood"), 7));
+            hud.Interact<OpenCloningUIExecutor>(EconomyGame.Entities.CreateEntity(), BuildingConsoleType.Cloning);
+
+            CloningMainUI window = Hud.Window<CloningMainUI>();
+            var recharging = (CloningRechargingPanelUI)TestGame.Get(window, "m_cloningRechargingPanelUI");
+            Assert.Equal("0", ((TMPro.TMP_Text)TestGame.Get(recharging, "m_chargeItemCountCurrent")).text);
+            ((OblelinButton)TestGame.Get(recharging, "m_confirmButton")).OnClick.Invoke();
+            Assert.Equal(1, Cloning.GetCurrentCloningCharges());
+            Assert.Equal("1", ((TMPro.TMP_Text)TestGame.Get(recharging, "m_chargeItemCountCurrent")).text);
+            hud.Close(window);
+        }
+
+        [Fact]
         public void VisitorsGetPurchaseOrdersWeightedTowardsThePlayersHighestLevel()
         {
             using var game = new EconomyGame();
@@ -106,6 +131,25 @@ namespace Oblelin.Tests.Economy
             PlayerWithBody(level: 1);
 
             Assert.Equal(new int[10], OrdersOf(Visitors(10)));
+        }
+
+        [Fact]
+        public void ThePurchaseOrderConsoleListsTheVisitorsOrders()
+        {
+            using var game = new EconomyGame();
+            using var hud = new Hud();
+            PlayerWithBody(level: 1);
+            List<Entity> visitors = Visitors(3);
+            // The orders of visitors whose ship has landed are on offer.
+            Entity ship = EconomyGame.Entities.CreateEntity();
+            EconomyGame.Entities.AddComponentData(ship, new RemainingDaysComponent { Value = 2 });
+            visitors.ForEach(v => EconomyGame.Entities.AddComponentData(v, new HasSpaceshipComponent { Ship = ship }));
+            int[] orders = OrdersOf(visitors);
+            hud.Interact<OpenPurchaseOrderUIExecutor>(EconomyGame.Entities.CreateEntity(), BuildingConsoleType.PurchaseOrder);
+
+            PurchaseOrderMainUI window = Hud.Window<PurchaseOrderMainUI>();
+            Assert.Equal(orders.Length, ((ListView)TestGame.Get(window, "m_orderList")).Count);
+            hud.Close(window);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Engine.GeneralECS.Runtime.Common;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
@@ -10,23 +11,36 @@ using Oblelin.Game.UI;
 using Unity.Entities;
 using Unity.Transforms;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
 
 namespace Oblelin.Tests.Framework
 {
     /// <summary>
-    /// The config scene's UI showing the main HUD over a world the test made, as a building's window
-    /// finds it; Dispose takes the scene's objects down.
+    /// The config scene's UI (loaded unless the test's game has it) and the UI scene, showing the main
+    /// HUD over a world the test made, as a building's window finds it; Dispose takes down what it loaded.
     /// </summary>
     internal sealed class Hud : IDisposable
     {
-        private readonly List<GameObject> m_roots = FrameworkScope.ConfigScene(FrameworkScope.LoadConfigScene);
+        private readonly List<GameObject> m_roots = UIManager.Instance == null ? FrameworkScope.ConfigScene(FrameworkScope.LoadConfigScene) : new List<GameObject>();
         private readonly List<GameObject> m_consoles = new List<GameObject>();
 
         public Hud()
         {
+            // The UI scene (the character preview that takes portraits), which the game loads once the
+            // title menu showed.
+            UnityAction<Scene, LoadSceneMode> loaded = (scene, mode) => m_roots.AddRange(scene.GetRootGameObjects());
+            SceneManager.sceneLoaded += loaded;
+            SceneManager.LoadSceneAsync("Scenes/UI", LoadSceneMode.Additive);
+            SceneManager.sceneLoaded -= loaded;
             TestGame.Await(UIManager.Instance.SetScreen<MainHUD>());
         }
+
+        /// <summary>
+        /// Whether the interaction a console started has ended.
+        /// </summary>
+        public bool Finished { get; private set; }
 
         /// <summary>
         /// The player interacts with a console of the given type that an add-on of the building
@@ -45,26 +59,39 @@ namespace Oblelin.Tests.Framework
             controller.Init(ECS.EntityManager, addOn);
             T executor = console.AddComponent<T>();
             TestGame.Set(executor, "m_controller", controller);
+            executor.OnFinished += () => Finished = true;
             executor.OnInteractStart(default);
             return executor;
         }
 
         /// <summary>
-        /// The window of the type once it has shown over the HUD, focused.
+        /// The window of the type once it has shown over the HUD, focused, and a frame has started
+        /// its parts, as before the player's first click.
         /// </summary>
         public static T Window<T>() where T : UIModalWindow
         {
+            TestGame.RunFrames();
             FrameworkScope.RunUntil(() => ModalWindowContainer.CurrentFocusWindow is T window && window.IsShowing && !window.Busy);
             return (T)ModalWindowContainer.CurrentFocusWindow;
         }
 
         /// <summary>
-        /// The window's close button, pressed; runs until no window is left over the HUD.
+        /// The window's close button, pressed (a window wired to it in its prefab closes as its
+        /// OnClick does); runs until the window is gone and the interaction that opened it ended.
         /// </summary>
-        public static void Close(UIModalWindow window)
+        public void Close(UIModalWindow window)
         {
-            ((OblelinButton)TestGame.Get(window, "m_closeButton")).OnClick.Invoke();
-            FrameworkScope.RunUntil(() => ModalWindowContainer.CurrentFocusWindow == null && !window.gameObject.activeSelf);
+            FieldInfo close = Array.Find(window.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic),
+                f => f.Name == "m_closeButton" || f.Name == "m_exitButton");
+            if (close != null)
+            {
+                ((OblelinButton)close.GetValue(window)).OnClick.Invoke();
+            }
+            else
+            {
+                window.RemoveWinodw();
+            }
+            FrameworkScope.RunUntil(() => Finished && ModalWindowContainer.CurrentFocusWindow == null && !window.gameObject.activeSelf);
         }
 
         public void Dispose()
