@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using Game.Tutorials;
+using Oblelin.Engine.Database;
 using Oblelin.Engine.UI;
 using Oblelin.Game;
 using Oblelin.Game.Handbook;
+using Oblelin.Game.Quest;
 using TMPro;
 using Oblelin.Game.UI;
 using Oblelin.Game.UI.Promotion;
@@ -82,8 +84,8 @@ namespace Oblelin.Tests.Framework
 
         /// <summary>
         /// The HUD's overview button opens the overview menu on its entrance; each tab opens its
-        /// screen over the menu (the player's character, rank, quests, handbook); cancel closes the
-        /// overview back to the HUD.
+        /// screen over the menu (the player's quests, the ranks, the handbook, the character); cancel
+        /// closes the overview back to the HUD.
         /// </summary>
         [Fact]
         public void TheOverviewButtonAndItsTabsOpenTheirScreens()
@@ -93,12 +95,20 @@ namespace Oblelin.Tests.Framework
             // The title menu, shown first as at the start, readies the UI scene's character preview.
             FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>());
             MainHUD hud = FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            var objective = ScriptableObject.CreateInstance<UIQuestObjectiveConfig>();
+            var quest = ScriptableObject.CreateInstance<QuestConfig>();
+            TestGame.Set(quest, "m_id", ConfigId.CreateNew());
+            TestGame.Set(quest, "m_category", QuestCategory.SideQuest);
+            TestGame.Set(quest, "m_questObjectives", new List<QuestObjectiveConfig> { objective });
+            Assert.True(QuestManager.Instance.TryAddQuest(quest));
 
             ((OblelinButton)TestGame.Get(hud.GetComponentInChildren<MenuButtonGroup>(), "m_overviewButton")).OnClick.Invoke();
             FrameworkScope.RunUntil(() => ui.CurrentScreen is OverviewEntranceUI && !ui.IsBusy);
             var menu = ui.GetComponentInChildren<OverviewMenuUI>();
             Open<QuestUI>(menu, OverviewMenuUI.Category.Quest);
+            Assert.Single(ui.CurrentScreen.GetComponentsInChildren<QuestListItemUI>());
             Open<PromotionScreenUI>(menu, OverviewMenuUI.Category.Promotion);
+            Assert.Equal(PromotionSystemConfiguration.Instance.PromotionConfigs.Count, ui.CurrentScreen.GetComponentsInChildren<PromotionRankCardUI>().Length);
             Open<HandbookMainUI>(menu, OverviewMenuUI.Category.Handbook);
             Open<OverviewMainUI>(menu, OverviewMenuUI.Category.Character);
             Assert.Equal(3, ui.StackSize);
