@@ -12,8 +12,11 @@ using Unity.Entities;
 using Unity.Transforms;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Building.Interactions;
+using Oblelin.Game.UI;
 using Oblelin.Game.UI.Production;
 using Oblelin.Tests.Framework;
+using Engine.GeneralECS.Runtime.Common;
+using UnityEngine;
 using Xunit;
 
 namespace Oblelin.Tests.BaseBuilding
@@ -40,6 +43,19 @@ namespace Oblelin.Tests.BaseBuilding
             em.AddBuffer<ChildEntityGroup>(module);
             em.AddBuffer<BuildingAddOnSlotBufferComponent>(building).Add(new BuildingAddOnSlotBufferComponent { AddOnEntity = module, SlotIndex = 1 });
             return module;
+        }
+
+        /// <summary>
+        /// A workshop whose module offers the beam, found by its console among the building's children.
+        /// </summary>
+        private static Entity ConsoleWorkshop()
+        {
+            Entity module = WorkshopModule(5);
+            Entity building = BaseWorld.Em.GetComponentData<Parent>(module).Value;
+            BaseWorld.Em.AddComponentData(module, new ProductionListComponent { Configs = new List<ProductionConfig> { Beam } });
+            BaseWorld.Em.AddComponent<HasChildrenComponent>(building);
+            BaseWorld.Em.AddBuffer<ChildEntityGroup>(building).Add(new ChildEntityGroup { Value = module });
+            return building;
         }
 
         private static Entity Craft(Entity module, int amount)
@@ -109,11 +125,7 @@ namespace Oblelin.Tests.BaseBuilding
             using var hud = new Hud();
             IStorage warehouse = world.Warehouse();
             warehouse.Add(new ItemQuantity(PLANKS, 5));
-            Entity module = WorkshopModule(5);
-            Entity building = BaseWorld.Em.GetComponentData<Parent>(module).Value;
-            BaseWorld.Em.AddComponentData(module, new ProductionListComponent { Configs = new List<ProductionConfig> { Beam } });
-            BaseWorld.Em.AddComponent<HasChildrenComponent>(building);
-            BaseWorld.Em.AddBuffer<ChildEntityGroup>(building).Add(new ChildEntityGroup { Value = module });
+            Entity building = ConsoleWorkshop();
             hud.Interact<OpenCraftingUIInteractionExecutor>(building, BuildingConsoleType.Crafting);
 
             CraftingUI window = Hud.Window<CraftingUI>();
@@ -122,6 +134,47 @@ namespace Oblelin.Tests.BaseBuilding
             ((OblelinButton)TestGame.Get(recipes[0], "m_itemButton")).OnClick.Invoke();
             TestGame.RunFrames(2);
             Assert.Equal(3, warehouse.GetQuantity(PLANKS));
+            hud.Close(window);
+        }
+
+        [Fact]
+        public void TheCantinasConsoleOpensItsMenuWhereAPickedMealIsQueued()
+        {
+            using var world = new BaseWorld();
+            using var hud = new Hud();
+            IStorage warehouse = world.Warehouse();
+            warehouse.Add(new ItemQuantity(PLANKS, 5));
+            hud.Interact<OpenCantinaUIExecutor>(ConsoleWorkshop(), BuildingConsoleType.Cantina);
+
+            CantinaMainUI window = Hud.Window<CantinaMainUI>();
+            var menu = (ListView)TestGame.Get(TestGame.Get(window, "m_productionSelector"), "m_listView");
+            Assert.Equal(1, menu.Count);
+            ((OblelinButton)TestGame.Get(menu[0], "m_itemButton")).OnClick.Invoke();
+            TestGame.RunFrames(2);
+            Assert.Equal(3, warehouse.GetQuantity(PLANKS));
+            hud.Close(window);
+        }
+
+        [Fact]
+        public void TheRecyclersConsoleListsTheRecyclableStacksAndQueuesAPickedOne()
+        {
+            using var world = new BaseWorld();
+            using var hud = new Hud();
+            IStorage warehouse = world.Warehouse();
+            warehouse.Add(new ItemQuantity(PLANKS, 5));
+            warehouse.Add(new ItemQuantity(BEAM, 1));
+            Entity recycler = ConsoleWorkshop();
+            Entity module = BaseWorld.Em.GetBuffer<ChildEntityGroup>(recycler)[0].Value;
+            // The recycling module, as its add-on config spawns it.
+            ECS.AddShared(module, new ConfigComponent { Value = ScriptableObject.CreateInstance<BuildingAddOnConfig>() });
+            hud.Interact<OpenRecyclerUIInteractionExecutor>(recycler, BuildingConsoleType.Recycling);
+
+            RecyclerWindowUI window = Hud.Window<RecyclerWindowUI>();
+            var stacks = (ListView)TestGame.Get(TestGame.Get(TestGame.Get(window, "m_inventoryView"), "m_storageItemListViewUI"), "m_itemListView");
+            Assert.Equal(1, stacks.Count);
+            Assert.Equal(BEAM, stacks[0].GetComponent<InventoryItemUI>().Data.ItemConfigId);
+            ((OblelinButton)TestGame.Get(stacks[0].GetComponent<InventoryItemUI>(), "m_oblelinButton")).OnClick.Invoke();
+            Assert.Single(ProductionHelper.GetQueue(module));
             hud.Close(window);
         }
     }
