@@ -5,11 +5,11 @@ using Oblelin.Engine.UI;
 using Oblelin.Game;
 using Oblelin.Game.Handbook;
 using Oblelin.Game.Quest;
-using TMPro;
 using Oblelin.Game.UI;
 using Oblelin.Game.UI.Promotion;
 using Oblelin.Game.UI.Quest;
 using Oblelin.Tests.SaveLoad;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
