@@ -1,18 +1,27 @@
 using System;
 using System.Collections;
+using System.Linq;
 using Game.General.Scripts.Building.CloningFacility;
 using Oblelin.Engine;
+using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game;
 using Oblelin.Game.AI;
+using Oblelin.Game.BaseCamp;
+using Oblelin.Game.Building;
 using Oblelin.Game.Combat.Missions;
+using Oblelin.Game.Input;
+using Oblelin.Game.Research;
+using Oblelin.Game.TurnReport;
 using Oblelin.Game.UI;
 using Oblelin.Game.WorldMap;
 using Oblelin.Tests.Framework;
 using Oblelin.Tests.SaveLoad;
+using Unity.Entities;
+using UnityEngine;
 using UnityEngine.AddressableAssets;
 using Xunit;
 using MissionPoIConfig = Game.Combat.Missions.MissionPoIConfig;
@@ -21,7 +30,7 @@ namespace Oblelin.Tests.Combat
 {
     /// <summary>
     /// The death screen of the shipped mission a new game starts from its world map (its result and
-    /// the end of the day: TripTests).
+    /// the end of the day: TripTests), and the day's report that the end of the day shows.
     /// </summary>
     public class MissionScreenTests : IDisposable
     {
@@ -77,6 +86,59 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(charges, cloning.GetCurrentCloningCharges());
             // Hidden before the scene goes, the result screen lets go of the any key input.
             FrameworkScope.Pump(ui.PopScreen());
+        }
+
+        /// <summary>
+        /// The end of the day that the return to base action starts on the world map, a lab of the
+        /// base researching, shows the day's report page by page at the skip key: the level, the
+        /// base's staff, visitors, energy and income, the research the lab advanced that day, the
+        /// production; once its flow ends, leaving it goes back to the HUD in the base camp.
+        /// </summary>
+        [Fact]
+        public void TheEndOfTheDaysReportShowsItsPagesAndItsLeaveGoesBackToTheBase()
+        {
+            using var game = new PlayedGame();
+            UIManager ui = UIManager.Instance;
+            FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            Entity lab = ECS.EntityManager.CreateEntity(typeof(BuildingActiveComponent), typeof(QualityComponent));
+            ECS.EntityManager.AddComponentData(lab, new ScienceLabComponent { DefaultResearch = 5, DefaultQueueSize = 2 });
+            TestGame.RunFrames(2);
+            var basics = ObjectDatabase.Instance.GetObject<ResearchConfig>(new ConfigId { m_high = 15, m_low = 1 });
+            ResearchHelper.StartResearch(lab, basics);
+            bool levelled = false;
+            EventBus.AddListener(EndOfDayReportEvents.LEVELUP_ANIMATION_END, () => levelled = true);
+
+            ScriptableObject.CreateInstance<ReturnToBaseActionConfig>().ExecuteAction();
+            PlayedGame.RunUntil(() => Press(InputManager.UI.AnyKey) && ui.CurrentScreen is EndOfDayReportUI && !ui.IsBusy);
+            var report = (EndOfDayReportUI)ui.CurrentScreen;
+            string[] pages = { "LevelPage", "BasePage", "ResearchPage", "ProductionPage" };
+            string[] Shown() => pages.Where(p => report.transform.Find(p).gameObject.activeSelf).ToArray();
+            foreach (string page in pages)
+            {
+                PlayedGame.RunUntil(() => levelled && Shown().SequenceEqual(new[] { page }));
+                Assert.Equal(new[] { page }, Shown());
+                Press(InputManager.UI.Skip);
+            }
+
+            Transform basePage = report.transform.Find("BasePage");
+            Assert.True(TurnReportManager.Instance.TryGetData(out TurnReportEnergyData energy));
+            Assert.Equal(energy, basePage.GetComponentInChildren<EndOfDayEnergyView>(true).Data);
+            Assert.True(basePage.GetComponentInChildren<EndOfDayEmployeeView>(true).HasData && basePage.GetComponentInChildren<EndOfDayIncomeView>(true).HasData);
+            var research = (ListView)TestGame.Get(report.GetComponentInChildren<EndOfDayResearchReportUI>(true), "m_list");
+            Assert.Equal(1, research.Count);
+            ResearchViewData advanced = ((ResearchProgressView)research[0]).Data;
+            Assert.Equal((basics, 5), (advanced.Config, advanced.CurrentPoints));
+            PlayedGame.RunUntil(() => ((IUIProcess)TestGame.Get(report, "m_flowScope")).Finished);
+            Press(InputManager.UI.Cancel);
+            PlayedGame.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
+            Assert.Equal(PlayedGame.BaseCamp, ZoneManager.Instance.CurrentZone);
+        }
+
+        private static bool Press(UnityEngine.InputSystem.InputAction key)
+        {
+            key.SetValue(1f);
+            key.SetValue(0f);
+            return true;
         }
     }
 }
