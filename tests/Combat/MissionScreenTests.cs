@@ -132,6 +132,9 @@ namespace Oblelin.Tests.Combat
             Press(InputManager.UI.Cancel);
             PlayedGame.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
             Assert.Equal(PlayedGame.BaseCamp, ZoneManager.Instance.CurrentZone);
+            // The day's autosave logs the research's lab and state missing from the save settings
+            // (the save's own faults); the report logs none.
+            Assert.All(TestGame.Log.Split('\n').Where(l => l.StartsWith("Error:") || l.StartsWith("Exception:")), l => Assert.Contains("[ECS_SERIALIZATION]", l));
         }
 
         private static bool Press(UnityEngine.InputSystem.InputAction key)
