@@ -6,6 +6,7 @@ using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.Serialization;
 using Oblelin.Engine.UI;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game;
@@ -100,7 +101,7 @@ namespace Oblelin.Tests.Combat
             using var game = new PlayedGame();
             UIManager ui = UIManager.Instance;
             FrameworkScope.Pump(ui.SetScreen<MainHUD>());
-            Entity lab = ECS.EntityManager.CreateEntity(typeof(BuildingActiveComponent), typeof(QualityComponent));
+            Entity lab = ECS.EntityManager.CreateEntity(typeof(BuildingActiveComponent), typeof(QualityComponent), typeof(SaveEntityComponent));
             ECS.EntityManager.AddComponentData(lab, new ScienceLabComponent { DefaultResearch = 5, DefaultQueueSize = 2 });
             TestGame.RunFrames(2);
             var basics = ObjectDatabase.Instance.GetObject<ResearchConfig>(new ConfigId { m_high = 15, m_low = 1 });
@@ -132,9 +133,7 @@ namespace Oblelin.Tests.Combat
             Press(InputManager.UI.Cancel);
             PlayedGame.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
             Assert.Equal(PlayedGame.BaseCamp, ZoneManager.Instance.CurrentZone);
-            // The day's autosave logs the research's lab and state missing from the save settings
-            // (the save's own faults); the report logs none.
-            Assert.All(TestGame.Log.Split('\n').Where(l => l.StartsWith("Error:") || l.StartsWith("Exception:")), l => Assert.Contains("[ECS_SERIALIZATION]", l));
+            PlayedGame.AssertCleanLog();
         }
 
         private static bool Press(UnityEngine.InputSystem.InputAction key)

@@ -1,16 +1,22 @@
 using System.IO;
 using System.IO.Compression;
 using Oblelin.Engine;
+using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.Serialization;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game;
+using Oblelin.Game.BaseCamp;
+using Oblelin.Game.Building;
 using Oblelin.Game.Phase;
+using Oblelin.Game.Research;
 using Oblelin.Game.SaveLoad;
 using Oblelin.Game.Story;
 using Oblelin.Game.UI;
 using Oblelin.Engine.UI;
 using Oblelin.Tests.Framework;
+using Unity.Entities;
 using Xunit;
 
 namespace Oblelin.Tests.SaveLoad
@@ -102,6 +108,30 @@ namespace Oblelin.Tests.SaveLoad
             Assert.True(file.Meta.IsBeforeNextDay);
             Assert.Equal(new[] { "zone", "next day" }, heard);
             Assert.Equal(1, ECS.GetExistingSystem<DaySystem>().CurrentDay);
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// A lab's started research, loaded, keeps its lab (the reference remapped to the loaded
+        /// lab, whose queue holds it) and its started and queued state.
+        /// </summary>
+        [Fact]
+        public void ALabsStartedResearchKeepsItsLabAndStateThroughASave()
+        {
+            using var game = new PlayedGame();
+            Entity lab = ECS.EntityManager.CreateEntity(typeof(BuildingActiveComponent), typeof(QualityComponent), typeof(SaveEntityComponent));
+            ECS.EntityManager.AddComponentData(lab, new ScienceLabComponent { DefaultResearch = 5, DefaultQueueSize = 2 });
+            TestGame.RunFrames(2);
+            var basics = ObjectDatabase.Instance.GetObject<ResearchConfig>(new ConfigId { m_high = 15, m_low = 1 });
+            ResearchHelper.StartResearch(lab, basics);
+
+            PlayedGame.Finish(SaveManager.Instance.Load(SaveThenPlayOn()));
+
+            Entity research = basics.FindResearchEntity();
+            lab = ECS.Get<ResearchFacilityComponent>(research).Value;
+            Assert.Equal(5, ECS.Get<ScienceLabComponent>(lab).DefaultResearch);
+            Assert.Equal(research, lab.GetQueue()[0].Value);
+            Assert.True(ResearchHelper.CheckIfStarted(research) && ResearchHelper.CheckIfQueued(research));
             PlayedGame.AssertCleanLog();
         }
 
