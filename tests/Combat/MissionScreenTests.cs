@@ -1,7 +1,4 @@
-using System;
-using System.Collections;
 using Game.General.Scripts.Building.CloningFacility;
-using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
@@ -13,7 +10,6 @@ using Oblelin.Game.UI;
 using Oblelin.Game.WorldMap;
 using Oblelin.Tests.Framework;
 using Oblelin.Tests.SaveLoad;
-using UnityEngine.AddressableAssets;
 using Xunit;
 using MissionPoIConfig = Game.Combat.Missions.MissionPoIConfig;
 
@@ -23,28 +19,8 @@ namespace Oblelin.Tests.Combat
     /// The death screen of the shipped mission a new game starts from its world map (its result and
     /// the end of the day: TripTests).
     /// </summary>
-    public class MissionScreenTests : IDisposable
+    public class MissionScreenTests
     {
-        public MissionScreenTests() => UnloadWorldMap();
-
-        public void Dispose() => UnloadWorldMap();
-
-        /// <summary>
-        /// The game keeps the world map scene loaded once shown, its scene reference holding the
-        /// load; a test's played game starts without the one an earlier test loaded.
-        /// </summary>
-        private static void UnloadWorldMap()
-        {
-            TestGame.Start();
-            AssetReference scene = GameConfiguration.Instance.WorldMap.WorldMapScene;
-            if (scene.IsValid())
-            {
-                scene.ReleaseAsset();
-            }
-            ((IDictionary)TestGame.Get(LazySceneManager.Instance, "m_loaded")).Remove(scene.AssetGUID);
-            TestGame.RunFrames();
-        }
-
         /// <summary>
         /// The player's death in the mission, with the cloning charges a redeploy costs, shows the
         /// death screen; its return to base fails the mission, whose result shows.
@@ -58,7 +34,6 @@ namespace Oblelin.Tests.Combat
             WorldMapConfig map = GameConfiguration.Instance.WorldMap;
             WorldMapData.Instance.UnlockContinent(map.Continents[0]);
             WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
-            PlayedGame.Finish(LazySceneManager.Instance.Load(map.WorldMapScene));
             Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config is MissionPoIConfig, out PointOfInterestData poi));
             PlayerDamageable player = null;
             EventBus.AddListener(ZoneObjectsSpawnSystemEvents.PLAYER_CREATED, () => player = MissionTests.Character(GameData.Instance.PlayerEntity));

@@ -3,11 +3,15 @@ using Game.Tutorials;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.UI;
 using Oblelin.Game;
+using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.Handbook;
+using Oblelin.Game.Input;
 using Oblelin.Game.Quest;
 using Oblelin.Game.UI;
 using Oblelin.Game.UI.Promotion;
 using Oblelin.Game.UI.Quest;
+using Oblelin.Game.UI.WorldMap;
+using Oblelin.Game.WorldMap;
 using Oblelin.Tests.SaveLoad;
 using TMPro;
 using UnityEngine;
@@ -39,16 +43,57 @@ namespace Oblelin.Tests.Framework
             Assert.Same(hud, ui.CurrentScreen);
             Assert.Equal(1f, UnityEngine.Time.timeScale);
 
+            NewGameFromThePause(ui);
+
+            Assert.Equal(1, ui.StackSize);
+            Assert.Equal(1f, UnityEngine.Time.timeScale);
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The world map scene stays loaded, hidden, when its screen goes; in the new game the
+        /// pause menu begins, the HUD's world map key shows it again over the new game's world.
+        /// </summary>
+        [Fact]
+        public void TheWorldMapShowsTheNewGamesWorldAfterThePausesNewGame()
+        {
+            using var game = new PlayedGame();
+            UIManager ui = UIManager.Instance;
+            FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            OpenWorldMap();
+            ui.OnCancel(null);
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
+            NewGameFromThePause(ui);
+            PlayedGame.NewGame(PlayedGame.BaseCamp);
+            FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+
+            OpenWorldMap();
+            ContinentData continent = WorldMapData.Instance.Continents[GameConfiguration.Instance.WorldMap.BasePoI.Continent];
+            Assert.True(WorldMapLogic.Instance.TryGetContinentLogic(continent, out _));
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The pause input over the HUD, then its new game confirmed in the double choice window,
+        /// back to the title menu.
+        /// </summary>
+        private static void NewGameFromThePause(UIManager ui)
+        {
             ui.OnCancel(null);
             FrameworkScope.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
             ((PauseMenuUI)ui.CurrentScreen).NewGame();
             FrameworkScope.RunUntil(() => ui.CurrentScreen is DoubleChoiceWindow && !ui.IsBusy);
             ((OblelinButton)TestGame.Get(ui.CurrentScreen, "m_confirmButton")).OnClick.Invoke();
             FrameworkScope.RunUntil(() => ui.CurrentScreen is TitleMenuUI && !ui.IsBusy);
+        }
 
-            Assert.Equal(1, ui.StackSize);
-            Assert.Equal(1f, UnityEngine.Time.timeScale);
-            PlayedGame.AssertCleanLog();
+        private static void OpenWorldMap()
+        {
+            GameData.Instance.UnlockConsoleType(BuildingConsoleType.WorldMap);
+            InputManager.UI.WorldMap.SetValue(1f);
+            InputManager.UI.WorldMap.SetValue(0f);
+            FrameworkScope.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI map && (bool)TestGame.Get(map, "m_interactable"));
+            Assert.IsType<WorldMapUI>(UIManager.Instance.CurrentScreen);
         }
 
         /// <summary>
