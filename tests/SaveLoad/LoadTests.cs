@@ -15,8 +15,13 @@ using Oblelin.Game.SaveLoad;
 using Oblelin.Game.Story;
 using Oblelin.Game.UI;
 using Oblelin.Engine.UI;
+using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
+using Oblelin.Tests.BaseBuilding;
 using Oblelin.Tests.Framework;
+using Unity.Collections;
 using Unity.Entities;
+using Unity.Mathematics;
+using UnityEngine;
 using Xunit;
 
 namespace Oblelin.Tests.SaveLoad
@@ -132,6 +137,32 @@ namespace Oblelin.Tests.SaveLoad
             Assert.Equal(5, ECS.Get<ScienceLabComponent>(lab).DefaultResearch);
             Assert.Equal(research, lab.GetQueue()[0].Value);
             Assert.True(ResearchHelper.CheckIfStarted(research) && ResearchHelper.CheckIfQueued(research));
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// A workshop placed in the base camp as the placement state places it, and spawned as its
+        /// finished construction spawns it, comes back from a save with its config, its tiles and
+        /// entry taken and its object spawned again.
+        /// </summary>
+        [Fact]
+        public void APlacedBuildingComesBackFromASaveWithItsTilesEntryAndObject()
+        {
+            using var game = new PlayedGame();
+            ECS.Add<SpawnComponent>(PlacementTests.Place(new float3(5, 0, 5), quaternion.identity));
+            TestGame.RunFrames(3);
+
+            PlayedGame.Finish(SaveManager.Instance.Load(SaveThenPlayOn()));
+            TestGame.RunFrames(2);
+
+            using NativeArray<Entity> buildings = ECS.CreateReadOnlyQuery<BuildingComponent>().ToEntityArray(Allocator.Temp);
+            Entity building = Assert.Single(buildings);
+            Assert.Equal(new ConfigId { m_high = 12, m_low = 1 }, ECS.GetConfig<BuildingConfig>(building).Id);
+            Assert.Equal(new RectInt(4, 3, 2, 4), ECS.Get<OccupiedTilesComponent>(building).OccupiedTiles);
+            Assert.Equal(new RectInt(4, 1, 2, 2), ECS.Get<EntryTilesComponent>(building).EntryRect);
+            Entity zone = ECS.CreateReadOnlyQuery<MapSettingsComponent>().GetSingletonEntity();
+            Assert.Equal(building, ECS.GetDynamicBuffer<MapEntityData>(zone)[3 * 16 + 4].Value);
+            Assert.NotNull(ECS.GetObject<UnityInstanceComponent>(building).Instance);
             PlayedGame.AssertCleanLog();
         }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS;
 using Oblelin.Engine.GeneralECS.Common;
@@ -111,8 +112,9 @@ namespace Oblelin.Game.BaseCamp
 
             var buildingOccupiedTiles = m_buildingQuery.ToComponentDataArray<OccupiedTilesComponent>(Allocator.TempJob);
 
-            // Throws unless exactly one BuildingHoverComponent exists.
-            var buildingHover = m_buildingHoverQuery.GetSingleton<BuildingHoverComponent>();
+            // Outside base planning and while a building is placed there is no hover component:
+            // then nothing is hovered.
+            m_buildingHoverQuery.TryGetFirst(out BuildingHoverComponent buildingHover);
 
             Entities.WithName("OnUpdate_LambdaJob0")
                 .WithAll<PreviewAuraComponent>()
