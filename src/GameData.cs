@@ -231,10 +231,11 @@ public class GameData : Singleton<GameData>, IInitializable
     }
     /// <summary>
     /// Set true only when moving from the start zone to basecamp, and reset to false on every other
-    /// zone load.
+    /// zone load. The base camp is unlocked once it loads, so saves return there from then on.
     /// </summary>
     void OnBeforeZoneLoad((Zone zoneToLoad, ZoneLoadingParameters loadingParameters) tuple)
     {
+        BaseCampUnlocked |= tuple.zoneToLoad.Id == GameConfiguration.Instance.BasecampZone;
         if (tuple.zoneToLoad.Id == GameConfiguration.Instance.BasecampZone && ZoneManager.Instance.CurrentZone != null && ZoneManager.Instance.CurrentZone.Id == GameConfiguration.Instance.StartZone)
         {
             FirstZoneLoadAfterFinishMission0 = true;

@@ -89,6 +89,7 @@ namespace Oblelin.Tests.Combat
             PlayedGame.RunUntil(() => played.Count == 2 && UIManager.Instance.CurrentScreen is MainHUD);
             Assert.Equal(new[] { config.Zone, PlayedGame.BaseCamp }, played);
             Assert.True(BuildingSelector.Instance && !MissionLogic.Instance);
+            PlayedGame.AssertCleanLog();
         }
 
         private static bool PressAnyKey() => Press(InputManager.UI.AnyKey);

@@ -3,6 +3,8 @@ using System.IO.Compression;
 using System.Linq;
 using System.Threading.Tasks;
 using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Game.Phase;
 using Oblelin.Game.App;
 using Oblelin.Game.SaveLoad;
 using Xunit;
@@ -33,6 +35,23 @@ namespace Oblelin.Tests.SaveLoad
             using ZipArchive zip = ZipFile.OpenRead(file.Fullpath);
             string[] entries = zip.Entries.Select(e => e.FullName).OrderBy(n => n).ToArray();
             Assert.Equal(new[] { "data.json", "ecssave.json", "meta", "portrait.jpg", "save", "screenshot.jpg", "statistics.json" }, entries);
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The end of a day saves before the next one starts; from the second day on that autosave
+        /// holds the ships the day before brought, with their visitors, and loads back.
+        /// </summary>
+        [Fact]
+        public void TheDaysAutosaveHoldsTheShipsAndVisitorsOfTheDayBefore()
+        {
+            using var game = new PlayedGame();
+            PlayedGame.Finish(DaySystemHelper.NextDay());
+            Assert.False(ECS.EntityManager.CreateEntityQuery(typeof(SpaceshipTagComponent), typeof(PassengerComponent)).IsEmpty);
+
+            PlayedGame.Finish(DaySystemHelper.NextDay());
+            PlayedGame.Finish(SaveManager.Instance.Load(Newest()));
+
             PlayedGame.AssertCleanLog();
         }
 
