@@ -14,6 +14,7 @@ using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.UI;
 using Oblelin.Game.UI.WorldMap;
 using Oblelin.Game.WorldMap;
+using Game.Combat.Scripts.Weapons_New;
 using Oblelin.Tests.SaveLoad;
 using Xunit;
 using MissionPoIConfig = Game.Combat.Missions.MissionPoIConfig;
@@ -75,7 +76,8 @@ namespace Oblelin.Tests.Combat
             PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0);
             BaseDamageable enemy = Assert.Single(CombatManager.Instance.Characters).Damageable;
             TestGame.RunFrames();
-            enemy.Damage(enemy.Health);
+            var player = new Combat.Source { TargetMask = GameConfiguration.Instance.PlayerConfig.PlayerConfig.SettingsConfig.TargetBitMask };
+            Assert.Equal(BaseDamageDealer.Result.SUCCESS, Combat.Dealer(Combat.Fixed(enemy.Health)).TryDealTo(enemy, player, UnityEngine.Vector3.zero));
             PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MissionResultUI && !UIManager.Instance.IsBusy);
 
             Assert.Equal(new[] { "started", "over" }, mission);
