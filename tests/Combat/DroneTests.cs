@@ -13,7 +13,6 @@ using Oblelin.Game.AI;
 using Oblelin.Game.Character;
 using Oblelin.Tests.Framework;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -45,9 +44,10 @@ namespace Oblelin.Tests.Combat
         public void ThePlayersDroneFollowsItsOwnerAndTurnsOnAThreateningEnemy()
         {
             PlayerConfig config = SingletonScriptableObject<GameConfiguration>.Instance.PlayerConfig.PlayerConfig;
-            var prefab = TestGame.Await(Addressables.LoadAssetAsync<GameObject>("Player/Player").Task);
-            GameObject player = Combat.Made(Object.Instantiate(prefab, new Vector3(3, 0, 3), Quaternion.identity));
-            var damageable = player.GetComponent<PlayerDamageable>();
+            GameObject player = Combat.Made(new GameObject("Player"));
+            player.transform.position = new Vector3(3, 0, 3);
+            player.AddComponent<CharacterController>();
+            var damageable = player.AddComponent<PlayerDamageable>();
             var threats = player.AddComponent<ThreatSource>();
             var collisions = player.AddComponent<DronesResolveCollisionLogic>();
             GameObject character = Combat.Made(new GameObject("PlayerCharacter"));

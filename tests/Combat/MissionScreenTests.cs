@@ -129,12 +129,10 @@ namespace Oblelin.Tests.Combat
             WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
             PlayedGame.Finish(LazySceneManager.Instance.Load(map.WorldMapScene));
             Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config is MissionPoIConfig, out PointOfInterestData poi));
-            PlayerDamageable character = null;
-            EventBus.AddListener(ZoneObjectsSpawnSystemEvents.PLAYER_CREATED, () => character = MissionTests.Character(GameData.Instance.PlayerEntity));
             MissionConfig mission = ((MissionPoIConfig)poi.Config).Mission;
             poi.IsVisited = true;
             PlayedGame.Finish(ZoneManager.Instance.LoadZone(mission.Zone, new ZoneLoadingParameters(new MissionZoneParameter { Config = mission, PoI = poi })));
-            player = character;
+            player = GameData.Instance.Player.GetComponent<PlayerDamageable>();
             return mission;
         }
 

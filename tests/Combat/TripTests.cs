@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
@@ -61,15 +60,12 @@ namespace Oblelin.Tests.Combat
             var mission = new List<string>();
             EventBus.AddListener<MissionData>(MissionEvent.MISSION_STARTED, _ => mission.Add("started"));
             EventBus.AddListener<MissionData>(MissionEvent.MISSION_OVER, _ => mission.Add("over"));
-            Action character = () => MissionTests.Character(GameData.Instance.PlayerEntity);
-            EventBus.AddListener(ZoneObjectsSpawnSystemEvents.PLAYER_CREATED, character);
             EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
             var panel = (PointOfInterestInfoLogic)TestGame.Get(screen, "m_pointOfInterestInfoLogic");
             PlayedGame.RunUntil(() => TestGame.Get(panel, "m_data") == poi);
             panel.OnStartPressed();
             MissionConfig config = ((MissionPoIConfig)poi.Config).Mission;
             PlayedGame.RunUntil(() => played.Count > 0);
-            EventBus.RemoveListener(ZoneObjectsSpawnSystemEvents.PLAYER_CREATED, character);
             Assert.True(MissionLogic.Instance && CombatManager.Instance && FlowfieldManager.Instance);
 
             // The objective's wave spawns its creature; the player kills it.

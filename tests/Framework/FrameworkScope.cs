@@ -145,17 +145,13 @@ namespace Oblelin.Tests.Framework
         }
 
         /// <summary>
-        /// The player's entity as its config makes it (job 10 makes the whole player): its config,
-        /// its prefab, the player tag and a world transform.
+        /// The player's entity as the character creation's confirm makes it: made by its config,
+        /// with the chosen gender.
         /// </summary>
         public static Entity Player()
         {
-            PlayerEntityConfig config = GameConfiguration.Instance.PlayerConfig;
-            Entity player = ECS.EntityManager.CreateEntity();
-            ECS.AddShared(player, new ConfigComponent { Value = config });
-            ECS.AddShared(player, new AssetReferenceComponent { Reference = config.Prefab });
-            ECS.Add(player, new PlayerCharacterComponent());
-            ECS.Add(player, new LocalToWorld());
+            Entity player = GameConfiguration.Instance.PlayerConfig.CreateEntity();
+            ECS.Add(player, new GenderComponent());
             return player;
         }
 

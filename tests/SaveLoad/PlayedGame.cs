@@ -65,6 +65,7 @@ namespace Oblelin.Tests.SaveLoad
         {
             Entity player = GameConfiguration.Instance.PlayerConfig.CreateEntity();
             player.AddObject(new EntityNameComponent { Name = PLAYER_NAME });
+            player.Add(new GenderComponent());
             EventBus.Dispatch(StoryEvents.SET_STORY_EVENT, StoryEvent.NewGame_Started);
             Finish(ZoneManager.Instance.LoadZone(zone, null, false));
             EventBus.Dispatch(GameEvents.NEW_GAME);
