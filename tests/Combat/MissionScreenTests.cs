@@ -1,22 +1,28 @@
 using System;
 using System.Collections;
+using System.Linq;
 using Game.General.Scripts.Building.CloningFacility;
-using Oblelin.Game.AI;
 using Oblelin.Engine;
-using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.Serialization;
 using Oblelin.Engine.UI;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game;
+using Oblelin.Game.AI;
+using Oblelin.Game.BaseCamp;
+using Oblelin.Game.Building;
 using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.Input;
-using Oblelin.Game.Phase;
-using Oblelin.Game.Building.Interactions;
+using Oblelin.Game.Research;
+using Oblelin.Game.TurnReport;
 using Oblelin.Game.UI;
-using Oblelin.Game.UI.WorldMap;
 using Oblelin.Game.WorldMap;
 using Oblelin.Tests.Framework;
 using Oblelin.Tests.SaveLoad;
+using Unity.Entities;
+using UnityEngine;
 using UnityEngine.AddressableAssets;
 using Xunit;
 using MissionPoIConfig = Game.Combat.Missions.MissionPoIConfig;
@@ -24,7 +30,8 @@ using MissionPoIConfig = Game.Combat.Missions.MissionPoIConfig;
 namespace Oblelin.Tests.Combat
 {
     /// <summary>
-    /// The screens of a mission's end, over the shipped mission a new game starts from its world map.
+    /// The death screen of the shipped mission a new game starts from its world map (its result and
+    /// the end of the day: TripTests), and the day's report that the end of the day shows.
     /// </summary>
     public class MissionScreenTests : IDisposable
     {
@@ -49,51 +56,6 @@ namespace Oblelin.Tests.Combat
         }
 
         /// <summary>
-        /// The HUD's world map key, once the world map console is unlocked in the base camp, opens
-        /// the world map over its scene; its close goes back to the HUD.
-        /// </summary>
-        [Fact]
-        public void TheWorldMapKeyOpensTheMapOverTheHudAndItsCloseGoesBack()
-        {
-            using var game = new PlayedGame();
-            UIManager ui = UIManager.Instance;
-            MainHUD hud = FrameworkScope.Pump(ui.SetScreen<MainHUD>());
-            GameData.Instance.UnlockConsoleType(BuildingConsoleType.WorldMap);
-
-            InputManager.UI.WorldMap.SetValue(1f);
-            InputManager.UI.WorldMap.SetValue(0f);
-            FrameworkScope.RunUntil(() => ui.CurrentScreen is WorldMapUI map && (bool)TestGame.Get(map, "m_sceneLoaded") && !ui.IsBusy);
-            Assert.True(WorldMapLogic.Instance);
-            ((WorldMapUI)ui.CurrentScreen).OnCloseClick();
-            FrameworkScope.RunUntil(() => !ui.IsBusy);
-
-            Assert.Same(hud, ui.CurrentScreen);
-        }
-
-        /// <summary>
-        /// The mission's end shows its result; any key leaves it for the world map, whose end of
-        /// the day (any key after the new day) shows the day's report; the report's end goes back
-        /// to the HUD in the base camp, a day later.
-        /// </summary>
-        [Fact]
-        public void AMissionsEndShowsItsResultAndLeavingEndsTheDayBackInTheBaseCamp()
-        {
-            using var game = new PlayedGame();
-            UIManager ui = UIManager.Instance;
-            MissionConfig mission = StartTheShippedMission(out _);
-
-            FrameworkScope.RunUntil(() => ui.CurrentScreen is MissionResultUI && !ui.IsBusy);
-            Assert.Equal(MissionStatus.Complete, GameData.Instance.MissionState.GetMissionData(mission).MissionStatus);
-            FrameworkScope.RunUntil(() => ui.CurrentScreen is EndOfDayReportUI && !ui.IsBusy || AnyKey());
-            var report = ui.CurrentScreen;
-            FrameworkScope.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy || ui.CurrentScreen == report && Cancel(ui));
-
-            Assert.Equal(1, ui.StackSize);
-            Assert.Equal(PlayedGame.BaseCamp, ZoneManager.Instance.CurrentZone);
-            Assert.Equal(1, ECS.GetExistingSystem<DaySystem>().CurrentDay);
-        }
-
-        /// <summary>
         /// The player's death in the mission, with the cloning charges a redeploy costs, shows the
         /// death screen; its return to base fails the mission, whose result shows.
         /// </summary>
@@ -102,8 +64,15 @@ namespace Oblelin.Tests.Combat
         {
             using var game = new PlayedGame();
             UIManager ui = UIManager.Instance;
-            MissionConfig mission = StartTheShippedMission(out PlayerDamageable player);
-
+            FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            WorldMapConfig map = GameConfiguration.Instance.WorldMap;
+            WorldMapData.Instance.UnlockContinent(map.Continents[0]);
+            WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
+            PlayedGame.Finish(LazySceneManager.Instance.Load(map.WorldMapScene));
+            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config is MissionPoIConfig, out PointOfInterestData poi));
+            MissionConfig mission = ((MissionPoIConfig)poi.Config).Mission;
+            PlayedGame.Finish(ZoneManager.Instance.LoadZone(mission.Zone, new ZoneLoadingParameters(new MissionZoneParameter { Config = mission, PoI = poi })));
+            var player = GameData.Instance.Player.GetComponent<PlayerDamageable>();
             var cloning = ECS.GetExistingSystem<CloningFacilitySystem>();
             cloning.ChangeCloningCharges(GameConfiguration.Instance.CloningFacilityConfig.ChargesForReSpawn);
             int charges = cloning.GetCurrentCloningCharges();
@@ -115,45 +84,62 @@ namespace Oblelin.Tests.Combat
 
             Assert.Equal(MissionStatus.Fail, GameData.Instance.MissionState.GetMissionData(mission).MissionStatus);
             Assert.Equal(charges, cloning.GetCurrentCloningCharges());
+            // Hidden before the scene goes, the result screen lets go of the any key input.
+            FrameworkScope.Pump(ui.PopScreen());
         }
 
         /// <summary>
-        /// As the world map starts its mission point: the world map scene, then the point's mission
-        /// zone loaded with the mission's parameters, over the HUD.
+        /// The end of the day that the return to base action starts on the world map, a lab of the
+        /// base researching, shows the day's report page by page at the skip key: the level, the
+        /// base's staff, visitors, energy and income, the research the lab advanced that day, the
+        /// production; once its flow ends, leaving it goes back to the HUD in the base camp.
         /// </summary>
-        private static MissionConfig StartTheShippedMission(out PlayerDamageable player)
+        [Fact]
+        public void TheEndOfTheDaysReportShowsItsPagesAndItsLeaveGoesBackToTheBase()
         {
-            FrameworkScope.Pump(UIManager.Instance.SetScreen<MainHUD>());
-            WorldMapConfig map = GameConfiguration.Instance.WorldMap;
-            WorldMapData.Instance.UnlockContinent(map.Continents[0]);
-            WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
-            PlayedGame.Finish(LazySceneManager.Instance.Load(map.WorldMapScene));
-            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config is MissionPoIConfig, out PointOfInterestData poi));
-            MissionConfig mission = ((MissionPoIConfig)poi.Config).Mission;
-            poi.IsVisited = true;
-            PlayedGame.Finish(ZoneManager.Instance.LoadZone(mission.Zone, new ZoneLoadingParameters(new MissionZoneParameter { Config = mission, PoI = poi })));
-            player = GameData.Instance.Player.GetComponent<PlayerDamageable>();
-            return mission;
+            using var game = new PlayedGame();
+            UIManager ui = UIManager.Instance;
+            FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            Entity lab = ECS.EntityManager.CreateEntity(typeof(BuildingActiveComponent), typeof(QualityComponent), typeof(SaveEntityComponent));
+            ECS.EntityManager.AddComponentData(lab, new ScienceLabComponent { DefaultResearch = 5, DefaultQueueSize = 2 });
+            TestGame.RunFrames(2);
+            var basics = ObjectDatabase.Instance.GetObject<ResearchConfig>(new ConfigId { m_high = 15, m_low = 1 });
+            ResearchHelper.StartResearch(lab, basics);
+            bool levelled = false;
+            EventBus.AddListener(EndOfDayReportEvents.LEVELUP_ANIMATION_END, () => levelled = true);
+
+            ScriptableObject.CreateInstance<ReturnToBaseActionConfig>().ExecuteAction();
+            PlayedGame.RunUntil(() => Press(InputManager.UI.AnyKey) && ui.CurrentScreen is EndOfDayReportUI && !ui.IsBusy);
+            var report = (EndOfDayReportUI)ui.CurrentScreen;
+            string[] pages = { "LevelPage", "BasePage", "ResearchPage", "ProductionPage" };
+            string[] Shown() => pages.Where(p => report.transform.Find(p).gameObject.activeSelf).ToArray();
+            foreach (string page in pages)
+            {
+                PlayedGame.RunUntil(() => levelled && Shown().SequenceEqual(new[] { page }));
+                Assert.Equal(new[] { page }, Shown());
+                Press(InputManager.UI.Skip);
+            }
+
+            Transform basePage = report.transform.Find("BasePage");
+            Assert.True(TurnReportManager.Instance.TryGetData(out TurnReportEnergyData energy));
+            Assert.Equal(energy, basePage.GetComponentInChildren<EndOfDayEnergyView>(true).Data);
+            Assert.True(basePage.GetComponentInChildren<EndOfDayEmployeeView>(true).HasData && basePage.GetComponentInChildren<EndOfDayIncomeView>(true).HasData);
+            var research = (ListView)TestGame.Get(report.GetComponentInChildren<EndOfDayResearchReportUI>(true), "m_list");
+            Assert.Equal(1, research.Count);
+            ResearchViewData advanced = ((ResearchProgressView)research[0]).Data;
+            Assert.Equal((basics, 5), (advanced.Config, advanced.CurrentPoints));
+            PlayedGame.RunUntil(() => ((IUIProcess)TestGame.Get(report, "m_flowScope")).Finished);
+            Press(InputManager.UI.Cancel);
+            PlayedGame.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
+            Assert.Equal(PlayedGame.BaseCamp, ZoneManager.Instance.CurrentZone);
+            PlayedGame.AssertCleanLog();
         }
 
-        /// <summary>
-        /// Presses and releases any key; false, so a wait goes on.
-        /// </summary>
-        private static bool AnyKey()
+        private static bool Press(UnityEngine.InputSystem.InputAction key)
         {
-            InputManager.UI.AnyKey.SetValue(1f);
-            TestGame.RunFrames();
-            InputManager.UI.AnyKey.SetValue(0f);
-            return false;
-        }
-
-        /// <summary>
-        /// The cancel input; false, so a wait goes on.
-        /// </summary>
-        private static bool Cancel(UIManager ui)
-        {
-            ui.OnCancel(null);
-            return false;
+            key.SetValue(1f);
+            key.SetValue(0f);
+            return true;
         }
     }
 }

@@ -22,6 +22,12 @@ using Oblelin.Game.Visitor.Needs;
 using Unity.Entities;
 using Unity.Transforms;
 using UnityEngine;
+using Engine.GeneralECS.Runtime.Common;
+using Oblelin.Engine.UI;
+using Oblelin.Game.Building.Interactions;
+using Oblelin.Game.UI;
+using Oblelin.Game.UI.Production;
+using Oblelin.Tests.Framework;
 using Xunit;
 
 namespace Oblelin.Tests.Economy
@@ -84,6 +90,26 @@ namespace Oblelin.Tests.Economy
         }
 
         [Fact]
+        public void TheCloningConsoleShowsTheChargesAndRechargesFromTheWarehouse()
+        {
+            using var game = new EconomyGame();
+            using var hud = new Hud();
+            ECS.AddShared(Player(security: 5), new ConfigComponent { Value = GameConfiguration.Instance.PlayerConfig });
+            EconomyGame.Entities.AddComponentData(EconomyGame.Entities.CreateEntity(), new CloningFacilityComponent { MaxCharges = 2 });
+            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
+            warehouse.Add(new ItemQuantity(EconomyGame.Item("Wood"), 7));
+            hud.Interact<OpenCloningUIExecutor>(EconomyGame.Entities.CreateEntity(), BuildingConsoleType.Cloning);
+
+            CloningMainUI window = Hud.Window<CloningMainUI>();
+            var recharging = (CloningRechargingPanelUI)TestGame.Get(window, "m_cloningRechargingPanelUI");
+            Assert.Equal("0", ((TMPro.TMP_Text)TestGame.Get(recharging, "m_chargeItemCountCurrent")).text);
+            ((OblelinButton)TestGame.Get(recharging, "m_confirmButton")).OnClick.Invoke();
+            Assert.Equal(1, Cloning.GetCurrentCloningCharges());
+            Assert.Equal("1", ((TMPro.TMP_Text)TestGame.Get(recharging, "m_chargeItemCountCurrent")).text);
+            hud.Close(window);
+        }
+
+        [Fact]
         public void VisitorsGetPurchaseOrdersWeightedTowardsThePlayersHighestLevel()
         {
             using var game = new EconomyGame();
@@ -106,6 +132,25 @@ namespace Oblelin.Tests.Economy
             PlayerWithBody(level: 1);
 
             Assert.Equal(new int[10], OrdersOf(Visitors(10)));
+        }
+
+        [Fact]
+        public void ThePurchaseOrderConsoleListsTheVisitorsOrders()
+        {
+            using var game = new EconomyGame();
+            using var hud = new Hud();
+            PlayerWithBody(level: 1);
+            List<Entity> visitors = Visitors(3);
+            // The orders of visitors whose ship has landed are on offer.
+            Entity ship = EconomyGame.Entities.CreateEntity();
+            EconomyGame.Entities.AddComponentData(ship, new RemainingDaysComponent { Value = 2 });
+            visitors.ForEach(v => EconomyGame.Entities.AddComponentData(v, new HasSpaceshipComponent { Ship = ship }));
+            int[] orders = OrdersOf(visitors);
+            hud.Interact<OpenPurchaseOrderUIExecutor>(EconomyGame.Entities.CreateEntity(), BuildingConsoleType.PurchaseOrder);
+
+            PurchaseOrderMainUI window = Hud.Window<PurchaseOrderMainUI>();
+            Assert.Equal(orders.Length, ((ListView)TestGame.Get(window, "m_orderList")).Count);
+            hud.Close(window);
         }
 
         [Fact]
@@ -169,6 +214,31 @@ namespace Oblelin.Tests.Economy
             var growing = entities.CreateEntityQuery(typeof(FarmingProductionComponent)).ToEntityArray(Unity.Collections.Allocator.Temp).ToArray();
             Assert.Equal(crops, growing.Length);
             Assert.All(growing, crop => Assert.Equal(plot, entities.GetComponentData<Parent>(crop).Value));
+        }
+
+        [Fact]
+        public void TheFarmhousesConsoleShowsItsPlotsAndPlantsAPickedCrop()
+        {
+            using var game = new EconomyGame();
+            using var hud = new Hud();
+            EntityManager entities = EconomyGame.Entities;
+            Entity farm = entities.CreateEntity(typeof(HasChildrenComponent));
+            entities.AddComponentData(farm, new ProductionBuildingComponent { DefaultQueueSize = 5, Type = ProductionBuildingType.Farming });
+            Entity plot = entities.CreateEntity(typeof(QueuedProduction), typeof(ChildEntityGroup), typeof(HasChildrenComponent));
+            entities.AddComponentData(plot, new Parent { Value = farm });
+            entities.AddComponentData(plot, new ProductionAddonComponent { Type = ProductionBuildingType.Farming });
+            ECS.AddShared(plot, new ConfigComponent { Value = ScriptableObject.CreateInstance<Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn.BuildingAddOnConfig>() });
+            entities.AddBuffer<ChildEntityGroup>(farm).Add(new ChildEntityGroup { Value = plot });
+            hud.Interact<OpenFarmHouseUIExecutor>(farm, BuildingConsoleType.Farming);
+
+            FarmHouseUI window = Hud.Window<FarmHouseUI>();
+            var crops = (ListView)TestGame.Get(TestGame.Get(window, "m_farmingSelector"), "m_listView");
+            Assert.Equal(1, crops.Count);
+            Assert.Equal(1, ((ListView)TestGame.Get(TestGame.Get(window, "m_slots"), "m_listView")).Count);
+            ((OblelinButton)TestGame.Get(crops[0], "m_itemButton")).OnClick.Invoke();
+            TestGame.RunFrames(2);
+            Assert.Single(ProductionHelper.GetQueue(plot));
+            hud.Close(window);
         }
 
         /// <summary>
