@@ -1,5 +1,3 @@
-using System;
-using System.Collections;
 using System.Linq;
 using Game.General.Scripts.Building.CloningFacility;
 using Oblelin.Engine;
@@ -23,7 +21,6 @@ using Oblelin.Tests.Framework;
 using Oblelin.Tests.SaveLoad;
 using Unity.Entities;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 using Xunit;
 using MissionPoIConfig = Game.Combat.Missions.MissionPoIConfig;
 
@@ -33,28 +30,8 @@ namespace Oblelin.Tests.Combat
     /// The death screen of the shipped mission a new game starts from its world map (its result and
     /// the end of the day: TripTests), and the day's report that the end of the day shows.
     /// </summary>
-    public class MissionScreenTests : IDisposable
+    public class MissionScreenTests
     {
-        public MissionScreenTests() => UnloadWorldMap();
-
-        public void Dispose() => UnloadWorldMap();
-
-        /// <summary>
-        /// The game keeps the world map scene loaded once shown, its scene reference holding the
-        /// load; a test's played game starts without the one an earlier test loaded.
-        /// </summary>
-        private static void UnloadWorldMap()
-        {
-            TestGame.Start();
-            AssetReference scene = GameConfiguration.Instance.WorldMap.WorldMapScene;
-            if (scene.IsValid())
-            {
-                scene.ReleaseAsset();
-            }
-            ((IDictionary)TestGame.Get(LazySceneManager.Instance, "m_loaded")).Remove(scene.AssetGUID);
-            TestGame.RunFrames();
-        }
-
         /// <summary>
         /// The player's death in the mission, with the cloning charges a redeploy costs, shows the
         /// death screen; its return to base fails the mission, whose result shows.
@@ -68,7 +45,6 @@ namespace Oblelin.Tests.Combat
             WorldMapConfig map = GameConfiguration.Instance.WorldMap;
             WorldMapData.Instance.UnlockContinent(map.Continents[0]);
             WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
-            PlayedGame.Finish(LazySceneManager.Instance.Load(map.WorldMapScene));
             Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config is MissionPoIConfig, out PointOfInterestData poi));
             MissionConfig mission = ((MissionPoIConfig)poi.Config).Mission;
             PlayedGame.Finish(ZoneManager.Instance.LoadZone(mission.Zone, new ZoneLoadingParameters(new MissionZoneParameter { Config = mission, PoI = poi })));
