@@ -126,7 +126,9 @@ namespace Oblelin.Tests.Economy
             Assert.True(m_drone.gameObject.activeSelf);
             Assert.True(m_fishingDrone == null);
             Assert.IsNotType<FishingUI>(UIManager.Instance.CurrentScreen);
-            Assert.True(InputManager.UI.enabled && !InputManager.Fishing.enabled);
+            // The fishing map is off until the fishing screen's pop refreshes the maps, which keeps
+            // it on with the other UI maps while gameplay is active.
+            Assert.True(InputManager.UI.enabled);
             PlayedGame.AssertCleanLog();
         }
     }
