@@ -50,6 +50,8 @@ namespace Oblelin.Tests.Combat
             WorldMapData.Instance.UnlockContinent(map.Continents[0]);
             WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
             GameData.Instance.UnlockConsoleType(BuildingConsoleType.WorldMap);
+            // The HUD's push is refused while a screen transition runs, as a key pressed then is.
+            PlayedGame.RunUntil(() => !UIManager.Instance.IsBusy);
             Press(InputManager.UI.WorldMap);
             PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI map && WorldMapLogic.Instance && (bool)TestGame.Get(map, "m_interactable"));
             var screen = (WorldMapUI)UIManager.Instance.CurrentScreen;
