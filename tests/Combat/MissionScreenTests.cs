@@ -46,10 +46,9 @@ namespace Oblelin.Tests.Combat
             WorldMapData.Instance.UnlockContinent(map.Continents[0]);
             WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
             Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config is MissionPoIConfig, out PointOfInterestData poi));
-            PlayerDamageable player = null;
-            EventBus.AddListener(ZoneObjectsSpawnSystemEvents.PLAYER_CREATED, () => player = MissionTests.Character(GameData.Instance.PlayerEntity));
             MissionConfig mission = ((MissionPoIConfig)poi.Config).Mission;
             PlayedGame.Finish(ZoneManager.Instance.LoadZone(mission.Zone, new ZoneLoadingParameters(new MissionZoneParameter { Config = mission, PoI = poi })));
+            var player = GameData.Instance.Player.GetComponent<PlayerDamageable>();
             var cloning = ECS.GetExistingSystem<CloningFacilitySystem>();
             cloning.ChangeCloningCharges(GameConfiguration.Instance.CloningFacilityConfig.ChargesForReSpawn);
             int charges = cloning.GetCurrentCloningCharges();

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
@@ -14,6 +13,7 @@ using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.UI;
 using Oblelin.Game.UI.WorldMap;
 using Oblelin.Game.WorldMap;
+using Game.Combat.Scripts.Weapons_New;
 using Oblelin.Tests.SaveLoad;
 using Xunit;
 using MissionPoIConfig = Game.Combat.Missions.MissionPoIConfig;
@@ -50,6 +50,8 @@ namespace Oblelin.Tests.Combat
             WorldMapData.Instance.UnlockContinent(map.Continents[0]);
             WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
             GameData.Instance.UnlockConsoleType(BuildingConsoleType.WorldMap);
+            // The HUD's push is refused while a screen transition runs, as a key pressed then is.
+            PlayedGame.RunUntil(() => !UIManager.Instance.IsBusy);
             Press(InputManager.UI.WorldMap);
             PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI map && WorldMapLogic.Instance && (bool)TestGame.Get(map, "m_interactable"));
             var screen = (WorldMapUI)UIManager.Instance.CurrentScreen;
@@ -60,22 +62,20 @@ namespace Oblelin.Tests.Combat
             var mission = new List<string>();
             EventBus.AddListener<MissionData>(MissionEvent.MISSION_STARTED, _ => mission.Add("started"));
             EventBus.AddListener<MissionData>(MissionEvent.MISSION_OVER, _ => mission.Add("over"));
-            Action character = () => MissionTests.Character(GameData.Instance.PlayerEntity);
-            EventBus.AddListener(ZoneObjectsSpawnSystemEvents.PLAYER_CREATED, character);
             EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
             var panel = (PointOfInterestInfoLogic)TestGame.Get(screen, "m_pointOfInterestInfoLogic");
             PlayedGame.RunUntil(() => TestGame.Get(panel, "m_data") == poi);
             panel.OnStartPressed();
             MissionConfig config = ((MissionPoIConfig)poi.Config).Mission;
             PlayedGame.RunUntil(() => played.Count > 0);
-            EventBus.RemoveListener(ZoneObjectsSpawnSystemEvents.PLAYER_CREATED, character);
             Assert.True(MissionLogic.Instance && CombatManager.Instance && FlowfieldManager.Instance);
 
             // The objective's wave spawns its creature; the player kills it.
             PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0);
             BaseDamageable enemy = Assert.Single(CombatManager.Instance.Characters).Damageable;
             TestGame.RunFrames();
-            enemy.Damage(enemy.Health);
+            var player = new Combat.Source { TargetMask = GameConfiguration.Instance.PlayerConfig.PlayerConfig.SettingsConfig.TargetBitMask };
+            Assert.Equal(BaseDamageDealer.Result.SUCCESS, Combat.Dealer(Combat.Fixed(enemy.Health)).TryDealTo(enemy, player, UnityEngine.Vector3.zero));
             PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MissionResultUI && !UIManager.Instance.IsBusy);
 
             Assert.Equal(new[] { "started", "over" }, mission);
@@ -89,6 +89,7 @@ namespace Oblelin.Tests.Combat
             PlayedGame.RunUntil(() => played.Count == 2 && UIManager.Instance.CurrentScreen is MainHUD);
             Assert.Equal(new[] { config.Zone, PlayedGame.BaseCamp }, played);
             Assert.True(BuildingSelector.Instance && !MissionLogic.Instance);
+            PlayedGame.AssertCleanLog();
         }
 
         private static bool PressAnyKey() => Press(InputManager.UI.AnyKey);
