@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using Game.Character.Scripts;
 using Game.Drone;
@@ -39,6 +40,7 @@ namespace Oblelin.Tests.Economy
         private readonly GameObject m_spot;
         private readonly UniqueId m_pond;
         private readonly FishingDroneNavigationLogic m_fishingDrone;
+        private readonly string[] m_inputMaps;
 
         public FishingTests()
         {
@@ -74,6 +76,7 @@ namespace Oblelin.Tests.Economy
             var interactable = m_spot.GetComponent<InteractableObject>();
             Assert.True(interactable.CanExecute);
             interactable.ProcessRequirements();
+            m_inputMaps = EnabledInputMaps();
             interactable.Interact(default);
             m_fishingDrone = Object.FindObjectOfType<FishingDroneNavigationLogic>();
             m_game.Add(m_fishingDrone.gameObject);
@@ -84,6 +87,8 @@ namespace Oblelin.Tests.Economy
             Map<Entity, DroneLogic>.Remove(m_player);
             m_game.Dispose();
         }
+
+        private static string[] EnabledInputMaps() => InputManager.OblelinActions.asset.actionMaps.Where(map => map.enabled).Select(map => map.name).ToArray();
 
         private static void Press(InputAction action)
         {
@@ -121,12 +126,16 @@ namespace Oblelin.Tests.Economy
 
             Press(InputManager.Fishing.Cancel);
             PlayedGame.RunUntil(() => finished.Count > 0);
+            // The fishing screen's pop ends with a screen change, on which the input manager
+            // refreshes its maps (the fishing map among its UI maps); the input is back then.
+            PlayedGame.RunUntil(() => !UIManager.Instance.IsBusy);
 
             Assert.Equal(m_spot.GetComponent<InteractableObject>(), Assert.Single(finished));
             Assert.True(m_drone.gameObject.activeSelf);
             Assert.True(m_fishingDrone == null);
             Assert.IsNotType<FishingUI>(UIManager.Instance.CurrentScreen);
-            Assert.True(InputManager.UI.enabled && !InputManager.Fishing.enabled);
+            Assert.True(InputManager.UI.enabled);
+            Assert.Equal(m_inputMaps, EnabledInputMaps());
             PlayedGame.AssertCleanLog();
         }
     }
