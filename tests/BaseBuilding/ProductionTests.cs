@@ -131,10 +131,23 @@ namespace Oblelin.Tests.BaseBuilding
             CraftingUI window = Hud.Window<CraftingUI>();
             var recipes = (ListView)TestGame.Get(TestGame.Get(window, "m_productionSelector"), "m_listView");
             Assert.Equal(1, recipes.Count);
-            ((OblelinButton)TestGame.Get(recipes[0], "m_itemButton")).OnClick.Invoke();
-            TestGame.RunFrames(2);
+            Queue(window, recipes[0]);
             Assert.Equal(3, warehouse.GetQuantity(PLANKS));
             hud.Close(window);
+        }
+
+        /// <summary>
+        /// Picks a recipe of a production window. The job's start refreshes the window's production
+        /// points at once and again four yields later; the test waits for that second refresh, or it
+        /// would run in the next test, after this test's world and module are gone.
+        /// </summary>
+        private static void Queue(UIModalWindow window, Component recipe)
+        {
+            var provider = (ProductionDataProvider)TestGame.Get(window, "m_productionDataProvider");
+            int refreshes = 0;
+            provider.PointDataProvider.OnDataUpdated += () => refreshes++;
+            ((OblelinButton)TestGame.Get(recipe, "m_itemButton")).OnClick.Invoke();
+            FrameworkScope.RunUntil(() => refreshes == 2);
         }
 
         [Fact]
@@ -149,8 +162,7 @@ namespace Oblelin.Tests.BaseBuilding
             CantinaMainUI window = Hud.Window<CantinaMainUI>();
             var menu = (ListView)TestGame.Get(TestGame.Get(window, "m_productionSelector"), "m_listView");
             Assert.Equal(1, menu.Count);
-            ((OblelinButton)TestGame.Get(menu[0], "m_itemButton")).OnClick.Invoke();
-            TestGame.RunFrames(2);
+            Queue(window, menu[0]);
             Assert.Equal(3, warehouse.GetQuantity(PLANKS));
             hud.Close(window);
         }
