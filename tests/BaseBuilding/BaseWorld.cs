@@ -9,6 +9,7 @@ using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Engine.ZoneManagement;
 using Game.Character.Scripts.Level;
 using Game.Character.Scripts.Mastery;
+using Oblelin.Game.BaseCamp.BasePlanning.Foundation;
 using Oblelin.Game.Character;
 using Oblelin.Game.Item;
 using Oblelin.Game.Phase;
@@ -45,11 +46,12 @@ namespace Oblelin.Tests.BaseBuilding
             // The game keeps the player entity it found; a world before this one may have left another there.
             TestGame.Set(Singleton<GameData>.Instance, "m_playerEntity", Player);
             Em.AddComponentData(Player, new BaseLevelData(Config<PlayerEntityConfig>(0, 5).PlayerConfig.LevelDataConfig.LevelData));
-            // The shipped base camp: its grid makes the zone's map, its scene holds the parent of the
-            // foundations the map lays.
+            // The shipped base camp: its grid makes the zone's map, whose foundations get their parent
+            // as the zone's load gives it; its scene holds the base planning managers.
             Zone zone = Config<Zone>(12, 100);
             Zone = ECS.GetExistingSystem<ZoneLoadSystem>().CreateZone(zone);
             Em.AddComponent<CurrentZoneComponent>(Zone);
+            ECS.GetExistingSystem<FoundationInstanceSystem>().SetContainer(new UnityEngine.GameObject(zone.name));
             m_scene = zone.Components.OfType<StaticSceneComponent>().First().Scene;
             m_scene.LoadSceneAsync(LoadSceneMode.Additive);
             TestGame.RunFrames(1);
