@@ -85,7 +85,7 @@ namespace Oblelin.Tests.Combat
             EventBus.AddListener(EndOfDayReportEvents.LEVELUP_ANIMATION_END, () => levelled = true);
 
             ScriptableObject.CreateInstance<ReturnToBaseActionConfig>().ExecuteAction();
-            PlayedGame.RunUntil(() => Press(InputManager.UI.AnyKey) && ui.CurrentScreen is EndOfDayReportUI && !ui.IsBusy);
+            PlayedGame.RunUntil(() => TripTests.Press(InputManager.UI.AnyKey) && ui.CurrentScreen is EndOfDayReportUI && !ui.IsBusy);
             var report = (EndOfDayReportUI)ui.CurrentScreen;
             string[] pages = { "LevelPage", "BasePage", "ResearchPage", "ProductionPage" };
             string[] Shown() => pages.Where(p => report.transform.Find(p).gameObject.activeSelf).ToArray();
@@ -93,7 +93,7 @@ namespace Oblelin.Tests.Combat
             {
                 PlayedGame.RunUntil(() => levelled && Shown().SequenceEqual(new[] { page }));
                 Assert.Equal(new[] { page }, Shown());
-                Press(InputManager.UI.Skip);
+                TripTests.Press(InputManager.UI.Skip);
             }
 
             Transform basePage = report.transform.Find("BasePage");
@@ -105,17 +105,10 @@ namespace Oblelin.Tests.Combat
             ResearchViewData advanced = ((ResearchProgressView)research[0]).Data;
             Assert.Equal((basics, 5), (advanced.Config, advanced.CurrentPoints));
             PlayedGame.RunUntil(() => ((IUIProcess)TestGame.Get(report, "m_flowScope")).Finished);
-            Press(InputManager.UI.Cancel);
+            TripTests.Press(InputManager.UI.Cancel);
             PlayedGame.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
             Assert.Equal(PlayedGame.BaseCamp, ZoneManager.Instance.CurrentZone);
             PlayedGame.AssertCleanLog();
-        }
-
-        private static bool Press(UnityEngine.InputSystem.InputAction key)
-        {
-            key.SetValue(1f);
-            key.SetValue(0f);
-            return true;
         }
     }
 }

@@ -94,7 +94,10 @@ namespace Oblelin.Tests.Combat
 
         private static bool PressAnyKey() => Press(InputManager.UI.AnyKey);
 
-        private static bool Press(UnityEngine.InputSystem.InputAction key)
+        /// <summary>
+        /// A key pressed and let go, as a player does; true, so a wait can press it on each try.
+        /// </summary>
+        internal static bool Press(UnityEngine.InputSystem.InputAction key)
         {
             key.SetValue(1f);
             key.SetValue(0f);
