@@ -40,6 +40,7 @@ namespace UnityEngine
         }
 
         private static readonly Dictionary<Type, ScriptInfo> s_Infos = new Dictionary<Type, ScriptInfo>();
+        private static readonly Dictionary<(Type, string), MethodInfo> s_Messages = new Dictionary<(Type, string), MethodInfo>();
         private static readonly List<MonoBehaviour> s_Scripts = new List<MonoBehaviour>();
         private static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         private static readonly List<(Object target, float time)> s_PendingDestroy = new List<(Object, float)>();
@@ -54,12 +55,12 @@ namespace UnityEngine
             return s_Infos[type] = new ScriptInfo(type);
         }
 
-        private static MethodInfo FindMessage(Type type, string name)
+        private static MethodInfo FindMessage(Type type, string name, params Type[] parameters)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (Type t = type; t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != null; t = t.BaseType)
             {
-                MethodInfo method = t.GetMethod(name, flags, null, Type.EmptyTypes, null);
+                MethodInfo method = t.GetMethod(name, flags, null, parameters, null);
                 if (method != null)
                 {
                     return method;
@@ -68,7 +69,24 @@ namespace UnityEngine
             return null;
         }
 
-        private static object Send(Object target, MethodInfo method)
+        // A trigger message (OnTriggerEnter(Collider) and the like) to every script of the object, enabled or not, as Unity sends them.
+        internal static void SendTriggerMessage(GameObject go, string name, Collider other)
+        {
+            foreach (Component component in go.m_Components.ToArray())
+            {
+                if (component is MonoBehaviour behaviour && behaviour.m_Awoken && !behaviour.m_Destroyed)
+                {
+                    Type type = behaviour.GetType();
+                    if (!s_Messages.TryGetValue((type, name), out MethodInfo method))
+                    {
+                        method = s_Messages[(type, name)] = FindMessage(type, name, typeof(Collider));
+                    }
+                    Send(behaviour, method, other);
+                }
+            }
+        }
+
+        private static object Send(Object target, MethodInfo method, params object[] arguments)
         {
             if (method == null)
             {
@@ -76,7 +94,7 @@ namespace UnityEngine
             }
             try
             {
-                return method.Invoke(target, null);
+                return method.Invoke(target, arguments.Length == 0 ? null : arguments);
             }
             catch (TargetInvocationException e)
             {

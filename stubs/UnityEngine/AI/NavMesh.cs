@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.AI.NavMesh: queries over a navmesh that is never built here: no position is on it, paths are invalid and raycasts stop at their start.
+// Stand-in for UnityEngine.AI.NavMesh: a navmesh that is everywhere and open, with no mesh built: every point is on it, a raycast is never blocked
+// and a path is the straight line, complete.
 namespace UnityEngine.AI
 {
     public static class NavMesh
@@ -7,26 +8,25 @@ namespace UnityEngine.AI
 
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = default;
-            return false;
+            hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, hit = true };
+            return true;
         }
 
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, NavMeshQueryFilter filter)
         {
-            hit = default;
-            return false;
+            return SamplePosition(sourcePosition, out hit, maxDistance, filter.areaMask);
         }
 
         public static bool Raycast(Vector3 sourcePosition, Vector3 targetPosition, out NavMeshHit hit, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition, hit = true };
-            return true;
+            hit = new NavMeshHit { position = targetPosition, distance = Vector3.Distance(sourcePosition, targetPosition) };
+            return false;
         }
 
         public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
         {
-            path.status = NavMeshPathStatus.PathInvalid;
-            return false;
+            path.status = NavMeshPathStatus.PathComplete;
+            return true;
         }
 
         public static int GetAreaFromName(string areaName) => -1;

@@ -1,11 +1,24 @@
-// Stand-in for UnityEngine.AI.NavMeshAgent: keeps its destination and settings; with no navmesh it is never on one, finds no path and steers nothing. Warp, Move and nextPosition place its transform.
+// Stand-in for UnityEngine.AI.NavMeshAgent: the navmesh is everywhere and open (see NavMesh), so a path is the straight line to the destination;
+// each frame an enabled agent that is not stopped walks it at its speed, up to its stopping distance. Warp, Move and nextPosition place it;
+// with updatePosition off the agent walks its own position and leaves the transform alone.
+using System.Collections.Generic;
+
 namespace UnityEngine.AI
 {
     public class NavMeshAgent : Behaviour
     {
+        private static readonly List<NavMeshAgent> s_Agents = new List<NavMeshAgent>();
+
         private Vector3 m_Destination;
+        private Vector3 m_Position;
+        private bool m_HasPath;
         [System.NonSerialized]
         private NavMeshPath m_Path = new NavMeshPath();
+
+        public NavMeshAgent()
+        {
+            s_Agents.Add(this);
+        }
 
         public float speed { get; set; } = 3.5f;
         public float angularSpeed { get; set; } = 120f;
@@ -21,14 +34,14 @@ namespace UnityEngine.AI
         public int avoidancePriority { get; set; } = 50;
         public ObstacleAvoidanceType obstacleAvoidanceType { get; set; } = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
         public Vector3 velocity { get; set; }
-        public Vector3 desiredVelocity => Vector3.zero;
-        public bool isOnNavMesh => false;
+        public Vector3 desiredVelocity => m_HasPath && !isStopped ? (m_Destination - nextPosition).normalized * speed : Vector3.zero;
+        public bool isOnNavMesh => isActiveAndEnabled;
         public bool isOnOffMeshLink => false;
-        public bool hasPath => false;
+        public bool hasPath => m_HasPath;
         public bool pathPending => false;
         public bool isPathStale => false;
         public NavMeshPathStatus pathStatus => m_Path.status;
-        public float remainingDistance => Vector3.Distance(transform.position, m_Destination);
+        public float remainingDistance => m_HasPath ? Vector3.Distance(nextPosition, m_Destination) : 0f;
 
         public Vector3 destination
         {
@@ -44,35 +57,50 @@ namespace UnityEngine.AI
 
         public Vector3 nextPosition
         {
-            get => transform.position;
-            set => transform.position = value;
+            get => updatePosition ? transform.position : m_Position;
+            set
+            {
+                m_Position = value;
+                if (updatePosition)
+                {
+                    transform.position = value;
+                }
+            }
         }
 
         public bool SetDestination(Vector3 target)
         {
+            if (!isActiveAndEnabled)
+            {
+                Debug.LogError("\"SetDestination\" can only be called on an active agent that has been placed on a NavMesh.", this);
+                return false;
+            }
             m_Destination = target;
-            m_Path.status = NavMeshPathStatus.PathInvalid;
-            return false;
+            m_HasPath = true;
+            m_Path.status = NavMeshPathStatus.PathComplete;
+            return true;
         }
 
         public void ResetPath()
         {
-            m_Destination = transform.position;
+            m_HasPath = false;
+            m_Destination = nextPosition;
         }
 
         public bool Warp(Vector3 newPosition)
         {
+            m_Position = newPosition;
             transform.position = newPosition;
-            m_Destination = newPosition;
+            ResetPath();
             return true;
         }
 
         public void Move(Vector3 offset)
         {
-            transform.position += offset;
+            nextPosition += offset;
         }
 
-        public bool Raycast(Vector3 targetPosition, out NavMeshHit hit) => NavMesh.Raycast(transform.position, targetPosition, out hit, areaMask);
+        public bool Raycast(Vector3 targetPosition, out NavMeshHit hit) => NavMesh.Raycast(nextPosition, targetPosition, out hit, areaMask);
 
         public void ActivateCurrentOffMeshLink(bool activated)
         {
@@ -80,6 +108,38 @@ namespace UnityEngine.AI
 
         public void CompleteOffMeshLink()
         {
+        }
+
+        // The stand-in player loop's navigation update, after the scripts' Update.
+        internal static void UpdateAgents()
+        {
+            s_Agents.RemoveAll(a => a.m_Destroyed);
+            foreach (NavMeshAgent agent in s_Agents.ToArray())
+            {
+                if (agent.isActiveAndEnabled)
+                {
+                    agent.Step(Time.deltaTime);
+                }
+            }
+        }
+
+        private void Step(float deltaTime)
+        {
+            Vector3 position = nextPosition;
+            if (!m_HasPath || isStopped || deltaTime <= 0f)
+            {
+                velocity = Vector3.zero;
+                return;
+            }
+            Vector3 toDestination = m_Destination - position;
+            float distance = toDestination.magnitude;
+            float step = Mathf.Min(speed * deltaTime, Mathf.Max(0f, distance - stoppingDistance));
+            nextPosition = position + (distance > 0f ? toDestination / distance * step : Vector3.zero);
+            velocity = (nextPosition - position) / deltaTime;
+            if (distance - step <= stoppingDistance)
+            {
+                velocity = Vector3.zero;
+            }
         }
     }
 }

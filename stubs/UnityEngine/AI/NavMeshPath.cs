@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AI.NavMeshPath: a path's status (no path is ever found here).
+// Stand-in for UnityEngine.AI.NavMeshPath: a path's status.
 namespace UnityEngine.AI
 {
     public sealed class NavMeshPath

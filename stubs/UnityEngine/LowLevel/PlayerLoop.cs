@@ -25,6 +25,7 @@ namespace UnityEngine.LowLevel
                         Node(typeof(EarlyUpdate.ScriptRunDelayedStartupFrame), ScriptRunner.RunStarts)),
                     Phase(typeof(UnityEngine.PlayerLoop.FixedUpdate),
                         Node(typeof(UnityEngine.PlayerLoop.FixedUpdate.ScriptRunBehaviourFixedUpdate), ScriptRunner.RunFixedUpdate),
+                        Node(typeof(UnityEngine.PlayerLoop.FixedUpdate.PhysicsFixedUpdate), Physics.FixedStep),
                         Node(typeof(UnityEngine.PlayerLoop.FixedUpdate.ScriptRunDelayedFixedFrameRate), () => ScriptRunner.RunCoroutines(ScriptRunner.Phase.FixedUpdate))),
                     Phase(typeof(PreUpdate)),
                     Phase(typeof(Update),
@@ -32,6 +33,7 @@ namespace UnityEngine.LowLevel
                         Node(typeof(Update.ScriptRunDelayedDynamicFrameRate), () => ScriptRunner.RunCoroutines(ScriptRunner.Phase.Update)),
                         Node(typeof(Update.ScriptRunDelayedTasks), PlayerHost.RunDelayedTasks)),
                     Phase(typeof(PreLateUpdate),
+                        Node(typeof(PreLateUpdate.AIUpdatePostScript), AI.NavMeshAgent.UpdateAgents),
                         Node(typeof(PreLateUpdate.ScriptRunBehaviourLateUpdate), ScriptRunner.RunLateUpdate)),
                     Phase(typeof(PostLateUpdate),
                         Node(typeof(PostLateUpdate.PlayerSendFrameComplete), () => ScriptRunner.RunCoroutines(ScriptRunner.Phase.EndOfFrame)))

@@ -13,17 +13,6 @@ namespace UnityEngine
 
         internal override Vector3 LocalCenter => center;
 
-        internal override Vector3 WorldSize()
-        {
-            Vector3 scaled = Vector3.Scale(size, transform.lossyScale);
-            Quaternion rotation = transform.rotation;
-            Vector3 x = rotation * new Vector3(scaled.x, 0f, 0f);
-            Vector3 y = rotation * new Vector3(0f, scaled.y, 0f);
-            Vector3 z = rotation * new Vector3(0f, 0f, scaled.z);
-            return new Vector3(
-                Mathf.Abs(x.x) + Mathf.Abs(y.x) + Mathf.Abs(z.x),
-                Mathf.Abs(x.y) + Mathf.Abs(y.y) + Mathf.Abs(z.y),
-                Mathf.Abs(x.z) + Mathf.Abs(y.z) + Mathf.Abs(z.z));
-        }
+        internal override Vector3 WorldSize() => Physics.RotatedSize(Vector3.Scale(size, transform.lossyScale), transform.rotation);
     }
 }

@@ -1,12 +1,31 @@
-// Stand-in for UnityEngine.Collider: a collision shape; it keeps its settings and world bounds, nothing collides.
+// Stand-in for UnityEngine.Collider: a collision shape with world bounds from its transform; the physics stand-in's queries and trigger contacts test those bounds.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
+        internal static readonly List<Collider> s_All = new List<Collider>();
+
+        [SerializeField]
+        private bool m_Enabled = true;
+        [SerializeField]
+        private bool m_IsTrigger;
+
+        public Collider()
+        {
+            s_All.Add(this);
+        }
+
+        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
+
+        public Rigidbody attachedRigidbody => gameObject.GetComponentInParent<Rigidbody>();
 
         public Bounds bounds => new Bounds(transform.TransformPoint(LocalCenter), WorldSize());
+
+        // In the world: enabled, alive and on an active object of a loaded scene.
+        internal bool IsLive => !m_Destroyed && m_Enabled && gameObject.activeInHierarchy;
 
         public Vector3 ClosestPoint(Vector3 position) => ClosestPointOnBounds(position);
 

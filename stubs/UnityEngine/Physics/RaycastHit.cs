@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.RaycastHit: the result of a scene query (queries never hit here).
+// Stand-in for UnityEngine.RaycastHit: the result of a scene query: the collider hit, the point, its normal and the distance along the query.
 namespace UnityEngine
 {
     public struct RaycastHit
@@ -6,7 +6,7 @@ namespace UnityEngine
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float distance { get; set; }
-        public Collider collider { get; }
+        public Collider collider { get; internal set; }
         public Transform transform => collider != null ? collider.transform : null;
     }
 }

@@ -3,8 +3,13 @@ namespace UnityEngine
 {
     public sealed class SphereCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
+        [SerializeField]
+        private Vector3 m_Center;
+        [SerializeField]
+        private float m_Radius = 0.5f;
+
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public float radius { get => m_Radius; set => m_Radius = value; }
 
         internal override Vector3 LocalCenter => center;
 

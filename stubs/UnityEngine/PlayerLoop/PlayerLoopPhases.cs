@@ -18,6 +18,10 @@ namespace UnityEngine.PlayerLoop
         {
         }
 
+        public struct PhysicsFixedUpdate
+        {
+        }
+
         public struct ScriptRunDelayedFixedFrameRate
         {
         }
@@ -44,6 +48,10 @@ namespace UnityEngine.PlayerLoop
 
     public struct PreLateUpdate
     {
+        public struct AIUpdatePostScript
+        {
+        }
+
         public struct ScriptRunBehaviourLateUpdate
         {
         }
