@@ -1,0 +1,123 @@
+using System.Collections.Generic;
+using Game.Combat.Scripts.Skills;
+using Game.Combat.Scripts.Skills.Base;
+using Oblelin.Engine;
+using Oblelin.Engine.Database;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.ZoneManagement;
+using Oblelin.Game.AI;
+using Oblelin.Tests.Framework;
+using Unity.Entities;
+using Unity.Transforms;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Oblelin.Tests.Combat
+{
+    /// <summary>
+    /// The start zone with its player and the shipped creature spawned beside it, as the zone's
+    /// spawn system makes it; what touches goes through the physics and navigation stand-ins.
+    /// </summary>
+    public class ContactTests : System.IDisposable
+    {
+        private readonly FrameworkScope m_scope = new FrameworkScope();
+        private readonly Entity m_playerEntity;
+        private readonly GameObject m_player;
+        private readonly List<(Entity, GameObject)> m_spawned;
+
+        public ContactTests()
+        {
+            m_scope.World();
+            m_scope.UI();
+            var combat = new GameObject("Combat").AddComponent<CombatManager>();
+            m_scope.Undo(() => Object.Destroy(combat.gameObject));
+            m_playerEntity = FrameworkScope.Player();
+            System.Action destroyZones = () => SingletonReflection.GetDestroyMethod(typeof(ZoneManager)).Invoke(null, null);
+            destroyZones();
+            m_scope.Undo(destroyZones);
+            FrameworkScope.Pump(FrameworkScope.WithStages(ZoneManager.Instance).LoadZone(ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.StartZone)));
+            m_player = ECS.EntityManager.GetComponentObject<UnityInstanceComponent>(m_playerEntity).Instance;
+            m_spawned = m_scope.Record(SpawnSystemEvents.ENTITY_SPAWNED);
+        }
+
+        public void Dispose() => m_scope.Dispose();
+
+        /// <summary>
+        /// The shipped creature, spawned at the offset from the player.
+        /// </summary>
+        private CreatureCharacterLogic Spawn(Vector3 offset)
+        {
+            int count = m_spawned.Count;
+            Entity enemy = ObjectDatabase.Instance.GetObject<AICharacterEntityConfig>(ConfigId.Create(2401, 0)).CreateEntity(AICharacterClass.Beach);
+            ECS.Add(enemy, new Translation { Value = m_player.transform.position + offset });
+            ECS.Add(enemy, new Rotation { Value = Quaternion.identity });
+            FrameworkScope.RunUntil(() => m_spawned.Count > count);
+            return m_spawned[count].Item2.GetComponent<CreatureCharacterLogic>();
+        }
+
+        /// <summary>
+        /// The creature's swing reaches the player standing next to it: the claws' overlap finds
+        /// the player's character controller and its damage lands.
+        /// </summary>
+        [Fact]
+        public void TheCreaturesClawsDamageThePlayerBesideIt()
+        {
+            CreatureCharacterLogic creature = Spawn(new Vector3(0, 0, -0.8f));
+            var player = m_player.GetComponent<PlayerDamageable>();
+            float health = player.Health;
+            FrameworkScope.RunUntil(() => creature.Animator.GetBool(AnimationParams.PRIMARY_ATTACK_HASH));
+
+            // The swing's damage frame: the animation event the stand-in animator does not fire.
+            creature.Animator.SetBool(AnimationParams.MELEE_DAMAGE_HASH, true);
+            TestGame.RunFrames(2);
+            Assert.True(player.Health < health, $"{player.Health} of {health}");
+            Assert.DoesNotContain("Exception:", TestGame.Log);
+        }
+
+        /// <summary>
+        /// The player's minigun drone shoots the creature that threatens the player: its bullets
+        /// hit that creature and not the one standing beside their line.
+        /// </summary>
+        [Fact]
+        public void TheDronesBulletsHitTheCreatureInTheirLineAndMissTheOneOutsideIt()
+        {
+            CreatureCharacterLogic target = Spawn(new Vector3(0, 0, 8));
+            CreatureCharacterLogic aside = Spawn(new Vector3(3, 0, 4));
+            float health = target.Damageable.Health;
+            // The minigun drone skill in the player's passive slot, which entering combat loads.
+            ECS.GetDynamicBuffer<PassiveSkillBufferData>(m_playerEntity).Add(new PassiveSkillBufferData { ConfigID = ConfigId.Create(2403, 0) });
+            GameStateManager.Instance.SwitchState(GameState.Combat);
+            target.ThreatManager.AddAggroRangeThreat(m_player.GetComponent<PlayerDamageable>(), false);
+            TestGame.RunFrames(120);
+
+            Assert.True(target.Damageable.Health < health, $"{target.Damageable.Health} of {health}");
+            Assert.Equal(health, aside.Damageable.Health);
+            Assert.DoesNotContain("Exception:", TestGame.Log);
+        }
+
+        /// <summary>
+        /// The creature's agent, given a destination as the game's movement tasks give it, walks
+        /// there at its speed: its path reads as running on the way and as reached at the end.
+        /// </summary>
+        [Fact]
+        public void TheCreaturesAgentWalksToItsDestination()
+        {
+            CreatureCharacterLogic creature = Spawn(new Vector3(0, 0, -10));
+            UnityEngine.AI.NavMeshAgent agent = creature.MovementLogic.Agent;
+            // Its tree (which would swing at the player), once started, stopped as the combat manager stops it.
+            TestGame.RunFrames(2);
+            creature.DisableAI();
+            Vector3 destination = creature.transform.position + new Vector3(6, 0, 0);
+            creature.MovementLogic.FollowNavmesh = true;
+            Assert.True(agent.SetDestinationOrClosest(destination, 0.5f));
+            TestGame.RunFrames(10);
+
+            Assert.True(agent.hasPath && !agent.pathPending && agent.pathStatus == UnityEngine.AI.NavMeshPathStatus.PathComplete);
+            Assert.InRange(agent.remainingDistance, 0.1f, 6f - 9 * agent.speed / 60f);
+            FrameworkScope.RunUntil(() => agent.remainingDistance <= agent.stoppingDistance);
+            Assert.True(Vector3.Distance(destination, creature.transform.position) <= agent.stoppingDistance + 0.01f, creature.transform.position.ToString());
+            Assert.DoesNotContain("Exception:", TestGame.Log);
+        }
+    }
+}

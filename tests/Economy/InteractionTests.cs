@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using Game.General.Scripts.New_Interactions;
+using Game.General.Scripts.Player;
+using Oblelin.Engine.Database;
+using Oblelin.Engine.Events;
+using Oblelin.Engine.ZoneManagement;
+using Oblelin.Game;
+using Oblelin.Game.ActionPoint;
+using Oblelin.Game.Input;
+using Oblelin.Game.Interactions;
+using Oblelin.Tests.Combat;
+using Oblelin.Tests.SaveLoad;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Oblelin.Tests.Economy
+{
+    public class InteractionTests
+    {
+        /// <summary>
+        /// A new game's player in the start zone, and the shipped fishing spot ahead of it, fishing
+        /// unlocked: walking into the spot's trigger selects it (its prompt), walking out drops it,
+        /// and the interact key pressed inside starts its interaction.
+        /// </summary>
+        [Fact]
+        public void ThePlayerWalkingIntoAnInteractablesTriggerIsPromptedAndItsInteractKeyStartsIt()
+        {
+            using var game = new PlayedGame(false);
+            PlayedGame.NewGame(ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.StartZone));
+            Assert.True(GameData.Instance.TryGetPlayer(out var player));
+            var controller = player.GetComponent<CharacterController>();
+            var interaction = player.GetComponent<PlayerInteractionLogic>();
+            GameObject prefab = TestGame.Await(Addressables.LoadAssetAsync<GameObject>("Fishing/FishingSpot").Task);
+            GameObject spot = Object.Instantiate(prefab, player.transform.position + new Vector3(0, 0, 6), Quaternion.identity);
+            game.Add(spot);
+            var interactable = spot.GetComponent<InteractableObject>();
+            TestGame.RunFrames();
+            EventBus.Dispatch(GameEvents.UNLOCK_GAME_FEATURE, GameFeature.Fishing);
+            ActionPointManager.Instance.StaminaLimiterLogic.MaxValue = 2;
+            ActionPointManager.Instance.ResetActionPoint();
+            var started = new List<InteractableObject>();
+            EventBus.AddListener<InteractableObject>(InteractionEvents.ON_INTERACT_STARTED, started.Add);
+
+            Walk(controller, Vector3.forward, 5);
+            Assert.Same(interactable, interaction.SelectedInteractable);
+            Assert.Equal(InteractionViewState.Selected, interactable.ViewState);
+
+            Walk(controller, Vector3.back, 5);
+            Assert.Null(interaction.SelectedInteractable);
+            Assert.Equal(InteractionViewState.OutOfRange, interactable.ViewState);
+            Assert.Empty(started);
+
+            Walk(controller, Vector3.forward, 5);
+            TripTests.Press(InputManager.General.Interact);
+            TestGame.RunFrames(2);
+            Assert.Equal(new[] { interactable }, started);
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The player's character controller moved a step a frame, as the walk's root motion moves it.
+        /// </summary>
+        private static void Walk(CharacterController controller, Vector3 direction, float distance)
+        {
+            for (float walked = 0; walked < distance; walked += 0.1f)
+            {
+                controller.Move(direction * 0.1f);
+                TestGame.RunFrames();
+            }
+            TestGame.RunFrames(2);
+        }
+    }
+}
