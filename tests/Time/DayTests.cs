@@ -1,14 +1,24 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Game.General.Scripts.Player;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.UI;
+using Oblelin.Engine.ZoneManagement;
+using Oblelin.Game;
 using Oblelin.Game.ActionPoint;
 using Oblelin.Game.Calendar;
+using Oblelin.Game.Input;
 using Oblelin.Game.Phase;
 using Oblelin.Game.Production;
+using Oblelin.Game.SaveLoad;
 using Oblelin.Game.TurnReport;
+using Oblelin.Game.UI;
+using Oblelin.Tests.Combat;
+using Oblelin.Tests.Framework;
+using Oblelin.Tests.SaveLoad;
 using Unity.Entities;
 using UnityEngine;
 using Xunit;
@@ -18,61 +28,70 @@ namespace Oblelin.Tests.Time
     public class DayTests
     {
         /// <summary>
-        /// The world map's end of the day: the autosave, then the next day in the calendar, its events
-        /// once each, the day's report filed and the action points refilled.
+        /// A new game's first day ends on the world map as the return to base action ends it: the
+        /// autosave first, then the next day once, its report filed and the player's action points
+        /// refilled to the player's own maximum; back in the base camp, Continue's filled slot loads
+        /// that autosave on the new day.
         /// </summary>
         [Fact]
-        public void NextDayAdvancesTheDayOnce()
+        public void TheWorldMapsEndOfTheDayAutosavesThenAdvancesItOnceAndContinueLoadsTheNewDay()
         {
-            using var game = new DayGame();
-            ActionPointManager.Instance.StaminaLimiterLogic.MaxValue = 5;
-            ActionPointManager.Instance.SetActionPoint(1);
-            var heard = new List<string>();
-            EventBus.AddListener(PhaseEvents.BEFORE_NEXT_DAY, () => heard.Add("before"));
-            EventBus.AddListener(PhaseEvents.NEXT_DAY, () => heard.Add("next"));
-            EventBus.AddListener(PhaseEvents.AFTER_NEXT_DAY, () => heard.Add("after"));
-            int dates = 0;
-            EventBus.AddListener(CalendarEvents.DATE_CHANGED, () => dates++);
+            using var game = new PlayedGame();
+            UIManager ui = UIManager.Instance;
+            FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            var player = GameData.Instance.Player.GetComponent<PlayerCharacterLogic>();
+            ActionPointManager points = ActionPointManager.Instance;
+            Assert.Same(player.StaminaLogic, points.StaminaLimiterLogic);
+            uint max = points.MaxActionPoints;
+            Assert.True(max > 0);
+            points.SpendActionPoint(max);
+            int filed = TurnReportManager.Instance.Save().EnergyData.Count;
+            var heard = PlayedGame.Heard(("saved", SaveLoadEvents.SAVING_DONE), ("before", PhaseEvents.BEFORE_NEXT_DAY),
+                ("date", CalendarEvents.DATE_CHANGED), ("next", PhaseEvents.NEXT_DAY), ("after", PhaseEvents.AFTER_NEXT_DAY));
 
-            TestGame.Await(DaySystemHelper.NextDay());
+            var zones = new List<Zone>();
+            EventBus.AddListener<Zone>(ZoneEvents.ON_AFTER_ZONE_LOAD, zones.Add);
 
-            Assert.Equal(new[] { "before", "next", "after" }, heard);
-            Assert.Equal(1, dates);
+            ScriptableObject.CreateInstance<ReturnToBaseActionConfig>().ExecuteAction();
+            PlayedGame.RunUntil(() => TripTests.Press(InputManager.UI.AnyKey) && ui.CurrentScreen is EndOfDayReportUI && !ui.IsBusy);
+            // The world map listens for the report's next turn once the report is up.
+            TestGame.RunFrames(2);
+            ((EndOfDayReportUI)ui.CurrentScreen).NextTurn();
+            PlayedGame.RunUntil(() => zones.Count > 0 && ui.CurrentScreen is MainHUD && !ui.IsBusy);
+
+            Assert.Equal(new[] { "saved", "before", "date", "next", "after" }, heard);
             Assert.Equal(1, ECS.GetExistingSystem<DaySystem>().CurrentDay);
             Assert.Equal(1, ECS.GetExistingSystem<CalendarSystem>().Calendar.DayCount);
             Assert.True(ECS.CreateReadOnlyQuery<NextDayComponent>().IsEmpty);
-            Assert.True(TurnReportManager.Instance.TryGetData(out TurnReportEnergyData _));
-            Assert.Equal(5u, ActionPointManager.Instance.CurrentActionPoints);
-            // The autosave's own faults are the save job's; the day logs none.
-            foreach (string fault in ("\n" + TestGame.Log).Split("\nException: ").Skip(1))
-            {
-                Assert.Contains("SaveManager.Save", fault);
-            }
-        }
+            Assert.Equal(filed + 1, TurnReportManager.Instance.Save().EnergyData.Count);
+            Assert.Equal(new[] { PlayedGame.BaseCamp }, zones);
+            Assert.Equal((uint)player.StaminaLogic.MaxValue, points.CurrentActionPoints);
+            Assert.Equal(max, points.CurrentActionPoints);
+            PlayedGame.Finish(SaveManager.Instance.FileManager.Refresh());
+            OblelinSavefile autosave = SaveManager.Instance.FileManager.SaveSlots[0].Savefiles[0];
+            Assert.True(autosave.Meta.IsBeforeNextDay);
+            PlayedGame.AssertCleanLog();
 
-        /// <summary>
-        /// The day's reports go into the save by their category and come back from it.
-        /// </summary>
-        [Fact]
-        public void TheDaysReportIsSavedAndLoaded()
-        {
-            using var game = new DayGame();
-            TestGame.Await(DaySystemHelper.NextDay());
+            // The title menu's Continue, its filled slot's load button.
+            var loaded = PlayedGame.Heard(("loaded", SaveLoadEvents.AFTER_LOAD));
+            FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>()).ContinueGame();
+            CharacterSlotUI[] slots = null;
+            PlayedGame.RunUntil(() => (slots = ui.CurrentScreen?.GetComponentsInChildren<CharacterSlotUI>()) is { Length: > 0 });
+            ((OblelinButton)TestGame.Get(slots[0], "m_loadButton")).OnClick.Invoke();
+            PlayedGame.RunUntil(() => loaded.Count > 0 && !ZoneManager.Instance.IsLoading && ui.CurrentScreen is MainHUD);
+            TestGame.RunFrames(2);
 
-            TurnReportData saved = TurnReportManager.Instance.Save();
-            TurnReportManager.Instance.Clear();
-            TurnReportManager.Instance.Initialize();
-            Assert.False(TurnReportManager.Instance.TryGetData(out TurnReportEnergyData _));
-            TurnReportManager.Instance.Load(saved);
-
-            Assert.Equal(2, saved.EnergyData.Count); // the filed day and the day in progress
-            Assert.True(TurnReportManager.Instance.TryGetData(out TurnReportEnergyData _));
+            Assert.Equal(1, ECS.GetExistingSystem<DaySystem>().CurrentDay);
+            Assert.Equal(1, ECS.GetExistingSystem<CalendarSystem>().Calendar.DayCount);
+            Assert.Equal(filed + 1, TurnReportManager.Instance.Save().EnergyData.Count);
+            Assert.Equal(PlayedGame.BaseCamp, ZoneManager.Instance.CurrentZone);
+            PlayedGame.AssertCleanLog();
         }
 
         [Fact]
         public void TwoRequestsInOneFrameAdvanceOneDay()
         {
-            using var game = new DayGame();
+            using var game = new PlayedGame();
             int days = 0;
             EventBus.AddListener(PhaseEvents.NEXT_DAY, () => days++);
 
@@ -83,6 +102,7 @@ namespace Oblelin.Tests.Time
             Assert.Equal(1, days);
             Assert.Equal(1, ECS.GetExistingSystem<DaySystem>().CurrentDay);
             Assert.Equal(1, ECS.GetExistingSystem<CalendarSystem>().Calendar.DayCount);
+            PlayedGame.AssertCleanLog();
         }
 
         /// <summary>
@@ -91,20 +111,22 @@ namespace Oblelin.Tests.Time
         [Fact]
         public void DayEndsAfterProductionSettles()
         {
-            using var game = new DayGame();
+            using var game = new PlayedGame();
             Entity deposit = ECS.EntityManager.CreateEntity();
             ECS.EntityManager.AddComponentData(deposit, new ProductionDepositComponent { Value = 1 });
             int ended = 0;
             EventBus.AddListener(PhaseEvents.AFTER_NEXT_DAY, () => ended++);
 
             Task day = DaySystemHelper.NextDay();
+            PlayedGame.RunUntil(() => ECS.GetExistingSystem<DaySystem>().CurrentDay == 1);
             TestGame.RunFrames(10);
             Assert.Equal(1, ECS.GetExistingSystem<DaySystem>().CurrentDay);
             Assert.Equal(0, ended);
             ECS.EntityManager.DestroyEntity(deposit);
-            TestGame.Await(day);
+            PlayedGame.Finish(day);
 
             Assert.Equal(1, ended);
+            PlayedGame.AssertCleanLog();
         }
 
         /// <summary>
@@ -113,7 +135,7 @@ namespace Oblelin.Tests.Time
         [Fact]
         public void PhaseEventsOnlyOnChange()
         {
-            using var game = new DayGame();
+            using var game = new PlayedGame();
             var phases = ECS.GetExistingSystem<PhaseSystem>();
             Entity day = ECS.GetExistingSystem<DaySystem>().CurrentDayEntity;
             int events = 0;
@@ -134,6 +156,7 @@ namespace Oblelin.Tests.Time
                 Assert.Equal(phases.CurrentPhase == DayPhase.Evening, ECS.EntityManager.HasComponent<EveningPhaseComponent>(day));
                 Assert.True(changes + stays < 40);
             }
+            PlayedGame.AssertCleanLog();
         }
 
         /// <summary>
