@@ -90,6 +90,16 @@ namespace Game.Character.Scripts.Base
 			var equipmentBuffer = ECS.EntityManager.AddBuffer<EquipmentBufferData>(entity);
 			foreach (var slot in EnumTraits<EquipmentSlot>.Values)
 				equipmentBuffer.Add(new EquipmentBufferData { ConfigID = ConfigId.Empty, ContainerIndex = EquipmentUtil.GetContainerIndex(slot) });
+			// A humanoid starts with its equipment config's default equipment in its slots.
+			if (m_equipmentConfig is BaseHumanoidEquipmentLogicConfig humanoid)
+			{
+				foreach (var data in humanoid.DefaultEquipment)
+				{
+					var element = equipmentBuffer[(int)data.Slot];
+					element.ConfigID = data.Config.Id;
+					equipmentBuffer[(int)data.Slot] = element;
+				}
+			}
 		}
 	}
 }
