@@ -1,19 +1,14 @@
-using System.Collections.Generic;
-using Game.Tutorials;
-using Oblelin.Engine.Database;
 using Oblelin.Engine.UI;
 using Oblelin.Game;
 using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.Handbook;
 using Oblelin.Game.Input;
-using Oblelin.Game.Quest;
 using Oblelin.Game.UI;
 using Oblelin.Game.UI.Promotion;
 using Oblelin.Game.UI.Quest;
 using Oblelin.Game.UI.WorldMap;
 using Oblelin.Game.WorldMap;
 using Oblelin.Tests.SaveLoad;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -97,39 +92,8 @@ namespace Oblelin.Tests.Framework
         }
 
         /// <summary>
-        /// A tutorial's pop-out shows its pages over the HUD with the game's time stopped, and the
-        /// last page's next goes back to the HUD; the tutorial is unlocked in the handbook.
-        /// </summary>
-        [Fact]
-        public void ATutorialShowsItsPagesOverTheHudAndUnlocksItsEntry()
-        {
-            using var game = new PlayedGame();
-            UIManager ui = UIManager.Instance;
-            MainHUD hud = FrameworkScope.Pump(ui.SetScreen<MainHUD>());
-            var page = new TutorialPageData { MediaType = TutorialPageData.TutorialMediaType.Image, LocalizedImages = new List<TutorialPageData.LocalizedImage>() };
-            var tutorial = ScriptableObject.CreateInstance<TutorialConfig>();
-            TestGame.Set(tutorial, "m_tutorialPageData", new[] { page, page });
-            GameData.Instance.ShowPopOutTutorial = true;
-
-            TutorialHelper.TriggerTutorial(tutorial);
-            FrameworkScope.RunUntil(() => ui.CurrentScreen is TutorialScreenUI && !ui.IsBusy);
-            var screen = (TutorialScreenUI)ui.CurrentScreen;
-            Assert.Equal(0f, UnityEngine.Time.timeScale);
-            Assert.StartsWith("1/", ((TMP_Text)TestGame.Get(screen, "m_pageCount")).text);
-            screen.OnNextButtonClicked();
-            Assert.StartsWith("2/", ((TMP_Text)TestGame.Get(screen, "m_pageCount")).text);
-            screen.OnNextButtonClicked();
-            FrameworkScope.RunUntil(() => !ui.IsBusy);
-
-            Assert.Same(hud, ui.CurrentScreen);
-            Assert.Equal(1f, UnityEngine.Time.timeScale);
-            Assert.True(HandbookManager.Instance.HasUnlockedHandbookEntry(tutorial.Id));
-            PlayedGame.AssertCleanLog();
-        }
-
-        /// <summary>
         /// The HUD's overview button opens the overview menu on its entrance; each tab opens its
-        /// screen over the menu (the player's quests, the ranks, the handbook, the character); cancel
+        /// screen over the menu (the quests, the ranks, the handbook, the character); cancel
         /// closes the overview back to the HUD.
         /// </summary>
         [Fact]
@@ -140,18 +104,11 @@ namespace Oblelin.Tests.Framework
             // The title menu, shown first as at the start, readies the UI scene's character preview.
             FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>());
             MainHUD hud = FrameworkScope.Pump(ui.SetScreen<MainHUD>());
-            var objective = ScriptableObject.CreateInstance<UIQuestObjectiveConfig>();
-            var quest = ScriptableObject.CreateInstance<QuestConfig>();
-            TestGame.Set(quest, "m_id", ConfigId.CreateNew());
-            TestGame.Set(quest, "m_category", QuestCategory.SideQuest);
-            TestGame.Set(quest, "m_questObjectives", new List<QuestObjectiveConfig> { objective });
-            Assert.True(QuestManager.Instance.TryAddQuest(quest));
 
             ((OblelinButton)TestGame.Get(hud.GetComponentInChildren<MenuButtonGroup>(), "m_overviewButton")).OnClick.Invoke();
             FrameworkScope.RunUntil(() => ui.CurrentScreen is OverviewEntranceUI && !ui.IsBusy);
             var menu = ui.GetComponentInChildren<OverviewMenuUI>();
             Open<QuestUI>(menu, OverviewMenuUI.Category.Quest);
-            Assert.Single(ui.CurrentScreen.GetComponentsInChildren<QuestListItemUI>());
             Open<PromotionScreenUI>(menu, OverviewMenuUI.Category.Promotion);
             Assert.Equal(PromotionSystemConfiguration.Instance.PromotionConfigs.Count, ui.CurrentScreen.GetComponentsInChildren<PromotionRankCardUI>().Length);
             Open<HandbookMainUI>(menu, OverviewMenuUI.Category.Handbook);

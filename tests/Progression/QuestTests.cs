@@ -9,8 +9,14 @@ using Oblelin.Engine.UI;
 using Oblelin.Game;
 using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.Handbook;
+using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.Quest;
 using Oblelin.Game.UI;
+using Oblelin.Game.UI.Promotion;
+using Oblelin.Game.UI.Quest;
+using Oblelin.Tests.Framework;
+using Oblelin.Tests.SaveLoad;
+using TMPro;
 using Unity.Entities;
 using UnityEngine;
 using Xunit;
@@ -19,25 +25,60 @@ namespace Oblelin.Tests.Progression
 {
     public class QuestTests
     {
+        private static T Shipped<T>(long low) where T : DatabaseObject => ObjectDatabase.Instance.GetObject<T>(new ConfigId { m_high = 33, m_low = low });
+
+        /// <summary>
+        /// The story's first step: the start zone's load gives the first quest, tracked on the HUD,
+        /// and shows the tutorial's pages with the game's time stopped, unlocked in the handbook; reaching the base camp completes the
+        /// quest and tracks the next, listed in the overview's quest tab, which the promotion tab's
+        /// opening completes.
+        /// </summary>
         [Fact]
-        public void CompletingTheTrackedMainQuestAddsAndTracksTheNext()
+        public void ANewGameGetsTheFirstQuestAndTutorialAndTheBaseCampGivesTheNext()
         {
-            using var scope = new ProgressionScope();
-            QuestManager quests = Quests(scope);
-            QuestConfig second = Quest(scope, "Second", QuestCategory.MainQuest, UIQuestObjectiveType.OpenRecycler);
-            QuestConfig first = Quest(scope, "First", QuestCategory.MainQuest, UIQuestObjectiveType.OpenResearch, second);
-            List<QuestData> added = scope.Record(QuestEvents.QUEST_ADDED);
-            List<QuestData> tracked = scope.Record(QuestEvents.TRACKED_MAINQUEST_CHANGED);
+            using var game = new PlayedGame(newGame: false);
+            UIManager ui = UIManager.Instance;
+            QuestConfig reach = Shipped<QuestConfig>(5), open = Shipped<QuestConfig>(7);
 
-            scope.Config<TriggerQuestActionConfig>("Trigger", "m_questToTrigger", first).ExecuteAction();
-            EventBus.Dispatch(UIEvents.OPEN_RESEARCH);
+            PlayedGame.NewGame(ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.StartZone));
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is TutorialScreenUI && !ui.IsBusy);
+            Assert.Same(reach, QuestManager.Instance.GetTrackedMainQuest().QuestConfig);
+            Assert.True(HandbookManager.Instance.HasUnlockedHandbookEntry(Shipped<TutorialConfig>(4).Id));
+            var tutorial = (TutorialScreenUI)ui.CurrentScreen;
+            Assert.StartsWith("1/", ((TMP_Text)TestGame.Get(tutorial, "m_pageCount")).text);
+            Assert.Equal(0f, UnityEngine.Time.timeScale);
+            tutorial.OnNextButtonClicked();
+            Assert.StartsWith("2/", ((TMP_Text)TestGame.Get(tutorial, "m_pageCount")).text);
+            tutorial.OnNextButtonClicked();
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
+            Assert.Equal(1f, UnityEngine.Time.timeScale);
+            Assert.Equal(new[] { "Reach the base camp", "Go to the base camp" }, Tracker(ui).Take(2));
 
-            Assert.True(quests.HasCompletedQuest(first));
-            Assert.True(quests.HasActiveQuest(second));
-            Assert.Equal(new[] { first, second }, added.Select(q => q.QuestConfig));
-            Assert.Equal(new[] { first, second }, tracked.Select(q => q.QuestConfig));
-            Assert.Same(second, quests.GetTrackedMainQuest().QuestConfig);
-            Assert.DoesNotContain("Exception", TestGame.Log);
+            PlayedGame.Finish(ZoneManager.Instance.LoadZone(PlayedGame.BaseCamp, null, false));
+            Assert.True(QuestManager.Instance.HasCompletedQuest(reach));
+            Assert.Same(open, QuestManager.Instance.GetTrackedMainQuest().QuestConfig);
+            MainHUD hud = FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            FrameworkScope.RunUntil(() => Tracker(ui).FirstOrDefault() == "Aim for promotion");
+            ((OblelinButton)TestGame.Get(hud.GetComponentInChildren<MenuButtonGroup>(), "m_overviewButton")).OnClick.Invoke();
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is OverviewEntranceUI && !ui.IsBusy);
+            var menu = ui.GetComponentInChildren<OverviewMenuUI>();
+            menu.Select(OverviewMenuUI.Category.Quest);
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is QuestUI && !ui.IsBusy);
+            Assert.Single(ui.CurrentScreen.GetComponentsInChildren<QuestListItemUI>());
+            menu.Select(OverviewMenuUI.Category.Promotion);
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is PromotionScreenUI && !ui.IsBusy);
+
+            Assert.True(QuestManager.Instance.HasCompletedQuest(open));
+            Assert.DoesNotContain("Exception:", TestGame.Log);
+        }
+
+        /// <summary>
+        /// The HUD tracker's main quest: its title, then its objectives' texts and progress.
+        /// </summary>
+        private static string[] Tracker(UIManager ui)
+        {
+            var tracker = ui.GetComponentInChildren<MainHUD>(true).GetComponentInChildren<QuestTrackerElementUI>(true);
+            return tracker.GetComponentsInChildren<TMP_Text>(true).Select(text => text.text).ToArray();
         }
 
         [Fact]

@@ -32,7 +32,10 @@ namespace Oblelin.Tests.SaveLoad
 
             Assert.Equal(new[] { "new game", "saved" }, heard);
             Assert.Equal(ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.StartZone), ZoneManager.Instance.CurrentZone);
-            Assert.True(UIManager.IsCurrent<MainHUD>());
+            // The story's first step: its tutorial over the HUD and its first quest tracked.
+            PlayedGame.RunUntil(() => UIManager.IsCurrent<TutorialScreenUI>());
+            Assert.True(UIManager.Instance.IsOpen<MainHUD>());
+            Assert.Equal(new ConfigId { m_high = 33, m_low = 5 }, QuestManager.Instance.GetTrackedMainQuest().QuestConfig.Id);
             using NativeArray<Entity> players = ECS.CreateReadOnlyQuery<PlayerCharacterComponent>().ToEntityArray(Allocator.Temp);
             Entity player = Assert.Single(players);
             Assert.Equal(PlayedGame.PLAYER_NAME, ECS.GetObject<EntityNameComponent>(player).Name);
