@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using Game.Combat.Scripts.Skills;
+using Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles;
+using Game.Drone;
 using Game.Combat.Scripts.Skills.Base;
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
@@ -41,7 +43,15 @@ namespace Oblelin.Tests.Combat
             m_spawned = m_scope.Record(SpawnSystemEvents.ENTITY_SPAWNED);
         }
 
-        public void Dispose() => m_scope.Dispose();
+        public void Dispose()
+        {
+            // The shots still in flight go too.
+            foreach (Bullet bullet in Object.FindObjectsOfType<Bullet>())
+            {
+                Object.Destroy(bullet.gameObject);
+            }
+            m_scope.Dispose();
+        }
 
         /// <summary>
         /// The shipped creature, spawned at the offset from the player.
@@ -87,12 +97,18 @@ namespace Oblelin.Tests.Combat
             float health = target.Damageable.Health;
             // The minigun drone skill in the player's passive slot, which entering combat loads.
             ECS.GetDynamicBuffer<PassiveSkillBufferData>(m_playerEntity).Add(new PassiveSkillBufferData { ConfigID = ConfigId.Create(2403, 0) });
+            var drones = new List<SpringDroneLogic>(Object.FindObjectsOfType<SpringDroneLogic>());
             GameStateManager.Instance.SwitchState(GameState.Combat);
             target.ThreatManager.AddAggroRangeThreat(m_player.GetComponent<PlayerDamageable>(), false);
             TestGame.RunFrames(120);
 
+            SpringDroneLogic drone = Assert.Single(Object.FindObjectsOfType<SpringDroneLogic>(), d => !drones.Contains(d));
             Assert.True(target.Damageable.Health < health, $"{target.Damageable.Health} of {health}");
             Assert.Equal(health, aside.Damageable.Health);
+            // Out of combat the skill takes its drone back.
+            GameStateManager.Instance.SwitchState(GameState.Normal);
+            TestGame.RunFrames();
+            Assert.True(drone == null);
             Assert.DoesNotContain("Exception:", TestGame.Log);
         }
 

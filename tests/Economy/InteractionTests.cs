@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Game.General.Scripts.New_Interactions;
 using Game.General.Scripts.Player;
-using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
-using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game;
 using Oblelin.Game.ActionPoint;
 using Oblelin.Game.Input;
@@ -20,15 +18,14 @@ namespace Oblelin.Tests.Economy
     public class InteractionTests
     {
         /// <summary>
-        /// A new game's player in the start zone, and the shipped fishing spot ahead of it, fishing
+        /// A new game's player in the base camp, and the shipped fishing spot ahead of it, fishing
         /// unlocked: walking into the spot's trigger selects it (its prompt), walking out drops it,
         /// and the interact key pressed inside starts its interaction.
         /// </summary>
         [Fact]
         public void ThePlayerWalkingIntoAnInteractablesTriggerIsPromptedAndItsInteractKeyStartsIt()
         {
-            using var game = new PlayedGame(false);
-            PlayedGame.NewGame(ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.StartZone));
+            using var game = new PlayedGame();
             Assert.True(GameData.Instance.TryGetPlayer(out var player));
             var controller = player.GetComponent<CharacterController>();
             var interaction = player.GetComponent<PlayerInteractionLogic>();
