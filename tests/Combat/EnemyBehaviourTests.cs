@@ -36,6 +36,8 @@ namespace Oblelin.Tests.Combat
             destroyZones();
             scope.Undo(destroyZones);
             FrameworkScope.Pump(FrameworkScope.WithStages(ZoneManager.Instance).LoadZone(ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.StartZone)));
+            // The zone's scene goes with it, as the next game's load of the zone needs.
+            scope.Undo(() => FrameworkScope.Pump(ZoneManager.Instance.UnloadZone()));
             GameObject playerObject = ECS.EntityManager.GetComponentObject<UnityInstanceComponent>(player).Instance;
             List<(Entity, GameObject)> spawned = scope.Record(SpawnSystemEvents.ENTITY_SPAWNED);
 

@@ -44,12 +44,8 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(GameState.Normal, GameStateManager.Instance.CurrentGameState);
             PlayedGame.AssertCleanLog();
 
-            // The story's unlock actions, then the HUD's world map key; a click on the mission's point
-            // and its panel's start.
-            WorldMapConfig map = GameConfiguration.Instance.WorldMap;
-            WorldMapData.Instance.UnlockContinent(map.Continents[0]);
-            WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
-            GameData.Instance.UnlockConsoleType(BuildingConsoleType.WorldMap);
+            // The HUD's world map key, which the story opened when the player reached the base camp; a
+            // click on the mission's point and its panel's start.
             // The HUD's push is refused while a screen transition runs, as a key pressed then is.
             PlayedGame.RunUntil(() => !UIManager.Instance.IsBusy);
             Press(InputManager.UI.WorldMap);
@@ -88,7 +84,7 @@ namespace Oblelin.Tests.Combat
             ((EndOfDayReportUI)UIManager.Instance.CurrentScreen).NextTurn();
             PlayedGame.RunUntil(() => played.Count == 2 && UIManager.Instance.CurrentScreen is MainHUD);
             Assert.Equal(new[] { config.Zone, PlayedGame.BaseCamp }, played);
-            Assert.True(BuildingSelector.Instance && !MissionLogic.Instance);
+            Assert.True(BuildingSelector.Instance && !MissionLogic.Instance && GameData.Instance.TryGetPlayer(out _));
             PlayedGame.AssertCleanLog();
         }
 

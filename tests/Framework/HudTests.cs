@@ -64,7 +64,7 @@ namespace Oblelin.Tests.Framework
             ui.OnCancel(null);
             FrameworkScope.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
             NewGameFromThePause(ui);
-            PlayedGame.NewGame(PlayedGame.BaseCamp);
+            PlayedGame.NewGameInTheBaseCamp();
             FrameworkScope.Pump(ui.SetScreen<MainHUD>());
 
             OpenWorldMap();
@@ -89,7 +89,6 @@ namespace Oblelin.Tests.Framework
 
         private static void OpenWorldMap()
         {
-            GameData.Instance.UnlockConsoleType(BuildingConsoleType.WorldMap);
             InputManager.UI.WorldMap.SetValue(1f);
             InputManager.UI.WorldMap.SetValue(0f);
             FrameworkScope.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI map && (bool)TestGame.Get(map, "m_interactable"));

@@ -34,6 +34,8 @@ namespace Oblelin.Tests.Framework
             EventBus.AddListener<Zone>(ZoneEvents.WAITING_PLAYER_SYSTEM, _ => heard.Add("waiting"));
             EventBus.AddListener<Zone>(ZoneEvents.ON_AFTER_ZONE_LOAD, _ => heard.Add("after"));
             ZoneManager zones = FrameworkScope.ZoneManager();
+            // The zone's scene goes with it, as the next game's load of the zone needs.
+            scope.Undo(() => FrameworkScope.Pump(zones.UnloadZone()));
 
             FrameworkScope.Pump(zones.LoadZone(zone));
 

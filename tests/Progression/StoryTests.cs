@@ -6,6 +6,7 @@ using Oblelin.Game;
 using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.SaveLoad;
 using Oblelin.Game.Story;
+using Oblelin.Game.WorldMap;
 using Xunit;
 
 namespace Oblelin.Tests.Progression
@@ -70,6 +71,8 @@ namespace Oblelin.Tests.Progression
         {
             using var scope = new ProgressionScope();
             scope.Initialized<GameData>();
+            // The shipped base camp actions run first and unlock the world map's continent and zone.
+            scope.Initialized<WorldMapData>();
             Zone desert = scope.Config<Zone>("Desert"), jungle = scope.Config<Zone>("Jungle"), baseCamp = scope.Config<Zone>("Base camp");
             var configuration = GameConfiguration.Instance;
             object shippedBaseCamp = TestGame.Get(configuration, "m_basecampZone");

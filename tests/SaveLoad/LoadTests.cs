@@ -47,8 +47,9 @@ namespace Oblelin.Tests.SaveLoad
             Assert.Equal(PlayedGame.BaseCamp, ZoneManager.Instance.CurrentZone);
             Assert.Equal(GameState.Normal, GameStateManager.Instance.CurrentGameState);
             Assert.Equal(123UL, MoneyHelper.CurrentMoney);
-            Assert.Equal(StoryEvent.NewGame_Started, StoryManager.Instance.CurrentStoryEvent);
+            Assert.Equal(StoryEvent.Mission_0_CrashLanding_Completed, StoryManager.Instance.CurrentStoryEvent);
             Assert.Equal(PlayedGame.PLAYER_NAME, ECS.GetObject<EntityNameComponent>(GameData.Instance.PlayerEntity).Name);
+            Assert.True(GameData.Instance.TryGetPlayer(out GameObject player) && player.activeInHierarchy);
         }
 
         /// <summary>

@@ -11,7 +11,11 @@ using Oblelin.Game.Character.UI;
 using Oblelin.Game.CharacterCustomization;
 using Oblelin.Game.Research;
 using Oblelin.Game.SaveLoad;
+using Oblelin.Game.Story;
 using Oblelin.Game.UI;
+using Oblelin.Game.Building.Interactions;
+using Oblelin.Game.WorldMap;
+using UnityEngine;
 using Unity.Collections;
 using Unity.Entities;
 using Xunit;
@@ -48,6 +52,36 @@ namespace Oblelin.Tests.SaveLoad
             }
             PlayedGame.Finish(SaveManager.Instance.FileManager.Refresh());
             Assert.Equal(PlayedGame.PLAYER_NAME, SaveManager.Instance.FileManager.SaveSlots[0].Savefiles[0].Meta.PlayerName);
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The player of a new game leaves the start zone through its way to the base camp: the crash
+        /// landing is done in the story, the base camp loads with the player made there, and the
+        /// story's base camp actions open the world map, its continent and zone.
+        /// </summary>
+        [Fact]
+        public void TheNewGamesPlayerGoesOnFromTheStartZoneToTheBaseCampWhereTheStoryOpensTheWorldMap()
+        {
+            using var game = new PlayedGame(newGame: false);
+            CharacterCustomizationScreen screen = Open();
+            var heard = PlayedGame.Heard(("saved", SaveLoadEvents.SAVING_DONE));
+            Confirm(screen);
+            PlayedGame.RunUntil(() => heard.Contains("saved"));
+            GameObject inStartZone = GameData.Instance.Player;
+
+            PlayedGame.LeaveTheStartZone();
+
+            Assert.Equal(PlayedGame.BaseCamp, ZoneManager.Instance.CurrentZone);
+            Assert.True(GameData.Instance.FirstZoneLoadAfterFinishMission0 && GameData.Instance.BaseCampUnlocked);
+            Assert.Equal(StoryEvent.Mission_0_CrashLanding_Completed, StoryManager.Instance.CurrentStoryEvent);
+            Assert.True(GameData.Instance.TryGetPlayer(out GameObject player) && player.activeInHierarchy);
+            Assert.True(inStartZone == null);
+            Assert.Equal(PlayedGame.PLAYER_NAME, ECS.GetObject<EntityNameComponent>(GameData.Instance.PlayerEntity).Name);
+            Assert.True(GameData.Instance.IsConsoleTypeUnlocked(BuildingConsoleType.WorldMap));
+            WorldMapConfig map = GameConfiguration.Instance.WorldMap;
+            Assert.True(WorldMapData.Instance.Continents[map.Continents[0]].IsUnlocked && WorldMapData.Instance.GetZone(map.Continents[0].Zones[0]).IsUnlocked);
+            Assert.True(UIManager.IsCurrent<MainHUD>());
             PlayedGame.AssertCleanLog();
         }
 

@@ -15,6 +15,10 @@ using Oblelin.Game.ZoneManagement;
 using Oblelin.Game;
 using Oblelin.Game.BaseCamp;
 using Oblelin.Game.Input;
+using Oblelin.Game.Interactions;
+using Game.General.Scripts.Player;
+using Game.General.Scripts.Player.Base;
+using General.DataStructures;
 using Oblelin.Game.SaveLoad;
 using Oblelin.Game.Story;
 using Oblelin.Game.UI;
@@ -28,7 +32,7 @@ namespace Oblelin.Tests.SaveLoad
     /// <summary>
     /// The game as a player has it once a new game has begun: restarted as loading restarts it, the
     /// config scene's objects the jobs meet (UI manager and pool, input, game states), the player made from
-    /// its config and the base camp loaded. Dispose clears the game as its own restart does and
+    /// its config in the start zone, which the player leaves for the base camp. Dispose clears the game as its own restart does and
     /// takes the config scene's objects and every listener away.
     /// </summary>
     internal sealed class PlayedGame : IDisposable
@@ -53,8 +57,34 @@ namespace Oblelin.Tests.SaveLoad
             BuildConfigScene();
             if (newGame)
             {
-                NewGame(BaseCamp);
+                NewGameInTheBaseCamp();
             }
+        }
+
+        /// <summary>
+        /// A new game begun, then on from the start zone to the base camp as the player goes there.
+        /// </summary>
+        public static void NewGameInTheBaseCamp()
+        {
+            NewGame(ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.StartZone));
+            LeaveTheStartZone();
+        }
+
+        /// <summary>
+        /// The player interacts with the start zone's way to the base camp, as its interaction logic
+        /// does with the interactable it selected in its trigger; runs until the base camp's load
+        /// made the player there.
+        /// </summary>
+        public static void LeaveTheStartZone()
+        {
+            var way = Object.FindObjectOfType<InteractableObject>();
+            var player = GameData.Instance.Player.GetComponent<PlayerCharacterLogic>();
+            var created = Heard(("player", ZoneObjectsSpawnSystemEvents.PLAYER_CREATED));
+            Xunit.Assert.True(way.CanExecute);
+            way.ProcessRequirements();
+            way.Interact(new MapNullable<BaseCharacterLogic>(player));
+            RunUntil(() => created.Count > 0 && !ZoneManager.Instance.IsLoading);
+            TestGame.RunFrames(2);
         }
 
         /// <summary>
