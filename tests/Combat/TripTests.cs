@@ -7,7 +7,6 @@ using Oblelin.Game;
 using Oblelin.Game.AI;
 using Oblelin.Game.AI.Flowfield;
 using Oblelin.Game.BaseCamp;
-using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.Input;
 using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.UI;

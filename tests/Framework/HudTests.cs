@@ -3,7 +3,6 @@ using Game.Tutorials;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.UI;
 using Oblelin.Game;
-using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.Handbook;
 using Oblelin.Game.Input;
 using Oblelin.Game.Quest;
