@@ -42,9 +42,6 @@ namespace Oblelin.Tests.Combat
             using var game = new PlayedGame();
             UIManager ui = UIManager.Instance;
             FrameworkScope.Pump(ui.SetScreen<MainHUD>());
-            WorldMapConfig map = GameConfiguration.Instance.WorldMap;
-            WorldMapData.Instance.UnlockContinent(map.Continents[0]);
-            WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
             Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config is MissionPoIConfig, out PointOfInterestData poi));
             MissionConfig mission = ((MissionPoIConfig)poi.Config).Mission;
             PlayedGame.Finish(ZoneManager.Instance.LoadZone(mission.Zone, new ZoneLoadingParameters(new MissionZoneParameter { Config = mission, PoI = poi })));
