@@ -104,7 +104,7 @@ namespace Oblelin.Tests.Framework
         private static SettingOptionsWindowUI OpenSettings(FrameworkScope scope, OptionCategory tab)
         {
             UIManager ui = scope.UI();
-            FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>()).OpenSettings();
+            TestGame.Click(FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>()), "SettingsButton");
             FrameworkScope.RunUntil(() => !ui.IsBusy);
             var window = (SettingOptionsWindowUI)ui.CurrentScreen;
             ((OblelinSelectionGroup)TestGame.Get(window, "m_tabGroup"))[(int)tab].OnSubmit(null);

@@ -1,7 +1,9 @@
 using System.Diagnostics;
 using System.IO;
 using Oblelin.Engine.UI;
+using Oblelin.Game.App;
 using Oblelin.Game.UI;
+using UnityEngine;
 using Xunit;
 
 namespace Oblelin.Tests.Framework
@@ -48,7 +50,7 @@ namespace Oblelin.Tests.Framework
             UIManager ui = scope.UI();
             TitleMenuUI title = FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>(TransitionType.Sequential));
 
-            title.OpenSettings();
+            TestGame.Click(title, "SettingsButton");
             FrameworkScope.RunUntil(() => !ui.IsBusy);
             var settings = Assert.IsType<SettingOptionsWindowUI>(ui.CurrentScreen);
             ((OblelinButton)TestGame.Get(settings, "m_backButton")).OnSubmit(null);
@@ -57,6 +59,28 @@ namespace Oblelin.Tests.Framework
             Assert.Same(title, ui.CurrentScreen);
             Assert.DoesNotContain("Exception:", TestGame.Log);
             Assert.DoesNotContain("Error:", TestGame.Log);
+        }
+
+        /// <summary>
+        /// The title menu's quit button asks the player to quit, through the game's quit; the request is
+        /// taken back before a frame runs, as its handling would end the one game of the tests (the host
+        /// test quits a game of its own).
+        /// </summary>
+        [Fact]
+        public void TheTitleMenusQuitButtonQuits()
+        {
+            using var scope = new FrameworkScope();
+            UIManager ui = scope.UI();
+            TitleMenuUI title = FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>(TransitionType.Sequential));
+
+            TestGame.Click(title, "QuitButton");
+            bool requested = Application.s_QuitRequested;
+            bool quitting = AppHelper.Quitting;
+            Application.s_QuitRequested = false;
+            AppHelper.CancelQuit();
+
+            Assert.True(requested);
+            Assert.True(quitting);
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Oblelin.Tests.Framework
             ui.CurrentScreenChanged += current.Add;
             TitleMenuUI title = FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>(TransitionType.Sequential));
 
-            title.OpenSettings();
+            TestGame.Click(title, "SettingsButton");
             FrameworkScope.RunUntil(() => !ui.IsBusy);
             Assert.IsType<SettingOptionsWindowUI>(ui.CurrentScreen);
             Assert.Equal(2, ui.StackSize);
@@ -49,7 +49,7 @@ namespace Oblelin.Tests.Framework
             UIManager ui = scope.UI();
             TitleMenuUI title = FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>(TransitionType.Sequential));
 
-            title.OpenCredits();
+            TestGame.Click(title, "CreditsButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is GameCreditScreen);
             FrameworkScope.RunUntil(() => ui.CurrentScreen == title && !ui.IsBusy);
 

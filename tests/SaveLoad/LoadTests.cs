@@ -60,7 +60,7 @@ namespace Oblelin.Tests.SaveLoad
             using var game = new PlayedGame();
             SaveThenPlayOn();
             var loaded = PlayedGame.Heard(("loaded", SaveLoadEvents.AFTER_LOAD));
-            FrameworkScope.Pump(UIManager.Instance.SetScreen<TitleMenuUI>()).ContinueGame();
+            TestGame.Click(FrameworkScope.Pump(UIManager.Instance.SetScreen<TitleMenuUI>()), "ContinueButton");
             CharacterSlotUI[] slots = null;
             PlayedGame.RunUntil(() => (slots = UIManager.Instance.CurrentScreen?.GetComponentsInChildren<CharacterSlotUI>()) is { Length: > 0 });
 

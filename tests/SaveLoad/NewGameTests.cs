@@ -12,6 +12,7 @@ using Oblelin.Game.CharacterCustomization;
 using Oblelin.Game.Research;
 using Oblelin.Game.SaveLoad;
 using Oblelin.Game.UI;
+using TMPro;
 using Unity.Collections;
 using Unity.Entities;
 using Xunit;
@@ -75,20 +76,20 @@ namespace Oblelin.Tests.SaveLoad
         /// </summary>
         private static CharacterCustomizationScreen Open()
         {
-            TestGame.Await(UIManager.Instance.SetScreen<TitleMenuUI>(TransitionType.Sequential)).StartGame();
+            TestGame.Click(TestGame.Await(UIManager.Instance.SetScreen<TitleMenuUI>(TransitionType.Sequential)), "StartButton");
             PlayedGame.RunUntil(() => UIManager.IsCurrent<CharacterCustomizationScreen>() && !UIManager.Instance.IsBusy);
             return (CharacterCustomizationScreen)UIManager.Instance.CurrentScreen;
         }
 
         /// <summary>
-        /// The player types the name and presses confirm.
+        /// The player types the name into the screen's name field, which enables Confirm, and clicks it.
         /// </summary>
         private static void Confirm(CharacterCustomizationScreen screen)
         {
             var confirm = (OblelinButton)TestGame.Get(screen, "m_confirmButton");
-            screen.OnNameChanged(PlayedGame.PLAYER_NAME);
-            Assert.True(confirm.Interactable);
-            confirm.OnClick.Invoke();
+            Assert.False(confirm.Interactable);
+            screen.transform.Find("Name").GetComponent<TMP_InputField>().text = PlayedGame.PLAYER_NAME;
+            TestGame.Click(screen, "Confirm");
         }
     }
 }
