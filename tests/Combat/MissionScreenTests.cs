@@ -68,7 +68,8 @@ namespace Oblelin.Tests.Combat
         /// The end of the day that the return to base action starts on the world map, a lab of the
         /// base researching, shows the day's report page by page at the skip key: the level, the
         /// base's staff, visitors, energy and income, the research the lab advanced that day, the
-        /// production; once its flow ends, leaving it goes back to the HUD in the base camp.
+        /// production; once its flow ends, its previous and next buttons turn the pages and leaving it
+        /// goes back to the HUD in the base camp.
         /// </summary>
         [Fact]
         public void TheEndOfTheDaysReportShowsItsPagesAndItsLeaveGoesBackToTheBase()
@@ -105,6 +106,10 @@ namespace Oblelin.Tests.Combat
             ResearchViewData advanced = ((ResearchProgressView)research[0]).Data;
             Assert.Equal((basics, 5), (advanced.Config, advanced.CurrentPoints));
             PlayedGame.RunUntil(() => ((IUIProcess)TestGame.Get(report, "m_flowScope")).Finished);
+            TestGame.Click(report, "PreviousPageButton");
+            Assert.Equal(new[] { "ResearchPage" }, Shown());
+            TestGame.Click(report, "NextPageButton");
+            Assert.Equal(new[] { "ProductionPage" }, Shown());
             TripTests.Press(InputManager.UI.Cancel);
             PlayedGame.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
             Assert.Equal(PlayedGame.BaseCamp, ZoneManager.Instance.CurrentZone);

@@ -85,7 +85,7 @@ namespace Oblelin.Tests.Combat
             // ends its new day prompt; the day's report's next turn goes on to the base camp.
             PlayedGame.RunUntil(() => PressAnyKey() && UIManager.Instance.CurrentScreen is EndOfDayReportUI && !UIManager.Instance.IsBusy);
             TestGame.RunFrames(2);
-            ((EndOfDayReportUI)UIManager.Instance.CurrentScreen).NextTurn();
+            TestGame.Click(UIManager.Instance.CurrentScreen, "NextTurnButton");
             PlayedGame.RunUntil(() => played.Count == 2 && UIManager.Instance.CurrentScreen is MainHUD);
             Assert.Equal(new[] { config.Zone, PlayedGame.BaseCamp }, played);
             Assert.True(BuildingSelector.Instance && !MissionLogic.Instance);

@@ -38,7 +38,7 @@ namespace Oblelin.Tests.Framework
             ui.OnCancel(null);
             FrameworkScope.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
             Assert.Equal(0f, UnityEngine.Time.timeScale);
-            ((PauseMenuUI)ui.CurrentScreen).ResumeGame();
+            TestGame.Click(ui.CurrentScreen, "ResumeButton");
             FrameworkScope.RunUntil(() => !ui.IsBusy);
             Assert.Same(hud, ui.CurrentScreen);
             Assert.Equal(1f, UnityEngine.Time.timeScale);
@@ -81,9 +81,9 @@ namespace Oblelin.Tests.Framework
         {
             ui.OnCancel(null);
             FrameworkScope.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
-            ((PauseMenuUI)ui.CurrentScreen).NewGame();
+            TestGame.Click(ui.CurrentScreen, "NewGameButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is DoubleChoiceWindow && !ui.IsBusy);
-            ((OblelinButton)TestGame.Get(ui.CurrentScreen, "m_confirmButton")).OnClick.Invoke();
+            TestGame.Click(ui.CurrentScreen, "ConfirmButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is TitleMenuUI && !ui.IsBusy);
         }
 
@@ -97,8 +97,9 @@ namespace Oblelin.Tests.Framework
         }
 
         /// <summary>
-        /// A tutorial's pop-out shows its pages over the HUD with the game's time stopped, and the
-        /// last page's next goes back to the HUD; the tutorial is unlocked in the handbook.
+        /// A tutorial's pop-out shows its pages over the HUD with the game's time stopped; its next and
+        /// previous buttons turn them, its don't-show-again toggle turns the pop-outs off, and the last
+        /// page's next goes back to the HUD; the tutorial is unlocked in the handbook.
         /// </summary>
         [Fact]
         public void ATutorialShowsItsPagesOverTheHudAndUnlocksItsEntry()
@@ -116,9 +117,14 @@ namespace Oblelin.Tests.Framework
             var screen = (TutorialScreenUI)ui.CurrentScreen;
             Assert.Equal(0f, UnityEngine.Time.timeScale);
             Assert.StartsWith("1/", ((TMP_Text)TestGame.Get(screen, "m_pageCount")).text);
-            screen.OnNextButtonClicked();
+            TestGame.Click(screen, "NextButton");
             Assert.StartsWith("2/", ((TMP_Text)TestGame.Get(screen, "m_pageCount")).text);
-            screen.OnNextButtonClicked();
+            TestGame.Click(screen, "PreviousButton");
+            Assert.StartsWith("1/", ((TMP_Text)TestGame.Get(screen, "m_pageCount")).text);
+            screen.transform.Find("DontShowAgainToggle").GetComponent<OblelinToggle>().OnSubmit(null);
+            Assert.False(GameData.Instance.ShowPopOutTutorial);
+            TestGame.Click(screen, "NextButton");
+            TestGame.Click(screen, "NextButton");
             FrameworkScope.RunUntil(() => !ui.IsBusy);
 
             Assert.Same(hud, ui.CurrentScreen);
@@ -166,7 +172,7 @@ namespace Oblelin.Tests.Framework
 
         private static void Open<T>(OverviewMenuUI menu, OverviewMenuUI.Category category) where T : UIScreen
         {
-            menu.Select(category);
+            TestGame.Click(menu, category + "Button");
             FrameworkScope.RunUntil(() => UIManager.Instance.CurrentScreen is T && !UIManager.Instance.IsBusy);
         }
     }

@@ -73,7 +73,7 @@ namespace Oblelin.Tests.Framework
 
             action.ExecuteAction();
             FrameworkScope.RunUntil(() => ui.CurrentScreen is ThanksForPlayingUI && !ui.IsBusy);
-            ((OblelinButton)TestGame.Get(ui.CurrentScreen, "m_button")).OnClick.Invoke();
+            TestGame.Click(ui.CurrentScreen, "Button");
             FrameworkScope.RunUntil(() => !ui.IsBusy);
 
             Assert.Same(hud, ui.CurrentScreen);
