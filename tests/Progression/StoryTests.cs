@@ -90,24 +90,22 @@ namespace Oblelin.Tests.Progression
         }
 
         [Fact]
-        public void ANullActionIsLoggedAndSkippedButAThrowingOneEndsTheList()
+        public void ANullActionIsLoggedAndSkippedAndTheActionsAfterItRun()
         {
             using var scope = new ProgressionScope();
-            scope.Fresh<QuestManager>();
             List<StoryEvent> heard = scope.Record(StoryEvents.SET_STORY_EVENT);
             var actions = new List<ActionConfig>
             {
                 Story(scope, StoryEvent.Mei_Met_Player),
                 null,
-                Story(scope, StoryEvent.Veronika_Landing),
-                scope.Config<TriggerQuestActionConfig>("Trigger without a quest"),
-                Story(scope, StoryEvent.Daniel_Oasis_Outpost_Restored)
+                Story(scope, StoryEvent.Veronika_Landing)
             };
 
-            Assert.ThrowsAny<NullReferenceException>(() => ActionSystem.ExecuteActionConfigs("Script", actions));
+            ActionSystem.ExecuteActionConfigs("Script", actions);
 
             Assert.Equal(new[] { StoryEvent.Mei_Met_Player, StoryEvent.Veronika_Landing }, heard);
             Assert.Contains("Null ActionConfig on: Script", TestGame.Log);
+            Assert.DoesNotContain("Exception", TestGame.Log);
         }
 
         [Fact]

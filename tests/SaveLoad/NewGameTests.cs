@@ -51,22 +51,29 @@ namespace Oblelin.Tests.SaveLoad
             PlayedGame.AssertCleanLog();
         }
 
+        /// <summary>
+        /// The screen's back button returns to the title menu before the character is confirmed;
+        /// pressed while the confirmed character's creation runs, it leaves the screen where it is.
+        /// </summary>
         [Fact]
         public void BackLeavesTheScreenOnlyBeforeTheCharacterIsConfirmed()
         {
             using var game = new PlayedGame(newGame: false);
-            int backs = 0;
             CharacterCustomizationScreen screen = Open();
-            screen.SetCancelOverride(() => backs++);
-            var back = (OblelinButton)TestGame.Get(screen, "m_backButton");
+            ((OblelinButton)TestGame.Get(screen, "m_backButton")).OnClick.Invoke();
+            PlayedGame.RunUntil(() => UIManager.IsCurrent<TitleMenuUI>() && !UIManager.Instance.IsBusy);
+            Assert.True(UIManager.IsCurrent<TitleMenuUI>());
+
+            screen = Open();
             var heard = PlayedGame.Heard(("saved", SaveLoadEvents.SAVING_DONE));
-
-            back.OnClick.Invoke();
             Confirm(screen);
-            back.OnClick.Invoke();
-            PlayedGame.RunUntil(() => heard.Count > 0);
+            ((OblelinButton)TestGame.Get(screen, "m_backButton")).OnClick.Invoke();
+            TestGame.RunFrames(10);
 
-            Assert.Equal(1, backs);
+            Assert.Same(screen, UIManager.Instance.CurrentScreen);
+            Assert.False(UIManager.Instance.IsBusy);
+            PlayedGame.RunUntil(() => heard.Count > 0);
+            PlayedGame.AssertCleanLog();
         }
 
         /// <summary>
