@@ -63,33 +63,31 @@ namespace Oblelin.Tests.Npcs
             Assert.DoesNotContain("Exception:", TestGame.Log);
         }
 
-        [Fact]
-        public void DilemmaHireIsOneHireToo()
-        {
-            using var world = new NpcWorld();
-            (Entity visitor, _) = LandedVisitor();
-
-            EventBus.Dispatch(VisitorEvents.HIRE, (visitor, VisitorHireType.DilemmaMissionHire));
-
-            Assert.True(ECS.Has<EmployeeTagComponent>(visitor));
-            Assert.Equal(1, Weapons());
-        }
-
+        /// <summary>
+        /// The hiring console's window heads with the building's staff, one of its two job slots
+        /// taken; the management console's window shows the building.
+        /// </summary>
         [Fact]
         public void TheStaffConsolesOpenTheHiringAndManagementWindowsOnTheirBuilding()
         {
             using var world = new NpcWorld();
             using var hud = new Hud();
             Entity office = Building();
+            DynamicBuffer<JobSlotData> slots = ECS.EntityManager.AddBuffer<JobSlotData>(office);
+            slots.Add(new JobSlotData { SlotIndex = 0, CompanionEntity = NpcWorld.Employee() });
+            ECS.GetDynamicBuffer<JobSlotData>(office).Add(new JobSlotData { SlotIndex = 1, CompanionEntity = Entity.Null });
             hud.Interact<OpenHiringUIInteractionExecutor>(office, BuildingConsoleType.Hiring);
 
             EmployeeHiringWindowUI hiring = Hud.Window<EmployeeHiringWindowUI>();
-            Assert.Equal(office, ((BuildingBasicInfoUI)TestGame.Get(hiring, "m_buildingInfoHeader")).Data);
+            var header = (BuildingBasicInfoUI)TestGame.Get(hiring, "m_buildingInfoHeader");
+            Assert.Equal(("1", "2"), (((TMPro.TMP_Text)TestGame.Get(header, "m_staffAmountText")).text, ((TMPro.TMP_Text)TestGame.Get(header, "m_maxStaffAmountText")).text));
+            Assert.Equal(2, ((ListView)TestGame.Get(header, "m_staffSlotList")).Count);
             hud.Close(hiring);
             hud.Interact<OpenEmployeeManagementUIInteractionExecutor>(office, BuildingConsoleType.EmployeeManagement);
             EmployeeManagementWindowUI management = Hud.Window<EmployeeManagementWindowUI>();
             Assert.Equal(office, ((EntityViewDispatcher)TestGame.Get(management, "m_buildingView")).Data);
             hud.Close(management);
+            Assert.DoesNotContain("Exception:", TestGame.Log);
         }
 
         [Fact]

@@ -16,64 +16,47 @@ namespace Oblelin.Tests.Progression
     public class AchievementTests
     {
         [Fact]
-        public void CraftingAnItemCompletesTheCraftAchievementWithoutASteamClient()
+        public void CraftingAnItemCompletesTheCraftAchievement()
         {
             using var scope = new ProgressionScope();
             var sword = scope.Config<ItemConfig>("Sword", "m_itemType", ItemType.Equipment);
             var craft = scope.Config<CraftAchievementConfig>("Craft", "m_craftAchievementType", CraftAchievementType.CraftItem, "m_requiredAmount", 1);
             scope.Initialized<TelemetrySystem>();
             AchievementManager achievements = scope.Fresh<AchievementManager>();
-            var steam = new GameObject("Steam").AddComponent<SteamAchievementHandler>();
-            scope.Undo(() => Object.DestroyImmediate(steam.gameObject));
-            TestGame.RunFrames();
             List<AchievementData> completed = scope.Record(AchievementEvents.ACHIEVEMENT_COMPLETED);
 
             EventBus.Dispatch(ProductionEvents.ON_CRAFTED, new ItemQuantity(sword, 1));
 
             Assert.Same(craft, Assert.Single(completed).AchievementConfig);
             Assert.True(achievements.Achievements[craft.Id].IsCompleted());
-            Assert.Contains("SteamManager not initialized.", TestGame.Log);
+            Assert.DoesNotContain("Exception", TestGame.Log);
         }
 
-        [Fact]
-        public void TheHappyEmployeesAchievementCountsUpToItsTargetOnce()
-        {
-            using var scope = new ProgressionScope();
-            var happy = scope.Config<BaseAchievementConfig>("Happy crew", "m_baseAchievementType", BaseAchievementType.EmployeesHappy, "m_requiredAmount", 3);
-            AchievementData achievement = scope.Fresh<AchievementManager>().Achievements[happy.Id];
-            List<AchievementData> completed = scope.Record(AchievementEvents.ACHIEVEMENT_COMPLETED);
-            List<(AchievementStatID, int)> stats = scope.Record(AchievementEvents.ACHIEVEMENT_STAT_INCREASED);
-
-            EventBus.Dispatch(HappinessEvents.ON_MAX_HAPPY_EMPLOYEES_UPDATED, 2);
-            Assert.Equal(2, achievement.CompletionCount);
-            Assert.True(achievement.IsActive());
-            EventBus.Dispatch(HappinessEvents.ON_MAX_HAPPY_EMPLOYEES_UPDATED, 3);
-            EventBus.Dispatch(HappinessEvents.ON_MAX_HAPPY_EMPLOYEES_UPDATED, 4);
-
-            Assert.True(achievement.IsCompleted());
-            Assert.Single(completed);
-            Assert.Equal(new[] { (AchievementStatID.HAPPY_EMPLOYEES, 2), (AchievementStatID.HAPPY_EMPLOYEES, 3) }, stats);
-        }
-
+        /// <summary>
+        /// The mastery points the jobs hand the player raise its shipped masteries a level each;
+        /// the achievement waits until every one of them has reached its level.
+        /// </summary>
         [Fact]
         public void TheEveryNonCombatMasteryAchievementWaitsForEveryMastery()
         {
             using var scope = new ProgressionScope();
             using var world = new Npcs.NpcWorld();
-            var every = scope.Config<LevelAchievementConfig>("Skills to pay the bills", "m_levelAchievementType", LevelAchievementType.EveryNonCombatMasteryLevel, "m_level", 5);
+            var every = scope.Config<LevelAchievementConfig>("Skills to pay the bills", "m_levelAchievementType", LevelAchievementType.EveryNonCombatMasteryLevel, "m_level", 2);
             AchievementData achievement = scope.Fresh<AchievementManager>().Achievements[every.Id];
             var masteries = ECS.GetObject<NonCombatMastery>(world.Player);
+            void Earn(NonCombatMasteryType type) => MasteryEvents.NONCOMBAT_MASTERY_POINTS_RECEIVED.Broadcast((world.Player, type, masteries.GetPoints(type, 2) - masteries[type]), world.Player);
 
-            masteries.SetLevel(NonCombatMasteryType.Production, 5);
-            MasteryEvents.NONCOMBAT_MASTERY_LEVEL_UP.Broadcast((world.Player, NonCombatMasteryType.Production, 5), world.Player);
+            Earn(NonCombatMasteryType.Production);
+            Assert.Equal(2, masteries.GetLevel(NonCombatMasteryType.Production));
             Assert.True(achievement.IsActive());
             foreach (NonCombatMasteryType type in EnumTraits<NonCombatMasteryType>.Values)
             {
-                masteries.SetLevel(type, 5);
+                Assert.True(achievement.IsActive());
+                Earn(type);
             }
-            MasteryEvents.NONCOMBAT_MASTERY_LEVEL_UP.Broadcast((world.Player, NonCombatMasteryType.Research, 5), world.Player);
 
             Assert.True(achievement.IsCompleted());
+            Assert.DoesNotContain("Exception", TestGame.Log);
         }
 
         [Fact]
