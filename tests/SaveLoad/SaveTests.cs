@@ -7,6 +7,8 @@ using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Phase;
 using Oblelin.Game.App;
 using Oblelin.Game.SaveLoad;
+using Unity.Collections;
+using Unity.Entities;
 using Xunit;
 
 namespace Oblelin.Tests.SaveLoad
@@ -39,19 +41,41 @@ namespace Oblelin.Tests.SaveLoad
         }
 
         /// <summary>
+        /// The names of the passengers of the ships at the base.
+        /// </summary>
+        private static string[] Passengers()
+        {
+            EntityManager entities = ECS.EntityManager;
+            using NativeArray<Entity> ships = entities.CreateEntityQuery(typeof(SpaceshipTagComponent)).ToEntityArray(Allocator.Temp);
+            return ships.ToArray().SelectMany(ship => entities.GetBuffer<PassengerComponent>(ship).AsNativeArray().ToArray())
+                .Select(passenger => ECS.GetObject<EntityNameComponent>(passenger.Passenger).Name).OrderBy(name => name).ToArray();
+        }
+
+        /// <summary>
         /// The end of a day saves before the next one starts; from the second day on that autosave
-        /// holds the ships the day before brought, with their visitors, and loads back.
+        /// holds the ships the day before brought, with their visitors: its load has them back
+        /// when it starts the day the autosave was made before, and that day's ship lands as on
+        /// the day it was made.
         /// </summary>
         [Fact]
         public void TheDaysAutosaveHoldsTheShipsAndVisitorsOfTheDayBefore()
         {
             using var game = new PlayedGame();
             PlayedGame.Finish(DaySystemHelper.NextDay());
-            Assert.False(ECS.EntityManager.CreateEntityQuery(typeof(SpaceshipTagComponent), typeof(PassengerComponent)).IsEmpty);
-
+            string[] dayBefore = Passengers();
+            Assert.NotEmpty(dayBefore);
             PlayedGame.Finish(DaySystemHelper.NextDay());
+            int ships = ECS.EntityManager.CreateEntityQuery(typeof(SpaceshipTagComponent)).CalculateEntityCount();
+            int passengers = Passengers().Length;
+            string[] loaded = null;
+            EventBus.AddListener(PhaseEvents.BEFORE_NEXT_DAY, () => loaded = Passengers());
+
             PlayedGame.Finish(SaveManager.Instance.Load(Newest()));
 
+            Assert.Equal(dayBefore, loaded);
+            Assert.Equal(2, ECS.GetExistingSystem<DaySystem>().CurrentDay);
+            Assert.Equal(ships, ECS.EntityManager.CreateEntityQuery(typeof(SpaceshipTagComponent)).CalculateEntityCount());
+            Assert.Equal(passengers, Passengers().Length);
             PlayedGame.AssertCleanLog();
         }
 
