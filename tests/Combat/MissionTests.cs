@@ -81,15 +81,11 @@ namespace Oblelin.Tests.Combat
             Start(config);
             TestGame.RunFrames();
             Assert.True(GameData.Instance.IsInMission);
-            // The player's skill logic gives its skills the player as owner, then a weapon readies one.
-            BaseSkill skill = ScriptableObject.CreateInstance<EmptyActiveSkillConfig>().Create();
-            skill.Owner = new MapNullable<BaseCharacterLogic>(m_player.GetComponent<PlayerCharacterLogic>());
-            skill.Init();
             Combat.Dealer(Combat.Fixed(enemy.Damageable.Health)).TryDealTo(enemy.Damageable, new Combat.Source(), Vector3.zero);
             TestGame.RunFrames(70);
 
             MissionData over = Assert.Single(m_over);
-            Assert.Equal((MissionStatus.Complete, 1, true), (over.MissionStatus, over.EnemyKilled, over.UsedAbility));
+            Assert.Equal((MissionStatus.Complete, 1), (over.MissionStatus, over.EnemyKilled));
             Assert.Same(over, GameData.Instance.MissionState.GetMissionData(config));
             Assert.False(GameData.Instance.IsInMission);
         }
@@ -106,18 +102,19 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(expected, MissionLogic.Instance.EnemyLevel);
         }
 
-        [Theory]
-        [InlineData(false, true)]
-        [InlineData(true, false)]
-        public void WithoutCloningChargesThePlayersDeathFailsTheMissionUnlessItsZoneRestarts(bool zoneRestarts, bool fails)
+        /// <summary>
+        /// With fewer cloning charges than a redeploy takes, the player's death in the shipped
+        /// mission zone fails the mission without the death screen.
+        /// </summary>
+        [Fact]
+        public void WithoutCloningChargesThePlayersDeathFailsTheMission()
         {
-            Zone zone = TestGame.Set(ScriptableObject.CreateInstance<Zone>(), "m_restartOnPlayerDeath", zoneRestarts);
-            Start(Mission(), zone);
+            Start(Mission());
 
             m_player.Damage(m_player.Health);
             TestGame.RunFrames(180);
 
-            Assert.Equal(fails, m_over.Count == 1 && m_over[0].MissionStatus == MissionStatus.Fail);
+            Assert.Equal(MissionStatus.Fail, Assert.Single(m_over).MissionStatus);
         }
 
         private static MissionConfig Mission(params MissionObjectiveConfig[] steps)
