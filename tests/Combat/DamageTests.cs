@@ -162,9 +162,16 @@ namespace Oblelin.Tests.Combat
             var reported = new List<float>();
             EventBus.AddListener<DestructiblesDamageEventArgs>(DamageEvent.DESTRUCTIBLES_DAMAGE_EVENT, args => reported.Add(args.Damage));
 
-            Combat.Dealer(Combat.Fixed(5)).DealTo(collider.Collider, new Combat.Source(), Vector3.zero);
+            // On a destructible the dealer sets off its configs' explosion instead of the hit: its
+            // damage is the first roll in the explosion's range.
+            var damage = Combat.Fixed(5);
+            UnityEngine.Random.InitState(34);
+            float rolled = UnityEngine.Random.Range(damage.ExplosionData.MinDamage, damage.ExplosionData.MaxDamage);
+            UnityEngine.Random.InitState(34);
 
-            Assert.InRange(Assert.Single(reported), 1, 10);
+            Combat.Dealer(damage).DealTo(collider.Collider, new Combat.Source(), Vector3.zero);
+
+            Assert.Equal(rolled, Assert.Single(reported));
             Assert.Equal("", TestGame.Log);
         }
 
