@@ -51,7 +51,8 @@ namespace Oblelin.Tests.Economy
             Assert.Equal(new[] { 2, -1 }, charged);
             Assert.Equal(1, EconomyGame.Entities.GetComponentData<CharacterAttributesComponent>(player).Security);
             var levelData = EconomyGame.Entities.GetComponentObject<BaseLevelData>(player);
-            Assert.Equal((4f, 2f), (levelData.AttributePoints, levelData.SkillPoints));
+            // Two levels above the first at the shipped 3 attribute points and 1 skill point a level.
+            Assert.Equal((6f, 2f), (levelData.AttributePoints, levelData.SkillPoints));
             Assert.Equal(ItemInstanceID.EmptyID, EconomyGame.Entities.GetBuffer<EquipmentBufferData>(player)[(int)EquipmentSlot.Armor].ItemInstanceID);
         }
 
@@ -145,11 +146,11 @@ namespace Oblelin.Tests.Economy
             Entity ship = EconomyGame.Entities.CreateEntity();
             EconomyGame.Entities.AddComponentData(ship, new RemainingDaysComponent { Value = 2 });
             visitors.ForEach(v => EconomyGame.Entities.AddComponentData(v, new HasSpaceshipComponent { Ship = ship }));
-            int[] orders = OrdersOf(visitors);
+            Assert.Equal(new int[3], OrdersOf(visitors));
             hud.Interact<OpenPurchaseOrderUIExecutor>(EconomyGame.Entities.CreateEntity(), BuildingConsoleType.PurchaseOrder);
 
             PurchaseOrderMainUI window = Hud.Window<PurchaseOrderMainUI>();
-            Assert.Equal(orders.Length, ((ListView)TestGame.Get(window, "m_orderList")).Count);
+            Assert.Equal(3, ((ListView)TestGame.Get(window, "m_orderList")).Count);
             hud.Close(window);
         }
 
@@ -249,9 +250,7 @@ namespace Oblelin.Tests.Economy
             EntityManager entities = EconomyGame.Entities;
             Entity player = entities.CreateEntity(typeof(PlayerCharacterComponent));
             entities.AddComponentData(player, new CharacterAttributesComponent { Security = security, Science = 4 });
-            var levelData = new BaseLevelData { Level = 3 };
-            TestGame.Set(levelData, "m_attributePointsPerLevel", 2f);
-            TestGame.Set(levelData, "m_skillPointsPerLevel", 1f);
+            var levelData = new BaseLevelData(GameConfiguration.Instance.PlayerConfig.PlayerConfig.LevelDataConfig.LevelData) { Level = 3 };
             entities.AddComponentObject(player, levelData);
             entities.AddComponentObject(player, new SkillTree());
             GameConfiguration.Instance.PlayerConfig.PlayerConfig.SetupEquipment(player);
