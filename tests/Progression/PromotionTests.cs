@@ -5,34 +5,64 @@ using Oblelin.Game;
 using Oblelin.Game.Building;
 using Oblelin.Game.Promotion;
 using Unity.Entities;
+using Oblelin.Engine;
+using Oblelin.Engine.Database;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.UI;
+using Oblelin.Game.BaseCamp;
+using Oblelin.Game.Storage;
+using Oblelin.Game.UI;
+using Oblelin.Game.UI.Promotion;
+using Oblelin.Tests.Framework;
+using Oblelin.Tests.SaveLoad;
 using Xunit;
 
 namespace Oblelin.Tests.Progression
 {
     public class PromotionTests
     {
+        /// <summary>
+        /// The shipped ranks: a kiosk built in the base camp raises the base's score
+        /// to the second rank's objective; on the promotion screen the player applies and
+        /// confirms, which promotes to that rank and runs its completion action (planks to the warehouse).
+        /// </summary>
         [Fact]
-        public void ReachingARanksScoreAndConfirmingPromotesToTheNextRank()
+        public void TheBasesScoreReachesTheRankAndThePromotionScreenPromotes()
         {
-            using var scope = new ProgressionScope();
-            GameData game = scope.Initialized<GameData>();
-            var unlock = scope.Config<UnlockActionConfig>("Unlock fishing", "m_unlockActionType", UnlockActionType.UnlockGameFeature, "m_gameFeature", GameFeature.Fishing);
-            PromotionConfig[] ranks = { Rank(scope, "Rank 0"), Rank(scope, "Rank 1", 10, unlock), Rank(scope, "Rank 2", 20) };
-            PromotionManager promotions = Promotions(scope, ranks);
-            List<PromotionData> ready = scope.Record(PromotionEvents.PROMOTION_PROGRESSION_UPDATED);
-            List<PromotionData> completed = scope.Record(PromotionEvents.PROMOTION_COMPLETED);
+            using var game = new PlayedGame();
+            UIManager ui = UIManager.Instance;
+            PromotionManager promotions = PromotionManager.Instance;
             Assert.True(promotions.Promotions[0].IsCompleted);
-            Assert.Same(ranks[1], promotions.TrackingPromotion.PromotionConfig);
+            Assert.Same(promotions.Promotions[1], promotions.TrackingPromotion);
+            List<PromotionData> ready = Record(PromotionEvents.PROMOTION_PROGRESSION_UPDATED);
+            List<PromotionData> completed = Record(PromotionEvents.PROMOTION_COMPLETED);
 
-            BuildingEvents.BUILDING_QUALITY_CHANGED.Broadcast(12, Entity.Null);
-            Assert.Same(ranks[1], Assert.Single(ready).PromotionConfig);
-            promotions.TrackingPromotion.CompletePromotion();
+            // The shipped kiosk built, its quality to work out as a change of its staff marks it (a
+            // fountain's aura, the other way, throws in the activity aura systems).
+            Entity kiosk = ObjectDatabase.Instance.GetObject<BuildingConfig>(new ConfigId { m_high = 1701015406, m_low = 20 }).CreateEntity();
+            ECS.Add<QualityCalculateComponent>(kiosk);
+            TestGame.RunFrames(3);
+            Assert.Same(promotions.Promotions[1], Assert.Single(ready));
+            MainHUD hud = FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            ((OblelinButton)TestGame.Get(hud.GetComponentInChildren<MenuButtonGroup>(), "m_overviewButton")).OnClick.Invoke();
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is OverviewEntranceUI && !ui.IsBusy);
+            ui.GetComponentInChildren<OverviewMenuUI>().Select(OverviewMenuUI.Category.Promotion);
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is PromotionScreenUI && !ui.IsBusy);
+            ((OblelinButton)TestGame.Get(TestGame.Get(ui.CurrentScreen, "m_promotionDetailUI"), "m_applyButton")).OnClick.Invoke();
+            ((OblelinButton)TestGame.Get(TestGame.Get(ui.CurrentScreen, "m_promotionCompleteComfirmUI"), "m_confirmButton")).OnClick.Invoke();
 
-            Assert.Same(ranks[1], Assert.Single(completed).PromotionConfig);
+            Assert.Same(promotions.Promotions[1], Assert.Single(completed));
             Assert.Equal(2, promotions.CurrentTrackPromotionIndex);
-            Assert.True(promotions.Promotions[2].IsActive);
-            Assert.True(game.IsFeatureUnlocked(GameFeature.Fishing));
+            Assert.Same(promotions.Promotions[1], promotions.CurentPromotionLevelData);
+            Assert.Equal(5, InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(item => item.Config.Id == new ConfigId { m_high = 12, m_low = 10 }));
             Assert.DoesNotContain("Exception", TestGame.Log);
+        }
+
+        private static List<T> Record<T>(EventBusEvent<T> e)
+        {
+            var heard = new List<T>();
+            EventBus.AddListener(e, heard.Add);
+            return heard;
         }
 
         [Fact]
