@@ -2,39 +2,17 @@ using System.Collections.Generic;
 using Game.General.Scripts.Building.CloningFacility;
 using Game.Character.Scripts.Mastery;
 using Oblelin.Engine;
+using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.Events;
 using Oblelin.Game.Achievements;
 using Oblelin.Game.Happiness;
-using Oblelin.Game.Item;
-using Oblelin.Game.Production;
-using UnityEngine;
 using Xunit;
 
 namespace Oblelin.Tests.Progression
 {
     public class AchievementTests
     {
-        [Fact]
-        public void CraftingAnItemCompletesTheCraftAchievementWithoutASteamClient()
-        {
-            using var scope = new ProgressionScope();
-            var sword = scope.Config<ItemConfig>("Sword", "m_itemType", ItemType.Equipment);
-            var craft = scope.Config<CraftAchievementConfig>("Craft", "m_craftAchievementType", CraftAchievementType.CraftItem, "m_requiredAmount", 1);
-            scope.Initialized<TelemetrySystem>();
-            AchievementManager achievements = scope.Fresh<AchievementManager>();
-            var steam = new GameObject("Steam").AddComponent<SteamAchievementHandler>();
-            scope.Undo(() => Object.DestroyImmediate(steam.gameObject));
-            TestGame.RunFrames();
-            List<AchievementData> completed = scope.Record(AchievementEvents.ACHIEVEMENT_COMPLETED);
-
-            EventBus.Dispatch(ProductionEvents.ON_CRAFTED, new ItemQuantity(sword, 1));
-
-            Assert.Same(craft, Assert.Single(completed).AchievementConfig);
-            Assert.True(achievements.Achievements[craft.Id].IsCompleted());
-            Assert.Contains("SteamManager not initialized.", TestGame.Log);
-        }
-
         [Fact]
         public void TheHappyEmployeesAchievementCountsUpToItsTargetOnce()
         {
@@ -92,7 +70,7 @@ namespace Oblelin.Tests.Progression
             Assert.True(achievements.Achievements[later.Id].IsActive());
             achievements.LoadData(default);
 
-            Assert.Equal(2, achievements.Achievements.Count);
+            Assert.Equal(ObjectDatabase.Instance.GetObjectsList<AchievementConfig>().Count, achievements.Achievements.Count);
             EventBus.Dispatch(CloningEvents.ON_RESPEC);
             Assert.True(achievements.Achievements[later.Id].IsCompleted());
         }

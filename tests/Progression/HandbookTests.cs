@@ -1,9 +1,8 @@
-using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Game.Combat.Scripts.Skills.SkillTree;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.UI.Reddot;
+using Oblelin.Engine.Database;
 using Oblelin.Game.AI;
 using Oblelin.Game.Character;
 using Oblelin.Game.Handbook;
@@ -12,6 +11,7 @@ using Oblelin.Game.SaveLoad;
 using Oblelin.Game.Storage;
 using Oblelin.Game.UI;
 using Oblelin.Game.UI.Reddot;
+using Oblelin.Tests.Framework;
 using UnityEngine;
 using Xunit;
 
@@ -60,34 +60,32 @@ namespace Oblelin.Tests.Progression
             Assert.Contains("For Creature unlocks use UnlockHandbookCreatureEntry instead!", TestGame.Log);
         }
 
+        /// <summary>
+        /// The config scene's red dot manager marks the shipped items new in the warehouse under
+        /// its item handler's tag; a load restores the dots of the items still there.
+        /// </summary>
         [Fact]
         public void NewWarehouseItemsGetRedDotsThatALoadRestoresForItemsStillThere()
         {
             using var scope = new ProgressionScope();
-            var wood = scope.Config<ItemConfig>("Wood", "m_itemType", ItemType.Resource);
-            var stone = scope.Config<ItemConfig>("Stone", "m_itemType", ItemType.Resource);
+            using var world = new Npcs.NpcWorld();
+            List<GameObject> configScene = FrameworkScope.ConfigScene(FrameworkScope.LoadConfigScene);
+            scope.Undo(() => FrameworkScope.Destroy(configScene));
             IStorage warehouse = Warehouse(scope);
-            var reddots = new GameObject("Reddots");
-            reddots.SetActive(false);
-            var manager = reddots.AddComponent<ReddotManager>();
-            Packs(reddots.AddComponent<ItemReddotHandler>(), (ItemType.Resource, "Inventory/Resource"));
-            reddots.AddComponent<ReddotSaveManager>();
-            reddots.SetActive(true);
-            scope.Undo(() => TestGame.Await(manager.DestroyGameObject()));
 
-            warehouse.Add(new ItemQuantity(wood, 2));
-            warehouse.Add(new ItemQuantity(stone, 1));
-            ItemInstanceID woodStack = warehouse.GetAllItems()[0].InstanceID, stoneStack = warehouse.GetAllItems()[1].InstanceID;
-            Assert.True(ReddotManager.IsDotActivateWithData("Inventory/Resource", stoneStack));
+            warehouse.Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 2));
+            warehouse.Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 11 }, 1));
+            ItemInstanceID plankStack = warehouse.GetAllItems()[0].InstanceID, beamStack = warehouse.GetAllItems()[1].InstanceID;
+            Assert.True(ReddotManager.IsDotActivateWithData("Inventory/Resource", beamStack));
             Assert.True(ReddotManager.IsDotActivateWithEmptyContext("Inventory"));
             ReddotSaveData save = ReddotSaveManager.Save();
-            warehouse.RemoveInstance(stoneStack);
-            ReddotManager.TrySetDotActivationByPath("Inventory/Resource", false, woodStack);
+            warehouse.RemoveInstance(beamStack);
+            ReddotManager.TrySetDotActivationByPath("Inventory/Resource", false, plankStack);
             Assert.False(ReddotManager.IsDotActivateWithEmptyContext("Inventory"));
             ReddotSaveManager.Load(save);
 
-            Assert.True(ReddotManager.IsDotActivateWithData("Inventory/Resource", woodStack));
-            Assert.False(ReddotManager.IsDotActivateWithData("Inventory/Resource", stoneStack));
+            Assert.True(ReddotManager.IsDotActivateWithData("Inventory/Resource", plankStack));
+            Assert.False(ReddotManager.IsDotActivateWithData("Inventory/Resource", beamStack));
         }
 
         [Fact]
@@ -96,13 +94,8 @@ namespace Oblelin.Tests.Progression
             using var scope = new ProgressionScope();
             using var world = new Npcs.NpcWorld();
             var dash = scope.Config<SkillGeneralNodeConfig>("Dash");
-            var reddots = new GameObject("Reddots");
-            reddots.SetActive(false);
-            var manager = reddots.AddComponent<ReddotManager>();
-            TestGame.Set(reddots.AddComponent<CharacterReddotHandler>(), "m_charaSkillListPath", "Character/Skills");
-            reddots.AddComponent<ReddotSaveManager>();
-            reddots.SetActive(true);
-            scope.Undo(() => TestGame.Await(manager.DestroyGameObject()));
+            List<GameObject> configScene = FrameworkScope.ConfigScene(FrameworkScope.LoadConfigScene);
+            scope.Undo(() => FrameworkScope.Destroy(configScene));
             var skill = new CharacterSkillPack(world.Player, dash);
 
             EventBus.Dispatch(CharacterEvents.SKILL_LEARNED, (world.Player, (SkillNodeConfig)dash));
@@ -119,23 +112,6 @@ namespace Oblelin.Tests.Progression
             InventorySystem inventory = scope.Fresh<InventorySystem>();
             inventory.AddStorage(StorageType.Warehouse, inventory.CreateStorage(StorageType.Warehouse, 100));
             return inventory.GetStorage(StorageType.Warehouse);
-        }
-
-        /// <summary>
-        /// The handler's item-type tags, as its scene object sets them; no equipment slot tags.
-        /// </summary>
-        private static void Packs(ItemReddotHandler handler, params (ItemType type, string tag)[] tags)
-        {
-            Type pack = typeof(ItemReddotHandler).GetNestedType("ItemTypePack", BindingFlags.NonPublic);
-            Array packs = Array.CreateInstance(pack, tags.Length);
-            for (int i = 0; i < tags.Length; i++)
-            {
-                object entry = Activator.CreateInstance(pack);
-                pack.GetField("Type").SetValue(entry, tags[i].type);
-                pack.GetField("TypeTag").SetValue(entry, tags[i].tag);
-                packs.SetValue(entry, i);
-            }
-            TestGame.Set(handler, "m_itemTypeArray", packs);
         }
     }
 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Oblelin.Engine.Events;
 using Oblelin.Game;
+using Oblelin.Game.Achievements;
 using Oblelin.Game.Building;
 using Oblelin.Game.Promotion;
 using Unity.Entities;
@@ -24,7 +25,8 @@ namespace Oblelin.Tests.Progression
         /// <summary>
         /// The shipped ranks: a kiosk built in the base camp raises the base's score
         /// to the second rank's objective; on the promotion screen the player applies and
-        /// confirms, which promotes to that rank and runs its completion action (planks to the warehouse).
+        /// confirms, which promotes to that rank, runs its completion action (planks to the warehouse)
+        /// and completes the promotion's achievement.
         /// </summary>
         [Fact]
         public void TheBasesScoreReachesTheRankAndThePromotionScreenPromotes()
@@ -55,6 +57,10 @@ namespace Oblelin.Tests.Progression
             Assert.Equal(2, promotions.CurrentTrackPromotionIndex);
             Assert.Same(promotions.Promotions[1], promotions.CurentPromotionLevelData);
             Assert.Equal(5, InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(item => item.Config.Id == new ConfigId { m_high = 12, m_low = 10 }));
+            // The promotion reaches the shipped achievement, which the config scene's Steam handler
+            // takes on (no Steam client here).
+            Assert.True(AchievementManager.Instance.Achievements[new ConfigId { m_high = 33, m_low = 30 }].IsCompleted());
+            Assert.Contains("SteamManager not initialized.", TestGame.Log);
             Assert.DoesNotContain("Exception", TestGame.Log);
         }
 
