@@ -2,13 +2,13 @@ using System.Collections.Generic;
 using Game.General.Scripts.Building.CloningFacility;
 using Game.Character.Scripts.Mastery;
 using Oblelin.Engine;
+using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.Events;
 using Oblelin.Game.Achievements;
 using Oblelin.Game.Happiness;
 using Oblelin.Game.Item;
 using Oblelin.Game.Production;
-using UnityEngine;
 using Xunit;
 
 namespace Oblelin.Tests.Progression
@@ -75,7 +75,7 @@ namespace Oblelin.Tests.Progression
             Assert.True(achievements.Achievements[later.Id].IsActive());
             achievements.LoadData(default);
 
-            Assert.Equal(2, achievements.Achievements.Count);
+            Assert.Equal(ObjectDatabase.Instance.GetObjectsList<AchievementConfig>().Count, achievements.Achievements.Count);
             EventBus.Dispatch(CloningEvents.ON_RESPEC);
             Assert.True(achievements.Achievements[later.Id].IsCompleted());
         }
