@@ -13,6 +13,8 @@ using Unity.Entities;
 using Unity.Transforms;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
+using Oblelin.Game.Input;
+using Oblelin.Tests.SaveLoad;
 using Xunit;
 
 namespace Oblelin.Tests.Combat
@@ -30,46 +32,38 @@ namespace Oblelin.Tests.Combat
         }
 
         /// <summary>
-        /// The player's roll parts linked as the player character's Awake links them, its roll graph
-        /// the shipped one; the player loop runs the graph's two entries (roll, recharge) each frame.
+        /// In the mission of a new game, the roll key with a move key held rolls the player: the roll
+        /// spends one of the two charges the piloting settings give, ends with its animation, and
+        /// the player's roll graph gives the charge back.
         /// </summary>
         [Fact]
-        public void ARollSpendsAChargeEndsWithItsAnimationAndTheChargeComesBack()
+        public void TheRollKeySpendsAChargeThatComesBackAfterTheRoll()
         {
-            GameObject go = Combat.Made(new GameObject("Player"));
-            go.SetActive(false);
-            var animation = go.AddComponent<PlayerAnimationLogic>();
-            animation.Animator = go.AddComponent<Animator>();
-            var movement = go.AddComponent<PlayerMovementLogic>();
-            movement.AnimationLogic = animation;
-            var roll = go.AddComponent<RollLogic>();
-            roll.AnimationLogic = animation;
-            roll.MovementLogic = movement;
-            TestGame.Set(roll, "m_graphConfig", TestGame.Await(Addressables.LoadAssetAsync<NGraphConfig>("Player/RollGraph").Task));
-            roll.MaxCharges = 2;
-            roll.RechargeTime = 1;
-            roll.MaxChargeTime = 2;
-            roll.SetCharges(2);
-            go.SetActive(true);
+            using var game = new PlayedGame();
+            PlayerCharacterLogic player = FightTests.Mission(out _);
+            RollLogic roll = player.RollLogic;
+            Assert.Equal(2, roll.Charges);
             var events = new List<string>();
             EventBus.AddListener(RollEvents.START, () => events.Add("start"));
             EventBus.AddListener(RollEvents.END, () => events.Add("end"));
             roll.ChargesIncreased += charges => events.Add("charge " + charges);
-            TestGame.RunFrames();
 
-            roll.Roll(go.AddComponent<PlayerInputLogic>(), Vector3.right);
+            InputManager.General.Move.SetValue(Vector2.right);
+            TripTests.Press(InputManager.General.Roll);
             TestGame.RunFrames(10);
-            Assert.True(roll.IsRolling && animation.IsRolling);
+            InputManager.General.Move.SetValue(Vector2.zero);
+            Assert.True(roll.IsRolling);
             Assert.Equal(1, roll.Charges);
 
             // The roll animation ends.
-            animation.Animator.SetBool(AnimationParams.IS_ROLL_TRIGGER, false);
-            TestGame.RunFrames(60);
+            player.GetComponent<Animator>().SetBool(AnimationParams.IS_ROLL_TRIGGER, false);
+            TestGame.RunFrames(90);
 
             Assert.False(roll.IsRolling);
             // The recharge graph reports the count again the frame after the roll spent one.
             Assert.Equal(new[] { "start", "charge 1", "end", "charge 2" }, events);
             Assert.Equal(2, roll.Charges);
+            PlayedGame.AssertCleanLog();
         }
 
         /// <summary>
