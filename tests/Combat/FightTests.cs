@@ -3,7 +3,11 @@ using Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles;
 using Game.Combat.Scripts.Weapons_New.Weapons;
 using Game.Combat.Scripts.Weapons_New.Weapons.Ranged;
 using Game.General.Scripts.Player;
+using Game.Character.Scripts.Mastery;
+using Game.Combat.Scripts.Weapons_New;
 using Oblelin.Engine;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Game.AI;
 using Oblelin.Engine.UI;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game;
@@ -43,6 +47,29 @@ namespace Oblelin.Tests.Combat
 
             Assert.NotEmpty(Object.FindObjectsOfType<BulletV2Model>());
             Assert.Equal(capacity - 1, pistol.Capacity);
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The attack key held, the pistol's shots fly at the creature of the mission's wave, in
+        /// front of the player's landing, until it dies; the kill gives the pistol's mastery its
+        /// worth.
+        /// </summary>
+        [Fact]
+        public void TheAttackKeysShotsKillTheMissionsCreatureForThePistolsMastery()
+        {
+            using var game = new PlayedGame();
+            PlayerCharacterLogic player = Mission(out _);
+            PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0 && player.WeaponLogic.ActiveWeapon is PistolWeapon);
+            BaseDamageable enemy = Assert.Single(CombatManager.Instance.Characters).Damageable;
+
+            InputManager.Combat.PrimaryAttack.SetValue(1f);
+            PlayedGame.RunUntil(() => enemy.IsDead);
+            InputManager.Combat.PrimaryAttack.SetValue(0f);
+
+            Assert.True(enemy.IsDead);
+            // The creature's level data makes a level 1 creature worth MasteryA * 1^MasteryB = 100.
+            Assert.Equal(100, ECS.GetObject<WeaponMastery>(GameData.Instance.PlayerEntity).GetPoints(WeaponType.PISTOL));
             PlayedGame.AssertCleanLog();
         }
 

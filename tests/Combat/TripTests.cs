@@ -70,12 +70,12 @@ namespace Oblelin.Tests.Combat
             PlayedGame.RunUntil(() => played.Count > 0);
             Assert.True(MissionLogic.Instance && CombatManager.Instance && FlowfieldManager.Instance);
 
-            // The objective's wave spawns its creature; the player kills it.
+            // The objective's wave spawns its creature; the player shoots it dead with the attack key.
             PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0);
             BaseDamageable enemy = Assert.Single(CombatManager.Instance.Characters).Damageable;
-            TestGame.RunFrames();
-            var player = new Combat.Source { TargetMask = GameConfiguration.Instance.PlayerConfig.PlayerConfig.SettingsConfig.TargetBitMask };
-            Assert.Equal(BaseDamageDealer.Result.SUCCESS, Combat.Dealer(Combat.Fixed(enemy.Health)).TryDealTo(enemy, player, UnityEngine.Vector3.zero));
+            InputManager.Combat.PrimaryAttack.SetValue(1f);
+            PlayedGame.RunUntil(() => enemy.IsDead);
+            InputManager.Combat.PrimaryAttack.SetValue(0f);
             PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MissionResultUI && !UIManager.Instance.IsBusy);
 
             Assert.Equal(new[] { "started", "over" }, mission);
