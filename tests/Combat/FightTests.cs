@@ -1,3 +1,4 @@
+using System.Linq;
 using Engine.OperationGraph.Operations.Interfaces;
 using Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles;
 using Game.Combat.Scripts.Weapons_New.Weapons;
@@ -6,6 +7,8 @@ using Game.General.Scripts.Player;
 using Game.Character.Scripts.Mastery;
 using Game.Combat.Scripts.Weapons_New;
 using Oblelin.Engine;
+using Oblelin.Engine.Database;
+using Oblelin.Game.Item;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.AI;
 using Oblelin.Engine.UI;
@@ -53,15 +56,16 @@ namespace Oblelin.Tests.Combat
         /// <summary>
         /// The attack key held, the pistol's shots fly at the creature of the mission's wave, in
         /// front of the player's landing, until it dies; the kill gives the pistol's mastery its
-        /// worth.
+        /// worth and the creature drops its loot.
         /// </summary>
         [Fact]
-        public void TheAttackKeysShotsKillTheMissionsCreatureForThePistolsMastery()
+        public void TheAttackKeysShotsKillTheMissionsCreatureForThePistolsMasteryAndItsLoot()
         {
             using var game = new PlayedGame();
             PlayerCharacterLogic player = Mission(out _);
             PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0 && player.WeaponLogic.ActiveWeapon is PistolWeapon);
             BaseDamageable enemy = Assert.Single(CombatManager.Instance.Characters).Damageable;
+            LootLogic[] lying = Object.FindObjectsOfType<LootLogic>();
 
             InputManager.Combat.PrimaryAttack.SetValue(1f);
             PlayedGame.RunUntil(() => enemy.IsDead);
@@ -70,8 +74,14 @@ namespace Oblelin.Tests.Combat
             Assert.True(enemy.IsDead);
             // The creature's level data makes a level 1 creature worth MasteryA * 1^MasteryB = 100.
             Assert.Equal(100, ECS.GetObject<WeaponMastery>(GameData.Instance.PlayerEntity).GetPoints(WeaponType.PISTOL));
+            // It drops its loot table's two wood.
+            TestGame.RunFrames(30);
+            LootLogic loot = Assert.Single(Object.FindObjectsOfType<LootLogic>().Except(lying));
+            Assert.Equal(new ItemQuantity(Wood, 2), TestGame.Get(loot, "m_itemQuantity"));
             PlayedGame.AssertCleanLog();
         }
+
+        private static ItemConfig Wood => ObjectDatabase.Instance.GetObject<ItemConfig>(new ConfigId { m_high = 1701015406, m_low = 1 });
 
         /// <summary>
         /// The shipped mission of the world map's mission point, loaded as its start does, over the

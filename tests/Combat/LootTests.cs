@@ -21,16 +21,23 @@ namespace Oblelin.Tests.Combat
         {
             TestGame.Start();
             Combat.World();
+            // Loot an earlier test's mission left lying.
+            DestroyLoot();
         }
 
         public void Dispose()
         {
             SingletonReflection.GetDestroyMethod(typeof(GameData)).Invoke(null, null);
+            DestroyLoot();
+            Combat.Clear();
+        }
+
+        private static void DestroyLoot()
+        {
             foreach (LootLogic loot in UnityEngine.Object.FindObjectsOfType<LootLogic>())
             {
                 UnityEngine.Object.DestroyImmediate(loot.gameObject);
             }
-            Combat.Clear();
         }
 
         [Fact]
@@ -46,19 +53,6 @@ namespace Oblelin.Tests.Combat
 
             Assert.Equal(new[] { new ItemQuantity(m_wood, 3) }, collected);
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<LootLogic>());
-        }
-
-        [Fact]
-        public void AKilledCreatureDropsTheLootOfItsTable()
-        {
-            LootSpawnerLogic spawner = Spawner<LootSpawnerLogic>(Table(Drop(100, Chance(m_stone, 2, 1))), LootSpawnerType.CREATURE);
-            Creature creature = Creature.Spawn(setup: c => TestGame.Set(c, "m_lootSpawnerLogic", spawner));
-
-            creature.Damageable.Damage(creature.Damageable.Health);
-            TestGame.RunFrames();
-
-            LootLogic loot = Assert.Single(UnityEngine.Object.FindObjectsOfType<LootLogic>());
-            Assert.Equal(new ItemQuantity(m_stone, 2), TestGame.Get(loot, "m_itemQuantity"));
         }
 
         [Theory]
