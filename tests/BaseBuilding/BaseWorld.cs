@@ -54,10 +54,14 @@ namespace Oblelin.Tests.BaseBuilding
             ECS.GetExistingSystem<FoundationInstanceSystem>().SetContainer(new UnityEngine.GameObject(zone.name));
             m_scene = zone.Components.OfType<StaticSceneComponent>().First().Scene;
             m_scene.LoadSceneAsync(LoadSceneMode.Additive);
+            // The base zone is the zone manager's current zone, as its load leaves it.
+            m_loadedZone = TestGame.Get(Singleton<ZoneManager>.Instance, "m_currentZone");
+            TestGame.Set(Singleton<ZoneManager>.Instance, "m_currentZone", zone);
             TestGame.RunFrames(1);
         }
 
         private readonly AssetReference m_scene;
+        private readonly object m_loadedZone;
 
         public const int MAP_SIZE = 16;
 
@@ -119,6 +123,7 @@ namespace Oblelin.Tests.BaseBuilding
 
         public void Dispose()
         {
+            TestGame.Set(Singleton<ZoneManager>.Instance, "m_currentZone", m_loadedZone);
             m_scene.UnLoadScene();
             InventorySystem.Instance.Clear();
             ECS.DestroyWorld();

@@ -15,6 +15,7 @@ using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.UI;
 using Oblelin.Game.UI.Production;
 using Oblelin.Tests.Framework;
+using Oblelin.Tests.SaveLoad;
 using Engine.GeneralECS.Runtime.Common;
 using UnityEngine;
 using Xunit;
@@ -118,22 +119,34 @@ namespace Oblelin.Tests.BaseBuilding
             Assert.Equal(0, warehouse.GetQuantity(BEAM));
         }
 
+        /// <summary>
+        /// A new game's base camp: the player builds the workshop from the build menu's production
+        /// category, paying its planks, and crafts the beam at its console; the beam is delivered
+        /// after the day.
+        /// </summary>
         [Fact]
-        public void TheWorkshopsConsoleOpensItsCraftingWindowWhereAPickedRecipeIsQueued()
+        public void TheWorkshopBuiltFromTheBuildMenuCraftsABeamAtItsConsole()
         {
-            using var world = new BaseWorld();
-            using var hud = new Hud();
-            IStorage warehouse = world.Warehouse();
+            using var game = new PlayedGame();
+            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
             warehouse.Add(new ItemQuantity(PLANKS, 5));
-            Entity building = ConsoleWorkshop();
-            hud.Interact<OpenCraftingUIInteractionExecutor>(building, BuildingConsoleType.Crafting);
+
+            Entity workshop = BuildMenu.Build(1, 1, 5f, 5f);
+            Assert.Equal(2, warehouse.GetQuantity(PLANKS));
+            Assert.Equal(new UnityEngine.RectInt(4, 2, 2, 4), ECS.Get<OccupiedTilesComponent>(workshop).OccupiedTiles);
+            var console = BuildMenu.Interact<OpenCraftingUIInteractionExecutor>(workshop);
+            bool finished = false;
+            console.OnFinished += () => finished = true;
 
             CraftingUI window = Hud.Window<CraftingUI>();
             var recipes = (ListView)TestGame.Get(TestGame.Get(window, "m_productionSelector"), "m_listView");
             Assert.Equal(1, recipes.Count);
+            warehouse.Add(new ItemQuantity(PLANKS, 2));
             Queue(window, recipes[0]);
-            Assert.Equal(3, warehouse.GetQuantity(PLANKS));
-            hud.Close(window);
+            Assert.Equal(2, warehouse.GetQuantity(PLANKS));
+            ((OblelinButton)TestGame.Get(window, "m_closeButton")).OnClick.Invoke();
+            PlayedGame.RunUntil(() => finished && ModalWindowContainer.CurrentFocusWindow == null);
+            PlayedGame.AssertCleanLog();
         }
 
         /// <summary>

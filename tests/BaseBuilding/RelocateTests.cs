@@ -25,7 +25,6 @@ namespace Oblelin.Tests.BaseBuilding
         private readonly Camera m_camera;
         private readonly BaseWorld m_world;
         private readonly Entity m_building;
-        private readonly object m_loadedZone;
         private readonly RelocateBuildingState m_state = new RelocateBuildingState();
 
         public RelocateTests()
@@ -42,16 +41,12 @@ namespace Oblelin.Tests.BaseBuilding
             m_building = PlacementTests.Place(new float3(5, 0, 5), quaternion.identity);
             ECS.Add<SpawnComponent>(m_building);
             TestGame.RunFrames(3);
-            // The base zone is the zone manager's current zone, as its load leaves it.
-            m_loadedZone = TestGame.Get(Singleton<ZoneManager>.Instance, "m_currentZone");
-            TestGame.Set(Singleton<ZoneManager>.Instance, "m_currentZone", BaseWorld.Config<Zone>(12, 100));
             m_state.OnRegister();
             m_state.OnEnter();
         }
 
         public void Dispose()
         {
-            TestGame.Set(Singleton<ZoneManager>.Instance, "m_currentZone", m_loadedZone);
             m_world.Dispose();
             m_scope.Dispose();
         }

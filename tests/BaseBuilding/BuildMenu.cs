@@ -1,0 +1,72 @@
+using System.Linq;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Game;
+using Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn;
+using Oblelin.Game.Building;
+using Oblelin.Game.Building.Interactions;
+using Oblelin.Game.Input;
+using Oblelin.Game.Interactions;
+using Oblelin.Tests.Combat;
+using Oblelin.Tests.SaveLoad;
+using Unity.Entities;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+
+namespace Oblelin.Tests.BaseBuilding
+{
+    /// <summary>
+    /// What the player does in the base camp of a new game to put up a building of the shipped
+    /// build menu and reach its console.
+    /// </summary>
+    internal static class BuildMenu
+    {
+        /// <summary>
+        /// The build mode key opens base planning; the keys of the category and of the building
+        /// (counted from 1, as the menu's buttons are bound) pick it; the mouse points at the
+        /// world point (x, z) from the main camera straight above it, and the place key puts the
+        /// building there. Runs until the construction site is gone and the building stands, then
+        /// leaves base planning; returns the building.
+        /// </summary>
+        public static Entity Build(int category, int building, float x, float z)
+        {
+            Camera camera = Camera.main;
+            camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+            camera.transform.position = new Vector3(x, 20f, z);
+            Mouse.current.position.SetValue(new Vector2(Screen.width / 2f, Screen.height / 2f));
+            PlayedGame.RunUntil(() => !Oblelin.Engine.UI.UIManager.Instance.IsBusy);
+            TripTests.Press(InputManager.UI.BuildMode);
+            PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.BasePlanning);
+            TestGame.RunFrames(2);
+            TripTests.Press(InputManager.BasePlanning.GetSelectBuildingCategoryAction(category));
+            TestGame.RunFrames(2);
+            TripTests.Press(InputManager.BasePlanning.GetSelectBuildingAction(building));
+            TestGame.RunFrames(3);
+            var constructed = new System.Collections.Generic.List<BuildingConstructData>();
+            Oblelin.Engine.Events.EventBus.AddListener(BuildingEvents.ON_CONSTRUCTED, constructed.Add);
+            TripTests.Press(InputManager.BasePlanning.PlaceBuilding);
+            PlayedGame.RunUntil(() => constructed.Count > 0);
+            Entity placed = Assert.Single(constructed).BuildingEntity;
+            PlayedGame.RunUntil(() => ECS.HasObject<UnityInstanceComponent>(placed) && !ECS.HasObject<ConstructionSiteComponent>(placed));
+            Assert.True(ECS.HasObject<UnityInstanceComponent>(placed), "the building was not spawned");
+            TripTests.Press(InputManager.UI.BuildMode);
+            PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.Normal);
+            TestGame.RunFrames(2);
+            return placed;
+        }
+
+        /// <summary>
+        /// The console of the building whose add-on object carries an executor of the type: the
+        /// player interacts with it (its interactable's own Interact, as the player's interact
+        /// input reaches it).
+        /// </summary>
+        public static T Interact<T>(Entity building) where T : BuildingConsoleInteractionExecutor
+        {
+            T executor = ECS.GetDynamicBuffer<BuildingAddOnSlotBufferComponent>(building).AsNativeArray().ToArray()
+                .Select(slot => ECS.GetObject<UnityInstanceComponent>(slot.AddOnEntity).Instance.GetComponentInChildren<T>())
+                .First(console => console != null);
+            executor.GetComponent<InteractableObject>().Interact(default);
+            return executor;
+        }
+    }
+}
