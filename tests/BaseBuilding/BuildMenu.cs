@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Reflection;
+using Oblelin.Engine.UI;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game;
 using Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn;
@@ -67,6 +69,29 @@ namespace Oblelin.Tests.BaseBuilding
                 .First(console => console != null);
             executor.GetComponent<InteractableObject>().Interact(default);
             return executor;
+        }
+
+        /// <summary>
+        /// The console's window closed with its close button (the window's own removal where it
+        /// has none); runs until the window is gone and
+        /// the console's interaction ended.
+        /// </summary>
+        public static void Close(BuildingConsoleInteractionExecutor console, UIModalWindow window)
+        {
+            bool finished = false;
+            console.OnFinished += () => finished = true;
+            FieldInfo close = System.Array.Find(window.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic),
+                f => f.Name == "m_closeButton" || f.Name == "m_exitButton");
+            if (close != null)
+            {
+                ((OblelinButton)close.GetValue(window)).OnClick.Invoke();
+            }
+            else
+            {
+                window.RemoveWinodw();
+            }
+            PlayedGame.RunUntil(() => finished && ModalWindowContainer.CurrentFocusWindow == null);
+            Assert.True(finished);
         }
     }
 }

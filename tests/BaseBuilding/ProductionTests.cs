@@ -131,12 +131,10 @@ namespace Oblelin.Tests.BaseBuilding
             IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
             warehouse.Add(new ItemQuantity(PLANKS, 5));
 
-            Entity workshop = BuildMenu.Build(1, 1, 5f, 5f);
+            Entity workshop = BuildMenu.Build(2, 1, 5f, 5f);
             Assert.Equal(2, warehouse.GetQuantity(PLANKS));
             Assert.Equal(new UnityEngine.RectInt(4, 2, 2, 4), ECS.Get<OccupiedTilesComponent>(workshop).OccupiedTiles);
             var console = BuildMenu.Interact<OpenCraftingUIInteractionExecutor>(workshop);
-            bool finished = false;
-            console.OnFinished += () => finished = true;
 
             CraftingUI window = Hud.Window<CraftingUI>();
             var recipes = (ListView)TestGame.Get(TestGame.Get(window, "m_productionSelector"), "m_listView");
@@ -144,8 +142,7 @@ namespace Oblelin.Tests.BaseBuilding
             warehouse.Add(new ItemQuantity(PLANKS, 2));
             Queue(window, recipes[0]);
             Assert.Equal(2, warehouse.GetQuantity(PLANKS));
-            ((OblelinButton)TestGame.Get(window, "m_closeButton")).OnClick.Invoke();
-            PlayedGame.RunUntil(() => finished && ModalWindowContainer.CurrentFocusWindow == null);
+            BuildMenu.Close(console, window);
             PlayedGame.AssertCleanLog();
         }
 

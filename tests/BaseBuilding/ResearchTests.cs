@@ -10,6 +10,10 @@ using Oblelin.Engine.UI;
 using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.UI;
 using Oblelin.Tests.Framework;
+using Oblelin.Tests.SaveLoad;
+using Oblelin.Engine.Database;
+using Oblelin.Game.Item;
+using Oblelin.Game.Storage;
 using Engine.GeneralECS.Runtime.Common;
 using UnityEngine;
 using Xunit;
@@ -73,21 +77,25 @@ namespace Oblelin.Tests.BaseBuilding
             Assert.Equal(new[] { storage }, new[] { lab.GetQueue()[0].Value });
         }
 
+        /// <summary>
+        /// A new game's base camp: the player builds the lab from the build menu's operation
+        /// category and starts the first research of the tree at its console.
+        /// </summary>
         [Fact]
-        public void TheLabsConsoleOpensTheResearchWindowWhoseTreeStartsAResearch()
+        public void TheLabBuiltFromTheBuildMenuStartsAResearchAtItsConsole()
         {
-            using var world = new BaseWorld();
-            using var hud = new Hud();
-            Entity lab = NewGameWithLab(10);
-            ECS.AddShared(lab, new ConfigComponent { Value = ScriptableObject.CreateInstance<BuildingConfig>() });
-            hud.Interact<OpenResearchUIInteractionExecutor>(lab, BuildingConsoleType.Research);
+            using var game = new PlayedGame();
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            Entity lab = BuildMenu.Build(1, 1, 5f, 5f);
+            var console = BuildMenu.Interact<OpenResearchUIInteractionExecutor>(lab);
 
             ResearchUI window = Hud.Window<ResearchUI>();
             var tree = (ListView)TestGame.Get(TestGame.Get(window, "m_tree"), "m_researchContainer");
             Assert.Equal(3, tree.Count);
             ((OblelinHoldButton)TestGame.Get(tree[0], "m_holdButton")).OnActivated.Invoke();
             Assert.Equal(new[] { Basics.FindResearchEntity() }, new[] { lab.GetQueue()[0].Value });
-            hud.Close(window);
+            BuildMenu.Close(console, window);
+            Assert.DoesNotContain("Exception:", TestGame.Log);
         }
     }
 }
