@@ -1,17 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Game.Character.Scripts;
-using Game.Drone;
-using Game.General.Scripts.Player;
-using General.DataStructures;
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.UI;
+using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game;
-using Oblelin.Game.ActionPoint;
-using Oblelin.Game.AI;
 using Oblelin.Game.Fishing;
 using Oblelin.Game.Input;
 using Oblelin.Game.Interactions;
@@ -19,9 +15,7 @@ using Oblelin.Game.SaveLoad;
 using Oblelin.Game.Storage;
 using Oblelin.Game.UI;
 using Oblelin.Tests.SaveLoad;
-using Unity.Entities;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 using UnityEngine.InputSystem;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -29,62 +23,30 @@ using Object = UnityEngine.Object;
 namespace Oblelin.Tests.Economy
 {
     /// <summary>
-    /// A new game with a fishing spot of the base camp, fishing unlocked, and the player, with
-    /// stamina, interacting with the spot as its interaction logic does.
+    /// A new game's base camp, whose story has opened fishing, and the player interacting with the
+    /// scene's fishing spot as the player's interaction logic does.
     /// </summary>
     public class FishingTests : IDisposable
     {
         private readonly PlayedGame m_game = new PlayedGame();
-        private readonly Entity m_player = GameData.Instance.PlayerEntity;
-        private readonly DroneLogic m_drone;
-        private readonly GameObject m_spot;
+        private readonly GameObject m_drone = GameData.Instance.Drone.gameObject;
+        private readonly GameObject m_spot = Object.FindObjectOfType<FishingInteractionExecutor>().gameObject;
         private readonly UniqueId m_pond;
         private readonly FishingDroneNavigationLogic m_fishingDrone;
         private readonly string[] m_inputMaps;
 
         public FishingTests()
         {
-            // The player's drone, made, started and registered as the player's drone component
-            // does, following the player's character.
-            PlayerConfig config = GameConfiguration.Instance.PlayerConfig.PlayerConfig;
-            var character = new GameObject("PlayerCharacter");
-            character.SetActive(false);
-            character.transform.position = new Vector3(10, 0, 12);
-            character.AddComponent<PlayerInputLogic>();
-            m_game.Add(character);
-            m_drone = Object.Instantiate(config.DroneConfig.Prefab, new Vector3(10, 2, 12), Quaternion.identity);
-            m_game.Add(m_drone.gameObject);
-            m_drone.DroneConfig = config.DroneConfig;
-            m_drone.FollowTarget = character.transform;
-            m_drone.ThreatSource = character.AddComponent<ThreatSource>();
-            m_drone.PlayerSettingsConfig = config.SettingsConfig;
-            m_drone.Owner = character.AddComponent<PlayerCharacterLogic>();
-            m_drone.Init();
-            Map<Entity, DroneLogic>.Set(m_player, m_drone);
-            GameObject prefab = TestGame.Await(Addressables.LoadAssetAsync<GameObject>("Fishing/FishingSpot").Task);
-            m_spot = Object.Instantiate(prefab, new Vector3(10, 0, 10), Quaternion.identity);
-            m_game.Add(m_spot);
             m_pond = m_spot.transform.Find("Pond").GetComponent<ReferenceMonoComponent>().Value;
-            TestGame.RunFrames();
-            // The story's unlock action opens fishing; the pond fills up.
-            EventBus.Dispatch(GameEvents.UNLOCK_GAME_FEATURE, GameFeature.Fishing);
             Assert.Equal(3, FishData.Instance.PersistentData.FishManagers[m_pond].Count);
-            // The player's stamina, as its stats set it, refilled as a day starts.
-            ActionPointManager.Instance.StaminaLimiterLogic.MaxValue = 2;
-            ActionPointManager.Instance.ResetActionPoint();
-
-            var interactable = m_spot.GetComponent<InteractableObject>();
-            Assert.True(interactable.CanExecute);
-            interactable.ProcessRequirements();
             m_inputMaps = EnabledInputMaps();
-            interactable.Interact(default);
+            HarvestTests.Interact(m_spot.GetComponent<InteractableObject>());
             m_fishingDrone = Object.FindObjectOfType<FishingDroneNavigationLogic>();
             m_game.Add(m_fishingDrone.gameObject);
         }
 
         public void Dispose()
         {
-            Map<Entity, DroneLogic>.Remove(m_player);
             m_game.Dispose();
         }
 
@@ -101,7 +63,7 @@ namespace Oblelin.Tests.Economy
         public void AFishCaughtAtTheBaitGoesToTheWarehouseAndThePondsFishAreSavedAndLoaded()
         {
             Assert.IsType<FishingUI>(UIManager.Instance.CurrentScreen);
-            Assert.False(m_drone.gameObject.activeSelf);
+            Assert.False(m_drone.activeSelf);
             var fishingDrone = m_fishingDrone.GetComponentInChildren<FishingDroneLogic>();
             PlayedGame.RunUntil(() => fishingDrone.GetBaitedFish() != null);
             Press(InputManager.Fishing.CatchFish);
@@ -113,8 +75,12 @@ namespace Oblelin.Tests.Economy
             PlayedGame.Finish(SaveManager.Instance.Save());
             FishData.Instance.PersistentData.FishManagers.Clear();
             PlayedGame.Finish(SaveManager.Instance.FileManager.Refresh());
+            // The base camp's load restarts the pond, which restocks it for the day.
+            var read = new List<FishType>();
+            EventBus.AddListener<(Zone, ZoneLoadingParameters)>(ZoneEvents.ON_BEFORE_ZONE_LOAD, _ => read.AddRange(FishData.Instance.PersistentData.FishManagers[m_pond]));
             PlayedGame.Finish(SaveManager.Instance.Load(SaveManager.Instance.FileManager.SaveSlots[0].Savefiles[0]));
-            Assert.Equal(new[] { FishType.Sourfish, FishType.Sourfish }, FishData.Instance.PersistentData.FishManagers[m_pond]);
+            Assert.Equal(new[] { FishType.Sourfish, FishType.Sourfish }, read);
+            Assert.Equal(3, FishData.Instance.PersistentData.FishManagers[m_pond].Count);
             PlayedGame.AssertCleanLog();
         }
 
@@ -131,7 +97,7 @@ namespace Oblelin.Tests.Economy
             PlayedGame.RunUntil(() => !UIManager.Instance.IsBusy);
 
             Assert.Equal(m_spot.GetComponent<InteractableObject>(), Assert.Single(finished));
-            Assert.True(m_drone.gameObject.activeSelf);
+            Assert.True(m_drone.activeSelf);
             Assert.True(m_fishingDrone == null);
             Assert.IsNotType<FishingUI>(UIManager.Instance.CurrentScreen);
             Assert.True(InputManager.UI.enabled);

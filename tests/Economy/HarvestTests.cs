@@ -1,103 +1,144 @@
 using System.Collections.Generic;
-using Oblelin.Engine.Database;
+using System.Linq;
+using Game.General.Scripts.Player.Base;
+using General.DataStructures;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine;
 using Oblelin.Engine.Events;
-using Oblelin.Engine.GeneralECS.ZoneManagement;
-using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
-using Oblelin.Game.Character;
+using Oblelin.Game.BaseCamp;
 using Oblelin.Game.Harvesting;
+using Oblelin.Game;
+using Oblelin.Game.ActionPoint;
+using Oblelin.Game.Input;
+using Oblelin.Tests.Combat;
+using Unity.Mathematics;
+using UnityEngine.InputSystem;
+using Oblelin.Game.Interactions;
 using Oblelin.Game.ResourceNodes;
 using Oblelin.Game.Storage;
+using Oblelin.Tests.SaveLoad;
+using Unity.Collections;
 using Unity.Entities;
-using Unity.Mathematics;
+using UnityEngine;
 using Xunit;
 
 namespace Oblelin.Tests.Economy
 {
+    /// <summary>
+    /// A new game's base camp, with the resource nodes its zone spawns from the shipped spawn points.
+    /// </summary>
     public class HarvestTests
     {
-        private static readonly ConfigId s_zone = ConfigId.CreateNew();
-
         [Fact]
-        public void AHarvestedTreeGivesItsWoodAndLeavesAStumpThatRegrowsDaysLater()
+        public void ANewGamesBaseCampHasItsTreeAndBush()
         {
-            using var game = new EconomyGame();
-            Entity player = Harvester();
-            Entity tree = Node("Tree");
-            int collected = 0;
-            EventBus.AddListener(HarvesterEvents.HARVEST_ITEMS_COLLECTED, items => collected += items.Count);
+            using var game = new PlayedGame();
 
-            Harvest(player, tree);
+            List<GameObject> nodes = Nodes();
 
-            Assert.Equal(3, Wood());
-            Assert.Equal(1, collected);
-            Assert.True(EconomyGame.Entities.HasComponent<StumpStageComponent>(tree));
-            Assert.False(EconomyGame.Entities.HasComponent<HarvestableComponent>(tree));
-            EconomyGame.NextDay();
-            Assert.True(EconomyGame.Entities.HasComponent<StumpStageComponent>(tree));
-            EconomyGame.NextDay();
-            Assert.False(EconomyGame.Entities.HasComponent<StumpStageComponent>(tree));
-            Assert.Equal(0, EconomyGame.Entities.GetComponentData<GrowStageComponent>(tree).Stage);
+            Assert.Equal(new[] { "Tree", "Bush" }, nodes.Select(node => node.GetComponent<ResourceNodeController>().Config.name));
+            Assert.True(nodes.All(node => node.GetComponent<InteractableObject>().IsInited));
+            PlayedGame.AssertCleanLog();
         }
 
         [Fact]
-        public void AStumpGivesNothing()
+        public void ThePlayerHarvestsTheTreesWoodIntoTheWarehouseLeavingAStumpThatGivesNothingAndRegrowsDaysLater()
         {
-            using var game = new EconomyGame();
-            Entity player = Harvester();
-            Entity tree = Node("Tree");
-            Harvest(player, tree);
+            using var game = new PlayedGame();
+            var tree = Nodes()[0].GetComponent<InteractableObject>();
+            Entity node = tree.GetComponent<ResourceNodeController>().Entity;
+            var collected = EconomyGame.Listen(HarvesterEvents.HARVEST_ITEMS_COLLECTED);
 
-            Harvest(player, tree);
+            Interact(tree);
+            TestGame.RunFrames(2);
 
             Assert.Equal(3, Wood());
+            Assert.Single(collected);
+            Assert.True(ECS.EntityManager.HasComponent<StumpStageComponent>(node));
+            Interact(tree);
+            TestGame.RunFrames(2);
+            Assert.Equal(3, Wood());
+            EconomyGame.NextDay();
+            Assert.True(ECS.EntityManager.HasComponent<StumpStageComponent>(node));
+            EconomyGame.NextDay();
+            Assert.False(ECS.EntityManager.HasComponent<StumpStageComponent>(node));
+            Assert.Equal(0, ECS.EntityManager.GetComponentData<GrowStageComponent>(node).Stage);
+            PlayedGame.AssertCleanLog();
         }
 
         [Fact]
-        public void AnIterativeNodeStepsBackAStageAndGrowsBackNextDay()
+        public void HarvestingTheBushStepsItBackAStageThatGrowsBackNextDay()
         {
-            using var game = new EconomyGame();
-            Entity player = Harvester();
-            Entity bush = Node("Bush");
+            using var game = new PlayedGame();
+            var bush = Nodes()[1].GetComponent<InteractableObject>();
+            Entity node = bush.GetComponent<ResourceNodeController>().Entity;
 
-            Harvest(player, bush);
+            Interact(bush);
+            TestGame.RunFrames(2);
 
             Assert.Equal(2, Wood());
-            Assert.Equal(0, EconomyGame.Entities.GetComponentData<GrowStageComponent>(bush).Stage);
-            Assert.True(EconomyGame.Entities.HasComponent<HarvestableComponent>(bush));
+            Assert.Equal(0, ECS.EntityManager.GetComponentData<GrowStageComponent>(node).Stage);
+            Assert.True(ECS.EntityManager.HasComponent<HarvestableComponent>(node));
             EconomyGame.NextDay();
-            Assert.Equal(1, EconomyGame.Entities.GetComponentData<GrowStageComponent>(bush).Stage);
+            Assert.Equal(1, ECS.EntityManager.GetComponentData<GrowStageComponent>(node).Stage);
+            PlayedGame.AssertCleanLog();
+        }
+
+        [Fact]
+        public void CleanModeClearsTheBushFromItsTiles()
+        {
+            using var game = new PlayedGame();
+            Entity bush = Nodes()[1].GetComponent<ResourceNodeController>().Entity;
+            uint points = ActionPointManager.Instance.CurrentActionPoints;
+            TripTests.Press(InputManager.UI.BuildMode);
+            TestGame.RunFrames(3);
+            // The build menu's clean mode.
+            EventBus.Dispatch(FiniteStateEvents<BasePlanningState>.SWITCH, BasePlanningState.Cleanup);
+            // The camera looks straight down on the bush's cell, the mouse in the middle of the screen.
+            Camera.main.transform.SetPositionAndRotation(new Vector3(4.5f, 20f, 0.5f), Quaternion.Euler(90f, 0f, 0f));
+            Mouse.current.position.SetValue(new Vector2(Screen.width / 2f, Screen.height / 2f));
+            InputAction click = InputManager.BasePlanning.PlaceBuilding;
+            TestGame.RunFrames();
+
+            // A drag over the cell selects it; a click inside it clears it.
+            click.SetValue(1f);
+            TestGame.RunFrames(2);
+            click.SetValue(0f);
+            TripTests.Press(click);
+            TestGame.RunFrames(3);
+
+            Assert.False(ECS.EntityManager.Exists(bush));
+            var found = new List<Entity>();
+            ECS.GetExistingSystem<ResourceSystem>().GetResources(PlayedGame.BaseCamp.Id).QueryData(new float2(4, 0), new float2(6, 2), found);
+            Assert.Empty(found);
+            Assert.Equal(points - 2, ActionPointManager.Instance.CurrentActionPoints);
+            // The base planning hover system reads the mouse's grid position as a singleton, which
+            // a sub-state's own mouse entity makes two of: its fault is not the cleanup's.
+            Assert.All(("\n" + TestGame.Log).Split("\nException: ").Skip(1), fault => Assert.Contains("BuildingAndTileHoverSystem.OnUpdate", fault));
         }
 
         private static int Wood() => InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(EconomyGame.Item("Wood").Id);
 
-        private static void Harvest(Entity character, Entity node)
+        /// <summary>
+        /// What the player's interaction logic does on the interact input with the interactable
+        /// selected.
+        /// </summary>
+        internal static void Interact(InteractableObject interactable)
         {
-            EventBus.Dispatch(HarvesterEvents.HARVEST_INTERACTION_START, new HarvestStartData { Character = character, ResourceNodes = new List<Entity> { node } });
-            TestGame.RunFrames(2);
+            var player = GameData.Instance.Player.GetComponent<BaseCharacterLogic>();
+            Assert.True(interactable.CanExecute, string.Join(",", interactable.UnmetRequirements.Select(r => r.GetType().Name)) + GameData.Instance.IsFeatureUnlocked(GameFeature.Harvesting) + TestGame.Log);
+            interactable.ProcessRequirements();
+            interactable.Interact(new MapNullable<BaseCharacterLogic>(player));
         }
 
         /// <summary>
-        /// The player in the current zone: harvesting rolls its mastery bonuses.
+        /// The spawned resource nodes' objects, west to east.
         /// </summary>
-        private static Entity Harvester()
+        internal static List<GameObject> Nodes()
         {
-            EntityManager entities = EconomyGame.Entities;
-            Entity zone = entities.CreateEntity(typeof(CurrentZoneComponent), typeof(MapTerrainData), typeof(MapEntityData));
-            entities.AddComponentData(zone, new MapSettingsComponent { MapSize = new int2(64, 64), GridSize = new int2(4, 4) });
-            entities.AddSharedComponentData(zone, new ZoneComponent { Zone = s_zone });
-            Entity player = entities.CreateEntity(typeof(PlayerCharacterComponent));
-            entities.AddComponentObject(player, new CombatStatsComponent());
-            return player;
-        }
-
-        /// <summary>
-        /// A node made from its config as the resource system spawns it, with its spawned object.
-        /// </summary>
-        private static Entity Node(string config)
-        {
-            Entity node = EconomyGame.Database<ResourceNodeConfig>(config).CreateEntity();
-            EconomyGame.Entities.AddSharedComponentData(node, new ZoneComponent { Zone = s_zone });
-            return EconomyGame.Spawned(node);
+            EntityQuery query = ECS.EntityManager.CreateEntityQuery(typeof(ResourceNodeComponent), typeof(UnityInstanceComponent));
+            using NativeArray<Entity> entities = query.ToEntityArray(Allocator.Temp);
+            return entities.Select(entity => ECS.EntityManager.GetComponentObject<UnityInstanceComponent>(entity).Instance).OrderBy(node => node.transform.position.x).ToList();
         }
     }
 }

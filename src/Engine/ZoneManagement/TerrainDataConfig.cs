@@ -12,11 +12,7 @@ namespace Engine.ZoneManagement
 	[PreferBinarySerialization]
 	public class TerrainDataConfig : DatabaseObject
 	{
-		/// <summary>
-		/// SerializeField on an auto-property only reaches the backing field when given a field:
-		/// target.
-		/// </summary>
-		[SerializeField]
+		[field: SerializeField]
 		public MapTerrainData[] Data { get; set; }
 	}
 }

@@ -169,9 +169,8 @@ namespace Oblelin.Game.Harvesting
             {
                 var entity = data.ResourceNodes[i];
                 if (!HarvesterHelper.IsCleanuppable(EntityManager, entity)) continue;
-                // Cleanup stores no character, so the node is collected with a default character
-                // and also gets the skip-stage tag.
-                EntityManager.AddComponent<HarvestInteractionComponent>(entity);
+                // The node is collected for the cleaning character and also gets the skip-stage tag.
+                EntityManager.AddComponentData(entity, new HarvestInteractionComponent { Character = data.Character });
                 EntityManager.AddComponent<HarvestSkipStageComponent>(entity);
             }
         }

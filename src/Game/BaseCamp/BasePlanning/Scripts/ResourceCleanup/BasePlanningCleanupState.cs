@@ -136,7 +136,8 @@ namespace Game.BaseCamp.BasePlanning.Scripts.ResourceCleanup
 
             HarvestStartData harvestStartData = new HarvestStartData
             {
-                ResourceNodes = resourceNodes
+                ResourceNodes = resourceNodes,
+                Character = Singleton<GameData>.Instance.PlayerEntity
             };
             
             EventBus.Dispatch(HarvesterEvents.CLEANUP_INTERACTION_START, harvestStartData);

@@ -27,6 +27,7 @@ namespace Oblelin.Game.BaseCamp.BasePlanning.Terrain
         public float FoundationHeight;
     }
 
+    [System.Serializable]
     public struct MapTerrainData : IBufferElementData
     {
         /// <summary>
