@@ -7,7 +7,6 @@ using Oblelin.Game;
 using Oblelin.Game.AI;
 using Oblelin.Game.AI.Flowfield;
 using Oblelin.Game.BaseCamp;
-using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.Input;
 using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.UI;
@@ -44,12 +43,8 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(GameState.Normal, GameStateManager.Instance.CurrentGameState);
             PlayedGame.AssertCleanLog();
 
-            // The story's unlock actions, then the HUD's world map key; a click on the mission's point
-            // and its panel's start.
-            WorldMapConfig map = GameConfiguration.Instance.WorldMap;
-            WorldMapData.Instance.UnlockContinent(map.Continents[0]);
-            WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
-            GameData.Instance.UnlockConsoleType(BuildingConsoleType.WorldMap);
+            // The HUD's world map key, which the story opened when the player reached the base camp; a
+            // click on the mission's point and its panel's start.
             // The HUD's push is refused while a screen transition runs, as a key pressed then is.
             PlayedGame.RunUntil(() => !UIManager.Instance.IsBusy);
             Press(InputManager.UI.WorldMap);
@@ -85,10 +80,10 @@ namespace Oblelin.Tests.Combat
             // ends its new day prompt; the day's report's next turn goes on to the base camp.
             PlayedGame.RunUntil(() => PressAnyKey() && UIManager.Instance.CurrentScreen is EndOfDayReportUI && !UIManager.Instance.IsBusy);
             TestGame.RunFrames(2);
-            ((EndOfDayReportUI)UIManager.Instance.CurrentScreen).NextTurn();
+            TestGame.Click(UIManager.Instance.CurrentScreen, "NextTurnButton");
             PlayedGame.RunUntil(() => played.Count == 2 && UIManager.Instance.CurrentScreen is MainHUD);
             Assert.Equal(new[] { config.Zone, PlayedGame.BaseCamp }, played);
-            Assert.True(BuildingSelector.Instance && !MissionLogic.Instance);
+            Assert.True(BuildingSelector.Instance && !MissionLogic.Instance && GameData.Instance.TryGetPlayer(out _));
             PlayedGame.AssertCleanLog();
         }
 

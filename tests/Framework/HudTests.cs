@@ -1,6 +1,5 @@
 using Oblelin.Engine.UI;
 using Oblelin.Game;
-using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.Handbook;
 using Oblelin.Game.Input;
 using Oblelin.Game.UI;
@@ -33,7 +32,7 @@ namespace Oblelin.Tests.Framework
             ui.OnCancel(null);
             FrameworkScope.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
             Assert.Equal(0f, UnityEngine.Time.timeScale);
-            ((PauseMenuUI)ui.CurrentScreen).ResumeGame();
+            TestGame.Click(ui.CurrentScreen, "ResumeButton");
             FrameworkScope.RunUntil(() => !ui.IsBusy);
             Assert.Same(hud, ui.CurrentScreen);
             Assert.Equal(1f, UnityEngine.Time.timeScale);
@@ -59,7 +58,7 @@ namespace Oblelin.Tests.Framework
             ui.OnCancel(null);
             FrameworkScope.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
             NewGameFromThePause(ui);
-            PlayedGame.NewGame(PlayedGame.BaseCamp);
+            PlayedGame.NewGameInTheBaseCamp();
             FrameworkScope.Pump(ui.SetScreen<MainHUD>());
 
             OpenWorldMap();
@@ -76,15 +75,14 @@ namespace Oblelin.Tests.Framework
         {
             ui.OnCancel(null);
             FrameworkScope.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
-            ((PauseMenuUI)ui.CurrentScreen).NewGame();
+            TestGame.Click(ui.CurrentScreen, "NewGameButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is DoubleChoiceWindow && !ui.IsBusy);
-            ((OblelinButton)TestGame.Get(ui.CurrentScreen, "m_confirmButton")).OnClick.Invoke();
+            TestGame.Click(ui.CurrentScreen, "ConfirmButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is TitleMenuUI && !ui.IsBusy);
         }
 
         private static void OpenWorldMap()
         {
-            GameData.Instance.UnlockConsoleType(BuildingConsoleType.WorldMap);
             InputManager.UI.WorldMap.SetValue(1f);
             InputManager.UI.WorldMap.SetValue(0f);
             FrameworkScope.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI map && (bool)TestGame.Get(map, "m_interactable"));
@@ -123,7 +121,7 @@ namespace Oblelin.Tests.Framework
 
         private static void Open<T>(OverviewMenuUI menu, OverviewMenuUI.Category category) where T : UIScreen
         {
-            menu.Select(category);
+            TestGame.Click(menu, category + "Button");
             FrameworkScope.RunUntil(() => UIManager.Instance.CurrentScreen is T && !UIManager.Instance.IsBusy);
         }
     }

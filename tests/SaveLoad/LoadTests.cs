@@ -47,8 +47,9 @@ namespace Oblelin.Tests.SaveLoad
             Assert.Equal(PlayedGame.BaseCamp, ZoneManager.Instance.CurrentZone);
             Assert.Equal(GameState.Normal, GameStateManager.Instance.CurrentGameState);
             Assert.Equal(123UL, MoneyHelper.CurrentMoney);
-            Assert.Equal(StoryEvent.NewGame_Started, StoryManager.Instance.CurrentStoryEvent);
+            Assert.Equal(StoryEvent.Mission_0_CrashLanding_Completed, StoryManager.Instance.CurrentStoryEvent);
             Assert.Equal(PlayedGame.PLAYER_NAME, ECS.GetObject<EntityNameComponent>(GameData.Instance.PlayerEntity).Name);
+            Assert.True(GameData.Instance.TryGetPlayer(out GameObject player) && player.activeInHierarchy);
         }
 
         /// <summary>
@@ -60,7 +61,7 @@ namespace Oblelin.Tests.SaveLoad
             using var game = new PlayedGame();
             SaveThenPlayOn();
             var loaded = PlayedGame.Heard(("loaded", SaveLoadEvents.AFTER_LOAD));
-            FrameworkScope.Pump(UIManager.Instance.SetScreen<TitleMenuUI>()).ContinueGame();
+            TestGame.Click(FrameworkScope.Pump(UIManager.Instance.SetScreen<TitleMenuUI>()), "ContinueButton");
             CharacterSlotUI[] slots = null;
             PlayedGame.RunUntil(() => (slots = UIManager.Instance.CurrentScreen?.GetComponentsInChildren<CharacterSlotUI>()) is { Length: > 0 });
 
