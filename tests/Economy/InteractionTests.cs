@@ -3,13 +3,12 @@ using Game.General.Scripts.New_Interactions;
 using Game.General.Scripts.Player;
 using Oblelin.Engine.Events;
 using Oblelin.Game;
-using Oblelin.Game.ActionPoint;
+using Oblelin.Game.Fishing;
 using Oblelin.Game.Input;
 using Oblelin.Game.Interactions;
 using Oblelin.Tests.Combat;
 using Oblelin.Tests.SaveLoad;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -18,9 +17,9 @@ namespace Oblelin.Tests.Economy
     public class InteractionTests
     {
         /// <summary>
-        /// A new game's player in the base camp, and the shipped fishing spot ahead of it, fishing
-        /// unlocked: walking into the spot's trigger selects it (its prompt), walking out drops it,
-        /// and the interact key pressed inside starts its interaction.
+        /// A new game's player in the base camp, and the base camp's fishing spot: walking into the
+        /// spot's trigger selects it (its prompt), walking back out drops it, and the interact key
+        /// pressed inside starts its interaction.
         /// </summary>
         [Fact]
         public void ThePlayerWalkingIntoAnInteractablesTriggerIsPromptedAndItsInteractKeyStartsIt()
@@ -29,27 +28,22 @@ namespace Oblelin.Tests.Economy
             Assert.True(GameData.Instance.TryGetPlayer(out var player));
             var controller = player.GetComponent<CharacterController>();
             var interaction = player.GetComponent<PlayerInteractionLogic>();
-            GameObject prefab = TestGame.Await(Addressables.LoadAssetAsync<GameObject>("Fishing/FishingSpot").Task);
-            GameObject spot = Object.Instantiate(prefab, player.transform.position + new Vector3(0, 0, 6), Quaternion.identity);
-            game.Add(spot);
-            var interactable = spot.GetComponent<InteractableObject>();
-            TestGame.RunFrames();
-            EventBus.Dispatch(GameEvents.UNLOCK_GAME_FEATURE, GameFeature.Fishing);
-            ActionPointManager.Instance.StaminaLimiterLogic.MaxValue = 2;
-            ActionPointManager.Instance.ResetActionPoint();
+            var interactable = Object.FindObjectOfType<FishingInteractionExecutor>().GetComponent<InteractableObject>();
+            Vector3 toSpot = interactable.transform.position - player.transform.position;
+            toSpot.y = 0;
             var started = new List<InteractableObject>();
             EventBus.AddListener<InteractableObject>(InteractionEvents.ON_INTERACT_STARTED, started.Add);
 
-            Walk(controller, Vector3.forward, 5);
+            Walk(controller, toSpot);
             Assert.Same(interactable, interaction.SelectedInteractable);
             Assert.Equal(InteractionViewState.Selected, interactable.ViewState);
 
-            Walk(controller, Vector3.back, 5);
+            Walk(controller, -toSpot);
             Assert.Null(interaction.SelectedInteractable);
             Assert.Equal(InteractionViewState.OutOfRange, interactable.ViewState);
             Assert.Empty(started);
 
-            Walk(controller, Vector3.forward, 5);
+            Walk(controller, toSpot);
             TripTests.Press(InputManager.General.Interact);
             TestGame.RunFrames(2);
             Assert.Equal(new[] { interactable }, started);
@@ -57,13 +51,14 @@ namespace Oblelin.Tests.Economy
         }
 
         /// <summary>
-        /// The player's character controller moved a step a frame, as the walk's root motion moves it.
+        /// The player's character controller moved by the way, a step a frame, as the walk's root
+        /// motion moves it.
         /// </summary>
-        private static void Walk(CharacterController controller, Vector3 direction, float distance)
+        private static void Walk(CharacterController controller, Vector3 way)
         {
-            for (float walked = 0; walked < distance; walked += 0.1f)
+            for (float walked = 0; walked < way.magnitude; walked += 0.1f)
             {
-                controller.Move(direction * 0.1f);
+                controller.Move(way.normalized * 0.1f);
                 TestGame.RunFrames();
             }
             TestGame.RunFrames(2);
