@@ -84,7 +84,7 @@ namespace Oblelin.Tests.SaveLoad
             Assert.True(GameData.Instance.IsConsoleTypeUnlocked(BuildingConsoleType.WorldMap));
             WorldMapConfig map = GameConfiguration.Instance.WorldMap;
             Assert.True(WorldMapData.Instance.Continents[map.Continents[0]].IsUnlocked && WorldMapData.Instance.GetZone(map.Continents[0].Zones[0]).IsUnlocked);
-            Assert.True(UIManager.IsCurrent<MainHUD>());
+            Assert.True(UIManager.IsCurrent<MainHUD>() && UnityEngine.Time.timeScale == 1f);
             PlayedGame.AssertCleanLog();
         }
 

@@ -71,12 +71,14 @@ namespace Oblelin.Tests.SaveLoad
         }
 
         /// <summary>
-        /// The player interacts with the start zone's way to the base camp, as its interaction logic
-        /// does with the interactable it selected in its trigger; runs until the base camp's load
-        /// made the player there.
+        /// The player pages through the story's tutorial over the HUD with the skip key, then interacts
+        /// with the start zone's way to the base camp, as its interaction logic does with the
+        /// interactable it selected in its trigger; runs until the base camp's load made the player there.
         /// </summary>
         public static void LeaveTheStartZone()
         {
+            RunUntil(() => UIManager.IsCurrent<TutorialScreenUI>());
+            RunUntil(() => !UIManager.Instance.IsBusy && !(UIManager.IsCurrent<TutorialScreenUI>() && Combat.TripTests.Press(InputManager.UI.Skip)));
             var way = Object.FindObjectOfType<InteractableObject>();
             var player = GameData.Instance.Player.GetComponent<PlayerCharacterLogic>();
             var created = Heard(("player", ZoneObjectsSpawnSystemEvents.PLAYER_CREATED));
