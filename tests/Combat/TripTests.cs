@@ -65,12 +65,12 @@ namespace Oblelin.Tests.Combat
             PlayedGame.RunUntil(() => played.Count > 0);
             Assert.True(MissionLogic.Instance && CombatManager.Instance && FlowfieldManager.Instance);
 
-            // The objective's wave spawns its creature; the player kills it.
+            // The objective's wave spawns its creature; the player shoots it dead with the attack key.
             PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0);
             BaseDamageable enemy = Assert.Single(CombatManager.Instance.Characters).Damageable;
-            TestGame.RunFrames();
-            var player = new Combat.Source { TargetMask = GameConfiguration.Instance.PlayerConfig.PlayerConfig.SettingsConfig.TargetBitMask };
-            Assert.Equal(BaseDamageDealer.Result.SUCCESS, Combat.Dealer(Combat.Fixed(enemy.Health)).TryDealTo(enemy, player, UnityEngine.Vector3.zero));
+            InputManager.Combat.PrimaryAttack.SetValue(1f);
+            PlayedGame.RunUntil(() => enemy.IsDead);
+            InputManager.Combat.PrimaryAttack.SetValue(0f);
             PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MissionResultUI && !UIManager.Instance.IsBusy);
 
             Assert.Equal(new[] { "started", "over" }, mission);
@@ -80,7 +80,7 @@ namespace Oblelin.Tests.Combat
             // ends its new day prompt; the day's report's next turn goes on to the base camp.
             PlayedGame.RunUntil(() => PressAnyKey() && UIManager.Instance.CurrentScreen is EndOfDayReportUI && !UIManager.Instance.IsBusy);
             TestGame.RunFrames(2);
-            ((EndOfDayReportUI)UIManager.Instance.CurrentScreen).NextTurn();
+            TestGame.Click(UIManager.Instance.CurrentScreen, "NextTurnButton");
             PlayedGame.RunUntil(() => played.Count == 2 && UIManager.Instance.CurrentScreen is MainHUD);
             Assert.Equal(new[] { config.Zone, PlayedGame.BaseCamp }, played);
             Assert.True(BuildingSelector.Instance && !MissionLogic.Instance && GameData.Instance.TryGetPlayer(out _));

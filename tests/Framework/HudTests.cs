@@ -32,7 +32,7 @@ namespace Oblelin.Tests.Framework
             ui.OnCancel(null);
             FrameworkScope.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
             Assert.Equal(0f, UnityEngine.Time.timeScale);
-            ((PauseMenuUI)ui.CurrentScreen).ResumeGame();
+            TestGame.Click(ui.CurrentScreen, "ResumeButton");
             FrameworkScope.RunUntil(() => !ui.IsBusy);
             Assert.Same(hud, ui.CurrentScreen);
             Assert.Equal(1f, UnityEngine.Time.timeScale);
@@ -75,9 +75,9 @@ namespace Oblelin.Tests.Framework
         {
             ui.OnCancel(null);
             FrameworkScope.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
-            ((PauseMenuUI)ui.CurrentScreen).NewGame();
+            TestGame.Click(ui.CurrentScreen, "NewGameButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is DoubleChoiceWindow && !ui.IsBusy);
-            ((OblelinButton)TestGame.Get(ui.CurrentScreen, "m_confirmButton")).OnClick.Invoke();
+            TestGame.Click(ui.CurrentScreen, "ConfirmButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is TitleMenuUI && !ui.IsBusy);
         }
 
@@ -121,7 +121,7 @@ namespace Oblelin.Tests.Framework
 
         private static void Open<T>(OverviewMenuUI menu, OverviewMenuUI.Category category) where T : UIScreen
         {
-            menu.Select(category);
+            TestGame.Click(menu, category + "Button");
             FrameworkScope.RunUntil(() => UIManager.Instance.CurrentScreen is T && !UIManager.Instance.IsBusy);
         }
     }

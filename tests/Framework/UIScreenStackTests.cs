@@ -23,7 +23,7 @@ namespace Oblelin.Tests.Framework
             ui.CurrentScreenChanged += current.Add;
             TitleMenuUI title = FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>(TransitionType.Sequential));
 
-            title.OpenSettings();
+            TestGame.Click(title, "SettingsButton");
             FrameworkScope.RunUntil(() => !ui.IsBusy);
             Assert.IsType<SettingOptionsWindowUI>(ui.CurrentScreen);
             Assert.Equal(2, ui.StackSize);
@@ -49,7 +49,7 @@ namespace Oblelin.Tests.Framework
             UIManager ui = scope.UI();
             TitleMenuUI title = FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>(TransitionType.Sequential));
 
-            title.OpenCredits();
+            TestGame.Click(title, "CreditsButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is GameCreditScreen);
             FrameworkScope.RunUntil(() => ui.CurrentScreen == title && !ui.IsBusy);
 
@@ -73,7 +73,7 @@ namespace Oblelin.Tests.Framework
 
             action.ExecuteAction();
             FrameworkScope.RunUntil(() => ui.CurrentScreen is ThanksForPlayingUI && !ui.IsBusy);
-            ((OblelinButton)TestGame.Get(ui.CurrentScreen, "m_button")).OnClick.Invoke();
+            TestGame.Click(ui.CurrentScreen, "Button");
             FrameworkScope.RunUntil(() => !ui.IsBusy);
 
             Assert.Same(hud, ui.CurrentScreen);

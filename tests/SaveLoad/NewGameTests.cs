@@ -16,6 +16,7 @@ using Oblelin.Game.UI;
 using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.WorldMap;
 using UnityEngine;
+using TMPro;
 using Unity.Collections;
 using Unity.Entities;
 using Xunit;
@@ -88,22 +89,29 @@ namespace Oblelin.Tests.SaveLoad
             PlayedGame.AssertCleanLog();
         }
 
+        /// <summary>
+        /// The screen's back button returns to the title menu before the character is confirmed;
+        /// pressed while the confirmed character's creation runs, it leaves the screen where it is.
+        /// </summary>
         [Fact]
         public void BackLeavesTheScreenOnlyBeforeTheCharacterIsConfirmed()
         {
             using var game = new PlayedGame(newGame: false);
-            int backs = 0;
             CharacterCustomizationScreen screen = Open();
-            screen.SetCancelOverride(() => backs++);
-            var back = (OblelinButton)TestGame.Get(screen, "m_backButton");
+            ((OblelinButton)TestGame.Get(screen, "m_backButton")).OnClick.Invoke();
+            PlayedGame.RunUntil(() => UIManager.IsCurrent<TitleMenuUI>() && !UIManager.Instance.IsBusy);
+            Assert.True(UIManager.IsCurrent<TitleMenuUI>());
+
+            screen = Open();
             var heard = PlayedGame.Heard(("saved", SaveLoadEvents.SAVING_DONE));
-
-            back.OnClick.Invoke();
             Confirm(screen);
-            back.OnClick.Invoke();
-            PlayedGame.RunUntil(() => heard.Count > 0);
+            ((OblelinButton)TestGame.Get(screen, "m_backButton")).OnClick.Invoke();
+            TestGame.RunFrames(10);
 
-            Assert.Equal(1, backs);
+            Assert.Same(screen, UIManager.Instance.CurrentScreen);
+            Assert.False(UIManager.Instance.IsBusy);
+            PlayedGame.RunUntil(() => heard.Count > 0);
+            PlayedGame.AssertCleanLog();
         }
 
         /// <summary>
@@ -112,20 +120,20 @@ namespace Oblelin.Tests.SaveLoad
         /// </summary>
         private static CharacterCustomizationScreen Open()
         {
-            TestGame.Await(UIManager.Instance.SetScreen<TitleMenuUI>(TransitionType.Sequential)).StartGame();
+            TestGame.Click(TestGame.Await(UIManager.Instance.SetScreen<TitleMenuUI>(TransitionType.Sequential)), "StartButton");
             PlayedGame.RunUntil(() => UIManager.IsCurrent<CharacterCustomizationScreen>() && !UIManager.Instance.IsBusy);
             return (CharacterCustomizationScreen)UIManager.Instance.CurrentScreen;
         }
 
         /// <summary>
-        /// The player types the name and presses confirm.
+        /// The player types the name into the screen's name field, which enables Confirm, and clicks it.
         /// </summary>
         private static void Confirm(CharacterCustomizationScreen screen)
         {
             var confirm = (OblelinButton)TestGame.Get(screen, "m_confirmButton");
-            screen.OnNameChanged(PlayedGame.PLAYER_NAME);
-            Assert.True(confirm.Interactable);
-            confirm.OnClick.Invoke();
+            Assert.False(confirm.Interactable);
+            screen.transform.Find("Name").GetComponent<TMP_InputField>().text = PlayedGame.PLAYER_NAME;
+            TestGame.Click(screen, "Confirm");
         }
     }
 }
