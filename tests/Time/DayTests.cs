@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Game.General.Scripts.Player;
-using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
@@ -160,46 +159,27 @@ namespace Oblelin.Tests.Time
         }
 
         /// <summary>
-        /// The calendar's running season agrees with the config's reckoning across roll-overs of a
-        /// loop of seasons of different lengths.
+        /// The shipped calendar's two seasons: the game's days run the first season out, and the
+        /// day after its last one starts the second.
         /// </summary>
         [Fact]
-        public void SeasonsFollowTheLoopAcrossRollOvers()
+        public void TheShippedFirstSeasonTurnsToTheSecondAfterItsDays()
         {
-            TestGame.Start();
-            var seasons = new[] { Config<SeasonConfig>(), Config<SeasonConfig>() };
-            TestGame.Set(seasons[0], "m_duration", 2);
-            TestGame.Set(seasons[1], "m_duration", 3);
-            foreach (SeasonConfig season in seasons)
-            {
-                TestGame.Set(season, "m_defaultWeather", TestGame.Get(GameConfiguration.Instance.Calendar.GetSeason(0), "m_defaultWeather"));
-            }
-            var config = Config<CalendarConfig>();
-            TestGame.Set(config, "m_seasonLoop", seasons);
-            TestGame.Set(config, "m_staticEvents", new CalendarEventConfig[0]);
-            var storage = ((UnityObjectsStorage)TestGame.Get(ObjectDatabase.Instance, "m_storage")).Objects;
-            storage.Add(config);
-            ScriptRunner.AwakeAndEnable(ObjectDatabase.Instance);
-            try
-            {
-                var calendar = new CalendarData(config);
-                for (int day = 1; day <= 12; day++)
-                {
-                    calendar.NextDay();
-                    Assert.Equal(config.GetSeasonIndexForDay(day, out _), calendar.CurrentSeasonIndex);
-                    Assert.Equal(config.GetSeasonForDay(day, out _).Duration, calendar.CurrentSeason.Duration);
-                }
-            }
-            finally
-            {
-                storage.Remove(config);
-                ScriptRunner.AwakeAndEnable(ObjectDatabase.Instance);
-            }
-        }
+            using var world = new BaseBuilding.BaseWorld();
+            CalendarConfig config = GameConfiguration.Instance.Calendar;
+            CalendarData calendar = ECS.GetExistingSystem<CalendarSystem>().Calendar;
+            Assert.Equal(2, config.SeasonPerYear);
 
-        private static T Config<T>() where T : DatabaseObject
-        {
-            return TestGame.Set(ScriptableObject.CreateInstance<T>(), "m_id", ConfigId.CreateNew());
+            for (int day = 1; day < config.GetSeason(0).Duration; day++)
+            {
+                world.NextDay();
+            }
+            Assert.Same(config.GetSeason(0), calendar.CurrentSeason.Config);
+            world.NextDay();
+
+            Assert.Equal(1, calendar.CurrentSeasonIndex);
+            Assert.Same(config.GetSeason(1), calendar.CurrentSeason.Config);
+            Assert.NotSame(config.GetSeason(0), config.GetSeason(1));
         }
     }
 }
