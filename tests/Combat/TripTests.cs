@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.UI;
@@ -9,6 +10,8 @@ using Oblelin.Game.AI.Flowfield;
 using Oblelin.Game.BaseCamp;
 using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.Input;
+using Oblelin.Game.LiveStream;
+using Oblelin.Game.Story;
 using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.UI;
 using Oblelin.Game.UI.WorldMap;
@@ -69,6 +72,11 @@ namespace Oblelin.Tests.Combat
             MissionConfig config = ((MissionPoIConfig)poi.Config).Mission;
             PlayedGame.RunUntil(() => played.Count > 0);
             Assert.True(MissionLogic.Instance && CombatManager.Instance && FlowfieldManager.Instance);
+            // The story's live stream runs on the mission's zone: its chat shows the pool's lines.
+            var chat = LiveStreamScreenManager.Instance.GetComponentInChildren<LiveStreamChatWidget>();
+            PlayedGame.RunUntil(() => chat.GetComponentsInChildren<ChatLineWidget>().Length == 2);
+            Assert.True(chat.IsShowing);
+            Assert.Equal(new[] { "Viewer: Hello!", "Viewer: Wow" }, chat.GetComponentsInChildren<TMPro.TMP_Text>().Select(text => text.text));
 
             // The objective's wave spawns its creature; the player kills it.
             PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0);
@@ -80,6 +88,7 @@ namespace Oblelin.Tests.Combat
 
             Assert.Equal(new[] { "started", "over" }, mission);
             Assert.Equal(MissionStatus.Complete, GameData.Instance.MissionState.GetMissionData(config).MissionStatus);
+            Assert.Equal(StoryEvent.SideMission_Livestream_Completed, StoryManager.Instance.CurrentStoryEvent);
 
             // Any key leaves the result screen for the world map's end of the day, and any key again
             // ends its new day prompt; the day's report's next turn goes on to the base camp.
@@ -90,6 +99,7 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(new[] { config.Zone, PlayedGame.BaseCamp }, played);
             Assert.True(BuildingSelector.Instance && !MissionLogic.Instance);
             PlayedGame.AssertCleanLog();
+            LiveStreamChatData.Destroy();
         }
 
         private static bool PressAnyKey() => Press(InputManager.UI.AnyKey);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game;
@@ -34,17 +35,17 @@ namespace Oblelin.Tests.Progression
         {
             using var scope = new ProgressionScope();
             StoryManager story = scope.Initialized<StoryManager>();
-            var crashLanding = scope.Config<MissionConfig>("Crash landing", "m_storyEvent", StoryEvent.Mission_0_CrashLanding_Completed);
+            var shipped = ObjectDatabase.Instance.GetObject<MissionConfig>(new ConfigId { m_high = 23, m_low = 5 });
 
             foreach (MissionStatus status in new[] { MissionStatus.Fail, MissionStatus.Complete })
             {
                 Assert.Equal(StoryEvent.Default, story.CurrentStoryEvent);
-                var mission = new MissionData(crashLanding);
+                var mission = new MissionData(shipped);
                 mission.SetMissionStatus(status);
                 EventBus.Dispatch(MissionEvent.MISSION_OVER, mission);
             }
 
-            Assert.Equal(StoryEvent.Mission_0_CrashLanding_Completed, story.CurrentStoryEvent);
+            Assert.Equal(StoryEvent.SideMission_Livestream_Completed, story.CurrentStoryEvent);
         }
 
         [Fact]
