@@ -72,8 +72,8 @@ namespace Oblelin.Tests.Combat
             MissionConfig config = ((MissionPoIConfig)poi.Config).Mission;
             PlayedGame.RunUntil(() => played.Count > 0);
             Assert.True(MissionLogic.Instance && CombatManager.Instance && FlowfieldManager.Instance);
-            // The story's live stream runs on the mission's zone: its chat shows the pool's lines.
-            var chat = LiveStreamScreenManager.Instance.GetComponentInChildren<LiveStreamChatWidget>();
+            // The mission's start actions show the story's live stream, whose chat plays its pool's lines.
+            var chat = LiveStreamScreenManager.Instance.GetComponentInChildren<LiveStreamChatWidget>(true);
             PlayedGame.RunUntil(() => chat.GetComponentsInChildren<ChatLineWidget>().Length == 2);
             Assert.True(chat.IsShowing);
             Assert.Equal(new[] { "Viewer: Hello!", "Viewer: Wow" }, chat.GetComponentsInChildren<TMPro.TMP_Text>().Select(text => text.text));
@@ -98,8 +98,9 @@ namespace Oblelin.Tests.Combat
             PlayedGame.RunUntil(() => played.Count == 2 && UIManager.Instance.CurrentScreen is MainHUD);
             Assert.Equal(new[] { config.Zone, PlayedGame.BaseCamp }, played);
             Assert.True(BuildingSelector.Instance && !MissionLogic.Instance);
+            // The mission's success actions ended the stream.
+            Assert.Null(LiveStreamChatData.Instance);
             PlayedGame.AssertCleanLog();
-            LiveStreamChatData.Destroy();
         }
 
         private static bool PressAnyKey() => Press(InputManager.UI.AnyKey);
