@@ -15,6 +15,13 @@ using Oblelin.Game.Storage;
 using Oblelin.Game.Story;
 using Oblelin.Game.UI;
 using Oblelin.Tests.Framework;
+using Oblelin.Tests.SaveLoad;
+using Oblelin.Game;
+using Oblelin.Game.Interactions;
+using Game.General.Scripts.Player;
+using Game.General.Scripts.Player.Base;
+using General.DataStructures;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -52,6 +59,44 @@ namespace Oblelin.Tests.Npcs
             Assert.IsType<MainHUD>(scope.UI.CurrentScreen);
             Assert.DoesNotContain("Exception", TestGame.Log);
             TestGame.Await(story.Deinit());
+        }
+
+        /// <summary>
+        /// The story brings Veronika to the base camp when the quest of the ranks is done: she
+        /// comes with the base camp's objects, and the player's interaction with her starts her
+        /// shipped dialog of that story stage on the dialog screen.
+        /// </summary>
+        [Fact]
+        public void VeronikaComesToTheBaseCampWithTheStoryAndTalksToThePlayer()
+        {
+            using var game = new PlayedGame(newGame: false);
+            UIManager ui = UIManager.Instance;
+            PlayedGame.NewGame(ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.StartZone));
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is TutorialScreenUI && !ui.IsBusy);
+            ((TutorialScreenUI)ui.CurrentScreen).OnNextButtonClicked();
+            ((TutorialScreenUI)ui.CurrentScreen).OnNextButtonClicked();
+            PlayedGame.Finish(ZoneManager.Instance.LoadZone(PlayedGame.BaseCamp, null, false));
+            MainHUD hud = FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            ((OblelinButton)TestGame.Get(hud.GetComponentInChildren<MenuButtonGroup>(), "m_overviewButton")).OnClick.Invoke();
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is OverviewEntranceUI && !ui.IsBusy);
+            ui.GetComponentInChildren<OverviewMenuUI>().Select(OverviewMenuUI.Category.Promotion);
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is Oblelin.Game.UI.Promotion.PromotionScreenUI && !ui.IsBusy);
+            ui.OnCancel(null);
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
+            Assert.Equal(StoryEvent.Veronika_Landing, StoryManager.Instance.CurrentStoryEvent);
+            VisitorLogic veronika = null;
+            FrameworkScope.RunUntil(() => (veronika = Object.FindObjectOfType<VisitorLogic>()) != null);
+            TestGame.RunFrames(2);
+
+            var talk = veronika.GetComponentInChildren<InteractableObject>();
+            talk.Interact(new MapNullable<BaseCharacterLogic>(GameData.Instance.Player.GetComponent<PlayerCharacterLogic>()));
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is DialogUI);
+            object box = TestGame.Get(ui.CurrentScreen, "m_dialogBox");
+            FrameworkScope.RunUntil(() => ((TextTyper)TestGame.Get(box, "m_dialogText")).TextComponent.text == "Welcome to the camp.");
+
+            Assert.Equal("Veronika", ((TMP_Text)TestGame.Get(box, "m_name")).text);
+            Assert.False(talk.IsInteractable);
+            Assert.DoesNotContain("Exception", TestGame.Log);
         }
 
         /// <summary>

@@ -30,6 +30,10 @@ namespace Oblelin.Tests.Progression
             Assert.DoesNotContain("Exception", TestGame.Log);
         }
 
+        /// <summary>
+        /// Only the shipped mission's completion sets its story event, which moves Veronika's
+        /// talk from her default dialogs on to those after the stream.
+        /// </summary>
         [Fact]
         public void OnlyACompletedMissionMovesTheStoryOn()
         {
@@ -40,12 +44,15 @@ namespace Oblelin.Tests.Progression
             foreach (MissionStatus status in new[] { MissionStatus.Fail, MissionStatus.Complete })
             {
                 Assert.Equal(StoryEvent.Default, story.CurrentStoryEvent);
+                Assert.Same(ObjectDatabase.Instance.GetObject<StoryDialogListConfig>(new ConfigId { m_high = 25, m_low = 2 }), story.GetStoryDialogs(StoryNPC.Veronika));
                 var mission = new MissionData(shipped);
                 mission.SetMissionStatus(status);
                 EventBus.Dispatch(MissionEvent.MISSION_OVER, mission);
             }
 
             Assert.Equal(StoryEvent.SideMission_Livestream_Completed, story.CurrentStoryEvent);
+            // The stage moves Veronika's talk on to her shipped dialogs after the stream.
+            Assert.Same(ObjectDatabase.Instance.GetObject<StoryDialogListConfig>(new ConfigId { m_high = 33, m_low = 71 }), story.GetStoryDialogs(StoryNPC.Veronika));
         }
 
         [Fact]
