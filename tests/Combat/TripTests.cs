@@ -8,7 +8,6 @@ using Oblelin.Game;
 using Oblelin.Game.AI;
 using Oblelin.Game.AI.Flowfield;
 using Oblelin.Game.BaseCamp;
-using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.Input;
 using Oblelin.Game.LiveStream;
 using Oblelin.Game.Story;
@@ -47,12 +46,8 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(GameState.Normal, GameStateManager.Instance.CurrentGameState);
             PlayedGame.AssertCleanLog();
 
-            // The story's unlock actions, then the HUD's world map key; a click on the mission's point
-            // and its panel's start.
-            WorldMapConfig map = GameConfiguration.Instance.WorldMap;
-            WorldMapData.Instance.UnlockContinent(map.Continents[0]);
-            WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
-            GameData.Instance.UnlockConsoleType(BuildingConsoleType.WorldMap);
+            // The HUD's world map key, which the story opened when the player reached the base camp; a
+            // click on the mission's point and its panel's start.
             // The HUD's push is refused while a screen transition runs, as a key pressed then is.
             PlayedGame.RunUntil(() => !UIManager.Instance.IsBusy);
             Press(InputManager.UI.WorldMap);
@@ -78,12 +73,12 @@ namespace Oblelin.Tests.Combat
             Assert.True(chat.IsShowing);
             Assert.Equal(new[] { "Viewer: Hello!", "Viewer: Wow" }, chat.GetComponentsInChildren<TMPro.TMP_Text>().Select(text => text.text));
 
-            // The objective's wave spawns its creature; the player kills it.
+            // The objective's wave spawns its creature; the player shoots it dead with the attack key.
             PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0);
             BaseDamageable enemy = Assert.Single(CombatManager.Instance.Characters).Damageable;
-            TestGame.RunFrames();
-            var player = new Combat.Source { TargetMask = GameConfiguration.Instance.PlayerConfig.PlayerConfig.SettingsConfig.TargetBitMask };
-            Assert.Equal(BaseDamageDealer.Result.SUCCESS, Combat.Dealer(Combat.Fixed(enemy.Health)).TryDealTo(enemy, player, UnityEngine.Vector3.zero));
+            InputManager.Combat.PrimaryAttack.SetValue(1f);
+            PlayedGame.RunUntil(() => enemy.IsDead);
+            InputManager.Combat.PrimaryAttack.SetValue(0f);
             PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MissionResultUI && !UIManager.Instance.IsBusy);
 
             Assert.Equal(new[] { "started", "over" }, mission);
@@ -94,10 +89,10 @@ namespace Oblelin.Tests.Combat
             // ends its new day prompt; the day's report's next turn goes on to the base camp.
             PlayedGame.RunUntil(() => PressAnyKey() && UIManager.Instance.CurrentScreen is EndOfDayReportUI && !UIManager.Instance.IsBusy);
             TestGame.RunFrames(2);
-            ((EndOfDayReportUI)UIManager.Instance.CurrentScreen).NextTurn();
+            TestGame.Click(UIManager.Instance.CurrentScreen, "NextTurnButton");
             PlayedGame.RunUntil(() => played.Count == 2 && UIManager.Instance.CurrentScreen is MainHUD);
             Assert.Equal(new[] { config.Zone, PlayedGame.BaseCamp }, played);
-            Assert.True(BuildingSelector.Instance && !MissionLogic.Instance);
+            Assert.True(BuildingSelector.Instance && !MissionLogic.Instance && GameData.Instance.TryGetPlayer(out _));
             // The mission's success actions ended the stream.
             Assert.Null(LiveStreamChatData.Instance);
             PlayedGame.AssertCleanLog();

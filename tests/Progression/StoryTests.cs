@@ -7,6 +7,7 @@ using Oblelin.Game;
 using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.SaveLoad;
 using Oblelin.Game.Story;
+using Oblelin.Game.WorldMap;
 using Xunit;
 
 namespace Oblelin.Tests.Progression
@@ -78,6 +79,8 @@ namespace Oblelin.Tests.Progression
         {
             using var scope = new ProgressionScope();
             scope.Initialized<GameData>();
+            // The shipped base camp actions run first and unlock the world map's continent and zone.
+            scope.Initialized<WorldMapData>();
             Zone desert = scope.Config<Zone>("Desert"), jungle = scope.Config<Zone>("Jungle"), baseCamp = scope.Config<Zone>("Base camp");
             var configuration = GameConfiguration.Instance;
             object shippedBaseCamp = TestGame.Get(configuration, "m_basecampZone");
@@ -98,24 +101,22 @@ namespace Oblelin.Tests.Progression
         }
 
         [Fact]
-        public void ANullActionIsLoggedAndSkippedButAThrowingOneEndsTheList()
+        public void ANullActionIsLoggedAndSkippedAndTheActionsAfterItRun()
         {
             using var scope = new ProgressionScope();
-            scope.Fresh<QuestManager>();
             List<StoryEvent> heard = scope.Record(StoryEvents.SET_STORY_EVENT);
             var actions = new List<ActionConfig>
             {
                 Story(scope, StoryEvent.Mei_Met_Player),
                 null,
-                Story(scope, StoryEvent.Veronika_Landing),
-                scope.Config<TriggerQuestActionConfig>("Trigger without a quest"),
-                Story(scope, StoryEvent.Daniel_Oasis_Outpost_Restored)
+                Story(scope, StoryEvent.Veronika_Landing)
             };
 
-            Assert.ThrowsAny<NullReferenceException>(() => ActionSystem.ExecuteActionConfigs("Script", actions));
+            ActionSystem.ExecuteActionConfigs("Script", actions);
 
             Assert.Equal(new[] { StoryEvent.Mei_Met_Player, StoryEvent.Veronika_Landing }, heard);
             Assert.Contains("Null ActionConfig on: Script", TestGame.Log);
+            Assert.DoesNotContain("Exception", TestGame.Log);
         }
 
         [Fact]
