@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.UI;
@@ -8,6 +9,8 @@ using Oblelin.Game.AI;
 using Oblelin.Game.AI.Flowfield;
 using Oblelin.Game.BaseCamp;
 using Oblelin.Game.Input;
+using Oblelin.Game.LiveStream;
+using Oblelin.Game.Story;
 using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.UI;
 using Oblelin.Game.UI.WorldMap;
@@ -64,6 +67,11 @@ namespace Oblelin.Tests.Combat
             MissionConfig config = ((MissionPoIConfig)poi.Config).Mission;
             PlayedGame.RunUntil(() => played.Count > 0);
             Assert.True(MissionLogic.Instance && CombatManager.Instance && FlowfieldManager.Instance);
+            // The mission's start actions show the story's live stream, whose chat plays its pool's lines.
+            var chat = LiveStreamScreenManager.Instance.GetComponentInChildren<LiveStreamChatWidget>(true);
+            PlayedGame.RunUntil(() => chat.GetComponentsInChildren<ChatLineWidget>().Length == 2);
+            Assert.True(chat.IsShowing);
+            Assert.Equal(new[] { "Viewer: Hello!", "Viewer: Wow" }, chat.GetComponentsInChildren<TMPro.TMP_Text>().Select(text => text.text));
 
             // The objective's wave spawns its creature; the player shoots it dead with the attack key.
             PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0);
@@ -75,6 +83,7 @@ namespace Oblelin.Tests.Combat
 
             Assert.Equal(new[] { "started", "over" }, mission);
             Assert.Equal(MissionStatus.Complete, GameData.Instance.MissionState.GetMissionData(config).MissionStatus);
+            Assert.Equal(StoryEvent.SideMission_Livestream_Completed, StoryManager.Instance.CurrentStoryEvent);
 
             // Any key leaves the result screen for the world map's end of the day, and any key again
             // ends its new day prompt; the day's report's next turn goes on to the base camp.
@@ -84,6 +93,8 @@ namespace Oblelin.Tests.Combat
             PlayedGame.RunUntil(() => played.Count == 2 && UIManager.Instance.CurrentScreen is MainHUD);
             Assert.Equal(new[] { config.Zone, PlayedGame.BaseCamp }, played);
             Assert.True(BuildingSelector.Instance && !MissionLogic.Instance && GameData.Instance.TryGetPlayer(out _));
+            // The mission's success actions ended the stream.
+            Assert.Null(LiveStreamChatData.Instance);
             PlayedGame.AssertCleanLog();
         }
 
