@@ -65,7 +65,7 @@ namespace Oblelin.Tests.Combat
             EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
             var panel = (PointOfInterestInfoLogic)TestGame.Get(screen, "m_pointOfInterestInfoLogic");
             PlayedGame.RunUntil(() => TestGame.Get(panel, "m_data") == poi);
-            panel.OnStartPressed();
+            TestGame.Click(screen, "PointOfInterestInfoLogic/StartButton");
             MissionConfig config = ((MissionPoIConfig)poi.Config).Mission;
             PlayedGame.RunUntil(() => played.Count > 0);
             Assert.True(MissionLogic.Instance && CombatManager.Instance && FlowfieldManager.Instance);

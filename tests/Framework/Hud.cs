@@ -8,6 +8,7 @@ using Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn;
 using Oblelin.Game.Building;
 using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.UI;
+using Oblelin.Game.Visitor.UI;
 using Unity.Entities;
 using Unity.Transforms;
 using UnityEngine;
@@ -76,8 +77,9 @@ namespace Oblelin.Tests.Framework
         }
 
         /// <summary>
-        /// The window's close button, pressed (a window wired to it in its prefab closes as its
-        /// OnClick does); runs until the window is gone and the interaction that opened it ended.
+        /// The window's close button, pressed (its code's, or the one its prefab wires; the sell
+        /// window closes through its list's); runs until the window is gone and the interaction that
+        /// opened it ended.
         /// </summary>
         public void Close(UIModalWindow window)
         {
@@ -86,6 +88,14 @@ namespace Oblelin.Tests.Framework
             if (close != null)
             {
                 ((OblelinButton)close.GetValue(window)).OnClick.Invoke();
+            }
+            else if (window is OblelinSellWindowUI)
+            {
+                ((OblelinButton)TestGame.Get(TestGame.Get(window, "m_sellListUI"), "m_closeButton")).OnClick.Invoke();
+            }
+            else if (window.transform.Find("CloseButton") != null)
+            {
+                TestGame.Click(window, "CloseButton");
             }
             else
             {

@@ -61,7 +61,7 @@ namespace Oblelin.Tests.Framework
             UIManager ui = UIManager.Instance;
             FrameworkScope.Pump(ui.SetScreen<MainHUD>());
             OpenWorldMap();
-            ui.OnCancel(null);
+            TestGame.Click(ui.CurrentScreen, "ExitButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
             NewGameFromThePause(ui);
             PlayedGame.NewGame(PlayedGame.BaseCamp);
