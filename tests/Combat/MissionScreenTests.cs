@@ -27,8 +27,9 @@ using MissionPoIConfig = Game.Combat.Missions.MissionPoIConfig;
 namespace Oblelin.Tests.Combat
 {
     /// <summary>
-    /// The death screen of the shipped mission a new game starts from its world map (its result and
-    /// the end of the day: TripTests), and the day's report that the end of the day shows.
+    /// The death screen and the pause's leave of the shipped mission a new game starts from its world
+    /// map (its result and the end of the day: TripTests), and the day's report that the end of the
+    /// day shows.
     /// </summary>
     public class MissionScreenTests
     {
@@ -41,13 +42,7 @@ namespace Oblelin.Tests.Combat
         {
             using var game = new PlayedGame();
             UIManager ui = UIManager.Instance;
-            FrameworkScope.Pump(ui.SetScreen<MainHUD>());
-            WorldMapConfig map = GameConfiguration.Instance.WorldMap;
-            WorldMapData.Instance.UnlockContinent(map.Continents[0]);
-            WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
-            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config is MissionPoIConfig, out PointOfInterestData poi));
-            MissionConfig mission = ((MissionPoIConfig)poi.Config).Mission;
-            PlayedGame.Finish(ZoneManager.Instance.LoadZone(mission.Zone, new ZoneLoadingParameters(new MissionZoneParameter { Config = mission, PoI = poi })));
+            MissionConfig mission = PlayMission();
             var player = GameData.Instance.Player.GetComponent<PlayerDamageable>();
             var cloning = ECS.GetExistingSystem<CloningFacilitySystem>();
             cloning.ChangeCloningCharges(GameConfiguration.Instance.CloningFacilityConfig.ChargesForReSpawn);
@@ -62,6 +57,41 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(charges, cloning.GetCurrentCloningCharges());
             // Hidden before the scene goes, the result screen lets go of the any key input.
             FrameworkScope.Pump(ui.PopScreen());
+        }
+
+        /// <summary>
+        /// The pause menu's leave mission button, in the mission, fails it and shows its result.
+        /// </summary>
+        [Fact]
+        public void ThePausesLeaveMissionFailsTheMission()
+        {
+            using var game = new PlayedGame();
+            UIManager ui = UIManager.Instance;
+            MissionConfig mission = PlayMission();
+
+            ui.OnCancel(null);
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
+            TestGame.Click(ui.CurrentScreen, "LeaveMissionButton");
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is MissionResultUI && !ui.IsBusy);
+
+            Assert.Equal(MissionStatus.Fail, GameData.Instance.MissionState.GetMissionData(mission).MissionStatus);
+            Assert.Equal(1f, UnityEngine.Time.timeScale);
+            FrameworkScope.Pump(ui.PopScreen());
+        }
+
+        /// <summary>
+        /// The HUD over the shipped mission, loaded at the world map's mission point as its start does.
+        /// </summary>
+        private static MissionConfig PlayMission()
+        {
+            FrameworkScope.Pump(UIManager.Instance.SetScreen<MainHUD>());
+            WorldMapConfig map = GameConfiguration.Instance.WorldMap;
+            WorldMapData.Instance.UnlockContinent(map.Continents[0]);
+            WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
+            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config is MissionPoIConfig, out PointOfInterestData poi));
+            MissionConfig mission = ((MissionPoIConfig)poi.Config).Mission;
+            PlayedGame.Finish(ZoneManager.Instance.LoadZone(mission.Zone, new ZoneLoadingParameters(new MissionZoneParameter { Config = mission, PoI = poi })));
+            return mission;
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Game.Tutorials;
 using Oblelin.Engine.Database;
+using Oblelin.Engine.Events;
 using Oblelin.Engine.UI;
 using Oblelin.Game;
 using Oblelin.Game.Building.Interactions;
@@ -16,6 +17,7 @@ using Oblelin.Tests.SaveLoad;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using MissionPoIConfig = Game.Combat.Missions.MissionPoIConfig;
 
 namespace Oblelin.Tests.Framework
 {
@@ -71,6 +73,38 @@ namespace Oblelin.Tests.Framework
             ContinentData continent = WorldMapData.Instance.Continents[GameConfiguration.Instance.WorldMap.BasePoI.Continent];
             Assert.True(WorldMapLogic.Instance.TryGetContinentLogic(continent, out _));
             PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The world map's point panel, on a clicked point: its back button keeps the map; its loadout
+        /// button opens the player's character screen on the loadout tab over the map, which cancel
+        /// closes back to the map.
+        /// </summary>
+        [Fact]
+        public void TheWorldMapsPointPanelOpensTheLoadout()
+        {
+            using var game = new PlayedGame();
+            UIManager ui = UIManager.Instance;
+            FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            WorldMapConfig map = GameConfiguration.Instance.WorldMap;
+            WorldMapData.Instance.UnlockContinent(map.Continents[0]);
+            WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
+            OpenWorldMap();
+            UIScreen screen = ui.CurrentScreen;
+            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config is MissionPoIConfig, out PointOfInterestData poi));
+            EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
+            PlayedGame.RunUntil(() => TestGame.Get(TestGame.Get(screen, "m_pointOfInterestInfoLogic"), "m_data") == poi);
+
+            TestGame.Click(screen, "PointOfInterestInfoLogic/BackToPoIButton");
+            TestGame.Click(screen, "PointOfInterestInfoLogic/LoadoutButton");
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is OverviewMainUI && !ui.IsBusy);
+            var tabs = (SelectionList<OverviewMainUI.TabIndex>)TestGame.Get(ui.CurrentScreen, "m_tabSelection");
+            Assert.Equal(OverviewMainUI.TabIndex.Loadout, tabs.Selected);
+            ui.OnCancel(null);
+            FrameworkScope.RunUntil(() => !ui.IsBusy);
+
+            Assert.Same(screen, ui.CurrentScreen);
+            Assert.DoesNotContain("Exception:", TestGame.Log);
         }
 
         /// <summary>

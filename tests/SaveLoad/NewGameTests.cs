@@ -27,6 +27,9 @@ namespace Oblelin.Tests.SaveLoad
             using var game = new PlayedGame(newGame: false);
             CharacterCustomizationScreen screen = Open();
             var heard = PlayedGame.Heard(("new game", GameEvents.NEW_GAME), ("saved", SaveLoadEvents.SAVING_DONE));
+            var shown = CharacterPreviewController.Instance.TargetCharacter.GetGender();
+            TestGame.Click(screen, "Gender/RollRight");
+            Assert.NotEqual(shown, CharacterPreviewController.Instance.TargetCharacter.GetGender());
 
             Confirm(screen);
             PlayedGame.RunUntil(() => heard.Contains("saved"));
