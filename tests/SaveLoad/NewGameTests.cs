@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Game.General.Scripts.CharacterCustomization.Runtime;
 using Oblelin.Engine;
@@ -71,6 +72,23 @@ namespace Oblelin.Tests.SaveLoad
             PlayedGame.RunUntil(() => heard.Count > 0);
 
             Assert.Equal(1, backs);
+        }
+
+        /// <summary>
+        /// The random name button writes a shipped first name into the name field, which enables Confirm.
+        /// </summary>
+        [Fact]
+        public void TheRandomNameButtonNamesThePlayer()
+        {
+            using var game = new PlayedGame(newGame: false);
+            CharacterCustomizationScreen screen = Open();
+
+            TestGame.Click(screen, "RandomName");
+
+            string name = screen.transform.Find("Name").GetComponent<TMP_InputField>().text;
+            Assert.Contains($"\"{name}\"", File.ReadAllText(Path.Combine(UnityEngine.Application.streamingAssetsPath, "Name", "FirstNames.json")));
+            Assert.Equal(name, TestGame.Get(screen, "m_playerName"));
+            Assert.True(((OblelinButton)TestGame.Get(screen, "m_confirmButton")).Interactable);
         }
 
         /// <summary>
