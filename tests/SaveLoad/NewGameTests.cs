@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Game.General.Scripts.CharacterCustomization.Runtime;
 using Oblelin.Engine;
@@ -31,6 +32,9 @@ namespace Oblelin.Tests.SaveLoad
             using var game = new PlayedGame(newGame: false);
             CharacterCustomizationScreen screen = Open();
             var heard = PlayedGame.Heard(("new game", GameEvents.NEW_GAME), ("saved", SaveLoadEvents.SAVING_DONE));
+            var shown = CharacterPreviewController.Instance.TargetCharacter.GetGender();
+            TestGame.Click(screen, "Gender/RollRight");
+            Assert.NotEqual(shown, CharacterPreviewController.Instance.TargetCharacter.GetGender());
 
             Confirm(screen);
             PlayedGame.RunUntil(() => heard.Contains("saved"));
@@ -112,6 +116,23 @@ namespace Oblelin.Tests.SaveLoad
             Assert.False(UIManager.Instance.IsBusy);
             PlayedGame.RunUntil(() => heard.Count > 0);
             PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The random name button writes a shipped first name into the name field, which enables Confirm.
+        /// </summary>
+        [Fact]
+        public void TheRandomNameButtonNamesThePlayer()
+        {
+            using var game = new PlayedGame(newGame: false);
+            CharacterCustomizationScreen screen = Open();
+
+            TestGame.Click(screen, "RandomName");
+
+            string name = screen.transform.Find("Name").GetComponent<TMP_InputField>().text;
+            Assert.Contains($"\"{name}\"", File.ReadAllText(Path.Combine(UnityEngine.Application.streamingAssetsPath, "Name", "FirstNames.json")));
+            Assert.Equal(name, TestGame.Get(screen, "m_playerName"));
+            Assert.True(((OblelinButton)TestGame.Get(screen, "m_confirmButton")).Interactable);
         }
 
         /// <summary>

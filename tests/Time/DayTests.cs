@@ -55,7 +55,7 @@ namespace Oblelin.Tests.Time
             PlayedGame.RunUntil(() => TripTests.Press(InputManager.UI.AnyKey) && ui.CurrentScreen is EndOfDayReportUI && !ui.IsBusy);
             // The world map listens for the report's next turn once the report is up.
             TestGame.RunFrames(2);
-            ((EndOfDayReportUI)ui.CurrentScreen).NextTurn();
+            TestGame.Click(ui.CurrentScreen, "NextTurnButton");
             PlayedGame.RunUntil(() => zones.Count > 0 && ui.CurrentScreen is MainHUD && !ui.IsBusy);
 
             Assert.Equal(new[] { "saved", "before", "date", "next", "after" }, heard);
@@ -73,7 +73,7 @@ namespace Oblelin.Tests.Time
 
             // The title menu's Continue, its filled slot's load button.
             var loaded = PlayedGame.Heard(("loaded", SaveLoadEvents.AFTER_LOAD));
-            FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>()).ContinueGame();
+            TestGame.Click(FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>()), "ContinueButton");
             CharacterSlotUI[] slots = null;
             PlayedGame.RunUntil(() => (slots = ui.CurrentScreen?.GetComponentsInChildren<CharacterSlotUI>()) is { Length: > 0 });
             ((OblelinButton)TestGame.Get(slots[0], "m_loadButton")).OnClick.Invoke();
