@@ -58,16 +58,30 @@ namespace Oblelin.Tests.BaseBuilding
         }
 
         /// <summary>
+        /// The day ends as the end of the day's report moves on to the next, and the frames its
+        /// daily systems take run.
+        /// </summary>
+        public static void NextDay()
+        {
+            ECS.GetExistingSystem<Oblelin.Game.Phase.DaySystem>().NextDay();
+            TestGame.RunFrames(6);
+        }
+
+        /// <summary>
         /// The console of the building whose add-on object carries an executor of the type: the
-        /// player interacts with it (its interactable's own Interact, as the player's interact
-        /// input reaches it).
+        /// player interacts with it as the player's interaction does once its requirements (the
+        /// building's link to the headquarters, its energy) are met: the interactable's own
+        /// Interact, as the player's interact input reaches it.
         /// </summary>
         public static T Interact<T>(Entity building) where T : BuildingConsoleInteractionExecutor
         {
             T executor = ECS.GetDynamicBuffer<BuildingAddOnSlotBufferComponent>(building).AsNativeArray().ToArray()
                 .Select(slot => ECS.GetObject<UnityInstanceComponent>(slot.AddOnEntity).Instance.GetComponentInChildren<T>())
                 .First(console => console != null);
-            executor.GetComponent<InteractableObject>().Interact(default);
+            var interactable = executor.GetComponent<InteractableObject>();
+            Assert.True(interactable.CanExecute, string.Join(", ", interactable.UnmetRequirements.Select(r => r.RequirementType)));
+            interactable.ProcessRequirements();
+            interactable.Interact(default);
             return executor;
         }
 

@@ -6,6 +6,10 @@ using Oblelin.Game.BaseCamp;
 using Oblelin.Game.Building;
 using Oblelin.Game.Energy;
 using Unity.Entities;
+using Oblelin.Engine.Database;
+using Oblelin.Game.Item;
+using Oblelin.Game.Storage;
+using Oblelin.Tests.SaveLoad;
 using Xunit;
 
 namespace Oblelin.Tests.BaseBuilding
@@ -24,6 +28,33 @@ namespace Oblelin.Tests.BaseBuilding
                 BaseWorld.Em.AddComponentData(building, component);
             }
             return building;
+        }
+
+        /// <summary>
+        /// A new game's base camp: the player builds the headquarters, a generator, a battery and
+        /// the lab from the build menu; linked to the headquarters, the generator powers the lab,
+        /// the battery gives the base its storage, and the day's surplus is stored.
+        /// </summary>
+        [Fact]
+        public void TheHeadquartersLinksTheGeneratorBatteryAndLabBuiltFromTheBuildMenu()
+        {
+            using var game = new PlayedGame();
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 4));
+            BuildMenu.Build(1, 1, 3f, 5f);
+            Entity generator = BuildMenu.Build(2, 1, 7f, 5f);
+            Entity battery = BuildMenu.Build(2, 2, 11f, 5f);
+            Entity lab = BuildMenu.Build(1, 2, 3f, 11f);
+
+            Assert.True(ECS.Has<ConnectedBuildingComponent>(generator) && ECS.Has<ConnectedBuildingComponent>(battery) && ECS.Has<ConnectedBuildingComponent>(lab));
+            Assert.True(ECS.Has<BuildingActiveComponent>(lab));
+            Assert.Equal(6, ECS.GetExistingSystem<EnergySystemGroup>().GetEnergyBalance(BaseWorld.ZoneId));
+            Assert.Equal(1f, ECS.Get<EnergySupplyRateComponent>(lab).Value);
+            Entity zone = ECS.CreateReadOnlyQuery<ZoneEnergyBankComponent>().GetSingletonEntity();
+            Assert.Equal(50, ECS.Get<ZoneEnergyBankComponent>(zone).StorageSize);
+            BuildMenu.NextDay();
+
+            Assert.Equal(6, ECS.Get<ZoneEnergyBankComponent>(zone).StoredAmount);
+            PlayedGame.AssertCleanLog();
         }
 
         [Fact]

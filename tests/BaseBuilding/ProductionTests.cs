@@ -131,7 +131,7 @@ namespace Oblelin.Tests.BaseBuilding
             IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
             warehouse.Add(new ItemQuantity(PLANKS, 5));
 
-            Entity workshop = BuildMenu.Build(2, 1, 5f, 5f);
+            Entity workshop = BuildMenu.Build(3, 1, 5f, 5f);
             Assert.Equal(2, warehouse.GetQuantity(PLANKS));
             Assert.Equal(new UnityEngine.RectInt(4, 2, 2, 4), ECS.Get<OccupiedTilesComponent>(workshop).OccupiedTiles);
             var console = BuildMenu.Interact<OpenCraftingUIInteractionExecutor>(workshop);
@@ -143,6 +143,9 @@ namespace Oblelin.Tests.BaseBuilding
             Queue(window, recipes[0]);
             Assert.Equal(2, warehouse.GetQuantity(PLANKS));
             BuildMenu.Close(console, window);
+            Assert.True(ECS.Has<BuildingActiveComponent>(workshop));
+            BuildMenu.NextDay();
+            Assert.Equal(1, warehouse.GetQuantity(BEAM));
             PlayedGame.AssertCleanLog();
         }
 

@@ -78,15 +78,18 @@ namespace Oblelin.Tests.BaseBuilding
         }
 
         /// <summary>
-        /// A new game's base camp: the player builds the lab from the build menu's operation
-        /// category and starts the first research of the tree at its console.
+        /// A new game's base camp: the player builds the headquarters, a generator and the lab
+        /// from the build menu, starts the tree's first research at the lab's console, and the
+        /// day's research points complete it.
         /// </summary>
         [Fact]
-        public void TheLabBuiltFromTheBuildMenuStartsAResearchAtItsConsole()
+        public void TheLabBuiltFromTheBuildMenuResearchesWhatItsConsoleStarts()
         {
             using var game = new PlayedGame();
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
-            Entity lab = BuildMenu.Build(1, 1, 5f, 5f);
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 3));
+            BuildMenu.Build(1, 1, 3f, 5f);
+            BuildMenu.Build(2, 1, 7f, 5f);
+            Entity lab = BuildMenu.Build(1, 2, 11f, 5f);
             var console = BuildMenu.Interact<OpenResearchUIInteractionExecutor>(lab);
 
             ResearchUI window = Hud.Window<ResearchUI>();
@@ -95,6 +98,9 @@ namespace Oblelin.Tests.BaseBuilding
             ((OblelinHoldButton)TestGame.Get(tree[0], "m_holdButton")).OnActivated.Invoke();
             Assert.Equal(new[] { Basics.FindResearchEntity() }, new[] { lab.GetQueue()[0].Value });
             BuildMenu.Close(console, window);
+            BuildMenu.NextDay();
+
+            Assert.True(ECS.GetExistingSystem<ResearchSystemGroup>().IsResearched(Basics));
             Assert.DoesNotContain("Exception:", TestGame.Log);
         }
     }

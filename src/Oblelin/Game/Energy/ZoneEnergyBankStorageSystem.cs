@@ -25,6 +25,21 @@ namespace Oblelin.Game.Energy
             m_energySystemGroup = World.GetExistingSystem<EnergySystemGroup>();
         }
 
+        /// <summary>
+        /// On the next day's update, each zone's bank takes what it stores of the day's surplus.
+        /// </summary>
+        protected override void OnUpdate()
+        {
+            Entities
+                .WithAll<ZoneEntityComponent>()
+                .ForEach((Entity entity, ref ZoneEnergyBankComponent bankComponent, in ZoneComponent zoneComponent) =>
+                {
+                    OnUpdate(entity, ref bankComponent, in zoneComponent);
+                })
+                .WithoutBurst()
+                .Run();
+        }
+
         private void OnUpdate(
             Entity entity,
             ref ZoneEnergyBankComponent bankComponent,
