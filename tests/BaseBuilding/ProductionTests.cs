@@ -26,6 +26,8 @@ namespace Oblelin.Tests.BaseBuilding
     {
         private static readonly ConfigId PLANKS = new ConfigId { m_high = 12, m_low = 10 };
         private static readonly ConfigId BEAM = new ConfigId { m_high = 12, m_low = 11 };
+        private static readonly ConfigId GRAIN = new ConfigId { m_high = 1701015406, m_low = 6 };
+        private static readonly ConfigId RATION = new ConfigId { m_high = 1701015406, m_low = 2 };
 
         private static ProductionConfig Beam => BaseWorld.Config<ProductionConfig>(14, 1);
 
@@ -163,44 +165,73 @@ namespace Oblelin.Tests.BaseBuilding
             FrameworkScope.RunUntil(() => refreshes == 2);
         }
 
+        /// <summary>
+        /// The player builds the cantina from the build menu and cooks a ration of grain at its
+        /// console: the day delivers it to the cantina's fridge.
+        /// </summary>
         [Fact]
-        public void TheCantinasConsoleOpensItsMenuWhereAPickedMealIsQueued()
+        public void TheCantinaBuiltFromTheBuildMenuCooksARationAtItsConsole()
         {
-            using var world = new BaseWorld();
-            using var hud = new Hud();
-            IStorage warehouse = world.Warehouse();
-            warehouse.Add(new ItemQuantity(PLANKS, 5));
-            hud.Interact<OpenCantinaUIExecutor>(ConsoleWorkshop(), BuildingConsoleType.Cantina);
+            using var game = new PlayedGame();
+            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
+            warehouse.Add(new ItemQuantity(PLANKS, 1));
+            warehouse.Add(new ItemQuantity(GRAIN, 2));
+            Entity cantina = BuildMenu.Build(3, 3, 5f, 5f);
+            var console = BuildMenu.Interact<OpenCantinaUIExecutor>(cantina);
 
             CantinaMainUI window = Hud.Window<CantinaMainUI>();
             var menu = (ListView)TestGame.Get(TestGame.Get(window, "m_productionSelector"), "m_listView");
-            Assert.Equal(1, menu.Count);
+            Assert.Equal(2, menu.Count);
             Queue(window, menu[0]);
-            Assert.Equal(3, warehouse.GetQuantity(PLANKS));
-            hud.Close(window);
+            Assert.Equal(1, warehouse.GetQuantity(GRAIN));
+            BuildMenu.Close(console, window);
+            BuildMenu.NextDay();
+
+            Assert.Equal(1, InventorySystem.Instance.GetStorage(StorageType.Cantina).GetQuantity(RATION));
+            PlayedGame.AssertCleanLog();
         }
 
+        /// <summary>
+        /// The player builds the recycler from the build menu; its console lists the warehouse's
+        /// recyclable beam and queues it when picked.
+        /// </summary>
         [Fact]
-        public void TheRecyclersConsoleListsTheRecyclableStacksAndQueuesAPickedOne()
+        public void TheRecyclerBuiltFromTheBuildMenuQueuesAPickedBeamAtItsConsole()
         {
-            using var world = new BaseWorld();
-            using var hud = new Hud();
-            IStorage warehouse = world.Warehouse();
-            warehouse.Add(new ItemQuantity(PLANKS, 5));
+            using var game = new PlayedGame();
+            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
+            warehouse.Add(new ItemQuantity(PLANKS, 1));
             warehouse.Add(new ItemQuantity(BEAM, 1));
-            Entity recycler = ConsoleWorkshop();
-            Entity module = BaseWorld.Em.GetBuffer<ChildEntityGroup>(recycler)[0].Value;
-            // The recycling module, as its add-on config spawns it.
-            ECS.AddShared(module, new ConfigComponent { Value = ScriptableObject.CreateInstance<BuildingAddOnConfig>() });
-            hud.Interact<OpenRecyclerUIInteractionExecutor>(recycler, BuildingConsoleType.Recycling);
+            Entity recycler = BuildMenu.Build(3, 2, 5f, 5f);
+            var console = BuildMenu.Interact<OpenRecyclerUIInteractionExecutor>(recycler);
 
             RecyclerWindowUI window = Hud.Window<RecyclerWindowUI>();
             var stacks = (ListView)TestGame.Get(TestGame.Get(TestGame.Get(window, "m_inventoryView"), "m_storageItemListViewUI"), "m_itemListView");
             Assert.Equal(1, stacks.Count);
             Assert.Equal(BEAM, stacks[0].GetComponent<InventoryItemUI>().Data.ItemConfigId);
             ((OblelinButton)TestGame.Get(stacks[0].GetComponent<InventoryItemUI>(), "m_oblelinButton")).OnClick.Invoke();
+            Entity module = ECS.GetDynamicBuffer<BuildingAddOnSlotBufferComponent>(recycler)[0].AddOnEntity;
             Assert.Single(ProductionHelper.GetQueue(module));
-            hud.Close(window);
+            BuildMenu.Close(console, window);
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The player builds the warehouse from the build menu: it carries its storage capacity
+        /// for the warehouse (which a new game's infinite warehouse does not take).
+        /// </summary>
+        [Fact]
+        public void TheWarehouseBuiltFromTheBuildMenuCarriesItsCapacity()
+        {
+            using var game = new PlayedGame();
+            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
+            warehouse.Add(new ItemQuantity(PLANKS, 1));
+
+            Entity building = BuildMenu.Build(1, 3, 5f, 5f);
+
+            Assert.Equal(100, ECS.Get<StorageCapacityComponent>(building).Capacity);
+            Assert.Equal(-1, warehouse.MaxCapacity);
+            PlayedGame.AssertCleanLog();
         }
     }
 }

@@ -5,6 +5,7 @@ using Game.Combat.Scripts.Skills.SkillTree;
 using Game.General.Scripts.Building.CloningFacility;
 using Game.General.Scripts.Player;
 using Game.Character.Scripts.Level;
+using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game;
@@ -28,6 +29,9 @@ using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.UI;
 using Oblelin.Game.UI.Production;
 using Oblelin.Tests.Framework;
+using Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn;
+using Oblelin.Tests.BaseBuilding;
+using Oblelin.Tests.SaveLoad;
 using Xunit;
 
 namespace Oblelin.Tests.Economy
@@ -216,20 +220,17 @@ namespace Oblelin.Tests.Economy
             Assert.All(growing, crop => Assert.Equal(plot, entities.GetComponentData<Parent>(crop).Value));
         }
 
+        /// <summary>
+        /// A new game's base camp: the player builds the farmhouse from the build menu; its
+        /// console shows its plot and plants a picked crop there.
+        /// </summary>
         [Fact]
-        public void TheFarmhousesConsoleShowsItsPlotsAndPlantsAPickedCrop()
+        public void TheFarmhouseBuiltFromTheBuildMenuPlantsAPickedCropAtItsConsole()
         {
-            using var game = new EconomyGame();
-            using var hud = new Hud();
-            EntityManager entities = EconomyGame.Entities;
-            Entity farm = entities.CreateEntity(typeof(HasChildrenComponent));
-            entities.AddComponentData(farm, new ProductionBuildingComponent { DefaultQueueSize = 5, Type = ProductionBuildingType.Farming });
-            Entity plot = entities.CreateEntity(typeof(QueuedProduction), typeof(ChildEntityGroup), typeof(HasChildrenComponent));
-            entities.AddComponentData(plot, new Parent { Value = farm });
-            entities.AddComponentData(plot, new ProductionAddonComponent { Type = ProductionBuildingType.Farming });
-            ECS.AddShared(plot, new ConfigComponent { Value = ScriptableObject.CreateInstance<Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn.BuildingAddOnConfig>() });
-            entities.AddBuffer<ChildEntityGroup>(farm).Add(new ChildEntityGroup { Value = plot });
-            hud.Interact<OpenFarmHouseUIExecutor>(farm, BuildingConsoleType.Farming);
+            using var game = new PlayedGame();
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            Entity farm = BuildMenu.Build(3, 4, 5f, 5f);
+            var console = BuildMenu.Interact<OpenFarmHouseUIExecutor>(farm);
 
             FarmHouseUI window = Hud.Window<FarmHouseUI>();
             var crops = (ListView)TestGame.Get(TestGame.Get(window, "m_farmingSelector"), "m_listView");
@@ -237,8 +238,11 @@ namespace Oblelin.Tests.Economy
             Assert.Equal(1, ((ListView)TestGame.Get(TestGame.Get(window, "m_slots"), "m_listView")).Count);
             ((OblelinButton)TestGame.Get(crops[0], "m_itemButton")).OnClick.Invoke();
             TestGame.RunFrames(2);
+            Entity plot = ECS.GetDynamicBuffer<BuildingAddOnSlotBufferComponent>(farm)[1].AddOnEntity;
             Assert.Single(ProductionHelper.GetQueue(plot));
-            hud.Close(window);
+            Assert.NotNull(ECS.GetObject<UnityInstanceComponent>(plot).Instance.GetComponent<FarmPlotAddOnController>());
+            BuildMenu.Close(console, window);
+            PlayedGame.AssertCleanLog();
         }
 
         /// <summary>
