@@ -7,6 +7,13 @@ using Oblelin.Game.General.Planning;
 using Unity.Entities;
 using Unity.Mathematics;
 using UnityEngine;
+using Oblelin.Engine;
+using Oblelin.Game;
+using Oblelin.Game.BaseCamp;
+using Oblelin.Game.Input;
+using Oblelin.Tests.Combat;
+using Oblelin.Tests.SaveLoad;
+using UnityEngine.InputSystem;
 using Xunit;
 
 namespace Oblelin.Tests.BaseBuilding
@@ -48,6 +55,31 @@ namespace Oblelin.Tests.BaseBuilding
             Assert.Equal(building, Assert.Single(constructed).BuildingEntity);
             Assert.Equal(FoundationType.Normal, BaseWorld.Em.GetBuffer<MapTerrainData>(world.Zone)[3 * 16 + 4].FoundationType);
             world.AssertNoExceptionFrom("Building");
+        }
+
+        /// <summary>
+        /// In a new game's base camp, the build menu's clean, relocate and delete buttons, pressed
+        /// by their keys, switch base planning to each mode, and pressed again back.
+        /// </summary>
+        [Fact]
+        public void TheBuildMenusModeKeysSwitchBasePlanningToCleanRelocateAndDelete()
+        {
+            using var game = new PlayedGame();
+            TripTests.Press(InputManager.UI.BuildMode);
+            PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.BasePlanning);
+            TestGame.RunFrames(2);
+            var modes = BaseWorld.Heard(FiniteStateEvents<BasePlanningState>.SWITCH);
+
+            foreach (InputAction key in new[] { InputManager.BasePlanning.CleanupMode, InputManager.BasePlanning.RelocateBuilding, InputManager.BasePlanning.DeconstructionMode })
+            {
+                TripTests.Press(key);
+                TestGame.RunFrames(2);
+                TripTests.Press(key);
+                TestGame.RunFrames(2);
+            }
+
+            Assert.Equal(new[] { BasePlanningState.Cleanup, BasePlanningState.Normal, BasePlanningState.BuildingRelocate, BasePlanningState.Normal, BasePlanningState.Deconstruction, BasePlanningState.Normal }, modes);
+            PlayedGame.AssertCleanLog();
         }
 
         [Theory]

@@ -16,6 +16,10 @@ using Oblelin.Game.Story;
 using Oblelin.Game.UI;
 using Oblelin.Engine.UI;
 using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
+using Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn;
+using Oblelin.Game.Item;
+using Oblelin.Game.Storage;
+using System.Linq;
 using Oblelin.Tests.BaseBuilding;
 using Oblelin.Tests.Framework;
 using Unity.Collections;
@@ -163,6 +167,41 @@ namespace Oblelin.Tests.SaveLoad
             Entity zone = ECS.CreateReadOnlyQuery<MapSettingsComponent>().GetSingletonEntity();
             Assert.Equal(building, ECS.GetDynamicBuffer<MapEntityData>(zone)[3 * 16 + 4].Value);
             Assert.NotNull(ECS.GetObject<UnityInstanceComponent>(building).Instance);
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// Every building of the build menu, built by the player, comes back from a save with its
+        /// object and its add-ons' objects, and the save and the load log nothing.
+        /// </summary>
+        [Fact]
+        public void TheBuildMenusBuildingsComeBackFromASaveWithTheirAddOns()
+        {
+            using var game = new PlayedGame();
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 11));
+            var menu = new (int category, int building, float x, float z)[]
+            {
+                (3, 1, 3f, 5f), (1, 1, 7f, 5f), (2, 1, 11f, 5f), (1, 2, 3f, 10f), (2, 2, 7f, 10f),
+                (3, 2, 11f, 10f), (3, 3, 3f, 15f), (3, 4, 7f, 15f), (1, 3, 11f, 15f)
+            };
+            foreach ((int category, int building, float x, float z) in menu)
+            {
+                BuildMenu.Build(category, building, x, z);
+            }
+
+            PlayedGame.Finish(SaveManager.Instance.Load(SaveThenPlayOn()));
+            TestGame.RunFrames(3);
+
+            using NativeArray<Entity> buildings = ECS.CreateReadOnlyQuery<BuildingComponent>().ToEntityArray(Allocator.Temp);
+            Assert.Equal(menu.Length, buildings.Length);
+            foreach (Entity building in buildings)
+            {
+                Assert.NotNull(ECS.GetObject<UnityInstanceComponent>(building).Instance);
+                foreach (var slot in ECS.GetDynamicBuffer<BuildingAddOnSlotBufferComponent>(building).AsNativeArray().ToArray())
+                {
+                    Assert.NotNull(ECS.GetObject<UnityInstanceComponent>(slot.AddOnEntity).Instance);
+                }
+            }
             PlayedGame.AssertCleanLog();
         }
 

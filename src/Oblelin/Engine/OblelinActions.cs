@@ -53,6 +53,8 @@ namespace Oblelin.Engine
                     {""name"":""SelectBuilding7"",""type"":""Button""},
                     {""name"":""SelectBuilding8"",""type"":""Button""},
                     {""name"":""SelectBuilding9"",""type"":""Button""}
+                ],""bindings"":[
+                    {""id"":""5b0e7d52-3c1a-4f8e-9d2b-6a4c8e1f0b37"",""path"":""<Mouse>/leftButton"",""action"":""PlaceBuilding""}
                 ]},
                 {""name"":""Combat"",""id"":""c00b40c4-0d4b-46ce-8e0a-ac6b7d0e5641"",""actions"":[
                     {""name"":""PrimaryAttack"",""type"":""Button""},

@@ -30,9 +30,14 @@ namespace Oblelin.Game.BaseCamp {
         }
 
         protected override void OnUpdate() {
-            EntityQuery mouseGridPositionQuery =   GetEntityQuery(ComponentType.ReadOnly<MouseGridPositionComponent>());
+            // The hover entity carries its own mouse position while base planning runs; a mode's
+            // state entity (cleanup, relocation, deconstruction) carries another beside it.
+            if (!EntityManager.HasComponent<MouseGridPositionComponent>(m_entity))
+            {
+                return;
+            }
 
-            var mouseGridPos =  mouseGridPositionQuery.GetSingleton<MouseGridPositionComponent>();
+            var mouseGridPos = EntityManager.GetComponentData<MouseGridPositionComponent>(m_entity);
 
             var mousePos = BasePlanning.Terrain.GridUtils.ToVector2Int(mouseGridPos.GridPosition);
             var hoveredBuilding = Entity.Null;
