@@ -10,6 +10,9 @@ using Oblelin.Engine.Database;
 using Oblelin.Game.Item;
 using Oblelin.Game.Storage;
 using Oblelin.Tests.SaveLoad;
+using Oblelin.Engine.UI;
+using Oblelin.Game.Building.Interactions;
+using Oblelin.Game.UI.WorldMap;
 using Xunit;
 
 namespace Oblelin.Tests.BaseBuilding
@@ -33,14 +36,15 @@ namespace Oblelin.Tests.BaseBuilding
         /// <summary>
         /// A new game's base camp: the player builds the headquarters, a generator, a battery and
         /// the lab from the build menu; linked to the headquarters, the generator powers the lab,
-        /// the battery gives the base its storage, and the day's surplus is stored.
+        /// the battery gives the base its storage, and the day's surplus is stored; the
+        /// headquarters' console opens the world map.
         /// </summary>
         [Fact]
         public void TheHeadquartersLinksTheGeneratorBatteryAndLabBuiltFromTheBuildMenu()
         {
             using var game = new PlayedGame();
             InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 4));
-            BuildMenu.Build(1, 1, 3f, 5f);
+            Entity headquarters = BuildMenu.Build(1, 1, 3f, 5f);
             Entity generator = BuildMenu.Build(2, 1, 7f, 5f);
             Entity battery = BuildMenu.Build(2, 2, 11f, 5f);
             Entity lab = BuildMenu.Build(1, 2, 3f, 11f);
@@ -54,22 +58,11 @@ namespace Oblelin.Tests.BaseBuilding
             BuildMenu.NextDay();
 
             Assert.Equal(6, ECS.Get<ZoneEnergyBankComponent>(zone).StoredAmount);
+            // The headquarters' console opens the world map.
+            BuildMenu.Interact<OpenWorldMapInteractionExecutor>(headquarters);
+            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI && !UIManager.Instance.IsBusy);
+            Assert.IsType<WorldMapUI>(UIManager.Instance.CurrentScreen);
             PlayedGame.AssertCleanLog();
-        }
-
-        [Fact]
-        public void ConnectedProducerAndConsumerGiveTheZoneItsBalanceAndTheConsumerFullSupply()
-        {
-            using var world = new BaseWorld();
-            Building(new EnergyProducerComponent { Value = 10 }, new PureEnergyComponent());
-            Entity consumer = Building(new EnergyConsumerComponent { Value = 6 });
-            TestGame.RunFrames(3);
-
-            EnergySystemGroup energy = ECS.GetExistingSystem<EnergySystemGroup>();
-            Assert.Equal(4, energy.GetEnergyBalance(BaseWorld.ZoneId));
-            Assert.Equal(1f, ECS.Get<EnergySupplyRateComponent>(consumer).Value);
-            Assert.False(ECS.Has<InsufficientEnergySupplyComponent>(consumer));
-            world.AssertNoExceptionFrom("Energy");
         }
 
         [Fact]

@@ -18,6 +18,7 @@ using Oblelin.Tests.Framework;
 using Oblelin.Tests.SaveLoad;
 using Engine.GeneralECS.Runtime.Common;
 using UnityEngine;
+using Unity.Mathematics;
 using Xunit;
 
 namespace Oblelin.Tests.BaseBuilding
@@ -32,33 +33,14 @@ namespace Oblelin.Tests.BaseBuilding
         private static ProductionConfig Beam => BaseWorld.Config<ProductionConfig>(14, 1);
 
         /// <summary>
-        /// An active workshop of the given daily points with one crafting module, returned.
+        /// The shipped workshop placed in the base camp, its crafting module returned.
         /// </summary>
-        private static Entity WorkshopModule(int dailyPoints)
+        private static Entity WorkshopModule()
         {
-            EntityManager em = BaseWorld.Em;
-            Entity building = em.CreateEntity(typeof(BuildingActiveComponent), typeof(QualityComponent));
-            em.AddComponentData(building, new ProductionBuildingComponent { DefaultProduction = dailyPoints, DefaultQueueSize = 5 });
-            Entity module = em.CreateEntity(typeof(ProductionAddonComponent), typeof(HasChildrenComponent));
-            em.AddComponentData(module, new Parent { Value = building });
-            em.AddBuffer<QueuedProduction>(module);
-            em.AddBuffer<FinishedProduction>(module);
-            em.AddBuffer<ChildEntityGroup>(module);
-            em.AddBuffer<BuildingAddOnSlotBufferComponent>(building).Add(new BuildingAddOnSlotBufferComponent { AddOnEntity = module, SlotIndex = 1 });
-            return module;
-        }
-
-        /// <summary>
-        /// A workshop whose module offers the beam, found by its console among the building's children.
-        /// </summary>
-        private static Entity ConsoleWorkshop()
-        {
-            Entity module = WorkshopModule(5);
-            Entity building = BaseWorld.Em.GetComponentData<Parent>(module).Value;
-            BaseWorld.Em.AddComponentData(module, new ProductionListComponent { Configs = new List<ProductionConfig> { Beam } });
-            BaseWorld.Em.AddComponent<HasChildrenComponent>(building);
-            BaseWorld.Em.AddBuffer<ChildEntityGroup>(building).Add(new ChildEntityGroup { Value = module });
-            return building;
+            Entity building = PlacementTests.Place(new float3(5, 0, 5), quaternion.identity);
+            TestGame.RunFrames(3);
+            Assert.True(ECS.Has<BuildingActiveComponent>(building));
+            return ECS.GetDynamicBuffer<BuildingAddOnSlotBufferComponent>(building)[0].AddOnEntity;
         }
 
         private static Entity Craft(Entity module, int amount)
@@ -75,7 +57,7 @@ namespace Oblelin.Tests.BaseBuilding
             using var world = new BaseWorld();
             IStorage warehouse = world.Warehouse();
             warehouse.Add(new ItemQuantity(PLANKS, 5));
-            Entity module = WorkshopModule(5);
+            Entity module = WorkshopModule();
             var added = BaseWorld.Heard(ProductionEvents.PRODUCTION_ITEM_ADD);
 
             Assert.NotEqual(Entity.Null, Craft(module, 1));
@@ -93,7 +75,7 @@ namespace Oblelin.Tests.BaseBuilding
             using var world = new BaseWorld();
             IStorage warehouse = world.Warehouse();
             warehouse.Add(new ItemQuantity(PLANKS, 3));
-            Entity module = WorkshopModule(5);
+            Entity module = WorkshopModule();
 
             Assert.Equal(Entity.Null, Craft(module, 2));
             Assert.NotEqual(Entity.Null, Craft(module, 1));
@@ -110,7 +92,7 @@ namespace Oblelin.Tests.BaseBuilding
             using var world = new BaseWorld();
             IStorage warehouse = world.Warehouse();
             warehouse.Add(new ItemQuantity(PLANKS, 4));
-            Entity production = Craft(WorkshopModule(5), 2);
+            Entity production = Craft(WorkshopModule(), 2);
             TestGame.RunFrames(2);
             Assert.Equal(0, warehouse.GetQuantity(PLANKS));
 

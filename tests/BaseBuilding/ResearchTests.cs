@@ -101,6 +101,7 @@ namespace Oblelin.Tests.BaseBuilding
             BuildMenu.NextDay();
 
             Assert.True(ECS.GetExistingSystem<ResearchSystemGroup>().IsResearched(Basics));
+            // The research window's tree tabs and promotion panels log their missing setups.
             Assert.DoesNotContain("Exception:", TestGame.Log);
         }
     }
