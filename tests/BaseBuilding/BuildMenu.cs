@@ -1,5 +1,6 @@
 using System.Linq;
-using System.Reflection;
+using System.Collections.Generic;
+using Oblelin.Engine.Events;
 using Oblelin.Engine.UI;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game;
@@ -9,6 +10,7 @@ using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.Input;
 using Oblelin.Game.Interactions;
 using Oblelin.Tests.Combat;
+using Oblelin.Tests.Framework;
 using Oblelin.Tests.SaveLoad;
 using Unity.Entities;
 using UnityEngine;
@@ -36,7 +38,7 @@ namespace Oblelin.Tests.BaseBuilding
             camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
             camera.transform.position = new Vector3(x, 20f, z);
             Mouse.current.position.SetValue(new Vector2(Screen.width / 2f, Screen.height / 2f));
-            PlayedGame.RunUntil(() => !Oblelin.Engine.UI.UIManager.Instance.IsBusy);
+            PlayedGame.RunUntil(() => !UIManager.Instance.IsBusy);
             TripTests.Press(InputManager.UI.BuildMode);
             PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.BasePlanning);
             TestGame.RunFrames(2);
@@ -44,8 +46,8 @@ namespace Oblelin.Tests.BaseBuilding
             TestGame.RunFrames(2);
             TripTests.Press(InputManager.BasePlanning.GetSelectBuildingAction(building));
             TestGame.RunFrames(3);
-            var constructed = new System.Collections.Generic.List<BuildingConstructData>();
-            Oblelin.Engine.Events.EventBus.AddListener(BuildingEvents.ON_CONSTRUCTED, constructed.Add);
+            var constructed = new List<BuildingConstructData>();
+            EventBus.AddListener(BuildingEvents.ON_CONSTRUCTED, constructed.Add);
             TripTests.Press(InputManager.BasePlanning.PlaceBuilding);
             PlayedGame.RunUntil(() => constructed.Count > 0);
             Entity placed = Assert.Single(constructed).BuildingEntity;
@@ -86,26 +88,14 @@ namespace Oblelin.Tests.BaseBuilding
         }
 
         /// <summary>
-        /// The console's window closed with its close button (the window's own removal where it
-        /// has none); runs until the window is gone and
+        /// The console's window closed as the player closes it; runs until the window is gone and
         /// the console's interaction ended.
         /// </summary>
         public static void Close(BuildingConsoleInteractionExecutor console, UIModalWindow window)
         {
             bool finished = false;
             console.OnFinished += () => finished = true;
-            FieldInfo close = System.Array.Find(window.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic),
-                f => f.Name == "m_closeButton" || f.Name == "m_exitButton");
-            if (close != null)
-            {
-                ((OblelinButton)close.GetValue(window)).OnClick.Invoke();
-            }
-            else
-            {
-                window.RemoveWinodw();
-            }
-            PlayedGame.RunUntil(() => finished && ModalWindowContainer.CurrentFocusWindow == null);
-            Assert.True(finished);
+            Hud.Close(window, () => finished);
         }
     }
 }

@@ -79,7 +79,13 @@ namespace Oblelin.Tests.Framework
         /// The window's close button, pressed (a window wired to it in its prefab closes as its
         /// OnClick does); runs until the window is gone and the interaction that opened it ended.
         /// </summary>
-        public void Close(UIModalWindow window)
+        public void Close(UIModalWindow window) => Close(window, () => Finished);
+
+        /// <summary>
+        /// The window's close button pressed as above; runs until the window is gone and the
+        /// interaction that opened it says it finished.
+        /// </summary>
+        public static void Close(UIModalWindow window, Func<bool> finished)
         {
             FieldInfo close = Array.Find(window.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic),
                 f => f.Name == "m_closeButton" || f.Name == "m_exitButton");
@@ -91,7 +97,7 @@ namespace Oblelin.Tests.Framework
             {
                 window.RemoveWinodw();
             }
-            FrameworkScope.RunUntil(() => Finished && ModalWindowContainer.CurrentFocusWindow == null && !window.gameObject.activeSelf);
+            FrameworkScope.RunUntil(() => finished() && ModalWindowContainer.CurrentFocusWindow == null && !window.gameObject.activeSelf);
         }
 
         public void Dispose()
