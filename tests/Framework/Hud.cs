@@ -81,7 +81,13 @@ namespace Oblelin.Tests.Framework
         /// window closes through its list's); runs until the window is gone and the interaction that
         /// opened it ended.
         /// </summary>
-        public void Close(UIModalWindow window)
+        public void Close(UIModalWindow window) => Close(window, () => Finished);
+
+        /// <summary>
+        /// The window's close button pressed as above; runs until the window is gone and the
+        /// interaction that opened it says it finished.
+        /// </summary>
+        public static void Close(UIModalWindow window, Func<bool> finished)
         {
             FieldInfo close = Array.Find(window.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic),
                 f => f.Name == "m_closeButton" || f.Name == "m_exitButton");
@@ -101,7 +107,7 @@ namespace Oblelin.Tests.Framework
             {
                 window.RemoveWinodw();
             }
-            FrameworkScope.RunUntil(() => Finished && ModalWindowContainer.CurrentFocusWindow == null && !window.gameObject.activeSelf);
+            FrameworkScope.RunUntil(() => finished() && ModalWindowContainer.CurrentFocusWindow == null && !window.gameObject.activeSelf);
         }
 
         public void Dispose()
