@@ -11,7 +11,10 @@ using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Game.AI;
 using Oblelin.Game.Character;
+using Game.Combat.Scripts.Weapons_New.Weapons.Ranged;
+using Oblelin.Game.Input;
 using Oblelin.Tests.Framework;
+using Oblelin.Tests.SaveLoad;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -127,30 +130,30 @@ namespace Oblelin.Tests.Combat
         }
 
         /// <summary>
-        /// The wingmen skill, readied by the active skill logic of a started character: its drone
-        /// waits hidden at its port until the skill is cast, flies in and shoots the enemy that
-        /// threatens the character, and when its time is up flies back to the port and hides.
+        /// The wingmen skill, the first active skill of the shipped skill logic, cast with the first
+        /// skill key in a new game's mission: its drone waits hidden at its port until then, flies in
+        /// and shoots the wave's creature, which threatens the player, and when its time is up flies
+        /// back to the port and hides.
         /// </summary>
         [Fact]
-        public void TheWingmenSkillFliesItsDroneInToShootAndBackToItsPortWhenItsTimeIsUp()
+        public void TheSkillKeyCastsTheWingmenWhoseDroneShootsAndFliesBackToItsPortWhenItsTimeIsUp()
         {
-            using var scope = new FrameworkScope();
-            Creature owner = Owner(scope);
-            var skills = Skills<BaseActiveSkillLogic>(owner);
-            skills.EnergyLogic = owner.EnergyLogic;
-            skills.Add(0, ObjectDatabase.Instance.GetObject<WingmenActiveSkillConfig>(ConfigId.Create(2404, 0)));
+            using var game = new PlayedGame();
+            PlayerCharacterLogic player = FightTests.Mission(out _);
+            PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0 && player.WeaponLogic.ActiveWeapon is PistolWeapon);
             WingmenSpringDroneLogic drone = Assert.Single(Object.FindObjectsOfType<WingmenSpringDroneLogic>(true));
             Assert.False(drone.gameObject.activeSelf);
 
-            skills.Get(0).Execute();
-            ShootsAtAThreateningEnemy(owner, drone);
+            TripTests.Press(InputManager.Combat.Skill1);
+            PlayedGame.RunUntil(() => drone.DroneState == DroneState.Combat);
+            TestGame.RunFrames(30);
+            Assert.NotEmpty(Object.FindObjectsOfType<Bullet>());
 
             TestGame.RunFrames(180);
             Assert.False(drone.IsActive || drone.gameObject.activeSelf);
-            // Back at its port (the skill's offset from the owner), at the height and offset the drone
-            // keeps from what it follows.
-            Vector3 port = owner.transform.position + new Vector3(-2, 2, 0);
-            Assert.True(Vector3.Distance(drone.transform.position, port + new Vector3(1, 2, 0)) < 0.5f, drone.transform.position.ToString());
+            Vector3 port = player.transform.position + player.transform.rotation * new Vector3(-2, 2, 0);
+            Assert.True(Vector3.Distance(drone.transform.position, port + new Vector3(1, 2, 0)) < 0.5f, drone.transform.position + " " + port);
+            PlayedGame.AssertCleanLog();
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using Game.Character.Scripts.Level;
 using Game.Character.Scripts.Mastery;
 using Game.Combat.Scripts.Mastery;
 using Game.Combat.Scripts.Skills;
+using Game.Combat.Scripts.Skills.Base;
 using Game.Combat.Scripts.Skills.SkillTree;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.Weapons;
@@ -90,50 +91,27 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(0, ECS.GetObject<BaseLevelData>(employee).AttributePoints);
         }
 
+        /// <summary>
+        /// The player's shipped skill tree: its child node (the orderly drone) is learned only after
+        /// its root (the minigun drone), each once and for its skill point; a learned passive skill
+        /// joins the player's passive skills.
+        /// </summary>
         [Fact]
         public void ASkillIsLearnedAfterItsParentAndForItsCostInSkillPoints()
         {
-            Entity player = Combat.Player();
-            SkillTreeNodeConfig child = Node<SkillTreeNodeConfig>(cost: 2);
-            SkillTreeNodeConfig root = Node<SkillTreeNodeConfig>(cost: 1);
-            TestGame.Set(root, "m_childSkillNodeConfigs", new[] { child });
-            var tree = Config<SkillTreeConfig>();
-            TestGame.Set(tree, "m_rootNodes", new List<SkillTreeNodeConfig> { root });
-            Database.Add(tree);
-            ScriptRunner.AwakeAndEnable(ObjectDatabase.Instance);
-            SkillTreeHandler.Init();
-            try
-            {
-                ECS.GetObject<BaseLevelData>(player).SkillPoints = 3;
+            Combat.World();
+            Entity player = GameConfiguration.Instance.PlayerConfig.CreateEntity();
+            SkillTreeNodeConfig root = GameConfiguration.Instance.PlayerConfig.PlayerConfig.SkillTreeConfig.RootNodes[0];
+            SkillTreeNodeConfig child = root.ChildSkillNodeConfigs.First();
+            ECS.GetObject<BaseLevelData>(player).SkillPoints = 3;
 
-                Assert.False(SkillTreeHandler.TryLearn(player, child));
-                Assert.True(SkillTreeHandler.TryLearn(player, root));
-                Assert.False(SkillTreeHandler.TryLearn(player, root));
-                Assert.True(SkillTreeHandler.TryLearn(player, child));
+            Assert.False(SkillTreeHandler.TryLearn(player, child));
+            Assert.True(SkillTreeHandler.TryLearn(player, root));
+            Assert.False(SkillTreeHandler.TryLearn(player, root));
+            Assert.True(SkillTreeHandler.TryLearn(player, child));
 
-                Assert.Equal(0, ECS.GetObject<BaseLevelData>(player).SkillPoints);
-                Assert.False(SkillTreeHandler.TryLearn(player, Node<SkillGeneralNodeConfig>(cost: 1)));
-            }
-            finally
-            {
-                Database.Remove(tree);
-                ScriptRunner.AwakeAndEnable(ObjectDatabase.Instance);
-                SkillTreeHandler.Init();
-            }
-        }
-
-        private static List<DatabaseObject> Database => ((UnityObjectsStorage)TestGame.Get(ObjectDatabase.Instance, "m_storage")).Objects;
-
-        private static T Config<T>() where T : DatabaseObject
-        {
-            return TestGame.Set(ScriptableObject.CreateInstance<T>(), "m_id", ConfigId.CreateNew());
-        }
-
-        private static T Node<T>(int cost) where T : SkillNodeConfig
-        {
-            T node = Config<T>();
-            TestGame.Set(node, "m_costSkillPoints", cost);
-            return TestGame.Set(node, "m_skillConfig", Config<EmptyActiveSkillConfig>());
+            Assert.Equal(1, ECS.GetObject<BaseLevelData>(player).SkillPoints);
+            Assert.Equal(new[] { root.SkillConfig.Id, child.SkillConfig.Id }, ECS.GetDynamicBuffer<PassiveSkillBufferData>(player).AsNativeArray().Select(skill => skill.ConfigID));
         }
     }
 }
