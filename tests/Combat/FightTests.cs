@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Engine.OperationGraph.Operations.Interfaces;
 using Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles;
@@ -11,6 +12,14 @@ using Oblelin.Engine.Database;
 using Oblelin.Game.Item;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.AI;
+using Oblelin.Engine.Events;
+using Oblelin.Game.BaseCamp;
+using Oblelin.Game.Building.Interactions;
+using Oblelin.Game.Interactions;
+using Oblelin.Game.Loot;
+using Oblelin.Game.UI.WorldMap;
+using Game.General.Scripts.Player.Base;
+using General.DataStructures;
 using Oblelin.Engine.UI;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game;
@@ -78,6 +87,56 @@ namespace Oblelin.Tests.Combat
             TestGame.RunFrames(30);
             LootLogic loot = Assert.Single(Object.FindObjectsOfType<LootLogic>().Except(lying));
             Assert.Equal(new ItemQuantity(Wood, 2), TestGame.Get(loot, "m_itemQuantity"));
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// A new game's world map draws the dungeon's point from its region's pool at the region's
+        /// position; its start loads the dungeon, whose mission activates its rooms' spawners; the
+        /// attack key kills the hall's creatures and the guardian, which wins the mission, and the
+        /// hall's chest opens to the loot table's wood and the region's.
+        /// </summary>
+        [Fact]
+        public void ANewGameWinsTheDungeonMissionOfTheWorldMapWithThePlayersWeapon()
+        {
+            using var game = new PlayedGame();
+            WorldMapConfig map = GameConfiguration.Instance.WorldMap;
+            WorldMapData.Instance.UnlockContinent(map.Continents[0]);
+            WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
+            GameData.Instance.UnlockConsoleType(BuildingConsoleType.WorldMap);
+            PlayedGame.RunUntil(() => !UIManager.Instance.IsBusy);
+            TripTests.Press(InputManager.UI.WorldMap);
+            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI screen && WorldMapLogic.Instance && (bool)TestGame.Get(screen, "m_interactable"));
+            var worldMap = (WorldMapUI)UIManager.Instance.CurrentScreen;
+            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config.Type == PointOfInterestType.Dungeon, out PointOfInterestData poi));
+            Assert.Equal(new Vector2(120, 40), poi.Position);
+            EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
+            var panel = (PointOfInterestInfoLogic)TestGame.Get(worldMap, "m_pointOfInterestInfoLogic");
+            PlayedGame.RunUntil(() => TestGame.Get(panel, "m_data") == poi);
+            panel.OnStartPressed();
+            MissionConfig mission = ((MissionPoIConfig)poi.Config).Mission;
+            PlayedGame.RunUntil(() => MissionLogic.Instance && CombatManager.Instance && CombatManager.Instance.Characters.Count == 3);
+            // The hall's spawners placed its two creatures and the guardian; the chest spawners a
+            // chest in the hall and one in the vault off its side path.
+            Assert.Equal(3, CombatManager.Instance.Characters.Count);
+            Assert.Equal(new[] { new Vector3(0, 0, 24), new Vector3(30, 0, 20) }, Object.FindObjectsOfType<LootboxLogic>().Select(c => c.transform.position).OrderBy(p => p.x));
+            var enemies = CombatManager.Instance.Characters.Select(c => c.Damageable).ToList();
+
+            InputManager.Combat.PrimaryAttack.SetValue(1f);
+            PlayedGame.RunUntil(() => enemies.All(e => e.IsDead));
+            InputManager.Combat.PrimaryAttack.SetValue(0f);
+            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MissionResultUI && !UIManager.Instance.IsBusy);
+            Assert.Equal(MissionStatus.Complete, GameData.Instance.MissionState.GetMissionData(mission).MissionStatus);
+
+            // The hall's chest, opened by the player, throws its table's wood and its region's, which
+            // fly to the player's drone.
+            var collected = new List<ItemQuantity>();
+            EventBus.AddListener<ItemQuantity>(LootEvents.LOOT_COLLECTED, collected.Add);
+            LootboxLogic chest = Object.FindObjectsOfType<LootboxLogic>().First(c => c.transform.position == new Vector3(0, 0, 24));
+            var player = new MapNullable<BaseCharacterLogic>(GameData.Instance.Player.GetComponent<PlayerCharacterLogic>());
+            chest.GetComponentInChildren<InteractableObject>().Interact(player);
+            PlayedGame.RunUntil(() => collected.Count == 2);
+            Assert.Equal(new[] { new ItemQuantity(Wood, 2), new ItemQuantity(Wood, 2) }, collected);
             PlayedGame.AssertCleanLog();
         }
 
