@@ -13,6 +13,11 @@ using Oblelin.Tests.SaveLoad;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.UI.WorldMap;
+using Oblelin.Game;
+using Oblelin.Game.Input;
+using Oblelin.Tests.Combat;
+using Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn;
+using Oblelin.Game.Interactions;
 using Xunit;
 
 namespace Oblelin.Tests.BaseBuilding
@@ -99,21 +104,35 @@ namespace Oblelin.Tests.BaseBuilding
             Assert.Equal(0, ECS.Get<ZoneEnergyBankComponent>(world.Zone).StorageSize);
         }
 
+        /// <summary>
+        /// The player deletes the generator that powered the lab with the build menu's delete
+        /// mode: its energy leaves the base, the lab is short of energy and its console refuses
+        /// the player.
+        /// </summary>
         [Fact]
-        public void RemovingTheProducerTakesItsEnergyOutOfTheZone()
+        public void DeletingTheGeneratorTakesItsEnergyOutOfTheBase()
         {
-            using var world = new BaseWorld();
-            Entity producer = Building(new EnergyProducerComponent { Value = 10 }, new PureEnergyComponent());
-            Entity consumer = Building(new EnergyConsumerComponent { Value = 6 });
+            using var game = new PlayedGame();
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 3));
+            BuildMenu.Build(1, 1, 3f, 5f);
+            Entity generator = BuildMenu.Build(2, 1, 7f, 5f);
+            Entity lab = BuildMenu.Build(1, 2, 11f, 5f);
+
+            TripTests.Press(InputManager.UI.BuildMode);
+            PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.BasePlanning);
+            TripTests.Press(InputManager.BasePlanning.DeconstructionMode);
+            UnityEngine.Camera.main.transform.position = new UnityEngine.Vector3(7f, 20f, 5f);
+            TestGame.RunFrames(2);
+            TripTests.Press(InputManager.BasePlanning.PlaceBuilding);
             TestGame.RunFrames(3);
 
-            EventBus.Dispatch(BuildingEvents.ON_BEFORE_REMOVED, producer);
-
-            Assert.Equal(-6, ECS.GetExistingSystem<EnergySystemGroup>().GetEnergyBalance(BaseWorld.ZoneId));
-            Assert.Equal(0f, ECS.Get<EnergySupplyRateComponent>(consumer).Value);
-            // With no supply at all the consumer is flagged as short of energy.
-            TestGame.RunFrames(1);
-            Assert.True(ECS.Has<InsufficientEnergySupplyComponent>(consumer));
+            Assert.False(ECS.EntityManager.Exists(generator));
+            Assert.Equal(-4, ECS.GetExistingSystem<EnergySystemGroup>().GetEnergyBalance(BaseWorld.ZoneId));
+            Assert.Equal(0f, ECS.Get<EnergySupplyRateComponent>(lab).Value);
+            Assert.True(ECS.Has<InsufficientEnergySupplyComponent>(lab));
+            Entity console = ECS.GetDynamicBuffer<BuildingAddOnSlotBufferComponent>(lab)[0].AddOnEntity;
+            Assert.False(ECS.GetObject<UnityInstanceComponent>(console).Instance.GetComponent<InteractableObject>().CanExecute);
+            PlayedGame.AssertCleanLog();
         }
     }
 }

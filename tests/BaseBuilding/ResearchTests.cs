@@ -27,69 +27,47 @@ namespace Oblelin.Tests.BaseBuilding
         private static ResearchConfig Advanced => BaseWorld.Config<ResearchConfig>(15, 3);
 
         /// <summary>
-        /// A new game's research entities and an active lab of the given daily points, its queue made.
+        /// A new game's base camp where the player built the headquarters, a generator and the lab
+        /// (10 research points a day) from the build menu; the lab is returned.
         /// </summary>
-        private static Entity NewGameWithLab(int dailyPoints)
+        private static Entity PoweredLab()
         {
-            EventBus.Dispatch(GameEvents.NEW_GAME);
-            Entity lab = BaseWorld.Em.CreateEntity(typeof(BuildingActiveComponent), typeof(QualityComponent));
-            BaseWorld.Em.AddComponentData(lab, new ScienceLabComponent { DefaultResearch = dailyPoints, DefaultQueueSize = 2 });
-            TestGame.RunFrames(1);
-            return lab;
-        }
-
-        [Fact]
-        public void LabPointsOfADayCompleteTheQueuedResearchAndUnlockTheOneThatRequiresIt()
-        {
-            using var world = new BaseWorld();
-            Entity lab = NewGameWithLab(10);
-            ResearchSystemGroup research = ECS.GetExistingSystem<ResearchSystemGroup>();
-            Assert.True(ResearchHelper.CanStartResearch(lab, Basics));
-            Assert.False(ResearchHelper.CanStartResearch(lab, Advanced));
-            var researched = BaseWorld.Heard(ResearchEvents.ON_RESEARCH_RESEARCHED);
-
-            ResearchHelper.StartResearch(lab, Basics);
-            world.NextDay();
-
-            Assert.True(research.IsResearched(Basics));
-            Assert.Equal(new[] { Basics }, researched);
-            Assert.Equal(0, lab.GetQueue().Length);
-            Assert.True(research.IsUnlocked(Advanced));
-            Assert.True(ResearchHelper.CanStartResearch(lab, Advanced));
-            world.AssertNoExceptionFrom("Research");
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 3));
+            BuildMenu.Build(1, 1, 3f, 5f);
+            BuildMenu.Build(2, 1, 7f, 5f);
+            return BuildMenu.Build(1, 2, 11f, 5f);
         }
 
         [Fact]
         public void PointsOverTheFirstResearchGoToTheNextInQueueWhichStaysQueuedBelowItsRequirement()
         {
-            using var world = new BaseWorld();
-            Entity lab = NewGameWithLab(12);
-            ResearchHelper.StartResearch(lab, Basics);
+            using var game = new PlayedGame();
+            Entity lab = PoweredLab();
             ResearchHelper.StartResearch(lab, Storage);
-            Assert.False(ResearchHelper.CanStartResearch(lab, Advanced));
+            ResearchHelper.StartResearch(lab, Basics);
 
-            world.NextDay();
+            BuildMenu.NextDay();
 
-            Assert.True(ECS.GetExistingSystem<ResearchSystemGroup>().IsResearched(Basics));
-            Entity storage = Storage.FindResearchEntity();
-            Assert.True(storage.TryGetProgress(out ResearchProgressComponent progress));
+            Assert.True(ECS.GetExistingSystem<ResearchSystemGroup>().IsResearched(Storage));
+            Entity basics = Basics.FindResearchEntity();
+            Assert.True(basics.TryGetProgress(out ResearchProgressComponent progress));
             Assert.Equal(2, progress.Current);
-            Assert.Equal(new[] { storage }, new[] { lab.GetQueue()[0].Value });
+            Assert.Equal(new[] { basics }, new[] { lab.GetQueue()[0].Value });
+            PlayedGame.AssertCleanLog();
         }
 
         /// <summary>
         /// A new game's base camp: the player builds the headquarters, a generator and the lab
         /// from the build menu, starts the tree's first research at the lab's console, and the
-        /// day's research points complete it.
+        /// day's research points complete it and unlock the research that requires it.
         /// </summary>
         [Fact]
         public void TheLabBuiltFromTheBuildMenuResearchesWhatItsConsoleStarts()
         {
             using var game = new PlayedGame();
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 3));
-            BuildMenu.Build(1, 1, 3f, 5f);
-            BuildMenu.Build(2, 1, 7f, 5f);
-            Entity lab = BuildMenu.Build(1, 2, 11f, 5f);
+            Entity lab = PoweredLab();
+            Assert.False(ResearchHelper.CanStartResearch(lab, Advanced));
+            var researched = BaseWorld.Heard(ResearchEvents.ON_RESEARCH_RESEARCHED);
             var console = BuildMenu.Interact<OpenResearchUIInteractionExecutor>(lab);
 
             ResearchUI window = Hud.Window<ResearchUI>();
@@ -100,7 +78,12 @@ namespace Oblelin.Tests.BaseBuilding
             BuildMenu.Close(console, window);
             BuildMenu.NextDay();
 
-            Assert.True(ECS.GetExistingSystem<ResearchSystemGroup>().IsResearched(Basics));
+            ResearchSystemGroup research = ECS.GetExistingSystem<ResearchSystemGroup>();
+            Assert.True(research.IsResearched(Basics));
+            Assert.Equal(new[] { Basics }, researched);
+            Assert.Equal(0, lab.GetQueue().Length);
+            Assert.True(research.IsUnlocked(Advanced));
+            Assert.True(ResearchHelper.CanStartResearch(lab, Advanced));
             // The research window's tree tabs and promotion panels log their missing setups.
             Assert.DoesNotContain("Exception:", TestGame.Log);
         }
