@@ -25,20 +25,6 @@ namespace Oblelin.Tests.BaseBuilding
     public class EnergyTests
     {
         /// <summary>
-        /// A building of the zone connected to the headquarters, with the given energy components.
-        /// </summary>
-        private static Entity Building(params object[] components)
-        {
-            Entity building = BaseWorld.Em.CreateEntity(typeof(BuildingComponent), typeof(ConnectedBuildingComponent));
-            BaseWorld.Em.AddSharedComponentData(building, new ZoneComponent { Zone = BaseWorld.ZoneId });
-            foreach (object component in components)
-            {
-                BaseWorld.Em.AddComponentData(building, component);
-            }
-            return building;
-        }
-
-        /// <summary>
         /// A new game's base camp: the player builds the headquarters, a generator, a battery and
         /// the lab from the build menu; linked to the headquarters, the generator powers the lab,
         /// the battery gives the base its storage, and the day's surplus is stored; the
@@ -70,38 +56,69 @@ namespace Oblelin.Tests.BaseBuilding
             PlayedGame.AssertCleanLog();
         }
 
+        /// <summary>
+        /// The day's surplus of one lab stored, the player builds four more labs: the shortage is
+        /// covered from the battery's store up to what it holds.
+        /// </summary>
         [Fact]
         public void ShortageIsCoveredFromTheBankUpToWhatItStores()
         {
-            using var world = new BaseWorld();
-            TestGame.RunFrames(1);
-            ECS.Set(world.Zone, new ZoneEnergyBankComponent { StoredAmount = 3, StorageSize = 50 });
-            Building(new EnergyProducerComponent { Value = 6 }, new PureEnergyComponent());
-            Entity consumer = Building(new EnergyConsumerComponent { Value = 10 });
-            TestGame.RunFrames(3);
+            using var game = new PlayedGame();
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 8));
+            BuildMenu.Build(1, 1, 3f, 5f);
+            BuildMenu.Build(2, 1, 7f, 5f);
+            BuildMenu.Build(2, 2, 11f, 5f);
+            Entity lab = BuildMenu.Build(1, 2, 3f, 10f);
+            BuildMenu.NextDay();
+            Entity zone = ECS.CreateReadOnlyQuery<ZoneEnergyBankComponent>().GetSingletonEntity();
+            Assert.Equal(6, ECS.Get<ZoneEnergyBankComponent>(zone).StoredAmount);
 
-            Assert.Equal(0.9f, ECS.Get<EnergySupplyRateComponent>(consumer).Value, 3);
+            foreach ((float x, float z) in new[] { (7f, 10f), (11f, 10f), (3f, 15f), (7f, 15f) })
+            {
+                BuildMenu.Build(1, 2, x, z);
+            }
+
+            // 10 produced and 6 stored for the labs' 20.
+            Assert.Equal(0.8f, ECS.Get<EnergySupplyRateComponent>(lab).Value, 3);
+            PlayedGame.AssertCleanLog();
         }
 
+        /// <summary>
+        /// A battery built before the headquarters has no link and adds nothing to the base's
+        /// storage; the headquarters built next links it, and its deletion takes its storage away.
+        /// </summary>
         [Fact]
-        public void OnlyAConnectedStorageAddsItsCapacityToTheZoneBank()
+        public void OnlyABatteryLinkedToTheHeadquartersAddsItsCapacityToTheBank()
         {
-            using var world = new BaseWorld();
-            Entity storage = Building(new EnergyStorageComponent { Value = 50 });
-            // A storage that needs a link to the headquarters and has none.
-            Entity apart = BaseWorld.Em.CreateEntity(typeof(BuildingComponent), typeof(RequireConnectionToHQComponent), typeof(DisconnectedBuildingComponent), typeof(OccupiedTilesComponent));
-            BaseWorld.Em.AddSharedComponentData(apart, new ZoneComponent { Zone = BaseWorld.ZoneId });
-            BaseWorld.Em.AddComponentData(apart, new EnergyStorageComponent { Value = 30 });
+            using var game = new PlayedGame();
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 2));
+            Entity battery = BuildMenu.Build(2, 2, 7f, 5f);
+            Entity zone = ECS.CreateReadOnlyQuery<ZoneEnergyBankComponent>().GetSingletonEntity();
+            Assert.True(ECS.Has<DisconnectedBuildingComponent>(battery));
+            Assert.Equal(0, ECS.Get<ZoneEnergyBankComponent>(zone).StorageSize);
+
+            BuildMenu.Build(1, 1, 3f, 5f);
+            Assert.Equal(50, ECS.Get<ZoneEnergyBankComponent>(zone).StorageSize);
+
+            Delete(7f, 5f);
+            Assert.False(ECS.EntityManager.Exists(battery));
+            Assert.Equal(0, ECS.Get<ZoneEnergyBankComponent>(zone).StorageSize);
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The player opens base planning, picks the build menu's delete mode and clicks the
+        /// building at the world point (x, z) under the main camera.
+        /// </summary>
+        private static void Delete(float x, float z)
+        {
+            TripTests.Press(InputManager.UI.BuildMode);
+            PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.BasePlanning);
+            TripTests.Press(InputManager.BasePlanning.DeconstructionMode);
+            UnityEngine.Camera.main.transform.position = new UnityEngine.Vector3(x, 20f, z);
+            TestGame.RunFrames(2);
+            TripTests.Press(InputManager.BasePlanning.PlaceBuilding);
             TestGame.RunFrames(3);
-
-            Assert.Equal(50, ECS.Get<ZoneEnergyBankComponent>(world.Zone).StorageSize);
-
-            EventBus.Dispatch(BuildingEvents.ON_BEFORE_REMOVED, apart);
-            TestGame.RunFrames(1);
-            Assert.Equal(50, ECS.Get<ZoneEnergyBankComponent>(world.Zone).StorageSize);
-            EventBus.Dispatch(BuildingEvents.ON_BEFORE_REMOVED, storage);
-            TestGame.RunFrames(1);
-            Assert.Equal(0, ECS.Get<ZoneEnergyBankComponent>(world.Zone).StorageSize);
         }
 
         /// <summary>
@@ -118,13 +135,7 @@ namespace Oblelin.Tests.BaseBuilding
             Entity generator = BuildMenu.Build(2, 1, 7f, 5f);
             Entity lab = BuildMenu.Build(1, 2, 11f, 5f);
 
-            TripTests.Press(InputManager.UI.BuildMode);
-            PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.BasePlanning);
-            TripTests.Press(InputManager.BasePlanning.DeconstructionMode);
-            UnityEngine.Camera.main.transform.position = new UnityEngine.Vector3(7f, 20f, 5f);
-            TestGame.RunFrames(2);
-            TripTests.Press(InputManager.BasePlanning.PlaceBuilding);
-            TestGame.RunFrames(3);
+            Delete(7f, 5f);
 
             Assert.False(ECS.EntityManager.Exists(generator));
             Assert.Equal(-4, ECS.GetExistingSystem<EnergySystemGroup>().GetEnergyBalance(BaseWorld.ZoneId));
