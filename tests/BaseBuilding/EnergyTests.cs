@@ -13,26 +13,17 @@ using Oblelin.Tests.SaveLoad;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.UI.WorldMap;
+using Oblelin.Game;
+using Oblelin.Game.Input;
+using Oblelin.Tests.Combat;
+using Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn;
+using Oblelin.Game.Interactions;
 using Xunit;
 
 namespace Oblelin.Tests.BaseBuilding
 {
     public class EnergyTests
     {
-        /// <summary>
-        /// A building of the zone connected to the headquarters, with the given energy components.
-        /// </summary>
-        private static Entity Building(params object[] components)
-        {
-            Entity building = BaseWorld.Em.CreateEntity(typeof(BuildingComponent), typeof(ConnectedBuildingComponent));
-            BaseWorld.Em.AddSharedComponentData(building, new ZoneComponent { Zone = BaseWorld.ZoneId });
-            foreach (object component in components)
-            {
-                BaseWorld.Em.AddComponentData(building, component);
-            }
-            return building;
-        }
-
         /// <summary>
         /// A new game's base camp: the player builds the headquarters, a generator, a battery and
         /// the lab from the build menu; linked to the headquarters, the generator powers the lab,
@@ -65,55 +56,94 @@ namespace Oblelin.Tests.BaseBuilding
             PlayedGame.AssertCleanLog();
         }
 
+        /// <summary>
+        /// The day's surplus of one lab stored, the player builds four more labs: the shortage is
+        /// covered from the battery's store up to what it holds.
+        /// </summary>
         [Fact]
         public void ShortageIsCoveredFromTheBankUpToWhatItStores()
         {
-            using var world = new BaseWorld();
-            TestGame.RunFrames(1);
-            ECS.Set(world.Zone, new ZoneEnergyBankComponent { StoredAmount = 3, StorageSize = 50 });
-            Building(new EnergyProducerComponent { Value = 6 }, new PureEnergyComponent());
-            Entity consumer = Building(new EnergyConsumerComponent { Value = 10 });
-            TestGame.RunFrames(3);
+            using var game = new PlayedGame();
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 8));
+            BuildMenu.Build(1, 1, 3f, 5f);
+            BuildMenu.Build(2, 1, 7f, 5f);
+            BuildMenu.Build(2, 2, 11f, 5f);
+            Entity lab = BuildMenu.Build(1, 2, 3f, 10f);
+            BuildMenu.NextDay();
+            Entity zone = ECS.CreateReadOnlyQuery<ZoneEnergyBankComponent>().GetSingletonEntity();
+            Assert.Equal(6, ECS.Get<ZoneEnergyBankComponent>(zone).StoredAmount);
 
-            Assert.Equal(0.9f, ECS.Get<EnergySupplyRateComponent>(consumer).Value, 3);
+            foreach ((float x, float z) in new[] { (7f, 10f), (11f, 10f), (3f, 15f), (7f, 15f) })
+            {
+                BuildMenu.Build(1, 2, x, z);
+            }
+
+            // 10 produced and 6 stored for the labs' 20.
+            Assert.Equal(0.8f, ECS.Get<EnergySupplyRateComponent>(lab).Value, 3);
+            PlayedGame.AssertCleanLog();
         }
 
+        /// <summary>
+        /// A battery built before the headquarters has no link and adds nothing to the base's
+        /// storage; the headquarters built next links it, and its deletion takes its storage away.
+        /// </summary>
         [Fact]
-        public void OnlyAConnectedStorageAddsItsCapacityToTheZoneBank()
+        public void OnlyABatteryLinkedToTheHeadquartersAddsItsCapacityToTheBank()
         {
-            using var world = new BaseWorld();
-            Entity storage = Building(new EnergyStorageComponent { Value = 50 });
-            // A storage that needs a link to the headquarters and has none.
-            Entity apart = BaseWorld.Em.CreateEntity(typeof(BuildingComponent), typeof(RequireConnectionToHQComponent), typeof(DisconnectedBuildingComponent), typeof(OccupiedTilesComponent));
-            BaseWorld.Em.AddSharedComponentData(apart, new ZoneComponent { Zone = BaseWorld.ZoneId });
-            BaseWorld.Em.AddComponentData(apart, new EnergyStorageComponent { Value = 30 });
-            TestGame.RunFrames(3);
+            using var game = new PlayedGame();
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 2));
+            Entity battery = BuildMenu.Build(2, 2, 7f, 5f);
+            Entity zone = ECS.CreateReadOnlyQuery<ZoneEnergyBankComponent>().GetSingletonEntity();
+            Assert.True(ECS.Has<DisconnectedBuildingComponent>(battery));
+            Assert.Equal(0, ECS.Get<ZoneEnergyBankComponent>(zone).StorageSize);
 
-            Assert.Equal(50, ECS.Get<ZoneEnergyBankComponent>(world.Zone).StorageSize);
+            BuildMenu.Build(1, 1, 3f, 5f);
+            Assert.Equal(50, ECS.Get<ZoneEnergyBankComponent>(zone).StorageSize);
 
-            EventBus.Dispatch(BuildingEvents.ON_BEFORE_REMOVED, apart);
-            TestGame.RunFrames(1);
-            Assert.Equal(50, ECS.Get<ZoneEnergyBankComponent>(world.Zone).StorageSize);
-            EventBus.Dispatch(BuildingEvents.ON_BEFORE_REMOVED, storage);
-            TestGame.RunFrames(1);
-            Assert.Equal(0, ECS.Get<ZoneEnergyBankComponent>(world.Zone).StorageSize);
+            Delete(7f, 5f);
+            Assert.False(ECS.EntityManager.Exists(battery));
+            Assert.Equal(0, ECS.Get<ZoneEnergyBankComponent>(zone).StorageSize);
+            PlayedGame.AssertCleanLog();
         }
 
-        [Fact]
-        public void RemovingTheProducerTakesItsEnergyOutOfTheZone()
+        /// <summary>
+        /// The player opens base planning, picks the build menu's delete mode and clicks the
+        /// building at the world point (x, z) under the main camera.
+        /// </summary>
+        private static void Delete(float x, float z)
         {
-            using var world = new BaseWorld();
-            Entity producer = Building(new EnergyProducerComponent { Value = 10 }, new PureEnergyComponent());
-            Entity consumer = Building(new EnergyConsumerComponent { Value = 6 });
+            TripTests.Press(InputManager.UI.BuildMode);
+            PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.BasePlanning);
+            TripTests.Press(InputManager.BasePlanning.DeconstructionMode);
+            UnityEngine.Camera.main.transform.position = new UnityEngine.Vector3(x, 20f, z);
+            TestGame.RunFrames(2);
+            TripTests.Press(InputManager.BasePlanning.PlaceBuilding);
             TestGame.RunFrames(3);
+        }
 
-            EventBus.Dispatch(BuildingEvents.ON_BEFORE_REMOVED, producer);
+        /// <summary>
+        /// The player deletes the generator that powered the lab with the build menu's delete
+        /// mode: its energy leaves the base, the lab is short of energy and its console refuses
+        /// the player.
+        /// </summary>
+        [Fact]
+        public void DeletingTheGeneratorTakesItsEnergyOutOfTheBase()
+        {
+            using var game = new PlayedGame();
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 3));
+            BuildMenu.Build(1, 1, 3f, 5f);
+            Entity generator = BuildMenu.Build(2, 1, 7f, 5f);
+            Entity lab = BuildMenu.Build(1, 2, 11f, 5f);
 
-            Assert.Equal(-6, ECS.GetExistingSystem<EnergySystemGroup>().GetEnergyBalance(BaseWorld.ZoneId));
-            Assert.Equal(0f, ECS.Get<EnergySupplyRateComponent>(consumer).Value);
-            // With no supply at all the consumer is flagged as short of energy.
-            TestGame.RunFrames(1);
-            Assert.True(ECS.Has<InsufficientEnergySupplyComponent>(consumer));
+            Delete(7f, 5f);
+
+            Assert.False(ECS.EntityManager.Exists(generator));
+            Assert.Equal(-4, ECS.GetExistingSystem<EnergySystemGroup>().GetEnergyBalance(BaseWorld.ZoneId));
+            Assert.Equal(0f, ECS.Get<EnergySupplyRateComponent>(lab).Value);
+            Assert.True(ECS.Has<InsufficientEnergySupplyComponent>(lab));
+            Entity console = ECS.GetDynamicBuffer<BuildingAddOnSlotBufferComponent>(lab)[0].AddOnEntity;
+            Assert.False(ECS.GetObject<UnityInstanceComponent>(console).Instance.GetComponent<InteractableObject>().CanExecute);
+            PlayedGame.AssertCleanLog();
         }
     }
 }
