@@ -9,7 +9,6 @@ using Oblelin.Game.Interactions;
 using Oblelin.Tests.Combat;
 using Oblelin.Tests.SaveLoad;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -18,7 +17,7 @@ namespace Oblelin.Tests.Economy
     public class InteractionTests
     {
         /// <summary>
-        /// A new game's player in the base camp, and the shipped fishing spot ahead of it, fishing
+        /// A new game's player in the base camp, and the base camp's fishing spot ahead of it, fishing
         /// unlocked: walking into the spot's trigger selects it (its prompt), walking out drops it,
         /// and the interact key pressed inside starts its interaction.
         /// </summary>
@@ -29,10 +28,7 @@ namespace Oblelin.Tests.Economy
             Assert.True(GameData.Instance.TryGetPlayer(out var player));
             var controller = player.GetComponent<CharacterController>();
             var interaction = player.GetComponent<PlayerInteractionLogic>();
-            GameObject prefab = TestGame.Await(Addressables.LoadAssetAsync<GameObject>("Fishing/FishingSpot").Task);
-            GameObject spot = Object.Instantiate(prefab, player.transform.position + new Vector3(0, 0, 6), Quaternion.identity);
-            game.Add(spot);
-            var interactable = spot.GetComponent<InteractableObject>();
+            var interactable = System.Array.Find(Object.FindObjectsOfType<InteractableObject>(), i => i.name == "FishingSpot");
             TestGame.RunFrames();
             EventBus.Dispatch(GameEvents.UNLOCK_GAME_FEATURE, GameFeature.Fishing);
             ActionPointManager.Instance.StaminaLimiterLogic.MaxValue = 2;
@@ -59,7 +55,7 @@ namespace Oblelin.Tests.Economy
         /// <summary>
         /// The player's character controller moved a step a frame, as the walk's root motion moves it.
         /// </summary>
-        private static void Walk(CharacterController controller, Vector3 direction, float distance)
+        internal static void Walk(CharacterController controller, Vector3 direction, float distance)
         {
             for (float walked = 0; walked < distance; walked += 0.1f)
             {

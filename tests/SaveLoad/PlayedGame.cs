@@ -17,8 +17,6 @@ using Oblelin.Game.BaseCamp;
 using Oblelin.Game.Input;
 using Oblelin.Game.Interactions;
 using Game.General.Scripts.Player;
-using Game.General.Scripts.Player.Base;
-using General.DataStructures;
 using Oblelin.Game.SaveLoad;
 using Oblelin.Game.Story;
 using Oblelin.Game.UI;
@@ -71,20 +69,21 @@ namespace Oblelin.Tests.SaveLoad
         }
 
         /// <summary>
-        /// The player pages through the story's tutorial over the HUD with the skip key, then interacts
-        /// with the start zone's way to the base camp, as its interaction logic does with the
-        /// interactable it selected in its trigger; runs until the base camp's load made the player there.
+        /// The player pages through the story's tutorial over the HUD with the skip key, walks into the
+        /// trigger of the start zone's way to the base camp and presses the interact key; runs until
+        /// the base camp's load made the player there.
         /// </summary>
         public static void LeaveTheStartZone()
         {
             RunUntil(() => UIManager.IsCurrent<TutorialScreenUI>());
             RunUntil(() => !UIManager.Instance.IsBusy && !(UIManager.IsCurrent<TutorialScreenUI>() && Combat.TripTests.Press(InputManager.UI.Skip)));
-            var way = Object.FindObjectOfType<InteractableObject>();
-            var player = GameData.Instance.Player.GetComponent<PlayerCharacterLogic>();
+            InteractableObject way = Array.Find(Object.FindObjectsOfType<InteractableObject>(), i => i.name == "ToBaseCamp");
+            GameObject player = GameData.Instance.Player;
             var created = Heard(("player", ZoneObjectsSpawnSystemEvents.PLAYER_CREATED));
-            Xunit.Assert.True(way.CanExecute);
-            way.ProcessRequirements();
-            way.Interact(new MapNullable<BaseCharacterLogic>(player));
+            Vector3 ahead = way.transform.position - player.transform.position;
+            Economy.InteractionTests.Walk(player.GetComponent<CharacterController>(), ahead.normalized, ahead.magnitude);
+            Xunit.Assert.Same(way, player.GetComponent<PlayerInteractionLogic>().SelectedInteractable);
+            Combat.TripTests.Press(InputManager.General.Interact);
             RunUntil(() => created.Count > 0 && !ZoneManager.Instance.IsLoading);
             TestGame.RunFrames(2);
         }
