@@ -3,7 +3,7 @@ using Game.General.Scripts.New_Interactions;
 using Game.General.Scripts.Player;
 using Oblelin.Engine.Events;
 using Oblelin.Game;
-using Oblelin.Game.Fishing;
+using Oblelin.Game.ActionPoint;
 using Oblelin.Game.Input;
 using Oblelin.Game.Interactions;
 using Oblelin.Tests.Combat;
@@ -17,9 +17,9 @@ namespace Oblelin.Tests.Economy
     public class InteractionTests
     {
         /// <summary>
-        /// A new game's player in the base camp, and the base camp's fishing spot: walking into the
-        /// spot's trigger selects it (its prompt), walking back out drops it, and the interact key
-        /// pressed inside starts its interaction.
+        /// A new game's player in the base camp, and the base camp's fishing spot ahead of it, fishing
+        /// unlocked: walking into the spot's trigger selects it (its prompt), walking out drops it,
+        /// and the interact key pressed inside starts its interaction.
         /// </summary>
         [Fact]
         public void ThePlayerWalkingIntoAnInteractablesTriggerIsPromptedAndItsInteractKeyStartsIt()
@@ -28,22 +28,24 @@ namespace Oblelin.Tests.Economy
             Assert.True(GameData.Instance.TryGetPlayer(out var player));
             var controller = player.GetComponent<CharacterController>();
             var interaction = player.GetComponent<PlayerInteractionLogic>();
-            var interactable = Object.FindObjectOfType<FishingInteractionExecutor>().GetComponent<InteractableObject>();
-            Vector3 toSpot = interactable.transform.position - player.transform.position;
-            toSpot.y = 0;
+            var interactable = System.Array.Find(Object.FindObjectsOfType<InteractableObject>(), i => i.name == "FishingSpot");
+            TestGame.RunFrames();
+            EventBus.Dispatch(GameEvents.UNLOCK_GAME_FEATURE, GameFeature.Fishing);
+            ActionPointManager.Instance.StaminaLimiterLogic.MaxValue = 2;
+            ActionPointManager.Instance.ResetActionPoint();
             var started = new List<InteractableObject>();
             EventBus.AddListener<InteractableObject>(InteractionEvents.ON_INTERACT_STARTED, started.Add);
 
-            Walk(controller, toSpot);
+            Walk(controller, Vector3.forward, 5);
             Assert.Same(interactable, interaction.SelectedInteractable);
             Assert.Equal(InteractionViewState.Selected, interactable.ViewState);
 
-            Walk(controller, -toSpot);
+            Walk(controller, Vector3.back, 5);
             Assert.Null(interaction.SelectedInteractable);
             Assert.Equal(InteractionViewState.OutOfRange, interactable.ViewState);
             Assert.Empty(started);
 
-            Walk(controller, toSpot);
+            Walk(controller, Vector3.forward, 5);
             TripTests.Press(InputManager.General.Interact);
             TestGame.RunFrames(2);
             Assert.Equal(new[] { interactable }, started);
@@ -51,14 +53,13 @@ namespace Oblelin.Tests.Economy
         }
 
         /// <summary>
-        /// The player's character controller moved by the way, a step a frame, as the walk's root
-        /// motion moves it.
+        /// The player's character controller moved a step a frame, as the walk's root motion moves it.
         /// </summary>
-        private static void Walk(CharacterController controller, Vector3 way)
+        internal static void Walk(CharacterController controller, Vector3 direction, float distance)
         {
-            for (float walked = 0; walked < way.magnitude; walked += 0.1f)
+            for (float walked = 0; walked < distance; walked += 0.1f)
             {
-                controller.Move(way.normalized * 0.1f);
+                controller.Move(direction * 0.1f);
                 TestGame.RunFrames();
             }
             TestGame.RunFrames(2);
