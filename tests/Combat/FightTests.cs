@@ -8,6 +8,10 @@ using Game.General.Scripts.Player;
 using Game.Character.Scripts.Mastery;
 using Game.Combat.Scripts.Weapons_New;
 using Oblelin.Engine;
+using Game.Character.Scripts.Level;
+using Game.Combat.Scripts.Skills;
+using Game.Combat.Scripts.Skills.SkillTree;
+using Game.Drone;
 using Oblelin.Engine.Database;
 using Oblelin.Game.Item;
 using Oblelin.Engine.GeneralECS.Common;
@@ -88,6 +92,7 @@ namespace Oblelin.Tests.Combat
             LootLogic loot = Assert.Single(Object.FindObjectsOfType<LootLogic>().Except(lying));
             Assert.Equal(new ItemQuantity(Wood, 2), TestGame.Get(loot, "m_itemQuantity"));
             PlayedGame.AssertCleanLog();
+            LeaveResult();
         }
 
         /// <summary>
@@ -138,6 +143,52 @@ namespace Oblelin.Tests.Combat
             PlayedGame.RunUntil(() => collected.Count == 2);
             Assert.Equal(new[] { new ItemQuantity(Wood, 2), new ItemQuantity(Wood, 2) }, collected);
             PlayedGame.AssertCleanLog();
+            LeaveResult();
+        }
+
+        /// <summary>
+        /// The character screen's skill tree, opened from the HUD's overview button, shows the
+        /// player's tree; holding its root's button learns the minigun drone, which goes out with the
+        /// player in the mission.
+        /// </summary>
+        [Fact]
+        public void TheCharacterScreensTreeLearnsTheMinigunDroneWhichGoesOutInTheMission()
+        {
+            using var game = new PlayedGame();
+            UIManager ui = UIManager.Instance;
+            // The title menu, shown first as at the start, readies the UI scene's character preview.
+            FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>());
+            MainHUD hud = FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            ((OblelinButton)TestGame.Get(hud.GetComponentInChildren<MenuButtonGroup>(), "m_overviewButton")).OnClick.Invoke();
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is OverviewEntranceUI && !ui.IsBusy);
+            ui.GetComponentInChildren<OverviewMenuUI>().Select(OverviewMenuUI.Category.Character);
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is OverviewMainUI && !ui.IsBusy);
+            var tabs = (SelectionList<OverviewMainUI.TabIndex>)TestGame.Get(ui.CurrentScreen, "m_tabSelection");
+            tabs.Select(OverviewMainUI.TabIndex.SkillTree);
+            TestGame.RunFrames();
+            SkillTreeItemButton minigun = ui.CurrentScreen.GetComponentsInChildren<SkillTreeItemButton>().First(b => b.Data.SkillNode.SkillConfig is MinigunDronePassiveSkillConfig);
+
+            ((OblelinHoldButton)TestGame.Get(minigun, "m_oblelinHoldButton")).OnActivated.Invoke();
+
+            Assert.True(SkillTreeHandler.IsLearned(GameData.Instance.PlayerEntity, minigun.Data.SkillNode));
+            FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            SpringDroneLogic[] flying = Object.FindObjectsOfType<SpringDroneLogic>();
+            Mission(out _);
+            PlayedGame.RunUntil(() => Object.FindObjectsOfType<SpringDroneLogic>().Except(flying).Any());
+            Assert.Single(Object.FindObjectsOfType<SpringDroneLogic>().Except(flying));
+            // The character preview logs that the player has no customization: PlayedGame's new game
+            // skips the creation screen's customization, as HudTests' overview does.
+            Assert.DoesNotContain("Exception:", TestGame.Log);
+        }
+
+        /// <summary>
+        /// The won mission's result screen, once shown, hidden before the test's game goes, so it
+        /// lets go of the any key input (the next test's key would leave it).
+        /// </summary>
+        private static void LeaveResult()
+        {
+            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MissionResultUI && !UIManager.Instance.IsBusy);
+            FrameworkScope.Pump(UIManager.Instance.PopScreen());
         }
 
         private static ItemConfig Wood => ObjectDatabase.Instance.GetObject<ItemConfig>(new ConfigId { m_high = 1701015406, m_low = 1 });

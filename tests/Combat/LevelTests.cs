@@ -93,8 +93,8 @@ namespace Oblelin.Tests.Combat
 
         /// <summary>
         /// The player's shipped skill tree: its child node (the orderly drone) is learned only after
-        /// its root (the minigun drone), each once and for its skill point; a learned passive skill
-        /// joins the player's passive skills.
+        /// its root (the minigun drone, free), each once, the child for its skill point; a learned
+        /// passive skill joins the player's passive skills.
         /// </summary>
         [Fact]
         public void ASkillIsLearnedAfterItsParentAndForItsCostInSkillPoints()
@@ -110,7 +110,7 @@ namespace Oblelin.Tests.Combat
             Assert.False(SkillTreeHandler.TryLearn(player, root));
             Assert.True(SkillTreeHandler.TryLearn(player, child));
 
-            Assert.Equal(1, ECS.GetObject<BaseLevelData>(player).SkillPoints);
+            Assert.Equal(2, ECS.GetObject<BaseLevelData>(player).SkillPoints);
             Assert.Equal(new[] { root.SkillConfig.Id, child.SkillConfig.Id }, ECS.GetDynamicBuffer<PassiveSkillBufferData>(player).AsNativeArray().Select(skill => skill.ConfigID));
         }
     }
