@@ -97,9 +97,10 @@ namespace Oblelin.Tests.Combat
 
         /// <summary>
         /// A new game's world map draws the dungeon's point from its region's pool at the region's
-        /// position; its start loads the dungeon, whose mission activates its rooms' spawners; the
-        /// attack key kills the hall's creatures and the guardian, which wins the mission, and the
-        /// hall's chest opens to the loot table's wood and the region's.
+        /// position; its start loads the dungeon, whose mission activates its rooms' spawners; with
+        /// the skill key's wingmen out, the attack key kills the hall's creatures and the guardian,
+        /// which wins the mission, and the hall's chest opens to the loot table's wood and the
+        /// region's.
         /// </summary>
         [Fact]
         public void ANewGameWinsTheDungeonMissionOfTheWorldMapWithThePlayersWeapon()
@@ -127,11 +128,14 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(new[] { new Vector3(0, 0, 24), new Vector3(30, 0, 20) }, Object.FindObjectsOfType<LootboxLogic>().Select(c => c.transform.position).OrderBy(p => p.x));
             var enemies = CombatManager.Instance.Characters.Select(c => c.Damageable).ToList();
 
+            TripTests.Press(InputManager.Combat.Skill1);
             InputManager.Combat.PrimaryAttack.SetValue(1f);
             PlayedGame.RunUntil(() => enemies.All(e => e.IsDead));
             InputManager.Combat.PrimaryAttack.SetValue(0f);
             PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MissionResultUI && !UIManager.Instance.IsBusy);
-            Assert.Equal(MissionStatus.Complete, GameData.Instance.MissionState.GetMissionData(mission).MissionStatus);
+            // The mission state records the win, the three kills and the skill the player cast.
+            MissionData won = GameData.Instance.MissionState.GetMissionData(mission);
+            Assert.Equal((MissionStatus.Complete, 3, true), (won.MissionStatus, won.EnemyKilled, won.UsedAbility));
 
             // The hall's chest, opened by the player, throws its table's wood and its region's, which
             // fly to the player's drone.
