@@ -15,8 +15,10 @@ using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.UI;
 using Oblelin.Game.UI.Production;
 using Oblelin.Tests.Framework;
+using Oblelin.Tests.SaveLoad;
 using Engine.GeneralECS.Runtime.Common;
 using UnityEngine;
+using Unity.Mathematics;
 using Xunit;
 
 namespace Oblelin.Tests.BaseBuilding
@@ -25,37 +27,20 @@ namespace Oblelin.Tests.BaseBuilding
     {
         private static readonly ConfigId PLANKS = new ConfigId { m_high = 12, m_low = 10 };
         private static readonly ConfigId BEAM = new ConfigId { m_high = 12, m_low = 11 };
+        private static readonly ConfigId GRAIN = new ConfigId { m_high = 1701015406, m_low = 6 };
+        private static readonly ConfigId RATION = new ConfigId { m_high = 1701015406, m_low = 2 };
 
         private static ProductionConfig Beam => BaseWorld.Config<ProductionConfig>(14, 1);
 
         /// <summary>
-        /// An active workshop of the given daily points with one crafting module, returned.
+        /// The shipped workshop placed in the base camp, its crafting module returned.
         /// </summary>
-        private static Entity WorkshopModule(int dailyPoints)
+        private static Entity WorkshopModule()
         {
-            EntityManager em = BaseWorld.Em;
-            Entity building = em.CreateEntity(typeof(BuildingActiveComponent), typeof(QualityComponent));
-            em.AddComponentData(building, new ProductionBuildingComponent { DefaultProduction = dailyPoints, DefaultQueueSize = 5 });
-            Entity module = em.CreateEntity(typeof(ProductionAddonComponent), typeof(HasChildrenComponent));
-            em.AddComponentData(module, new Parent { Value = building });
-            em.AddBuffer<QueuedProduction>(module);
-            em.AddBuffer<FinishedProduction>(module);
-            em.AddBuffer<ChildEntityGroup>(module);
-            em.AddBuffer<BuildingAddOnSlotBufferComponent>(building).Add(new BuildingAddOnSlotBufferComponent { AddOnEntity = module, SlotIndex = 1 });
-            return module;
-        }
-
-        /// <summary>
-        /// A workshop whose module offers the beam, found by its console among the building's children.
-        /// </summary>
-        private static Entity ConsoleWorkshop()
-        {
-            Entity module = WorkshopModule(5);
-            Entity building = BaseWorld.Em.GetComponentData<Parent>(module).Value;
-            BaseWorld.Em.AddComponentData(module, new ProductionListComponent { Configs = new List<ProductionConfig> { Beam } });
-            BaseWorld.Em.AddComponent<HasChildrenComponent>(building);
-            BaseWorld.Em.AddBuffer<ChildEntityGroup>(building).Add(new ChildEntityGroup { Value = module });
-            return building;
+            Entity building = PlacementTests.Place(new float3(5, 0, 5), quaternion.identity);
+            TestGame.RunFrames(3);
+            Assert.True(ECS.Has<BuildingActiveComponent>(building));
+            return ECS.GetDynamicBuffer<BuildingAddOnSlotBufferComponent>(building)[0].AddOnEntity;
         }
 
         private static Entity Craft(Entity module, int amount)
@@ -72,7 +57,7 @@ namespace Oblelin.Tests.BaseBuilding
             using var world = new BaseWorld();
             IStorage warehouse = world.Warehouse();
             warehouse.Add(new ItemQuantity(PLANKS, 5));
-            Entity module = WorkshopModule(5);
+            Entity module = WorkshopModule();
             var added = BaseWorld.Heard(ProductionEvents.PRODUCTION_ITEM_ADD);
 
             Assert.NotEqual(Entity.Null, Craft(module, 1));
@@ -90,7 +75,7 @@ namespace Oblelin.Tests.BaseBuilding
             using var world = new BaseWorld();
             IStorage warehouse = world.Warehouse();
             warehouse.Add(new ItemQuantity(PLANKS, 3));
-            Entity module = WorkshopModule(5);
+            Entity module = WorkshopModule();
 
             Assert.Equal(Entity.Null, Craft(module, 2));
             Assert.NotEqual(Entity.Null, Craft(module, 1));
@@ -107,7 +92,7 @@ namespace Oblelin.Tests.BaseBuilding
             using var world = new BaseWorld();
             IStorage warehouse = world.Warehouse();
             warehouse.Add(new ItemQuantity(PLANKS, 4));
-            Entity production = Craft(WorkshopModule(5), 2);
+            Entity production = Craft(WorkshopModule(), 2);
             TestGame.RunFrames(2);
             Assert.Equal(0, warehouse.GetQuantity(PLANKS));
 
@@ -118,22 +103,34 @@ namespace Oblelin.Tests.BaseBuilding
             Assert.Equal(0, warehouse.GetQuantity(BEAM));
         }
 
+        /// <summary>
+        /// A new game's base camp: the player builds the workshop from the build menu's production
+        /// category, paying its planks, and crafts the beam at its console; the beam is delivered
+        /// after the day.
+        /// </summary>
         [Fact]
-        public void TheWorkshopsConsoleOpensItsCraftingWindowWhereAPickedRecipeIsQueued()
+        public void TheWorkshopBuiltFromTheBuildMenuCraftsABeamAtItsConsole()
         {
-            using var world = new BaseWorld();
-            using var hud = new Hud();
-            IStorage warehouse = world.Warehouse();
+            using var game = new PlayedGame();
+            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
             warehouse.Add(new ItemQuantity(PLANKS, 5));
-            Entity building = ConsoleWorkshop();
-            hud.Interact<OpenCraftingUIInteractionExecutor>(building, BuildingConsoleType.Crafting);
+
+            Entity workshop = BuildMenu.Build(3, 1, 5f, 5f);
+            Assert.Equal(2, warehouse.GetQuantity(PLANKS));
+            Assert.Equal(new UnityEngine.RectInt(4, 2, 2, 4), ECS.Get<OccupiedTilesComponent>(workshop).OccupiedTiles);
+            var console = BuildMenu.Interact<OpenCraftingUIInteractionExecutor>(workshop);
 
             CraftingUI window = Hud.Window<CraftingUI>();
             var recipes = (ListView)TestGame.Get(TestGame.Get(window, "m_productionSelector"), "m_listView");
             Assert.Equal(1, recipes.Count);
+            warehouse.Add(new ItemQuantity(PLANKS, 2));
             Queue(window, recipes[0]);
-            Assert.Equal(3, warehouse.GetQuantity(PLANKS));
-            hud.Close(window);
+            Assert.Equal(2, warehouse.GetQuantity(PLANKS));
+            BuildMenu.Close(console, window);
+            Assert.True(ECS.Has<BuildingActiveComponent>(workshop));
+            BuildMenu.NextDay();
+            Assert.Equal(1, warehouse.GetQuantity(BEAM));
+            PlayedGame.AssertCleanLog();
         }
 
         /// <summary>
@@ -150,44 +147,73 @@ namespace Oblelin.Tests.BaseBuilding
             FrameworkScope.RunUntil(() => refreshes == 2);
         }
 
+        /// <summary>
+        /// The player builds the cantina from the build menu and cooks a ration of grain at its
+        /// console: the day delivers it to the cantina's fridge.
+        /// </summary>
         [Fact]
-        public void TheCantinasConsoleOpensItsMenuWhereAPickedMealIsQueued()
+        public void TheCantinaBuiltFromTheBuildMenuCooksARationAtItsConsole()
         {
-            using var world = new BaseWorld();
-            using var hud = new Hud();
-            IStorage warehouse = world.Warehouse();
-            warehouse.Add(new ItemQuantity(PLANKS, 5));
-            hud.Interact<OpenCantinaUIExecutor>(ConsoleWorkshop(), BuildingConsoleType.Cantina);
+            using var game = new PlayedGame();
+            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
+            warehouse.Add(new ItemQuantity(PLANKS, 1));
+            warehouse.Add(new ItemQuantity(GRAIN, 2));
+            Entity cantina = BuildMenu.Build(3, 3, 5f, 5f);
+            var console = BuildMenu.Interact<OpenCantinaUIExecutor>(cantina);
 
             CantinaMainUI window = Hud.Window<CantinaMainUI>();
             var menu = (ListView)TestGame.Get(TestGame.Get(window, "m_productionSelector"), "m_listView");
-            Assert.Equal(1, menu.Count);
+            Assert.Equal(2, menu.Count);
             Queue(window, menu[0]);
-            Assert.Equal(3, warehouse.GetQuantity(PLANKS));
-            hud.Close(window);
+            Assert.Equal(1, warehouse.GetQuantity(GRAIN));
+            BuildMenu.Close(console, window);
+            BuildMenu.NextDay();
+
+            Assert.Equal(1, InventorySystem.Instance.GetStorage(StorageType.Cantina).GetQuantity(RATION));
+            PlayedGame.AssertCleanLog();
         }
 
+        /// <summary>
+        /// The player builds the recycler from the build menu; its console lists the warehouse's
+        /// recyclable beam and queues it when picked.
+        /// </summary>
         [Fact]
-        public void TheRecyclersConsoleListsTheRecyclableStacksAndQueuesAPickedOne()
+        public void TheRecyclerBuiltFromTheBuildMenuQueuesAPickedBeamAtItsConsole()
         {
-            using var world = new BaseWorld();
-            using var hud = new Hud();
-            IStorage warehouse = world.Warehouse();
-            warehouse.Add(new ItemQuantity(PLANKS, 5));
+            using var game = new PlayedGame();
+            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
+            warehouse.Add(new ItemQuantity(PLANKS, 1));
             warehouse.Add(new ItemQuantity(BEAM, 1));
-            Entity recycler = ConsoleWorkshop();
-            Entity module = BaseWorld.Em.GetBuffer<ChildEntityGroup>(recycler)[0].Value;
-            // The recycling module, as its add-on config spawns it.
-            ECS.AddShared(module, new ConfigComponent { Value = ScriptableObject.CreateInstance<BuildingAddOnConfig>() });
-            hud.Interact<OpenRecyclerUIInteractionExecutor>(recycler, BuildingConsoleType.Recycling);
+            Entity recycler = BuildMenu.Build(3, 2, 5f, 5f);
+            var console = BuildMenu.Interact<OpenRecyclerUIInteractionExecutor>(recycler);
 
             RecyclerWindowUI window = Hud.Window<RecyclerWindowUI>();
             var stacks = (ListView)TestGame.Get(TestGame.Get(TestGame.Get(window, "m_inventoryView"), "m_storageItemListViewUI"), "m_itemListView");
             Assert.Equal(1, stacks.Count);
             Assert.Equal(BEAM, stacks[0].GetComponent<InventoryItemUI>().Data.ItemConfigId);
             ((OblelinButton)TestGame.Get(stacks[0].GetComponent<InventoryItemUI>(), "m_oblelinButton")).OnClick.Invoke();
+            Entity module = ECS.GetDynamicBuffer<BuildingAddOnSlotBufferComponent>(recycler)[0].AddOnEntity;
             Assert.Single(ProductionHelper.GetQueue(module));
-            hud.Close(window);
+            BuildMenu.Close(console, window);
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The player builds the warehouse from the build menu: it carries its storage capacity
+        /// for the warehouse (which a new game's infinite warehouse does not take).
+        /// </summary>
+        [Fact]
+        public void TheWarehouseBuiltFromTheBuildMenuCarriesItsCapacity()
+        {
+            using var game = new PlayedGame();
+            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
+            warehouse.Add(new ItemQuantity(PLANKS, 1));
+
+            Entity building = BuildMenu.Build(1, 3, 5f, 5f);
+
+            Assert.Equal(100, ECS.Get<StorageCapacityComponent>(building).Capacity);
+            Assert.Equal(-1, warehouse.MaxCapacity);
+            PlayedGame.AssertCleanLog();
         }
     }
 }

@@ -10,6 +10,10 @@ using Oblelin.Engine.UI;
 using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.UI;
 using Oblelin.Tests.Framework;
+using Oblelin.Tests.SaveLoad;
+using Oblelin.Engine.Database;
+using Oblelin.Game.Item;
+using Oblelin.Game.Storage;
 using Engine.GeneralECS.Runtime.Common;
 using UnityEngine;
 using Xunit;
@@ -73,21 +77,32 @@ namespace Oblelin.Tests.BaseBuilding
             Assert.Equal(new[] { storage }, new[] { lab.GetQueue()[0].Value });
         }
 
+        /// <summary>
+        /// A new game's base camp: the player builds the headquarters, a generator and the lab
+        /// from the build menu, starts the tree's first research at the lab's console, and the
+        /// day's research points complete it.
+        /// </summary>
         [Fact]
-        public void TheLabsConsoleOpensTheResearchWindowWhoseTreeStartsAResearch()
+        public void TheLabBuiltFromTheBuildMenuResearchesWhatItsConsoleStarts()
         {
-            using var world = new BaseWorld();
-            using var hud = new Hud();
-            Entity lab = NewGameWithLab(10);
-            ECS.AddShared(lab, new ConfigComponent { Value = ScriptableObject.CreateInstance<BuildingConfig>() });
-            hud.Interact<OpenResearchUIInteractionExecutor>(lab, BuildingConsoleType.Research);
+            using var game = new PlayedGame();
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 3));
+            BuildMenu.Build(1, 1, 3f, 5f);
+            BuildMenu.Build(2, 1, 7f, 5f);
+            Entity lab = BuildMenu.Build(1, 2, 11f, 5f);
+            var console = BuildMenu.Interact<OpenResearchUIInteractionExecutor>(lab);
 
             ResearchUI window = Hud.Window<ResearchUI>();
             var tree = (ListView)TestGame.Get(TestGame.Get(window, "m_tree"), "m_researchContainer");
             Assert.Equal(3, tree.Count);
             ((OblelinHoldButton)TestGame.Get(tree[0], "m_holdButton")).OnActivated.Invoke();
             Assert.Equal(new[] { Basics.FindResearchEntity() }, new[] { lab.GetQueue()[0].Value });
-            hud.Close(window);
+            BuildMenu.Close(console, window);
+            BuildMenu.NextDay();
+
+            Assert.True(ECS.GetExistingSystem<ResearchSystemGroup>().IsResearched(Basics));
+            // The research window's tree tabs and promotion panels log their missing setups.
+            Assert.DoesNotContain("Exception:", TestGame.Log);
         }
     }
 }

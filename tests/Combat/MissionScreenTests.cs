@@ -27,8 +27,9 @@ using MissionPoIConfig = Game.Combat.Missions.MissionPoIConfig;
 namespace Oblelin.Tests.Combat
 {
     /// <summary>
-    /// The death screen of the shipped mission a new game starts from its world map (its result and
-    /// the end of the day: TripTests), and the day's report that the end of the day shows.
+    /// The death screen and the pause's leave of the shipped mission a new game starts from its world
+    /// map (its result and the end of the day: TripTests), and the day's report that the end of the
+    /// day shows.
     /// </summary>
     public class MissionScreenTests
     {
@@ -41,13 +42,7 @@ namespace Oblelin.Tests.Combat
         {
             using var game = new PlayedGame();
             UIManager ui = UIManager.Instance;
-            FrameworkScope.Pump(ui.SetScreen<MainHUD>());
-            WorldMapConfig map = GameConfiguration.Instance.WorldMap;
-            WorldMapData.Instance.UnlockContinent(map.Continents[0]);
-            WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
-            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config is MissionPoIConfig, out PointOfInterestData poi));
-            MissionConfig mission = ((MissionPoIConfig)poi.Config).Mission;
-            PlayedGame.Finish(ZoneManager.Instance.LoadZone(mission.Zone, new ZoneLoadingParameters(new MissionZoneParameter { Config = mission, PoI = poi })));
+            MissionConfig mission = PlayMission();
             var player = GameData.Instance.Player.GetComponent<PlayerDamageable>();
             var cloning = ECS.GetExistingSystem<CloningFacilitySystem>();
             cloning.ChangeCloningCharges(GameConfiguration.Instance.CloningFacilityConfig.ChargesForReSpawn);
@@ -65,10 +60,43 @@ namespace Oblelin.Tests.Combat
         }
 
         /// <summary>
+        /// The pause menu's leave mission button, in the mission, fails it and shows its result.
+        /// </summary>
+        [Fact]
+        public void ThePausesLeaveMissionFailsTheMission()
+        {
+            using var game = new PlayedGame();
+            UIManager ui = UIManager.Instance;
+            MissionConfig mission = PlayMission();
+
+            ui.OnCancel(null);
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
+            TestGame.Click(ui.CurrentScreen, "LeaveMissionButton");
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is MissionResultUI && !ui.IsBusy);
+
+            Assert.Equal(MissionStatus.Fail, GameData.Instance.MissionState.GetMissionData(mission).MissionStatus);
+            Assert.Equal(1f, UnityEngine.Time.timeScale);
+            FrameworkScope.Pump(ui.PopScreen());
+        }
+
+        /// <summary>
+        /// The HUD over the shipped mission, loaded at the world map's mission point as its start does.
+        /// </summary>
+        private static MissionConfig PlayMission()
+        {
+            FrameworkScope.Pump(UIManager.Instance.SetScreen<MainHUD>());
+            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config is MissionPoIConfig, out PointOfInterestData poi));
+            MissionConfig mission = ((MissionPoIConfig)poi.Config).Mission;
+            PlayedGame.Finish(ZoneManager.Instance.LoadZone(mission.Zone, new ZoneLoadingParameters(new MissionZoneParameter { Config = mission, PoI = poi })));
+            return mission;
+        }
+
+        /// <summary>
         /// The end of the day that the return to base action starts on the world map, a lab of the
         /// base researching, shows the day's report page by page at the skip key: the level, the
         /// base's staff, visitors, energy and income, the research the lab advanced that day, the
-        /// production; once its flow ends, leaving it goes back to the HUD in the base camp.
+        /// production; once its flow ends, its previous and next buttons turn the pages and leaving it
+        /// goes back to the HUD in the base camp.
         /// </summary>
         [Fact]
         public void TheEndOfTheDaysReportShowsItsPagesAndItsLeaveGoesBackToTheBase()
@@ -105,6 +133,10 @@ namespace Oblelin.Tests.Combat
             ResearchViewData advanced = ((ResearchProgressView)research[0]).Data;
             Assert.Equal((basics, 5), (advanced.Config, advanced.CurrentPoints));
             PlayedGame.RunUntil(() => ((IUIProcess)TestGame.Get(report, "m_flowScope")).Finished);
+            TestGame.Click(report, "PreviousPageButton");
+            Assert.Equal(new[] { "ResearchPage" }, Shown());
+            TestGame.Click(report, "NextPageButton");
+            Assert.Equal(new[] { "ProductionPage" }, Shown());
             TripTests.Press(InputManager.UI.Cancel);
             PlayedGame.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
             Assert.Equal(PlayedGame.BaseCamp, ZoneManager.Instance.CurrentZone);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.UI;
@@ -7,8 +8,9 @@ using Oblelin.Game;
 using Oblelin.Game.AI;
 using Oblelin.Game.AI.Flowfield;
 using Oblelin.Game.BaseCamp;
-using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.Input;
+using Oblelin.Game.LiveStream;
+using Oblelin.Game.Story;
 using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.UI;
 using Oblelin.Game.UI.WorldMap;
@@ -44,12 +46,8 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(GameState.Normal, GameStateManager.Instance.CurrentGameState);
             PlayedGame.AssertCleanLog();
 
-            // The story's unlock actions, then the HUD's world map key; a click on the mission's point
-            // and its panel's start.
-            WorldMapConfig map = GameConfiguration.Instance.WorldMap;
-            WorldMapData.Instance.UnlockContinent(map.Continents[0]);
-            WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
-            GameData.Instance.UnlockConsoleType(BuildingConsoleType.WorldMap);
+            // The HUD's world map key, which the story opened when the player reached the base camp; a
+            // click on the mission's point and its panel's start.
             // The HUD's push is refused while a screen transition runs, as a key pressed then is.
             PlayedGame.RunUntil(() => !UIManager.Instance.IsBusy);
             Press(InputManager.UI.WorldMap);
@@ -65,10 +63,15 @@ namespace Oblelin.Tests.Combat
             EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
             var panel = (PointOfInterestInfoLogic)TestGame.Get(screen, "m_pointOfInterestInfoLogic");
             PlayedGame.RunUntil(() => TestGame.Get(panel, "m_data") == poi);
-            panel.OnStartPressed();
+            TestGame.Click(screen, "PointOfInterestInfoLogic/StartButton");
             MissionConfig config = ((MissionPoIConfig)poi.Config).Mission;
             PlayedGame.RunUntil(() => played.Count > 0);
             Assert.True(MissionLogic.Instance && CombatManager.Instance && FlowfieldManager.Instance);
+            // The mission's start actions show the story's live stream, whose chat plays its pool's lines.
+            var chat = LiveStreamScreenManager.Instance.GetComponentInChildren<LiveStreamChatWidget>(true);
+            PlayedGame.RunUntil(() => chat.GetComponentsInChildren<ChatLineWidget>().Length == 2);
+            Assert.True(chat.IsShowing);
+            Assert.Equal(new[] { "Viewer: Hello!", "Viewer: Wow" }, chat.GetComponentsInChildren<TMPro.TMP_Text>().Select(text => text.text));
 
             // The objective's wave spawns its creature; the player shoots it dead with the attack key.
             PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0);
@@ -80,15 +83,18 @@ namespace Oblelin.Tests.Combat
 
             Assert.Equal(new[] { "started", "over" }, mission);
             Assert.Equal(MissionStatus.Complete, GameData.Instance.MissionState.GetMissionData(config).MissionStatus);
+            Assert.Equal(StoryEvent.SideMission_Livestream_Completed, StoryManager.Instance.CurrentStoryEvent);
 
             // Any key leaves the result screen for the world map's end of the day, and any key again
             // ends its new day prompt; the day's report's next turn goes on to the base camp.
             PlayedGame.RunUntil(() => PressAnyKey() && UIManager.Instance.CurrentScreen is EndOfDayReportUI && !UIManager.Instance.IsBusy);
             TestGame.RunFrames(2);
-            ((EndOfDayReportUI)UIManager.Instance.CurrentScreen).NextTurn();
+            TestGame.Click(UIManager.Instance.CurrentScreen, "NextTurnButton");
             PlayedGame.RunUntil(() => played.Count == 2 && UIManager.Instance.CurrentScreen is MainHUD);
             Assert.Equal(new[] { config.Zone, PlayedGame.BaseCamp }, played);
-            Assert.True(BuildingSelector.Instance && !MissionLogic.Instance);
+            Assert.True(BuildingSelector.Instance && !MissionLogic.Instance && GameData.Instance.TryGetPlayer(out _));
+            // The mission's success actions ended the stream.
+            Assert.Null(LiveStreamChatData.Instance);
             PlayedGame.AssertCleanLog();
         }
 

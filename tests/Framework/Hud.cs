@@ -8,6 +8,7 @@ using Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn;
 using Oblelin.Game.Building;
 using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.UI;
+using Oblelin.Game.Visitor.UI;
 using Unity.Entities;
 using Unity.Transforms;
 using UnityEngine;
@@ -76,10 +77,17 @@ namespace Oblelin.Tests.Framework
         }
 
         /// <summary>
-        /// The window's close button, pressed (a window wired to it in its prefab closes as its
-        /// OnClick does); runs until the window is gone and the interaction that opened it ended.
+        /// The window's close button, pressed (its code's, or the one its prefab wires; the sell
+        /// window closes through its list's); runs until the window is gone and the interaction that
+        /// opened it ended.
         /// </summary>
-        public void Close(UIModalWindow window)
+        public void Close(UIModalWindow window) => Close(window, () => Finished);
+
+        /// <summary>
+        /// The window's close button pressed as above; runs until the window is gone and the
+        /// interaction that opened it says it finished.
+        /// </summary>
+        public static void Close(UIModalWindow window, Func<bool> finished)
         {
             FieldInfo close = Array.Find(window.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic),
                 f => f.Name == "m_closeButton" || f.Name == "m_exitButton");
@@ -87,11 +95,19 @@ namespace Oblelin.Tests.Framework
             {
                 ((OblelinButton)close.GetValue(window)).OnClick.Invoke();
             }
+            else if (window is OblelinSellWindowUI)
+            {
+                ((OblelinButton)TestGame.Get(TestGame.Get(window, "m_sellListUI"), "m_closeButton")).OnClick.Invoke();
+            }
+            else if (window.transform.Find("CloseButton") != null)
+            {
+                TestGame.Click(window, "CloseButton");
+            }
             else
             {
                 window.RemoveWinodw();
             }
-            FrameworkScope.RunUntil(() => Finished && ModalWindowContainer.CurrentFocusWindow == null && !window.gameObject.activeSelf);
+            FrameworkScope.RunUntil(() => finished() && ModalWindowContainer.CurrentFocusWindow == null && !window.gameObject.activeSelf);
         }
 
         public void Dispose()

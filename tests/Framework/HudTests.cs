@@ -1,6 +1,6 @@
+using Oblelin.Engine.Events;
 using Oblelin.Engine.UI;
 using Oblelin.Game;
-using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.Handbook;
 using Oblelin.Game.Input;
 using Oblelin.Game.UI;
@@ -11,6 +11,7 @@ using Oblelin.Game.WorldMap;
 using Oblelin.Tests.SaveLoad;
 using UnityEngine;
 using Xunit;
+using MissionPoIConfig = Game.Combat.Missions.MissionPoIConfig;
 
 namespace Oblelin.Tests.Framework
 {
@@ -33,7 +34,7 @@ namespace Oblelin.Tests.Framework
             ui.OnCancel(null);
             FrameworkScope.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
             Assert.Equal(0f, UnityEngine.Time.timeScale);
-            ((PauseMenuUI)ui.CurrentScreen).ResumeGame();
+            TestGame.Click(ui.CurrentScreen, "ResumeButton");
             FrameworkScope.RunUntil(() => !ui.IsBusy);
             Assert.Same(hud, ui.CurrentScreen);
             Assert.Equal(1f, UnityEngine.Time.timeScale);
@@ -56,16 +57,45 @@ namespace Oblelin.Tests.Framework
             UIManager ui = UIManager.Instance;
             FrameworkScope.Pump(ui.SetScreen<MainHUD>());
             OpenWorldMap();
-            ui.OnCancel(null);
+            TestGame.Click(ui.CurrentScreen, "ExitButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
             NewGameFromThePause(ui);
-            PlayedGame.NewGame(PlayedGame.BaseCamp);
+            PlayedGame.NewGameInTheBaseCamp();
             FrameworkScope.Pump(ui.SetScreen<MainHUD>());
 
             OpenWorldMap();
             ContinentData continent = WorldMapData.Instance.Continents[GameConfiguration.Instance.WorldMap.BasePoI.Continent];
             Assert.True(WorldMapLogic.Instance.TryGetContinentLogic(continent, out _));
             PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The world map's point panel, on a clicked point: its back button keeps the map; its loadout
+        /// button opens the player's character screen on the loadout tab over the map, which cancel
+        /// closes back to the map.
+        /// </summary>
+        [Fact]
+        public void TheWorldMapsPointPanelOpensTheLoadout()
+        {
+            using var game = new PlayedGame();
+            UIManager ui = UIManager.Instance;
+            FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            OpenWorldMap();
+            UIScreen screen = ui.CurrentScreen;
+            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config is MissionPoIConfig, out PointOfInterestData poi));
+            EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
+            PlayedGame.RunUntil(() => TestGame.Get(TestGame.Get(screen, "m_pointOfInterestInfoLogic"), "m_data") == poi);
+
+            TestGame.Click(screen, "PointOfInterestInfoLogic/BackToPoIButton");
+            TestGame.Click(screen, "PointOfInterestInfoLogic/LoadoutButton");
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is OverviewMainUI && !ui.IsBusy);
+            var tabs = (SelectionList<OverviewMainUI.TabIndex>)TestGame.Get(ui.CurrentScreen, "m_tabSelection");
+            Assert.Equal(OverviewMainUI.TabIndex.Loadout, tabs.Selected);
+            ui.OnCancel(null);
+            FrameworkScope.RunUntil(() => !ui.IsBusy);
+
+            Assert.Same(screen, ui.CurrentScreen);
+            Assert.DoesNotContain("Exception:", TestGame.Log);
         }
 
         /// <summary>
@@ -76,15 +106,14 @@ namespace Oblelin.Tests.Framework
         {
             ui.OnCancel(null);
             FrameworkScope.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
-            ((PauseMenuUI)ui.CurrentScreen).NewGame();
+            TestGame.Click(ui.CurrentScreen, "NewGameButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is DoubleChoiceWindow && !ui.IsBusy);
-            ((OblelinButton)TestGame.Get(ui.CurrentScreen, "m_confirmButton")).OnClick.Invoke();
+            TestGame.Click(ui.CurrentScreen, "ConfirmButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is TitleMenuUI && !ui.IsBusy);
         }
 
         private static void OpenWorldMap()
         {
-            GameData.Instance.UnlockConsoleType(BuildingConsoleType.WorldMap);
             InputManager.UI.WorldMap.SetValue(1f);
             InputManager.UI.WorldMap.SetValue(0f);
             FrameworkScope.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI map && (bool)TestGame.Get(map, "m_interactable"));
@@ -123,7 +152,7 @@ namespace Oblelin.Tests.Framework
 
         private static void Open<T>(OverviewMenuUI menu, OverviewMenuUI.Category category) where T : UIScreen
         {
-            menu.Select(category);
+            TestGame.Click(menu, category + "Button");
             FrameworkScope.RunUntil(() => UIManager.Instance.CurrentScreen is T && !UIManager.Instance.IsBusy);
         }
     }

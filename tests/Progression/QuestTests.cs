@@ -29,7 +29,8 @@ namespace Oblelin.Tests.Progression
 
         /// <summary>
         /// The story's first step: the start zone's load gives the first quest, tracked on the HUD,
-        /// and shows the tutorial's pages with the game's time stopped, unlocked in the handbook; reaching the base camp completes the
+        /// and shows the tutorial's pages with the game's time stopped (its previous and next buttons turn them, its
+        /// don't-show-again toggle turns the pop-outs off), unlocked in the handbook; reaching the base camp completes the
         /// quest and tracks the next, listed in the overview's quest tab, which the promotion tab's
         /// opening completes.
         /// </summary>
@@ -47,9 +48,14 @@ namespace Oblelin.Tests.Progression
             var tutorial = (TutorialScreenUI)ui.CurrentScreen;
             Assert.StartsWith("1/", ((TMP_Text)TestGame.Get(tutorial, "m_pageCount")).text);
             Assert.Equal(0f, UnityEngine.Time.timeScale);
-            tutorial.OnNextButtonClicked();
+            TestGame.Click(tutorial, "NextButton");
             Assert.StartsWith("2/", ((TMP_Text)TestGame.Get(tutorial, "m_pageCount")).text);
-            tutorial.OnNextButtonClicked();
+            TestGame.Click(tutorial, "PreviousButton");
+            Assert.StartsWith("1/", ((TMP_Text)TestGame.Get(tutorial, "m_pageCount")).text);
+            TestGame.Click(tutorial, "NextButton");
+            tutorial.transform.Find("DontShowAgainToggle").GetComponent<OblelinToggle>().OnSubmit(null);
+            Assert.False(GameData.Instance.ShowPopOutTutorial);
+            TestGame.Click(tutorial, "NextButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
             Assert.Equal(1f, UnityEngine.Time.timeScale);
             Assert.Equal(new[] { "Reach the base camp", "Go to the base camp" }, Tracker(ui).Take(2));
@@ -62,10 +68,10 @@ namespace Oblelin.Tests.Progression
             ((OblelinButton)TestGame.Get(hud.GetComponentInChildren<MenuButtonGroup>(), "m_overviewButton")).OnClick.Invoke();
             FrameworkScope.RunUntil(() => ui.CurrentScreen is OverviewEntranceUI && !ui.IsBusy);
             var menu = ui.GetComponentInChildren<OverviewMenuUI>();
-            menu.Select(OverviewMenuUI.Category.Quest);
+            TestGame.Click(menu, "QuestButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is QuestUI && !ui.IsBusy);
             Assert.Single(ui.CurrentScreen.GetComponentsInChildren<QuestListItemUI>());
-            menu.Select(OverviewMenuUI.Category.Promotion);
+            TestGame.Click(menu, "PromotionButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is PromotionScreenUI && !ui.IsBusy);
 
             Assert.True(QuestManager.Instance.HasCompletedQuest(open));

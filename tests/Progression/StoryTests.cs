@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game;
 using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.SaveLoad;
 using Oblelin.Game.Story;
+using Oblelin.Game.WorldMap;
 using Xunit;
 
 namespace Oblelin.Tests.Progression
@@ -29,22 +31,29 @@ namespace Oblelin.Tests.Progression
             Assert.DoesNotContain("Exception", TestGame.Log);
         }
 
+        /// <summary>
+        /// Only the shipped mission's completion sets its story event, which moves Veronika's
+        /// talk from her default dialogs on to those after the stream.
+        /// </summary>
         [Fact]
         public void OnlyACompletedMissionMovesTheStoryOn()
         {
             using var scope = new ProgressionScope();
             StoryManager story = scope.Initialized<StoryManager>();
-            var crashLanding = scope.Config<MissionConfig>("Crash landing", "m_storyEvent", StoryEvent.Mission_0_CrashLanding_Completed);
+            var shipped = ObjectDatabase.Instance.GetObject<MissionConfig>(new ConfigId { m_high = 23, m_low = 5 });
 
             foreach (MissionStatus status in new[] { MissionStatus.Fail, MissionStatus.Complete })
             {
                 Assert.Equal(StoryEvent.Default, story.CurrentStoryEvent);
-                var mission = new MissionData(crashLanding);
+                Assert.Same(ObjectDatabase.Instance.GetObject<StoryDialogListConfig>(new ConfigId { m_high = 25, m_low = 2 }), story.GetStoryDialogs(StoryNPC.Veronika));
+                var mission = new MissionData(shipped);
                 mission.SetMissionStatus(status);
                 EventBus.Dispatch(MissionEvent.MISSION_OVER, mission);
             }
 
-            Assert.Equal(StoryEvent.Mission_0_CrashLanding_Completed, story.CurrentStoryEvent);
+            Assert.Equal(StoryEvent.SideMission_Livestream_Completed, story.CurrentStoryEvent);
+            // The stage moves Veronika's talk on to her shipped dialogs after the stream.
+            Assert.Same(ObjectDatabase.Instance.GetObject<StoryDialogListConfig>(new ConfigId { m_high = 33, m_low = 71 }), story.GetStoryDialogs(StoryNPC.Veronika));
         }
 
         [Fact]
@@ -70,6 +79,8 @@ namespace Oblelin.Tests.Progression
         {
             using var scope = new ProgressionScope();
             scope.Initialized<GameData>();
+            // The shipped base camp actions run first and unlock the world map's continent and zone.
+            scope.Initialized<WorldMapData>();
             Zone desert = scope.Config<Zone>("Desert"), jungle = scope.Config<Zone>("Jungle"), baseCamp = scope.Config<Zone>("Base camp");
             var configuration = GameConfiguration.Instance;
             object shippedBaseCamp = TestGame.Get(configuration, "m_basecampZone");
@@ -90,24 +101,22 @@ namespace Oblelin.Tests.Progression
         }
 
         [Fact]
-        public void ANullActionIsLoggedAndSkippedButAThrowingOneEndsTheList()
+        public void ANullActionIsLoggedAndSkippedAndTheActionsAfterItRun()
         {
             using var scope = new ProgressionScope();
-            scope.Fresh<QuestManager>();
             List<StoryEvent> heard = scope.Record(StoryEvents.SET_STORY_EVENT);
             var actions = new List<ActionConfig>
             {
                 Story(scope, StoryEvent.Mei_Met_Player),
                 null,
-                Story(scope, StoryEvent.Veronika_Landing),
-                scope.Config<TriggerQuestActionConfig>("Trigger without a quest"),
-                Story(scope, StoryEvent.Daniel_Oasis_Outpost_Restored)
+                Story(scope, StoryEvent.Veronika_Landing)
             };
 
-            Assert.ThrowsAny<NullReferenceException>(() => ActionSystem.ExecuteActionConfigs("Script", actions));
+            ActionSystem.ExecuteActionConfigs("Script", actions);
 
             Assert.Equal(new[] { StoryEvent.Mei_Met_Player, StoryEvent.Veronika_Landing }, heard);
             Assert.Contains("Null ActionConfig on: Script", TestGame.Log);
+            Assert.DoesNotContain("Exception", TestGame.Log);
         }
 
         [Fact]

@@ -1,0 +1,101 @@
+using System.Linq;
+using System.Collections.Generic;
+using Oblelin.Engine.Events;
+using Oblelin.Engine.UI;
+using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Game;
+using Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn;
+using Oblelin.Game.Building;
+using Oblelin.Game.Building.Interactions;
+using Oblelin.Game.Input;
+using Oblelin.Game.Interactions;
+using Oblelin.Tests.Combat;
+using Oblelin.Tests.Framework;
+using Oblelin.Tests.SaveLoad;
+using Unity.Entities;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+
+namespace Oblelin.Tests.BaseBuilding
+{
+    /// <summary>
+    /// What the player does in the base camp of a new game to put up a building of the shipped
+    /// build menu and reach its console.
+    /// </summary>
+    internal static class BuildMenu
+    {
+        /// <summary>
+        /// The build mode key opens base planning; the keys of the category and of the building
+        /// (counted from 1, as the menu's buttons are bound) pick it; the mouse points at the
+        /// world point (x, z) from the main camera straight above it, and the place key puts the
+        /// building there. Runs until the construction site is gone and the building stands, then
+        /// leaves base planning; returns the building.
+        /// </summary>
+        public static Entity Build(int category, int building, float x, float z)
+        {
+            Camera camera = Camera.main;
+            camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+            camera.transform.position = new Vector3(x, 20f, z);
+            Mouse.current.position.SetValue(new Vector2(Screen.width / 2f, Screen.height / 2f));
+            PlayedGame.RunUntil(() => !UIManager.Instance.IsBusy);
+            TripTests.Press(InputManager.UI.BuildMode);
+            PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.BasePlanning);
+            TestGame.RunFrames(2);
+            TripTests.Press(InputManager.BasePlanning.GetSelectBuildingCategoryAction(category));
+            TestGame.RunFrames(2);
+            TripTests.Press(InputManager.BasePlanning.GetSelectBuildingAction(building));
+            TestGame.RunFrames(3);
+            var constructed = new List<BuildingConstructData>();
+            EventBus.AddListener(BuildingEvents.ON_CONSTRUCTED, constructed.Add);
+            TripTests.Press(InputManager.BasePlanning.PlaceBuilding);
+            PlayedGame.RunUntil(() => constructed.Count > 0);
+            Entity placed = Assert.Single(constructed).BuildingEntity;
+            PlayedGame.RunUntil(() => ECS.HasObject<UnityInstanceComponent>(placed) && !ECS.HasObject<ConstructionSiteComponent>(placed));
+            Assert.True(ECS.HasObject<UnityInstanceComponent>(placed), "the building was not spawned");
+            TripTests.Press(InputManager.UI.BuildMode);
+            PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.Normal);
+            TestGame.RunFrames(2);
+            return placed;
+        }
+
+        /// <summary>
+        /// The day ends as the end of the day's report moves on to the next, and the frames its
+        /// daily systems take run.
+        /// </summary>
+        public static void NextDay()
+        {
+            ECS.GetExistingSystem<Oblelin.Game.Phase.DaySystem>().NextDay();
+            TestGame.RunFrames(6);
+        }
+
+        /// <summary>
+        /// The console of the building whose add-on object carries an executor of the type: the
+        /// player interacts with it as the player's interaction does once its requirements (the
+        /// building's link to the headquarters, its energy) are met: the interactable's own
+        /// Interact, as the player's interact input reaches it.
+        /// </summary>
+        public static T Interact<T>(Entity building) where T : BuildingConsoleInteractionExecutor
+        {
+            T executor = ECS.GetDynamicBuffer<BuildingAddOnSlotBufferComponent>(building).AsNativeArray().ToArray()
+                .Select(slot => ECS.GetObject<UnityInstanceComponent>(slot.AddOnEntity).Instance.GetComponentInChildren<T>())
+                .First(console => console != null);
+            var interactable = executor.GetComponent<InteractableObject>();
+            Assert.True(interactable.CanExecute, string.Join(", ", interactable.UnmetRequirements.Select(r => r.RequirementType)));
+            interactable.ProcessRequirements();
+            interactable.Interact(default);
+            return executor;
+        }
+
+        /// <summary>
+        /// The console's window closed as the player closes it; runs until the window is gone and
+        /// the console's interaction ended.
+        /// </summary>
+        public static void Close(BuildingConsoleInteractionExecutor console, UIModalWindow window)
+        {
+            bool finished = false;
+            console.OnFinished += () => finished = true;
+            Hud.Close(window, () => finished);
+        }
+    }
+}

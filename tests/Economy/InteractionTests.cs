@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using Game.General.Scripts.New_Interactions;
+using Game.General.Scripts.Player;
+using Oblelin.Engine.Events;
+using Oblelin.Game;
+using Oblelin.Game.Fishing;
+using Oblelin.Game.Input;
+using Oblelin.Game.Interactions;
+using Oblelin.Tests.Combat;
+using Oblelin.Tests.SaveLoad;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Oblelin.Tests.Economy
+{
+    public class InteractionTests
+    {
+        /// <summary>
+        /// A new game's player in the base camp, and the base camp's fishing spot: walking into the
+        /// spot's trigger selects it (its prompt), walking back out drops it, and the interact key
+        /// pressed inside starts its interaction.
+        /// </summary>
+        [Fact]
+        public void ThePlayerWalkingIntoAnInteractablesTriggerIsPromptedAndItsInteractKeyStartsIt()
+        {
+            using var game = new PlayedGame();
+            Assert.True(GameData.Instance.TryGetPlayer(out var player));
+            var controller = player.GetComponent<CharacterController>();
+            var interaction = player.GetComponent<PlayerInteractionLogic>();
+            var interactable = Object.FindObjectOfType<FishingInteractionExecutor>().GetComponent<InteractableObject>();
+            Vector3 toSpot = interactable.transform.position - player.transform.position;
+            toSpot.y = 0;
+            var started = new List<InteractableObject>();
+            EventBus.AddListener<InteractableObject>(InteractionEvents.ON_INTERACT_STARTED, started.Add);
+
+            Walk(controller, toSpot);
+            Assert.Same(interactable, interaction.SelectedInteractable);
+            Assert.Equal(InteractionViewState.Selected, interactable.ViewState);
+
+            Walk(controller, -toSpot);
+            Assert.Null(interaction.SelectedInteractable);
+            Assert.Equal(InteractionViewState.OutOfRange, interactable.ViewState);
+            Assert.Empty(started);
+
+            Walk(controller, toSpot);
+            TripTests.Press(InputManager.General.Interact);
+            TestGame.RunFrames(2);
+            Assert.Equal(new[] { interactable }, started);
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The player's character controller moved by the way, a step a frame, as the walk's root
+        /// motion moves it.
+        /// </summary>
+        private static void Walk(CharacterController controller, Vector3 way)
+        {
+            for (float walked = 0; walked < way.magnitude; walked += 0.1f)
+            {
+                controller.Move(way.normalized * 0.1f);
+                TestGame.RunFrames();
+            }
+            TestGame.RunFrames(2);
+        }
+    }
+}
