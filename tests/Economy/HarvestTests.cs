@@ -112,9 +112,7 @@ namespace Oblelin.Tests.Economy
             ECS.GetExistingSystem<ResourceSystem>().GetResources(PlayedGame.BaseCamp.Id).QueryData(new float2(4, 0), new float2(6, 2), found);
             Assert.Empty(found);
             Assert.Equal(points - 2, ActionPointManager.Instance.CurrentActionPoints);
-            // The base planning hover system reads the mouse's grid position as a singleton, which
-            // a sub-state's own mouse entity makes two of: its fault is not the cleanup's.
-            Assert.All(("\n" + TestGame.Log).Split("\nException: ").Skip(1), fault => Assert.Contains("BuildingAndTileHoverSystem.OnUpdate", fault));
+            PlayedGame.AssertCleanLog();
         }
 
         private static int Wood() => InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(EconomyGame.Item("Wood").Id);

@@ -53,6 +53,8 @@ namespace Oblelin.Engine
                     {""name"":""SelectBuilding7"",""type"":""Button""},
                     {""name"":""SelectBuilding8"",""type"":""Button""},
                     {""name"":""SelectBuilding9"",""type"":""Button""}
+                ],""bindings"":[
+                    {""id"":""5b0d7c1e-3f0a-4f7e-9a43-2a6f0c9d1e54"",""path"":""<Mouse>/leftButton"",""action"":""PlaceBuilding""}
                 ]},
                 {""name"":""Combat"",""id"":""c00b40c4-0d4b-46ce-8e0a-ac6b7d0e5641"",""actions"":[
                     {""name"":""PrimaryAttack"",""type"":""Button""},

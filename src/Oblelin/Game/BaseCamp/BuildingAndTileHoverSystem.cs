@@ -32,7 +32,9 @@ namespace Oblelin.Game.BaseCamp {
         protected override void OnUpdate() {
             EntityQuery mouseGridPositionQuery =   GetEntityQuery(ComponentType.ReadOnly<MouseGridPositionComponent>());
 
-            var mouseGridPos =  mouseGridPositionQuery.GetSingleton<MouseGridPositionComponent>();
+            // A sub-state of base planning (clean mode) holds a mouse position of its own beside the
+            // state's, so the query can match more than one; RequireForUpdate keeps it non-empty.
+            var mouseGridPos =  mouseGridPositionQuery.GetFirst<MouseGridPositionComponent>();
 
             var mousePos = BasePlanning.Terrain.GridUtils.ToVector2Int(mouseGridPos.GridPosition);
             var hoveredBuilding = Entity.Null;
