@@ -43,6 +43,8 @@ namespace Oblelin.Tests.BaseBuilding
                 curves.Add(TestGame.Set(TestGame.Set(new NonCombatMasteryData { MasteryType = type }, "m_x", 100f), "m_y", 2f));
             }
             Em.AddComponentData(Player, mastery);
+            // The player's shipped weapon masteries, which the day's visitors are generated against.
+            Em.AddComponentData(Player, new WeaponMastery(Config<PlayerEntityConfig>(0, 5).PlayerConfig.WeaponMasteryConfig.WeaponMastery));
             // The game keeps the player entity it found; a world before this one may have left another there.
             TestGame.Set(Singleton<GameData>.Instance, "m_playerEntity", Player);
             Em.AddComponentData(Player, new BaseLevelData(Config<PlayerEntityConfig>(0, 5).PlayerConfig.LevelDataConfig.LevelData));
@@ -109,16 +111,11 @@ namespace Oblelin.Tests.BaseBuilding
         }
 
         /// <summary>
-        /// The parts of the game this world leaves out (camera, weather, crew) log their own faults;
-        /// the part under test must log none.
+        /// The log holds no exception: neither the part under test nor the rest of the world logged one.
         /// </summary>
         public void AssertNoExceptionFrom(string part)
         {
-            string[] faults = TestGame.Log.Split("Exception: ");
-            for (int i = 1; i < faults.Length; i++)
-            {
-                Assert.DoesNotContain(part, faults[i].Split("--- End of")[0]);
-            }
+            Assert.False(TestGame.Log.Contains("Exception: "), part + ": " + TestGame.Log);
         }
 
         public void Dispose()

@@ -33,9 +33,9 @@ namespace Oblelin.Game.BaseCamp
 
         void Update()
         {
-            MouseGridPositionComponent data = m_query.GetFirst<MouseGridPositionComponent>();
-            // When the mouse leaves the grid the preview stays at its last position.
-            if (data.IsMouseOnGrid)
+            // When the mouse leaves the grid the preview stays at its last position, as it does in
+            // the frame its state left, whose preview entity is gone before this object is.
+            if (m_query.TryGetFirst(out MouseGridPositionComponent data) && data.IsMouseOnGrid)
             {
                 transform.position = data.WorldPosition;
                 transform.position += m_offset;
