@@ -87,7 +87,7 @@ namespace Oblelin.Tests.Npcs
             EmployeeManagementWindowUI management = Hud.Window<EmployeeManagementWindowUI>();
             Assert.Equal(office, ((EntityViewDispatcher)TestGame.Get(management, "m_buildingView")).Data);
             hud.Close(management);
-            Assert.DoesNotContain("Exception:", TestGame.Log);
+            Assert.False(TestGame.Log.Contains("Exception:"), TestGame.Log);
         }
 
         [Fact]
