@@ -7,7 +7,6 @@ using Oblelin.Game;
 using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.SaveLoad;
 using Oblelin.Game.Story;
-using Oblelin.Game.WorldMap;
 using Xunit;
 
 namespace Oblelin.Tests.Progression
@@ -79,8 +78,11 @@ namespace Oblelin.Tests.Progression
         {
             using var scope = new ProgressionScope();
             scope.Initialized<GameData>();
-            // The shipped base camp actions run first and unlock the world map's continent and zone.
-            scope.Initialized<WorldMapData>();
+            // The shipped story's actions have run in this game already, as a game keeps them once run.
+            foreach (EventActionConfig shipped in ObjectDatabase.Instance.GetObjectsList<EventActionConfig>())
+            {
+                GameData.Instance.OnEventActionExecuted(shipped.Id);
+            }
             Zone desert = scope.Config<Zone>("Desert"), jungle = scope.Config<Zone>("Jungle"), baseCamp = scope.Config<Zone>("Base camp");
             var configuration = GameConfiguration.Instance;
             object shippedBaseCamp = TestGame.Get(configuration, "m_basecampZone");
