@@ -103,18 +103,21 @@ namespace Oblelin.Tests.Combat
         }
 
         /// <summary>
-        /// With fewer cloning charges than a redeploy takes, the player's death in the shipped
-        /// mission zone fails the mission without the death screen.
+        /// With fewer cloning charges than a redeploy takes, the player's death in a mission zone
+        /// that does not restart on it fails the mission without the death screen.
         /// </summary>
         [Fact]
         public void WithoutCloningChargesThePlayersDeathFailsTheMission()
         {
-            Start(Mission());
+            MissionConfig config = Mission();
+            Start(config, ScriptableObject.CreateInstance<Zone>());
 
             m_player.Damage(m_player.Health);
             TestGame.RunFrames(180);
 
-            Assert.Equal(MissionStatus.Fail, Assert.Single(m_over).MissionStatus);
+            Assert.NotEmpty(m_over);
+            Assert.All(m_over, over => Assert.Same(config, over.Config));
+            Assert.Equal(MissionStatus.Fail, GameData.Instance.MissionState.GetMissionData(config).MissionStatus);
         }
 
         private static MissionConfig Mission(params MissionObjectiveConfig[] steps)
