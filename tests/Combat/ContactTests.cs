@@ -39,6 +39,7 @@ namespace Oblelin.Tests.Combat
             destroyZones();
             m_scope.Undo(destroyZones);
             FrameworkScope.Pump(FrameworkScope.WithStages(ZoneManager.Instance).LoadZone(ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.StartZone)));
+            m_scope.Undo(() => FrameworkScope.Pump(ZoneManager.Instance.UnloadZone()));
             m_player = ECS.EntityManager.GetComponentObject<UnityInstanceComponent>(m_playerEntity).Instance;
             m_spawned = m_scope.Record(SpawnSystemEvents.ENTITY_SPAWNED);
         }

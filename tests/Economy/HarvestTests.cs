@@ -1,10 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
-using Game.General.Scripts.Player.Base;
-using General.DataStructures;
+using Game.General.Scripts.Player;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
+using Oblelin.Engine.UI;
+using Object = UnityEngine.Object;
 using Oblelin.Game.BaseCamp;
 using Oblelin.Game.Harvesting;
 using Oblelin.Game;
@@ -50,13 +51,11 @@ namespace Oblelin.Tests.Economy
             var collected = EconomyGame.Listen(HarvesterEvents.HARVEST_ITEMS_COLLECTED);
 
             Interact(tree);
-            TestGame.RunFrames(2);
 
             Assert.Equal(3, Wood());
             Assert.Single(collected);
             Assert.True(ECS.EntityManager.HasComponent<StumpStageComponent>(node));
             Interact(tree);
-            TestGame.RunFrames(2);
             Assert.Equal(3, Wood());
             EconomyGame.NextDay();
             Assert.True(ECS.EntityManager.HasComponent<StumpStageComponent>(node));
@@ -74,7 +73,6 @@ namespace Oblelin.Tests.Economy
             Entity node = bush.GetComponent<ResourceNodeController>().Entity;
 
             Interact(bush);
-            TestGame.RunFrames(2);
 
             Assert.Equal(2, Wood());
             Assert.Equal(0, ECS.EntityManager.GetComponentData<GrowStageComponent>(node).Stage);
@@ -90,10 +88,13 @@ namespace Oblelin.Tests.Economy
             using var game = new PlayedGame();
             Entity bush = Nodes()[1].GetComponent<ResourceNodeController>().Entity;
             uint points = ActionPointManager.Instance.CurrentActionPoints;
+            PlayedGame.RunUntil(() => !UIManager.Instance.IsBusy);
             TripTests.Press(InputManager.UI.BuildMode);
-            TestGame.RunFrames(3);
-            // The build menu's clean mode.
+            PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.BasePlanning);
+            TestGame.RunFrames(2);
+            // The build menu's clean mode, as its clean button selects it.
             EventBus.Dispatch(FiniteStateEvents<BasePlanningState>.SWITCH, BasePlanningState.Cleanup);
+            TestGame.RunFrames(2);
             // The camera looks straight down on the bush's cell, the mouse in the middle of the screen.
             Camera.main.transform.SetPositionAndRotation(new Vector3(4.5f, 20f, 0.5f), Quaternion.Euler(90f, 0f, 0f));
             Mouse.current.position.SetValue(new Vector2(Screen.width / 2f, Screen.height / 2f));
@@ -120,15 +121,17 @@ namespace Oblelin.Tests.Economy
         private static int Wood() => InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(EconomyGame.Item("Wood").Id);
 
         /// <summary>
-        /// What the player's interaction logic does on the interact input with the interactable
-        /// selected.
+        /// The player walks up to the interactable, into its trigger, and presses the interact key.
         /// </summary>
         internal static void Interact(InteractableObject interactable)
         {
-            var player = GameData.Instance.Player.GetComponent<BaseCharacterLogic>();
-            Assert.True(interactable.CanExecute, string.Join(",", interactable.UnmetRequirements.Select(r => r.GetType().Name)) + GameData.Instance.IsFeatureUnlocked(GameFeature.Harvesting) + TestGame.Log);
-            interactable.ProcessRequirements();
-            interactable.Interact(new MapNullable<BaseCharacterLogic>(player));
+            GameObject player = GameData.Instance.Player;
+            Vector3 way = interactable.transform.position - player.transform.position;
+            way.y = 0;
+            InteractionTests.Walk(player.GetComponent<CharacterController>(), way.normalized, way.magnitude);
+            Assert.Same(interactable, player.GetComponent<PlayerInteractionLogic>().SelectedInteractable);
+            TripTests.Press(InputManager.General.Interact);
+            TestGame.RunFrames(2);
         }
 
         /// <summary>

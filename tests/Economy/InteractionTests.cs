@@ -3,13 +3,12 @@ using Game.General.Scripts.New_Interactions;
 using Game.General.Scripts.Player;
 using Oblelin.Engine.Events;
 using Oblelin.Game;
-using Oblelin.Game.ActionPoint;
+using Oblelin.Game.Fishing;
 using Oblelin.Game.Input;
 using Oblelin.Game.Interactions;
 using Oblelin.Tests.Combat;
 using Oblelin.Tests.SaveLoad;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -18,8 +17,8 @@ namespace Oblelin.Tests.Economy
     public class InteractionTests
     {
         /// <summary>
-        /// A new game's player in the base camp, and the shipped fishing spot ahead of it, fishing
-        /// unlocked: walking into the spot's trigger selects it (its prompt), walking out drops it,
+        /// A new game's player in the base camp, and the scene's fishing spot ahead of it, which the
+        /// story has opened: walking into the spot's trigger selects it (its prompt), walking out drops it,
         /// and the interact key pressed inside starts its interaction.
         /// </summary>
         [Fact]
@@ -29,14 +28,7 @@ namespace Oblelin.Tests.Economy
             Assert.True(GameData.Instance.TryGetPlayer(out var player));
             var controller = player.GetComponent<CharacterController>();
             var interaction = player.GetComponent<PlayerInteractionLogic>();
-            GameObject prefab = TestGame.Await(Addressables.LoadAssetAsync<GameObject>("Fishing/FishingSpot").Task);
-            GameObject spot = Object.Instantiate(prefab, player.transform.position + new Vector3(0, 0, 6), Quaternion.identity);
-            game.Add(spot);
-            var interactable = spot.GetComponent<InteractableObject>();
-            TestGame.RunFrames();
-            EventBus.Dispatch(GameEvents.UNLOCK_GAME_FEATURE, GameFeature.Fishing);
-            ActionPointManager.Instance.StaminaLimiterLogic.MaxValue = 2;
-            ActionPointManager.Instance.ResetActionPoint();
+            var interactable = Object.FindObjectOfType<FishingInteractionExecutor>().GetComponent<InteractableObject>();
             var started = new List<InteractableObject>();
             EventBus.AddListener<InteractableObject>(InteractionEvents.ON_INTERACT_STARTED, started.Add);
 
@@ -59,7 +51,7 @@ namespace Oblelin.Tests.Economy
         /// <summary>
         /// The player's character controller moved a step a frame, as the walk's root motion moves it.
         /// </summary>
-        private static void Walk(CharacterController controller, Vector3 direction, float distance)
+        internal static void Walk(CharacterController controller, Vector3 direction, float distance)
         {
             for (float walked = 0; walked < distance; walked += 0.1f)
             {

@@ -53,6 +53,8 @@ namespace Oblelin.Engine
                     {""name"":""SelectBuilding7"",""type"":""Button""},
                     {""name"":""SelectBuilding8"",""type"":""Button""},
                     {""name"":""SelectBuilding9"",""type"":""Button""}
+                ],""bindings"":[
+                    {""id"":""5d0c2f4e-7b1a-4c8e-9f3d-2a6b8e1c4d70"",""path"":""<Mouse>/leftButton"",""action"":""PlaceBuilding""}
                 ]},
                 {""name"":""Combat"",""id"":""c00b40c4-0d4b-46ce-8e0a-ac6b7d0e5641"",""actions"":[
                     {""name"":""PrimaryAttack"",""type"":""Button""},
