@@ -2,11 +2,12 @@
 public class NvBlastAsset
 {
     internal readonly NvBlastAssetDesc m_Desc;
+    private readonly bool[] m_HasChild;
 
     public NvBlastAsset(NvBlastAssetDesc desc)
     {
         m_Desc = desc;
-        var hasChild = new bool[desc.chunkCount];
+        var hasChild = m_HasChild = new bool[desc.chunkCount];
         for (int i = 0; i < desc.chunkCount; i++)
         {
             uint parent = desc.chunkDescs[i].parentChunkIndex;
@@ -25,4 +26,6 @@ public class NvBlastAsset
     }
 
     public uint leafChunkCount { get; }
+
+    internal bool IsLeaf(uint chunk) => !m_HasChild[chunk];
 }

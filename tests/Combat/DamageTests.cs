@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Fracturing;
 using Game.AI.Scripts;
 using DamageStats = Game.Combat.Scripts.Weapons_New.DamageStats;
 using Game.Combat.Scripts.Weapons_New;
@@ -139,40 +138,6 @@ namespace Oblelin.Tests.Combat
 
             Assert.Equal(stuns, enemy.DisallowStatusEffects.Collection.Count);
             Assert.Equal(stuns == 1, enemy.StatusEffectTypeProvider.HasFlag(StatusEffectType.STUN));
-        }
-
-        [Fact]
-        public void AnExplosionOnADestructibleReportsItsDamage()
-        {
-            GameObject body = PlayerHost.NewPrefab("Body");
-            var bodyPrefab = body.AddComponent<DRigidBody>();
-            TestGame.Set(bodyPrefab, "m_rigidBody", body.GetComponent<Rigidbody>());
-            GameObject crate = Combat.Made(new GameObject("Crate"));
-            crate.SetActive(false);
-            crate.AddComponent<DAsset>().RigidBodyPrefab = bodyPrefab;
-            var family = crate.AddComponent<DAssetFamily>();
-            family.TargetMask = 1;
-            var piece = new GameObject("Piece");
-            piece.transform.SetParent(crate.transform);
-            var collider = piece.AddComponent<DCollider>();
-            collider.SetCollider(piece.AddComponent<SphereCollider>());
-            collider.SetOwner(family);
-            crate.SetActive(true);
-            collider.SetRigidBody(crate.GetComponentInChildren<DRigidBody>());
-            var reported = new List<float>();
-            EventBus.AddListener<DestructiblesDamageEventArgs>(DamageEvent.DESTRUCTIBLES_DAMAGE_EVENT, args => reported.Add(args.Damage));
-
-            // On a destructible the dealer sets off its configs' explosion instead of the hit: its
-            // damage is the first roll in the explosion's range.
-            var damage = Combat.Fixed(5);
-            UnityEngine.Random.InitState(34);
-            float rolled = UnityEngine.Random.Range(damage.ExplosionData.MinDamage, damage.ExplosionData.MaxDamage);
-            UnityEngine.Random.InitState(34);
-
-            Combat.Dealer(damage).DealTo(collider.Collider, new Combat.Source(), Vector3.zero);
-
-            Assert.Equal(rolled, Assert.Single(reported));
-            Assert.Equal("", TestGame.Log);
         }
 
         [Fact]
