@@ -3,7 +3,7 @@ using Game.General.Scripts.New_Interactions;
 using Game.General.Scripts.Player;
 using Oblelin.Engine.Events;
 using Oblelin.Game;
-using Oblelin.Game.ActionPoint;
+using Oblelin.Game.Fishing;
 using Oblelin.Game.Input;
 using Oblelin.Game.Interactions;
 using Oblelin.Tests.Combat;
@@ -17,8 +17,8 @@ namespace Oblelin.Tests.Economy
     public class InteractionTests
     {
         /// <summary>
-        /// A new game's player in the base camp, and the base camp's fishing spot ahead of it, fishing
-        /// unlocked: walking into the spot's trigger selects it (its prompt), walking out drops it,
+        /// A new game's player in the base camp, and the scene's fishing spot ahead of it, which the
+        /// story has opened: walking into the spot's trigger selects it (its prompt), walking out drops it,
         /// and the interact key pressed inside starts its interaction.
         /// </summary>
         [Fact]
@@ -28,11 +28,7 @@ namespace Oblelin.Tests.Economy
             Assert.True(GameData.Instance.TryGetPlayer(out var player));
             var controller = player.GetComponent<CharacterController>();
             var interaction = player.GetComponent<PlayerInteractionLogic>();
-            var interactable = System.Array.Find(Object.FindObjectsOfType<InteractableObject>(), i => i.name == "FishingSpot");
-            TestGame.RunFrames();
-            EventBus.Dispatch(GameEvents.UNLOCK_GAME_FEATURE, GameFeature.Fishing);
-            ActionPointManager.Instance.StaminaLimiterLogic.MaxValue = 2;
-            ActionPointManager.Instance.ResetActionPoint();
+            var interactable = Object.FindObjectOfType<FishingInteractionExecutor>().GetComponent<InteractableObject>();
             var started = new List<InteractableObject>();
             EventBus.AddListener<InteractableObject>(InteractionEvents.ON_INTERACT_STARTED, started.Add);
 
