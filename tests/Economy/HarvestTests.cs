@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Game.General.Scripts.Player;
 using Game.General.Scripts.Player.Base;
 using General.DataStructures;
 using Oblelin.Engine.GeneralECS.Common;
@@ -118,15 +119,20 @@ namespace Oblelin.Tests.Economy
         private static int Wood() => InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(EconomyGame.Item("Wood").Id);
 
         /// <summary>
-        /// What the player's interaction logic does on the interact input with the interactable
-        /// selected.
+        /// The player walks into the interactable's trigger, where its interaction logic selects
+        /// it, and presses the interact key.
         /// </summary>
         internal static void Interact(InteractableObject interactable)
         {
-            var player = GameData.Instance.Player.GetComponent<BaseCharacterLogic>();
+            GameObject player = GameData.Instance.Player;
             Assert.True(interactable.CanExecute, string.Join(",", interactable.UnmetRequirements.Select(r => r.GetType().Name)) + GameData.Instance.IsFeatureUnlocked(GameFeature.Harvesting) + TestGame.Log);
-            interactable.ProcessRequirements();
-            interactable.Interact(new MapNullable<BaseCharacterLogic>(player));
+            Vector3 way = interactable.transform.position - player.transform.position;
+            way.y = 0;
+            player.GetComponent<CharacterController>().Move(way);
+            TestGame.RunFrames(2);
+            Assert.Same(interactable, player.GetComponent<PlayerInteractionLogic>().SelectedInteractable);
+            TripTests.Press(InputManager.General.Interact);
+            TestGame.RunFrames();
         }
 
         /// <summary>
