@@ -1,3 +1,4 @@
+using Oblelin.Engine.Events;
 using Oblelin.Engine.UI;
 using Oblelin.Game;
 using Oblelin.Game.Handbook;
@@ -10,6 +11,7 @@ using Oblelin.Game.WorldMap;
 using Oblelin.Tests.SaveLoad;
 using UnityEngine;
 using Xunit;
+using MissionPoIConfig = Game.Combat.Missions.MissionPoIConfig;
 
 namespace Oblelin.Tests.Framework
 {
@@ -55,7 +57,7 @@ namespace Oblelin.Tests.Framework
             UIManager ui = UIManager.Instance;
             FrameworkScope.Pump(ui.SetScreen<MainHUD>());
             OpenWorldMap();
-            ui.OnCancel(null);
+            TestGame.Click(ui.CurrentScreen, "ExitButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
             NewGameFromThePause(ui);
             PlayedGame.NewGameInTheBaseCamp();
@@ -65,6 +67,35 @@ namespace Oblelin.Tests.Framework
             ContinentData continent = WorldMapData.Instance.Continents[GameConfiguration.Instance.WorldMap.BasePoI.Continent];
             Assert.True(WorldMapLogic.Instance.TryGetContinentLogic(continent, out _));
             PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The world map's point panel, on a clicked point: its back button keeps the map; its loadout
+        /// button opens the player's character screen on the loadout tab over the map, which cancel
+        /// closes back to the map.
+        /// </summary>
+        [Fact]
+        public void TheWorldMapsPointPanelOpensTheLoadout()
+        {
+            using var game = new PlayedGame();
+            UIManager ui = UIManager.Instance;
+            FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            OpenWorldMap();
+            UIScreen screen = ui.CurrentScreen;
+            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config is MissionPoIConfig, out PointOfInterestData poi));
+            EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
+            PlayedGame.RunUntil(() => TestGame.Get(TestGame.Get(screen, "m_pointOfInterestInfoLogic"), "m_data") == poi);
+
+            TestGame.Click(screen, "PointOfInterestInfoLogic/BackToPoIButton");
+            TestGame.Click(screen, "PointOfInterestInfoLogic/LoadoutButton");
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is OverviewMainUI && !ui.IsBusy);
+            var tabs = (SelectionList<OverviewMainUI.TabIndex>)TestGame.Get(ui.CurrentScreen, "m_tabSelection");
+            Assert.Equal(OverviewMainUI.TabIndex.Loadout, tabs.Selected);
+            ui.OnCancel(null);
+            FrameworkScope.RunUntil(() => !ui.IsBusy);
+
+            Assert.Same(screen, ui.CurrentScreen);
+            Assert.DoesNotContain("Exception:", TestGame.Log);
         }
 
         /// <summary>

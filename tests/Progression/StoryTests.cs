@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game;
@@ -30,22 +31,29 @@ namespace Oblelin.Tests.Progression
             Assert.DoesNotContain("Exception", TestGame.Log);
         }
 
+        /// <summary>
+        /// Only the shipped mission's completion sets its story event, which moves Veronika's
+        /// talk from her default dialogs on to those after the stream.
+        /// </summary>
         [Fact]
         public void OnlyACompletedMissionMovesTheStoryOn()
         {
             using var scope = new ProgressionScope();
             StoryManager story = scope.Initialized<StoryManager>();
-            var crashLanding = scope.Config<MissionConfig>("Crash landing", "m_storyEvent", StoryEvent.Mission_0_CrashLanding_Completed);
+            var shipped = ObjectDatabase.Instance.GetObject<MissionConfig>(new ConfigId { m_high = 23, m_low = 5 });
 
             foreach (MissionStatus status in new[] { MissionStatus.Fail, MissionStatus.Complete })
             {
                 Assert.Equal(StoryEvent.Default, story.CurrentStoryEvent);
-                var mission = new MissionData(crashLanding);
+                Assert.Same(ObjectDatabase.Instance.GetObject<StoryDialogListConfig>(new ConfigId { m_high = 25, m_low = 2 }), story.GetStoryDialogs(StoryNPC.Veronika));
+                var mission = new MissionData(shipped);
                 mission.SetMissionStatus(status);
                 EventBus.Dispatch(MissionEvent.MISSION_OVER, mission);
             }
 
-            Assert.Equal(StoryEvent.Mission_0_CrashLanding_Completed, story.CurrentStoryEvent);
+            Assert.Equal(StoryEvent.SideMission_Livestream_Completed, story.CurrentStoryEvent);
+            // The stage moves Veronika's talk on to her shipped dialogs after the stream.
+            Assert.Same(ObjectDatabase.Instance.GetObject<StoryDialogListConfig>(new ConfigId { m_high = 33, m_low = 71 }), story.GetStoryDialogs(StoryNPC.Veronika));
         }
 
         [Fact]
