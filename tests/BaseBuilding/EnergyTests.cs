@@ -44,7 +44,7 @@ namespace Oblelin.Tests.BaseBuilding
             Assert.True(ECS.Has<BuildingActiveComponent>(lab));
             Assert.Equal(6, ECS.GetExistingSystem<EnergySystemGroup>().GetEnergyBalance(BaseWorld.ZoneId));
             Assert.Equal(1f, ECS.Get<EnergySupplyRateComponent>(lab).Value);
-            Entity zone = ECS.CreateReadOnlyQuery<ZoneEnergyBankComponent>().GetSingletonEntity();
+            Entity zone = ECS.CurrentZoneQuery.GetSingletonEntity();
             Assert.Equal(50, ECS.Get<ZoneEnergyBankComponent>(zone).StorageSize);
             BuildMenu.NextDay();
 
@@ -70,7 +70,7 @@ namespace Oblelin.Tests.BaseBuilding
             BuildMenu.Build(2, 2, 11f, 5f);
             Entity lab = BuildMenu.Build(1, 2, 3f, 10f);
             BuildMenu.NextDay();
-            Entity zone = ECS.CreateReadOnlyQuery<ZoneEnergyBankComponent>().GetSingletonEntity();
+            Entity zone = ECS.CurrentZoneQuery.GetSingletonEntity();
             Assert.Equal(6, ECS.Get<ZoneEnergyBankComponent>(zone).StoredAmount);
 
             foreach ((float x, float z) in new[] { (7f, 10f), (11f, 10f), (3f, 15f), (7f, 15f) })
@@ -93,7 +93,7 @@ namespace Oblelin.Tests.BaseBuilding
             using var game = new PlayedGame();
             InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 2));
             Entity battery = BuildMenu.Build(2, 2, 7f, 5f);
-            Entity zone = ECS.CreateReadOnlyQuery<ZoneEnergyBankComponent>().GetSingletonEntity();
+            Entity zone = ECS.CurrentZoneQuery.GetSingletonEntity();
             Assert.True(ECS.Has<DisconnectedBuildingComponent>(battery));
             Assert.Equal(0, ECS.Get<ZoneEnergyBankComponent>(zone).StorageSize);
 
