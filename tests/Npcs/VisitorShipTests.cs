@@ -20,6 +20,10 @@ using Oblelin.Engine.UI;
 using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.Visitor.UI;
 using Oblelin.Tests.Framework;
+using Oblelin.Tests.BaseBuilding;
+using Oblelin.Tests.SaveLoad;
+using Oblelin.Game.Item;
+using Oblelin.Game.Storage;
 using Xunit;
 
 namespace Oblelin.Tests.Npcs
@@ -40,63 +44,57 @@ namespace Oblelin.Tests.Npcs
         private static Entity[] Passengers(Entity ship) =>
             NpcWorld.EntityManager.GetBuffer<PassengerComponent>(ship).AsNativeArray().ToArray().Select(p => p.Passenger).ToArray();
 
+        /// <summary>
+        /// A new game's base camp where the player built the landing pad from the build menu's
+        /// operation category; the pad is returned.
+        /// </summary>
         private static Entity LandingPad()
         {
-            Entity pad = NpcWorld.EntityManager.CreateEntity();
-            NpcWorld.EntityManager.AddComponentObject(pad, new GameObject("LandingPad").AddComponent<LandingPadLogic>());
-            return pad;
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            return BuildMenu.Build(1, 4, 3f, 5f);
         }
 
+        /// <summary>
+        /// The day's ship waits above the pad the player built; the player picks it in the pad's
+        /// console and lands it: the ship comes down on the pad, its visitors step out as base
+        /// camp characters beside it; at the end of its stay it takes them away and frees the pad.
+        /// </summary>
         [Fact]
-        public void ShipsComeEachDayLandAndTakeTheirVisitorsAwayWhenTheStayEnds()
+        public void TheDaysShipLandsOnThePadFromItsConsoleAndTakesItsVisitorsAwayWhenTheStayEnds()
         {
-            using var world = new NpcWorld();
+            using var game = new PlayedGame();
             Entity pad = LandingPad();
             var left = new List<Entity>();
             EventBus.AddListener<(Entity, EntityCommandBuffer)>(VisitorEvents.LEAVE, e => left.Add(e.Item1));
-
-            NpcWorld.NextDay();
+            BuildMenu.NextDay();
             Entity ship = Assert.Single(Ships(false));
             Entity[] visitors = Passengers(ship);
             Assert.Equal(2, visitors.Length);
             Assert.All(visitors, v => Assert.True(ECS.Has<VisitorInSpaceshipComponent>(v)));
 
-            Assert.True(LandingPadManager.Instance.TryAcceptShips(new[] { ship }));
-            TestGame.RunFrames();
-            Assert.All(visitors, v => Assert.True(ECS.Has<VisitorTagComponent>(v) && !ECS.Has<VisitorInSpaceshipComponent>(v)));
+            var console = BuildMenu.Interact<LandingPadInteractionExecutor>(pad);
+            LandingPadWindowUI window = Hud.Window<LandingPadWindowUI>();
+            var waiting = (ListView)TestGame.Get(TestGame.Get(window, "m_shipListView"), "m_pendingShipListView");
+            Assert.Equal(1, waiting.Count);
+            ((OblelinButton)TestGame.Get(waiting[0], "m_button")).OnClick.Invoke();
+            ((OblelinButton)TestGame.Get(TestGame.Get(window, "m_landShipInfoListView"), "m_acceptButton")).OnClick.Invoke();
+            BuildMenu.Close(console, window);
+            Assert.Equal(new[] { ship }, Ships(true));
             Assert.Equal(0, LandingPadManager.Instance.EmptyLandingPadNum);
+            PlayedGame.RunUntil(() => visitors.All(v => ECS.HasObject<UnityInstanceComponent>(v)));
+            Assert.All(visitors, v => Assert.True(ECS.Has<VisitorTagComponent>(v) && !ECS.Has<VisitorInSpaceshipComponent>(v)));
+            Vector3 padPosition = ECS.GetObject<UnityInstanceComponent>(pad).Instance.transform.position;
+            Assert.Equal(padPosition, ECS.GetObject<UnityInstanceComponent>(ship).Instance.transform.position);
+            Assert.All(visitors, v => Assert.Equal(2f, Vector3.Distance(padPosition, ECS.Get<Translation>(v).Value), 3));
 
-            NpcWorld.NextDay();
+            BuildMenu.NextDay();
             Assert.True(ship.Exists());
-            NpcWorld.NextDay();
+            BuildMenu.NextDay();
             Assert.Equal(visitors, left);
             Assert.False(ship.Exists());
             Assert.All(visitors, v => Assert.False(v.Exists()));
             Assert.Equal(1, LandingPadManager.Instance.EmptyLandingPadNum);
-            Assert.DoesNotContain("Exception:", TestGame.Log);
-        }
-
-        [Fact]
-        public void TheLandingPadsConsoleListsTheWaitingShipAndLandsThePickedOne()
-        {
-            using var world = new NpcWorld();
-            using var hud = new Hud();
-            Entity pad = LandingPad();
-            ECS.AddShared(pad, new ConfigComponent { Value = ScriptableObject.CreateInstance<BuildingConfig>() });
-            ECS.Add(pad, new QualityComponent());
-            NpcWorld.NextDay();
-            Entity ship = Assert.Single(Ships(false));
-            hud.Interact<LandingPadInteractionExecutor>(pad, BuildingConsoleType.LandingPad);
-
-            LandingPadWindowUI window = Hud.Window<LandingPadWindowUI>();
-            object ships = TestGame.Get(window, "m_shipListView");
-            var waiting = (ListView)TestGame.Get(ships, "m_pendingShipListView");
-            Assert.Equal(1, waiting.Count);
-            ((OblelinButton)TestGame.Get(waiting[0], "m_button")).OnClick.Invoke();
-            ((OblelinButton)TestGame.Get(TestGame.Get(window, "m_landShipInfoListView"), "m_acceptButton")).OnClick.Invoke();
-            Assert.Equal(0, LandingPadManager.Instance.EmptyLandingPadNum);
-            Assert.Single(Ships(true));
-            hud.Close(window);
+            PlayedGame.AssertCleanLog();
         }
 
         [Fact]
