@@ -24,9 +24,11 @@ namespace Oblelin.Game.UI
 			m_modeSelection.Clear();
 			m_buildingCategorySelection.Clear();
 
-			// Like the buildable list, these handlers are added on every show and are not removed
-			// by Clear.
+			// These handlers are taken off before they are added again on every show (Clear keeps
+			// them), so a key or click selects once.
+			m_buildingCategorySelection.OnSelect -= OnSelectBuildingCategory;
 			m_buildingCategorySelection.OnSelect += OnSelectBuildingCategory;
+			m_modeSelection.OnSelect -= OnSelectMode;
 			m_modeSelection.OnSelect += OnSelectMode;
 
 			SetupBuildingCategories();
