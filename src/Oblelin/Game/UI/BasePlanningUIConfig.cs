@@ -177,6 +177,7 @@ namespace Oblelin.Game.UI
             All = 256,
         }
 
+        [System.Serializable]
         public struct CategoryUIPack
         {
             public Category CategoryType;
