@@ -154,6 +154,7 @@ namespace Oblelin.Tests.Combat
             Vector3 port = player.transform.position + player.transform.rotation * new Vector3(-2, 2, 0);
             Assert.True(Vector3.Distance(drone.transform.position, port + new Vector3(1, 2, 0)) < 0.5f, drone.transform.position + " " + port);
             PlayedGame.AssertCleanLog();
+            FightTests.LeaveMission();
         }
 
         /// <summary>

@@ -64,6 +64,7 @@ namespace Oblelin.Tests.Combat
             Assert.NotEmpty(Object.FindObjectsOfType<BulletV2Model>());
             Assert.Equal(capacity - 1, pistol.Capacity);
             PlayedGame.AssertCleanLog();
+            LeaveMission();
         }
 
         /// <summary>
@@ -93,6 +94,7 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(new ItemQuantity(Wood, 2), TestGame.Get(loot, "m_itemQuantity"));
             PlayedGame.AssertCleanLog();
             LeaveResult();
+            LeaveMission();
         }
 
         /// <summary>
@@ -148,6 +150,7 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(new[] { new ItemQuantity(Wood, 2), new ItemQuantity(Wood, 2) }, collected);
             PlayedGame.AssertCleanLog();
             LeaveResult();
+            LeaveMission();
         }
 
         /// <summary>
@@ -183,6 +186,7 @@ namespace Oblelin.Tests.Combat
             // The character preview logs that the player has no customization: PlayedGame's new game
             // skips the creation screen's customization, as HudTests' overview does.
             Assert.DoesNotContain("Exception:", TestGame.Log);
+            LeaveMission();
         }
 
         /// <summary>
@@ -194,6 +198,11 @@ namespace Oblelin.Tests.Combat
             PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MissionResultUI && !UIManager.Instance.IsBusy);
             FrameworkScope.Pump(UIManager.Instance.PopScreen());
         }
+
+        /// <summary>
+        /// The mission's zone unloaded, so its scene's managers don't outlive the test's game.
+        /// </summary>
+        internal static void LeaveMission() => PlayedGame.Finish(ZoneManager.Instance.UnloadZone());
 
         private static ItemConfig Wood => ObjectDatabase.Instance.GetObject<ItemConfig>(new ConfigId { m_high = 1701015406, m_low = 1 });
 
@@ -207,7 +216,7 @@ namespace Oblelin.Tests.Combat
             WorldMapConfig map = GameConfiguration.Instance.WorldMap;
             WorldMapData.Instance.UnlockContinent(map.Continents[0]);
             WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
-            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config is MissionPoIConfig, out PointOfInterestData poi));
+            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config.Type == PointOfInterestType.Mission, out PointOfInterestData poi));
             mission = ((MissionPoIConfig)poi.Config).Mission;
             PlayedGame.Finish(ZoneManager.Instance.LoadZone(mission.Zone, new ZoneLoadingParameters(new MissionZoneParameter { Config = mission, PoI = poi })));
             return GameData.Instance.Player.GetComponent<PlayerCharacterLogic>();

@@ -85,7 +85,7 @@ namespace Oblelin.Tests.Combat
         private static MissionConfig PlayMission()
         {
             FrameworkScope.Pump(UIManager.Instance.SetScreen<MainHUD>());
-            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config is MissionPoIConfig, out PointOfInterestData poi));
+            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config.Type == PointOfInterestType.Mission, out PointOfInterestData poi));
             MissionConfig mission = ((MissionPoIConfig)poi.Config).Mission;
             PlayedGame.Finish(ZoneManager.Instance.LoadZone(mission.Zone, new ZoneLoadingParameters(new MissionZoneParameter { Config = mission, PoI = poi })));
             return mission;

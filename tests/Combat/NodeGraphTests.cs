@@ -64,6 +64,7 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(new[] { "start", "charge 1", "end", "charge 2" }, events);
             Assert.Equal(2, roll.Charges);
             PlayedGame.AssertCleanLog();
+            FightTests.LeaveMission();
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace Oblelin.Tests.Combat
             PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI map && WorldMapLogic.Instance && (bool)TestGame.Get(map, "m_interactable"));
             var screen = (WorldMapUI)UIManager.Instance.CurrentScreen;
             Assert.True(WorldMapLogic.Instance.PoITransform.childCount == 3 && WorldMapCameraController.Instance);
-            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config is MissionPoIConfig, out PointOfInterestData poi));
+            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config.Type == PointOfInterestType.Mission, out PointOfInterestData poi));
             var played = new List<Zone>();
             EventBus.AddListener<Zone>(ZoneEvents.ON_AFTER_ZONE_LOAD, played.Add);
             var mission = new List<string>();

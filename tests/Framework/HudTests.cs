@@ -82,7 +82,7 @@ namespace Oblelin.Tests.Framework
             FrameworkScope.Pump(ui.SetScreen<MainHUD>());
             OpenWorldMap();
             UIScreen screen = ui.CurrentScreen;
-            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config is MissionPoIConfig, out PointOfInterestData poi));
+            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config.Type == PointOfInterestType.Mission, out PointOfInterestData poi));
             EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
             PlayedGame.RunUntil(() => TestGame.Get(TestGame.Get(screen, "m_pointOfInterestInfoLogic"), "m_data") == poi);
 
