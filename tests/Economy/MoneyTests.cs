@@ -15,6 +15,8 @@ using Oblelin.Game.UI;
 using Oblelin.Game.UI.Visitor;
 using Oblelin.Game.Visitor.UI;
 using Oblelin.Tests.Framework;
+using Oblelin.Tests.BaseBuilding;
+using Oblelin.Tests.SaveLoad;
 using Xunit;
 
 namespace Oblelin.Tests.Economy
@@ -185,25 +187,32 @@ namespace Oblelin.Tests.Economy
             hud.Close(window);
         }
 
+        /// <summary>
+        /// A new game's base camp: the player builds the shop (the kiosk) from the build menu,
+        /// and at its console picks a warehouse stack, which goes one at a time onto its shelves.
+        /// </summary>
         [Fact]
-        public void TheShopsConsoleOpensItsShelvesWhereAPickedStackIsStocked()
+        public void TheShopBuiltFromTheBuildMenuOpensItsShelvesWhereAPickedStackIsStocked()
         {
-            using var game = new EconomyGame();
-            using var hud = new Hud();
+            using var game = new PlayedGame();
             IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
             ItemConfig wood = EconomyGame.Item("Wood");
+            warehouse.Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            Entity kiosk = BuildMenu.Build(1, 5, 3f, 5f);
             warehouse.Add(new ItemQuantity(wood, 8));
-            EconomyGame.Entities.AddComponentObject(EconomyGame.Entities.CreateEntity(typeof(PlayerCharacterComponent)), new CombatStatsComponent());
-            hud.Interact<OpenShopUIInteractionExecutor>(EconomyGame.Entities.CreateEntity(), BuildingConsoleType.Shop);
+            var console = BuildMenu.Interact<OpenShopUIInteractionExecutor>(kiosk);
 
             VisitorShopUI window = Hud.Window<VisitorShopUI>();
             IStorage shop = InventorySystem.Instance.GetStorage(StorageType.ShopInventory);
             Assert.Equal(shop.MaxCapacity, ((ListView)TestGame.Get(window, "m_shopShelfList")).Count);
             var stacks = (ListView)TestGame.Get(TestGame.Get(TestGame.Get(window, "m_inventoryView"), "m_storageItemListViewUI"), "m_itemListView");
-            ((OblelinButton)TestGame.Get(stacks[0].GetComponent<InventoryItemUI>(), "m_oblelinButton")).OnClick.Invoke();
+            InventoryItemUI woodStack = Enumerable.Range(0, stacks.Count).Select(i => stacks[i].GetComponent<InventoryItemUI>())
+                .First(stack => stack.Data.ItemConfigId == wood.Id);
+            ((OblelinButton)TestGame.Get(woodStack, "m_oblelinButton")).OnClick.Invoke();
             Assert.Equal(1, shop.GetQuantity(wood.Id));
             Assert.Equal(7, warehouse.GetQuantity(wood.Id));
-            hud.Close(window);
+            BuildMenu.Close(console, window);
+            PlayedGame.AssertCleanLog();
         }
 
         [Fact]
