@@ -167,24 +167,32 @@ namespace Oblelin.Tests.Economy
             hud.Close(window);
         }
 
+        /// <summary>
+        /// A new game's base camp: the player builds the depot from the build menu, picks a
+        /// warehouse stack in its console's sell window and sells a unit of it for its cost.
+        /// </summary>
         [Fact]
-        public void TheDepotsConsoleOpensTheSellWindowWhereAPickedStackIsSold()
+        public void TheDepotBuiltFromTheBuildMenuSellsAPickedUnitForItsCost()
         {
-            using var game = new EconomyGame();
-            using var hud = new Hud();
+            using var game = new PlayedGame();
             IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
             ItemConfig wood = EconomyGame.Item("Wood");
+            warehouse.Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            Entity depot = BuildMenu.Build(1, 6, 3f, 5f);
             warehouse.Add(new ItemQuantity(wood, 8));
-            hud.Interact<OpenSellUIInteractionExecutor>(EconomyGame.Entities.CreateEntity(), BuildingConsoleType.Sell);
+            ulong money = MoneyHelper.CurrentMoney;
+            var console = BuildMenu.Interact<OpenSellUIInteractionExecutor>(depot);
 
             OblelinSellWindowUI window = Hud.Window<OblelinSellWindowUI>();
             var stacks = (ListView)TestGame.Get(TestGame.Get(TestGame.Get(window, "m_storageItemView"), "m_storageItemListViewUI"), "m_itemListView");
-            Assert.Equal(1, stacks.Count);
-            ((OblelinButton)TestGame.Get(stacks[0].GetComponent<InventoryItemUI>(), "m_oblelinButton")).OnClick.Invoke();
+            InventoryItemUI woodStack = Enumerable.Range(0, stacks.Count).Select(i => stacks[i].GetComponent<InventoryItemUI>())
+                .First(stack => stack.Data.ItemConfigId == wood.Id);
+            ((OblelinButton)TestGame.Get(woodStack, "m_oblelinButton")).OnClick.Invoke();
             ((OblelinButton)TestGame.Get(TestGame.Get(window, "m_sellListUI"), "m_sellButton")).OnClick.Invoke();
-            Assert.Equal(10UL, MoneyHelper.CurrentMoney);
+            Assert.Equal(money + 10UL, MoneyHelper.CurrentMoney);
             Assert.Equal(7, warehouse.GetQuantity(wood.Id));
-            hud.Close(window);
+            BuildMenu.Close(console, window);
+            PlayedGame.AssertCleanLog();
         }
 
         /// <summary>
