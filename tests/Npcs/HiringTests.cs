@@ -15,6 +15,8 @@ using Oblelin.Game.Energy;
 using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.UI;
 using Oblelin.Tests.Framework;
+using Oblelin.Tests.BaseBuilding;
+using Oblelin.Tests.SaveLoad;
 using Xunit;
 
 namespace Oblelin.Tests.Npcs
@@ -64,30 +66,28 @@ namespace Oblelin.Tests.Npcs
         }
 
         /// <summary>
-        /// The hiring console's window heads with the building's staff, one of its two job slots
-        /// taken; the management console's window shows the building.
+        /// A new game's base camp: the player builds the office from the build menu; its hiring
+        /// console's window heads with the office's staff, none of its two job slots taken; its
+        /// management console's window shows the office.
         /// </summary>
         [Fact]
-        public void TheStaffConsolesOpenTheHiringAndManagementWindowsOnTheirBuilding()
+        public void TheOfficeBuiltFromTheBuildMenuOpensTheHiringAndManagementWindows()
         {
-            using var world = new NpcWorld();
-            using var hud = new Hud();
-            Entity office = Building();
-            DynamicBuffer<JobSlotData> slots = ECS.EntityManager.AddBuffer<JobSlotData>(office);
-            slots.Add(new JobSlotData { SlotIndex = 0, CompanionEntity = NpcWorld.Employee() });
-            ECS.GetDynamicBuffer<JobSlotData>(office).Add(new JobSlotData { SlotIndex = 1, CompanionEntity = Entity.Null });
-            hud.Interact<OpenHiringUIInteractionExecutor>(office, BuildingConsoleType.Hiring);
+            using var game = new PlayedGame();
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new Oblelin.Engine.Database.ConfigId { m_high = 12, m_low = 10 }, 1));
+            Entity office = BuildMenu.Build(1, 7, 3f, 5f);
+            var hiringConsole = BuildMenu.Interact<OpenHiringUIInteractionExecutor>(office);
 
             EmployeeHiringWindowUI hiring = Hud.Window<EmployeeHiringWindowUI>();
             var header = (BuildingBasicInfoUI)TestGame.Get(hiring, "m_buildingInfoHeader");
-            Assert.Equal(("1", "2"), (((TMPro.TMP_Text)TestGame.Get(header, "m_staffAmountText")).text, ((TMPro.TMP_Text)TestGame.Get(header, "m_maxStaffAmountText")).text));
+            Assert.Equal(("0", "2"), (((TMPro.TMP_Text)TestGame.Get(header, "m_staffAmountText")).text, ((TMPro.TMP_Text)TestGame.Get(header, "m_maxStaffAmountText")).text));
             Assert.Equal(2, ((ListView)TestGame.Get(header, "m_staffSlotList")).Count);
-            hud.Close(hiring);
-            hud.Interact<OpenEmployeeManagementUIInteractionExecutor>(office, BuildingConsoleType.EmployeeManagement);
+            BuildMenu.Close(hiringConsole, hiring);
+            var managementConsole = BuildMenu.Interact<OpenEmployeeManagementUIInteractionExecutor>(office);
             EmployeeManagementWindowUI management = Hud.Window<EmployeeManagementWindowUI>();
             Assert.Equal(office, ((EntityViewDispatcher)TestGame.Get(management, "m_buildingView")).Data);
-            hud.Close(management);
-            Assert.False(TestGame.Log.Contains("Exception:"), TestGame.Log);
+            BuildMenu.Close(managementConsole, management);
+            PlayedGame.AssertCleanLog();
         }
 
         [Fact]
