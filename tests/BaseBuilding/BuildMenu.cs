@@ -9,6 +9,7 @@ using Oblelin.Game.Building;
 using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.Input;
 using Oblelin.Game.Interactions;
+using Game.General.Scripts.Player;
 using Oblelin.Tests.Combat;
 using Oblelin.Tests.Framework;
 using Oblelin.Tests.SaveLoad;
@@ -71,9 +72,10 @@ namespace Oblelin.Tests.BaseBuilding
 
         /// <summary>
         /// The console of the building whose add-on object carries an executor of the type: the
-        /// player interacts with it as the player's interaction does once its requirements (the
-        /// building's link to the headquarters, its energy) are met: the interactable's own
-        /// Interact, as the player's interact input reaches it.
+        /// new game's player walks into its trigger (and so into the building's roof trigger that
+        /// makes its consoles interactable), finds it selected and its requirements (the building's
+        /// link to the headquarters, its energy) met, and presses the interact key; runs until its
+        /// interaction started.
         /// </summary>
         public static T Interact<T>(Entity building) where T : BuildingConsoleInteractionExecutor
         {
@@ -81,9 +83,15 @@ namespace Oblelin.Tests.BaseBuilding
                 .Select(slot => ECS.GetObject<UnityInstanceComponent>(slot.AddOnEntity).Instance.GetComponentInChildren<T>())
                 .First(console => console != null);
             var interactable = executor.GetComponent<InteractableObject>();
+            GameObject player = GameData.Instance.Player;
+            Vector3 ahead = interactable.transform.position - player.transform.position;
+            Economy.InteractionTests.Walk(player.GetComponent<CharacterController>(), ahead.normalized, ahead.magnitude);
+            Assert.Same(interactable, player.GetComponent<PlayerInteractionLogic>().SelectedInteractable);
             Assert.True(interactable.CanExecute, string.Join(", ", interactable.UnmetRequirements.Select(r => r.RequirementType)));
-            interactable.ProcessRequirements();
-            interactable.Interact(default);
+            var started = new List<InteractableObject>();
+            EventBus.AddListener<InteractableObject>(InteractionEvents.ON_INTERACT_STARTED, started.Add);
+            TripTests.Press(InputManager.General.Interact);
+            PlayedGame.RunUntil(() => started.Contains(interactable));
             return executor;
         }
 
