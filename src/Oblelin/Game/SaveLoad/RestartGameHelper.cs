@@ -42,6 +42,8 @@ namespace Oblelin.Game.SaveLoad
             }
             
             ECS.Clear();
+            // The live stream's chat state outlives scenes: a game left mid-mission must not hand its played pools on.
+            Oblelin.Game.LiveStream.LiveStreamChatData.Destroy();
         }
     }
 }
