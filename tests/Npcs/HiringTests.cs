@@ -90,44 +90,31 @@ namespace Oblelin.Tests.Npcs
             PlayedGame.AssertCleanLog();
         }
 
+        /// <summary>
+        /// A new game's base camp: the player builds the landing pad and the dormitory (two rooms),
+        /// then the headquarters and a generator for its energy, from the build menu and lands the
+        /// day's ship; its two visitors are housed in the rooms,
+        /// and the dormitory's console shows its beds taken by them.
+        /// </summary>
         [Fact]
-        public void TheDormitorysConsoleShowsItsBedsAndWhoSleepsInThem()
+        public void TheDormitoryBuiltFromTheBuildMenuHousesTheLandedVisitorsInItsBeds()
         {
-            using var world = new NpcWorld();
-            using var hud = new Hud();
-            // The bed's price is the player's service price.
-            ECS.EntityManager.AddComponentObject(world.Player, new Oblelin.Game.Character.CombatStatsComponent());
-            Entity dormitory = Building();
-            ECS.EntityManager.AddComponent<HasChildrenComponent>(dormitory);
-            ECS.Add(dormitory, new HousingComponent { BasicPrice = 10 });
-            ECS.Add(dormitory, new EnergySupplyRateComponent { Value = 1 });
-            DynamicBuffer<ChildEntityGroup> rooms = ECS.EntityManager.AddBuffer<ChildEntityGroup>(dormitory);
-            Entity taken = Room(dormitory);
-            Entity free = Room(dormitory);
-            ECS.Add(taken, new TenantComponent { Tenant = NpcWorld.Employee() });
-            rooms = ECS.GetDynamicBuffer<ChildEntityGroup>(dormitory);
-            rooms.Add(new ChildEntityGroup { Value = taken });
-            rooms.Add(new ChildEntityGroup { Value = free });
-            hud.Interact<OpenDormitoryUIExecutor>(dormitory, BuildingConsoleType.Dormitory);
+            using var game = new PlayedGame();
+            Entity pad = VisitorShipTests.LandingPad();
+            Entity dormitory = BuildMenu.Build(1, 8, 7f, 5f);
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new Oblelin.Engine.Database.ConfigId { m_high = 12, m_low = 10 }, 2));
+            BuildMenu.Build(1, 1, 3f, 9f);
+            BuildMenu.Build(2, 1, 7f, 9f);
+            Entity[] visitors = VisitorShipTests.Passengers(VisitorShipTests.LandTheDaysShip(pad));
+            PlayedGame.RunUntil(() => visitors.All(v => ECS.Has<LivingComponent>(v)));
+            Assert.All(visitors, v => Assert.Equal(dormitory, ECS.Get<LivingComponent>(v).LivingAt));
+            var console = BuildMenu.Interact<OpenDormitoryUIExecutor>(dormitory);
 
             DormitoryUI window = Hud.Window<DormitoryUI>();
             var beds = (List<TenantUI>)TestGame.Get(window, "m_tenantUIList");
-            Assert.Equal(new[] { true, false, false }, beds.Take(3).Select(bed => bed.LinkedDispatcher.State.ContainsMask(UIEventMask.Custom1)));
-            hud.Close(window);
-        }
-
-        private static Entity Building()
-        {
-            Entity building = ECS.EntityManager.CreateEntity(typeof(QualityComponent));
-            ECS.AddShared(building, new ConfigComponent { Value = UnityEngine.ScriptableObject.CreateInstance<BuildingConfig>() });
-            return building;
-        }
-
-        private static Entity Room(Entity building)
-        {
-            Entity room = ECS.EntityManager.CreateEntity(typeof(RoomComponent), typeof(QualityComponent));
-            ECS.Add(room, new Unity.Transforms.Parent { Value = building });
-            return room;
+            Assert.Equal(new[] { true, true, false }, beds.Take(3).Select(bed => bed.LinkedDispatcher.State.ContainsMask(UIEventMask.Custom1)));
+            BuildMenu.Close(console, window);
+            PlayedGame.AssertCleanLog();
         }
     }
 }

@@ -41,17 +41,36 @@ namespace Oblelin.Tests.Npcs
             return ships.ToArray();
         }
 
-        private static Entity[] Passengers(Entity ship) =>
+        internal static Entity[] Passengers(Entity ship) =>
             NpcWorld.EntityManager.GetBuffer<PassengerComponent>(ship).AsNativeArray().ToArray().Select(p => p.Passenger).ToArray();
 
         /// <summary>
         /// A new game's base camp where the player built the landing pad from the build menu's
         /// operation category; the pad is returned.
         /// </summary>
-        private static Entity LandingPad()
+        internal static Entity LandingPad()
         {
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 2));
             return BuildMenu.Build(1, 4, 3f, 5f);
+        }
+
+        /// <summary>
+        /// The day ends and its ship waits above the base; the player picks it in the pad's
+        /// console and lands it; the ship is returned.
+        /// </summary>
+        internal static Entity LandTheDaysShip(Entity pad)
+        {
+            BuildMenu.NextDay();
+            Entity ship = Assert.Single(Ships(false));
+            Assert.All(Passengers(ship), v => Assert.True(ECS.Has<VisitorInSpaceshipComponent>(v)));
+            var console = BuildMenu.Interact<LandingPadInteractionExecutor>(pad);
+            LandingPadWindowUI window = Hud.Window<LandingPadWindowUI>();
+            var waiting = (ListView)TestGame.Get(TestGame.Get(window, "m_shipListView"), "m_pendingShipListView");
+            Assert.Equal(1, waiting.Count);
+            ((OblelinButton)TestGame.Get(waiting[0], "m_button")).OnClick.Invoke();
+            ((OblelinButton)TestGame.Get(TestGame.Get(window, "m_landShipInfoListView"), "m_acceptButton")).OnClick.Invoke();
+            BuildMenu.Close(console, window);
+            return ship;
         }
 
         /// <summary>
@@ -66,19 +85,9 @@ namespace Oblelin.Tests.Npcs
             Entity pad = LandingPad();
             var left = new List<Entity>();
             EventBus.AddListener<(Entity, EntityCommandBuffer)>(VisitorEvents.LEAVE, e => left.Add(e.Item1));
-            BuildMenu.NextDay();
-            Entity ship = Assert.Single(Ships(false));
+            Entity ship = LandTheDaysShip(pad);
             Entity[] visitors = Passengers(ship);
             Assert.Equal(2, visitors.Length);
-            Assert.All(visitors, v => Assert.True(ECS.Has<VisitorInSpaceshipComponent>(v)));
-
-            var console = BuildMenu.Interact<LandingPadInteractionExecutor>(pad);
-            LandingPadWindowUI window = Hud.Window<LandingPadWindowUI>();
-            var waiting = (ListView)TestGame.Get(TestGame.Get(window, "m_shipListView"), "m_pendingShipListView");
-            Assert.Equal(1, waiting.Count);
-            ((OblelinButton)TestGame.Get(waiting[0], "m_button")).OnClick.Invoke();
-            ((OblelinButton)TestGame.Get(TestGame.Get(window, "m_landShipInfoListView"), "m_acceptButton")).OnClick.Invoke();
-            BuildMenu.Close(console, window);
             Assert.Equal(new[] { ship }, Ships(true));
             Assert.Equal(0, LandingPadManager.Instance.EmptyLandingPadNum);
             PlayedGame.RunUntil(() => visitors.All(v => ECS.HasObject<UnityInstanceComponent>(v)));
