@@ -23,46 +23,35 @@ namespace Oblelin.Tests.Npcs
 {
     public class HiringTests
     {
-        /// <summary>
-        /// A visitor of a landed ship, with the warehouse a new game has.
-        /// </summary>
-        private static (Entity visitor, Entity ship) LandedVisitor()
-        {
-            var inventory = InventorySystem.Instance;
-            inventory.AddStorage(StorageType.Warehouse, inventory.CreateStorage(StorageType.Warehouse, 100));
-            NpcWorld.NextDay();
-            var query = NpcWorld.EntityManager.CreateEntityQuery(typeof(SpaceshipTagComponent));
-            Entity ship = query.GetSingletonEntity();
-            Entity pad = NpcWorld.EntityManager.CreateEntity();
-            NpcWorld.EntityManager.AddComponentObject(pad, new UnityEngine.GameObject("LandingPad").AddComponent<LandingPadLogic>());
-            LandingPadManager.Instance.TryAcceptShips(new[] { ship });
-            TestGame.RunFrames();
-            return (NpcWorld.EntityManager.GetBuffer<PassengerComponent>(ship)[0].Passenger, ship);
-        }
-
         private static int Weapons() =>
             InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(i => i.Config is EquipmentItemConfig);
 
+        /// <summary>
+        /// A visitor of the day's ship the player landed on the pad built from the build menu,
+        /// hired, becomes an employee with its gun and stays when its ship leaves.
+        /// </summary>
         [Fact]
         public void HiredVisitorBecomesAnEmployeeWithItsGunAndStaysWhenItsShipLeaves()
         {
-            using var world = new NpcWorld();
-            (Entity visitor, Entity ship) = LandedVisitor();
+            using var game = new PlayedGame();
+            Entity ship = VisitorShipTests.LandTheDaysShip(VisitorShipTests.LandingPad());
+            Entity visitor = VisitorShipTests.Passengers(ship)[0];
+            int weapons = Weapons();
 
             EventBus.Dispatch(VisitorEvents.HIRE, (visitor, VisitorHireType.EmployeeConsoleHire));
 
             Assert.True(ECS.Has<EmployeeTagComponent>(visitor) && ECS.Has<NewEmployeeTagComponent>(visitor) && ECS.Has<JobNeedComponent>(visitor));
             Assert.False(ECS.Has<VisitorTagComponent>(visitor) || ECS.Has<HasSpaceshipComponent>(visitor));
-            Assert.DoesNotContain(visitor, NpcWorld.EntityManager.GetBuffer<PassengerComponent>(ship).AsNativeArray().ToArray().Select(p => p.Passenger));
-            EquipmentBufferData gun = NpcWorld.EntityManager.GetBuffer<EquipmentBufferData>(visitor)[(int)EquipmentSlot.PrimaryWeapon];
+            Assert.DoesNotContain(visitor, VisitorShipTests.Passengers(ship));
+            EquipmentBufferData gun = ECS.EntityManager.GetBuffer<EquipmentBufferData>(visitor)[(int)EquipmentSlot.PrimaryWeapon];
             Assert.NotEqual(ItemInstanceID.EmptyID, gun.ItemInstanceID);
-            Assert.Equal(1, Weapons());
+            Assert.Equal(weapons + 1, Weapons());
 
-            NpcWorld.NextDay();
-            NpcWorld.NextDay();
+            BuildMenu.NextDay();
+            BuildMenu.NextDay();
             Assert.False(ship.Exists());
             Assert.True(visitor.Exists());
-            Assert.DoesNotContain("Exception:", TestGame.Log);
+            PlayedGame.AssertCleanLog();
         }
 
         /// <summary>
