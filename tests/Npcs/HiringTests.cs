@@ -65,6 +65,10 @@ namespace Oblelin.Tests.Npcs
             using var game = new PlayedGame();
             InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new Oblelin.Engine.Database.ConfigId { m_high = 12, m_low = 10 }, 1));
             Entity office = BuildMenu.Build(1, 7, 3f, 5f);
+            var managementConsole = BuildMenu.Interact<OpenEmployeeManagementUIInteractionExecutor>(office);
+            EmployeeManagementWindowUI management = Hud.Window<EmployeeManagementWindowUI>();
+            Assert.Equal(office, ((EntityViewDispatcher)TestGame.Get(management, "m_buildingView")).Data);
+            BuildMenu.Close(managementConsole, management);
             var hiringConsole = BuildMenu.Interact<OpenHiringUIInteractionExecutor>(office);
 
             EmployeeHiringWindowUI hiring = Hud.Window<EmployeeHiringWindowUI>();
@@ -72,10 +76,6 @@ namespace Oblelin.Tests.Npcs
             Assert.Equal(("0", "2"), (((TMPro.TMP_Text)TestGame.Get(header, "m_staffAmountText")).text, ((TMPro.TMP_Text)TestGame.Get(header, "m_maxStaffAmountText")).text));
             Assert.Equal(2, ((ListView)TestGame.Get(header, "m_staffSlotList")).Count);
             BuildMenu.Close(hiringConsole, hiring);
-            var managementConsole = BuildMenu.Interact<OpenEmployeeManagementUIInteractionExecutor>(office);
-            EmployeeManagementWindowUI management = Hud.Window<EmployeeManagementWindowUI>();
-            Assert.Equal(office, ((EntityViewDispatcher)TestGame.Get(management, "m_buildingView")).Data);
-            BuildMenu.Close(managementConsole, management);
             PlayedGame.AssertCleanLog();
         }
 
