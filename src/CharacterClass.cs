@@ -4,5 +4,6 @@
 /// </summary>
 public enum CharacterClass
 {
-    Scout
+    Scout,
+    Scientist
 }

@@ -10,6 +10,8 @@ using Oblelin.Engine.UI;
 using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.UI.CrewExpedition;
 using Oblelin.Tests.Framework;
+using Oblelin.Tests.BaseBuilding;
+using Oblelin.Tests.SaveLoad;
 using Xunit;
 
 namespace Oblelin.Tests.Npcs
@@ -63,14 +65,19 @@ namespace Oblelin.Tests.Npcs
             Assert.DoesNotContain("Exception:", TestGame.Log);
         }
 
+        /// <summary>
+        /// A new game's base camp: the player builds the expedition building from the build menu
+        /// and its console's window shows the day's mission and sends the crew picked into it.
+        /// </summary>
         [Fact]
         public void TheExpeditionConsoleShowsTheDaysMissionAndSendsThePickedCrew()
         {
-            using var world = new NpcWorld();
-            using var hud = new Hud();
+            using var game = new PlayedGame();
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new Oblelin.Engine.Database.ConfigId { m_high = 12, m_low = 10 }, 1));
+            Entity building = BuildMenu.Build(1, 9, 3f, 5f);
             (Entity security, Entity scientist) = Crew();
-            NpcWorld.NextDay();
-            hud.Interact<OpenExpeditionUIInteractionExecutor>(ECS.EntityManager.CreateEntity(), BuildingConsoleType.Expedition);
+            BuildMenu.NextDay();
+            var console = BuildMenu.Interact<OpenExpeditionUIInteractionExecutor>(building);
 
             CrewExpeditionWindowUI window = Hud.Window<CrewExpeditionWindowUI>();
             var detail = (CrewExpeditionDetailUI)TestGame.Get(window, "m_missioDetailUI");
@@ -81,7 +88,8 @@ namespace Oblelin.Tests.Npcs
             ((OblelinButton)TestGame.Get(detail, "m_startMissionButton")).OnClick.Invoke();
             Assert.Empty(CrewExpeditionMissionHelper.GetAvailableMissions());
             Assert.True(ECS.Has<CrewExpeditionMissionOnDutyComponent>(security) && ECS.Has<CrewExpeditionMissionOnDutyComponent>(scientist));
-            hud.Close(window);
+            BuildMenu.Close(console, window);
+            Assert.DoesNotContain("Exception:", TestGame.Log);
         }
 
         [Theory]
