@@ -31,6 +31,7 @@ using Oblelin.Game.UI.Production;
 using Oblelin.Tests.Framework;
 using Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn;
 using Oblelin.Tests.BaseBuilding;
+using Oblelin.Tests.Npcs;
 using Oblelin.Tests.SaveLoad;
 using Xunit;
 
@@ -94,16 +95,19 @@ namespace Oblelin.Tests.Economy
             Assert.False(Cloning.CanAddCloningCharges(1));
         }
 
+        /// <summary>
+        /// A new game's base camp: the player builds the cloning facility from the build menu; its
+        /// console shows no charge and recharges one from the warehouse's wood.
+        /// </summary>
         [Fact]
         public void TheCloningConsoleShowsTheChargesAndRechargesFromTheWarehouse()
         {
-            using var game = new EconomyGame();
-            using var hud = new Hud();
-            ECS.AddShared(Player(security: 5), new ConfigComponent { Value = GameConfiguration.Instance.PlayerConfig });
-            EconomyGame.Entities.AddComponentData(EconomyGame.Entities.CreateEntity(), new CloningFacilityComponent { MaxCharges = 2 });
+            using var game = new PlayedGame();
             IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
+            warehouse.Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            Entity facility = BuildMenu.Build(3, 6, 5f, 5f);
             warehouse.Add(new ItemQuantity(EconomyGame.Item("Wood"), 7));
-            hud.Interact<OpenCloningUIExecutor>(EconomyGame.Entities.CreateEntity(), BuildingConsoleType.Cloning);
+            var console = BuildMenu.Interact<OpenCloningUIExecutor>(facility);
 
             CloningMainUI window = Hud.Window<CloningMainUI>();
             var recharging = (CloningRechargingPanelUI)TestGame.Get(window, "m_cloningRechargingPanelUI");
@@ -111,7 +115,7 @@ namespace Oblelin.Tests.Economy
             ((OblelinButton)TestGame.Get(recharging, "m_confirmButton")).OnClick.Invoke();
             Assert.Equal(1, Cloning.GetCurrentCloningCharges());
             Assert.Equal("1", ((TMPro.TMP_Text)TestGame.Get(recharging, "m_chargeItemCountCurrent")).text);
-            hud.Close(window);
+            BuildMenu.Close(console, window);
         }
 
         [Fact]
@@ -139,23 +143,25 @@ namespace Oblelin.Tests.Economy
             Assert.Equal(new int[10], OrdersOf(Visitors(10)));
         }
 
+        /// <summary>
+        /// A new game's base camp: the day's ship lands on the pad the player built and its
+        /// visitors, who get the first level's orders of a fresh player, step out; the purchase
+        /// orders building from the build menu lists their orders at its console.
+        /// </summary>
         [Fact]
         public void ThePurchaseOrderConsoleListsTheVisitorsOrders()
         {
-            using var game = new EconomyGame();
-            using var hud = new Hud();
-            PlayerWithBody(level: 1);
-            List<Entity> visitors = Visitors(3);
-            // The orders of visitors whose ship has landed are on offer.
-            Entity ship = EconomyGame.Entities.CreateEntity();
-            EconomyGame.Entities.AddComponentData(ship, new RemainingDaysComponent { Value = 2 });
-            visitors.ForEach(v => EconomyGame.Entities.AddComponentData(v, new HasSpaceshipComponent { Ship = ship }));
-            Assert.Equal(new int[3], OrdersOf(visitors));
-            hud.Interact<OpenPurchaseOrderUIExecutor>(EconomyGame.Entities.CreateEntity(), BuildingConsoleType.PurchaseOrder);
+            using var game = new PlayedGame();
+            Entity[] visitors = VisitorShipTests.Passengers(VisitorShipTests.LandTheDaysShip(VisitorShipTests.LandingPad()));
+            Assert.Equal(2, visitors.Length);
+            PlayedGame.RunUntil(() => visitors.All(EconomyGame.Entities.HasComponent<PurchaseOrderComponent>));
+            Assert.Equal(new int[visitors.Length], OrdersOf(visitors.ToList()));
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            var console = BuildMenu.Interact<OpenPurchaseOrderUIExecutor>(BuildMenu.Build(3, 5, 7f, 5f));
 
             PurchaseOrderMainUI window = Hud.Window<PurchaseOrderMainUI>();
-            Assert.Equal(3, ((ListView)TestGame.Get(window, "m_orderList")).Count);
-            hud.Close(window);
+            Assert.Equal(visitors.Length, ((ListView)TestGame.Get(window, "m_orderList")).Count);
+            BuildMenu.Close(console, window);
         }
 
         [Fact]
