@@ -116,6 +116,7 @@ namespace Oblelin.Tests.Economy
             Assert.Equal(1, Cloning.GetCurrentCloningCharges());
             Assert.Equal("1", ((TMPro.TMP_Text)TestGame.Get(recharging, "m_chargeItemCountCurrent")).text);
             BuildMenu.Close(console, window);
+            PlayedGame.AssertCleanLog();
         }
 
         [Fact]
@@ -162,6 +163,7 @@ namespace Oblelin.Tests.Economy
             PurchaseOrderMainUI window = Hud.Window<PurchaseOrderMainUI>();
             Assert.Equal(visitors.Length, ((ListView)TestGame.Get(window, "m_orderList")).Count);
             BuildMenu.Close(console, window);
+            PlayedGame.AssertCleanLog();
         }
 
         [Fact]
