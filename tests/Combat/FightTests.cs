@@ -114,7 +114,7 @@ namespace Oblelin.Tests.Combat
             GameData.Instance.UnlockConsoleType(BuildingConsoleType.WorldMap);
             PlayedGame.RunUntil(() => !UIManager.Instance.IsBusy);
             TripTests.Press(InputManager.UI.WorldMap);
-            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI screen && WorldMapLogic.Instance && (bool)TestGame.Get(screen, "m_interactable"));
+            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI screen && WorldMapLogic.Instance && (bool)TestGame.Get(screen, "m_sceneLoaded") && (bool)TestGame.Get(screen, "m_interactable"));
             var worldMap = (WorldMapUI)UIManager.Instance.CurrentScreen;
             Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config.Type == PointOfInterestType.Dungeon, out PointOfInterestData poi));
             Assert.Equal(new Vector2(120, 40), poi.Position);

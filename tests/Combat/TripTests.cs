@@ -51,7 +51,7 @@ namespace Oblelin.Tests.Combat
             // The HUD's push is refused while a screen transition runs, as a key pressed then is.
             PlayedGame.RunUntil(() => !UIManager.Instance.IsBusy);
             Press(InputManager.UI.WorldMap);
-            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI map && WorldMapLogic.Instance && (bool)TestGame.Get(map, "m_interactable"));
+            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI map && WorldMapLogic.Instance && (bool)TestGame.Get(map, "m_sceneLoaded") && (bool)TestGame.Get(map, "m_interactable"));
             var screen = (WorldMapUI)UIManager.Instance.CurrentScreen;
             Assert.True(WorldMapLogic.Instance.PoITransform.childCount == 3 && WorldMapCameraController.Instance);
             Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config.Type == PointOfInterestType.Mission, out PointOfInterestData poi));

@@ -116,7 +116,7 @@ namespace Oblelin.Tests.Framework
         {
             InputManager.UI.WorldMap.SetValue(1f);
             InputManager.UI.WorldMap.SetValue(0f);
-            FrameworkScope.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI map && (bool)TestGame.Get(map, "m_interactable"));
+            FrameworkScope.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI map && (bool)TestGame.Get(map, "m_sceneLoaded") && (bool)TestGame.Get(map, "m_interactable"));
             Assert.IsType<WorldMapUI>(UIManager.Instance.CurrentScreen);
         }
 
