@@ -1,4 +1,5 @@
 using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Engine.GeneralECS.Transform;
 using Oblelin.Engine.Events;
 using Unity.Entities;
 using Unity.Mathematics;
@@ -33,6 +34,8 @@ public static class BaseNPCFactory
         ECS.Add<LocalToWorld>(entity);
         ECS.Add<Translation>(entity, new Translation { Value = position });
         ECS.Add<Rotation>(entity, new Rotation { Value = rotation });
+        // The character's object is placed where its entity stands once it is spawned.
+        ECS.Add<WarpControllerComponent>(entity);
 
         // Hiring is dispatched before the spawn components are added, so hire listeners see the
         // entity without them.
