@@ -1,6 +1,5 @@
 // Stand-in for Behavior Designer's Unity task BehaviorDesigner.Runtime.Tasks.Unity.UnityNavMeshAgent.SetDestination: sets the destination
 // of the NavMeshAgent on the target object (the tree's own object when none is given).
-using UnityEngine;
 using UnityEngine.AI;
 
 namespace BehaviorDesigner.Runtime.Tasks.Unity.UnityNavMeshAgent
@@ -13,12 +12,7 @@ namespace BehaviorDesigner.Runtime.Tasks.Unity.UnityNavMeshAgent
         public override TaskStatus OnUpdate()
         {
             var agent = GetDefaultGameObject(targetGameObject.Value).GetComponent<NavMeshAgent>();
-            if (agent == null)
-            {
-                Debug.LogWarning("NavMeshAgent is null");
-                return TaskStatus.Failure;
-            }
-            return agent.SetDestination(destination.Value) ? TaskStatus.Success : TaskStatus.Failure;
+            return agent != null && agent.SetDestination(destination.Value) ? TaskStatus.Success : TaskStatus.Failure;
         }
     }
 }
