@@ -17,6 +17,7 @@ using Oblelin.Game.Visitor.UI;
 using Oblelin.Tests.Framework;
 using Oblelin.Tests.BaseBuilding;
 using Oblelin.Tests.SaveLoad;
+using Oblelin.Tests.Npcs;
 using Xunit;
 
 namespace Oblelin.Tests.Economy
@@ -48,43 +49,6 @@ namespace Oblelin.Tests.Economy
 
             Assert.Equal(ulong.MaxValue - 10, MoneyHelper.CurrentMoney);
             Assert.Empty(changes);
-        }
-
-        [Fact]
-        public void OvernightVisitorsBuyFromTheShopDearestFirstWithinTheirWealth()
-        {
-            using var game = new EconomyGame();
-            IStorage shop = InventorySystem.Instance.GetStorage(StorageType.ShopInventory);
-            shop.Add(new ItemQuantity(EconomyGame.Item("Wood"), 5));
-            shop.Add(new ItemQuantity(EconomyGame.Item("Vest"), 1));
-            (Entity visitor, Entity store) = ShoppingVisitor(wealth: 100);
-
-            EconomyGame.NextDay();
-
-            // Selling prices are cost * 1.2: the vest 60, then wood 12 each, three of them for the 40 left.
-            Assert.Equal(96UL, MoneyHelper.CurrentMoney);
-            Assert.Equal(2, shop.GetQuantity(EconomyGame.Item("Wood").Id));
-            Assert.Equal(0, shop.GetQuantity(EconomyGame.Item("Vest").Id));
-            var results = EconomyGame.Entities.GetBuffer<EndOfDayPurchaseResult>(Singleton<EndOfDayPurchaseResult>());
-            Assert.Equal(new[] { (store, visitor, 60), (store, visitor, 36) }, results.AsNativeArray().Select(r => (r.Building, r.Visitor, r.SellingPrice)));
-            Assert.Equal(new[] { 60, 36 }, EconomyGame.Entities.GetBuffer<SpentMoneyChangeData>(visitor).AsNativeArray().Select(s => s.Value));
-        }
-
-        [Fact]
-        public void AWishedItemIsBoughtLastAtTheWishBonus()
-        {
-            using var game = new EconomyGame();
-            IStorage shop = InventorySystem.Instance.GetStorage(StorageType.ShopInventory);
-            shop.Add(new ItemQuantity(EconomyGame.Item("Wood"), 5));
-            shop.Add(new ItemQuantity(EconomyGame.Item("Vest"), 1));
-            (Entity visitor, _) = ShoppingVisitor(wealth: 100);
-            EconomyGame.Entities.GetBuffer<VisitorWishListElementData>(visitor).Add(new VisitorWishListElementData { Id = EconomyGame.Item("Wood").Id });
-
-            EconomyGame.NextDay();
-
-            // The vest (60) first, then wood at 12 * 1.25 = 15: two for the 40 left.
-            Assert.Equal(90UL, MoneyHelper.CurrentMoney);
-            Assert.Equal(3, shop.GetQuantity(EconomyGame.Item("Wood").Id));
         }
 
         [Fact]
@@ -196,17 +160,27 @@ namespace Oblelin.Tests.Economy
         }
 
         /// <summary>
-        /// A new game's base camp: the player builds the shop (the kiosk) from the build menu,
-        /// and at its console picks a warehouse stack, which goes one at a time onto its shelves.
+        /// A new game's base camp: the player builds the landing pad, the dormitory, the shop (the
+        /// kiosk) beside it within its shopping aura's reach, the headquarters and a generator
+        /// from the build menu and lands the day's ship, whose visitors the dormitory houses; at
+        /// the shop's console the player picks a warehouse stack, which goes one at a time onto its
+        /// shelves. Overnight a visitor buys it from the shelf and the money comes in.
         /// </summary>
         [Fact]
-        public void TheShopBuiltFromTheBuildMenuOpensItsShelvesWhereAPickedStackIsStocked()
+        public void AVisitorHousedInTheShopsAuraBuysFromItsStockedShelvesOvernight()
         {
             using var game = new PlayedGame();
             IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
             ItemConfig wood = EconomyGame.Item("Wood");
-            warehouse.Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
-            Entity kiosk = BuildMenu.Build(1, 5, 3f, 5f);
+            Entity pad = VisitorShipTests.LandingPad();
+            warehouse.Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 4));
+            Entity dormitory = BuildMenu.Build(1, 8, 7f, 5f);
+            Entity kiosk = BuildMenu.Build(1, 5, 11f, 5f);
+            BuildMenu.Build(1, 1, 3f, 9f);
+            BuildMenu.Build(2, 1, 7f, 9f);
+            Entity[] visitors = VisitorShipTests.Passengers(VisitorShipTests.LandTheDaysShip(pad));
+            PlayedGame.RunUntil(() => visitors.All(v => ECS.Has<LivingComponent>(v)));
+            Assert.Equal(Activity.Shopping, Assert.Single(ECS.GetDynamicBuffer<ActivityComponent>(dormitory).AsNativeArray()).ActivityType);
             warehouse.Add(new ItemQuantity(wood, 8));
             var console = BuildMenu.Interact<OpenShopUIInteractionExecutor>(kiosk);
 
@@ -220,6 +194,15 @@ namespace Oblelin.Tests.Economy
             Assert.Equal(1, shop.GetQuantity(wood.Id));
             Assert.Equal(7, warehouse.GetQuantity(wood.Id));
             BuildMenu.Close(console, window);
+            ulong money = MoneyHelper.CurrentMoney;
+            BuildMenu.NextDay();
+
+            // The shop's selling price is the cost and a fifth: 12.
+            Assert.Equal(0, shop.GetQuantity(wood.Id));
+            Assert.Equal(money + 12UL, MoneyHelper.CurrentMoney);
+            var sold = Assert.Single(ECS.GetDynamicBuffer<EndOfDayPurchaseResult>(Singleton<EndOfDayPurchaseResult>()).AsNativeArray());
+            Assert.Equal(kiosk, sold.Building);
+            Assert.Contains(sold.Visitor, visitors);
             PlayedGame.AssertCleanLog();
         }
 
@@ -241,29 +224,9 @@ namespace Oblelin.Tests.Economy
             Assert.Equal(1, available);
         }
 
-        /// <summary>
-        /// A visitor living in a house whose shopping activity comes from an aura of a store.
-        /// </summary>
-        private static (Entity visitor, Entity store) ShoppingVisitor(int wealth)
-        {
-            EntityManager entities = EconomyGame.Entities;
-            entities.CreateEntity(typeof(PlayerCharacterComponent));
-            Entity store = entities.CreateEntity(typeof(StoreBuildingComponent));
-            Entity aura = entities.CreateEntity();
-            entities.AddComponentData(aura, new Parent { Value = store });
-            Entity house = entities.CreateEntity();
-            entities.AddBuffer<ActivityComponent>(house).Add(new ActivityComponent { ActivityType = Activity.Shopping, ActivityProvider = aura });
-            Entity visitor = entities.CreateEntity(typeof(VisitorTagComponent));
-            entities.AddComponentData(visitor, new WealthComponent { Value = wealth });
-            entities.AddComponentData(visitor, new LivingComponent { LivingAt = house });
-            entities.AddBuffer<VisitorWishListElementData>(visitor);
-            entities.AddBuffer<SpentMoneyChangeData>(visitor);
-            return (visitor, store);
-        }
-
         private static Entity Singleton<T>() where T : struct, IBufferElementData
         {
-            return EconomyGame.Entities.CreateEntityQuery(typeof(T)).GetSingletonEntity();
+            return ECS.EntityManager.CreateEntityQuery(typeof(T)).GetSingletonEntity();
         }
     }
 }

@@ -45,6 +45,11 @@ namespace Oblelin.Game.BaseCamp
             {
                 ECS.Add<SaveEntityComponent>(e);
             }
+            // The camp-wide activity list that RecalculateGlobalActivitySystem fills.
+            if (!ECS.HasDynamicBuffer<ActivityComponent>(e))
+            {
+                ECS.EntityManager.AddBuffer<ActivityComponent>(e);
+            }
         }
     }
 }
