@@ -1,7 +1,12 @@
+using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.BaseCamp;
 using Oblelin.Game.BaseCamp.Economy;
 using Oblelin.Game.Building;
+using Oblelin.Game.Item;
+using Oblelin.Game.Storage;
+using Oblelin.Tests.BaseBuilding;
+using Oblelin.Tests.SaveLoad;
 using Unity.Entities;
 using Unity.Mathematics;
 using Unity.Transforms;
@@ -12,19 +17,25 @@ namespace Oblelin.Tests.Economy
 {
     public class AuraTests
     {
+        /// <summary>
+        /// A new game's base camp: the player builds the shop (the kiosk) from the build menu, then
+        /// the fountain from its decoration category beside it; the fountain's quality aura reaches
+        /// the kiosk, whose quality gains its share (half the kiosk's own 10).
+        /// </summary>
         [Fact]
-        public void ABuildingInAQualityAuraGainsItsShareOfQuality()
+        public void TheFountainBuiltFromTheBuildMenuRaisesTheQualityOfTheShopInItsAura()
         {
-            using var game = new EconomyGame();
-            Entity kiosk = Building("Kiosk", new Vector2Int(0, 0));
-            TestGame.RunFrames(1);
+            using var game = new PlayedGame();
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 2));
+            Entity kiosk = BuildMenu.Build(1, 5, 3f, 5f);
+            Assert.Equal(10, ECS.Get<QualityComponent>(kiosk).Value);
 
-            var totals = EconomyGame.Listen(BuildingEvents.BUILDING_QUALITY_CHANGED);
-            Building("Fountain", new Vector2Int(3, 1));
-            TestGame.RunFrames(3);
+            Entity fountain = BuildMenu.Build(4, 1, 7f, 5f);
 
-            Assert.Equal(15, EconomyGame.Entities.GetComponentData<QualityComponent>(kiosk).Value);
-            Assert.Single(totals);
+            Assert.Equal(15, ECS.Get<QualityComponent>(kiosk).Value);
+            Entity aura = Assert.Single(ECS.GetDynamicBuffer<QualityProviderBufferElement>(kiosk).AsNativeArray()).Provider;
+            Assert.Equal(fountain, ECS.Get<Parent>(aura).Value);
+            PlayedGame.AssertCleanLog();
         }
 
         [Fact]
