@@ -110,7 +110,7 @@ namespace Oblelin.Tests.BaseBuilding
         /// The player opens base planning, picks the build menu's delete mode and clicks the
         /// building at the world point (x, z) under the main camera.
         /// </summary>
-        private static void Delete(float x, float z)
+        internal static void Delete(float x, float z)
         {
             TripTests.Press(InputManager.UI.BuildMode);
             PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.BasePlanning);

@@ -160,9 +160,7 @@ namespace Oblelin.Tests.Economy
         }
 
         /// <summary>
-        /// A new game's base camp: the player builds the landing pad, the dormitory, the shop (the
-        /// kiosk) beside it within its shopping aura's reach, the headquarters and a generator
-        /// from the build menu and lands the day's ship, whose visitors the dormitory houses; at
+        /// A new game's base camp where the day's visitors are housed in the shop's aura; at
         /// the shop's console the player picks a warehouse stack, which goes one at a time onto its
         /// shelves. Overnight a visitor buys it from the shelf and the money comes in.
         /// </summary>
@@ -170,17 +168,9 @@ namespace Oblelin.Tests.Economy
         public void AVisitorHousedInTheShopsAuraBuysFromItsStockedShelvesOvernight()
         {
             using var game = new PlayedGame();
+            (Entity kiosk, Entity[] visitors) = ShoppersHousedInTheShopsAura();
             IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
             ItemConfig wood = EconomyGame.Item("Wood");
-            Entity pad = VisitorShipTests.LandingPad();
-            warehouse.Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 4));
-            Entity dormitory = BuildMenu.Build(1, 8, 7f, 5f);
-            Entity kiosk = BuildMenu.Build(1, 5, 11f, 5f);
-            BuildMenu.Build(1, 1, 3f, 9f);
-            BuildMenu.Build(2, 1, 7f, 9f);
-            Entity[] visitors = VisitorShipTests.Passengers(VisitorShipTests.LandTheDaysShip(pad));
-            PlayedGame.RunUntil(() => visitors.All(v => ECS.Has<LivingComponent>(v)));
-            Assert.Equal(Activity.Shopping, Assert.Single(ECS.GetDynamicBuffer<ActivityComponent>(dormitory).AsNativeArray()).ActivityType);
             warehouse.Add(new ItemQuantity(wood, 8));
             var console = BuildMenu.Interact<OpenShopUIInteractionExecutor>(kiosk);
 
@@ -204,6 +194,55 @@ namespace Oblelin.Tests.Economy
             Assert.Equal(kiosk, sold.Building);
             Assert.Contains(sold.Visitor, visitors);
             PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// Overnight each housed visitor takes the shelf's items dearest first, its wished ones
+        /// last at the wish bonus, as many as its wealth (150 at level 1) pays for.
+        /// </summary>
+        [Fact]
+        public void OvernightVisitorsBuyDearestFirstTheirWishesLastAtTheBonusWithinTheirWealth()
+        {
+            using var game = new PlayedGame();
+            (Entity kiosk, Entity[] visitors) = ShoppersHousedInTheShopsAura();
+            IStorage shop = InventorySystem.Instance.GetStorage(StorageType.ShopInventory);
+            shop.Add(new ItemQuantity(EconomyGame.Item("Wood"), 10));
+            shop.Add(new ItemQuantity(EconomyGame.Item("Vest"), 1));
+            foreach (Entity visitor in visitors)
+            {
+                ECS.GetDynamicBuffer<VisitorWishListElementData>(visitor).Add(new VisitorWishListElementData { Id = EconomyGame.Item("Wood").Id });
+            }
+            ulong money = MoneyHelper.CurrentMoney;
+            BuildMenu.NextDay();
+
+            // The first: the vest (50 * 1.2 = 60), then wished wood at 12 * 1.25 = 15, six for the
+            // 90 left; the second: the four wood left.
+            var sold = ECS.GetDynamicBuffer<EndOfDayPurchaseResult>(Singleton<EndOfDayPurchaseResult>()).AsNativeArray().ToArray();
+            Assert.Equal(new[] { 60, 90, 60 }, sold.Select(s => s.SellingPrice));
+            Assert.Equal(new[] { 1, 6, 4 }, sold.Select(s => s.Item.Quantity));
+            Assert.Equal(sold[0].Visitor, sold[1].Visitor);
+            Assert.NotEqual(sold[0].Visitor, sold[2].Visitor);
+            Assert.Equal(money + 210UL, MoneyHelper.CurrentMoney);
+            Assert.Equal(0, shop.GetQuantity(EconomyGame.Item("Wood").Id));
+        }
+
+        /// <summary>
+        /// The new game's player builds the landing pad, the dormitory, the shop (the kiosk) beside
+        /// it within its shopping aura's reach, the headquarters and a generator from the build
+        /// menu and lands the day's ship, whose visitors the dormitory houses, in the shop's aura.
+        /// </summary>
+        private static (Entity kiosk, Entity[] visitors) ShoppersHousedInTheShopsAura()
+        {
+            Entity pad = VisitorShipTests.LandingPad();
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 4));
+            Entity dormitory = BuildMenu.Build(1, 8, 7f, 5f);
+            Entity kiosk = BuildMenu.Build(1, 5, 11f, 5f);
+            BuildMenu.Build(1, 1, 3f, 9f);
+            BuildMenu.Build(2, 1, 7f, 9f);
+            Entity[] visitors = VisitorShipTests.Passengers(VisitorShipTests.LandTheDaysShip(pad));
+            PlayedGame.RunUntil(() => visitors.All(v => ECS.Has<LivingComponent>(v)));
+            Assert.Equal(Activity.Shopping, Assert.Single(ECS.GetDynamicBuffer<ActivityComponent>(dormitory).AsNativeArray()).ActivityType);
+            return (kiosk, visitors);
         }
 
         [Fact]
