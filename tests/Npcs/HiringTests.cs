@@ -27,25 +27,66 @@ namespace Oblelin.Tests.Npcs
             InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(i => i.Config is EquipmentItemConfig);
 
         /// <summary>
-        /// A visitor of the day's ship the player landed on the pad built from the build menu,
-        /// hired, becomes an employee with its gun and stays when its ship leaves.
+        /// The office built from the build menu's operation category (key 7), for the wood it costs.
+        /// </summary>
+        internal static Entity Office()
+        {
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new Oblelin.Engine.Database.ConfigId { m_high = 12, m_low = 10 }, 1));
+            return BuildMenu.Build(1, 7, 3f, 9f);
+        }
+
+        /// <summary>
+        /// In the office's hiring window the player picks the first candidate the pick accepts and
+        /// clicks the hire button; returns the one hired (none when no candidate is wanted).
+        /// </summary>
+        internal static Entity Hire(EmployeeHiringWindowUI window, System.Func<Entity, bool> wanted)
+        {
+            var candidates = (OblelinSelectionGroup)TestGame.Get(window.GetComponentInChildren<VisitorHiringUI>(), "m_candidateSelectionGroup");
+            for (int i = 0; i < candidates.Count; i++)
+            {
+                Entity candidate = candidates[i].GetComponent<EntityNameView>().Data;
+                if (wanted(candidate))
+                {
+                    // The fee, which the player's sales would have earned.
+                    MoneyHelper.TryAddMoney((ulong)ECS.Get<VisitorRecruitmentFeeComponent>(candidate).RecruitmentFee);
+                    candidates[i].OnClick.Invoke();
+                    TestGame.Click(window, "VisitorHiring/HireButton");
+                    return candidate;
+                }
+            }
+            return Entity.Null;
+        }
+
+        /// <summary>
+        /// A visitor of the day's ship the player landed on the pad built from the build menu is
+        /// listed in the office's hiring window with the other passenger; picked and hired there for
+        /// its fee, it becomes an employee with its gun and stays when its ship leaves.
         /// </summary>
         [Fact]
-        public void HiredVisitorBecomesAnEmployeeWithItsGunAndStaysWhenItsShipLeaves()
+        public void ALandedVisitorHiredInTheOfficesWindowBecomesAnEmployeeWithItsGunAndStaysWhenItsShipLeaves()
         {
             using var game = new PlayedGame();
             Entity ship = VisitorShipTests.LandTheDaysShip(VisitorShipTests.LandingPad());
-            Entity visitor = VisitorShipTests.Passengers(ship)[0];
+            Entity[] passengers = VisitorShipTests.Passengers(ship);
+            Entity office = Office();
             int weapons = Weapons();
+            ulong money = MoneyHelper.CurrentMoney;
+            var console = BuildMenu.Interact<OpenHiringUIInteractionExecutor>(office);
+            EmployeeHiringWindowUI window = Hud.Window<EmployeeHiringWindowUI>();
+            var candidates = (OblelinSelectionGroup)TestGame.Get(window.GetComponentInChildren<VisitorHiringUI>(), "m_candidateSelectionGroup");
+            Assert.Equal(passengers.OrderBy(v => v.Index), Enumerable.Range(0, candidates.Count).Select(i => candidates[i].GetComponent<EntityNameView>().Data).OrderBy(v => v.Index));
 
-            EventBus.Dispatch(VisitorEvents.HIRE, (visitor, VisitorHireType.EmployeeConsoleHire));
+            Entity visitor = Hire(window, v => v == passengers[1]);
 
+            Assert.Equal(money, MoneyHelper.CurrentMoney);
+            Assert.Equal(1, candidates.Count);
             Assert.True(ECS.Has<EmployeeTagComponent>(visitor) && ECS.Has<NewEmployeeTagComponent>(visitor) && ECS.Has<JobNeedComponent>(visitor));
             Assert.False(ECS.Has<VisitorTagComponent>(visitor) || ECS.Has<HasSpaceshipComponent>(visitor));
             Assert.DoesNotContain(visitor, VisitorShipTests.Passengers(ship));
             EquipmentBufferData gun = ECS.EntityManager.GetBuffer<EquipmentBufferData>(visitor)[(int)EquipmentSlot.PrimaryWeapon];
             Assert.NotEqual(ItemInstanceID.EmptyID, gun.ItemInstanceID);
             Assert.Equal(weapons + 1, Weapons());
+            BuildMenu.Close(console, window);
 
             BuildMenu.NextDay();
             BuildMenu.NextDay();
@@ -63,8 +104,7 @@ namespace Oblelin.Tests.Npcs
         public void TheOfficeBuiltFromTheBuildMenuOpensTheHiringAndManagementWindows()
         {
             using var game = new PlayedGame();
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new Oblelin.Engine.Database.ConfigId { m_high = 12, m_low = 10 }, 1));
-            Entity office = BuildMenu.Build(1, 7, 3f, 5f);
+            Entity office = Office();
             var managementConsole = BuildMenu.Interact<OpenEmployeeManagementUIInteractionExecutor>(office);
             EmployeeManagementWindowUI management = Hud.Window<EmployeeManagementWindowUI>();
             Assert.Equal(office, ((EntityViewDispatcher)TestGame.Get(management, "m_buildingView")).Data);
