@@ -8,6 +8,7 @@ using Oblelin.Game.Storage;
 using Unity.Entities;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Building.Interactions;
+using Oblelin.Game.UI;
 using Oblelin.Game.UI.CrewExpedition;
 using Oblelin.Tests.Framework;
 using Oblelin.Tests.BaseBuilding;
@@ -40,56 +41,95 @@ namespace Oblelin.Tests.Npcs
             return (security, scientist);
         }
 
-        [Fact]
-        public void CrewSetOutComesBackAfterTheMissionsDaysAndBringsItsRewards()
+        /// <summary>
+        /// The landed ships' visitors hired in the office's window until the staff holds one of
+        /// each archetype asked for: each second day the player lands the day's ship (the one
+        /// before has left the pad) and hires the candidates of an archetype still missing.
+        /// </summary>
+        private static Entity[] HireStaff(Entity pad, Entity office, params CharacterAttribute[] archetypes)
         {
-            using var world = new NpcWorld();
-            (Entity security, Entity scientist) = Crew();
-            bool? completed = null;
-            EventBus.AddListener<bool>(CrewExpeditionEvents.EXPEDITION_COMPLETED, s => completed = s);
-
-            Assert.True(CrewExpeditionMissionHelper.TryStartExpedition(Offer(security, scientist)));
-            Assert.Empty(CrewExpeditionMissionHelper.GetAvailableMissions());
-            Assert.True(ECS.Has<CrewExpeditionMissionOnDutyComponent>(security) && ECS.Has<CrewExpeditionMissionOnDutyComponent>(scientist));
-            NpcWorld.NextDay();
-            Assert.Null(completed);
-            NpcWorld.NextDay();
-            Assert.True(completed);
-
-            ulong money = MoneyHelper.CurrentMoney;
-            CrewExpeditionMissionHelper.CollectMission(Assert.Single(CrewExpeditionMissionHelper.GetFinishedMissions()));
-
-            Assert.Equal(money + 100, MoneyHelper.CurrentMoney);
-            Assert.Equal(3, InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(i => i.Config is EquipmentItemConfig));
-            Assert.False(ECS.Has<CrewExpeditionMissionOnDutyComponent>(security) || ECS.Has<CrewExpeditionMissionOnDutyComponent>(scientist));
-            Assert.DoesNotContain("Exception:", TestGame.Log);
+            var staff = new Entity[archetypes.Length];
+            int Slot(Entity visitor) => System.Array.IndexOf(archetypes, ECS.Get<CharacterArchetypeComponent>(visitor).Archetype);
+            for (int ship = 0; ship < 12 && staff.Contains(Entity.Null); ship++)
+            {
+                VisitorShipTests.LandTheDaysShip(pad);
+                var console = BuildMenu.Interact<OpenHiringUIInteractionExecutor>(office);
+                EmployeeHiringWindowUI window = Hud.Window<EmployeeHiringWindowUI>();
+                for (Entity hired; (hired = HiringTests.Hire(window, v => Slot(v) >= 0 && staff[Slot(v)] == Entity.Null)) != Entity.Null;)
+                {
+                    staff[Slot(hired)] = hired;
+                }
+                BuildMenu.Close(console, window);
+                BuildMenu.NextDay();
+            }
+            Assert.DoesNotContain(Entity.Null, staff);
+            return staff;
         }
 
         /// <summary>
-        /// A new game's base camp: the player builds the expedition building from the build menu
-        /// and its console's window shows the day's mission and sends the crew picked into it.
+        /// The player picks the employee in the selection list that a click on the crew slot opened.
+        /// </summary>
+        private static void Pick(CrewExpeditionDetailUI detail, Entity employee)
+        {
+            var list = (CrewSelectionList)TestGame.Get(detail, "m_crewSelectionList");
+            var members = (OblelinSelectionGroup)TestGame.Get(list, "m_crewSelectionGroup");
+            PlayedGame.RunUntil(() => members.Count > 0);
+            int index = Enumerable.Range(0, members.Count).Single(i => members[i].GetComponent<CrewExpeditionMemberViewUI>().Data.MemberEntity == employee);
+            members[index].OnClick.Invoke();
+        }
+
+        /// <summary>
+        /// A new game's base camp: the player builds the landing pad, the office and the
+        /// expedition building from the build menu and hires, from the landed ships, a Security
+        /// and a Science visitor, as the shipped survey wants. In the expedition console's window
+        /// the day's survey is shown; a click on its crew slot opens the staff list, where the two
+        /// are picked, and the start button sends them. After the survey's two days the window
+        /// opens on its result, whose next button collects the rewards: the money, the item and
+        /// the crew back from duty.
         /// </summary>
         [Fact]
-        public void TheExpeditionConsoleShowsTheDaysMissionAndSendsThePickedCrew()
+        public void ACrewHiredFromTheLandedShipsIsSentFromTheExpeditionWindowAndComesBackWithItsRewards()
         {
             using var game = new PlayedGame();
+            Entity pad = VisitorShipTests.LandingPad();
+            Entity office = HiringTests.Office();
             InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new Oblelin.Engine.Database.ConfigId { m_high = 12, m_low = 10 }, 1));
-            Entity building = BuildMenu.Build(1, 9, 3f, 5f);
-            (Entity security, Entity scientist) = Crew();
-            BuildMenu.NextDay();
-            var console = BuildMenu.Interact<OpenExpeditionUIInteractionExecutor>(building);
+            Entity building = BuildMenu.Build(1, 9, 7f, 5f);
+            Entity[] crew = HireStaff(pad, office, CharacterAttribute.Security, CharacterAttribute.Science);
+            bool? completed = null;
+            EventBus.AddListener<bool>(CrewExpeditionEvents.EXPEDITION_COMPLETED, s => completed = s);
 
+            var console = BuildMenu.Interact<OpenExpeditionUIInteractionExecutor>(building);
             CrewExpeditionWindowUI window = Hud.Window<CrewExpeditionWindowUI>();
             var detail = (CrewExpeditionDetailUI)TestGame.Get(window, "m_missioDetailUI");
             CrewExpeditionMissionDataPack offer = detail.Data;
-            Assert.Equal(Assert.Single(CrewExpeditionMissionHelper.GetAvailableMissions()).ExpeditionEntity, offer.ExpeditionEntity);
-            // The crew picked into the shown mission's list, as its selection list adds them.
-            offer.CrewMemberList.AddRange(CrewExpeditionMissionHelper.GetAllEmployee().Where(m => m.MemberEntity == security || m.MemberEntity == scientist));
-            ((OblelinButton)TestGame.Get(detail, "m_startMissionButton")).OnClick.Invoke();
-            Assert.Empty(CrewExpeditionMissionHelper.GetAvailableMissions());
-            Assert.True(ECS.Has<CrewExpeditionMissionOnDutyComponent>(security) && ECS.Has<CrewExpeditionMissionOnDutyComponent>(scientist));
+            Assert.Contains(offer.ExpeditionEntity, CrewExpeditionMissionHelper.GetAvailableMissions().Select(m => m.ExpeditionEntity));
+            TestGame.Click(((ListView)TestGame.Get(detail, "m_crewMemberList"))[0], "Button");
+            Pick(detail, crew[1]);
+            Pick(detail, crew[0]);
+            TestGame.Click(window, "MissioDetailUI/StartMissionButton");
+            Assert.DoesNotContain(offer.ExpeditionEntity, CrewExpeditionMissionHelper.GetAvailableMissions().Select(m => m.ExpeditionEntity));
+            Assert.Equal(1f, Assert.Single(CrewExpeditionMissionHelper.GetOnGoingMissions()).CurrentSuccessRate);
+            Assert.All(crew, e => Assert.True(ECS.Has<CrewExpeditionMissionOnDutyComponent>(e)));
             BuildMenu.Close(console, window);
-            Assert.DoesNotContain("Exception:", TestGame.Log);
+
+            BuildMenu.NextDay();
+            Assert.Null(completed);
+            BuildMenu.NextDay();
+            Assert.True(completed);
+
+            ulong money = MoneyHelper.CurrentMoney;
+            int items = InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(i => i.Config is EquipmentItemConfig);
+            console = BuildMenu.Interact<OpenExpeditionUIInteractionExecutor>(building);
+            window = Hud.Window<CrewExpeditionWindowUI>();
+            TestGame.Click(window, "MissionResultUI/NextButton");
+
+            Assert.Empty(CrewExpeditionMissionHelper.GetFinishedMissions());
+            Assert.Equal(money + 100, MoneyHelper.CurrentMoney);
+            Assert.Equal(items + 1, InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(i => i.Config is EquipmentItemConfig));
+            Assert.All(crew, e => Assert.False(ECS.Has<CrewExpeditionMissionOnDutyComponent>(e)));
+            BuildMenu.Close(console, window);
+            PlayedGame.AssertCleanLog();
         }
 
         [Theory]
