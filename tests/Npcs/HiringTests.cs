@@ -32,7 +32,7 @@ namespace Oblelin.Tests.Npcs
         internal static Entity Office()
         {
             InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new Oblelin.Engine.Database.ConfigId { m_high = 12, m_low = 10 }, 1));
-            return BuildMenu.Build(1, 7, 3f, 9f);
+            return BuildMenu.Build(1, 7, 11f, 5f);
         }
 
         /// <summary>
@@ -57,27 +57,46 @@ namespace Oblelin.Tests.Npcs
             return Entity.Null;
         }
 
+        private static bool[] Beds(DormitoryUI window) =>
+            ((List<TenantUI>)TestGame.Get(window, "m_tenantUIList")).Take(3).Select(bed => bed.LinkedDispatcher.State.ContainsMask(UIEventMask.Custom1)).ToArray();
+
         /// <summary>
-        /// A visitor of the day's ship the player landed on the pad built from the build menu is
-        /// listed in the office's hiring window with the other passenger; picked and hired there for
-        /// its fee, it becomes an employee with its gun and stays when its ship leaves.
+        /// A new game's base camp: the player builds the landing pad and the dormitory (two
+        /// visitors' rooms and a staff room), the headquarters and a generator for its energy, and
+        /// the office, from the build menu, and lands the day's ship; its two visitors are housed in
+        /// the visitors' rooms, as the dormitory's console shows. The office's hiring window lists
+        /// them; the one picked there is hired for its fee with the hire button and becomes an
+        /// employee with its gun, moved to the staff room. When its ship leaves with the other, the
+        /// employee stays, and the dormitory's console shows the staff room's bed alone taken.
         /// </summary>
         [Fact]
-        public void ALandedVisitorHiredInTheOfficesWindowBecomesAnEmployeeWithItsGunAndStaysWhenItsShipLeaves()
+        public void ALandedVisitorHiredInTheOfficesWindowStaysHousedInTheDormitoryWhenItsShipLeaves()
         {
             using var game = new PlayedGame();
-            Entity ship = VisitorShipTests.LandTheDaysShip(VisitorShipTests.LandingPad());
-            Entity[] passengers = VisitorShipTests.Passengers(ship);
+            Entity pad = VisitorShipTests.LandingPad();
+            Entity dormitory = BuildMenu.Build(1, 8, 7f, 5f);
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new Oblelin.Engine.Database.ConfigId { m_high = 12, m_low = 10 }, 2));
+            BuildMenu.Build(1, 1, 3f, 9f);
+            BuildMenu.Build(2, 1, 7f, 9f);
             Entity office = Office();
+            Entity ship = VisitorShipTests.LandTheDaysShip(pad);
+            Entity[] passengers = VisitorShipTests.Passengers(ship);
+            PlayedGame.RunUntil(() => passengers.All(v => ECS.Has<LivingComponent>(v)));
+            Assert.All(passengers, v => Assert.Equal(dormitory, ECS.Get<LivingComponent>(v).LivingAt));
+            var dormitoryConsole = BuildMenu.Interact<OpenDormitoryUIExecutor>(dormitory);
+            DormitoryUI beds = Hud.Window<DormitoryUI>();
+            Assert.Equal(new[] { true, true, false }, Beds(beds));
+            BuildMenu.Close(dormitoryConsole, beds);
+
             int weapons = Weapons();
             ulong money = MoneyHelper.CurrentMoney;
             var console = BuildMenu.Interact<OpenHiringUIInteractionExecutor>(office);
             EmployeeHiringWindowUI window = Hud.Window<EmployeeHiringWindowUI>();
             var candidates = (OblelinSelectionGroup)TestGame.Get(window.GetComponentInChildren<VisitorHiringUI>(), "m_candidateSelectionGroup");
             Assert.Equal(passengers.OrderBy(v => v.Index), Enumerable.Range(0, candidates.Count).Select(i => candidates[i].GetComponent<EntityNameView>().Data).OrderBy(v => v.Index));
-
             Entity visitor = Hire(window, v => v == passengers[1]);
 
+            // The fee given for it is spent.
             Assert.Equal(money, MoneyHelper.CurrentMoney);
             Assert.Equal(1, candidates.Count);
             Assert.True(ECS.Has<EmployeeTagComponent>(visitor) && ECS.Has<NewEmployeeTagComponent>(visitor) && ECS.Has<JobNeedComponent>(visitor));
@@ -86,12 +105,19 @@ namespace Oblelin.Tests.Npcs
             EquipmentBufferData gun = ECS.EntityManager.GetBuffer<EquipmentBufferData>(visitor)[(int)EquipmentSlot.PrimaryWeapon];
             Assert.NotEqual(ItemInstanceID.EmptyID, gun.ItemInstanceID);
             Assert.Equal(weapons + 1, Weapons());
+            // Moved from the visitors' room to the staff's.
+            Assert.Equal(dormitory, ECS.Get<LivingComponent>(visitor).LivingAt);
+            Assert.True(ECS.Has<EmployeeOnlyComponent>(ECS.Get<LivingComponent>(visitor).LivingAtRoom));
             BuildMenu.Close(console, window);
 
             BuildMenu.NextDay();
             BuildMenu.NextDay();
-            Assert.False(ship.Exists());
-            Assert.True(visitor.Exists());
+            Assert.False(ship.Exists() || passengers[0].Exists());
+            Assert.Equal(dormitory, ECS.Get<LivingComponent>(visitor).LivingAt);
+            dormitoryConsole = BuildMenu.Interact<OpenDormitoryUIExecutor>(dormitory);
+            beds = Hud.Window<DormitoryUI>();
+            Assert.Equal(new[] { false, false, true }, Beds(beds));
+            BuildMenu.Close(dormitoryConsole, beds);
             PlayedGame.AssertCleanLog();
         }
 
@@ -119,31 +145,5 @@ namespace Oblelin.Tests.Npcs
             PlayedGame.AssertCleanLog();
         }
 
-        /// <summary>
-        /// A new game's base camp: the player builds the landing pad and the dormitory (two rooms),
-        /// then the headquarters and a generator for its energy, from the build menu and lands the
-        /// day's ship; its two visitors are housed in the rooms,
-        /// and the dormitory's console shows its beds taken by them.
-        /// </summary>
-        [Fact]
-        public void TheDormitoryBuiltFromTheBuildMenuHousesTheLandedVisitorsInItsBeds()
-        {
-            using var game = new PlayedGame();
-            Entity pad = VisitorShipTests.LandingPad();
-            Entity dormitory = BuildMenu.Build(1, 8, 7f, 5f);
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new Oblelin.Engine.Database.ConfigId { m_high = 12, m_low = 10 }, 2));
-            BuildMenu.Build(1, 1, 3f, 9f);
-            BuildMenu.Build(2, 1, 7f, 9f);
-            Entity[] visitors = VisitorShipTests.Passengers(VisitorShipTests.LandTheDaysShip(pad));
-            PlayedGame.RunUntil(() => visitors.All(v => ECS.Has<LivingComponent>(v)));
-            Assert.All(visitors, v => Assert.Equal(dormitory, ECS.Get<LivingComponent>(v).LivingAt));
-            var console = BuildMenu.Interact<OpenDormitoryUIExecutor>(dormitory);
-
-            DormitoryUI window = Hud.Window<DormitoryUI>();
-            var beds = (List<TenantUI>)TestGame.Get(window, "m_tenantUIList");
-            Assert.Equal(new[] { true, true, false }, beds.Take(3).Select(bed => bed.LinkedDispatcher.State.ContainsMask(UIEventMask.Custom1)));
-            BuildMenu.Close(console, window);
-            PlayedGame.AssertCleanLog();
-        }
     }
 }
