@@ -17,6 +17,15 @@ using Oblelin.Game.Visitor.UI;
 using Oblelin.Tests.Framework;
 using Oblelin.Tests.BaseBuilding;
 using Oblelin.Tests.SaveLoad;
+using Oblelin.Tests.Npcs;
+using Oblelin.Game;
+using Oblelin.Game.Building;
+using Oblelin.Game.Input;
+using Oblelin.Game.Interactions;
+using Game.General.Scripts.Player;
+using Engine.GeneralECS.Runtime.Common;
+using UnityEngine;
+using Oblelin.Engine;
 using Xunit;
 
 namespace Oblelin.Tests.Economy
@@ -126,47 +135,6 @@ namespace Oblelin.Tests.Economy
             Assert.Equal(12, seller.ProxyStorage.GetQuantity(wood.Id));
         }
 
-        [Fact]
-        public void BuyingFromAMerchantMovesTheCartToTheWarehouseAndLowersItsStock()
-        {
-            using var game = new EconomyGame();
-            MoneyHelper.SetMoney(100);
-            ItemConfig wood = EconomyGame.Item("Wood");
-            Entity merchant = EconomyGame.Entities.CreateEntity();
-            EconomyGame.Entities.AddBuffer<SellItemComponent>(merchant).Add(new SellItemComponent { Item = new ItemQuantityRange(new ItemQuantity(wood, 8), 1, 8, 15, 15) });
-            var bought = EconomyGame.Listen(MerchantEvents.ON_PLAYER_BUY);
-            var trade = new MartketMerchantHelper(merchant);
-
-            trade.AddToCart(new ItemQuantity(wood, 3));
-            trade.Buy();
-
-            Assert.Equal(55UL, MoneyHelper.CurrentMoney);
-            Assert.Equal(3, InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(wood.Id));
-            Assert.Equal(5, EconomyGame.Entities.GetBuffer<SellItemComponent>(merchant)[0].Item.CurrentAmount);
-            Assert.Equal(3, Assert.Single(bought).Quantity);
-        }
-
-        [Fact]
-        public void TheMerchantsConsoleOpensItsShopWhereAnOfferIsCartedAndBought()
-        {
-            using var game = new EconomyGame();
-            using var hud = new Hud();
-            MoneyHelper.SetMoney(100);
-            ItemConfig wood = EconomyGame.Item("Wood");
-            Entity merchant = EconomyGame.Entities.CreateEntity();
-            EconomyGame.Entities.AddBuffer<SellItemComponent>(merchant).Add(new SellItemComponent { Item = new ItemQuantityRange(new ItemQuantity(wood, 8), 1, 8, 15, 15) });
-            hud.Interact<OpenMerchantShopUIExecutor>(merchant, BuildingConsoleType.Shop);
-
-            MerchantShopWindowUI window = Hud.Window<MerchantShopWindowUI>();
-            var offers = (ListView)TestGame.Get(window, "m_sellItemListView");
-            Assert.Equal(1, offers.Count);
-            ((OblelinButton)TestGame.Get(offers[0], "m_button")).OnClick.Invoke();
-            ((OblelinButton)TestGame.Get(window, "m_buyButton")).OnClick.Invoke();
-            Assert.Equal(85UL, MoneyHelper.CurrentMoney);
-            Assert.Equal(1, InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(wood.Id));
-            hud.Close(window);
-        }
-
         /// <summary>
         /// A new game's base camp: the player builds the depot from the build menu, picks a
         /// warehouse stack in its console's sell window and sells a unit of it for its cost.
@@ -223,22 +191,62 @@ namespace Oblelin.Tests.Economy
             PlayedGame.AssertCleanLog();
         }
 
+        /// <summary>
+        /// A new game's base camp: the day's merchant ship (merchants come once the base camp is
+        /// reached) is landed from the pad's console; the merchant steps out and waits, then takes
+        /// the slot of the market the player builds from the build menu's commerce category. The
+        /// player walks to him, carts his offer in his shop and buys it.
+        /// </summary>
         [Fact]
-        public void AMerchantWaitingForAMarketSlotGetsTheNextFreeOne()
+        public void AMerchantLandedTakesTheMarketsSlotAndIsBoughtFrom()
         {
-            using var game = new EconomyGame();
-            Entity merchant = EconomyGame.Spawned(EconomyGame.Entities.CreateEntity(typeof(MerchantTagComponent), typeof(MerchantNeedSlotTagComponent)));
-            TestGame.RunFrames(1);
-            Assert.False(EconomyGame.Entities.HasComponent<MerchantNeedSlotTagComponent>(merchant));
-            int available = 0;
-            Oblelin.Engine.Events.EventBus.AddListener(MerchantEvents.ON_MARKET_SLOT_AVAILABLE, () => available++);
+            using var game = new PlayedGame();
+            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
+            ItemConfig wood = EconomyGame.Item("Wood");
+            Entity pad = VisitorShipTests.LandingPad();
+            BuildMenu.NextDay();
+            BuildMenu.NextDay();
+            var console = BuildMenu.Interact<LandingPadInteractionExecutor>(pad);
+            LandingPadWindowUI padWindow = Hud.Window<LandingPadWindowUI>();
+            var waiting = (ListView)TestGame.Get(TestGame.Get(padWindow, "m_shipListView"), "m_pendingShipListView");
+            LandingPadShipListElement merchantShip = Enumerable.Range(0, waiting.Count).Select(i => (LandingPadShipListElement)waiting[i])
+                .Single(ship => ship.ShipData is MerchantShipDataPack);
+            ((OblelinButton)TestGame.Get(merchantShip, "m_button")).OnClick.Invoke();
+            ((OblelinButton)TestGame.Get(TestGame.Get(padWindow, "m_landShipInfoListView"), "m_acceptButton")).OnClick.Invoke();
+            BuildMenu.Close(console, padWindow);
+            Entity merchant = VisitorShipTests.Passengers(((MerchantShipDataPack)merchantShip.ShipData).ShipEntity).Single();
+            PlayedGame.RunUntil(() => ECS.HasObject<UnityInstanceComponent>(merchant));
+            Assert.False(ECS.Has<HasMarketPlaceSlotComponent>(merchant));
 
-            Entity slot = EconomyGame.Entities.CreateEntity(typeof(MarketPlaceSlotTagComponent));
-            TestGame.RunFrames(1);
+            warehouse.Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            var categories = (System.Array)TestGame.Get(UIManager.Instance.CurrentScreen.GetComponentInChildren<BasePlanningUI>(true), "m_buildingCategories");
+            int commerce = 1 + System.Array.FindIndex(categories.Cast<object>().ToArray(), c => ((BuildingGroupConfig)TestGame.Get(c, "Config")).GroupType == BuildingGroupType.Commerce);
+            Entity market = BuildMenu.Build(commerce, 1, 9f, 5f);
+            PlayedGame.RunUntil(() => ECS.Has<HasMarketPlaceSlotComponent>(merchant));
+            Assert.Equal(market, ECS.Get<HasMarketPlaceSlotComponent>(merchant).MarketPlaceSlot);
+            Assert.Equal(merchant, ECS.Get<HasMerchantComponent>(market).Merchant);
 
-            Assert.Equal(slot, EconomyGame.Entities.GetComponentData<HasMarketPlaceSlotComponent>(merchant).MarketPlaceSlot);
-            Assert.Equal(merchant, EconomyGame.Entities.GetComponentData<HasMerchantComponent>(slot).Merchant);
-            Assert.Equal(1, available);
+            // A new game has no money: the player's earnings.
+            MoneyHelper.TryAddMoney(100);
+            var shop = ECS.GetObject<UnityInstanceComponent>(merchant).Instance.GetComponentInChildren<MerchantInteractExecutor>();
+            var interactable = shop.GetComponent<InteractableObject>();
+            GameObject player = GameData.Instance.Player;
+            Vector3 ahead = interactable.transform.position - player.transform.position;
+            InteractionTests.Walk(player.GetComponent<CharacterController>(), ahead.normalized, ahead.magnitude);
+            Assert.Same(interactable, player.GetComponent<PlayerInteractionLogic>().SelectedInteractable);
+            bool finished = false;
+            shop.OnFinished += () => finished = true;
+            Oblelin.Tests.Combat.TripTests.Press(InputManager.General.Interact);
+            MerchantShopWindowUI window = Hud.Window<MerchantShopWindowUI>();
+            var offers = (ListView)TestGame.Get(window, "m_sellItemListView");
+            Assert.Equal(1, offers.Count);
+            ((OblelinButton)TestGame.Get(offers[0], "m_button")).OnClick.Invoke();
+            ((OblelinButton)TestGame.Get(window, "m_buyButton")).OnClick.Invoke();
+            Assert.Equal(90UL, MoneyHelper.CurrentMoney);
+            Assert.Equal(1, warehouse.GetQuantity(wood.Id));
+            Assert.Equal(1, ECS.GetDynamicBuffer<SellItemComponent>(merchant)[0].Item.CurrentAmount);
+            Hud.Close(window, () => finished);
+            PlayedGame.AssertCleanLog();
         }
 
         /// <summary>

@@ -1,20 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using Engine.GeneralECS.Runtime.Common;
-using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
-using Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn;
-using Oblelin.Game.Building;
-using Oblelin.Game.Building.Interactions;
 using Oblelin.Game.UI;
 using Oblelin.Game.Visitor.UI;
-using Unity.Entities;
-using Unity.Transforms;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
-using Object = UnityEngine.Object;
 
 namespace Oblelin.Tests.Framework
 {
@@ -25,7 +17,6 @@ namespace Oblelin.Tests.Framework
     internal sealed class Hud : IDisposable
     {
         private readonly List<GameObject> m_roots = UIManager.Instance == null ? FrameworkScope.ConfigScene(FrameworkScope.LoadConfigScene) : new List<GameObject>();
-        private readonly List<GameObject> m_consoles = new List<GameObject>();
 
         public Hud()
         {
@@ -36,33 +27,6 @@ namespace Oblelin.Tests.Framework
             SceneManager.LoadSceneAsync("Scenes/UI", LoadSceneMode.Additive);
             SceneManager.sceneLoaded -= loaded;
             TestGame.Await(UIManager.Instance.SetScreen<MainHUD>());
-        }
-
-        /// <summary>
-        /// Whether the interaction a console started has ended.
-        /// </summary>
-        public bool Finished { get; private set; }
-
-        /// <summary>
-        /// The player interacts with a console of the given type that an add-on of the building
-        /// carries: its controller holds the add-on as the add-on's spawn inits it.
-        /// </summary>
-        public T Interact<T>(Entity building, BuildingConsoleType type) where T : BuildingConsoleInteractionExecutor
-        {
-            var config = ScriptableObject.CreateInstance<BuildingAddOnConfig>();
-            TestGame.Set(config, "m_buildingConsoleType", type);
-            Entity addOn = ECS.EntityManager.CreateEntity();
-            ECS.Add(addOn, new Parent { Value = building });
-            ECS.AddShared(addOn, new ConfigComponent { Value = config });
-            var console = new GameObject("Console");
-            m_consoles.Add(console);
-            var controller = console.AddComponent<BuildingAddOnController>();
-            controller.Init(ECS.EntityManager, addOn);
-            T executor = console.AddComponent<T>();
-            TestGame.Set(executor, "m_controller", controller);
-            executor.OnFinished += () => Finished = true;
-            executor.OnInteractStart(default);
-            return executor;
         }
 
         /// <summary>
@@ -78,14 +42,8 @@ namespace Oblelin.Tests.Framework
 
         /// <summary>
         /// The window's close button, pressed (its code's, or the one its prefab wires; the sell
-        /// window closes through its list's); runs until the window is gone and the interaction that
-        /// opened it ended.
-        /// </summary>
-        public void Close(UIModalWindow window) => Close(window, () => Finished);
-
-        /// <summary>
-        /// The window's close button pressed as above; runs until the window is gone and the
-        /// interaction that opened it says it finished.
+        /// window closes through its list's); runs until the window is gone and the interaction
+        /// that opened it says it finished.
         /// </summary>
         public static void Close(UIModalWindow window, Func<bool> finished)
         {
@@ -112,7 +70,6 @@ namespace Oblelin.Tests.Framework
 
         public void Dispose()
         {
-            m_consoles.ForEach(Object.Destroy);
             FrameworkScope.Destroy(m_roots);
         }
     }

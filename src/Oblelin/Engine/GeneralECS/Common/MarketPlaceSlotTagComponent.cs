@@ -5,7 +5,7 @@ namespace Oblelin.Engine.GeneralECS.Common
     /// <summary>
     /// Marks a market place slot a merchant can be assigned to.
     /// </summary>
-    public struct MarketPlaceSlotTagComponent : IComponentData
+    public struct MarketPlaceSlotTagComponent : IConfigComponentData
     {
     }
 }
