@@ -195,7 +195,8 @@ namespace Oblelin.Tests.Economy
         /// A new game's base camp: the day's merchant ship (merchants come once the base camp is
         /// reached) is landed from the pad's console; the merchant steps out and waits, then takes
         /// the slot of the market the player builds from the build menu's commerce category. The
-        /// player walks to him, carts his offer in his shop and buys it.
+        /// player walks to him, carts his offer in his shop and buys it. When his stay ends he
+        /// leaves with his ship and frees the market's slot.
         /// </summary>
         [Fact]
         public void AMerchantLandedTakesTheMarketsSlotAndIsBoughtFrom()
@@ -246,6 +247,11 @@ namespace Oblelin.Tests.Economy
             Assert.Equal(1, warehouse.GetQuantity(wood.Id));
             Assert.Equal(1, ECS.GetDynamicBuffer<SellItemComponent>(merchant)[0].Item.CurrentAmount);
             Hud.Close(window, () => finished);
+
+            BuildMenu.NextDay();
+            BuildMenu.NextDay();
+            Assert.False(merchant.Exists());
+            Assert.False(ECS.Has<HasMerchantComponent>(market));
             PlayedGame.AssertCleanLog();
         }
 
