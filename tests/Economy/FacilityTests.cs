@@ -135,33 +135,39 @@ namespace Oblelin.Tests.Economy
             Assert.InRange(orders.Count(o => o == 2), 76, 104);
         }
 
-        [Fact]
-        public void AFreshPlayerOffersOnlyTheFirstLevelOrders()
-        {
-            using var game = new EconomyGame();
-            PlayerWithBody(level: 1);
-
-            Assert.Equal(new int[10], OrdersOf(Visitors(10)));
-        }
-
         /// <summary>
         /// A new game's base camp: the day's ship lands on the pad the player built and its
-        /// visitors, who get the first level's orders of a fresh player, step out; the purchase
-        /// orders building from the build menu lists their orders at its console.
+        /// visitors, who get the first level's orders of a fresh player (5 wood for 60), step out;
+        /// the purchase orders building from the build menu lists their orders at its console, and
+        /// the player fills one with the warehouse's wood: paid, the wood taken, the order gone.
         /// </summary>
         [Fact]
-        public void ThePurchaseOrderConsoleListsTheVisitorsOrders()
+        public void ThePurchaseOrderConsoleListsTheVisitorsOrdersAndThePlayerFillsOne()
         {
             using var game = new PlayedGame();
             Entity[] visitors = VisitorShipTests.Passengers(VisitorShipTests.LandTheDaysShip(VisitorShipTests.LandingPad()));
             Assert.Equal(2, visitors.Length);
             PlayedGame.RunUntil(() => visitors.All(EconomyGame.Entities.HasComponent<PurchaseOrderComponent>));
             Assert.Equal(new int[visitors.Length], OrdersOf(visitors.ToList()));
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
+            ItemConfig wood = EconomyGame.Item("Wood");
+            warehouse.Add(new ItemQuantity(wood, 5));
+            ulong money = MoneyHelper.CurrentMoney;
             var console = BuildMenu.Interact<OpenPurchaseOrderUIExecutor>(BuildMenu.Build(3, 5, 7f, 5f));
 
             PurchaseOrderMainUI window = Hud.Window<PurchaseOrderMainUI>();
-            Assert.Equal(visitors.Length, ((ListView)TestGame.Get(window, "m_orderList")).Count);
+            var orders = (ListView)TestGame.Get(window, "m_orderList");
+            Assert.Equal(visitors.Length, orders.Count);
+            var order = (PurchaseOrderListItem)orders[0];
+            Entity visitor = ((PurchaseOrderInstance)TestGame.Get(order, "m_purchaseOrderInstance")).m_visitor;
+            TestGame.Click(order, "ConfirmButton");
+            TestGame.RunFrames();
+
+            Assert.Equal(money + 60, MoneyHelper.CurrentMoney);
+            Assert.Equal(0, warehouse.GetQuantity(i => i.ItemConfigId == wood.Id));
+            Assert.True(EconomyGame.Entities.HasComponent<PurchaseOrderCompletionComponent>(visitor));
+            Assert.Equal(visitors.Length - 1, orders.Count);
+            Assert.False(((OblelinButton)TestGame.Get(orders[0], "m_confirmButton")).Interactable);
             BuildMenu.Close(console, window);
             PlayedGame.AssertCleanLog();
         }

@@ -65,11 +65,8 @@ namespace Oblelin.Game.PurchaseOrder
 
 		public bool IsSufficient()
 		{
-			// Once Sufficient, the warehouse is not rechecked, so stock removed later still leaves
-			// the order completable.
-			if (m_orderState == PurchaseOrderState.Sufficient)
-				return true;
-			
+			// The warehouse is checked each time, so an order whose items another order took is
+			// not offered for confirming.
 			var inventory = Singleton<InventorySystem>.Instance;
 			var requiredStorage = inventory.GetStorage(StorageType.Warehouse);
 			var requiredItems = m_orderInfo.RequiredItems;
