@@ -139,7 +139,8 @@ namespace Oblelin.Tests.Economy
         /// A new game's base camp: the day's ship lands on the pad the player built and its
         /// visitors, who get the first level's orders of a fresh player (5 wood for 60), step out;
         /// the purchase orders building from the build menu lists their orders at its console, and
-        /// the player fills one with the warehouse's wood: paid, the wood taken, the order gone.
+        /// the player fills one with the warehouse's wood: paid, the wood taken, the order gone (also
+        /// when the console is opened again); the other order is not offered with the wood gone.
         /// </summary>
         [Fact]
         public void ThePurchaseOrderConsoleListsTheVisitorsOrdersAndThePlayerFillsOne()
@@ -153,7 +154,8 @@ namespace Oblelin.Tests.Economy
             ItemConfig wood = EconomyGame.Item("Wood");
             warehouse.Add(new ItemQuantity(wood, 5));
             ulong money = MoneyHelper.CurrentMoney;
-            var console = BuildMenu.Interact<OpenPurchaseOrderUIExecutor>(BuildMenu.Build(3, 5, 7f, 5f));
+            Entity building = BuildMenu.Build(3, 5, 7f, 5f);
+            var console = BuildMenu.Interact<OpenPurchaseOrderUIExecutor>(building);
 
             PurchaseOrderMainUI window = Hud.Window<PurchaseOrderMainUI>();
             var orders = (ListView)TestGame.Get(window, "m_orderList");
@@ -168,6 +170,10 @@ namespace Oblelin.Tests.Economy
             Assert.True(EconomyGame.Entities.HasComponent<PurchaseOrderCompletionComponent>(visitor));
             Assert.Equal(visitors.Length - 1, orders.Count);
             Assert.False(((OblelinButton)TestGame.Get(orders[0], "m_confirmButton")).Interactable);
+            BuildMenu.Close(console, window);
+            console = BuildMenu.Interact<OpenPurchaseOrderUIExecutor>(building);
+            window = Hud.Window<PurchaseOrderMainUI>();
+            Assert.Equal(visitors.Length - 1, ((ListView)TestGame.Get(window, "m_orderList")).Count);
             BuildMenu.Close(console, window);
             PlayedGame.AssertCleanLog();
         }
