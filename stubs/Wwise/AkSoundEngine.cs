@@ -1,12 +1,13 @@
-// Stand-in for Wwise's AkSoundEngine: no sound bank is loaded here, so no event is known and a post
-// returns AK_INVALID_PLAYING_ID (0); global game parameters keep the values set on them.
+// Stand-in for Wwise's AkSoundEngine: there is no sound device here, so a posted event plays silently: it gets
+// a new playing id and ends at once (its end-of-event callback, when asked for, is called before the post
+// returns); global game parameters keep the values set on them.
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 
 public static class AkSoundEngine
 {
-    private const uint AK_INVALID_PLAYING_ID = 0;
+    private static uint m_LastPlayingId;
 
     private static readonly Dictionary<uint, float> m_GlobalRtpcValues = new Dictionary<uint, float>();
 
@@ -22,11 +23,19 @@ public static class AkSoundEngine
         return hash;
     }
 
-    public static uint PostEvent(uint in_eventID, GameObject in_gameObjectID) => AK_INVALID_PLAYING_ID;
+    public static uint PostEvent(uint in_eventID, GameObject in_gameObjectID) => ++m_LastPlayingId;
 
     public static uint PostEvent(string in_pszEventName, GameObject in_gameObjectID) => PostEvent(GetIDFromString(in_pszEventName), in_gameObjectID);
 
-    public static uint PostEvent(uint in_eventID, GameObject in_gameObjectID, uint in_uFlags, AkCallbackManager.EventCallback in_pfnCallback, object in_pCookie) => AK_INVALID_PLAYING_ID;
+    public static uint PostEvent(uint in_eventID, GameObject in_gameObjectID, uint in_uFlags, AkCallbackManager.EventCallback in_pfnCallback, object in_pCookie)
+    {
+        uint playingId = ++m_LastPlayingId;
+        if ((in_uFlags & (uint)AkCallbackType.AK_EndOfEvent) != 0)
+        {
+            in_pfnCallback?.Invoke(in_pCookie, AkCallbackType.AK_EndOfEvent, null);
+        }
+        return playingId;
+    }
 
     public static uint PostEvent(string in_pszEventName, GameObject in_gameObjectID, uint in_uFlags, AkCallbackManager.EventCallback in_pfnCallback, object in_pCookie)
     {

@@ -18,6 +18,7 @@ using Oblelin.Tests.Framework;
 using Oblelin.Tests.SaveLoad;
 using Oblelin.Game;
 using Oblelin.Game.Interactions;
+using Oblelin.Game.Input;
 using Game.General.Scripts.Player;
 using Game.General.Scripts.Player.Base;
 using General.DataStructures;
@@ -31,8 +32,7 @@ namespace Oblelin.Tests.Npcs
     {
         /// <summary>
         /// An NPC's story talk as the visitor's interaction starts it: the shipped dialog of the
-        /// story stage plays on the dialog screen line by line, the voiced line falls back to text
-        /// (no sound bank), the chosen answer leads to its line, and the end is announced.
+        /// story stage plays on the dialog screen line by line, the chosen answer leads to its line, and the end is announced.
         /// </summary>
         [Fact]
         public void AStoryNpcTalksLineByLineAndTheChosenAnswerLeadsOn()
@@ -45,7 +45,6 @@ namespace Oblelin.Tests.Npcs
             Task played = scope.Manager.Play(talk, DialogPriority.High, 0, default, Property.Create("Visitor", scope.Player));
 
             Assert.Equal("Veronika: Welcome to the camp.", scope.Line());
-            Assert.Contains("Cannot post event", TestGame.Log);
             scope.Next();
             Assert.Equal("Veronika: Will you help us?", scope.Line());
             Assert.Equal(new[] { "Yes", "Not now" }, scope.Answers());
@@ -88,8 +87,13 @@ namespace Oblelin.Tests.Npcs
             FrameworkScope.RunUntil(() => (veronika = Object.FindObjectOfType<VisitorLogic>()) != null);
             TestGame.RunFrames(2);
 
+            // The player walks up to her and presses the interact key.
             var talk = veronika.GetComponentInChildren<InteractableObject>();
-            talk.Interact(new MapNullable<BaseCharacterLogic>(GameData.Instance.Player.GetComponent<PlayerCharacterLogic>()));
+            GameObject player = GameData.Instance.Player;
+            Vector3 ahead = talk.transform.position - player.transform.position;
+            Oblelin.Tests.Economy.InteractionTests.Walk(player.GetComponent<CharacterController>(), ahead.normalized, ahead.magnitude);
+            Assert.Same(talk, player.GetComponent<PlayerInteractionLogic>().SelectedInteractable);
+            Oblelin.Tests.Combat.TripTests.Press(InputManager.General.Interact);
             FrameworkScope.RunUntil(() => ui.CurrentScreen is DialogUI);
             object box = TestGame.Get(ui.CurrentScreen, "m_dialogBox");
             FrameworkScope.RunUntil(() => ((TextTyper)TestGame.Get(box, "m_dialogText")).TextComponent.text == "Welcome to the camp.");
