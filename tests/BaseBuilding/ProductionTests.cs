@@ -138,7 +138,7 @@ namespace Oblelin.Tests.BaseBuilding
         /// points at once and again four yields later; the test waits for that second refresh, or it
         /// would run in the next test, after this test's world and module are gone.
         /// </summary>
-        private static void Queue(UIModalWindow window, Component recipe)
+        internal static void Queue(UIModalWindow window, Component recipe)
         {
             var provider = (ProductionDataProvider)TestGame.Get(window, "m_productionDataProvider");
             int refreshes = 0;

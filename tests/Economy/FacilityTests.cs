@@ -166,46 +166,77 @@ namespace Oblelin.Tests.Economy
             PlayedGame.AssertCleanLog();
         }
 
+        /// <summary>
+        /// A new game's base camp: at the console of the cantina the player built, a ration of
+        /// grain is cooked; the night brings it to the cantina's fridge and the day's ship, whose
+        /// visitors are housed in the cantina's aura. The next night a visitor eats the ration and
+        /// pays its cost.
+        /// </summary>
         [Fact]
-        public void TheCantinaFeedsStaffFirstForFreeThenVisitorsTheirDearestFavouriteInStock()
+        public void AVisitorHousedInTheCantinasAuraEatsTheRationCookedAtItsConsoleOvernightAndPays()
         {
-            using var game = new EconomyGame();
-            IStorage cantina = InventorySystem.Instance.GetStorage(StorageType.Cantina);
-            cantina.Add(new ItemQuantity(EconomyGame.Item("Stew"), 1));
-            cantina.Add(new ItemQuantity(EconomyGame.Item("Ration"), 1));
-            Entity house = House();
-            Entity employee = Diner<EmployeeTagComponent>(house, "Stew");
-            Entity visitor = Diner<VisitorTagComponent>(house, "Ration", "Stew");
+            using var game = new PlayedGame();
+            ItemConfig ration = EconomyGame.Item("Ration");
+            IStorage fridge = InventorySystem.Instance.GetStorage(StorageType.Cantina);
+            (Entity cantina, Entity[] visitors) = MoneyTests.VisitorsHousedInTheAuraOf(3, 3, Activity.Cantina, Cook);
+            Assert.Equal(1, fridge.GetQuantity(ration.Id));
+            ulong money = MoneyHelper.CurrentMoney;
+            BuildMenu.NextDay();
 
-            EconomyGame.NextDay();
-
-            Assert.Equal(EconomyGame.Item("Stew").Id, EconomyGame.Entities.GetComponentData<VisitorBuyFoodComponent>(employee).Value);
-            var meal = EconomyGame.Entities.GetComponentData<VisitorBuyFoodComponent>(visitor);
-            Assert.Equal((EconomyGame.Item("Ration").Id, true), (meal.Value, meal.IsFavourite));
-            // The ration costs 4, favourites 50% more; the staff eat free.
-            Assert.Equal(6UL, MoneyHelper.CurrentMoney);
-            Assert.True(EconomyGame.Entities.HasComponent<GotFoodComponent>(visitor));
-            Assert.Empty(cantina.GetAllItems());
+            var meal = Assert.Single(ECS.GetDynamicBuffer<EndOfDayCantinaPurchaseData>(ECS.EntityManager.CreateEntityQuery(typeof(EndOfDayCantinaPurchaseData)).GetSingletonEntity()).AsNativeArray());
+            Assert.Equal((cantina, ration.Id, 4), (meal.Cantina, meal.Item.Id, meal.SellingPrice));
+            Assert.Contains(meal.Visitor, visitors);
+            Assert.Equal(ration.Id, ECS.Get<VisitorBuyFoodComponent>(meal.Visitor).Value);
+            Assert.True(ECS.Has<GotFoodComponent>(meal.Visitor));
+            Assert.Equal(0, fridge.GetQuantity(ration.Id));
+            Assert.Equal(money + 4UL, MoneyHelper.CurrentMoney);
+            PlayedGame.AssertCleanLog();
         }
 
+        /// <summary>
+        /// On the base of the cantina's job, one visitor hired and housed again in its room: the
+        /// cantina feeds its staff first and free, the stew to the hired one; the other visitor,
+        /// who favours the stew and the ration, gets the ration at the favourite's bonus.
+        /// </summary>
         [Fact]
-        public void ACantinaRefilledDuringTheDayFeedsTheStillHungryAndChargesOnlyTheirMeals()
+        public void TheCantinaFeedsStaffFirstForFreeThenVisitorsTheirFavouriteInStockAtTheBonus()
         {
-            using var game = new EconomyGame();
-            IStorage cantina = InventorySystem.Instance.GetStorage(StorageType.Cantina);
-            cantina.Add(new ItemQuantity(EconomyGame.Item("Ration"), 1));
-            Entity house = House();
-            Diner<VisitorTagComponent>(house, "Ration");
-            EconomyGame.NextDay();
-            Entity late = Diner<VisitorTagComponent>(house, "Stew");
-            cantina.Add(new ItemQuantity(EconomyGame.Item("Stew"), 1));
+            using var game = new PlayedGame();
+            (_, Entity[] visitors) = MoneyTests.VisitorsHousedInTheAuraOf(3, 3, Activity.Cantina);
+            (Entity employee, Entity visitor) = (visitors[0], visitors[1]);
+            Entity room = ECS.Get<LivingComponent>(employee).LivingAtRoom;
+            EventBus.Dispatch(VisitorEvents.HIRE, (employee, VisitorHireType.EmployeeConsoleHire));
+            HousingHelper.AssignEmployeeToHouse(new EmployeeHousingAssignData { Employee = employee, Room = room });
+            ItemConfig ration = EconomyGame.Item("Ration"), stew = EconomyGame.Item("Stew");
+            DynamicBuffer<FoodPreferenceComponent> favourites = ECS.GetDynamicBuffer<FoodPreferenceComponent>(visitor);
+            favourites.Add(new FoodPreferenceComponent { ItemId = stew.Id });
+            favourites.Add(new FoodPreferenceComponent { ItemId = ration.Id });
+            IStorage fridge = InventorySystem.Instance.GetStorage(StorageType.Cantina);
+            fridge.Add(new ItemQuantity(stew, 1));
+            fridge.Add(new ItemQuantity(ration, 1));
+            ulong money = MoneyHelper.CurrentMoney;
+            BuildMenu.NextDay();
 
-            EconomyGame.Entities.CreateEntity(typeof(DepositInProgressComponent));
-            TestGame.RunFrames(1);
+            Assert.Equal(stew.Id, ECS.Get<VisitorBuyFoodComponent>(employee).Value);
+            var meal = ECS.Get<VisitorBuyFoodComponent>(visitor);
+            Assert.Equal((ration.Id, true), (meal.Value, meal.IsFavourite));
+            // The ration costs 4, a favourite 50% more; the staff eat free.
+            Assert.Equal(money + 6UL, MoneyHelper.CurrentMoney);
+            Assert.Empty(fridge.GetAllItems());
+            PlayedGame.AssertCleanLog();
+        }
 
-            // 6 for the morning's ration, then 12 * 1.5 for the stew.
-            Assert.Equal(24UL, MoneyHelper.CurrentMoney);
-            Assert.True(EconomyGame.Entities.HasComponent<GotFoodComponent>(late));
+        /// <summary>
+        /// The player picks the first dish, the ration, in the menu of the cantina's console,
+        /// with the grain it takes in the warehouse.
+        /// </summary>
+        private static void Cook(Entity cantina)
+        {
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(EconomyGame.Item("Grain"), 1));
+            var console = BuildMenu.Interact<OpenCantinaUIExecutor>(cantina);
+            CantinaMainUI window = Hud.Window<CantinaMainUI>();
+            ProductionTests.Queue(window, ((ListView)TestGame.Get(TestGame.Get(window, "m_productionSelector"), "m_listView"))[0]);
+            BuildMenu.Close(console, window);
         }
 
         [Theory]
@@ -299,36 +330,6 @@ namespace Oblelin.Tests.Economy
         {
             return visitors.Where(EconomyGame.Entities.HasComponent<PurchaseOrderComponent>)
                 .Select(v => EconomyGame.Entities.GetComponentData<PurchaseOrderComponent>(v).PurchaseOrderID).ToArray();
-        }
-
-        /// <summary>
-        /// A house whose cantina activity comes from the aura of a cantina, with the player to pay.
-        /// </summary>
-        private static Entity House()
-        {
-            EntityManager entities = EconomyGame.Entities;
-            Entity player = entities.CreateEntity(typeof(PlayerCharacterComponent));
-            entities.AddComponentObject(player, new CombatStatsComponent());
-            Entity cantina = entities.CreateEntity(typeof(CantinaComponent));
-            Entity aura = entities.CreateEntity();
-            entities.AddComponentData(aura, new Parent { Value = cantina });
-            Entity house = entities.CreateEntity();
-            entities.AddBuffer<ActivityComponent>(house).Add(new ActivityComponent { ActivityType = Activity.Cantina, ActivityProvider = aura });
-            return house;
-        }
-
-        private static Entity Diner<TTag>(Entity house, params string[] favourites) where TTag : struct, IComponentData
-        {
-            EntityManager entities = EconomyGame.Entities;
-            Entity diner = entities.CreateEntity(typeof(TTag), typeof(VisitorBuyFoodComponent));
-            entities.AddComponentObject(diner, new BaseLevelData());
-            entities.AddComponentData(diner, new LivingComponent { LivingAt = house });
-            DynamicBuffer<FoodPreferenceComponent> preferences = entities.AddBuffer<FoodPreferenceComponent>(diner);
-            foreach (string favourite in favourites)
-            {
-                preferences.Add(new FoodPreferenceComponent { ItemId = EconomyGame.Item(favourite).Id });
-            }
-            return diner;
         }
 
         /// <summary>

@@ -168,7 +168,7 @@ namespace Oblelin.Tests.Economy
         public void AVisitorHousedInTheShopsAuraBuysFromItsStockedShelvesOvernight()
         {
             using var game = new PlayedGame();
-            (Entity kiosk, Entity[] visitors) = ShoppersHousedInTheShopsAura();
+            (Entity kiosk, Entity[] visitors) = VisitorsHousedInTheAuraOf(1, 5, Activity.Shopping);
             IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
             ItemConfig wood = EconomyGame.Item("Wood");
             warehouse.Add(new ItemQuantity(wood, 8));
@@ -204,7 +204,7 @@ namespace Oblelin.Tests.Economy
         public void OvernightVisitorsBuyDearestFirstTheirWishesLastAtTheBonusWithinTheirWealth()
         {
             using var game = new PlayedGame();
-            (Entity kiosk, Entity[] visitors) = ShoppersHousedInTheShopsAura();
+            (Entity kiosk, Entity[] visitors) = VisitorsHousedInTheAuraOf(1, 5, Activity.Shopping);
             IStorage shop = InventorySystem.Instance.GetStorage(StorageType.ShopInventory);
             shop.Add(new ItemQuantity(EconomyGame.Item("Wood"), 10));
             shop.Add(new ItemQuantity(EconomyGame.Item("Vest"), 1));
@@ -227,22 +227,25 @@ namespace Oblelin.Tests.Economy
         }
 
         /// <summary>
-        /// The new game's player builds the landing pad, the dormitory, the shop (the kiosk) beside
-        /// it within its shopping aura's reach, the headquarters and a generator from the build
-        /// menu and lands the day's ship, whose visitors the dormitory houses, in the shop's aura.
+        /// The new game's player builds the landing pad, the dormitory, the building of the build
+        /// menu's category and key (the kiosk, the cantina) beside it within its activity aura's
+        /// reach, the headquarters and a generator from the build menu and lands the day's ship,
+        /// whose visitors the dormitory houses, in the building's aura; what the player does at
+        /// the built building before the ship lands is the given action's.
         /// </summary>
-        private static (Entity kiosk, Entity[] visitors) ShoppersHousedInTheShopsAura()
+        internal static (Entity building, Entity[] visitors) VisitorsHousedInTheAuraOf(int category, int key, Activity activity, System.Action<Entity> beforeTheShipLands = null)
         {
             Entity pad = VisitorShipTests.LandingPad();
             InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 4));
             Entity dormitory = BuildMenu.Build(1, 8, 7f, 5f);
-            Entity kiosk = BuildMenu.Build(1, 5, 11f, 5f);
+            Entity building = BuildMenu.Build(category, key, 11f, 5f);
             BuildMenu.Build(1, 1, 3f, 9f);
             BuildMenu.Build(2, 1, 7f, 9f);
+            beforeTheShipLands?.Invoke(building);
             Entity[] visitors = VisitorShipTests.Passengers(VisitorShipTests.LandTheDaysShip(pad));
             PlayedGame.RunUntil(() => visitors.All(v => ECS.Has<LivingComponent>(v)));
-            Assert.Equal(Activity.Shopping, Assert.Single(ECS.GetDynamicBuffer<ActivityComponent>(dormitory).AsNativeArray()).ActivityType);
-            return (kiosk, visitors);
+            Assert.Equal(activity, Assert.Single(ECS.GetDynamicBuffer<ActivityComponent>(dormitory).AsNativeArray()).ActivityType);
+            return (building, visitors);
         }
 
         [Fact]
