@@ -74,18 +74,20 @@ namespace Oblelin.Tests.Npcs
         }
 
         /// <summary>
-        /// The day's ship waits above the pad the player built beside a dormitory; the player picks
-        /// it in the pad's console and lands it: the ship comes down on the pad, its visitors step
-        /// out as base camp characters beside it, housed in the dormitory; their bodies stand where
-        /// they stepped out, walk to the dormitory and back to the ship; at the end of its stay the
-        /// ship takes them away and frees the pad.
+        /// The day's ship waits above the pad the player built beside a dormitory in the shop's
+        /// aura; the player picks it in the pad's console and lands it: the ship comes down on the
+        /// pad, its visitors step out as base camp characters beside it, housed in the dormitory;
+        /// their bodies stand where they stepped out, walk to the dormitory, to the shop and back
+        /// to the ship; at the end of its stay the ship takes them away and frees the pad.
         /// </summary>
         [Fact]
-        public void TheDaysShipLandsOnThePadFromItsConsoleItsVisitorsWalkToTheirDormitoryAndBackAndLeaveWithItWhenTheStayEnds()
+        public void TheDaysShipLandsOnThePadFromItsConsoleItsVisitorsWalkToTheirDormitoryTheShopInItsAuraAndBackAndLeaveWithItWhenTheStayEnds()
         {
             using var game = new PlayedGame();
             Entity pad = LandingPad();
             Entity dormitory = BuildMenu.Build(1, 8, 7f, 5f);
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            Entity kiosk = BuildMenu.Build(1, 5, 11f, 5f);
             var left = new List<Entity>();
             EventBus.AddListener<(Entity, EntityCommandBuffer)>(VisitorEvents.LEAVE, e => left.Add(e.Item1));
             Entity ship = LandTheDaysShip(pad);
@@ -99,6 +101,7 @@ namespace Oblelin.Tests.Npcs
             Assert.All(visitors, v => Assert.Equal(dormitory, ECS.Get<LivingComponent>(v).LivingAt));
             Vector3 padPosition = ECS.GetObject<UnityInstanceComponent>(pad).Instance.transform.position;
             Vector3 home = ECS.GetObject<UnityInstanceComponent>(dormitory).Instance.transform.position;
+            Vector3 shop = ECS.GetObject<UnityInstanceComponent>(kiosk).Instance.transform.position;
             Assert.Equal(padPosition, ECS.GetObject<UnityInstanceComponent>(ship).Instance.transform.position);
             Assert.All(visitors, v => Assert.Equal(2f, Vector3.Distance(padPosition, ECS.Get<Translation>(v).Value), 3));
             Transform[] bodies = visitors.Select(v => ECS.GetObject<UnityInstanceComponent>(v).Instance.transform).ToArray();
@@ -106,13 +109,14 @@ namespace Oblelin.Tests.Npcs
             float[] away = bodies.Select(b => Vector3.Distance(b.position, home)).ToArray();
             TestGame.RunFrames(10);
             Assert.All(bodies.Select((b, i) => away[i] - Vector3.Distance(b.position, home)), closer => Assert.InRange(closer, 0.4f, 0.7f));
-            bool[] housed = new bool[2], back = new bool[2];
+            bool[] housed = new bool[2], shopped = new bool[2], back = new bool[2];
             PlayedGame.RunUntil(() =>
             {
                 for (int i = 0; i < 2; i++)
                 {
                     housed[i] |= Vector3.Distance(bodies[i].position, home) < 0.5f;
-                    back[i] |= housed[i] && Vector3.Distance(bodies[i].position, padPosition) < 0.5f;
+                    shopped[i] |= housed[i] && Vector3.Distance(bodies[i].position, shop) < 0.5f;
+                    back[i] |= shopped[i] && Vector3.Distance(bodies[i].position, padPosition) < 0.5f;
                 }
                 return back.All(b => b);
             });
