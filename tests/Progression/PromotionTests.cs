@@ -15,6 +15,8 @@ using Oblelin.Game.Storage;
 using Oblelin.Game.UI;
 using Oblelin.Game.UI.Promotion;
 using Oblelin.Tests.Framework;
+using Oblelin.Tests.BaseBuilding;
+using Oblelin.Game.Item;
 using Oblelin.Tests.SaveLoad;
 using Xunit;
 
@@ -23,8 +25,8 @@ namespace Oblelin.Tests.Progression
     public class PromotionTests
     {
         /// <summary>
-        /// The shipped ranks: a kiosk built in the base camp raises the base's score
-        /// to the second rank's objective; on the promotion screen the player applies and
+        /// The shipped ranks: the kiosk the player builds from the build menu raises the base's
+        /// score to the second rank's objective; on the promotion screen the player applies and
         /// confirms, which promotes to that rank, runs its completion action (planks to the warehouse)
         /// and completes the promotion's achievement.
         /// </summary>
@@ -39,11 +41,9 @@ namespace Oblelin.Tests.Progression
             List<PromotionData> ready = Record(PromotionEvents.PROMOTION_PROGRESSION_UPDATED);
             List<PromotionData> completed = Record(PromotionEvents.PROMOTION_COMPLETED);
 
-            // The shipped kiosk built, its quality to work out as a change of its staff marks it (a
-            // fountain's aura, the other way, throws in the activity aura systems).
-            Entity kiosk = ObjectDatabase.Instance.GetObject<BuildingConfig>(new ConfigId { m_high = 1701015406, m_low = 20 }).CreateEntity();
-            ECS.Add<QualityCalculateComponent>(kiosk);
-            TestGame.RunFrames(3);
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            Assert.Empty(ready);
+            BuildMenu.Build(1, 5, 5f, 5f);
             Assert.Same(promotions.Promotions[1], Assert.Single(ready));
             MainHUD hud = FrameworkScope.Pump(ui.SetScreen<MainHUD>());
             ((OblelinButton)TestGame.Get(hud.GetComponentInChildren<MenuButtonGroup>(), "m_overviewButton")).OnClick.Invoke();
