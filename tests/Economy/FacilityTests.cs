@@ -206,7 +206,7 @@ namespace Oblelin.Tests.Economy
         }
 
         /// <summary>
-        /// On the base of the cantina's job, one visitor hired and housed again in its room: the
+        /// On the base of the cantina's job, one visitor hired in the office's window: the
         /// cantina feeds its staff first and free, the stew to the hired one; the other visitor,
         /// who favours the stew and the ration, gets the ration at the favourite's bonus.
         /// </summary>
@@ -215,10 +215,14 @@ namespace Oblelin.Tests.Economy
         {
             using var game = new PlayedGame();
             (_, Entity[] visitors) = MoneyTests.VisitorsHousedInTheAuraOf(3, 3, Activity.Cantina);
-            (Entity employee, Entity visitor) = (visitors[0], visitors[1]);
-            Entity room = ECS.Get<LivingComponent>(employee).LivingAtRoom;
-            EventBus.Dispatch(VisitorEvents.HIRE, (employee, VisitorHireType.EmployeeConsoleHire));
-            HousingHelper.AssignEmployeeToHouse(new EmployeeHousingAssignData { Employee = employee, Room = room });
+            // The office beside them, where the player hires the first visitor, who moves to the
+            // dormitory's staff room.
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            var console = BuildMenu.Interact<OpenHiringUIInteractionExecutor>(BuildMenu.Build(1, 7, 11f, 9f));
+            EmployeeHiringWindowUI window = Hud.Window<EmployeeHiringWindowUI>();
+            Entity employee = HiringTests.Hire(window, candidate => candidate == visitors[0]);
+            BuildMenu.Close(console, window);
+            Entity visitor = visitors[1];
             ItemConfig ration = EconomyGame.Item("Ration"), stew = EconomyGame.Item("Stew");
             DynamicBuffer<FoodPreferenceComponent> favourites = ECS.GetDynamicBuffer<FoodPreferenceComponent>(visitor);
             favourites.Add(new FoodPreferenceComponent { ItemId = stew.Id });
