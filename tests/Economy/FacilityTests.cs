@@ -181,27 +181,33 @@ namespace Oblelin.Tests.Economy
         /// <summary>
         /// A new game's base camp: at the console of the cantina the player built, a ration of
         /// grain is cooked; the night brings it to the cantina's fridge and the day's ship, whose
-        /// visitors are housed in the cantina's aura. The next night a visitor eats the ration and
-        /// pays its cost.
+        /// visitors are housed in the cantina's aura. That day a second ration is cooked. The
+        /// night's serving gives one visitor the ration in the fridge; the second ration is
+        /// cooked that night and its deposit serves the other visitor, who still hungers; each
+        /// meal is paid once.
         /// </summary>
         [Fact]
-        public void AVisitorHousedInTheCantinasAuraEatsTheRationCookedAtItsConsoleOvernightAndPays()
+        public void VisitorsHousedInTheCantinasAuraEatOvernightTheStockedRationAndTheOneCookedThatNightEachPaidOnce()
         {
             using var game = new PlayedGame();
             ItemConfig ration = EconomyGame.Item("Ration");
             IStorage fridge = InventorySystem.Instance.GetStorage(StorageType.Cantina);
             (Entity cantina, Entity[] visitors) = MoneyTests.VisitorsHousedInTheAuraOf(3, 3, Activity.Cantina, Cook);
+            Cook(cantina);
             Assert.Equal(1, fridge.GetQuantity(ration.Id));
             ulong money = MoneyHelper.CurrentMoney;
             BuildMenu.NextDay();
 
-            var meal = Assert.Single(ECS.GetDynamicBuffer<EndOfDayCantinaPurchaseData>(ECS.EntityManager.CreateEntityQuery(typeof(EndOfDayCantinaPurchaseData)).GetSingletonEntity()).AsNativeArray());
-            Assert.Equal((cantina, ration.Id, 4), (meal.Cantina, meal.Item.Id, meal.SellingPrice));
-            Assert.Contains(meal.Visitor, visitors);
-            Assert.Equal(ration.Id, ECS.Get<VisitorBuyFoodComponent>(meal.Visitor).Value);
-            Assert.True(ECS.Has<GotFoodComponent>(meal.Visitor));
+            var meals = ECS.GetDynamicBuffer<EndOfDayCantinaPurchaseData>(ECS.EntityManager.CreateEntityQuery(typeof(EndOfDayCantinaPurchaseData)).GetSingletonEntity()).AsNativeArray().ToArray();
+            Assert.Equal(new[] { (cantina, ration.Id, 4), (cantina, ration.Id, 4) }, meals.Select(meal => (meal.Cantina, meal.Item.Id, meal.SellingPrice)));
+            Assert.Equal(visitors.OrderBy(v => v.Index), meals.Select(meal => meal.Visitor).OrderBy(v => v.Index));
+            foreach (Entity visitor in visitors)
+            {
+                Assert.Equal(ration.Id, ECS.Get<VisitorBuyFoodComponent>(visitor).Value);
+                Assert.True(ECS.Has<GotFoodComponent>(visitor));
+            }
             Assert.Equal(0, fridge.GetQuantity(ration.Id));
-            Assert.Equal(money + 4UL, MoneyHelper.CurrentMoney);
+            Assert.Equal(money + 8UL, MoneyHelper.CurrentMoney);
             PlayedGame.AssertCleanLog();
         }
 

@@ -21,8 +21,14 @@ using Unity.Transforms;
 
 namespace Oblelin.Game.Production
 {
+    /// <summary>
+    /// Runs after ProductionRunningSystem, as FarmingProgressSystem does, so the points moved
+    /// from the deposit this frame finish the production's output in the same frame, before the
+    /// deposit's use is announced after the group.
+    /// </summary>
     [UpdateInGroup(typeof(ProductionSystemGroup))]
     [UpdateBefore(typeof(ProductionCompleteSystem))]
+    [UpdateAfter(typeof(ProductionRunningSystem))]
     public partial class ProductionProgressSystem : MainThreadSystemBase
     {
         private EntityQuery _lambdaJob0Query;
