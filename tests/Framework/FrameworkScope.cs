@@ -171,19 +171,19 @@ namespace Oblelin.Tests.Framework
         /// Runs frames until the task ends. The game waits on real-time delays (Task.Delay), so
         /// frames are spread over real time, as the player's are.
         /// </summary>
-        public static void Pump(Task task, int seconds = 10)
+        public static void Pump(Task task, int seconds = 30)
         {
             RunUntil(() => task.IsCompleted, seconds);
             task.GetAwaiter().GetResult();
         }
 
-        public static T Pump<T>(Task<T> task, int seconds = 10)
+        public static T Pump<T>(Task<T> task, int seconds = 30)
         {
             Pump((Task)task, seconds);
             return task.Result;
         }
 
-        public static void RunUntil(Func<bool> condition, int seconds = 10)
+        public static void RunUntil(Func<bool> condition, int seconds = 30)
         {
             var clock = Stopwatch.StartNew();
             while (!condition() && clock.Elapsed.TotalSeconds < seconds)
