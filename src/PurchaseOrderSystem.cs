@@ -39,8 +39,10 @@ public class PurchaseOrderSystem : MainThreadSystemBase
         EntityCommandBuffer ecb = World.GetExistingSystemManaged<BeginInitializationEntityCommandBufferSystem>()
             .CreateCommandBuffer();
 
+        // A visitor keeps the order it was given (a loaded save's visitors come back with theirs).
         Entities
             .WithAll<VisitorTagComponent>()
+            .WithNone<PurchaseOrderComponent>()
             .WithChangeFilter<VisitorTagComponent>()
             .WithName("OnUpdate_LambdaJob0")
             .WithoutBurst()
