@@ -21,6 +21,9 @@ using Oblelin.Game.Item;
 using Oblelin.Game.Storage;
 using System.Linq;
 using Oblelin.Tests.BaseBuilding;
+using Oblelin.Tests.Npcs;
+using Oblelin.Game.PurchaseOrder;
+using Oblelin.Game.Visitor;
 using Oblelin.Tests.Framework;
 using Unity.Collections;
 using Unity.Entities;
@@ -172,23 +175,35 @@ namespace Oblelin.Tests.SaveLoad
         }
 
         /// <summary>
-        /// Every building of the build menu, built by the player, comes back from a save with its
-        /// object and its add-ons' objects, and the save and the load log nothing.
+        /// Every building of the build menu, built by the player, and the day's ship landed from the
+        /// pad's console, its visitors housed in the dormitory with their orders, saved while the
+        /// visitors step out, come back from the save: each building where it stood with its config,
+        /// its object and its add-ons' objects; the ship on its pad with its object, its visitors
+        /// its passengers, in their dormitory rooms, with their objects and their orders; the save
+        /// and the load log nothing.
         /// </summary>
         [Fact]
-        public void TheBuildMenusBuildingsComeBackFromASaveWithTheirAddOns()
+        public void TheBuildMenusBuildingsComeBackFromASaveWithTheirAddOnsAndTheLandedShipWithItsHousedVisitors()
         {
             using var game = new PlayedGame();
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 11));
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 21));
+            // Operation's pad first, then its other buildings, energy, production, decoration, commerce.
             var menu = new (int category, int building, float x, float z)[]
             {
-                (3, 1, 3f, 5f), (1, 1, 7f, 5f), (2, 1, 11f, 5f), (1, 2, 3f, 10f), (2, 2, 7f, 10f),
-                (3, 2, 11f, 10f), (3, 3, 3f, 15f), (3, 4, 7f, 15f), (1, 3, 11f, 15f)
+                (1, 4, 2f, 3f), (1, 8, 5f, 3f), (1, 1, 8f, 3f), (1, 2, 11f, 3f), (1, 3, 14f, 3f),
+                (1, 5, 2f, 7f), (1, 6, 5f, 7f), (1, 7, 8f, 7f), (1, 9, 11f, 7f), (2, 1, 14f, 7f),
+                (2, 2, 2f, 11f), (3, 1, 14f, 14f), (3, 2, 5f, 11f), (3, 3, 8f, 11f), (3, 4, 11f, 11f),
+                (3, 5, 2f, 15f), (3, 6, 5f, 15f), (4, 1, 8f, 15f), (5, 1, 11f, 15f)
             };
-            foreach ((int category, int building, float x, float z) in menu)
-            {
-                BuildMenu.Build(category, building, x, z);
-            }
+            Entity[] built = menu.Select(b => BuildMenu.Build(b.category, b.building, b.x, b.z)).ToArray();
+            Entity pad = built[0], dormitory = built[1];
+            Entity ship = VisitorShipTests.LandTheDaysShip(pad);
+            Entity[] visitors = VisitorShipTests.Passengers(ship);
+            PlayedGame.RunUntil(() => visitors.All(v => ECS.Has<LivingComponent>(v) && ECS.Has<PurchaseOrderComponent>(v)));
+            Assert.All(visitors, v => Assert.Equal(dormitory, ECS.Get<LivingComponent>(v).LivingAt));
+            int[] orders = visitors.Select(v => ECS.Get<PurchaseOrderComponent>(v).PurchaseOrderID).ToArray();
+            Vector3[] places = built.Select(b => ECS.GetObject<UnityInstanceComponent>(b).Instance.transform.position).ToArray();
+            ConfigId[] kinds = built.Select(b => ECS.GetConfig<BuildingConfig>(b).Id).ToArray();
 
             PlayedGame.Finish(SaveManager.Instance.Load(SaveThenPlayOn()));
             TestGame.RunFrames(3);
@@ -203,6 +218,22 @@ namespace Oblelin.Tests.SaveLoad
                     Assert.NotNull(ECS.GetObject<UnityInstanceComponent>(slot.AddOnEntity).Instance);
                 }
             }
+            Entity At(Vector3 place) => buildings.ToArray().Single(b => ECS.GetObject<UnityInstanceComponent>(b).Instance.transform.position == place);
+            Assert.Equal(kinds, places.Select(p => ECS.GetConfig<BuildingConfig>(At(p)).Id));
+            pad = At(places[0]);
+            dormitory = At(places[1]);
+            ship = ECS.Get<SpaceshipLandedComponent>(pad).Spaceship;
+            Assert.Equal(pad, ECS.Get<HasLandingPadComponent>(ship).LandingPad);
+            Assert.Equal(places[0], ECS.GetObject<UnityInstanceComponent>(ship).Instance.transform.position);
+            Assert.Equal(0, LandingPadManager.Instance.EmptyLandingPadNum);
+            visitors = VisitorShipTests.Passengers(ship);
+            Assert.Equal(orders.Length, visitors.Length);
+            Assert.All(visitors, v => Assert.True(ECS.Has<VisitorTagComponent>(v) && ECS.Get<HasSpaceshipComponent>(v).Ship == ship));
+            Assert.All(visitors, v => Assert.Equal(dormitory, ECS.Get<LivingComponent>(v).LivingAt));
+            Assert.All(visitors, v => Assert.Equal(v, ECS.Get<TenantComponent>(ECS.Get<LivingComponent>(v).LivingAtRoom).Tenant));
+            PlayedGame.RunUntil(() => visitors.All(v => ECS.HasObject<UnityInstanceComponent>(v)));
+            Assert.All(visitors, v => Assert.NotNull(ECS.GetObject<UnityInstanceComponent>(v).Instance));
+            Assert.Equal(orders, visitors.Select(v => ECS.Get<PurchaseOrderComponent>(v).PurchaseOrderID));
             PlayedGame.AssertCleanLog();
         }
 
