@@ -178,9 +178,10 @@ namespace Oblelin.Tests.SaveLoad
         /// Every building of the build menu, built by the player, and the day's ship landed from the
         /// pad's console, its visitors housed in the dormitory with their orders, saved while the
         /// visitors step out, come back from the save: each building where it stood with its config,
-        /// its object and its add-ons' objects; the ship on its pad with its object, its visitors
-        /// its passengers, in their dormitory rooms, with their objects and their orders; the save
-        /// and the load log nothing.
+        /// its object and its add-ons' objects; the ship on its pad (which can't be deleted or moved
+        /// under it) with its object, its visitors its passengers, in their dormitory rooms, with
+        /// their objects and their orders; at the end of its stay, two days' ends later, the ship
+        /// leaves with them and frees the pad. The save, the load and the days log nothing.
         /// </summary>
         [Fact]
         public void TheBuildMenusBuildingsComeBackFromASaveWithTheirAddOnsAndTheLandedShipWithItsHousedVisitors()
@@ -226,6 +227,7 @@ namespace Oblelin.Tests.SaveLoad
             Assert.Equal(pad, ECS.Get<HasLandingPadComponent>(ship).LandingPad);
             Assert.Equal(places[0], ECS.GetObject<UnityInstanceComponent>(ship).Instance.transform.position);
             Assert.Equal(0, LandingPadManager.Instance.EmptyLandingPadNum);
+            Assert.True(ECS.Has<UndestructibleTagComponent>(pad) && ECS.Has<UnRelocatableTagComponent>(pad));
             visitors = VisitorShipTests.Passengers(ship);
             Assert.Equal(orders.Length, visitors.Length);
             Assert.All(visitors, v => Assert.True(ECS.Has<VisitorTagComponent>(v) && ECS.Get<HasSpaceshipComponent>(v).Ship == ship));
@@ -234,6 +236,12 @@ namespace Oblelin.Tests.SaveLoad
             PlayedGame.RunUntil(() => visitors.All(v => ECS.HasObject<UnityInstanceComponent>(v)));
             Assert.All(visitors, v => Assert.NotNull(ECS.GetObject<UnityInstanceComponent>(v).Instance));
             Assert.Equal(orders, visitors.Select(v => ECS.Get<PurchaseOrderComponent>(v).PurchaseOrderID));
+            BuildMenu.NextDay();
+            BuildMenu.NextDay();
+            Assert.False(ship.Exists());
+            Assert.All(visitors, v => Assert.False(v.Exists()));
+            Assert.Equal(1, LandingPadManager.Instance.EmptyLandingPadNum);
+            Assert.False(ECS.Has<UndestructibleTagComponent>(pad) || ECS.Has<UnRelocatableTagComponent>(pad));
             PlayedGame.AssertCleanLog();
         }
 
