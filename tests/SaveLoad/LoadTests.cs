@@ -24,6 +24,8 @@ using Oblelin.Tests.BaseBuilding;
 using Oblelin.Tests.Npcs;
 using Oblelin.Game.PurchaseOrder;
 using Oblelin.Game.Visitor;
+using Oblelin.Game.Visitor.Needs;
+using Oblelin.Game.Building.Interactions;
 using Oblelin.Tests.Framework;
 using Unity.Collections;
 using Unity.Entities;
@@ -176,15 +178,17 @@ namespace Oblelin.Tests.SaveLoad
 
         /// <summary>
         /// Every building of the build menu, built by the player, and the day's ship landed from the
-        /// pad's console, its visitors housed in the dormitory with their orders, saved while the
+        /// pad's console, its two visitors housed in the dormitory with their orders, saved while the
         /// visitors step out, come back from the save: each building where it stood with its config,
         /// its object and its add-ons' objects; the ship on its pad (which can't be deleted or moved
         /// under it) with its object, its visitors its passengers, in their dormitory rooms, with
-        /// their objects and their orders; at the end of its stay, two days' ends later, the ship
-        /// leaves with them and frees the pad. The save, the load and the days log nothing.
+        /// their objects and their orders. One of them, hired in the office's window, comes back from
+        /// a second save as an employee in the dormitory's staff room, needing a job. At the end of
+        /// the stay, two days' ends later, the ship leaves with the other and frees the pad; the
+        /// employee stays. The saves, the loads and the days log nothing.
         /// </summary>
         [Fact]
-        public void TheBuildMenusBuildingsComeBackFromASaveWithTheirAddOnsAndTheLandedShipWithItsHousedVisitors()
+        public void TheBuildMenusBuildingsComeBackFromASaveWithTheirAddOnsAndTheLandedShipsVisitorsHousedAndHired()
         {
             using var game = new PlayedGame();
             InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 21));
@@ -197,11 +201,10 @@ namespace Oblelin.Tests.SaveLoad
                 (3, 5, 2f, 15f), (3, 6, 5f, 15f), (4, 1, 8f, 15f), (5, 1, 11f, 15f)
             };
             Entity[] built = menu.Select(b => BuildMenu.Build(b.category, b.building, b.x, b.z)).ToArray();
-            Entity pad = built[0], dormitory = built[1];
-            Entity ship = VisitorShipTests.LandTheDaysShip(pad);
+            Entity ship = VisitorShipTests.LandTheDaysShip(built[0]);
             Entity[] visitors = VisitorShipTests.Passengers(ship);
             PlayedGame.RunUntil(() => visitors.All(v => ECS.Has<LivingComponent>(v) && ECS.Has<PurchaseOrderComponent>(v)));
-            Assert.All(visitors, v => Assert.Equal(dormitory, ECS.Get<LivingComponent>(v).LivingAt));
+            Assert.All(visitors, v => Assert.Equal(built[1], ECS.Get<LivingComponent>(v).LivingAt));
             int[] orders = visitors.Select(v => ECS.Get<PurchaseOrderComponent>(v).PurchaseOrderID).ToArray();
             Vector3[] places = built.Select(b => ECS.GetObject<UnityInstanceComponent>(b).Instance.transform.position).ToArray();
             ConfigId[] kinds = built.Select(b => ECS.GetConfig<BuildingConfig>(b).Id).ToArray();
@@ -219,29 +222,43 @@ namespace Oblelin.Tests.SaveLoad
                     Assert.NotNull(ECS.GetObject<UnityInstanceComponent>(slot.AddOnEntity).Instance);
                 }
             }
-            Entity At(Vector3 place) => buildings.ToArray().Single(b => ECS.GetObject<UnityInstanceComponent>(b).Instance.transform.position == place);
+            Entity At(Vector3 place) => ECS.CreateReadOnlyQuery<BuildingComponent>().ToEntityArray(Allocator.Temp).ToArray()
+                .Single(b => ECS.GetObject<UnityInstanceComponent>(b).Instance.transform.position == place);
             Assert.Equal(kinds, places.Select(p => ECS.GetConfig<BuildingConfig>(At(p)).Id));
-            pad = At(places[0]);
-            dormitory = At(places[1]);
+            Entity pad = At(places[0]), dormitory = At(places[1]);
             ship = ECS.Get<SpaceshipLandedComponent>(pad).Spaceship;
             Assert.Equal(pad, ECS.Get<HasLandingPadComponent>(ship).LandingPad);
             Assert.Equal(places[0], ECS.GetObject<UnityInstanceComponent>(ship).Instance.transform.position);
             Assert.Equal(0, LandingPadManager.Instance.EmptyLandingPadNum);
             Assert.True(ECS.Has<UndestructibleTagComponent>(pad) && ECS.Has<UnRelocatableTagComponent>(pad));
             visitors = VisitorShipTests.Passengers(ship);
-            Assert.Equal(orders.Length, visitors.Length);
             Assert.All(visitors, v => Assert.True(ECS.Has<VisitorTagComponent>(v) && ECS.Get<HasSpaceshipComponent>(v).Ship == ship));
             Assert.All(visitors, v => Assert.Equal(dormitory, ECS.Get<LivingComponent>(v).LivingAt));
             Assert.All(visitors, v => Assert.Equal(v, ECS.Get<TenantComponent>(ECS.Get<LivingComponent>(v).LivingAtRoom).Tenant));
             PlayedGame.RunUntil(() => visitors.All(v => ECS.HasObject<UnityInstanceComponent>(v)));
             Assert.All(visitors, v => Assert.NotNull(ECS.GetObject<UnityInstanceComponent>(v).Instance));
             Assert.Equal(orders, visitors.Select(v => ECS.Get<PurchaseOrderComponent>(v).PurchaseOrderID));
+
+            var console = BuildMenu.Interact<OpenHiringUIInteractionExecutor>(At(places[7]));
+            EmployeeHiringWindowUI window = Hud.Window<EmployeeHiringWindowUI>();
+            Assert.Equal(visitors[1], HiringTests.Hire(window, v => v == visitors[1]));
+            BuildMenu.Close(console, window);
+            PlayedGame.Finish(SaveManager.Instance.Load(SaveThenPlayOn()));
+            TestGame.RunFrames(3);
+
+            pad = At(places[0]);
+            ship = ECS.Get<SpaceshipLandedComponent>(pad).Spaceship;
+            Entity visitor = Assert.Single(VisitorShipTests.Passengers(ship));
+            Entity employee = ECS.CreateReadOnlyQuery<EmployeeTagComponent>().GetSingletonEntity();
+            Assert.True(ECS.Has<JobNeedComponent>(employee) && !ECS.Has<VisitorTagComponent>(employee));
+            Assert.Equal(At(places[1]), ECS.Get<LivingComponent>(employee).LivingAt);
+            Assert.True(ECS.Has<EmployeeOnlyComponent>(ECS.Get<LivingComponent>(employee).LivingAtRoom));
             BuildMenu.NextDay();
             BuildMenu.NextDay();
-            Assert.False(ship.Exists());
-            Assert.All(visitors, v => Assert.False(v.Exists()));
+            Assert.False(ship.Exists() || visitor.Exists());
             Assert.Equal(1, LandingPadManager.Instance.EmptyLandingPadNum);
             Assert.False(ECS.Has<UndestructibleTagComponent>(pad) || ECS.Has<UnRelocatableTagComponent>(pad));
+            Assert.Equal(At(places[1]), ECS.Get<LivingComponent>(employee).LivingAt);
             PlayedGame.AssertCleanLog();
         }
 
