@@ -182,10 +182,11 @@ namespace Oblelin.Tests.SaveLoad
         /// visitors step out, come back from the save: each building where it stood with its config,
         /// its object and its add-ons' objects; the ship on its pad (which can't be deleted or moved
         /// under it) with its object, its visitors its passengers, in their dormitory rooms, with
-        /// their objects and their orders. One of them, hired in the office's window, comes back from
-        /// a second save as an employee in the dormitory's staff room, needing a job. At the end of
-        /// the stay, two days' ends later, the ship leaves with the other and frees the pad; the
-        /// employee stays. The saves, the loads and the days log nothing.
+        /// their objects and their orders. Then one of them is hired in the office's window and the
+        /// other's order, the one the purchase orders' console lists, is filled; a second save brings
+        /// back the employee in the dormitory's staff room, needing a job, and the visitor's order
+        /// filled. At the end of the stay, two days' ends later, the ship leaves with the visitor and
+        /// frees the pad; the employee stays. The saves, the loads and the days log nothing.
         /// </summary>
         [Fact]
         public void TheBuildMenusBuildingsComeBackFromASaveWithTheirAddOnsAndTheLandedShipsVisitorsHousedAndHired()
@@ -243,12 +244,20 @@ namespace Oblelin.Tests.SaveLoad
             EmployeeHiringWindowUI window = Hud.Window<EmployeeHiringWindowUI>();
             Assert.Equal(visitors[1], HiringTests.Hire(window, v => v == visitors[1]));
             BuildMenu.Close(console, window);
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(Economy.EconomyGame.Item("Wood"), 5));
+            var orderConsole = BuildMenu.Interact<OpenPurchaseOrderUIExecutor>(At(places[15]));
+            PurchaseOrderMainUI orderWindow = Hud.Window<PurchaseOrderMainUI>();
+            var orderList = (ListView)TestGame.Get(orderWindow, "m_orderList");
+            Assert.Equal(1, orderList.Count);
+            TestGame.Click(orderList[0], "ConfirmButton");
+            BuildMenu.Close(orderConsole, orderWindow);
             PlayedGame.Finish(SaveManager.Instance.Load(SaveThenPlayOn()));
             TestGame.RunFrames(3);
 
             pad = At(places[0]);
             ship = ECS.Get<SpaceshipLandedComponent>(pad).Spaceship;
             Entity visitor = Assert.Single(VisitorShipTests.Passengers(ship));
+            Assert.True(ECS.Has<PurchaseOrderCompletionComponent>(visitor));
             Entity employee = ECS.CreateReadOnlyQuery<EmployeeTagComponent>().GetSingletonEntity();
             Assert.True(ECS.Has<JobNeedComponent>(employee) && !ECS.Has<VisitorTagComponent>(employee));
             Assert.Equal(At(places[1]), ECS.Get<LivingComponent>(employee).LivingAt);
