@@ -21,6 +21,11 @@ using Oblelin.Game.Item;
 using Oblelin.Game.Storage;
 using System.Linq;
 using Oblelin.Tests.BaseBuilding;
+using Oblelin.Tests.Npcs;
+using Oblelin.Game.PurchaseOrder;
+using Oblelin.Game.Visitor;
+using Oblelin.Game.Visitor.Needs;
+using Oblelin.Game.Building.Interactions;
 using Oblelin.Tests.Framework;
 using Unity.Collections;
 using Unity.Entities;
@@ -172,23 +177,38 @@ namespace Oblelin.Tests.SaveLoad
         }
 
         /// <summary>
-        /// Every building of the build menu, built by the player, comes back from a save with its
-        /// object and its add-ons' objects, and the save and the load log nothing.
+        /// Every building of the build menu, built by the player, and the day's ship landed from the
+        /// pad's console, its two visitors housed in the dormitory with their orders, saved while the
+        /// visitors step out, come back from the save: each building where it stood with its config,
+        /// its object and its add-ons' objects; the ship on its pad (which can't be deleted or moved
+        /// under it) with its object, its visitors its passengers, in their dormitory rooms, with
+        /// their objects and their orders. Then one of them is hired in the office's window and the
+        /// other's order, the one the purchase orders' console lists, is filled; a second save brings
+        /// back the employee in the dormitory's staff room, needing a job, and the visitor's order
+        /// filled. At the end of the stay, two days' ends later, the ship leaves with the visitor and
+        /// frees the pad; the employee stays. The saves, the loads and the days log nothing.
         /// </summary>
         [Fact]
-        public void TheBuildMenusBuildingsComeBackFromASaveWithTheirAddOns()
+        public void TheBuildMenusBuildingsComeBackFromASaveWithTheirAddOnsAndTheLandedShipsVisitorsHousedAndHired()
         {
             using var game = new PlayedGame();
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 11));
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 21));
+            // Operation's pad first, then its other buildings, energy, production, decoration, commerce.
             var menu = new (int category, int building, float x, float z)[]
             {
-                (3, 1, 3f, 5f), (1, 1, 7f, 5f), (2, 1, 11f, 5f), (1, 2, 3f, 10f), (2, 2, 7f, 10f),
-                (3, 2, 11f, 10f), (3, 3, 3f, 15f), (3, 4, 7f, 15f), (1, 3, 11f, 15f)
+                (1, 4, 2f, 3f), (1, 8, 5f, 3f), (1, 1, 8f, 3f), (1, 2, 11f, 3f), (1, 3, 14f, 3f),
+                (1, 5, 2f, 7f), (1, 6, 5f, 7f), (1, 7, 8f, 7f), (1, 9, 11f, 7f), (2, 1, 14f, 7f),
+                (2, 2, 2f, 11f), (3, 1, 14f, 14f), (3, 2, 5f, 11f), (3, 3, 8f, 11f), (3, 4, 11f, 11f),
+                (3, 5, 2f, 15f), (3, 6, 5f, 15f), (4, 1, 8f, 15f), (5, 1, 11f, 15f)
             };
-            foreach ((int category, int building, float x, float z) in menu)
-            {
-                BuildMenu.Build(category, building, x, z);
-            }
+            Entity[] built = menu.Select(b => BuildMenu.Build(b.category, b.building, b.x, b.z)).ToArray();
+            Entity ship = VisitorShipTests.LandTheDaysShip(built[0]);
+            Entity[] visitors = VisitorShipTests.Passengers(ship);
+            PlayedGame.RunUntil(() => visitors.All(v => ECS.Has<LivingComponent>(v) && ECS.Has<PurchaseOrderComponent>(v)));
+            Assert.All(visitors, v => Assert.Equal(built[1], ECS.Get<LivingComponent>(v).LivingAt));
+            int[] orders = visitors.Select(v => ECS.Get<PurchaseOrderComponent>(v).PurchaseOrderID).ToArray();
+            Vector3[] places = built.Select(b => ECS.GetObject<UnityInstanceComponent>(b).Instance.transform.position).ToArray();
+            ConfigId[] kinds = built.Select(b => ECS.GetConfig<BuildingConfig>(b).Id).ToArray();
 
             PlayedGame.Finish(SaveManager.Instance.Load(SaveThenPlayOn()));
             TestGame.RunFrames(3);
@@ -203,6 +223,51 @@ namespace Oblelin.Tests.SaveLoad
                     Assert.NotNull(ECS.GetObject<UnityInstanceComponent>(slot.AddOnEntity).Instance);
                 }
             }
+            Entity At(Vector3 place) => ECS.CreateReadOnlyQuery<BuildingComponent>().ToEntityArray(Allocator.Temp).ToArray()
+                .Single(b => ECS.GetObject<UnityInstanceComponent>(b).Instance.transform.position == place);
+            Assert.Equal(kinds, places.Select(p => ECS.GetConfig<BuildingConfig>(At(p)).Id));
+            Entity pad = At(places[0]), dormitory = At(places[1]);
+            ship = ECS.Get<SpaceshipLandedComponent>(pad).Spaceship;
+            Assert.Equal(pad, ECS.Get<HasLandingPadComponent>(ship).LandingPad);
+            Assert.Equal(places[0], ECS.GetObject<UnityInstanceComponent>(ship).Instance.transform.position);
+            Assert.Equal(0, LandingPadManager.Instance.EmptyLandingPadNum);
+            Assert.True(ECS.Has<UndestructibleTagComponent>(pad) && ECS.Has<UnRelocatableTagComponent>(pad));
+            visitors = VisitorShipTests.Passengers(ship);
+            Assert.All(visitors, v => Assert.True(ECS.Has<VisitorTagComponent>(v) && ECS.Get<HasSpaceshipComponent>(v).Ship == ship));
+            Assert.All(visitors, v => Assert.Equal(dormitory, ECS.Get<LivingComponent>(v).LivingAt));
+            Assert.All(visitors, v => Assert.Equal(v, ECS.Get<TenantComponent>(ECS.Get<LivingComponent>(v).LivingAtRoom).Tenant));
+            PlayedGame.RunUntil(() => visitors.All(v => ECS.HasObject<UnityInstanceComponent>(v)));
+            Assert.All(visitors, v => Assert.NotNull(ECS.GetObject<UnityInstanceComponent>(v).Instance));
+            Assert.Equal(orders, visitors.Select(v => ECS.Get<PurchaseOrderComponent>(v).PurchaseOrderID));
+
+            var console = BuildMenu.Interact<OpenHiringUIInteractionExecutor>(At(places[7]));
+            EmployeeHiringWindowUI window = Hud.Window<EmployeeHiringWindowUI>();
+            Assert.Equal(visitors[1], HiringTests.Hire(window, v => v == visitors[1]));
+            BuildMenu.Close(console, window);
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(Economy.EconomyGame.Item("Wood"), 5));
+            var orderConsole = BuildMenu.Interact<OpenPurchaseOrderUIExecutor>(At(places[15]));
+            PurchaseOrderMainUI orderWindow = Hud.Window<PurchaseOrderMainUI>();
+            var orderList = (ListView)TestGame.Get(orderWindow, "m_orderList");
+            Assert.Equal(1, orderList.Count);
+            TestGame.Click(orderList[0], "ConfirmButton");
+            BuildMenu.Close(orderConsole, orderWindow);
+            PlayedGame.Finish(SaveManager.Instance.Load(SaveThenPlayOn()));
+            TestGame.RunFrames(3);
+
+            pad = At(places[0]);
+            ship = ECS.Get<SpaceshipLandedComponent>(pad).Spaceship;
+            Entity visitor = Assert.Single(VisitorShipTests.Passengers(ship));
+            Assert.True(ECS.Has<PurchaseOrderCompletionComponent>(visitor));
+            Entity employee = ECS.CreateReadOnlyQuery<EmployeeTagComponent>().GetSingletonEntity();
+            Assert.True(ECS.Has<JobNeedComponent>(employee) && !ECS.Has<VisitorTagComponent>(employee));
+            Assert.Equal(At(places[1]), ECS.Get<LivingComponent>(employee).LivingAt);
+            Assert.True(ECS.Has<EmployeeOnlyComponent>(ECS.Get<LivingComponent>(employee).LivingAtRoom));
+            BuildMenu.NextDay();
+            BuildMenu.NextDay();
+            Assert.False(ship.Exists() || visitor.Exists());
+            Assert.Equal(1, LandingPadManager.Instance.EmptyLandingPadNum);
+            Assert.False(ECS.Has<UndestructibleTagComponent>(pad) || ECS.Has<UnRelocatableTagComponent>(pad));
+            Assert.Equal(At(places[1]), ECS.Get<LivingComponent>(employee).LivingAt);
             PlayedGame.AssertCleanLog();
         }
 
