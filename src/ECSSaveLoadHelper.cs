@@ -1,11 +1,14 @@
+using System.Reflection;
 using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Engine.Serialization;
 using Oblelin.Engine.Serialization.Codecs;
+using Oblelin.Game.BaseCamp;
 using Oblelin.Game.BaseCamp.Cantina;
 using Oblelin.Game.PrefabEntitySpawner;
 using Oblelin.Game.ResourceNodes;
+using Oblelin.Game.Visitor;
 using Unity.Collections;
 using Unity.Entities;
 using UnityEngine;
@@ -14,10 +17,42 @@ public static class ECSSaveLoadHelper
 {
     public static void CollectData(out SerializedWorld serializedWorld, out EntityMap entityMap)
     {
+        ForgetGoneEntities<EndOfDayVisitorHousingData>();
+        ForgetGoneEntities<EndOfDayPurchaseResult>();
+        ForgetGoneEntities<PurchaseResult>();
+        ForgetGoneEntities<EndOfDayCantinaPurchaseData>();
         // Only entities tagged with SaveEntityComponent are saved.
         EntityQuery query = ECS.EntityManager.CreateEntityQuery(ComponentType.ReadOnly<SaveEntityComponent>());
         using var saveEntities = query.ToEntityArray(Allocator.TempJob);
         ECS.CollectData(saveEntities, out entityMap, out serializedWorld, Allocator.TempJob);
+    }
+
+    /// <summary>
+    /// The night's records of rent, sales and meals name that night's visitors and buildings until
+    /// the next night rebuilds them, and a ship's visitors leave on the night of their last rent.
+    /// The names of entities gone since are cleared, as the base camp map's codec leaves its gone
+    /// entities out; the save would log each as destroyed.
+    /// </summary>
+    private static void ForgetGoneEntities<T>() where T : struct, IBufferElementData
+    {
+        using EntityQuery query = ECS.CreateReadOnlyQuery<T>();
+        using NativeArray<Entity> owners = query.ToEntityArray(Allocator.Temp);
+        foreach (Entity owner in owners)
+        {
+            DynamicBuffer<T> records = ECS.GetDynamicBuffer<T>(owner);
+            for (int i = 0; i < records.Length; i++)
+            {
+                object record = records[i];
+                foreach (FieldInfo field in typeof(T).GetFields())
+                {
+                    if (field.GetValue(record) is Entity entity && !ECS.Exists(entity))
+                    {
+                        field.SetValue(record, Entity.Null);
+                    }
+                }
+                records[i] = (T)record;
+            }
+        }
     }
 
     public static byte[] Serialize(SerializedWorld serializedWorld, EntityMap entityMap)

@@ -51,6 +51,15 @@ namespace Oblelin.Tests.SaveLoad
             return SaveManager.Instance.FileManager.SaveSlots[0].Savefiles[0];
         }
 
+        /// <summary>
+        /// The building whose object stands at the place (a loaded building is a new entity).
+        /// </summary>
+        private static Entity At(Vector3 place) => ECS.CreateReadOnlyQuery<BuildingComponent>().ToEntityArray(Allocator.Temp).ToArray()
+            .Single(b => ECS.GetObject<UnityInstanceComponent>(b).Instance.transform.position == place);
+
+        private static T[] Records<T>() where T : struct, IBufferElementData =>
+            ECS.GetDynamicBuffer<T>(ECS.EntityManager.CreateEntityQuery(typeof(T)).GetSingletonEntity()).AsNativeArray().ToArray();
+
         private static void AssertTheSavedGame()
         {
             Assert.Equal(PlayedGame.BaseCamp, ZoneManager.Instance.CurrentZone);
@@ -223,8 +232,6 @@ namespace Oblelin.Tests.SaveLoad
                     Assert.NotNull(ECS.GetObject<UnityInstanceComponent>(slot.AddOnEntity).Instance);
                 }
             }
-            Entity At(Vector3 place) => ECS.CreateReadOnlyQuery<BuildingComponent>().ToEntityArray(Allocator.Temp).ToArray()
-                .Single(b => ECS.GetObject<UnityInstanceComponent>(b).Instance.transform.position == place);
             Assert.Equal(kinds, places.Select(p => ECS.GetConfig<BuildingConfig>(At(p)).Id));
             Entity pad = At(places[0]), dormitory = At(places[1]);
             ship = ECS.Get<SpaceshipLandedComponent>(pad).Spaceship;
@@ -268,6 +275,35 @@ namespace Oblelin.Tests.SaveLoad
             Assert.Equal(1, LandingPadManager.Instance.EmptyLandingPadNum);
             Assert.False(ECS.Has<UndestructibleTagComponent>(pad) || ECS.Has<UnRelocatableTagComponent>(pad));
             Assert.Equal(At(places[1]), ECS.Get<LivingComponent>(employee).LivingAt);
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The day's ship lands, its visitors housed in the dormitory in the shop's aura; at the end
+        /// of its stay they leave with it on the night of their last rent and of their last buy from
+        /// the shelf. The night's records, saved the day after, come back naming the dormitory and
+        /// the shop and their sums but no visitor; nothing is logged.
+        /// </summary>
+        [Fact]
+        public void TheNightsRecordsOfTheVisitorsWhoLeftWithTheirShipComeBackFromASaveWithoutThem()
+        {
+            using var game = new PlayedGame();
+            (Entity kiosk, Entity[] visitors) = Economy.MoneyTests.VisitorsHousedInTheAuraOf(1, 5, Activity.Shopping);
+            BuildMenu.NextDay();
+            InventorySystem.Instance.GetStorage(StorageType.ShopInventory).Add(new ItemQuantity(Economy.EconomyGame.Item("Wood"), 1));
+            BuildMenu.NextDay();
+            Assert.All(visitors, v => Assert.False(v.Exists()));
+            Assert.Equal(visitors, Records<EndOfDayVisitorHousingData>().Select(r => r.Visitor));
+
+            PlayedGame.Finish(SaveManager.Instance.Load(SaveThenPlayOn()));
+            TestGame.RunFrames(3);
+
+            EndOfDayVisitorHousingData[] rent = Records<EndOfDayVisitorHousingData>();
+            Assert.Equal(2, rent.Length);
+            Assert.All(rent, r => Assert.True(r.Visitor == Entity.Null && ECS.Has<HousingComponent>(r.House)));
+            EndOfDayPurchaseResult sale = Assert.Single(Records<EndOfDayPurchaseResult>());
+            Assert.True(sale.Visitor == Entity.Null && ECS.Has<StoreBuildingComponent>(sale.Building));
+            Assert.Equal(12, sale.SellingPrice);
             PlayedGame.AssertCleanLog();
         }
 
