@@ -46,7 +46,7 @@ namespace Oblelin.Tests.Npcs
         /// each archetype asked for: each second day the player lands the day's ship (the one
         /// before has left the pad) and hires the candidates of an archetype still missing.
         /// </summary>
-        private static Entity[] HireStaff(Entity pad, Entity office, params CharacterAttribute[] archetypes)
+        internal static Entity[] HireStaff(Entity pad, Entity office, params CharacterAttribute[] archetypes)
         {
             var staff = new Entity[archetypes.Length];
             int Slot(Entity visitor) => System.Array.IndexOf(archetypes, ECS.Get<CharacterArchetypeComponent>(visitor).Archetype);
@@ -69,7 +69,7 @@ namespace Oblelin.Tests.Npcs
         /// <summary>
         /// The player picks the employee in the selection list that a click on the crew slot opened.
         /// </summary>
-        private static void Pick(CrewExpeditionDetailUI detail, Entity employee)
+        internal static void Pick(CrewExpeditionDetailUI detail, Entity employee)
         {
             var list = (CrewSelectionList)TestGame.Get(detail, "m_crewSelectionList");
             var members = (OblelinSelectionGroup)TestGame.Get(list, "m_crewSelectionGroup");

@@ -27,6 +27,9 @@ using Oblelin.Game.Visitor;
 using Oblelin.Game.Visitor.Needs;
 using Oblelin.Game.Building.Interactions;
 using Oblelin.Tests.Framework;
+using Game.CrewExpedition;
+using Oblelin.Game.Character;
+using Oblelin.Game.UI.CrewExpedition;
 using Unity.Collections;
 using Unity.Entities;
 using Unity.Mathematics;
@@ -304,6 +307,55 @@ namespace Oblelin.Tests.SaveLoad
             EndOfDayPurchaseResult sale = Assert.Single(Records<EndOfDayPurchaseResult>());
             Assert.True(sale.Visitor == Entity.Null && ECS.Has<StoreBuildingComponent>(sale.Building));
             Assert.Equal(12, sale.SellingPrice);
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// A crew hired from the landed ships and sent from the expedition window on the two days'
+        /// survey is saved a day into it and comes back from the save on duty; a day later the
+        /// window opens on its result, whose next button collects the money and the item and takes
+        /// the crew off duty.
+        /// </summary>
+        [Fact]
+        public void ACrewExpeditionUnderWayComesBackFromASaveAndReturnsWithItsRewards()
+        {
+            using var game = new PlayedGame();
+            Entity pad = VisitorShipTests.LandingPad();
+            Entity office = HiringTests.Office();
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            Entity building = BuildMenu.Build(1, 9, 7f, 5f);
+            Vector3 place = ECS.GetObject<UnityInstanceComponent>(building).Instance.transform.position;
+            Entity[] crew = CrewExpeditionTests.HireStaff(pad, office, CharacterAttribute.Security, CharacterAttribute.Science);
+            var console = BuildMenu.Interact<OpenExpeditionUIInteractionExecutor>(building);
+            CrewExpeditionWindowUI window = Hud.Window<CrewExpeditionWindowUI>();
+            var detail = (CrewExpeditionDetailUI)TestGame.Get(window, "m_missioDetailUI");
+            TestGame.Click(((ListView)TestGame.Get(detail, "m_crewMemberList"))[0], "Button");
+            CrewExpeditionTests.Pick(detail, crew[1]);
+            CrewExpeditionTests.Pick(detail, crew[0]);
+            TestGame.Click(window, "MissioDetailUI/StartMissionButton");
+            BuildMenu.Close(console, window);
+            BuildMenu.NextDay();
+
+            PlayedGame.Finish(SaveManager.Instance.Load(SaveThenPlayOn()));
+            TestGame.RunFrames(3);
+
+            CrewExpeditionMissionDataPack mission = Assert.Single(CrewExpeditionMissionHelper.GetOnGoingMissions());
+            Assert.Equal(1, mission.DaysLeft);
+            crew = ECS.GetDynamicBuffer<CrewExpeditionEmployeeBufferElement>(mission.ExpeditionEntity).AsNativeArray().ToArray().Select(e => e.Employee).ToArray();
+            Assert.Equal(2, crew.Length);
+            Assert.All(crew, e => Assert.True(ECS.Has<EmployeeTagComponent>(e) && ECS.Has<CrewExpeditionMissionOnDutyComponent>(e)));
+            BuildMenu.NextDay();
+            ulong money = MoneyHelper.CurrentMoney;
+            int items = InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(i => i.Config is EquipmentItemConfig);
+            console = BuildMenu.Interact<OpenExpeditionUIInteractionExecutor>(At(place));
+            window = Hud.Window<CrewExpeditionWindowUI>();
+            TestGame.Click(window, "MissionResultUI/NextButton");
+            BuildMenu.Close(console, window);
+
+            Assert.Empty(CrewExpeditionMissionHelper.GetFinishedMissions());
+            Assert.Equal(money + 100, MoneyHelper.CurrentMoney);
+            Assert.Equal(items + 1, InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(i => i.Config is EquipmentItemConfig));
+            Assert.All(crew, e => Assert.False(ECS.Has<CrewExpeditionMissionOnDutyComponent>(e)));
             PlayedGame.AssertCleanLog();
         }
 

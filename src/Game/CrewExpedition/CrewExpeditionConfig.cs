@@ -80,8 +80,9 @@ namespace Game.CrewExpedition
         public override void InitializeEntity(Entity entity)
         {
             base.InitializeEntity(entity);
-            // The tag lets systems query expedition entities.
+            // The tag lets systems query expedition entities; the mission under way is saved.
             ECS.Add<CrewExpeditionTagComponent>(entity);
+            ECS.Add<Oblelin.Engine.Serialization.SaveEntityComponent>(entity);
         }
     }
 
