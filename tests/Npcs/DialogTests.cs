@@ -70,7 +70,7 @@ namespace Oblelin.Tests.Npcs
         {
             using var game = new PlayedGame(newGame: false);
             UIManager ui = UIManager.Instance;
-            PlayedGame.NewGame(ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.StartZone));
+            PlayedGame.NewGame();
             FrameworkScope.RunUntil(() => ui.CurrentScreen is TutorialScreenUI && !ui.IsBusy);
             ((TutorialScreenUI)ui.CurrentScreen).OnNextButtonClicked();
             ((TutorialScreenUI)ui.CurrentScreen).OnNextButtonClicked();
@@ -100,7 +100,7 @@ namespace Oblelin.Tests.Npcs
 
             Assert.Equal("Veronika", ((TMP_Text)TestGame.Get(box, "m_name")).text);
             Assert.False(talk.IsInteractable);
-            Assert.DoesNotContain("Exception", TestGame.Log);
+            PlayedGame.AssertCleanLog();
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace Oblelin.Tests.Progression
             UIManager ui = UIManager.Instance;
             QuestConfig reach = Shipped<QuestConfig>(5), open = Shipped<QuestConfig>(7);
 
-            PlayedGame.NewGame(ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.StartZone));
+            PlayedGame.NewGame();
             FrameworkScope.RunUntil(() => ui.CurrentScreen is TutorialScreenUI && !ui.IsBusy);
             Assert.Same(reach, QuestManager.Instance.GetTrackedMainQuest().QuestConfig);
             Assert.True(HandbookManager.Instance.HasUnlockedHandbookEntry(Shipped<TutorialConfig>(4).Id));

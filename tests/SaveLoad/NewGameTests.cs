@@ -30,13 +30,13 @@ namespace Oblelin.Tests.SaveLoad
         public void StartingANewGameFromTheTitleMenuMakesThePlayerInTheStartZoneWithTheHUDAndResearchesAndWritesTheFirstSave()
         {
             using var game = new PlayedGame(newGame: false);
-            CharacterCustomizationScreen screen = Open();
+            CharacterCustomizationScreen screen = PlayedGame.Open();
             var heard = PlayedGame.Heard(("new game", GameEvents.NEW_GAME), ("saved", SaveLoadEvents.SAVING_DONE));
             var shown = CharacterPreviewController.Instance.TargetCharacter.GetGender();
             TestGame.Click(screen, "Gender/RollRight");
             Assert.NotEqual(shown, CharacterPreviewController.Instance.TargetCharacter.GetGender());
 
-            Confirm(screen);
+            PlayedGame.Confirm(screen);
             PlayedGame.RunUntil(() => heard.Contains("saved"));
 
             Assert.Equal(new[] { "new game", "saved" }, heard);
@@ -72,10 +72,7 @@ namespace Oblelin.Tests.SaveLoad
         public void TheNewGamesPlayerGoesOnFromTheStartZoneToTheBaseCampWhereTheStoryOpensTheWorldMap()
         {
             using var game = new PlayedGame(newGame: false);
-            CharacterCustomizationScreen screen = Open();
-            var heard = PlayedGame.Heard(("saved", SaveLoadEvents.SAVING_DONE));
-            Confirm(screen);
-            PlayedGame.RunUntil(() => heard.Contains("saved"));
+            PlayedGame.NewGame();
             GameObject inStartZone = GameData.Instance.Player;
 
             PlayedGame.LeaveTheStartZone();
@@ -101,14 +98,14 @@ namespace Oblelin.Tests.SaveLoad
         public void BackLeavesTheScreenOnlyBeforeTheCharacterIsConfirmed()
         {
             using var game = new PlayedGame(newGame: false);
-            CharacterCustomizationScreen screen = Open();
+            CharacterCustomizationScreen screen = PlayedGame.Open();
             ((OblelinButton)TestGame.Get(screen, "m_backButton")).OnClick.Invoke();
             PlayedGame.RunUntil(() => UIManager.IsCurrent<TitleMenuUI>() && !UIManager.Instance.IsBusy);
             Assert.True(UIManager.IsCurrent<TitleMenuUI>());
 
-            screen = Open();
+            screen = PlayedGame.Open();
             var heard = PlayedGame.Heard(("saved", SaveLoadEvents.SAVING_DONE));
-            Confirm(screen);
+            PlayedGame.Confirm(screen);
             ((OblelinButton)TestGame.Get(screen, "m_backButton")).OnClick.Invoke();
             TestGame.RunFrames(10);
 
@@ -125,7 +122,7 @@ namespace Oblelin.Tests.SaveLoad
         public void TheRandomNameButtonNamesThePlayer()
         {
             using var game = new PlayedGame(newGame: false);
-            CharacterCustomizationScreen screen = Open();
+            CharacterCustomizationScreen screen = PlayedGame.Open();
 
             TestGame.Click(screen, "RandomName");
 
@@ -133,28 +130,6 @@ namespace Oblelin.Tests.SaveLoad
             Assert.Contains($"\"{name}\"", File.ReadAllText(Path.Combine(UnityEngine.Application.streamingAssetsPath, "Name", "FirstNames.json")));
             Assert.Equal(name, TestGame.Get(screen, "m_playerName"));
             Assert.True(((OblelinButton)TestGame.Get(screen, "m_confirmButton")).Interactable);
-        }
-
-        /// <summary>
-        /// The character creation screen, opened from the title menu as the start shows it; the
-        /// title menu readies the UI scene with the character preview the screen drives.
-        /// </summary>
-        private static CharacterCustomizationScreen Open()
-        {
-            TestGame.Click(TestGame.Await(UIManager.Instance.SetScreen<TitleMenuUI>(TransitionType.Sequential)), "StartButton");
-            PlayedGame.RunUntil(() => UIManager.IsCurrent<CharacterCustomizationScreen>() && !UIManager.Instance.IsBusy);
-            return (CharacterCustomizationScreen)UIManager.Instance.CurrentScreen;
-        }
-
-        /// <summary>
-        /// The player types the name into the screen's name field, which enables Confirm, and clicks it.
-        /// </summary>
-        private static void Confirm(CharacterCustomizationScreen screen)
-        {
-            var confirm = (OblelinButton)TestGame.Get(screen, "m_confirmButton");
-            Assert.False(confirm.Interactable);
-            screen.transform.Find("Name").GetComponent<TMP_InputField>().text = PlayedGame.PLAYER_NAME;
-            TestGame.Click(screen, "Confirm");
         }
     }
 }

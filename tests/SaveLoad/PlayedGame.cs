@@ -18,10 +18,9 @@ using Oblelin.Game.Input;
 using Oblelin.Game.Interactions;
 using Game.General.Scripts.Player;
 using Oblelin.Game.SaveLoad;
-using Oblelin.Game.Story;
 using Oblelin.Game.UI;
+using TMPro;
 using Oblelin.Tests.Framework;
-using Unity.Entities;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -29,9 +28,10 @@ namespace Oblelin.Tests.SaveLoad
 {
     /// <summary>
     /// The game as a player has it once a new game has begun: restarted as loading restarts it, the
-    /// config scene's objects the jobs meet (UI manager and pool, input, game states), the player made from
-    /// its config in the start zone, which the player leaves for the base camp. Dispose clears the game as its own restart does and
-    /// takes the config scene's objects and every listener away.
+    /// config scene's objects the jobs meet (UI manager and pool, input, game states), the new game begun
+    /// from the title menu's character screen, its player made in the start zone, which the player leaves
+    /// for the base camp. Dispose clears the game as its own restart does and takes the config scene's
+    /// objects and every listener away.
     /// </summary>
     internal sealed class PlayedGame : IDisposable
     {
@@ -60,12 +60,47 @@ namespace Oblelin.Tests.SaveLoad
         }
 
         /// <summary>
-        /// A new game begun, then on from the start zone to the base camp as the player goes there.
+        /// The player's new game, then on from the start zone to the base camp as the player goes there.
         /// </summary>
         public static void NewGameInTheBaseCamp()
         {
-            NewGame(ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.StartZone));
+            NewGame();
             LeaveTheStartZone();
+        }
+
+        /// <summary>
+        /// The player begins a new game: the title menu's Start button, the name typed on the character
+        /// screen and Confirm; runs until the game's new game made the player in the start zone and wrote
+        /// its first save.
+        /// </summary>
+        public static void NewGame()
+        {
+            var saved = Heard(("saved", SaveLoadEvents.SAVING_DONE));
+            Confirm(Open());
+            RunUntil(() => saved.Count > 0);
+            Xunit.Assert.True(saved.Count > 0, TestGame.Log);
+        }
+
+        /// <summary>
+        /// The character creation screen, opened from the title menu as the start shows it; the
+        /// title menu readies the UI scene with the character preview the screen drives.
+        /// </summary>
+        public static CharacterCustomizationScreen Open()
+        {
+            TestGame.Click(TestGame.Await(UIManager.Instance.SetScreen<TitleMenuUI>(TransitionType.Sequential)), "StartButton");
+            RunUntil(() => UIManager.IsCurrent<CharacterCustomizationScreen>() && !UIManager.Instance.IsBusy);
+            return (CharacterCustomizationScreen)UIManager.Instance.CurrentScreen;
+        }
+
+        /// <summary>
+        /// The player types the name into the screen's name field, which enables Confirm, and clicks it.
+        /// </summary>
+        public static void Confirm(CharacterCustomizationScreen screen)
+        {
+            var confirm = (OblelinButton)TestGame.Get(screen, "m_confirmButton");
+            Xunit.Assert.False(confirm.Interactable);
+            screen.transform.Find("Name").GetComponent<TMP_InputField>().text = PLAYER_NAME;
+            TestGame.Click(screen, "Confirm");
         }
 
         /// <summary>
@@ -85,21 +120,6 @@ namespace Oblelin.Tests.SaveLoad
             Xunit.Assert.Same(way, player.GetComponent<PlayerInteractionLogic>().SelectedInteractable);
             Combat.TripTests.Press(InputManager.General.Interact);
             RunUntil(() => created.Count > 0 && !ZoneManager.Instance.IsLoading);
-            TestGame.RunFrames(2);
-        }
-
-        /// <summary>
-        /// The steps of the character creation screen's confirm (CreateCharacter, then
-        /// CreateCharacterAnimation past its UI and cinematic), before the first save.
-        /// </summary>
-        public static void NewGame(Zone zone)
-        {
-            Entity player = GameConfiguration.Instance.PlayerConfig.CreateEntity();
-            player.AddObject(new EntityNameComponent { Name = PLAYER_NAME });
-            player.Add(new GenderComponent());
-            EventBus.Dispatch(StoryEvents.SET_STORY_EVENT, StoryEvent.NewGame_Started);
-            Finish(ZoneManager.Instance.LoadZone(zone, null, false));
-            EventBus.Dispatch(GameEvents.NEW_GAME);
             TestGame.RunFrames(2);
         }
 
