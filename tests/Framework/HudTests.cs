@@ -130,8 +130,6 @@ namespace Oblelin.Tests.Framework
         {
             using var game = new PlayedGame();
             UIManager ui = UIManager.Instance;
-            // The title menu, shown first as at the start, readies the UI scene's character preview.
-            FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>());
             MainHUD hud = FrameworkScope.Pump(ui.SetScreen<MainHUD>());
 
             ((OblelinButton)TestGame.Get(hud.GetComponentInChildren<MenuButtonGroup>(), "m_overviewButton")).OnClick.Invoke();

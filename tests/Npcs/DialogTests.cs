@@ -68,14 +68,9 @@ namespace Oblelin.Tests.Npcs
         [Fact]
         public void VeronikaComesToTheBaseCampWithTheStoryAndTalksToThePlayer()
         {
-            using var game = new PlayedGame(newGame: false);
+            using var game = new PlayedGame();
             UIManager ui = UIManager.Instance;
-            PlayedGame.NewGame();
-            FrameworkScope.RunUntil(() => ui.CurrentScreen is TutorialScreenUI && !ui.IsBusy);
-            ((TutorialScreenUI)ui.CurrentScreen).OnNextButtonClicked();
-            ((TutorialScreenUI)ui.CurrentScreen).OnNextButtonClicked();
-            PlayedGame.Finish(ZoneManager.Instance.LoadZone(PlayedGame.BaseCamp, null, false));
-            MainHUD hud = FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            MainHUD hud = ui.GetComponentInChildren<MainHUD>();
             ((OblelinButton)TestGame.Get(hud.GetComponentInChildren<MenuButtonGroup>(), "m_overviewButton")).OnClick.Invoke();
             FrameworkScope.RunUntil(() => ui.CurrentScreen is OverviewEntranceUI && !ui.IsBusy);
             ui.GetComponentInChildren<OverviewMenuUI>().Select(OverviewMenuUI.Category.Promotion);

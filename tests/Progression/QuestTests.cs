@@ -60,10 +60,10 @@ namespace Oblelin.Tests.Progression
             Assert.Equal(1f, UnityEngine.Time.timeScale);
             Assert.Equal(new[] { "Reach the base camp", "Go to the base camp" }, Tracker(ui).Take(2));
 
-            PlayedGame.Finish(ZoneManager.Instance.LoadZone(PlayedGame.BaseCamp, null, false));
+            PlayedGame.WalkToTheBaseCamp();
             Assert.True(QuestManager.Instance.HasCompletedQuest(reach));
             Assert.Same(open, QuestManager.Instance.GetTrackedMainQuest().QuestConfig);
-            MainHUD hud = FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            MainHUD hud = ui.GetComponentInChildren<MainHUD>();
             FrameworkScope.RunUntil(() => Tracker(ui).FirstOrDefault() == "Aim for promotion");
             ((OblelinButton)TestGame.Get(hud.GetComponentInChildren<MenuButtonGroup>(), "m_overviewButton")).OnClick.Invoke();
             FrameworkScope.RunUntil(() => ui.CurrentScreen is OverviewEntranceUI && !ui.IsBusy);

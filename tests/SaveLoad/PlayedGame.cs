@@ -104,14 +104,22 @@ namespace Oblelin.Tests.SaveLoad
         }
 
         /// <summary>
-        /// The player pages through the story's tutorial over the HUD with the skip key, walks into the
-        /// trigger of the start zone's way to the base camp and presses the interact key; runs until
-        /// the base camp's load made the player there.
+        /// The player pages through the story's tutorial over the HUD with the skip key and walks to
+        /// the base camp.
         /// </summary>
         public static void LeaveTheStartZone()
         {
             RunUntil(() => UIManager.IsCurrent<TutorialScreenUI>());
             RunUntil(() => !UIManager.Instance.IsBusy && !(UIManager.IsCurrent<TutorialScreenUI>() && Combat.TripTests.Press(InputManager.UI.Skip)));
+            WalkToTheBaseCamp();
+        }
+
+        /// <summary>
+        /// The player walks into the trigger of the start zone's way to the base camp and presses the
+        /// interact key; runs until the base camp's load made the player there.
+        /// </summary>
+        public static void WalkToTheBaseCamp()
+        {
             InteractableObject way = Array.Find(Object.FindObjectsOfType<InteractableObject>(), i => i.name == "ToBaseCamp");
             GameObject player = GameData.Instance.Player;
             var created = Heard(("player", ZoneObjectsSpawnSystemEvents.PLAYER_CREATED));
