@@ -25,6 +25,8 @@ namespace Oblelin.Tests.Npcs
         {
             TestGame.Start();
             TestGame.ClearEventBus();
+            // An earlier game's singletons may still hold its entities, whose ids this world reuses.
+            DestroySingletons();
             ECS.CreateWorld("Npcs");
             // The player's level and masteries, which visitors are generated against (job 10 makes the whole player).
             var config = SingletonScriptableObject<GameConfiguration>.Instance.PlayerConfig.PlayerConfig;
@@ -65,11 +67,16 @@ namespace Oblelin.Tests.Npcs
         public void Dispose()
         {
             ECS.DestroyWorld();
+            DestroySingletons();
+            TestGame.ClearEventBus();
+        }
+
+        private static void DestroySingletons()
+        {
             foreach (Type type in s_singletons)
             {
                 SingletonReflection.GetDestroyMethod(type).Invoke(null, null);
             }
-            TestGame.ClearEventBus();
         }
     }
 }
