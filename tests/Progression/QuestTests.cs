@@ -75,7 +75,7 @@ namespace Oblelin.Tests.Progression
             FrameworkScope.RunUntil(() => ui.CurrentScreen is PromotionScreenUI && !ui.IsBusy);
 
             Assert.True(QuestManager.Instance.HasCompletedQuest(open));
-            Assert.DoesNotContain("Exception:", TestGame.Log);
+            PlayedGame.AssertCleanLog();
         }
 
         /// <summary>
