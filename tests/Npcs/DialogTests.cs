@@ -68,14 +68,9 @@ namespace Oblelin.Tests.Npcs
         [Fact]
         public void VeronikaComesToTheBaseCampWithTheStoryAndTalksToThePlayer()
         {
-            using var game = new PlayedGame(newGame: false);
+            using var game = new PlayedGame();
             UIManager ui = UIManager.Instance;
-            PlayedGame.NewGame(ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.StartZone));
-            FrameworkScope.RunUntil(() => ui.CurrentScreen is TutorialScreenUI && !ui.IsBusy);
-            ((TutorialScreenUI)ui.CurrentScreen).OnNextButtonClicked();
-            ((TutorialScreenUI)ui.CurrentScreen).OnNextButtonClicked();
-            PlayedGame.Finish(ZoneManager.Instance.LoadZone(PlayedGame.BaseCamp, null, false));
-            MainHUD hud = FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            MainHUD hud = ui.GetComponentInChildren<MainHUD>();
             ((OblelinButton)TestGame.Get(hud.GetComponentInChildren<MenuButtonGroup>(), "m_overviewButton")).OnClick.Invoke();
             FrameworkScope.RunUntil(() => ui.CurrentScreen is OverviewEntranceUI && !ui.IsBusy);
             ui.GetComponentInChildren<OverviewMenuUI>().Select(OverviewMenuUI.Category.Promotion);
@@ -100,7 +95,7 @@ namespace Oblelin.Tests.Npcs
 
             Assert.Equal("Veronika", ((TMP_Text)TestGame.Get(box, "m_name")).text);
             Assert.False(talk.IsInteractable);
-            Assert.DoesNotContain("Exception", TestGame.Log);
+            PlayedGame.AssertCleanLog();
         }
 
         /// <summary>
