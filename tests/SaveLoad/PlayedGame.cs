@@ -147,7 +147,10 @@ namespace Oblelin.Tests.SaveLoad
 
         public static void RunUntil(Func<bool> done)
         {
-            for (int i = 0; i < 5000 && !done(); i++)
+            // 5000 frames, and on a slow machine as long as 30 s: the game's asynchronous work
+            // (loads, saves) takes real time.
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            for (int i = 0; (i < 5000 || clock.Elapsed.TotalSeconds < 30) && !done(); i++)
             {
                 TestGame.RunFrames();
                 Thread.Sleep(1);
