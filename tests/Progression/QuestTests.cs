@@ -41,7 +41,7 @@ namespace Oblelin.Tests.Progression
             UIManager ui = UIManager.Instance;
             QuestConfig reach = Shipped<QuestConfig>(5), open = Shipped<QuestConfig>(7);
 
-            PlayedGame.NewGame(ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.StartZone));
+            PlayedGame.NewGame();
             FrameworkScope.RunUntil(() => ui.CurrentScreen is TutorialScreenUI && !ui.IsBusy);
             Assert.Same(reach, QuestManager.Instance.GetTrackedMainQuest().QuestConfig);
             Assert.True(HandbookManager.Instance.HasUnlockedHandbookEntry(Shipped<TutorialConfig>(4).Id));
@@ -60,10 +60,10 @@ namespace Oblelin.Tests.Progression
             Assert.Equal(1f, UnityEngine.Time.timeScale);
             Assert.Equal(new[] { "Reach the base camp", "Go to the base camp" }, Tracker(ui).Take(2));
 
-            PlayedGame.Finish(ZoneManager.Instance.LoadZone(PlayedGame.BaseCamp, null, false));
+            PlayedGame.WalkToTheBaseCamp();
             Assert.True(QuestManager.Instance.HasCompletedQuest(reach));
             Assert.Same(open, QuestManager.Instance.GetTrackedMainQuest().QuestConfig);
-            MainHUD hud = FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            MainHUD hud = ui.GetComponentInChildren<MainHUD>();
             FrameworkScope.RunUntil(() => Tracker(ui).FirstOrDefault() == "Aim for promotion");
             ((OblelinButton)TestGame.Get(hud.GetComponentInChildren<MenuButtonGroup>(), "m_overviewButton")).OnClick.Invoke();
             FrameworkScope.RunUntil(() => ui.CurrentScreen is OverviewEntranceUI && !ui.IsBusy);
@@ -75,7 +75,7 @@ namespace Oblelin.Tests.Progression
             FrameworkScope.RunUntil(() => ui.CurrentScreen is PromotionScreenUI && !ui.IsBusy);
 
             Assert.True(QuestManager.Instance.HasCompletedQuest(open));
-            Assert.DoesNotContain("Exception:", TestGame.Log);
+            PlayedGame.AssertCleanLog();
         }
 
         /// <summary>
