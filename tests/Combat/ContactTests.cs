@@ -8,7 +8,9 @@ using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.AI;
+using Oblelin.Engine.Events;
 using Oblelin.Tests.Framework;
+using Oblelin.Tests.SaveLoad;
 using Unity.Entities;
 using Unity.Transforms;
 using UnityEngine;
@@ -18,31 +20,26 @@ using Object = UnityEngine.Object;
 namespace Oblelin.Tests.Combat
 {
     /// <summary>
-    /// The start zone with its player and the shipped creature spawned beside it, as the zone's
-    /// spawn system makes it; what touches goes through the physics and navigation stand-ins.
+    /// A new game's start zone with its player, the tutorial skipped, and the shipped creature
+    /// spawned beside the player, as the zone's spawn system makes it; what touches goes through the
+    /// physics and navigation stand-ins.
     /// </summary>
     public class ContactTests : System.IDisposable
     {
-        private readonly FrameworkScope m_scope = new FrameworkScope();
+        private readonly PlayedGame m_game = new PlayedGame(newGame: false);
         private readonly Entity m_playerEntity;
         private readonly GameObject m_player;
-        private readonly List<(Entity, GameObject)> m_spawned;
+        private readonly List<(Entity, GameObject)> m_spawned = new List<(Entity, GameObject)>();
 
         public ContactTests()
         {
-            m_scope.World();
-            m_scope.UI();
-            var combat = new GameObject("Combat").AddComponent<CombatManager>();
-            m_scope.Undo(() => Object.Destroy(combat.gameObject));
-            m_playerEntity = FrameworkScope.Player();
-            System.Action destroyZones = () => SingletonReflection.GetDestroyMethod(typeof(ZoneManager)).Invoke(null, null);
-            destroyZones();
-            m_scope.Undo(destroyZones);
-            FrameworkScope.Pump(FrameworkScope.WithStages(ZoneManager.Instance).LoadZone(ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.StartZone)));
-            // The zone's scene goes with it, as the next game's load of the zone needs.
-            m_scope.Undo(() => FrameworkScope.Pump(ZoneManager.Instance.UnloadZone()));
-            m_player = ECS.EntityManager.GetComponentObject<UnityInstanceComponent>(m_playerEntity).Instance;
-            m_spawned = m_scope.Record(SpawnSystemEvents.ENTITY_SPAWNED);
+            PlayedGame.NewGame();
+            PlayedGame.SkipTheTutorial();
+            // The combat manager the creatures' trees report to, which the mission's scene carries.
+            m_game.Add(new GameObject("Combat").AddComponent<CombatManager>().gameObject);
+            m_playerEntity = GameData.Instance.PlayerEntity;
+            m_player = GameData.Instance.Player;
+            EventBus.AddListener<(Entity, GameObject)>(SpawnSystemEvents.ENTITY_SPAWNED, m_spawned.Add);
         }
 
         public void Dispose()
@@ -52,7 +49,7 @@ namespace Oblelin.Tests.Combat
             {
                 Object.Destroy(bullet.gameObject);
             }
-            m_scope.Dispose();
+            m_game.Dispose();
         }
 
         /// <summary>

@@ -6,7 +6,8 @@ using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.AI;
-using Oblelin.Tests.Framework;
+using Oblelin.Engine.Events;
+using Oblelin.Tests.SaveLoad;
 using Unity.Entities;
 using Unity.Transforms;
 using UnityEngine;
@@ -18,28 +19,23 @@ namespace Oblelin.Tests.Combat
     public class EnemyBehaviourTests
     {
         /// <summary>
-        /// The start zone with its player; the shipped creature made from its entity config as an
-        /// enemy spawner makes it, spawned by the zone's spawn system; its behaviour tree (the
-        /// shipped one) ticked by the player loop, its attacks counted by the combat manager.
+        /// A new game's start zone with its player, the tutorial skipped; the shipped creature made
+        /// from its entity config as an enemy spawner makes it, spawned by the zone's spawn system; its
+        /// behaviour tree (the shipped one) ticked by the player loop, its attacks counted by the
+        /// combat manager.
         /// </summary>
         [Fact]
         public void EnemiesTreesFindThePlayerAndTakeTurnsToSwingAtIt()
         {
-            using var scope = new FrameworkScope();
-            scope.World();
-            scope.UI();
+            using var game = new PlayedGame(newGame: false);
+            PlayedGame.NewGame();
+            PlayedGame.SkipTheTutorial();
+            // The combat manager the creatures' trees report to, which the mission's scene carries.
             var combat = new GameObject("Combat").AddComponent<CombatManager>();
-            scope.Undo(() => Object.Destroy(combat.gameObject));
-            Entity player = FrameworkScope.Player();
-            // A zone manager of its own, with the loading stages the game registers.
-            Action destroyZones = () => SingletonReflection.GetDestroyMethod(typeof(ZoneManager)).Invoke(null, null);
-            destroyZones();
-            scope.Undo(destroyZones);
-            FrameworkScope.Pump(FrameworkScope.WithStages(ZoneManager.Instance).LoadZone(ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.StartZone)));
-            // The zone's scene goes with it, as the next game's load of the zone needs.
-            scope.Undo(() => FrameworkScope.Pump(ZoneManager.Instance.UnloadZone()));
-            GameObject playerObject = ECS.EntityManager.GetComponentObject<UnityInstanceComponent>(player).Instance;
-            List<(Entity, GameObject)> spawned = scope.Record(SpawnSystemEvents.ENTITY_SPAWNED);
+            game.Add(combat.gameObject);
+            GameObject playerObject = GameData.Instance.Player;
+            var spawned = new List<(Entity, GameObject)>();
+            EventBus.AddListener<(Entity, GameObject)>(SpawnSystemEvents.ENTITY_SPAWNED, spawned.Add);
 
             // Two enemies behind the player, facing it; the tree lets one attack at a time.
             var config = ObjectDatabase.Instance.GetObject<AICharacterEntityConfig>(ConfigId.Create(2401, 0));
@@ -49,7 +45,7 @@ namespace Oblelin.Tests.Combat
                 ECS.Add(enemy, new Translation { Value = playerObject.transform.position - new Vector3(0, 0, distance) });
                 ECS.Add(enemy, new Rotation { Value = Quaternion.identity });
             }
-            FrameworkScope.RunUntil(() => spawned.Count == 2);
+            PlayedGame.RunUntil(() => spawned.Count == 2);
             TestGame.RunFrames(5);
 
             var creatures = spawned.ConvertAll(s => s.Item2.GetComponent<CreatureCharacterLogic>());

@@ -104,14 +104,22 @@ namespace Oblelin.Tests.SaveLoad
         }
 
         /// <summary>
-        /// The player pages through the story's tutorial over the HUD with the skip key and walks to
-        /// the base camp.
+        /// The player skips the story's tutorial and walks to the base camp.
         /// </summary>
         public static void LeaveTheStartZone()
         {
+            SkipTheTutorial();
+            WalkToTheBaseCamp();
+        }
+
+        /// <summary>
+        /// The player pages through the story's tutorial over the HUD with the skip key, which lets
+        /// the start zone's time run.
+        /// </summary>
+        internal static void SkipTheTutorial()
+        {
             RunUntil(() => UIManager.IsCurrent<TutorialScreenUI>());
             RunUntil(() => !UIManager.Instance.IsBusy && !(UIManager.IsCurrent<TutorialScreenUI>() && Combat.TripTests.Press(InputManager.UI.Skip)));
-            WalkToTheBaseCamp();
         }
 
         /// <summary>
