@@ -145,17 +145,6 @@ namespace Oblelin.Tests.Framework
         }
 
         /// <summary>
-        /// The player's entity as the character creation's confirm makes it: made by its config,
-        /// with the chosen gender.
-        /// </summary>
-        public static Entity Player()
-        {
-            Entity player = GameConfiguration.Instance.PlayerConfig.CreateEntity();
-            ECS.Add(player, new GenderComponent());
-            return player;
-        }
-
-        /// <summary>
         /// The payloads of an event, in the order they are dispatched.
         /// </summary>
         public List<T> Record<T>(EventBusEvent<T> e)

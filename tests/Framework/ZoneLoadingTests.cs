@@ -7,6 +7,7 @@ using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Engine.UI;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.UI;
+using Oblelin.Tests.SaveLoad;
 using Unity.Entities;
 using UnityEngine;
 using Xunit;
@@ -15,41 +16,6 @@ namespace Oblelin.Tests.Framework
 {
     public class ZoneLoadingTests
     {
-        /// <summary>
-        /// The start zone loads through the game's stages: the player spawns at the zone's spawn
-        /// point, the zone's default state brings up the HUD.
-        /// </summary>
-        [Fact]
-        public void StartZoneLoadsByStagesAndSpawnsThePlayer()
-        {
-            using var scope = new FrameworkScope();
-            scope.World();
-            UIManager ui = scope.UI();
-            Entity player = FrameworkScope.Player();
-            var zone = ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.StartZone);
-            var heard = new List<string>();
-            EventBus.AddListener<(Zone, ZoneLoadingParameters)>(ZoneEvents.ON_BEFORE_ZONE_LOAD, _ => heard.Add("before"));
-            EventBus.AddListener(ZoneObjectsSpawnSystemEvents.PLAYER_CREATED, () => heard.Add("player"));
-            EventBus.AddListener<Zone>(ZoneEvents.ON_ZONE_DATA_SYSTEM, _ => heard.Add("data"));
-            EventBus.AddListener<Zone>(ZoneEvents.WAITING_PLAYER_SYSTEM, _ => heard.Add("waiting"));
-            EventBus.AddListener<Zone>(ZoneEvents.ON_AFTER_ZONE_LOAD, _ => heard.Add("after"));
-            ZoneManager zones = FrameworkScope.ZoneManager();
-            // The zone's scene goes with it, as the next game's load of the zone needs.
-            scope.Undo(() => FrameworkScope.Pump(zones.UnloadZone()));
-
-            FrameworkScope.Pump(zones.LoadZone(zone));
-
-            Assert.Equal(new[] { "before", "player", "data", "waiting", "after" }, heard);
-            Assert.Same(zone, zones.CurrentZone);
-            Assert.Equal(1, ECS.CreateReadOnlyQuery<CurrentZoneComponent>().CalculateEntityCount());
-            Transform instance = ECS.EntityManager.GetComponentObject<UnityInstanceComponent>(player).Instance.transform;
-            Assert.Equal(new Vector3(4, 0, 2), instance.position);
-            Assert.Equal(zone.name, instance.parent.name);
-            Assert.Equal(GameState.Normal, GameStateManager.Instance.CurrentGameState);
-            Assert.IsType<MainHUD>(ui.CurrentScreen);
-            Assert.DoesNotContain("Exception:", TestGame.Log);
-        }
-
         [Fact]
         public void LoadsQueueAndTheCurrentZoneLoadsAgainOnlyWhenReloaded()
         {
@@ -115,22 +81,24 @@ namespace Oblelin.Tests.Framework
             Assert.Contains("stage failed", TestGame.Log);
         }
 
+        /// <summary>
+        /// The spawn stage's rule, on a zone of two spawn points: a new game's player, moved to it with
+        /// a spawn index past its last point, stands at the last.
+        /// </summary>
         [Fact]
         public void ASpawnIndexPastTheLastPointTakesTheLast()
         {
-            using var scope = new FrameworkScope();
-            scope.World();
-            scope.UI();
-            Zone zone = scope.Config<Zone>("TwoPoints");
+            using var game = new PlayedGame(newGame: false);
+            PlayedGame.NewGame();
+            Zone zone = TestGame.Set(ScriptableObject.CreateInstance<Zone>(), "m_id", ConfigId.CreateNew());
             var points = zone.AddComponent<SpawnPlayerComponent>();
             points.Add("A", new Vector3(1, 0, 1), 0);
             points.Add("B", new Vector3(6, 0, 3), 0);
-            Entity player = FrameworkScope.Player();
             var parameters = new ZoneLoadingParameters(new PlayerSpawnParameter(7, false));
 
-            FrameworkScope.Pump(FrameworkScope.ZoneManager().LoadZone(zone, parameters));
+            PlayedGame.Finish(ZoneManager.Instance.LoadZone(zone, parameters));
 
-            Assert.Equal(new Vector3(6, 0, 3), ECS.EntityManager.GetComponentObject<UnityInstanceComponent>(player).Instance.transform.position);
+            Assert.Equal(new Vector3(6, 0, 3), ECS.EntityManager.GetComponentObject<UnityInstanceComponent>(GameData.Instance.PlayerEntity).Instance.transform.position);
         }
 
         private abstract class Stage : ZoneSystem

@@ -3,6 +3,8 @@ using System.Linq;
 using Game.General.Scripts.CharacterCustomization.Runtime;
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
+using Oblelin.Engine.Events;
+using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
 using Oblelin.Engine.ZoneManagement;
@@ -36,11 +38,25 @@ namespace Oblelin.Tests.SaveLoad
             TestGame.Click(screen, "Gender/RollRight");
             Assert.NotEqual(shown, CharacterPreviewController.Instance.TargetCharacter.GetGender());
 
+            // The start zone's load through the stages the game registers.
+            var stages = PlayedGame.Heard(("player", ZoneObjectsSpawnSystemEvents.PLAYER_CREATED));
+            EventBus.AddListener<(Zone, ZoneLoadingParameters)>(ZoneEvents.ON_BEFORE_ZONE_LOAD, _ => stages.Add("before"));
+            EventBus.AddListener<Zone>(ZoneEvents.ON_ZONE_DATA_SYSTEM, _ => stages.Add("data"));
+            EventBus.AddListener<Zone>(ZoneEvents.WAITING_PLAYER_SYSTEM, _ => stages.Add("waiting"));
+            EventBus.AddListener<Zone>(ZoneEvents.ON_AFTER_ZONE_LOAD, _ => stages.Add("after"));
+
             PlayedGame.Confirm(screen);
             PlayedGame.RunUntil(() => heard.Contains("saved"));
 
             Assert.Equal(new[] { "new game", "saved" }, heard);
-            Assert.Equal(ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.StartZone), ZoneManager.Instance.CurrentZone);
+            Assert.Equal(new[] { "before", "player", "data", "waiting", "after" }, stages);
+            var zone = ObjectDatabase.Instance.GetObject<Zone>(GameConfiguration.Instance.StartZone);
+            Assert.Equal(zone, ZoneManager.Instance.CurrentZone);
+            Assert.Equal(1, ECS.CreateReadOnlyQuery<CurrentZoneComponent>().CalculateEntityCount());
+            // The player stands at the zone's spawn point, in the zone's object.
+            Transform spawned = GameData.Instance.Player.transform;
+            Assert.Equal((new Vector3(4, 0, 2), zone.name), (spawned.position, spawned.parent.name));
+            Assert.Equal(GameState.Normal, GameStateManager.Instance.CurrentGameState);
             // The story's first step: its tutorial over the HUD and its first quest tracked.
             PlayedGame.RunUntil(() => UIManager.IsCurrent<TutorialScreenUI>());
             Assert.True(UIManager.Instance.IsOpen<MainHUD>());
