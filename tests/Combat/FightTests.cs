@@ -45,32 +45,10 @@ namespace Oblelin.Tests.Combat
     public class FightTests
     {
         /// <summary>
-        /// A new game equips the player's default weapon; in the mission the attack key fires it:
-        /// a bullet flies from it and its magazine holds one less.
-        /// </summary>
-        [Fact]
-        public void ANewGamesDefaultWeaponShootsAtTheAttackKey()
-        {
-            using var game = new PlayedGame();
-            PlayerCharacterLogic player = Mission(out _);
-            PlayedGame.RunUntil(() => player.WeaponLogic.ActiveWeapon is PistolWeapon);
-            var pistol = (ICapacity)player.WeaponLogic.ActiveWeapon;
-            int capacity = pistol.Capacity;
-
-            InputManager.Combat.PrimaryAttack.SetValue(1f);
-            TestGame.RunFrames();
-            InputManager.Combat.PrimaryAttack.SetValue(0f);
-
-            Assert.NotEmpty(Object.FindObjectsOfType<BulletV2Model>());
-            Assert.Equal(capacity - 1, pistol.Capacity);
-            PlayedGame.AssertCleanLog();
-            LeaveMission();
-        }
-
-        /// <summary>
-        /// The attack key held, the pistol's shots fly at the creature of the mission's wave, in
-        /// front of the player's landing, until it dies; the kill gives the pistol's mastery its
-        /// worth and the creature drops its loot.
+        /// A new game equips the player's default weapon; in the mission the attack key fires it (a
+        /// bullet flies from it and its magazine holds one less); held, the pistol's shots fly at the
+        /// creature of the mission's wave, in front of the player's landing, until it dies; the kill
+        /// gives the pistol's mastery its worth and the creature drops its loot.
         /// </summary>
         [Fact]
         public void TheAttackKeysShotsKillTheMissionsCreatureForThePistolsMasteryAndItsLoot()
@@ -80,8 +58,13 @@ namespace Oblelin.Tests.Combat
             PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0 && player.WeaponLogic.ActiveWeapon is PistolWeapon);
             BaseDamageable enemy = Assert.Single(CombatManager.Instance.Characters).Damageable;
             LootLogic[] lying = Object.FindObjectsOfType<LootLogic>();
+            var pistol = (ICapacity)player.WeaponLogic.ActiveWeapon;
+            int capacity = pistol.Capacity;
 
             InputManager.Combat.PrimaryAttack.SetValue(1f);
+            TestGame.RunFrames();
+            Assert.NotEmpty(Object.FindObjectsOfType<BulletV2Model>());
+            Assert.Equal(capacity - 1, pistol.Capacity);
             PlayedGame.RunUntil(() => enemy.IsDead);
             InputManager.Combat.PrimaryAttack.SetValue(0f);
 
@@ -108,22 +91,10 @@ namespace Oblelin.Tests.Combat
         public void ANewGameWinsTheDungeonMissionOfTheWorldMapWithThePlayersWeapon()
         {
             using var game = new PlayedGame();
-            WorldMapConfig map = GameConfiguration.Instance.WorldMap;
-            WorldMapData.Instance.UnlockContinent(map.Continents[0]);
-            WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
-            GameData.Instance.UnlockConsoleType(BuildingConsoleType.WorldMap);
-            PlayedGame.RunUntil(() => !UIManager.Instance.IsBusy);
-            TripTests.Press(InputManager.UI.WorldMap);
-            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI screen && WorldMapLogic.Instance && (bool)TestGame.Get(screen, "m_sceneLoaded") && (bool)TestGame.Get(screen, "m_interactable"));
-            var worldMap = (WorldMapUI)UIManager.Instance.CurrentScreen;
+            Mission(out MissionConfig mission, PointOfInterestType.Dungeon);
             Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config.Type == PointOfInterestType.Dungeon, out PointOfInterestData poi));
             Assert.Equal(new Vector2(120, 40), poi.Position);
-            EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
-            var panel = (PointOfInterestInfoLogic)TestGame.Get(worldMap, "m_pointOfInterestInfoLogic");
-            PlayedGame.RunUntil(() => TestGame.Get(panel, "m_data") == poi);
-            panel.OnStartPressed();
-            MissionConfig mission = ((MissionPoIConfig)poi.Config).Mission;
-            PlayedGame.RunUntil(() => MissionLogic.Instance && CombatManager.Instance && CombatManager.Instance.Characters.Count == 3);
+            PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count == 3);
             // The hall's spawners placed its two creatures and the guardian; the chest spawners a
             // chest in the hall and one in the vault off its side path.
             Assert.Equal(3, CombatManager.Instance.Characters.Count);
@@ -205,18 +176,27 @@ namespace Oblelin.Tests.Combat
         private static ItemConfig Wood => ObjectDatabase.Instance.GetObject<ItemConfig>(new ConfigId { m_high = 1701015406, m_low = 1 });
 
         /// <summary>
-        /// The shipped mission of the world map's mission point, loaded as its start does, over the
-        /// HUD; the player's character in it.
+        /// The world map opened from the HUD's key, its point of the type (the shipped mission unless
+        /// given) clicked and its panel's Start pressed, as the player starts a mission; runs until
+        /// the mission's zone has loaded with the player's character in it.
         /// </summary>
-        internal static PlayerCharacterLogic Mission(out MissionConfig mission)
+        internal static PlayerCharacterLogic Mission(out MissionConfig mission, PointOfInterestType type = PointOfInterestType.Mission)
         {
-            FrameworkScope.Pump(UIManager.Instance.SetScreen<MainHUD>());
-            WorldMapConfig map = GameConfiguration.Instance.WorldMap;
-            WorldMapData.Instance.UnlockContinent(map.Continents[0]);
-            WorldMapData.Instance.UnlockZone(map.Continents[0].Zones[0]);
-            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config.Type == PointOfInterestType.Mission, out PointOfInterestData poi));
+            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MainHUD && !UIManager.Instance.IsBusy);
+            TripTests.Press(InputManager.UI.WorldMap);
+            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI map && WorldMapLogic.Instance && (bool)TestGame.Get(map, "m_sceneLoaded") && (bool)TestGame.Get(map, "m_interactable"));
+            var screen = (WorldMapUI)UIManager.Instance.CurrentScreen;
+            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config.Type == type, out PointOfInterestData poi));
             mission = ((MissionPoIConfig)poi.Config).Mission;
-            PlayedGame.Finish(ZoneManager.Instance.LoadZone(mission.Zone, new ZoneLoadingParameters(new MissionZoneParameter { Config = mission, PoI = poi })));
+            var loaded = new List<Zone>();
+            EventBus.AddListener<Zone>(ZoneEvents.ON_AFTER_ZONE_LOAD, loaded.Add);
+            EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
+            var panel = (PointOfInterestInfoLogic)TestGame.Get(screen, "m_pointOfInterestInfoLogic");
+            PlayedGame.RunUntil(() => TestGame.Get(panel, "m_data") == poi);
+            TestGame.Click(screen, "PointOfInterestInfoLogic/StartButton");
+            Zone zone = mission.Zone;
+            PlayedGame.RunUntil(() => loaded.Contains(zone) && MissionLogic.Instance && CombatManager.Instance);
+            Assert.Contains(zone, loaded);
             return GameData.Instance.Player.GetComponent<PlayerCharacterLogic>();
         }
     }

@@ -42,7 +42,7 @@ namespace Oblelin.Tests.Combat
         {
             using var game = new PlayedGame();
             UIManager ui = UIManager.Instance;
-            MissionConfig mission = PlayMission();
+            FightTests.Mission(out MissionConfig mission);
             var player = GameData.Instance.Player.GetComponent<PlayerDamageable>();
             var cloning = ECS.GetExistingSystem<CloningFacilitySystem>();
             cloning.ChangeCloningCharges(GameConfiguration.Instance.CloningFacilityConfig.ChargesForReSpawn);
@@ -67,7 +67,7 @@ namespace Oblelin.Tests.Combat
         {
             using var game = new PlayedGame();
             UIManager ui = UIManager.Instance;
-            MissionConfig mission = PlayMission();
+            FightTests.Mission(out MissionConfig mission);
 
             ui.OnCancel(null);
             FrameworkScope.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
@@ -77,18 +77,6 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(MissionStatus.Fail, GameData.Instance.MissionState.GetMissionData(mission).MissionStatus);
             Assert.Equal(1f, UnityEngine.Time.timeScale);
             FrameworkScope.Pump(ui.PopScreen());
-        }
-
-        /// <summary>
-        /// The HUD over the shipped mission, loaded at the world map's mission point as its start does.
-        /// </summary>
-        private static MissionConfig PlayMission()
-        {
-            FrameworkScope.Pump(UIManager.Instance.SetScreen<MainHUD>());
-            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config.Type == PointOfInterestType.Mission, out PointOfInterestData poi));
-            MissionConfig mission = ((MissionPoIConfig)poi.Config).Mission;
-            PlayedGame.Finish(ZoneManager.Instance.LoadZone(mission.Zone, new ZoneLoadingParameters(new MissionZoneParameter { Config = mission, PoI = poi })));
-            return mission;
         }
 
         /// <summary>
