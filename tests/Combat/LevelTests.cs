@@ -19,6 +19,7 @@ using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.AI;
 using Oblelin.Game.Character;
+using Oblelin.Tests.SaveLoad;
 using Unity.Entities;
 using UnityEngine;
 using Xunit;
@@ -27,14 +28,25 @@ namespace Oblelin.Tests.Combat
 {
     public class LevelTests : IDisposable
     {
-        public LevelTests() => TestGame.Start();
+        private readonly PlayedGame m_game = new PlayedGame(newGame: false);
 
-        public void Dispose() => Combat.Clear();
+        /// <summary>
+        /// A new game's player, as the title menu's new game makes it in the start zone.
+        /// </summary>
+        public LevelTests() => PlayedGame.NewGame();
+
+        private static Entity Player => GameData.Instance.PlayerEntity;
+
+        public void Dispose()
+        {
+            Combat.Clear();
+            m_game.Dispose();
+        }
 
         [Fact]
         public void MasteryPointsRaiseTheMasteryLevelsAndThenTheCharacterLevel()
         {
-            Entity player = Combat.Player();
+            Entity player = Player;
             var masteryLevels = new List<int>();
             EventBus.AddListener<(Entity, NonCombatMasteryType, int)>(MasteryEvents.NONCOMBAT_MASTERY_LEVEL_UP, e => masteryLevels.Add(e.Item3));
             int levelChanges = 0;
@@ -57,9 +69,7 @@ namespace Oblelin.Tests.Combat
         [Fact]
         public void AKillSharesTheTargetsExperienceByTheDamageEachWeaponTypeDealt()
         {
-            TestGame.ClearEventBus();
-            Creature shooter = Creature.Spawn();
-            Combat.Player(shooter.CharacterEntity);
+            var shooter = GameData.Instance.Player.GetComponent<PlayerCharacterLogic>();
             Creature target = Creature.Spawn(medical: 4);
             TestGame.Set(target.LevelData, "m_masteryA", 100f);
             var pistol = new Combat.Source { Owner = new MapNullable<BaseCharacterLogic>(shooter) };
@@ -71,24 +81,8 @@ namespace Oblelin.Tests.Combat
             Combat.Dealer(Combat.Fixed(225)).TryDealTo(target.Damageable, rifle, Vector3.zero);
 
             // A quarter of the 300 health by pistol, of a level 1 target worth MasteryA * 1^MasteryB = 100.
-            WeaponMastery mastery = ECS.GetObject<WeaponMastery>(shooter.CharacterEntity);
+            WeaponMastery mastery = ECS.GetObject<WeaponMastery>(Player);
             Assert.Equal((25f, 75f), (mastery.GetPoints(WeaponType.PISTOL), mastery.GetPoints(WeaponType.RIFLE)));
-        }
-
-        [Theory]
-        [InlineData(6f)]
-        [InlineData(0f)]
-        public void AnEmployeesAttributePointsAreAllSpentByItsClassWeights(float points)
-        {
-            Entity employee = Combat.Player();
-            ECS.Add(employee, new CharacterClassComponent { Class = CharacterClass.Scout });
-            ECS.GetObject<BaseLevelData>(employee).AttributePoints = points;
-
-            ECS.GetExistingSystem<CharacterLevelDataSystem>().DistributeAttributePoints(employee);
-
-            CharacterAttributesComponent attributes = ECS.Get<CharacterAttributesComponent>(employee);
-            Assert.Equal(points, EnumTraits<CharacterAttribute>.Values.Sum(a => attributes.Get(a)));
-            Assert.Equal(0, ECS.GetObject<BaseLevelData>(employee).AttributePoints);
         }
 
         /// <summary>
@@ -99,8 +93,7 @@ namespace Oblelin.Tests.Combat
         [Fact]
         public void ASkillIsLearnedAfterItsParentAndForItsCostInSkillPoints()
         {
-            Combat.World();
-            Entity player = GameConfiguration.Instance.PlayerConfig.CreateEntity();
+            Entity player = Player;
             SkillTreeNodeConfig root = GameConfiguration.Instance.PlayerConfig.PlayerConfig.SkillTreeConfig.RootNodes[0];
             SkillTreeNodeConfig child = root.ChildSkillNodeConfigs.First();
             ECS.GetObject<BaseLevelData>(player).SkillPoints = 3;

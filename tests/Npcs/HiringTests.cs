@@ -1,4 +1,9 @@
 using System.Linq;
+using Game.Character.Scripts.Level;
+using Game.Character.Scripts.Mastery;
+using Oblelin.Game.Character;
+using Oblelin.Engine;
+using Game.Outposts.Scripts.Visitors.VisitorGenerator;
 using Game.Combat.Scripts.Equipment.Base;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
@@ -57,6 +62,12 @@ namespace Oblelin.Tests.Npcs
             return Entity.Null;
         }
 
+        private static float Attributes(Entity character)
+        {
+            CharacterAttributesComponent attributes = ECS.Get<CharacterAttributesComponent>(character);
+            return EnumTraits<CharacterAttribute>.Values.Sum(a => attributes.Get(a));
+        }
+
         private static bool[] Beds(DormitoryUI window) =>
             ((List<TenantUI>)TestGame.Get(window, "m_tenantUIList")).Take(3).Select(bed => bed.LinkedDispatcher.State.ContainsMask(UIEventMask.Custom1)).ToArray();
 
@@ -66,7 +77,8 @@ namespace Oblelin.Tests.Npcs
         /// the office, from the build menu, and lands the day's ship; its two visitors are housed in
         /// the visitors' rooms, as the dormitory's console shows. The office's hiring window lists
         /// them; the one picked there is hired for its fee with the hire button and becomes an
-        /// employee with its gun, moved to the staff room. When its ship leaves with the other, the
+        /// employee with its gun, moved to the staff room; its level up spends all its attribute
+        /// points by its class's weights. When its ship leaves with the other, the
         /// employee stays, and the dormitory's console shows the staff room's bed alone taken.
         /// </summary>
         [Fact]
@@ -109,6 +121,16 @@ namespace Oblelin.Tests.Npcs
             Assert.Equal(dormitory, ECS.Get<LivingComponent>(visitor).LivingAt);
             Assert.True(ECS.Has<EmployeeOnlyComponent>(ECS.Get<LivingComponent>(visitor).LivingAtRoom));
             BuildMenu.Close(console, window);
+
+            // The employee's level up, from the mastery points its work earns, spends all its
+            // attribute points on its attributes by its class's weights.
+            BaseLevelData level = ECS.GetObject<BaseLevelData>(visitor);
+            (int levelBefore, float points, float attributes) = (level.Level, level.AttributePoints, Attributes(visitor));
+            MasteryEvents.NONCOMBAT_MASTERY_POINTS_RECEIVED.Broadcast((visitor, NonCombatMasteryType.Research, 1000f), visitor);
+            PlayedGame.RunUntil(() => !ECS.Has<UpdateStatsComponent>(visitor));
+            Assert.True(level.Level > levelBefore && Attributes(visitor) > attributes);
+            Assert.Equal(0, level.AttributePoints);
+            Assert.Equal(attributes + points + (level.Level - levelBefore) * level.AttributePointsPerLevel, Attributes(visitor), 3);
 
             BuildMenu.NextDay();
             BuildMenu.NextDay();
