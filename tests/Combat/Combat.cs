@@ -5,19 +5,11 @@ using Game.Combat.Scripts.Weapons_New.Damages;
 using Game.Combat.Scripts.Weapons_New.Damages.Base;
 using Game.General.Scripts.Player.Base;
 using General.DataStructures;
-using Game.Character.Scripts;
-using Game.Character.Scripts.Level;
-using Game.Character.Scripts.Mastery;
-using Game.Combat.Scripts.Skills.SkillTree;
 using Oblelin.Engine;
 using Oblelin.Engine.General.Runtime.BitMasks;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.AI;
-using Oblelin.Game.Character;
-using Oblelin.Game.WorldMap;
-using Unity.Entities;
-using Unity.Transforms;
 using UnityEngine;
 
 namespace Oblelin.Tests.Combat
@@ -89,41 +81,6 @@ namespace Oblelin.Tests.Combat
                 ZoneManager.Instance.SetZone(ScriptableObject.CreateInstance<Zone>());
                 s_zone = true;
             }
-        }
-
-        /// <summary>
-        /// The player's part of an entity (a new one unless given): level, masteries, skill tree,
-        /// stats and attributes from the shipped player config, as a new game gives them.
-        /// </summary>
-        public static Entity Player(Entity entity = default)
-        {
-            World();
-            PlayerConfig config = SingletonScriptableObject<GameConfiguration>.Instance.PlayerConfig.PlayerConfig;
-            EntityManager manager = ECS.EntityManager;
-            if (entity == Entity.Null)
-            {
-                entity = manager.CreateEntity(typeof(PlayerCharacterComponent), typeof(CharacterAttributesComponent), typeof(LocalToWorld));
-                manager.AddComponentObject(entity, new CombatStatsComponent());
-            }
-            manager.AddComponentData(entity, new BaseLevelData(config.LevelDataConfig.LevelData));
-            manager.AddComponentData(entity, new WeaponMastery(config.WeaponMasteryConfig.WeaponMastery));
-            manager.AddComponentData(entity, new NonCombatMastery(config.NonCombatMasteryConfig.NonCombatMastery));
-            manager.AddComponentData(entity, new SkillTree());
-            return entity;
-        }
-
-        /// <summary>
-        /// A zone of a world map region, with its player level range and chests' loot table.
-        /// </summary>
-        public static Zone RegionZone(int minLevel, int maxLevel, LootTableConfig chests = null)
-        {
-            var region = ScriptableObject.CreateInstance<ZoneConfig>();
-            TestGame.Set(region, "m_minPlayerLevel", minLevel);
-            TestGame.Set(region, "m_maxPlayerLevel", maxLevel);
-            TestGame.Set(region, "m_chestsLootTable", chests);
-            Zone zone = ScriptableObject.CreateInstance<Zone>();
-            zone.AddComponent<ZoneRegionComponent>().ZoneConfig = region;
-            return zone;
         }
 
         public static T Made<T>(T made) where T : Object

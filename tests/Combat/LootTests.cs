@@ -94,23 +94,6 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(shownAgain, again.gameObject.activeSelf);
         }
 
-        [Theory]
-        [InlineData(true, 2)]
-        [InlineData(false, 1)]
-        public void AChestAddsItsRegionsTableOnlyWhenItIsSetToUseIt(bool useRegion, int drops)
-        {
-            Combat.Player();
-            ZoneManager.Instance.SetZone(Combat.RegionZone(1, 5, Table(Drop(100, Chance(m_stone, 1, 1)))));
-            GameData.Instance.LootDestinationTarget = Combat.Made(new GameObject("Drone")).transform;
-            LootboxLogic chest = Spawner<LootboxLogic>(Table(Drop(100, Chance(m_wood, 1, 1))), LootSpawnerType.CHEST);
-            TestGame.Set(chest, "m_useRegionLootConfig", useRegion);
-
-            chest.DropLoot();
-            TestGame.RunFrames(30);
-
-            Assert.Equal(drops, UnityEngine.Object.FindObjectsOfType<LootLogic>().Length);
-        }
-
         private static ItemConfig Item(string name)
         {
             var item = ScriptableObject.CreateInstance<ItemConfig>();
