@@ -9,7 +9,6 @@ using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.AI;
 using Oblelin.Engine.Events;
-using Oblelin.Tests.Framework;
 using Oblelin.Tests.SaveLoad;
 using Unity.Entities;
 using Unity.Transforms;
@@ -20,22 +19,27 @@ using Object = UnityEngine.Object;
 namespace Oblelin.Tests.Combat
 {
     /// <summary>
-    /// A new game's start zone with its player, the tutorial skipped, and the shipped creature
-    /// spawned beside the player, as the zone's spawn system makes it; what touches goes through the
+    /// A new game's player and the shipped creature: the one the mission's wave spawns, in the
+    /// mission started from the world map, or in the start zone, its tutorial skipped, the creatures
+    /// spawned beside the player as the zone's spawn system makes them; what touches goes through the
     /// physics and navigation stand-ins.
     /// </summary>
     public class ContactTests : System.IDisposable
     {
         private readonly PlayedGame m_game = new PlayedGame(newGame: false);
-        private readonly Entity m_playerEntity;
-        private readonly GameObject m_player;
         private readonly List<(Entity, GameObject)> m_spawned = new List<(Entity, GameObject)>();
+        private Entity m_playerEntity;
+        private GameObject m_player;
 
-        public ContactTests()
+        public ContactTests() => PlayedGame.NewGame();
+
+        /// <summary>
+        /// The start zone's time let run, with the combat manager the creatures' trees report to,
+        /// which the mission's scene carries.
+        /// </summary>
+        private void InTheStartZone()
         {
-            PlayedGame.NewGame();
             PlayedGame.SkipTheTutorial();
-            // The combat manager the creatures' trees report to, which the mission's scene carries.
             m_game.Add(new GameObject("Combat").AddComponent<CombatManager>().gameObject);
             m_playerEntity = GameData.Instance.PlayerEntity;
             m_player = GameData.Instance.Player;
@@ -61,7 +65,7 @@ namespace Oblelin.Tests.Combat
             Entity enemy = ObjectDatabase.Instance.GetObject<AICharacterEntityConfig>(ConfigId.Create(2401, 0)).CreateEntity(AICharacterClass.Beach);
             ECS.Add(enemy, new Translation { Value = m_player.transform.position + offset });
             ECS.Add(enemy, new Rotation { Value = Quaternion.identity });
-            FrameworkScope.RunUntil(() => m_spawned.Count > count);
+            PlayedGame.RunUntil(() => m_spawned.Count > count);
             return m_spawned[count].Item2.GetComponent<CreatureCharacterLogic>();
         }
 
@@ -72,10 +76,11 @@ namespace Oblelin.Tests.Combat
         [Fact]
         public void TheCreaturesClawsDamageThePlayerBesideIt()
         {
+            InTheStartZone();
             CreatureCharacterLogic creature = Spawn(new Vector3(0, 0, -0.8f));
             var player = m_player.GetComponent<PlayerDamageable>();
             float health = player.Health;
-            FrameworkScope.RunUntil(() => creature.Animator.GetBool(AnimationParams.PRIMARY_ATTACK_HASH));
+            PlayedGame.RunUntil(() => creature.Animator.GetBool(AnimationParams.PRIMARY_ATTACK_HASH));
 
             // The swing's damage frame: the animation event the stand-in animator does not fire.
             creature.Animator.SetBool(AnimationParams.MELEE_DAMAGE_HASH, true);
@@ -91,6 +96,7 @@ namespace Oblelin.Tests.Combat
         [Fact]
         public void TheDronesBulletsHitTheCreatureInTheirLineAndMissTheOneOutsideIt()
         {
+            InTheStartZone();
             CreatureCharacterLogic target = Spawn(new Vector3(0, 0, 8));
             CreatureCharacterLogic aside = Spawn(new Vector3(3, 0, 4));
             float health = target.Damageable.Health;
@@ -112,16 +118,15 @@ namespace Oblelin.Tests.Combat
         }
 
         /// <summary>
-        /// The creature's agent, given a destination as the game's movement tasks give it, walks
-        /// there at its speed: its path reads as running on the way and as reached at the end.
+        /// The agent of the mission's creature, given a destination as the game's movement tasks give
+        /// it, walks there at its speed: its path reads as running on the way and as reached at the end.
         /// </summary>
         [Fact]
         public void TheCreaturesAgentWalksToItsDestination()
         {
-            CreatureCharacterLogic creature = Spawn(new Vector3(0, 0, -10));
+            CreatureCharacterLogic creature = WaveCreature();
             UnityEngine.AI.NavMeshAgent agent = creature.MovementLogic.Agent;
-            // Its tree (which would swing at the player), once started, stopped as the combat manager stops it.
-            TestGame.RunFrames(2);
+            // Its tree (which would go for the player) stopped as the combat manager stops it.
             creature.DisableAI();
             Vector3 destination = creature.transform.position + new Vector3(6, 0, 0);
             creature.MovementLogic.FollowNavmesh = true;
@@ -130,9 +135,21 @@ namespace Oblelin.Tests.Combat
 
             Assert.True(agent.hasPath && !agent.pathPending && agent.pathStatus == UnityEngine.AI.NavMeshPathStatus.PathComplete);
             Assert.InRange(agent.remainingDistance, 0.1f, 6f - 9 * agent.speed / 60f);
-            FrameworkScope.RunUntil(() => agent.remainingDistance <= agent.stoppingDistance);
+            PlayedGame.RunUntil(() => agent.remainingDistance <= agent.stoppingDistance);
             Assert.True(Vector3.Distance(destination, creature.transform.position) <= agent.stoppingDistance + 0.01f, creature.transform.position.ToString());
             Assert.DoesNotContain("Exception:", TestGame.Log);
+            FightTests.LeaveMission();
+        }
+
+        /// <summary>
+        /// The creature the mission's wave spawns, the mission started from the world map of a new game.
+        /// </summary>
+        private static CreatureCharacterLogic WaveCreature()
+        {
+            PlayedGame.LeaveTheStartZone();
+            FightTests.Mission(out _);
+            PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0);
+            return (CreatureCharacterLogic)Assert.Single(CombatManager.Instance.Characters);
         }
     }
 }
