@@ -30,7 +30,7 @@ namespace Oblelin.Tests.BaseBuilding
         /// A new game's base camp where the player built the headquarters, a generator and the lab
         /// (10 research points a day) from the build menu; the lab is returned.
         /// </summary>
-        private static Entity PoweredLab()
+        internal static Entity PoweredLab()
         {
             InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 3));
             BuildMenu.Build(1, 1, 3f, 5f);

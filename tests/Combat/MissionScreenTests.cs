@@ -80,8 +80,8 @@ namespace Oblelin.Tests.Combat
         }
 
         /// <summary>
-        /// The end of the day that the return to base action starts on the world map, a lab of the
-        /// base researching, shows the day's report page by page at the skip key: the level, the
+        /// The end of the day that the return to base action starts on the world map, the lab the
+        /// player built from the build menu researching, shows the day's report page by page at the skip key: the level, the
         /// base's staff, visitors, energy and income, the research the lab advanced that day, the
         /// production; once its flow ends, its previous and next buttons turn the pages and leaving it
         /// goes back to the HUD in the base camp.
@@ -92,9 +92,7 @@ namespace Oblelin.Tests.Combat
             using var game = new PlayedGame();
             UIManager ui = UIManager.Instance;
             FrameworkScope.Pump(ui.SetScreen<MainHUD>());
-            Entity lab = ECS.EntityManager.CreateEntity(typeof(BuildingActiveComponent), typeof(QualityComponent), typeof(SaveEntityComponent));
-            ECS.EntityManager.AddComponentData(lab, new ScienceLabComponent { DefaultResearch = 5, DefaultQueueSize = 2 });
-            TestGame.RunFrames(2);
+            Entity lab = Oblelin.Tests.BaseBuilding.ResearchTests.PoweredLab();
             var basics = ObjectDatabase.Instance.GetObject<ResearchConfig>(new ConfigId { m_high = 15, m_low = 1 });
             ResearchHelper.StartResearch(lab, basics);
             bool levelled = false;
@@ -119,7 +117,9 @@ namespace Oblelin.Tests.Combat
             var research = (ListView)TestGame.Get(report.GetComponentInChildren<EndOfDayResearchReportUI>(true), "m_list");
             Assert.Equal(1, research.Count);
             ResearchViewData advanced = ((ResearchProgressView)research[0]).Data;
-            Assert.Equal((basics, 5), (advanced.Config, advanced.CurrentPoints));
+            // The lab's 10 points of the day completed it.
+            Assert.Equal(basics, advanced.Config);
+            Assert.True(advanced.State.HasFlag(ResearchState.Done));
             PlayedGame.RunUntil(() => ((IUIProcess)TestGame.Get(report, "m_flowScope")).Finished);
             TestGame.Click(report, "PreviousPageButton");
             Assert.Equal(new[] { "ResearchPage" }, Shown());
