@@ -70,23 +70,27 @@ namespace Oblelin.Tests.Combat
         }
 
         /// <summary>
-        /// The creature's swing reaches the player standing next to it: the claws' overlap finds
-        /// the player's character controller and its damage lands.
+        /// The mission's creature comes at the new game's player, turns to face it and swings: the
+        /// claws' overlap finds the player's character controller and its damage lands.
         /// </summary>
         [Fact]
-        public void TheCreaturesClawsDamageThePlayerBesideIt()
+        public void TheMissionsCreatureComesAtThePlayerAndItsClawsDamageIt()
         {
-            InTheStartZone();
-            CreatureCharacterLogic creature = Spawn(new Vector3(0, 0, -0.8f));
+            CreatureCharacterLogic creature = WaveCreature();
             var player = m_player.GetComponent<PlayerDamageable>();
             float health = player.Health;
+            float distance = Vector3.Distance(creature.transform.position, m_player.transform.position);
             PlayedGame.RunUntil(() => creature.Animator.GetBool(AnimationParams.PRIMARY_ATTACK_HASH));
+            // From its spawn point it walked up to the player.
+            Assert.True(distance > 2f, distance.ToString());
+            Assert.InRange(Vector3.Distance(creature.transform.position, m_player.transform.position), 0.5f, 1f);
 
             // The swing's damage frame: the animation event the stand-in animator does not fire.
             creature.Animator.SetBool(AnimationParams.MELEE_DAMAGE_HASH, true);
             TestGame.RunFrames(2);
             Assert.True(player.Health < health, $"{player.Health} of {health}");
             Assert.DoesNotContain("Exception:", TestGame.Log);
+            FightTests.LeaveMission();
         }
 
         /// <summary>
@@ -99,6 +103,11 @@ namespace Oblelin.Tests.Combat
             InTheStartZone();
             CreatureCharacterLogic target = Spawn(new Vector3(0, 0, 8));
             CreatureCharacterLogic aside = Spawn(new Vector3(3, 0, 4));
+            // Both stand where they were spawned, their trees (which go for the player) stopped
+            // once started, as the combat manager stops them.
+            TestGame.RunFrames();
+            target.DisableAI();
+            aside.DisableAI();
             float health = target.Damageable.Health;
             // The minigun drone skill in the player's passive slot, which entering combat loads.
             ECS.GetDynamicBuffer<PassiveSkillBufferData>(m_playerEntity).Add(new PassiveSkillBufferData { ConfigID = ConfigId.Create(2403, 0) });
@@ -144,10 +153,10 @@ namespace Oblelin.Tests.Combat
         /// <summary>
         /// The creature the mission's wave spawns, the mission started from the world map of a new game.
         /// </summary>
-        private static CreatureCharacterLogic WaveCreature()
+        private CreatureCharacterLogic WaveCreature()
         {
             PlayedGame.LeaveTheStartZone();
-            FightTests.Mission(out _);
+            m_player = FightTests.Mission(out _).gameObject;
             PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0);
             return (CreatureCharacterLogic)Assert.Single(CombatManager.Instance.Characters);
         }

@@ -146,7 +146,7 @@ namespace Oblelin.Tests.Combat
 
             TripTests.Press(InputManager.Combat.Skill1);
             PlayedGame.RunUntil(() => drone.DroneState == DroneState.Combat);
-            TestGame.RunFrames(30);
+            PlayedGame.RunUntil(() => Object.FindObjectsOfType<Bullet>().Length > 0);
             Assert.NotEmpty(Object.FindObjectsOfType<Bullet>());
 
             TestGame.RunFrames(180);

@@ -37,7 +37,7 @@ namespace Oblelin.Tests.Combat
             var spawned = new List<(Entity, GameObject)>();
             EventBus.AddListener<(Entity, GameObject)>(SpawnSystemEvents.ENTITY_SPAWNED, spawned.Add);
 
-            // Two enemies behind the player, facing it; the tree lets one attack at a time.
+            // Two enemies behind the player; the tree lets one attack at a time.
             var config = ObjectDatabase.Instance.GetObject<AICharacterEntityConfig>(ConfigId.Create(2401, 0));
             foreach (float distance in new[] { 3f, 4f })
             {
@@ -46,9 +46,11 @@ namespace Oblelin.Tests.Combat
                 ECS.Add(enemy, new Rotation { Value = Quaternion.identity });
             }
             PlayedGame.RunUntil(() => spawned.Count == 2);
-            TestGame.RunFrames(5);
-
             var creatures = spawned.ConvertAll(s => s.Item2.GetComponent<CreatureCharacterLogic>());
+            // Both walk up to the player; the first there swings.
+            PlayedGame.RunUntil(() => creatures.Exists(c => c.Animator.GetBool(AnimationParams.PRIMARY_ATTACK_HASH)));
+            TestGame.RunFrames(60);
+
             Assert.All(creatures, c => Assert.Same(playerObject.transform, c.BehaviorManager.BehaviorTree.GetVariable(BehaviorTreeManager.SHARED_TARGET_NAME).GetValue()));
             Assert.Equal(1, combat.GetCurrentActionCount(CreatureActionType.GetMask("Attack")));
             CreatureCharacterLogic attacker = Assert.Single(creatures, c => c.Animator.GetBool(AnimationParams.PRIMARY_ATTACK_HASH));
