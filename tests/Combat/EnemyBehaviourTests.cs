@@ -1,17 +1,9 @@
-using System;
-using System.Collections.Generic;
+using System.Linq;
 using BehaviorDesigner.Runtime;
 using Oblelin.Engine;
-using Oblelin.Engine.Database;
-using Oblelin.Engine.GeneralECS.Common;
-using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.AI;
-using Oblelin.Engine.Events;
+using Oblelin.Game.WorldMap;
 using Oblelin.Tests.SaveLoad;
-using Unity.Entities;
-using Unity.Transforms;
-using UnityEngine;
-using Object = UnityEngine.Object;
 using Xunit;
 
 namespace Oblelin.Tests.Combat
@@ -19,39 +11,24 @@ namespace Oblelin.Tests.Combat
     public class EnemyBehaviourTests
     {
         /// <summary>
-        /// A new game's start zone with its player, the tutorial skipped; the shipped creature made
-        /// from its entity config as an enemy spawner makes it, spawned by the zone's spawn system; its
-        /// behaviour tree (the shipped one) ticked by the player loop, its attacks counted by the
-        /// combat manager.
+        /// A new game's dungeon mission, started from the world map: the hall's two creatures, spawned
+        /// by its spawner, their behaviour trees (the shipped one) ticked by the player loop, walk up
+        /// to the player; the scene's combat manager counts their attacks, so one swings at a time.
         /// </summary>
         [Fact]
         public void EnemiesTreesFindThePlayerAndTakeTurnsToSwingAtIt()
         {
-            using var game = new PlayedGame(newGame: false);
-            PlayedGame.NewGame();
-            PlayedGame.SkipTheTutorial();
-            // The combat manager the creatures' trees report to, which the mission's scene carries.
-            var combat = new GameObject("Combat").AddComponent<CombatManager>();
-            game.Add(combat.gameObject);
-            GameObject playerObject = GameData.Instance.Player;
-            var spawned = new List<(Entity, GameObject)>();
-            EventBus.AddListener<(Entity, GameObject)>(SpawnSystemEvents.ENTITY_SPAWNED, spawned.Add);
-
-            // Two enemies behind the player; the tree lets one attack at a time.
-            var config = ObjectDatabase.Instance.GetObject<AICharacterEntityConfig>(ConfigId.Create(2401, 0));
-            foreach (float distance in new[] { 3f, 4f })
-            {
-                Entity enemy = config.CreateEntity(AICharacterClass.Beach);
-                ECS.Add(enemy, new Translation { Value = playerObject.transform.position - new Vector3(0, 0, distance) });
-                ECS.Add(enemy, new Rotation { Value = Quaternion.identity });
-            }
-            PlayedGame.RunUntil(() => spawned.Count == 2);
-            var creatures = spawned.ConvertAll(s => s.Item2.GetComponent<CreatureCharacterLogic>());
-            // Both walk up to the player; the first there swings.
+            using var game = new PlayedGame();
+            FightTests.Mission(out _, PointOfInterestType.Dungeon);
+            CombatManager combat = CombatManager.Instance;
+            PlayedGame.RunUntil(() => combat.Characters.OfType<CreatureCharacterLogic>().Count() == 2);
+            var creatures = combat.Characters.OfType<CreatureCharacterLogic>().ToList();
+            Assert.Equal(2, creatures.Count);
+            // Both walk up to the player; the first there swings, the other waits its turn.
             PlayedGame.RunUntil(() => creatures.Exists(c => c.Animator.GetBool(AnimationParams.PRIMARY_ATTACK_HASH)));
             TestGame.RunFrames(60);
 
-            Assert.All(creatures, c => Assert.Same(playerObject.transform, c.BehaviorManager.BehaviorTree.GetVariable(BehaviorTreeManager.SHARED_TARGET_NAME).GetValue()));
+            Assert.All(creatures, c => Assert.Same(GameData.Instance.Player.transform, c.BehaviorManager.BehaviorTree.GetVariable(BehaviorTreeManager.SHARED_TARGET_NAME).GetValue()));
             Assert.Equal(1, combat.GetCurrentActionCount(CreatureActionType.GetMask("Attack")));
             CreatureCharacterLogic attacker = Assert.Single(creatures, c => c.Animator.GetBool(AnimationParams.PRIMARY_ATTACK_HASH));
 
@@ -63,6 +40,7 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(1, combat.GetCurrentActionCount(CreatureActionType.GetMask("Attack")));
             Assert.NotSame(attacker, Assert.Single(creatures, c => c.Animator.GetBool(AnimationParams.PRIMARY_ATTACK_HASH)));
             Assert.DoesNotContain("Exception:", TestGame.Log);
+            FightTests.LeaveMission();
         }
     }
 }

@@ -7,6 +7,7 @@ namespace UnityEngine.AI
 {
     public class NavMeshAgent : Behaviour
     {
+        private const float ARRIVAL_MARGIN = 0.0001f;
         private static readonly List<NavMeshAgent> s_Agents = new List<NavMeshAgent>();
 
         private Vector3 m_Destination;
@@ -133,7 +134,9 @@ namespace UnityEngine.AI
             }
             Vector3 toDestination = m_Destination - position;
             float distance = toDestination.magnitude;
-            float step = Mathf.Min(speed * deltaTime, Mathf.Max(0f, distance - stoppingDistance));
+            // It stops a hair inside its stopping distance, so an arrived agent reads
+            // remainingDistance <= stoppingDistance despite the float rounding of the step.
+            float step = Mathf.Min(speed * deltaTime, Mathf.Clamp(distance - stoppingDistance + ARRIVAL_MARGIN, 0f, distance));
             nextPosition = position + (distance > 0f ? toDestination / distance * step : Vector3.zero);
             velocity = (nextPosition - position) / deltaTime;
             if (distance - step <= stoppingDistance)
