@@ -34,13 +34,11 @@ namespace Oblelin.Tests.Combat
         public ContactTests() => PlayedGame.NewGame();
 
         /// <summary>
-        /// The start zone's time let run, with the combat manager the creatures' trees report to,
-        /// which the mission's scene carries.
+        /// The start zone's time let run.
         /// </summary>
         private void InTheStartZone()
         {
             PlayedGame.SkipTheTutorial();
-            m_game.Add(new GameObject("Combat").AddComponent<CombatManager>().gameObject);
             m_playerEntity = GameData.Instance.PlayerEntity;
             m_player = GameData.Instance.Player;
             EventBus.AddListener<(Entity, GameObject)>(SpawnSystemEvents.ENTITY_SPAWNED, m_spawned.Add);
