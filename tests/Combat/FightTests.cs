@@ -190,13 +190,17 @@ namespace Oblelin.Tests.Combat
             mission = ((MissionPoIConfig)poi.Config).Mission;
             var loaded = new List<Zone>();
             EventBus.AddListener<Zone>(ZoneEvents.ON_AFTER_ZONE_LOAD, loaded.Add);
+            var started = new List<MissionData>();
+            EventBus.AddListener<MissionData>(MissionEvent.MISSION_STARTED, started.Add);
             EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
             var panel = (PointOfInterestInfoLogic)TestGame.Get(screen, "m_pointOfInterestInfoLogic");
             PlayedGame.RunUntil(() => TestGame.Get(panel, "m_data") == poi);
             TestGame.Click(screen, "PointOfInterestInfoLogic/StartButton");
             Zone zone = mission.Zone;
-            PlayedGame.RunUntil(() => loaded.Contains(zone) && MissionLogic.Instance && CombatManager.Instance);
+            // Run until the mission has begun, as the player does before playing it.
+            PlayedGame.RunUntil(() => loaded.Contains(zone) && MissionLogic.Instance && CombatManager.Instance && started.Count > 0);
             Assert.Contains(zone, loaded);
+            EventBus.RemoveListener<MissionData>(MissionEvent.MISSION_STARTED, started.Add);
             return GameData.Instance.Player.GetComponent<PlayerCharacterLogic>();
         }
     }
