@@ -83,10 +83,7 @@ namespace Oblelin.Tests.BaseBuilding
                 .Select(slot => ECS.GetObject<UnityInstanceComponent>(slot.AddOnEntity).Instance.GetComponentInChildren<T>())
                 .First(console => console != null);
             var interactable = executor.GetComponent<InteractableObject>();
-            GameObject player = GameData.Instance.Player;
-            Vector3 ahead = interactable.transform.position - player.transform.position;
-            Economy.InteractionTests.Walk(player.GetComponent<CharacterController>(), ahead.normalized, ahead.magnitude);
-            Assert.Same(interactable, player.GetComponent<PlayerInteractionLogic>().SelectedInteractable);
+            Economy.InteractionTests.WalkUpTo(interactable);
             Assert.True(interactable.CanExecute, string.Join(", ", interactable.UnmetRequirements.Select(r => r.RequirementType)));
             var started = new List<InteractableObject>();
             EventBus.AddListener<InteractableObject>(InteractionEvents.ON_INTERACT_STARTED, started.Add);

@@ -49,6 +49,18 @@ namespace Oblelin.Tests.Economy
         }
 
         /// <summary>
+        /// The new game's player walks straight up to the interactable, which its interaction logic
+        /// then holds selected.
+        /// </summary>
+        internal static void WalkUpTo(InteractableObject interactable)
+        {
+            GameObject player = GameData.Instance.Player;
+            Vector3 ahead = interactable.transform.position - player.transform.position;
+            Walk(player.GetComponent<CharacterController>(), ahead.normalized, ahead.magnitude);
+            Assert.Same(interactable, player.GetComponent<PlayerInteractionLogic>().SelectedInteractable);
+        }
+
+        /// <summary>
         /// The player's character controller moved a step a frame, as the walk's root motion moves it.
         /// </summary>
         internal static void Walk(CharacterController controller, Vector3 direction, float distance)

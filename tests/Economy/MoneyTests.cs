@@ -255,10 +255,7 @@ namespace Oblelin.Tests.Economy
             MoneyHelper.TryAddMoney(100);
             var shop = ECS.GetObject<UnityInstanceComponent>(merchant).Instance.GetComponentInChildren<MerchantInteractExecutor>();
             var interactable = shop.GetComponent<InteractableObject>();
-            GameObject player = GameData.Instance.Player;
-            Vector3 ahead = interactable.transform.position - player.transform.position;
-            InteractionTests.Walk(player.GetComponent<CharacterController>(), ahead.normalized, ahead.magnitude);
-            Assert.Same(interactable, player.GetComponent<PlayerInteractionLogic>().SelectedInteractable);
+            InteractionTests.WalkUpTo(interactable);
             bool finished = false;
             shop.OnFinished += () => finished = true;
             Oblelin.Tests.Combat.TripTests.Press(InputManager.General.Interact);

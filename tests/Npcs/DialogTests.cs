@@ -84,10 +84,7 @@ namespace Oblelin.Tests.Npcs
 
             // The player walks up to her and presses the interact key.
             var talk = veronika.GetComponentInChildren<InteractableObject>();
-            GameObject player = GameData.Instance.Player;
-            Vector3 ahead = talk.transform.position - player.transform.position;
-            Oblelin.Tests.Economy.InteractionTests.Walk(player.GetComponent<CharacterController>(), ahead.normalized, ahead.magnitude);
-            Assert.Same(talk, player.GetComponent<PlayerInteractionLogic>().SelectedInteractable);
+            Oblelin.Tests.Economy.InteractionTests.WalkUpTo(talk);
             Oblelin.Tests.Combat.TripTests.Press(InputManager.General.Interact);
             FrameworkScope.RunUntil(() => ui.CurrentScreen is DialogUI);
             object box = TestGame.Get(ui.CurrentScreen, "m_dialogBox");

@@ -129,11 +129,8 @@ namespace Oblelin.Tests.SaveLoad
         public static void WalkToTheBaseCamp()
         {
             InteractableObject way = Array.Find(Object.FindObjectsOfType<InteractableObject>(), i => i.name == "ToBaseCamp");
-            GameObject player = GameData.Instance.Player;
             var created = Heard(("player", ZoneObjectsSpawnSystemEvents.PLAYER_CREATED));
-            Vector3 ahead = way.transform.position - player.transform.position;
-            Economy.InteractionTests.Walk(player.GetComponent<CharacterController>(), ahead.normalized, ahead.magnitude);
-            Xunit.Assert.Same(way, player.GetComponent<PlayerInteractionLogic>().SelectedInteractable);
+            Economy.InteractionTests.WalkUpTo(way);
             Combat.TripTests.Press(InputManager.General.Interact);
             RunUntil(() => created.Count > 0 && !ZoneManager.Instance.IsLoading);
             TestGame.RunFrames(2);
