@@ -17,8 +17,15 @@ using Oblelin.Game.Research;
 using Oblelin.Game.TurnReport;
 using Oblelin.Game.UI;
 using Oblelin.Game.WorldMap;
+using Oblelin.Game.Building.Interactions;
+using Oblelin.Game.Interactions;
+using Oblelin.Game.Item;
+using Oblelin.Game.Storage;
+using Oblelin.Game.Visitor;
+using Oblelin.Tests.BaseBuilding;
 using Oblelin.Tests.Framework;
 using Oblelin.Tests.SaveLoad;
+using TMPro;
 using Unity.Entities;
 using UnityEngine;
 using Xunit;
@@ -80,21 +87,36 @@ namespace Oblelin.Tests.Combat
         }
 
         /// <summary>
-        /// The end of the day that the return to base action starts on the world map, the lab the
-        /// player built from the build menu researching, shows the day's report page by page at the skip key: the level, the
-        /// base's staff, visitors, energy and income, the research the lab advanced that day, the
-        /// production; once its flow ends, its previous and next buttons turn the pages and leaving it
-        /// goes back to the HUD in the base camp.
+        /// A new game's base camp where the player harvested the tree's wood, built the landing
+        /// pad, the dormitory in the kiosk's aura, the kiosk, the headquarters, a generator, a
+        /// battery and the lab from the build menu, landed the day's ship (its visitors housed),
+        /// put a wood on the kiosk's shelf and started the first research at the lab.
+        /// The end of the day that the return to base action starts on the world map shows the
+        /// day's report page by page at the skip key: the level, the base's staff, visitors,
+        /// energy and income (the shelf's sale), the research the lab completed that day, the
+        /// production; once its flow ends, its previous and next buttons turn the pages and
+        /// leaving it goes back to the HUD in the base camp, which shows the base's energy balance
+        /// and what the battery stored.
         /// </summary>
         [Fact]
-        public void TheEndOfTheDaysReportShowsItsPagesAndItsLeaveGoesBackToTheBase()
+        public void TheEndOfTheDaysReportShowsTheDaysFiguresAndItsLeaveGoesBackToTheHud()
         {
             using var game = new PlayedGame();
             UIManager ui = UIManager.Instance;
             FrameworkScope.Pump(ui.SetScreen<MainHUD>());
-            Entity lab = Oblelin.Tests.BaseBuilding.ResearchTests.PoweredLab();
-            var basics = ObjectDatabase.Instance.GetObject<ResearchConfig>(new ConfigId { m_high = 15, m_low = 1 });
-            ResearchHelper.StartResearch(lab, basics);
+            Economy.HarvestTests.Interact(Economy.HarvestTests.Nodes()[0].GetComponent<InteractableObject>());
+            (Entity kiosk, _) = Economy.MoneyTests.VisitorsHousedInTheAuraOf(1, 5, Activity.Shopping);
+            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 2));
+            BuildMenu.Build(2, 2, 11f, 9f);
+            Entity lab = BuildMenu.Build(1, 2, 3f, 13f);
+            var shop = BuildMenu.Interact<OpenShopUIInteractionExecutor>(kiosk);
+            VisitorShopUI shelves = Hud.Window<VisitorShopUI>();
+            var stacks = (ListView)TestGame.Get(TestGame.Get(TestGame.Get(shelves, "m_inventoryView"), "m_storageItemListViewUI"), "m_itemListView");
+            InventoryItemUI wood = Enumerable.Range(0, stacks.Count).Select(i => stacks[i].GetComponent<InventoryItemUI>())
+                .First(stack => stack.Data.ItemConfigId == Economy.EconomyGame.Item("Wood").Id);
+            ((OblelinButton)TestGame.Get(wood, "m_oblelinButton")).OnClick.Invoke();
+            BuildMenu.Close(shop, shelves);
+            ResearchHelper.StartResearch(lab, ObjectDatabase.Instance.GetObject<ResearchConfig>(new ConfigId { m_high = 15, m_low = 1 }));
             bool levelled = false;
             EventBus.AddListener(EndOfDayReportEvents.LEVELUP_ANIMATION_END, () => levelled = true);
 
@@ -103,6 +125,7 @@ namespace Oblelin.Tests.Combat
             var report = (EndOfDayReportUI)ui.CurrentScreen;
             string[] pages = { "LevelPage", "BasePage", "ResearchPage", "ProductionPage" };
             string[] Shown() => pages.Where(p => report.transform.Find(p).gameObject.activeSelf).ToArray();
+            string Text(Component screen, string path) => screen.transform.Find(path).GetComponent<TMP_Text>().text;
             foreach (string page in pages)
             {
                 PlayedGame.RunUntil(() => levelled && Shown().SequenceEqual(new[] { page }));
@@ -110,16 +133,18 @@ namespace Oblelin.Tests.Combat
                 TripTests.Press(InputManager.UI.Skip);
             }
 
-            Transform basePage = report.transform.Find("BasePage");
-            Assert.True(TurnReportManager.Instance.TryGetData(out TurnReportEnergyData energy));
-            Assert.Equal(energy, basePage.GetComponentInChildren<EndOfDayEnergyView>(true).Data);
-            Assert.True(basePage.GetComponentInChildren<EndOfDayEmployeeView>(true).HasData && basePage.GetComponentInChildren<EndOfDayIncomeView>(true).HasData);
-            var research = (ListView)TestGame.Get(report.GetComponentInChildren<EndOfDayResearchReportUI>(true), "m_list");
-            Assert.Equal(1, research.Count);
-            ResearchViewData advanced = ((ResearchProgressView)research[0]).Data;
-            // The lab's 10 points of the day completed it.
-            Assert.Equal(basics, advanced.Config);
-            Assert.True(advanced.State.HasFlag(ResearchState.Done));
+            Assert.Equal(new[] { "Level", "Base", "Research", "Production" }, report.transform.Find("PageTabs/ListView").GetComponentsInChildren<TMP_Text>(true).Select(tab => tab.text));
+            // The generator's 10 for the lab's 4 and the dormitory's 2: all supplied, 4 stored of the battery's 50.
+            Assert.Equal(new[] { "100%", "4", "50" }, new[] { "Efficiency", "Stored", "StorageSize" }.Select(text => Text(report, "BasePage/Energy/" + text)));
+            // The kiosk's sale of the wood (its cost and a fifth), the two visitors housed, no staff.
+            PlayedGame.RunUntil(() => Text(report, "BasePage/Incomes/DailyIncome") == "12");
+            Assert.Equal("12", Text(report, "BasePage/Incomes/DailyIncome"));
+            Assert.Equal("2", Text(report, "BasePage/Visitor/VisitorCount"));
+            Assert.Equal("0", Text(report, "BasePage/Employee/EmployeeCount"));
+            // The lab's 10 points of the day completed the first research, which has no progress left to show.
+            var done = (ResearchProgressView)((ListView)TestGame.Get(report.GetComponentInChildren<EndOfDayResearchReportUI>(true), "m_list"))[0];
+            Assert.True(done.Data.State.HasFlag(ResearchState.Done));
+            Assert.Equal("- / -", Text(done, "ProgressRatio"));
             PlayedGame.RunUntil(() => ((IUIProcess)TestGame.Get(report, "m_flowScope")).Finished);
             TestGame.Click(report, "PreviousPageButton");
             Assert.Equal(new[] { "ResearchPage" }, Shown());
@@ -128,6 +153,8 @@ namespace Oblelin.Tests.Combat
             TripTests.Press(InputManager.UI.Cancel);
             PlayedGame.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
             Assert.Equal(PlayedGame.BaseCamp, ZoneManager.Instance.CurrentZone);
+            PlayedGame.RunUntil(() => Text(ui.CurrentScreen, "Energy/Storage") == "4");
+            Assert.Equal(new[] { "+4", "4" }, new[] { "Balance", "Storage" }.Select(text => Text(ui.CurrentScreen, "Energy/" + text)));
             PlayedGame.AssertCleanLog();
         }
     }

@@ -1,18 +1,26 @@
 using System.Collections.Generic;
+using System.Linq;
 using Game.Combat.Scripts.Skills.SkillTree;
 using Oblelin.Engine.Events;
+using Oblelin.Engine.UI;
 using Oblelin.Engine.UI.Reddot;
 using Oblelin.Engine.Database;
 using Oblelin.Game.AI;
 using Oblelin.Game.Character;
 using Oblelin.Game.Handbook;
+using Oblelin.Game.Input;
+using Oblelin.Game.Interactions;
 using Oblelin.Game.Item;
 using Oblelin.Game.SaveLoad;
 using Oblelin.Game.Storage;
 using Oblelin.Game.UI;
 using Oblelin.Game.UI.Reddot;
+using Oblelin.Tests.Combat;
 using Oblelin.Tests.Framework;
+using Oblelin.Tests.SaveLoad;
+using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Oblelin.Tests.Progression
@@ -106,6 +114,55 @@ namespace Oblelin.Tests.Progression
 
             Assert.True(ReddotManager.IsDotActivateWithData("Character/Skills", skill));
         }
+
+        /// <summary>
+        /// The handbook, opened with the HUD's handbook key in a new game's base camp, lists the
+        /// start's tutorial that the story unlocked: its tab, its subtype and its first page's title.
+        /// </summary>
+        [Fact]
+        public void TheHandbookListsTheStartsTutorial()
+        {
+            using var game = new PlayedGame();
+            UIManager ui = UIManager.Instance;
+            FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+
+            TripTests.Press(InputManager.UI.Handbook);
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is HandbookMainUI && !ui.IsBusy);
+            TestGame.RunFrames(2);
+
+            Assert.Equal(new[] { "Tutorials" }, Texts(ui.CurrentScreen, "TabGroup/ListView"));
+            Assert.Equal(new[] { "All", "Basics" }, Texts(ui.CurrentScreen, "ContentListView"));
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The wood the player harvests in a new game's base camp is new in the warehouse: the HUD's
+        /// inventory toggle shows a dot, and so does the wood's stack in the window it opens.
+        /// </summary>
+        [Fact]
+        public void AHarvestedItemShowsADotOnTheHudsInventoryAndOnItsStack()
+        {
+            using var game = new PlayedGame();
+            UIManager ui = UIManager.Instance;
+            FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            var toggle = (OblelinToggle)TestGame.Get(ui.CurrentScreen.GetComponentInChildren<MenuButtonGroup>(), "m_inventoryToggle");
+            Assert.Null(toggle.GetComponentInChildren<ReddotUI>());
+
+            Economy.HarvestTests.Interact(Economy.HarvestTests.Nodes()[0].GetComponent<InteractableObject>());
+            Assert.NotNull(toggle.GetComponentInChildren<ReddotUI>());
+            toggle.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
+            InventoryWindowUI window = Hud.Window<InventoryWindowUI>();
+            TestGame.RunFrames();
+
+            var stacks = (ListView)TestGame.Get(TestGame.Get(TestGame.Get(window, "m_storageItemView"), "m_storageItemListViewUI"), "m_itemListView");
+            var wood = stacks[0].GetComponent<StorageItemReddotSpawner>();
+            Assert.Equal(3, wood.GetComponent<InventoryItemUI>().Data.Quantity);
+            Assert.True(wood.DotInstance != null && wood.DotInstance.IsShowing);
+            PlayedGame.AssertCleanLog();
+        }
+
+        private static string[] Texts(Component screen, string path) =>
+            screen.transform.Find(path).GetComponentsInChildren<TMP_Text>().Select(text => text.text).ToArray();
 
         private static IStorage Warehouse(ProgressionScope scope)
         {

@@ -53,10 +53,14 @@ namespace Oblelin.Game.UI
 
         private IEnumerator UpdateNext2Frame()
         {
-            // Wait for 2 frames for the energy to stablize.
+            // Wait for 2 frames for the energy to stablize. A load may have unloaded the zone
+            // meanwhile, so the redraw, like OnBeforeShow's, needs a current zone.
             yield return null;
             yield return null;
-            UpdateUI();
+            if (ZoneManager.Instance.CurrentZone != null)
+            {
+                UpdateUI();
+            }
             m_updateNextFrameCoroutine = null;
         }
 
