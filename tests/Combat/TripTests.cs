@@ -80,6 +80,8 @@ namespace Oblelin.Tests.Combat
             PlayedGame.RunUntil(() => enemy.IsDead);
             InputManager.Combat.PrimaryAttack.SetValue(0f);
             PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MissionResultUI && !UIManager.Instance.IsBusy);
+            // A mission that is over offers no keep playing (only an endless one's result does).
+            Assert.False(UIManager.Instance.CurrentScreen.transform.Find("KeepPlayingButton").gameObject.activeInHierarchy);
 
             Assert.Equal(new[] { "started", "over" }, mission);
             Assert.Equal(MissionStatus.Complete, GameData.Instance.MissionState.GetMissionData(config).MissionStatus);
@@ -95,6 +97,8 @@ namespace Oblelin.Tests.Combat
             Assert.True(BuildingSelector.Instance && !MissionLogic.Instance && GameData.Instance.TryGetPlayer(out _));
             // The mission's success actions ended the stream.
             Assert.Null(LiveStreamChatData.Instance);
+            // The new day's HUD: the cancel key opens the pause menu.
+            Framework.HudTests.PauseWithTheCancelKey();
             PlayedGame.AssertCleanLog();
         }
 

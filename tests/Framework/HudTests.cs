@@ -8,6 +8,7 @@ using Oblelin.Game.UI.Promotion;
 using Oblelin.Game.UI.Quest;
 using Oblelin.Game.UI.WorldMap;
 using Oblelin.Game.WorldMap;
+using Oblelin.Tests.Combat;
 using Oblelin.Tests.SaveLoad;
 using UnityEngine;
 using Xunit;
@@ -110,6 +111,21 @@ namespace Oblelin.Tests.Framework
             FrameworkScope.RunUntil(() => ui.CurrentScreen is DoubleChoiceWindow && !ui.IsBusy);
             TestGame.Click(ui.CurrentScreen, "ConfirmButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is TitleMenuUI && !ui.IsBusy);
+        }
+
+        /// <summary>
+        /// The player presses the cancel key over the HUD: the pause menu opens; its resume button
+        /// goes back to the HUD.
+        /// </summary>
+        internal static void PauseWithTheCancelKey()
+        {
+            UIManager ui = UIManager.Instance;
+            PlayedGame.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
+            TripTests.Press(InputManager.UI.Cancel);
+            PlayedGame.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
+            Assert.IsType<PauseMenuUI>(ui.CurrentScreen);
+            TestGame.Click(ui.CurrentScreen, "ResumeButton");
+            PlayedGame.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
         }
 
         private static void OpenWorldMap()

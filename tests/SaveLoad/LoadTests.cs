@@ -96,6 +96,7 @@ namespace Oblelin.Tests.SaveLoad
             AssertTheSavedGame();
             Assert.IsType<MainHUD>(UIManager.Instance.CurrentScreen);
             Assert.Null(SaveManager.Instance.CurrentSavefile);
+            HudTests.PauseWithTheCancelKey();
             PlayedGame.AssertCleanLog();
         }
 

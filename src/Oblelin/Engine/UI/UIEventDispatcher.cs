@@ -44,6 +44,7 @@ namespace Oblelin.Engine.UI
         public const int ElementOption4 = 1 << 27;
         public const int CrewListNotEnough = 1 << 29;
 
+        [SerializeField]
         private int m_mask;
 
         public static implicit operator UIEventMask( int mask )

@@ -94,6 +94,13 @@ namespace Oblelin.Game.UI
 			// After a relocated building lands, the hover tooltip is shown again for it as if the
 			// cursor had just entered it.
 			EventBus.AddListener<Entity>(RelocateBuildingEvent.RELOCATE_BUILDING_FINISHED, OnRelocateBuildingPlaced);
+
+			// Shown again by the HUD's base planning state (its reactor activates this object), it
+			// is set up again as on its first show: its buttons' key bindings went with OnDisable.
+			if( HasInited )
+			{
+				OnShowBegin();
+			}
 		}
 
 		private void OnDisable()
