@@ -2,6 +2,7 @@ using System.Diagnostics;
 using System.IO;
 using Oblelin.Engine.UI;
 using Oblelin.Game.App;
+using Oblelin.Game.SaveLoad;
 using Oblelin.Game.UI;
 using UnityEngine;
 using Xunit;
@@ -59,6 +60,42 @@ namespace Oblelin.Tests.Framework
             Assert.Same(title, ui.CurrentScreen);
             Assert.DoesNotContain("Exception:", TestGame.Log);
             Assert.DoesNotContain("Error:", TestGame.Log);
+        }
+
+        /// <summary>
+        /// On a new install, with no save in the save folder, the title menu's Continue is not
+        /// interactable (its reactor on the menu's empty state).
+        /// </summary>
+        [Fact]
+        public void TheTitleMenusContinueIsNotInteractableOnANewInstall()
+        {
+            using var scope = new FrameworkScope();
+            string saves = SaveSystemPaths.GetFolderPath();
+            string kept = saves + "-kept";
+            if (Directory.Exists(saves))
+            {
+                Directory.Move(saves, kept);
+            }
+            // The save folder the game's start makes on a new install, with no save in it.
+            Directory.CreateDirectory(saves);
+            try
+            {
+                UIManager ui = scope.UI();
+                TitleMenuUI title = FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>(TransitionType.Sequential));
+                var continueButton = title.transform.Find("ContinueButton").GetComponent<OblelinButton>();
+                FrameworkScope.RunUntil(() => title.GetComponent<UIEventDispatcher>().State.IsActive(UIEvent.IsEmpty));
+
+                Assert.False(continueButton.Interactable);
+                Assert.DoesNotContain("Error:", TestGame.Log);
+            }
+            finally
+            {
+                Directory.Delete(saves, true);
+                if (Directory.Exists(kept))
+                {
+                    Directory.Move(kept, saves);
+                }
+            }
         }
 
         /// <summary>
