@@ -176,6 +176,17 @@ namespace Oblelin.Tests.Combat
         private static ItemConfig Wood => ObjectDatabase.Instance.GetObject<ItemConfig>(new ConfigId { m_high = 1701015406, m_low = 1 });
 
         /// <summary>
+        /// The player clicks the world map's marker of the point; runs until its panel shows it.
+        /// </summary>
+        internal static void ClickMarker(WorldMapUI screen, PointOfInterestData poi)
+        {
+            TestGame.Click(screen.GetComponentInChildren<ContinentHUDView>()[poi], "Button");
+            var panel = (PointOfInterestInfoLogic)TestGame.Get(screen, "m_pointOfInterestInfoLogic");
+            PlayedGame.RunUntil(() => TestGame.Get(panel, "m_data") == poi);
+            Assert.Same(poi, TestGame.Get(panel, "m_data"));
+        }
+
+        /// <summary>
         /// The world map opened from the HUD's key, its point of the type (the shipped mission unless
         /// given) clicked and its panel's Start pressed, as the player starts a mission; runs until
         /// the mission's zone has loaded with the player's character in it.
@@ -192,9 +203,7 @@ namespace Oblelin.Tests.Combat
             EventBus.AddListener<Zone>(ZoneEvents.ON_AFTER_ZONE_LOAD, loaded.Add);
             var started = new List<MissionData>();
             EventBus.AddListener<MissionData>(MissionEvent.MISSION_STARTED, started.Add);
-            EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
-            var panel = (PointOfInterestInfoLogic)TestGame.Get(screen, "m_pointOfInterestInfoLogic");
-            PlayedGame.RunUntil(() => TestGame.Get(panel, "m_data") == poi);
+            ClickMarker(screen, poi);
             TestGame.Click(screen, "PointOfInterestInfoLogic/StartButton");
             Zone zone = mission.Zone;
             // Run until the mission has begun, as the player does before playing it.

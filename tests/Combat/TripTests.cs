@@ -60,9 +60,7 @@ namespace Oblelin.Tests.Combat
             var mission = new List<string>();
             EventBus.AddListener<MissionData>(MissionEvent.MISSION_STARTED, _ => mission.Add("started"));
             EventBus.AddListener<MissionData>(MissionEvent.MISSION_OVER, _ => mission.Add("over"));
-            EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
-            var panel = (PointOfInterestInfoLogic)TestGame.Get(screen, "m_pointOfInterestInfoLogic");
-            PlayedGame.RunUntil(() => TestGame.Get(panel, "m_data") == poi);
+            FightTests.ClickMarker(screen, poi);
             TestGame.Click(screen, "PointOfInterestInfoLogic/StartButton");
             MissionConfig config = ((MissionPoIConfig)poi.Config).Mission;
             PlayedGame.RunUntil(() => played.Count > 0);

@@ -84,8 +84,7 @@ namespace Oblelin.Tests.Framework
             OpenWorldMap();
             UIScreen screen = ui.CurrentScreen;
             Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config.Type == PointOfInterestType.Mission, out PointOfInterestData poi));
-            EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
-            PlayedGame.RunUntil(() => TestGame.Get(TestGame.Get(screen, "m_pointOfInterestInfoLogic"), "m_data") == poi);
+            FightTests.ClickMarker((WorldMapUI)screen, poi);
 
             TestGame.Click(screen, "PointOfInterestInfoLogic/BackToPoIButton");
             TestGame.Click(screen, "PointOfInterestInfoLogic/LoadoutButton");
