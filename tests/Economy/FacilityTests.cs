@@ -303,6 +303,14 @@ namespace Oblelin.Tests.Economy
             Entity plot = ECS.GetDynamicBuffer<BuildingAddOnSlotBufferComponent>(farm)[1].AddOnEntity;
             Assert.Single(ProductionHelper.GetQueue(plot));
             Assert.NotNull(ECS.GetObject<UnityInstanceComponent>(plot).Instance.GetComponent<FarmPlotAddOnController>());
+
+            // A second crop, with the one plot busy, is refused: the error tooltip shows its message at the cursor.
+            ((OblelinButton)TestGame.Get(crops[0], "m_itemButton")).OnClick.Invoke();
+            Component error = ((Dictionary<Component, Component>)TestGame.Get(UIPool.Instance, "m_instanceToPrefab"))
+                .Single(pair => pair.Value == GlobalUIConfig.Instance.ErrorCursorTooltip).Key;
+            Assert.NotNull(error.GetComponent<CursorTooltip>());
+            Assert.Equal(TestGame.Get(window, "m_queueFullErrorMessage"), error.GetComponent<LabelView>().Data);
+            Assert.Single(ProductionHelper.GetQueue(plot));
             BuildMenu.Close(console, window);
             PlayedGame.AssertCleanLog();
         }
