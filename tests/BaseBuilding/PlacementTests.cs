@@ -79,6 +79,13 @@ namespace Oblelin.Tests.BaseBuilding
             }
 
             Assert.Equal(new[] { BasePlanningState.Cleanup, BasePlanningState.Normal, BasePlanningState.BuildingRelocate, BasePlanningState.Normal, BasePlanningState.Deconstruction, BasePlanningState.Normal }, modes);
+            // Base planning left from the clean mode: the mode's tooltip goes with the build menu (it reads
+            // the mode's state each frame) and is parked in the UI pool's inactive container.
+            TripTests.Press(InputManager.BasePlanning.CleanupMode);
+            TestGame.RunFrames(2);
+            TripTests.Press(InputManager.UI.BuildMode);
+            PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.Normal);
+            TestGame.RunFrames(10);
             PlayedGame.AssertCleanLog();
         }
 
