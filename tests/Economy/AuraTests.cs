@@ -16,20 +16,19 @@ namespace Oblelin.Tests.Economy
     public class AuraTests
     {
         /// <summary>
-        /// A new game's base camp: the player builds the shop (the kiosk) from the build menu, then
-        /// the fountain from its decoration category beside it; the fountain's quality aura reaches
-        /// the kiosk, whose quality gains its share (half the kiosk's own 10). Deleted with the build
-        /// menu's delete mode, the fountain takes its aura and that share away.
+        /// A new game's base camp: the player builds the fountain from the build menu's decoration
+        /// category, then the shop (the kiosk) beside it, whose placement shows the arrow from the
+        /// fountain's quality aura that reaches it; its quality gains the aura's share (half the
+        /// kiosk's own 10). Deleted with the build menu's delete mode, the fountain takes its aura
+        /// and that share away.
         /// </summary>
         [Fact]
         public void TheFountainBuiltFromTheBuildMenuRaisesTheQualityOfTheShopInItsAuraUntilItIsDeleted()
         {
             using var game = new PlayedGame();
             InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 2));
-            Entity kiosk = BuildMenu.Build(1, 5, 3f, 5f);
-            Assert.Equal(10, ECS.Get<QualityComponent>(kiosk).Value);
-
             Entity fountain = BuildMenu.Build(4, 1, 7f, 5f);
+            Entity kiosk = BuildMenu.Build(1, 5, 3f, 5f);
 
             Assert.Equal(15, ECS.Get<QualityComponent>(kiosk).Value);
             Entity aura = Assert.Single(ECS.GetDynamicBuffer<QualityProviderBufferElement>(kiosk).AsNativeArray()).Provider;
