@@ -84,8 +84,7 @@ namespace Oblelin.Tests.BaseBuilding
             Assert.Equal(0, lab.GetQueue().Length);
             Assert.True(research.IsUnlocked(Advanced));
             Assert.True(ResearchHelper.CanStartResearch(lab, Advanced));
-            // The research window's tree tabs and promotion panels log their missing setups.
-            Assert.DoesNotContain("Exception:", TestGame.Log);
+            PlayedGame.AssertCleanLog();
         }
     }
 }
