@@ -73,6 +73,9 @@ namespace Oblelin.Tests.Combat
 
             // The objective's wave spawns its creature; the player shoots it dead with the attack key.
             PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0);
+            // In the mission's combat the HUD's menu offers neither base planning nor the overview.
+            UnityEngine.Transform menu = UIManager.Instance.GetComponentInChildren<MainHUD>().transform.Find("Menu");
+            Assert.False(menu.Find("Build").gameObject.activeSelf || menu.Find("Overview").gameObject.activeSelf);
             BaseDamageable enemy = Assert.Single(CombatManager.Instance.Characters).Damageable;
             InputManager.Combat.PrimaryAttack.SetValue(1f);
             PlayedGame.RunUntil(() => enemy.IsDead);
@@ -88,19 +91,31 @@ namespace Oblelin.Tests.Combat
             // Any key leaves the result screen for the world map's end of the day, and any key again
             // ends its new day prompt; the day's report's next turn goes on to the base camp.
             PlayedGame.RunUntil(() => PressAnyKey() && UIManager.Instance.CurrentScreen is EndOfDayReportUI && !UIManager.Instance.IsBusy);
-            TestGame.RunFrames(2);
-            TestGame.Click(UIManager.Instance.CurrentScreen, "NextTurnButton");
+            NextTurn();
             PlayedGame.RunUntil(() => played.Count == 2 && UIManager.Instance.CurrentScreen is MainHUD);
             Assert.Equal(new[] { config.Zone, PlayedGame.BaseCamp }, played);
             Assert.True(BuildingSelector.Instance && !MissionLogic.Instance && GameData.Instance.TryGetPlayer(out _));
             // The mission's success actions ended the stream.
             Assert.Null(LiveStreamChatData.Instance);
+            Assert.True(menu.Find("Build").gameObject.activeSelf && menu.Find("Overview").gameObject.activeSelf);
             // The new day's HUD: the cancel key opens the pause menu.
             Framework.HudTests.PauseWithTheCancelKey();
             PlayedGame.AssertCleanLog();
         }
 
         private static bool PressAnyKey() => Press(InputManager.UI.AnyKey);
+
+        /// <summary>
+        /// The day's report on screen, the player pages through it with the skip key until its flow
+        /// has ended and its next turn button shows, and clicks it.
+        /// </summary>
+        internal static void NextTurn()
+        {
+            UnityEngine.GameObject nextTurn = UIManager.Instance.CurrentScreen.transform.Find("NextTurnButton").gameObject;
+            Assert.False(nextTurn.activeSelf);
+            PlayedGame.RunUntil(() => Press(InputManager.UI.Skip) && nextTurn.activeSelf);
+            TestGame.Click(UIManager.Instance.CurrentScreen, "NextTurnButton");
+        }
 
         /// <summary>
         /// A key pressed and let go, as a player does; true, so a wait can press it on each try.

@@ -123,6 +123,8 @@ namespace Oblelin.Tests.Framework
             TripTests.Press(InputManager.UI.Cancel);
             PlayedGame.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
             Assert.IsType<PauseMenuUI>(ui.CurrentScreen);
+            // Out of a mission, the pause offers no leave mission.
+            Assert.False(ui.CurrentScreen.transform.Find("LeaveMissionButton").gameObject.activeSelf);
             TestGame.Click(ui.CurrentScreen, "ResumeButton");
             PlayedGame.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
         }

@@ -53,9 +53,7 @@ namespace Oblelin.Tests.Time
 
             ScriptableObject.CreateInstance<ReturnToBaseActionConfig>().ExecuteAction();
             PlayedGame.RunUntil(() => TripTests.Press(InputManager.UI.AnyKey) && ui.CurrentScreen is EndOfDayReportUI && !ui.IsBusy);
-            // The world map listens for the report's next turn once the report is up.
-            TestGame.RunFrames(2);
-            TestGame.Click(ui.CurrentScreen, "NextTurnButton");
+            TripTests.NextTurn();
             PlayedGame.RunUntil(() => zones.Count > 0 && ui.CurrentScreen is MainHUD && !ui.IsBusy);
 
             Assert.Equal(new[] { "saved", "before", "date", "next", "after" }, heard);
