@@ -38,7 +38,7 @@ namespace Oblelin.Tests.Economy
             List<GameObject> nodes = Nodes();
 
             Assert.Equal(new[] { "Tree", "Bush" }, nodes.Select(node => node.GetComponent<ResourceNodeController>().Config.name));
-            Assert.True(nodes.All(node => node.GetComponent<InteractableObject>().IsInited));
+            Assert.True(nodes.All(node => node.GetComponentInChildren<InteractableObject>().IsInited));
             PlayedGame.AssertCleanLog();
         }
 
@@ -46,22 +46,27 @@ namespace Oblelin.Tests.Economy
         public void ThePlayerHarvestsTheTreesWoodIntoTheWarehouseLeavingAStumpThatGivesNothingAndRegrowsDaysLater()
         {
             using var game = new PlayedGame();
-            var tree = Nodes()[0].GetComponent<InteractableObject>();
+            GameObject tree = Nodes()[0];
             Entity node = tree.GetComponent<ResourceNodeController>().Entity;
             var collected = EconomyGame.Listen(HarvesterEvents.HARVEST_ITEMS_COLLECTED);
 
-            Interact(tree);
+            Interact(tree.GetComponentInChildren<InteractableObject>());
 
             Assert.Equal(3, Wood());
             Assert.Single(collected);
             Assert.True(ECS.EntityManager.HasComponent<StumpStageComponent>(node));
-            Interact(tree);
-            Assert.Equal(3, Wood());
+            // The stump and the sapling offer no interaction; the grown tree offers it again.
+            TestGame.RunFrames(2);
+            Assert.Null(tree.GetComponentInChildren<InteractableObject>());
             EconomyGame.NextDay();
             Assert.True(ECS.EntityManager.HasComponent<StumpStageComponent>(node));
             EconomyGame.NextDay();
             Assert.False(ECS.EntityManager.HasComponent<StumpStageComponent>(node));
             Assert.Equal(0, ECS.EntityManager.GetComponentData<GrowStageComponent>(node).Stage);
+            Assert.Null(tree.GetComponentInChildren<InteractableObject>());
+            EconomyGame.NextDay();
+            EconomyGame.NextDay();
+            Assert.True(tree.GetComponentInChildren<InteractableObject>().IsInited);
             PlayedGame.AssertCleanLog();
         }
 
@@ -69,10 +74,10 @@ namespace Oblelin.Tests.Economy
         public void HarvestingTheBushStepsItBackAStageThatGrowsBackNextDay()
         {
             using var game = new PlayedGame();
-            var bush = Nodes()[1].GetComponent<InteractableObject>();
+            GameObject bush = Nodes()[1];
             Entity node = bush.GetComponent<ResourceNodeController>().Entity;
 
-            Interact(bush);
+            Interact(bush.GetComponentInChildren<InteractableObject>());
 
             Assert.Equal(2, Wood());
             Assert.Equal(0, ECS.EntityManager.GetComponentData<GrowStageComponent>(node).Stage);
