@@ -69,24 +69,23 @@ namespace Oblelin.Tests.Combat
 
         /// <summary>
         /// The mission's creature comes at the new game's player, turns to face it and swings: the
-        /// claws' overlap finds the player's character controller and its damage lands.
+        /// swing's damage frame comes from its animator's controller, the claws' overlap finds the
+        /// player's character controller and its damage lands; the swing over, it swings again.
         /// </summary>
         [Fact]
-        public void TheMissionsCreatureComesAtThePlayerAndItsClawsDamageIt()
+        public void TheMissionsCreatureComesAtThePlayerAndItsClawsDamageItAgainAndAgain()
         {
             CreatureCharacterLogic creature = WaveCreature();
             var player = m_player.GetComponent<PlayerDamageable>();
             float health = player.Health;
             float distance = Vector3.Distance(creature.transform.position, m_player.transform.position);
-            PlayedGame.RunUntil(() => creature.Animator.GetBool(AnimationParams.PRIMARY_ATTACK_HASH));
+            PlayedGame.RunUntil(() => player.Health < health);
             // From its spawn point it walked up to the player.
             Assert.True(distance > 2f, distance.ToString());
             Assert.InRange(Vector3.Distance(creature.transform.position, m_player.transform.position), 0.5f, 1f);
 
-            // The swing's damage frame: the animation event the stand-in animator does not fire.
-            creature.Animator.SetBool(AnimationParams.MELEE_DAMAGE_HASH, true);
-            TestGame.RunFrames(2);
-            Assert.True(player.Health < health, $"{player.Health} of {health}");
+            health = player.Health;
+            PlayedGame.RunUntil(() => player.Health < health);
             Assert.DoesNotContain("Exception:", TestGame.Log);
             FightTests.LeaveMission();
         }

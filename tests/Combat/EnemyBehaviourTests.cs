@@ -25,22 +25,24 @@ namespace Oblelin.Tests.Combat
             var creatures = combat.Characters.OfType<CreatureCharacterLogic>().ToList();
             Assert.Equal(2, creatures.Count);
             // Both walk up to the player; the first there swings, the other waits its turn.
-            PlayedGame.RunUntil(() => creatures.Exists(c => c.Animator.GetBool(AnimationParams.PRIMARY_ATTACK_HASH)));
-            TestGame.RunFrames(60);
+            PlayedGame.RunUntil(() => creatures.Exists(Swings));
+            TestGame.RunFrames(10);
 
             Assert.All(creatures, c => Assert.Same(GameData.Instance.Player.transform, c.BehaviorManager.BehaviorTree.GetVariable(BehaviorTreeManager.SHARED_TARGET_NAME).GetValue()));
             Assert.Equal(1, combat.GetCurrentActionCount(CreatureActionType.GetMask("Attack")));
-            CreatureCharacterLogic attacker = Assert.Single(creatures, c => c.Animator.GetBool(AnimationParams.PRIMARY_ATTACK_HASH));
+            CreatureCharacterLogic attacker = Assert.Single(creatures, Swings);
 
             // The first swing's animation ends: the action is free and the other enemy takes it.
-            attacker.Animator.ResetTrigger(AnimationParams.PRIMARY_ATTACK_HASH);
-            attacker.Animator.SetBool(AnimationParams.MELEE_DAMAGE_HASH, true);
-            attacker.Animator.SetBool(AnimationParams.IS_ATTACK_OVER_HASH, true);
-            TestGame.RunFrames(3);
+            PlayedGame.RunUntil(() => creatures.Exists(c => c != attacker && Swings(c)));
             Assert.Equal(1, combat.GetCurrentActionCount(CreatureActionType.GetMask("Attack")));
-            Assert.NotSame(attacker, Assert.Single(creatures, c => c.Animator.GetBool(AnimationParams.PRIMARY_ATTACK_HASH)));
+            Assert.False(Swings(attacker));
             Assert.DoesNotContain("Exception:", TestGame.Log);
             FightTests.LeaveMission();
         }
+
+        /// <summary>
+        /// A creature whose animator plays its swing (its controller leaves Idle on the attack trigger).
+        /// </summary>
+        private static bool Swings(CreatureCharacterLogic creature) => !creature.Animator.GetCurrentAnimatorStateInfo(0).IsName("Idle");
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Engine.NGraph.Runtime;
 using Game.General.Scripts.Player;
 using Game.General.Scripts.Player.Base;
@@ -33,11 +34,12 @@ namespace Oblelin.Tests.Combat
 
         /// <summary>
         /// In the mission of a new game, the roll key with a move key held rolls the player: the roll
-        /// spends one of the two charges the piloting settings give, ends with its animation, and
-        /// the player's roll graph gives the charge back.
+        /// spends one of the two charges the piloting settings give and ends with its animation (the
+        /// player's controller plays it and, leaving it, clears the roll); the player's roll graph
+        /// gives the charge back, and the next roll takes one again.
         /// </summary>
         [Fact]
-        public void TheRollKeySpendsAChargeThatComesBackAfterTheRoll()
+        public void TheRollKeySpendsAChargeThatComesBackAfterTheRollWhichEndsByItself()
         {
             using var game = new PlayedGame();
             PlayerCharacterLogic player = FightTests.Mission(out _);
@@ -51,18 +53,19 @@ namespace Oblelin.Tests.Combat
             InputManager.General.Move.SetValue(Vector2.right);
             TripTests.Press(InputManager.General.Roll);
             TestGame.RunFrames(10);
-            InputManager.General.Move.SetValue(Vector2.zero);
             Assert.True(roll.IsRolling);
             Assert.Equal(1, roll.Charges);
-
-            // The roll animation ends.
-            player.GetComponent<Animator>().SetBool(AnimationParams.IS_ROLL_TRIGGER, false);
+            PlayedGame.RunUntil(() => !roll.IsRolling);
             TestGame.RunFrames(90);
 
-            Assert.False(roll.IsRolling);
             // The recharge graph reports the count again the frame after the roll spent one.
             Assert.Equal(new[] { "start", "charge 1", "end", "charge 2" }, events);
             Assert.Equal(2, roll.Charges);
+            TripTests.Press(InputManager.General.Roll);
+            TestGame.RunFrames(10);
+            InputManager.General.Move.SetValue(Vector2.zero);
+            Assert.True(roll.IsRolling);
+            Assert.Equal(1, roll.Charges);
             PlayedGame.AssertCleanLog();
             FightTests.LeaveMission();
         }
@@ -96,10 +99,18 @@ namespace Oblelin.Tests.Combat
 
             Assert.Same(shooter.transform, TestGame.Get(movement, "m_goalReferenceTransform"));
             Assert.Equal(AISkillState.Running, skills.GetSkillState(GuardianSkillEnum.ShootCombo));
-            TestGame.RunFrames(20);
-            Assert.True(guardian.Animator.GetBool(Animator.StringToHash("Shoot")));
-            TestGame.RunFrames(90);
-            Assert.True(guardian.Animator.GetBool(Animator.StringToHash("ChargedShoot")));
+            // Its animator plays the shots (their clips' events fire them), then the charged shot.
+            var played = new List<int>();
+            for (int frame = 0; frame < 110; frame++)
+            {
+                TestGame.RunFrames();
+                int state = guardian.Animator.GetCurrentAnimatorStateInfo(0).shortNameHash;
+                if (played.Count == 0 || played[played.Count - 1] != state)
+                {
+                    played.Add(state);
+                }
+            }
+            Assert.Equal(new[] { "Idle", "Shoot", "Idle", "Shoot", "Idle", "ChargedShoot", "Idle" }.Select(Animator.StringToHash), played);
             Assert.Equal(AISkillState.Completed, skills.GetSkillState(GuardianSkillEnum.ShootCombo));
             // Its cooldown over, the graph casts it again.
             TestGame.RunFrames(90);

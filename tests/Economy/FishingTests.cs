@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
@@ -67,8 +66,8 @@ namespace Oblelin.Tests.Economy
             var fishingDrone = m_fishingDrone.GetComponentInChildren<FishingDroneLogic>();
             PlayedGame.RunUntil(() => fishingDrone.GetBaitedFish() != null);
             Press(InputManager.Fishing.CatchFish);
-            // The dive animation's grab event, which the stand-in animator does not fire.
-            typeof(FishingDroneLogic).GetMethod("OnGrabFishAnimationEvent", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(fishingDrone, null);
+            // The drone's dive grabs the fish (its clip's grab event).
+            PlayedGame.RunUntil(() => FishData.Instance.PersistentData.FishManagers[m_pond].Count < 3);
 
             Assert.Equal(1, InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(new ConfigId { m_high = 24, m_low = 20 }));
             Assert.Equal(2, FishData.Instance.PersistentData.FishManagers[m_pond].Count);

@@ -3,6 +3,12 @@ namespace UnityEngine
 {
     public struct AnimatorClipInfo
     {
+        internal AnimatorClipInfo(AnimationClip clip)
+        {
+            this.clip = clip;
+        }
+
         public AnimationClip clip { get; }
+        public float weight => clip != null ? 1f : 0f;
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.StateMachineBehaviour: a script on an animator state; with no state machine here its callbacks are never called.
+// Stand-in for UnityEngine.StateMachineBehaviour: a script on an animator controller's state; each Animator running the controller calls
+// its own copy as it enters, stays in and leaves the state (OnStateMove is not called: there is no root motion).
 using UnityEngine.Animations;
 
 namespace UnityEngine

@@ -34,6 +34,7 @@ namespace UnityEngine.LowLevel
                         Node(typeof(Update.ScriptRunDelayedTasks), PlayerHost.RunDelayedTasks)),
                     Phase(typeof(PreLateUpdate),
                         Node(typeof(PreLateUpdate.AIUpdatePostScript), AI.NavMeshAgent.UpdateAgents),
+                        Node(typeof(PreLateUpdate.DirectorUpdateAnimationBegin), Animator.UpdateAnimators),
                         Node(typeof(PreLateUpdate.ScriptRunBehaviourLateUpdate), ScriptRunner.RunLateUpdate)),
                     Phase(typeof(PostLateUpdate),
                         Node(typeof(PostLateUpdate.PlayerSendFrameComplete), () => ScriptRunner.RunCoroutines(ScriptRunner.Phase.EndOfFrame)))

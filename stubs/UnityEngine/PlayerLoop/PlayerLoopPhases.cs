@@ -52,6 +52,10 @@ namespace UnityEngine.PlayerLoop
         {
         }
 
+        public struct DirectorUpdateAnimationBegin
+        {
+        }
+
         public struct ScriptRunBehaviourLateUpdate
         {
         }
