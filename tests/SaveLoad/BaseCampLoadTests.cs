@@ -144,8 +144,7 @@ namespace Oblelin.Tests.SaveLoad
         private static void NextTurn()
         {
             PlayedGame.RunUntil(() => TripTests.Press(InputManager.UI.AnyKey) && UIManager.Instance.CurrentScreen is EndOfDayReportUI && !UIManager.Instance.IsBusy);
-            TestGame.RunFrames(2);
-            TestGame.Click(UIManager.Instance.CurrentScreen, "NextTurnButton");
+            TripTests.NextTurn();
         }
 
         /// <summary>
