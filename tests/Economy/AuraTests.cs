@@ -38,6 +38,8 @@ namespace Oblelin.Tests.Economy
             Assert.False(ECS.EntityManager.Exists(aura));
             Assert.Equal(0, ECS.GetDynamicBuffer<QualityProviderBufferElement>(kiosk).Length);
             Assert.Equal(10, ECS.Get<QualityComponent>(kiosk).Value);
+            // The placements and the delete played the buildings' blank construction VFX.
+            Assert.DoesNotContain("construction vfx", TestGame.Log);
             PlayedGame.AssertCleanLog();
         }
 
