@@ -116,6 +116,7 @@ namespace Oblelin.Tests.Economy
 
             Assert.False(ModalWindowContainer.CurrentScreenHasWindow<InventoryWindowUI>());
             Assert.False(toggle.IsOn);
+            Assert.DoesNotContain("Error:", TestGame.Log);
         }
 
         [Fact]
