@@ -106,6 +106,8 @@ namespace Oblelin.Tests.Npcs
             EmployeeHiringWindowUI window = Hud.Window<EmployeeHiringWindowUI>();
             var candidates = (OblelinSelectionGroup)TestGame.Get(window.GetComponentInChildren<VisitorHiringUI>(), "m_candidateSelectionGroup");
             Assert.Equal(passengers.OrderBy(v => v.Index), Enumerable.Range(0, candidates.Count).Select(i => candidates[i].GetComponent<EntityNameView>().Data).OrderBy(v => v.Index));
+            // Short of the picked candidate's fee, the player cannot hire.
+            Assert.False(window.transform.Find("VisitorHiring/HireButton").GetComponent<OblelinButton>().Interactable);
             Entity visitor = Hire(window, v => v == passengers[1]);
 
             // The fee given for it is spent.
