@@ -182,20 +182,11 @@ namespace Oblelin.Tests.Combat
         /// </summary>
         internal static PlayerCharacterLogic Mission(out MissionConfig mission, PointOfInterestType type = PointOfInterestType.Mission)
         {
-            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MainHUD && !UIManager.Instance.IsBusy);
-            TripTests.Press(InputManager.UI.WorldMap);
-            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI map && WorldMapLogic.Instance && (bool)TestGame.Get(map, "m_sceneLoaded") && (bool)TestGame.Get(map, "m_interactable"));
-            var screen = (WorldMapUI)UIManager.Instance.CurrentScreen;
-            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config.Type == type, out PointOfInterestData poi));
-            mission = ((MissionPoIConfig)poi.Config).Mission;
             var loaded = new List<Zone>();
             EventBus.AddListener<Zone>(ZoneEvents.ON_AFTER_ZONE_LOAD, loaded.Add);
             var started = new List<MissionData>();
             EventBus.AddListener<MissionData>(MissionEvent.MISSION_STARTED, started.Add);
-            EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
-            var panel = (PointOfInterestInfoLogic)TestGame.Get(screen, "m_pointOfInterestInfoLogic");
-            PlayedGame.RunUntil(() => TestGame.Get(panel, "m_data") == poi);
-            TestGame.Click(screen, "PointOfInterestInfoLogic/StartButton");
+            mission = ((MissionPoIConfig)WorldMapPointTests.Start(type).Config).Mission;
             Zone zone = mission.Zone;
             // Run until the mission has begun, as the player does before playing it.
             PlayedGame.RunUntil(() => loaded.Contains(zone) && MissionLogic.Instance && CombatManager.Instance && started.Count > 0);
