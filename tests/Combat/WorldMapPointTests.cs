@@ -99,6 +99,8 @@ namespace Oblelin.Tests.Combat
             Assert.False(WorldMapData.Instance.TryGetPOI(point => point.Config.Type is PointOfInterestType.Story or PointOfInterestType.Dungeon, out _));
             Outpost();
             PlayedGame.AssertCleanLog();
+            // The outpost's zone unloaded, so its scene doesn't outlive the test's game.
+            FightTests.LeaveMission();
         }
 
         private static int Today => ECS.GetExistingSystem<DaySystem>().CurrentDay;
