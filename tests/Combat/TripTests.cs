@@ -53,7 +53,7 @@ namespace Oblelin.Tests.Combat
             Press(InputManager.UI.WorldMap);
             PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI map && WorldMapLogic.Instance && (bool)TestGame.Get(map, "m_sceneLoaded") && (bool)TestGame.Get(map, "m_interactable"));
             var screen = (WorldMapUI)UIManager.Instance.CurrentScreen;
-            Assert.True(WorldMapLogic.Instance.PoITransform.childCount == 3 && WorldMapCameraController.Instance);
+            Assert.True(WorldMapLogic.Instance.PoITransform.childCount == 4 && WorldMapCameraController.Instance);
             Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config.Type == PointOfInterestType.Mission, out PointOfInterestData poi));
             var played = new List<Zone>();
             EventBus.AddListener<Zone>(ZoneEvents.ON_AFTER_ZONE_LOAD, played.Add);
