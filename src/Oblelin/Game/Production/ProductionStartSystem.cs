@@ -20,6 +20,7 @@ namespace Oblelin.Game.Production
             // the component swap is applied after this loop, not during it.
             Entities
                 .WithoutBurst()
+                .WithAll<ProductionReadyComponent>()
                 .WithStoreEntityQueryInField(ref m_readyProductionQuery)
                 .ForEach((Entity entity,
                     ref DynamicBuffer<ResourceInput> resourceInputBuffer,
