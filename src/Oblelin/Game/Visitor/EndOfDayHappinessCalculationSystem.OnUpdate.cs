@@ -17,8 +17,10 @@ namespace Oblelin.Game.Visitor
       this.EntityManager.GetBuffer<EndOfDayVisitorHousingData>(housingReportEntity).Clear();
       Entity player = this.GetSingletonEntity<PlayerCharacterComponent>();
       ulong money = 0;
+      // The rent's mastery points can level the player up, which adds its stats update to it.
       this.Entities
         .WithoutBurst()
+        .WithStructuralChanges()
         .ForEach((Entity entity, ref DynamicBuffer<HappinessChangeData> happinessChangeBuffer, ref DynamicBuffer<SpentMoneyChangeData> spentMoney, in LivingComponent livingComponent) =>
         {
           this.CalculateVisitorHousing(entity, ref happinessChangeBuffer, ref spentMoney, in livingComponent, player, ref money, housingReportEntity);
