@@ -63,6 +63,8 @@ public class MerchantConfig : BaseNPCConfig
         base.InitializeEntity(entity);
         EntityManager.AddComponent<SaveEntityComponent>(entity);
         EntityManager.AddComponent<MerchantTagComponent>(entity);
+        // The merchant is named as the visitors are, a first and a last name of the name lists.
+        EntityManager.SetComponentData(entity, new EntityNameComponent { Name = NameGenerator.GetName() });
 
         // The sell list is rolled anew for each entity created, so two merchants from one config
         // can sell different items.

@@ -65,12 +65,12 @@ namespace Oblelin.Tests.BaseBuilding
         private readonly AssetReference m_scene;
         private readonly object m_loadedZone;
 
-        public const int MAP_SIZE = 16;
+        public const int MAP_SIZE = 32;
 
         public Entity Player { get; }
 
         /// <summary>
-        /// The current zone's entity, the shipped base camp: a 16x16 tile map of buildable ground with
+        /// The current zone's entity, the shipped base camp: a 32x32 tile map of buildable ground with
         /// foundations, 2x2 tiles a cell.
         /// </summary>
         public Entity Zone { get; }
