@@ -34,7 +34,7 @@ namespace Oblelin.Tests.BaseBuilding
         public void TheHeadquartersLinksTheGeneratorBatteryAndLabBuiltFromTheBuildMenu()
         {
             using var game = new PlayedGame();
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 4));
+            Economy.Earn.Planks(4);
             Entity headquarters = BuildMenu.Build(1, 1, 3f, 5f);
             Entity generator = BuildMenu.Build(2, 1, 7f, 5f);
             Entity battery = BuildMenu.Build(2, 2, 11f, 5f);
@@ -64,7 +64,7 @@ namespace Oblelin.Tests.BaseBuilding
         public void ShortageIsCoveredFromTheBankUpToWhatItStores()
         {
             using var game = new PlayedGame();
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 8));
+            Economy.Earn.Planks(8);
             BuildMenu.Build(1, 1, 3f, 5f);
             BuildMenu.Build(2, 1, 7f, 5f);
             BuildMenu.Build(2, 2, 11f, 5f);
@@ -91,7 +91,7 @@ namespace Oblelin.Tests.BaseBuilding
         public void OnlyABatteryLinkedToTheHeadquartersAddsItsCapacityToTheBank()
         {
             using var game = new PlayedGame();
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 2));
+            Economy.Earn.Planks(2);
             Entity battery = BuildMenu.Build(2, 2, 7f, 5f);
             Entity zone = ECS.CurrentZoneQuery.GetSingletonEntity();
             Assert.True(ECS.Has<DisconnectedBuildingComponent>(battery));
@@ -130,7 +130,7 @@ namespace Oblelin.Tests.BaseBuilding
         public void DeletingTheGeneratorTakesItsEnergyOutOfTheBase()
         {
             using var game = new PlayedGame();
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 3));
+            Economy.Earn.Planks(3);
             BuildMenu.Build(1, 1, 3f, 5f);
             Entity generator = BuildMenu.Build(2, 1, 7f, 5f);
             Entity lab = BuildMenu.Build(1, 2, 11f, 5f);

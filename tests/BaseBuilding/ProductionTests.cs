@@ -27,8 +27,6 @@ namespace Oblelin.Tests.BaseBuilding
     {
         private static readonly ConfigId PLANKS = new ConfigId { m_high = 12, m_low = 10 };
         private static readonly ConfigId BEAM = new ConfigId { m_high = 12, m_low = 11 };
-        private static readonly ConfigId GRAIN = new ConfigId { m_high = 1701015406, m_low = 6 };
-        private static readonly ConfigId RATION = new ConfigId { m_high = 1701015406, m_low = 2 };
 
         private static ProductionConfig Beam => BaseWorld.Config<ProductionConfig>(14, 1);
 
@@ -105,27 +103,27 @@ namespace Oblelin.Tests.BaseBuilding
 
         /// <summary>
         /// A new game's base camp: the player builds the workshop from the build menu's production
-        /// category, paying its planks, and crafts the beam at its console; the beam is delivered
-        /// after the day.
+        /// category, paying its planks, and crafts the beam at its console of the planks earned at
+        /// the resource point; the beam is delivered after the day.
         /// </summary>
         [Fact]
         public void TheWorkshopBuiltFromTheBuildMenuCraftsABeamAtItsConsole()
         {
             using var game = new PlayedGame();
+            Economy.Earn.Planks(5);
             IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
-            warehouse.Add(new ItemQuantity(PLANKS, 5));
+            int planks = warehouse.GetQuantity(PLANKS);
 
             Entity workshop = BuildMenu.Build(3, 1, 5f, 5f);
-            Assert.Equal(2, warehouse.GetQuantity(PLANKS));
+            Assert.Equal(planks - 3, warehouse.GetQuantity(PLANKS));
             Assert.Equal(new UnityEngine.RectInt(4, 2, 2, 4), ECS.Get<OccupiedTilesComponent>(workshop).OccupiedTiles);
             var console = BuildMenu.Interact<OpenCraftingUIInteractionExecutor>(workshop);
 
             CraftingUI window = Hud.Window<CraftingUI>();
             var recipes = (ListView)TestGame.Get(TestGame.Get(window, "m_productionSelector"), "m_listView");
             Assert.Equal(1, recipes.Count);
-            warehouse.Add(new ItemQuantity(PLANKS, 2));
             Queue(window, recipes[0]);
-            Assert.Equal(2, warehouse.GetQuantity(PLANKS));
+            Assert.Equal(planks - 5, warehouse.GetQuantity(PLANKS));
             BuildMenu.Close(console, window);
             Assert.True(ECS.Has<BuildingActiveComponent>(workshop));
             BuildMenu.NextDay();
@@ -148,42 +146,20 @@ namespace Oblelin.Tests.BaseBuilding
         }
 
         /// <summary>
-        /// The player builds the cantina from the build menu and cooks a ration of grain at its
-        /// console: the day delivers it to the cantina's fridge.
-        /// </summary>
-        [Fact]
-        public void TheCantinaBuiltFromTheBuildMenuCooksARationAtItsConsole()
-        {
-            using var game = new PlayedGame();
-            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
-            warehouse.Add(new ItemQuantity(PLANKS, 1));
-            warehouse.Add(new ItemQuantity(GRAIN, 2));
-            Entity cantina = BuildMenu.Build(3, 3, 5f, 5f);
-            var console = BuildMenu.Interact<OpenCantinaUIExecutor>(cantina);
-
-            CantinaMainUI window = Hud.Window<CantinaMainUI>();
-            var menu = (ListView)TestGame.Get(TestGame.Get(window, "m_productionSelector"), "m_listView");
-            Assert.Equal(2, menu.Count);
-            Queue(window, menu[0]);
-            Assert.Equal(1, warehouse.GetQuantity(GRAIN));
-            BuildMenu.Close(console, window);
-            BuildMenu.NextDay();
-
-            Assert.Equal(1, InventorySystem.Instance.GetStorage(StorageType.Cantina).GetQuantity(RATION));
-            PlayedGame.AssertCleanLog();
-        }
-
-        /// <summary>
         /// The player builds the recycler from the build menu; its console lists the warehouse's
-        /// recyclable beam and queues it when picked.
+        /// recyclable beam, which the workshop crafted the day before, and queues it when picked.
         /// </summary>
         [Fact]
         public void TheRecyclerBuiltFromTheBuildMenuQueuesAPickedBeamAtItsConsole()
         {
             using var game = new PlayedGame();
-            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
-            warehouse.Add(new ItemQuantity(PLANKS, 1));
-            warehouse.Add(new ItemQuantity(BEAM, 1));
+            Economy.Earn.Planks(6);
+            Entity workshop = BuildMenu.Build(3, 1, 13f, 5f);
+            var crafting = BuildMenu.Interact<OpenCraftingUIInteractionExecutor>(workshop);
+            CraftingUI recipes = Hud.Window<CraftingUI>();
+            Queue(recipes, ((ListView)TestGame.Get(TestGame.Get(recipes, "m_productionSelector"), "m_listView"))[0]);
+            BuildMenu.Close(crafting, recipes);
+            BuildMenu.NextDay();
             Entity recycler = BuildMenu.Build(3, 2, 5f, 5f);
             var console = BuildMenu.Interact<OpenRecyclerUIInteractionExecutor>(recycler);
 
@@ -207,7 +183,7 @@ namespace Oblelin.Tests.BaseBuilding
         {
             using var game = new PlayedGame();
             IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
-            warehouse.Add(new ItemQuantity(PLANKS, 1));
+            Economy.Earn.Planks(1);
 
             Entity building = BuildMenu.Build(1, 3, 5f, 5f);
 

@@ -32,7 +32,7 @@ namespace Oblelin.Tests.BaseBuilding
         /// </summary>
         internal static Entity PoweredLab()
         {
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 3));
+            Economy.Earn.Planks(3);
             BuildMenu.Build(1, 1, 3f, 5f);
             BuildMenu.Build(2, 1, 7f, 5f);
             return BuildMenu.Build(1, 2, 11f, 5f);

@@ -25,7 +25,7 @@ namespace Oblelin.Tests.Economy
         public void TheFountainBuiltFromTheBuildMenuRaisesTheQualityOfTheShopInItsAuraUntilItIsDeleted()
         {
             using var game = new PlayedGame();
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 2));
+            Earn.Planks(2);
             Entity kiosk = BuildMenu.Build(1, 5, 3f, 5f);
             Assert.Equal(10, ECS.Get<QualityComponent>(kiosk).Value);
 

@@ -97,16 +97,15 @@ namespace Oblelin.Tests.Economy
 
         /// <summary>
         /// A new game's base camp: the player builds the cloning facility from the build menu; its
-        /// console shows no charge and recharges one from the warehouse's wood.
+        /// console shows no charge and recharges one from the warehouse's wood, the resource
+        /// point's.
         /// </summary>
         [Fact]
         public void TheCloningConsoleShowsTheChargesAndRechargesFromTheWarehouse()
         {
             using var game = new PlayedGame();
-            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
-            warehouse.Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            Earn.Planks(1);
             Entity facility = BuildMenu.Build(3, 6, 5f, 5f);
-            warehouse.Add(new ItemQuantity(EconomyGame.Item("Wood"), 7));
             var console = BuildMenu.Interact<OpenCloningUIExecutor>(facility);
 
             CloningMainUI window = Hud.Window<CloningMainUI>();
@@ -139,8 +138,9 @@ namespace Oblelin.Tests.Economy
         /// A new game's base camp: the day's ship lands on the pad the player built and its
         /// visitors, who get the first level's orders of a fresh player (5 wood for 60), step out;
         /// the purchase orders building from the build menu lists their orders at its console, and
-        /// the player fills one with the warehouse's wood: paid, the wood taken, the order gone (also
-        /// when the console is opened again); the other order is not offered with the wood gone.
+        /// the player fills one with the resource point's wood, sold down to five at the depot:
+        /// paid, the wood taken, the order gone (also when the console is opened again); the other
+        /// order is not offered with the wood gone.
         /// </summary>
         [Fact]
         public void ThePurchaseOrderConsoleListsTheVisitorsOrdersAndThePlayerFillsOne()
@@ -152,7 +152,8 @@ namespace Oblelin.Tests.Economy
             Assert.Equal(new int[visitors.Length], OrdersOf(visitors.ToList()));
             IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
             ItemConfig wood = EconomyGame.Item("Wood");
-            warehouse.Add(new ItemQuantity(wood, 5));
+            // The resource point's wood, all but an order's five sold at the depot.
+            Earn.Sell(warehouse.GetQuantity(wood.Id) - 5);
             ulong money = MoneyHelper.CurrentMoney;
             Entity building = BuildMenu.Build(3, 5, 7f, 5f);
             var console = BuildMenu.Interact<OpenPurchaseOrderUIExecutor>(building);
@@ -207,7 +208,7 @@ namespace Oblelin.Tests.Economy
                 Assert.True(ECS.Has<GotFoodComponent>(visitor));
             }
             Assert.Equal(0, fridge.GetQuantity(ration.Id));
-            Assert.Equal(money + 8UL, MoneyHelper.CurrentMoney);
+            Assert.Equal(money + 8UL + MoneyTests.Rent(), MoneyHelper.CurrentMoney);
             PlayedGame.AssertCleanLog();
         }
 
@@ -221,9 +222,10 @@ namespace Oblelin.Tests.Economy
         {
             using var game = new PlayedGame();
             (_, Entity[] visitors) = MoneyTests.VisitorsHousedInTheAuraOf(3, 3, Activity.Cantina);
-            // The office beside them, where the player hires the first visitor, who moves to the
-            // dormitory's staff room.
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            // The office beside them, where the player hires the first visitor for the fee the
+            // depot's sales earned; the hired one moves to the dormitory's staff room.
+            Earn.Planks(1);
+            Earn.Money((ulong)ECS.Get<VisitorRecruitmentFeeComponent>(visitors[0]).RecruitmentFee);
             var console = BuildMenu.Interact<OpenHiringUIInteractionExecutor>(BuildMenu.Build(1, 7, 11f, 9f));
             EmployeeHiringWindowUI window = Hud.Window<EmployeeHiringWindowUI>();
             Entity employee = HiringTests.Hire(window, candidate => candidate == visitors[0]);
@@ -242,19 +244,23 @@ namespace Oblelin.Tests.Economy
             Assert.Equal(stew.Id, ECS.Get<VisitorBuyFoodComponent>(employee).Value);
             var meal = ECS.Get<VisitorBuyFoodComponent>(visitor);
             Assert.Equal((ration.Id, true), (meal.Value, meal.IsFavourite));
-            // The ration costs 4, a favourite 50% more; the staff eat free.
-            Assert.Equal(money + 6UL, MoneyHelper.CurrentMoney);
+            // The ration costs 4, a favourite 50% more; the staff eat free (and lodge free).
+            Assert.Equal(money + 6UL + MoneyTests.Rent(), MoneyHelper.CurrentMoney);
             Assert.Empty(fridge.GetAllItems());
             PlayedGame.AssertCleanLog();
         }
 
         /// <summary>
         /// The player picks the first dish, the ration, in the menu of the cantina's console,
-        /// with the grain it takes in the warehouse.
+        /// with the grain it takes in the warehouse, the farmhouse's crop (harvested when none is
+        /// left).
         /// </summary>
         private static void Cook(Entity cantina)
         {
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(EconomyGame.Item("Grain"), 1));
+            if (InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(EconomyGame.Item("Grain").Id) == 0)
+            {
+                Earn.Grain();
+            }
             var console = BuildMenu.Interact<OpenCantinaUIExecutor>(cantina);
             CantinaMainUI window = Hud.Window<CantinaMainUI>();
             ProductionTests.Queue(window, ((ListView)TestGame.Get(TestGame.Get(window, "m_productionSelector"), "m_listView"))[0]);
@@ -290,7 +296,7 @@ namespace Oblelin.Tests.Economy
         public void TheFarmhouseBuiltFromTheBuildMenuPlantsAPickedCropAtItsConsole()
         {
             using var game = new PlayedGame();
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            Earn.Planks(1);
             Entity farm = BuildMenu.Build(3, 4, 5f, 5f);
             var console = BuildMenu.Interact<OpenFarmHouseUIExecutor>(farm);
 

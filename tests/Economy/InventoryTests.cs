@@ -98,19 +98,23 @@ namespace Oblelin.Tests.Economy
             Assert.Contains("there is no sub storage for Cuisine", TestGame.Log);
         }
 
+        /// <summary>
+        /// A new game's player back from the world map's resource point: the HUD's inventory
+        /// toggle opens the warehouse's window, which lists the stacks collected, and closes it.
+        /// </summary>
         [Fact]
         public void TheHudsInventoryToggleOpensTheWarehouseWindowAndClosesIt()
         {
-            using var game = new EconomyGame();
-            using var hud = new Hud();
-            Storage(StorageType.Warehouse).Add(new ItemQuantity(EconomyGame.Item("Wood"), 8));
+            using var game = new SaveLoad.PlayedGame();
+            Earn.ResourcePoint();
             var toggle = (OblelinToggle)TestGame.Get(UIManager.Instance.CurrentScreen.GetComponentInChildren<MenuButtonGroup>(), "m_inventoryToggle");
             var click = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
 
             toggle.OnPointerClick(click);
             InventoryWindowUI window = Hud.Window<InventoryWindowUI>();
             var stacks = (ListView)TestGame.Get(TestGame.Get(TestGame.Get(window, "m_storageItemView"), "m_storageItemListViewUI"), "m_itemListView");
-            Assert.Equal(8, stacks[0].GetComponent<InventoryItemUI>().Data.Quantity);
+            Assert.Equal(Storage(StorageType.Warehouse).GetAllItems().Select(i => (i.ItemConfigId, i.Quantity)),
+                Enumerable.Range(0, stacks.Count).Select(i => stacks[i].GetComponent<InventoryItemUI>().Data).Select(i => (i.ItemConfigId, i.Quantity)));
             toggle.OnPointerClick(click);
             FrameworkScope.RunUntil(() => !window.gameObject.activeSelf);
 

@@ -100,7 +100,8 @@ namespace Oblelin.Tests.Economy
 
         /// <summary>
         /// A new game's base camp: the player builds the depot from the build menu, picks a
-        /// warehouse stack in its console's sell window and sells a unit of it for its cost.
+        /// warehouse stack (the resource point's wood) in its console's sell window and sells a
+        /// unit of it for its cost.
         /// </summary>
         [Fact]
         public void TheDepotBuiltFromTheBuildMenuSellsAPickedUnitForItsCost()
@@ -108,9 +109,9 @@ namespace Oblelin.Tests.Economy
             using var game = new PlayedGame();
             IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
             ItemConfig wood = EconomyGame.Item("Wood");
-            warehouse.Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            Earn.Planks(1);
             Entity depot = BuildMenu.Build(1, 6, 3f, 5f);
-            warehouse.Add(new ItemQuantity(wood, 8));
+            int woods = warehouse.GetQuantity(wood.Id);
             ulong money = MoneyHelper.CurrentMoney;
             var console = BuildMenu.Interact<OpenSellUIInteractionExecutor>(depot);
 
@@ -121,15 +122,16 @@ namespace Oblelin.Tests.Economy
             ((OblelinButton)TestGame.Get(woodStack, "m_oblelinButton")).OnClick.Invoke();
             ((OblelinButton)TestGame.Get(TestGame.Get(window, "m_sellListUI"), "m_sellButton")).OnClick.Invoke();
             Assert.Equal(money + 10UL, MoneyHelper.CurrentMoney);
-            Assert.Equal(7, warehouse.GetQuantity(wood.Id));
+            Assert.Equal(woods - 1, warehouse.GetQuantity(wood.Id));
             BuildMenu.Close(console, window);
             PlayedGame.AssertCleanLog();
         }
 
         /// <summary>
         /// A new game's base camp where the day's visitors are housed in the shop's aura; at
-        /// the shop's console the player picks a warehouse stack, which goes one at a time onto its
-        /// shelves. Overnight a visitor buys it from the shelf and the money comes in.
+        /// the shop's console the player picks a warehouse stack (the resource point's wood),
+        /// which goes one at a time onto its shelves. Overnight a visitor buys it from the shelf
+        /// and the money comes in, beside the night's rent.
         /// </summary>
         [Fact]
         public void AVisitorHousedInTheShopsAuraBuysFromItsStockedShelvesOvernight()
@@ -138,29 +140,37 @@ namespace Oblelin.Tests.Economy
             (Entity kiosk, Entity[] visitors) = VisitorsHousedInTheAuraOf(1, 5, Activity.Shopping);
             IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
             ItemConfig wood = EconomyGame.Item("Wood");
-            warehouse.Add(new ItemQuantity(wood, 8));
-            var console = BuildMenu.Interact<OpenShopUIInteractionExecutor>(kiosk);
-
-            VisitorShopUI window = Hud.Window<VisitorShopUI>();
+            int woods = warehouse.GetQuantity(wood.Id);
             IStorage shop = InventorySystem.Instance.GetStorage(StorageType.ShopInventory);
-            Assert.Equal(shop.MaxCapacity, ((ListView)TestGame.Get(window, "m_shopShelfList")).Count);
-            var stacks = (ListView)TestGame.Get(TestGame.Get(TestGame.Get(window, "m_inventoryView"), "m_storageItemListViewUI"), "m_itemListView");
-            InventoryItemUI woodStack = Enumerable.Range(0, stacks.Count).Select(i => stacks[i].GetComponent<InventoryItemUI>())
-                .First(stack => stack.Data.ItemConfigId == wood.Id);
-            ((OblelinButton)TestGame.Get(woodStack, "m_oblelinButton")).OnClick.Invoke();
+            Stock(kiosk, window => Assert.Equal(shop.MaxCapacity, ((ListView)TestGame.Get(window, "m_shopShelfList")).Count));
             Assert.Equal(1, shop.GetQuantity(wood.Id));
-            Assert.Equal(7, warehouse.GetQuantity(wood.Id));
-            BuildMenu.Close(console, window);
+            Assert.Equal(woods - 1, warehouse.GetQuantity(wood.Id));
             ulong money = MoneyHelper.CurrentMoney;
             BuildMenu.NextDay();
 
             // The shop's selling price is the cost and a fifth: 12.
             Assert.Equal(0, shop.GetQuantity(wood.Id));
-            Assert.Equal(money + 12UL, MoneyHelper.CurrentMoney);
+            Assert.Equal(money + 12UL + Rent(), MoneyHelper.CurrentMoney);
             var sold = Assert.Single(ECS.GetDynamicBuffer<EndOfDayPurchaseResult>(Singleton<EndOfDayPurchaseResult>()).AsNativeArray());
             Assert.Equal(kiosk, sold.Building);
             Assert.Contains(sold.Visitor, visitors);
             PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// At the shop's console the player picks the warehouse's wood stack, which goes one at a
+        /// time onto the shelves; the window, looked at, is closed.
+        /// </summary>
+        internal static void Stock(Entity kiosk, System.Action<VisitorShopUI> look = null)
+        {
+            var console = BuildMenu.Interact<OpenShopUIInteractionExecutor>(kiosk);
+            VisitorShopUI window = Hud.Window<VisitorShopUI>();
+            look?.Invoke(window);
+            var stacks = (ListView)TestGame.Get(TestGame.Get(TestGame.Get(window, "m_inventoryView"), "m_storageItemListViewUI"), "m_itemListView");
+            InventoryItemUI woodStack = Enumerable.Range(0, stacks.Count).Select(i => stacks[i].GetComponent<InventoryItemUI>())
+                .First(stack => stack.Data.ItemConfigId == EconomyGame.Item("Wood").Id);
+            ((OblelinButton)TestGame.Get(woodStack, "m_oblelinButton")).OnClick.Invoke();
+            BuildMenu.Close(console, window);
         }
 
         /// <summary>
@@ -189,7 +199,7 @@ namespace Oblelin.Tests.Economy
             Assert.Equal(new[] { 1, 6, 4 }, sold.Select(s => s.Item.Quantity));
             Assert.Equal(sold[0].Visitor, sold[1].Visitor);
             Assert.NotEqual(sold[0].Visitor, sold[2].Visitor);
-            Assert.Equal(money + 210UL, MoneyHelper.CurrentMoney);
+            Assert.Equal(money + 210UL + Rent(), MoneyHelper.CurrentMoney);
             Assert.Equal(0, shop.GetQuantity(EconomyGame.Item("Wood").Id));
         }
 
@@ -203,7 +213,7 @@ namespace Oblelin.Tests.Economy
         internal static (Entity building, Entity[] visitors) VisitorsHousedInTheAuraOf(int category, int key, Activity activity, System.Action<Entity> beforeTheShipLands = null)
         {
             Entity pad = VisitorShipTests.LandingPad();
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 4));
+            Earn.Planks(4);
             Entity dormitory = BuildMenu.Build(1, 8, 7f, 5f);
             Entity building = BuildMenu.Build(category, key, 11f, 5f);
             BuildMenu.Build(1, 1, 3f, 9f);
@@ -219,8 +229,9 @@ namespace Oblelin.Tests.Economy
         /// A new game's base camp: the day's merchant ship (merchants come once the base camp is
         /// reached) is landed from the pad's console; the merchant steps out and waits, then takes
         /// the slot of the market the player builds from the build menu's commerce category. The
-        /// player walks to him, carts his offer in his shop and buys it. When his stay ends he
-        /// leaves with his ship and frees the market's slot.
+        /// player walks to him, carts his offer in his shop and buys it with what the depot's sales
+        /// earned. When his stay ends he leaves with his ship and frees the market's slot. He is
+        /// named as the visitors are, a first and a last name.
         /// </summary>
         [Fact]
         public void AMerchantLandedTakesTheMarketsSlotAndIsBoughtFrom()
@@ -229,8 +240,12 @@ namespace Oblelin.Tests.Economy
             IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
             ItemConfig wood = EconomyGame.Item("Wood");
             Entity pad = VisitorShipTests.LandingPad();
-            BuildMenu.NextDay();
-            BuildMenu.NextDay();
+            // The days end (the first at the resource point, for the pad's planks) until the
+            // second's end brings him.
+            while (ECS.GetExistingSystem<Oblelin.Game.Phase.DaySystem>().CurrentDay < 2)
+            {
+                BuildMenu.NextDay();
+            }
             var console = BuildMenu.Interact<LandingPadInteractionExecutor>(pad);
             LandingPadWindowUI padWindow = Hud.Window<LandingPadWindowUI>();
             var waiting = (ListView)TestGame.Get(TestGame.Get(padWindow, "m_shipListView"), "m_pendingShipListView");
@@ -242,8 +257,9 @@ namespace Oblelin.Tests.Economy
             Entity merchant = VisitorShipTests.Passengers(((MerchantShipDataPack)merchantShip.ShipData).ShipEntity).Single();
             PlayedGame.RunUntil(() => ECS.HasObject<UnityInstanceComponent>(merchant));
             Assert.False(ECS.Has<HasMarketPlaceSlotComponent>(merchant));
+            Assert.Matches(@"^\S+ \S+$", ECS.GetObject<EntityNameComponent>(merchant).Name);
 
-            warehouse.Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            Earn.Planks(1);
             var categories = (System.Array)TestGame.Get(UIManager.Instance.CurrentScreen.GetComponentInChildren<BasePlanningUI>(true), "m_buildingCategories");
             int commerce = 1 + System.Array.FindIndex(categories.Cast<object>().ToArray(), c => ((BuildingGroupConfig)TestGame.Get(c, "Config")).GroupType == BuildingGroupType.Commerce);
             Entity market = BuildMenu.Build(commerce, 1, 9f, 5f);
@@ -251,8 +267,10 @@ namespace Oblelin.Tests.Economy
             Assert.Equal(market, ECS.Get<HasMarketPlaceSlotComponent>(merchant).MarketPlaceSlot);
             Assert.Equal(merchant, ECS.Get<HasMerchantComponent>(market).Merchant);
 
-            // A new game has no money: the player's earnings.
-            MoneyHelper.TryAddMoney(100);
+            // The money for his offer, earned at the depot.
+            Earn.Money(10);
+            ulong money = MoneyHelper.CurrentMoney;
+            int woods = warehouse.GetQuantity(wood.Id);
             var shop = ECS.GetObject<UnityInstanceComponent>(merchant).Instance.GetComponentInChildren<MerchantInteractExecutor>();
             var interactable = shop.GetComponent<InteractableObject>();
             InteractionTests.WalkUpTo(interactable);
@@ -264,8 +282,8 @@ namespace Oblelin.Tests.Economy
             Assert.Equal(1, offers.Count);
             ((OblelinButton)TestGame.Get(offers[0], "m_button")).OnClick.Invoke();
             ((OblelinButton)TestGame.Get(window, "m_buyButton")).OnClick.Invoke();
-            Assert.Equal(90UL, MoneyHelper.CurrentMoney);
-            Assert.Equal(1, warehouse.GetQuantity(wood.Id));
+            Assert.Equal(money - 10, MoneyHelper.CurrentMoney);
+            Assert.Equal(woods + 1, warehouse.GetQuantity(wood.Id));
             Assert.Equal(1, ECS.GetDynamicBuffer<SellItemComponent>(merchant)[0].Item.CurrentAmount);
             Hud.Close(window, () => finished);
 
@@ -274,6 +292,15 @@ namespace Oblelin.Tests.Economy
             Assert.False(merchant.Exists());
             Assert.False(ECS.Has<HasMerchantComponent>(market));
             PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The night's rent, which the visitors housed in a powered dormitory pay beside their
+        /// purchases and meals.
+        /// </summary>
+        internal static ulong Rent()
+        {
+            return (ulong)ECS.GetDynamicBuffer<EndOfDayVisitorHousingData>(Singleton<EndOfDayVisitorHousingData>()).AsNativeArray().ToArray().Sum(r => (long)r.Price);
         }
 
         private static Entity Singleton<T>() where T : struct, IBufferElementData

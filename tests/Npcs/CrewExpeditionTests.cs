@@ -1,5 +1,6 @@
 using System.Linq;
 using Game.CrewExpedition;
+using Oblelin.Engine;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Character;
@@ -43,11 +44,14 @@ namespace Oblelin.Tests.Npcs
 
         /// <summary>
         /// The landed ships' visitors hired in the office's window until the staff holds one of
-        /// each archetype asked for: each second day the player lands the day's ship (the one
-        /// before has left the pad) and hires the candidates of an archetype still missing.
+        /// each archetype asked for: the fees first earned at the depot (a new game's visitors are
+        /// of the player's first level), then each second day the player lands the day's ship (the
+        /// one before has left the pad) and hires the candidates of an archetype still missing.
         /// </summary>
         internal static Entity[] HireStaff(Entity pad, Entity office, params CharacterAttribute[] archetypes)
         {
+            EconomyConfig economy = SingletonScriptableObject<EconomyConfig>.Instance;
+            Economy.Earn.Money((ulong)(archetypes.Length * (economy.BasicHireFee + economy.HireFeePerLevel)));
             var staff = new Entity[archetypes.Length];
             int Slot(Entity visitor) => System.Array.IndexOf(archetypes, ECS.Get<CharacterArchetypeComponent>(visitor).Archetype);
             for (int ship = 0; ship < 12 && staff.Contains(Entity.Null); ship++)
@@ -93,7 +97,7 @@ namespace Oblelin.Tests.Npcs
             using var game = new PlayedGame();
             Entity pad = VisitorShipTests.LandingPad();
             Entity office = HiringTests.Office();
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new Oblelin.Engine.Database.ConfigId { m_high = 12, m_low = 10 }, 1));
+            Economy.Earn.Planks(1);
             Entity building = BuildMenu.Build(1, 9, 7f, 5f);
             Entity[] crew = HireStaff(pad, office, CharacterAttribute.Security, CharacterAttribute.Science);
             bool? completed = null;

@@ -36,13 +36,14 @@ namespace Oblelin.Tests.Npcs
         /// </summary>
         internal static Entity Office()
         {
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new Oblelin.Engine.Database.ConfigId { m_high = 12, m_low = 10 }, 1));
+            Economy.Earn.Planks(1);
             return BuildMenu.Build(1, 7, 11f, 5f);
         }
 
         /// <summary>
         /// In the office's hiring window the player picks the first candidate the pick accepts and
-        /// clicks the hire button; returns the one hired (none when no candidate is wanted).
+        /// clicks the hire button, with the fee earned before; returns the one hired (none when no
+        /// candidate is wanted).
         /// </summary>
         internal static Entity Hire(EmployeeHiringWindowUI window, System.Func<Entity, bool> wanted)
         {
@@ -52,8 +53,6 @@ namespace Oblelin.Tests.Npcs
                 Entity candidate = candidates[i].GetComponent<EntityNameView>().Data;
                 if (wanted(candidate))
                 {
-                    // The fee, which the player's sales would have earned.
-                    MoneyHelper.TryAddMoney((ulong)ECS.Get<VisitorRecruitmentFeeComponent>(candidate).RecruitmentFee);
                     candidates[i].OnClick.Invoke();
                     TestGame.Click(window, "VisitorHiring/HireButton");
                     return candidate;
@@ -69,14 +68,15 @@ namespace Oblelin.Tests.Npcs
         }
 
         private static bool[] Beds(DormitoryUI window) =>
-            ((List<TenantUI>)TestGame.Get(window, "m_tenantUIList")).Take(3).Select(bed => bed.LinkedDispatcher.State.ContainsMask(UIEventMask.Custom1)).ToArray();
+            ((List<TenantUI>)TestGame.Get(window, "m_tenantUIList")).Take(4).Select(bed => bed.LinkedDispatcher.State.ContainsMask(UIEventMask.Custom1)).ToArray();
 
         /// <summary>
         /// A new game's base camp: the player builds the landing pad and the dormitory (two
-        /// visitors' rooms and a staff room), the headquarters and a generator for its energy, and
-        /// the office, from the build menu, and lands the day's ship; its two visitors are housed in
-        /// the visitors' rooms, as the dormitory's console shows. The office's hiring window lists
-        /// them; the one picked there is hired for its fee with the hire button and becomes an
+        /// visitors' rooms and two staff rooms), the headquarters and a generator for its energy,
+        /// and the office, from the build menu, and lands the day's ship; its two visitors are
+        /// housed in the visitors' rooms, as the dormitory's console shows. The office's hiring
+        /// window lists them; the one picked there is hired for its fee, earned at the depot, with
+        /// the hire button and becomes an
         /// employee with its gun, moved to the staff room; its level up spends all its attribute
         /// points by its class's weights. When its ship leaves with the other, the
         /// employee stays, and the dormitory's console shows the staff room's bed alone taken.
@@ -87,7 +87,7 @@ namespace Oblelin.Tests.Npcs
             using var game = new PlayedGame();
             Entity pad = VisitorShipTests.LandingPad();
             Entity dormitory = BuildMenu.Build(1, 8, 7f, 5f);
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new Oblelin.Engine.Database.ConfigId { m_high = 12, m_low = 10 }, 2));
+            Economy.Earn.Planks(2);
             BuildMenu.Build(1, 1, 3f, 9f);
             BuildMenu.Build(2, 1, 7f, 9f);
             Entity office = Office();
@@ -97,10 +97,12 @@ namespace Oblelin.Tests.Npcs
             Assert.All(passengers, v => Assert.Equal(dormitory, ECS.Get<LivingComponent>(v).LivingAt));
             var dormitoryConsole = BuildMenu.Interact<OpenDormitoryUIExecutor>(dormitory);
             DormitoryUI beds = Hud.Window<DormitoryUI>();
-            Assert.Equal(new[] { true, true, false }, Beds(beds));
+            Assert.Equal(new[] { true, true, false, false }, Beds(beds));
             BuildMenu.Close(dormitoryConsole, beds);
 
             int weapons = Weapons();
+            ulong fee = (ulong)ECS.Get<VisitorRecruitmentFeeComponent>(passengers[1]).RecruitmentFee;
+            Economy.Earn.Money(fee);
             ulong money = MoneyHelper.CurrentMoney;
             var console = BuildMenu.Interact<OpenHiringUIInteractionExecutor>(office);
             EmployeeHiringWindowUI window = Hud.Window<EmployeeHiringWindowUI>();
@@ -108,8 +110,8 @@ namespace Oblelin.Tests.Npcs
             Assert.Equal(passengers.OrderBy(v => v.Index), Enumerable.Range(0, candidates.Count).Select(i => candidates[i].GetComponent<EntityNameView>().Data).OrderBy(v => v.Index));
             Entity visitor = Hire(window, v => v == passengers[1]);
 
-            // The fee given for it is spent.
-            Assert.Equal(money, MoneyHelper.CurrentMoney);
+            // The fee earned for it is spent.
+            Assert.Equal(money - fee, MoneyHelper.CurrentMoney);
             Assert.Equal(1, candidates.Count);
             Assert.True(ECS.Has<EmployeeTagComponent>(visitor) && ECS.Has<NewEmployeeTagComponent>(visitor) && ECS.Has<JobNeedComponent>(visitor));
             Assert.False(ECS.Has<VisitorTagComponent>(visitor) || ECS.Has<HasSpaceshipComponent>(visitor));
@@ -138,7 +140,39 @@ namespace Oblelin.Tests.Npcs
             Assert.Equal(dormitory, ECS.Get<LivingComponent>(visitor).LivingAt);
             dormitoryConsole = BuildMenu.Interact<OpenDormitoryUIExecutor>(dormitory);
             beds = Hud.Window<DormitoryUI>();
-            Assert.Equal(new[] { false, false, true }, Beds(beds));
+            Assert.Equal(new[] { false, false, true, false }, Beds(beds));
+            BuildMenu.Close(dormitoryConsole, beds);
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The hiring cap is two: both visitors of the landed ship, hired in the office's window
+        /// for the fees the depot's sales earned, are housed in the two staff rooms of the
+        /// dormitory, which the headquarters' generator powers.
+        /// </summary>
+        [Fact]
+        public void BothVisitorsOfTheLandedShipHiredAreHousedInTheDormitorysStaffRooms()
+        {
+            using var game = new PlayedGame();
+            Entity pad = VisitorShipTests.LandingPad();
+            Entity dormitory = BuildMenu.Build(1, 8, 7f, 5f);
+            BuildMenu.Build(1, 1, 3f, 9f);
+            BuildMenu.Build(2, 1, 7f, 9f);
+            Entity office = Office();
+            Entity[] passengers = VisitorShipTests.Passengers(VisitorShipTests.LandTheDaysShip(pad));
+            Economy.Earn.Money((ulong)passengers.Sum(v => ECS.Get<VisitorRecruitmentFeeComponent>(v).RecruitmentFee));
+            var console = BuildMenu.Interact<OpenHiringUIInteractionExecutor>(office);
+            EmployeeHiringWindowUI window = Hud.Window<EmployeeHiringWindowUI>();
+            Assert.Equal(passengers[0], Hire(window, v => v == passengers[0]));
+            Assert.Equal(passengers[1], Hire(window, v => v == passengers[1]));
+            BuildMenu.Close(console, window);
+
+            Assert.All(passengers, v => Assert.True(ECS.Has<EmployeeTagComponent>(v) && ECS.Get<LivingComponent>(v).LivingAt == dormitory));
+            Assert.All(passengers, v => Assert.True(ECS.Has<EmployeeOnlyComponent>(ECS.Get<LivingComponent>(v).LivingAtRoom)));
+            Assert.NotEqual(ECS.Get<LivingComponent>(passengers[0]).LivingAtRoom, ECS.Get<LivingComponent>(passengers[1]).LivingAtRoom);
+            var dormitoryConsole = BuildMenu.Interact<OpenDormitoryUIExecutor>(dormitory);
+            DormitoryUI beds = Hud.Window<DormitoryUI>();
+            Assert.Equal(new[] { false, false, true, true }, Beds(beds));
             BuildMenu.Close(dormitoryConsole, beds);
             PlayedGame.AssertCleanLog();
         }

@@ -50,24 +50,24 @@ namespace Oblelin.Tests.Npcs
         /// </summary>
         internal static Entity LandingPad()
         {
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 2));
+            Economy.Earn.Planks(2);
             return BuildMenu.Build(1, 4, 3f, 5f);
         }
 
         /// <summary>
-        /// The day ends and its ship waits above the base; the player picks it in the pad's
-        /// console and lands it; the ship is returned.
+        /// The day ends and its visitors' ship waits above the base (beside the merchant's on his
+        /// days); the player picks it in the pad's console and lands it; the ship is returned.
         /// </summary>
         internal static Entity LandTheDaysShip(Entity pad)
         {
             BuildMenu.NextDay();
-            Entity ship = Assert.Single(Ships(false));
+            Entity ship = Assert.Single(Ships(false), s => !ECS.Has<MerchantShipComponent>(s));
             Assert.All(Passengers(ship), v => Assert.True(ECS.Has<VisitorInSpaceshipComponent>(v)));
             var console = BuildMenu.Interact<LandingPadInteractionExecutor>(pad);
             LandingPadWindowUI window = Hud.Window<LandingPadWindowUI>();
             var waiting = (ListView)TestGame.Get(TestGame.Get(window, "m_shipListView"), "m_pendingShipListView");
-            Assert.Equal(1, waiting.Count);
-            ((OblelinButton)TestGame.Get(waiting[0], "m_button")).OnClick.Invoke();
+            Assert.Equal(Ships(false).Length, waiting.Count);
+            ((OblelinButton)TestGame.Get(Enumerable.Range(0, waiting.Count).Select(i => (LandingPadShipListElement)waiting[i]).Single(s => s.ShipData.ShipEntity == ship), "m_button")).OnClick.Invoke();
             ((OblelinButton)TestGame.Get(TestGame.Get(window, "m_landShipInfoListView"), "m_acceptButton")).OnClick.Invoke();
             BuildMenu.Close(console, window);
             return ship;
@@ -86,7 +86,7 @@ namespace Oblelin.Tests.Npcs
             using var game = new PlayedGame();
             Entity pad = LandingPad();
             Entity dormitory = BuildMenu.Build(1, 8, 7f, 5f);
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            Economy.Earn.Planks(1);
             Entity kiosk = BuildMenu.Build(1, 5, 11f, 5f);
             var left = new List<Entity>();
             EventBus.AddListener<(Entity, EntityCommandBuffer)>(VisitorEvents.LEAVE, e => left.Add(e.Item1));

@@ -41,9 +41,10 @@ namespace Oblelin.Tests.Progression
             List<PromotionData> ready = Record(PromotionEvents.PROMOTION_PROGRESSION_UPDATED);
             List<PromotionData> completed = Record(PromotionEvents.PROMOTION_COMPLETED);
 
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            Economy.Earn.Planks(1);
             Assert.Empty(ready);
             BuildMenu.Build(1, 5, 5f, 5f);
+            int planks = InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(item => item.Config.Id == new ConfigId { m_high = 12, m_low = 10 });
             Assert.Same(promotions.Promotions[1], Assert.Single(ready));
             MainHUD hud = FrameworkScope.Pump(ui.SetScreen<MainHUD>());
             ((OblelinButton)TestGame.Get(hud.GetComponentInChildren<MenuButtonGroup>(), "m_overviewButton")).OnClick.Invoke();
@@ -56,7 +57,7 @@ namespace Oblelin.Tests.Progression
             Assert.Same(promotions.Promotions[1], Assert.Single(completed));
             Assert.Equal(2, promotions.CurrentTrackPromotionIndex);
             Assert.Same(promotions.Promotions[1], promotions.CurentPromotionLevelData);
-            Assert.Equal(5, InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(item => item.Config.Id == new ConfigId { m_high = 12, m_low = 10 }));
+            Assert.Equal(planks + 5, InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(item => item.Config.Id == new ConfigId { m_high = 12, m_low = 10 }));
             // The promotion reaches the shipped achievement, which the config scene's Steam handler
             // takes on (no Steam client here).
             Assert.True(AchievementManager.Instance.Achievements[new ConfigId { m_high = 33, m_low = 30 }].IsCompleted());

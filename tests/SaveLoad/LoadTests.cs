@@ -183,7 +183,7 @@ namespace Oblelin.Tests.SaveLoad
             Assert.Equal(new RectInt(4, 3, 2, 4), ECS.Get<OccupiedTilesComponent>(building).OccupiedTiles);
             Assert.Equal(new RectInt(4, 1, 2, 2), ECS.Get<EntryTilesComponent>(building).EntryRect);
             Entity zone = ECS.CreateReadOnlyQuery<MapSettingsComponent>().GetSingletonEntity();
-            Assert.Equal(building, ECS.GetDynamicBuffer<MapEntityData>(zone)[3 * 16 + 4].Value);
+            Assert.Equal(building, ECS.GetDynamicBuffer<MapEntityData>(zone)[3 * 32 + 4].Value);
             Assert.NotNull(ECS.GetObject<UnityInstanceComponent>(building).Instance);
             PlayedGame.AssertCleanLog();
         }
@@ -204,7 +204,7 @@ namespace Oblelin.Tests.SaveLoad
         public void TheBuildMenusBuildingsComeBackFromASaveWithTheirAddOnsAndTheLandedShipsVisitorsHousedAndHired()
         {
             using var game = new PlayedGame();
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 21));
+            Economy.Earn.Planks(21);
             // Operation's pad first, then its other buildings, energy, production, decoration, commerce.
             var menu = new (int category, int building, float x, float z)[]
             {
@@ -250,11 +250,12 @@ namespace Oblelin.Tests.SaveLoad
             Assert.All(visitors, v => Assert.NotNull(ECS.GetObject<UnityInstanceComponent>(v).Instance));
             Assert.Equal(orders, visitors.Select(v => ECS.Get<PurchaseOrderComponent>(v).PurchaseOrderID));
 
+            // The fee earned at the depot, on top of the money the save kept.
+            Economy.Earn.Money(MoneyHelper.CurrentMoney + (ulong)ECS.Get<VisitorRecruitmentFeeComponent>(visitors[1]).RecruitmentFee);
             var console = BuildMenu.Interact<OpenHiringUIInteractionExecutor>(At(places[7]));
             EmployeeHiringWindowUI window = Hud.Window<EmployeeHiringWindowUI>();
             Assert.Equal(visitors[1], HiringTests.Hire(window, v => v == visitors[1]));
             BuildMenu.Close(console, window);
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(Economy.EconomyGame.Item("Wood"), 5));
             var orderConsole = BuildMenu.Interact<OpenPurchaseOrderUIExecutor>(At(places[15]));
             PurchaseOrderMainUI orderWindow = Hud.Window<PurchaseOrderMainUI>();
             var orderList = (ListView)TestGame.Get(orderWindow, "m_orderList");
@@ -284,7 +285,7 @@ namespace Oblelin.Tests.SaveLoad
         /// <summary>
         /// The day's ship lands, its visitors housed in the dormitory in the shop's aura; at the end
         /// of its stay they leave with it on the night of their last rent and of their last buy from
-        /// the shelf. The night's records, saved the day after, come back naming the dormitory and
+        /// the shelf, where the player put a wood at the shop's console. The night's records, saved the day after, come back naming the dormitory and
         /// the shop and their sums but no visitor; nothing is logged.
         /// </summary>
         [Fact]
@@ -293,7 +294,7 @@ namespace Oblelin.Tests.SaveLoad
             using var game = new PlayedGame();
             (Entity kiosk, Entity[] visitors) = Economy.MoneyTests.VisitorsHousedInTheAuraOf(1, 5, Activity.Shopping);
             BuildMenu.NextDay();
-            InventorySystem.Instance.GetStorage(StorageType.ShopInventory).Add(new ItemQuantity(Economy.EconomyGame.Item("Wood"), 1));
+            Economy.MoneyTests.Stock(kiosk);
             BuildMenu.NextDay();
             Assert.All(visitors, v => Assert.False(v.Exists()));
             Assert.Equal(visitors, Records<EndOfDayVisitorHousingData>().Select(r => r.Visitor));
@@ -322,7 +323,7 @@ namespace Oblelin.Tests.SaveLoad
             using var game = new PlayedGame();
             Entity pad = VisitorShipTests.LandingPad();
             Entity office = HiringTests.Office();
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 1));
+            Economy.Earn.Planks(1);
             Entity building = BuildMenu.Build(1, 9, 7f, 5f);
             Vector3 place = ECS.GetObject<UnityInstanceComponent>(building).Instance.transform.position;
             Entity[] crew = CrewExpeditionTests.HireStaff(pad, office, CharacterAttribute.Security, CharacterAttribute.Science);
