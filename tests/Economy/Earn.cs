@@ -121,8 +121,9 @@ namespace Oblelin.Tests.Economy
 
         /// <summary>
         /// The player's crop: at the console of the farmhouse (built from the build menu at
-        /// (23, 9) if the base has none) the crop is picked; overnight it grows to wait for its
-        /// collection, which the slot's harvest button makes: its grain reaches the warehouse.
+        /// (23, 9) if the base has none) the crop is picked; overnight (the day ended at the
+        /// resource point) it grows to wait for its collection, which the slot's harvest button
+        /// makes: its grain reaches the warehouse.
         /// </summary>
         public static void Grain()
         {
@@ -137,7 +138,7 @@ namespace Oblelin.Tests.Economy
             ((OblelinButton)TestGame.Get(((ListView)TestGame.Get(TestGame.Get(window, "m_farmingSelector"), "m_listView"))[0], "m_itemButton")).OnClick.Invoke();
             TestGame.RunFrames(2);
             BuildMenu.Close(console, window);
-            BuildMenu.NextDay();
+            ResourcePoint();
             console = BuildMenu.Interact<OpenFarmHouseUIExecutor>(farm);
             window = Framework.Hud.Window<FarmHouseUI>();
             TestGame.Click(((ListView)TestGame.Get(TestGame.Get(window, "m_slots"), "m_listView"))[0], "HarvestButton");

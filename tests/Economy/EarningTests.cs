@@ -55,7 +55,7 @@ namespace Oblelin.Tests.Economy
         /// and the farmhouse from the build menu. At the farmhouse's console the crop is planted;
         /// it grows overnight to wait for its collection, which the slot's harvest button makes:
         /// its grain reaches the warehouse. At the cantina's console a ration is cooked from it,
-        /// which the night brings to the cantina's fridge.
+        /// which the night brings to the cantina's fridge. The days end at the resource point.
         /// </summary>
         [Fact]
         public void ANewGameEarnsItsFirstPlanksBuildsTheWorkshopLabAndCantinaAndCooksTheCropItCollects()
@@ -78,7 +78,7 @@ namespace Oblelin.Tests.Economy
             ProductionTests.Queue(menu, ((ListView)TestGame.Get(TestGame.Get(menu, "m_productionSelector"), "m_listView"))[0]);
             BuildMenu.Close(cantinaConsole, menu);
             Assert.Equal(3, Warehouse.GetQuantity(GRAIN));
-            BuildMenu.NextDay();
+            Earn.ResourcePoint();
 
             Assert.Equal(1, InventorySystem.Instance.GetStorage(StorageType.Cantina).GetQuantity(RATION));
             PlayedGame.AssertCleanLog();

@@ -34,16 +34,15 @@ namespace Oblelin.Tests.SaveLoad
     /// </summary>
     public class BaseCampLoadTests
     {
-        private static readonly ConfigId PLANKS = new ConfigId { m_high = 12, m_low = 10 };
         private static readonly ConfigId BEAM = new ConfigId { m_high = 12, m_low = 11 };
-        private static readonly ConfigId GRAIN = new ConfigId { m_high = 1701015406, m_low = 6 };
         private static readonly ConfigId RATION = new ConfigId { m_high = 1701015406, m_low = 2 };
         private static readonly ConfigId STEW = new ConfigId { m_high = 1701015406, m_low = 3 };
 
         /// <summary>
-        /// A new game's base: the headquarters, a generator, a battery, a workshop crafting three
-        /// beams (one a day) and, from the second day, a cantina cooking a ration and three stews
-        /// (five points a day) and the tree harvested. The second day ends on the world map: its
+        /// A new game's base, built of the resource point's planks: the headquarters, a generator, a
+        /// battery, a workshop crafting three beams (one a day) and, from the second day, a cantina
+        /// cooking a ration and three stews (five points a day) of the grain of two crops of the
+        /// farmhouse, and the tree harvested. The second day ends on the world map: its
         /// autosave, then the next day. Continue loads the autosave, whose load runs that next
         /// day: the base is as the day left it (the queues, their outputs, the store, the stump),
         /// and the day after goes on as it would (the last beam and stew, the tree regrown).
@@ -52,9 +51,9 @@ namespace Oblelin.Tests.SaveLoad
         public void ContinueGoesOnFromTheDaysAutosaveWithTheQueuesTheirOutputsTheStoredEnergyAndTheStump()
         {
             using var game = new PlayedGame();
-            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
-            warehouse.Add(new ItemQuantity(PLANKS, 13));
-            warehouse.Add(new ItemQuantity(GRAIN, 5));
+            Earn.Planks(14);
+            Earn.Grain();
+            Earn.Grain();
             BuildMenu.Build(1, 1, 3f, 5f);
             BuildMenu.Build(2, 1, 7f, 5f);
             BuildMenu.Build(2, 2, 11f, 5f);
@@ -67,14 +66,14 @@ namespace Oblelin.Tests.SaveLoad
 
             EndTheDay();
             string day = Base();
-            Assert.Equal("beams 2, rations 1, stews 2; , Beam x1 0; bank 20/50; stump 1/2", day);
+            Assert.Equal("beams 2, rations 1, stews 2; , , Beam x1 0; bank 20/50; stump 1/2", day);
             PlayedGame.Finish(SaveManager.Instance.FileManager.Refresh());
             Continue(SaveManager.Instance.FileManager.SaveSlots[0].Savefiles[0]);
 
             Assert.Equal(day, Base());
             Assert.Null(HarvestTests.Nodes()[0].GetComponentInChildren<InteractableObject>());
             BuildMenu.NextDay();
-            Assert.Equal("beams 3, rations 1, stews 2; , ; bank 30/50; tree 0", Base());
+            Assert.Equal("beams 3, rations 1, stews 2; , , ; bank 30/50; tree 0", Base());
             PlayedGame.AssertCleanLog();
         }
 
