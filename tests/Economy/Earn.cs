@@ -1,14 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
-using Game.Combat.Missions;
 using Oblelin.Engine.Database;
-using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
 using Oblelin.Game.BaseCamp.Economy;
 using Oblelin.Game.Building;
 using Oblelin.Game.Building.Interactions;
-using Oblelin.Game.Input;
 using Oblelin.Game.Item;
 using Oblelin.Game.Storage;
 using Oblelin.Game.UI;
@@ -39,30 +36,19 @@ namespace Oblelin.Tests.Economy
 
         /// <summary>
         /// The player's day at the world map's resource point: the HUD's world map key, a click on
-        /// the point and its panel's start; the collection's reveal button and any key, which end
-        /// the day, and the day's report's next turn; runs until the HUD is back. Returns the
-        /// point's rewards.
+        /// its marker and its panel's start; the collection's reveal button and any key, which end
+        /// the day, and the day's report's next turn; runs until the world map's end of the day is
+        /// over. Returns the point's rewards.
         /// </summary>
         public static List<ItemQuantity> ResourcePoint()
         {
-            PlayedGame.RunUntil(() => !UIManager.Instance.IsBusy);
-            TripTests.Press(InputManager.UI.WorldMap);
-            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI map && WorldMapLogic.Instance && (bool)TestGame.Get(map, "m_sceneLoaded") && (bool)TestGame.Get(map, "m_interactable"));
+            PointOfInterestData point = WorldMapPointTests.Start(PointOfInterestType.ResourceCollect);
             var screen = (WorldMapUI)UIManager.Instance.CurrentScreen;
-            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config is ResourceCollectPOIConfig, out PointOfInterestData poi));
-            List<ItemQuantity> rewards = ((ResourceCollectData)poi.MissionData).Rewards;
-            EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
-            PlayedGame.RunUntil(() => TestGame.Get(TestGame.Get(screen, "m_pointOfInterestInfoLogic"), "m_data") == poi);
-            TestGame.Click(screen, "PointOfInterestInfoLogic/StartButton");
             var reveal = screen.transform.Find("ResourceCollectUI/RevealButton").GetComponent<OblelinButton>();
             PlayedGame.RunUntil(() => reveal.Interactable);
             TestGame.Click(screen, "ResourceCollectUI/RevealButton");
-            PlayedGame.RunUntil(() => TripTests.Press(InputManager.UI.AnyKey) && UIManager.Instance.CurrentScreen is EndOfDayReportUI && !UIManager.Instance.IsBusy);
-            // The world map listens for the report's next turn once the report is up.
-            TestGame.RunFrames(2);
-            TestGame.Click(UIManager.Instance.CurrentScreen, "NextTurnButton");
-            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MainHUD && !UIManager.Instance.IsBusy);
-            return rewards;
+            WorldMapPointTests.EndTheDay();
+            return ((ResourceCollectData)point.MissionData).Rewards;
         }
 
         /// <summary>
