@@ -40,7 +40,7 @@ namespace Oblelin.Tests.BaseBuilding
             var constructed = BaseWorld.Heard(BuildingEvents.ON_CONSTRUCTED);
             // A derelict foundation under the building's first cell is replaced by a normal one.
             DynamicBuffer<MapTerrainData> terrain = BaseWorld.Em.GetBuffer<MapTerrainData>(world.Zone);
-            foreach (int tile in new[] { 3 * 16 + 4, 3 * 16 + 5, 4 * 16 + 4, 4 * 16 + 5 })
+            foreach (int tile in new[] { 3 * 32 + 4, 3 * 32 + 5, 4 * 32 + 4, 4 * 32 + 5 })
             {
                 terrain[tile] = new MapTerrainData { FoundationType = FoundationType.Derelict5, TerrainType = TerrainType.Ground, IsBuildable = true };
             }
@@ -53,7 +53,7 @@ namespace Oblelin.Tests.BaseBuilding
             Assert.False(ECS.Has<BuildingPlacementInitComponent>(building));
             Assert.Equal(BaseWorld.ZoneId, ECS.GetShared<ZoneComponent>(building).Zone);
             Assert.Equal(building, Assert.Single(constructed).BuildingEntity);
-            Assert.Equal(FoundationType.Normal, BaseWorld.Em.GetBuffer<MapTerrainData>(world.Zone)[3 * 16 + 4].FoundationType);
+            Assert.Equal(FoundationType.Normal, BaseWorld.Em.GetBuffer<MapTerrainData>(world.Zone)[3 * 32 + 4].FoundationType);
             world.AssertNoExceptionFrom("Building");
         }
 
@@ -79,6 +79,13 @@ namespace Oblelin.Tests.BaseBuilding
             }
 
             Assert.Equal(new[] { BasePlanningState.Cleanup, BasePlanningState.Normal, BasePlanningState.BuildingRelocate, BasePlanningState.Normal, BasePlanningState.Deconstruction, BasePlanningState.Normal }, modes);
+            // Base planning left from the clean mode: the mode's tooltip goes with the build menu (it reads
+            // the mode's state each frame) and is parked in the UI pool's inactive container.
+            TripTests.Press(InputManager.BasePlanning.CleanupMode);
+            TestGame.RunFrames(2);
+            TripTests.Press(InputManager.UI.BuildMode);
+            PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.Normal);
+            TestGame.RunFrames(10);
             PlayedGame.AssertCleanLog();
         }
 

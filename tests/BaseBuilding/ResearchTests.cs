@@ -32,7 +32,7 @@ namespace Oblelin.Tests.BaseBuilding
         /// </summary>
         internal static Entity PoweredLab()
         {
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 3));
+            Economy.Earn.Planks(3);
             BuildMenu.Build(1, 1, 3f, 5f);
             BuildMenu.Build(2, 1, 7f, 5f);
             return BuildMenu.Build(1, 2, 11f, 5f);
@@ -84,8 +84,7 @@ namespace Oblelin.Tests.BaseBuilding
             Assert.Equal(0, lab.GetQueue().Length);
             Assert.True(research.IsUnlocked(Advanced));
             Assert.True(ResearchHelper.CanStartResearch(lab, Advanced));
-            // The research window's tree tabs and promotion panels log their missing setups.
-            Assert.DoesNotContain("Exception:", TestGame.Log);
+            PlayedGame.AssertCleanLog();
         }
     }
 }

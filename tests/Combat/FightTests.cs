@@ -176,26 +176,28 @@ namespace Oblelin.Tests.Combat
         private static ItemConfig Wood => ObjectDatabase.Instance.GetObject<ItemConfig>(new ConfigId { m_high = 1701015406, m_low = 1 });
 
         /// <summary>
+        /// The player clicks the world map's marker of the point; runs until its panel shows it.
+        /// </summary>
+        internal static void ClickMarker(WorldMapUI screen, PointOfInterestData poi)
+        {
+            TestGame.Click(screen.GetComponentInChildren<ContinentHUDView>()[poi], "Button");
+            var panel = (PointOfInterestInfoLogic)TestGame.Get(screen, "m_pointOfInterestInfoLogic");
+            PlayedGame.RunUntil(() => TestGame.Get(panel, "m_data") == poi);
+            Assert.Same(poi, TestGame.Get(panel, "m_data"));
+        }
+
+        /// <summary>
         /// The world map opened from the HUD's key, its point of the type (the shipped mission unless
         /// given) clicked and its panel's Start pressed, as the player starts a mission; runs until
         /// the mission's zone has loaded with the player's character in it.
         /// </summary>
         internal static PlayerCharacterLogic Mission(out MissionConfig mission, PointOfInterestType type = PointOfInterestType.Mission)
         {
-            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MainHUD && !UIManager.Instance.IsBusy);
-            TripTests.Press(InputManager.UI.WorldMap);
-            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI map && WorldMapLogic.Instance && (bool)TestGame.Get(map, "m_sceneLoaded") && (bool)TestGame.Get(map, "m_interactable"));
-            var screen = (WorldMapUI)UIManager.Instance.CurrentScreen;
-            Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config.Type == type, out PointOfInterestData poi));
-            mission = ((MissionPoIConfig)poi.Config).Mission;
             var loaded = new List<Zone>();
             EventBus.AddListener<Zone>(ZoneEvents.ON_AFTER_ZONE_LOAD, loaded.Add);
             var started = new List<MissionData>();
             EventBus.AddListener<MissionData>(MissionEvent.MISSION_STARTED, started.Add);
-            EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
-            var panel = (PointOfInterestInfoLogic)TestGame.Get(screen, "m_pointOfInterestInfoLogic");
-            PlayedGame.RunUntil(() => TestGame.Get(panel, "m_data") == poi);
-            TestGame.Click(screen, "PointOfInterestInfoLogic/StartButton");
+            mission = ((MissionPoIConfig)WorldMapPointTests.Start(type).Config).Mission;
             Zone zone = mission.Zone;
             // Run until the mission has begun, as the player does before playing it.
             PlayedGame.RunUntil(() => loaded.Contains(zone) && MissionLogic.Instance && CombatManager.Instance && started.Count > 0);

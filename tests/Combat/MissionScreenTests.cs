@@ -87,13 +87,13 @@ namespace Oblelin.Tests.Combat
         }
 
         /// <summary>
-        /// A new game's base camp where the player harvested the tree's wood, built the landing
-        /// pad, the dormitory in the kiosk's aura, the kiosk, the headquarters, a generator, a
-        /// battery and the lab from the build menu, landed the day's ship (its visitors housed),
+        /// A new game's base camp where the player, with the planks and wood of the world map's
+        /// resource point, built the landing pad, the dormitory in the kiosk's aura, the kiosk, the
+        /// headquarters, a generator, a battery and the lab from the build menu, landed the day's ship (its visitors housed),
         /// put a wood on the kiosk's shelf and started the first research at the lab.
         /// The end of the day that the return to base action starts on the world map shows the
         /// day's report page by page at the skip key: the level, the base's staff, visitors,
-        /// energy and income (the shelf's sale), the research the lab completed that day, the
+        /// energy and income (the rent and the shelf's sale), the research the lab completed that day, the
         /// production; once its flow ends, its previous and next buttons turn the pages and
         /// leaving it goes back to the HUD in the base camp, which shows the base's energy balance
         /// and what the battery stored.
@@ -104,9 +104,8 @@ namespace Oblelin.Tests.Combat
             using var game = new PlayedGame();
             UIManager ui = UIManager.Instance;
             FrameworkScope.Pump(ui.SetScreen<MainHUD>());
-            Economy.HarvestTests.Interact(Economy.HarvestTests.Nodes()[0].GetComponent<InteractableObject>());
             (Entity kiosk, _) = Economy.MoneyTests.VisitorsHousedInTheAuraOf(1, 5, Activity.Shopping);
-            InventorySystem.Instance.GetStorage(StorageType.Warehouse).Add(new ItemQuantity(new ConfigId { m_high = 12, m_low = 10 }, 2));
+            Economy.Earn.Planks(2);
             BuildMenu.Build(2, 2, 11f, 9f);
             Entity lab = BuildMenu.Build(1, 2, 3f, 13f);
             var shop = BuildMenu.Interact<OpenShopUIInteractionExecutor>(kiosk);
@@ -136,9 +135,11 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(new[] { "Level", "Base", "Research", "Production" }, report.transform.Find("PageTabs/ListView").GetComponentsInChildren<TMP_Text>(true).Select(tab => tab.text));
             // The generator's 10 for the lab's 4 and the dormitory's 2: all supplied, 4 stored of the battery's 50.
             Assert.Equal(new[] { "100%", "4", "50" }, new[] { "Efficiency", "Stored", "StorageSize" }.Select(text => Text(report, "BasePage/Energy/" + text)));
-            // The kiosk's sale of the wood (its cost and a fifth), the two visitors housed, no staff.
-            PlayedGame.RunUntil(() => Text(report, "BasePage/Incomes/DailyIncome") == "12");
-            Assert.Equal("12", Text(report, "BasePage/Incomes/DailyIncome"));
+            // The two visitors' rent (30 each) and the kiosk's sale of the wood (its cost and a
+            // fifth), which the chart counts among the others; the two visitors housed, no staff.
+            PlayedGame.RunUntil(() => Text(report, "BasePage/Incomes/DailyIncome") == "72");
+            Assert.Equal("72", Text(report, "BasePage/Incomes/DailyIncome"));
+            Assert.Equal(new[] { "Rent", "83%", "Others", "17%" }, report.transform.Find("BasePage/Incomes/Chart/Container").GetComponentsInChildren<TMP_Text>(true).Select(label => label.text));
             Assert.Equal("2", Text(report, "BasePage/Visitor/VisitorCount"));
             Assert.Equal("0", Text(report, "BasePage/Employee/EmployeeCount"));
             // The lab's 10 points of the day completed the first research, which has no progress left to show.

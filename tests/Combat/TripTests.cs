@@ -53,16 +53,14 @@ namespace Oblelin.Tests.Combat
             Press(InputManager.UI.WorldMap);
             PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is WorldMapUI map && WorldMapLogic.Instance && (bool)TestGame.Get(map, "m_sceneLoaded") && (bool)TestGame.Get(map, "m_interactable"));
             var screen = (WorldMapUI)UIManager.Instance.CurrentScreen;
-            Assert.True(WorldMapLogic.Instance.PoITransform.childCount == 3 && WorldMapCameraController.Instance);
+            Assert.True(WorldMapLogic.Instance.PoITransform.childCount == WorldMapData.Instance.UnlockedZones.Sum(zone => zone.Points.Count) && WorldMapCameraController.Instance);
             Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config.Type == PointOfInterestType.Mission, out PointOfInterestData poi));
             var played = new List<Zone>();
             EventBus.AddListener<Zone>(ZoneEvents.ON_AFTER_ZONE_LOAD, played.Add);
             var mission = new List<string>();
             EventBus.AddListener<MissionData>(MissionEvent.MISSION_STARTED, _ => mission.Add("started"));
             EventBus.AddListener<MissionData>(MissionEvent.MISSION_OVER, _ => mission.Add("over"));
-            EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
-            var panel = (PointOfInterestInfoLogic)TestGame.Get(screen, "m_pointOfInterestInfoLogic");
-            PlayedGame.RunUntil(() => TestGame.Get(panel, "m_data") == poi);
+            FightTests.ClickMarker(screen, poi);
             TestGame.Click(screen, "PointOfInterestInfoLogic/StartButton");
             MissionConfig config = ((MissionPoIConfig)poi.Config).Mission;
             PlayedGame.RunUntil(() => played.Count > 0);
@@ -75,11 +73,16 @@ namespace Oblelin.Tests.Combat
 
             // The objective's wave spawns its creature; the player shoots it dead with the attack key.
             PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0);
+            // In the mission's combat the HUD's menu offers neither base planning nor the overview.
+            UnityEngine.Transform menu = UIManager.Instance.GetComponentInChildren<MainHUD>().transform.Find("Menu");
+            Assert.False(menu.Find("Build").gameObject.activeSelf || menu.Find("Overview").gameObject.activeSelf);
             BaseDamageable enemy = Assert.Single(CombatManager.Instance.Characters).Damageable;
             InputManager.Combat.PrimaryAttack.SetValue(1f);
             PlayedGame.RunUntil(() => enemy.IsDead);
             InputManager.Combat.PrimaryAttack.SetValue(0f);
             PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MissionResultUI && !UIManager.Instance.IsBusy);
+            // A mission that is over offers no keep playing (only an endless one's result does).
+            Assert.False(UIManager.Instance.CurrentScreen.transform.Find("KeepPlayingButton").gameObject.activeInHierarchy);
 
             Assert.Equal(new[] { "started", "over" }, mission);
             Assert.Equal(MissionStatus.Complete, GameData.Instance.MissionState.GetMissionData(config).MissionStatus);
@@ -88,17 +91,31 @@ namespace Oblelin.Tests.Combat
             // Any key leaves the result screen for the world map's end of the day, and any key again
             // ends its new day prompt; the day's report's next turn goes on to the base camp.
             PlayedGame.RunUntil(() => PressAnyKey() && UIManager.Instance.CurrentScreen is EndOfDayReportUI && !UIManager.Instance.IsBusy);
-            TestGame.RunFrames(2);
-            TestGame.Click(UIManager.Instance.CurrentScreen, "NextTurnButton");
+            NextTurn();
             PlayedGame.RunUntil(() => played.Count == 2 && UIManager.Instance.CurrentScreen is MainHUD);
             Assert.Equal(new[] { config.Zone, PlayedGame.BaseCamp }, played);
             Assert.True(BuildingSelector.Instance && !MissionLogic.Instance && GameData.Instance.TryGetPlayer(out _));
             // The mission's success actions ended the stream.
             Assert.Null(LiveStreamChatData.Instance);
+            Assert.True(menu.Find("Build").gameObject.activeSelf && menu.Find("Overview").gameObject.activeSelf);
+            // The new day's HUD: the cancel key opens the pause menu.
+            Framework.HudTests.PauseWithTheCancelKey();
             PlayedGame.AssertCleanLog();
         }
 
         private static bool PressAnyKey() => Press(InputManager.UI.AnyKey);
+
+        /// <summary>
+        /// The day's report on screen, the player pages through it with the skip key until its flow
+        /// has ended and its next turn button shows, and clicks it.
+        /// </summary>
+        internal static void NextTurn()
+        {
+            UnityEngine.GameObject nextTurn = UIManager.Instance.CurrentScreen.transform.Find("NextTurnButton").gameObject;
+            Assert.False(nextTurn.activeSelf);
+            PlayedGame.RunUntil(() => Press(InputManager.UI.Skip) && nextTurn.activeSelf);
+            TestGame.Click(UIManager.Instance.CurrentScreen, "NextTurnButton");
+        }
 
         /// <summary>
         /// A key pressed and let go, as a player does; true, so a wait can press it on each try.

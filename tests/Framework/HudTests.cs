@@ -8,6 +8,7 @@ using Oblelin.Game.UI.Promotion;
 using Oblelin.Game.UI.Quest;
 using Oblelin.Game.UI.WorldMap;
 using Oblelin.Game.WorldMap;
+using Oblelin.Tests.Combat;
 using Oblelin.Tests.SaveLoad;
 using UnityEngine;
 using Xunit;
@@ -83,8 +84,7 @@ namespace Oblelin.Tests.Framework
             OpenWorldMap();
             UIScreen screen = ui.CurrentScreen;
             Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config.Type == PointOfInterestType.Mission, out PointOfInterestData poi));
-            EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
-            PlayedGame.RunUntil(() => TestGame.Get(TestGame.Get(screen, "m_pointOfInterestInfoLogic"), "m_data") == poi);
+            FightTests.ClickMarker((WorldMapUI)screen, poi);
 
             TestGame.Click(screen, "PointOfInterestInfoLogic/BackToPoIButton");
             TestGame.Click(screen, "PointOfInterestInfoLogic/LoadoutButton");
@@ -110,6 +110,23 @@ namespace Oblelin.Tests.Framework
             FrameworkScope.RunUntil(() => ui.CurrentScreen is DoubleChoiceWindow && !ui.IsBusy);
             TestGame.Click(ui.CurrentScreen, "ConfirmButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is TitleMenuUI && !ui.IsBusy);
+        }
+
+        /// <summary>
+        /// The player presses the cancel key over the HUD: the pause menu opens; its resume button
+        /// goes back to the HUD.
+        /// </summary>
+        internal static void PauseWithTheCancelKey()
+        {
+            UIManager ui = UIManager.Instance;
+            PlayedGame.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
+            TripTests.Press(InputManager.UI.Cancel);
+            PlayedGame.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
+            Assert.IsType<PauseMenuUI>(ui.CurrentScreen);
+            // Out of a mission, the pause offers no leave mission.
+            Assert.False(ui.CurrentScreen.transform.Find("LeaveMissionButton").gameObject.activeSelf);
+            TestGame.Click(ui.CurrentScreen, "ResumeButton");
+            PlayedGame.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
         }
 
         private static void OpenWorldMap()

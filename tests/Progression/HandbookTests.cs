@@ -148,7 +148,7 @@ namespace Oblelin.Tests.Progression
             var toggle = (OblelinToggle)TestGame.Get(ui.CurrentScreen.GetComponentInChildren<MenuButtonGroup>(), "m_inventoryToggle");
             Assert.Null(toggle.GetComponentInChildren<ReddotUI>());
 
-            Economy.HarvestTests.Interact(Economy.HarvestTests.Nodes()[0].GetComponent<InteractableObject>());
+            Economy.HarvestTests.Interact(Economy.HarvestTests.Nodes()[0].GetComponentInChildren<InteractableObject>());
             Assert.NotNull(toggle.GetComponentInChildren<ReddotUI>());
             toggle.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
             InventoryWindowUI window = Hud.Window<InventoryWindowUI>();
