@@ -27,9 +27,7 @@ namespace Oblelin.Tests.Combat
             var destroyed = new List<UniqueId>();
             EventBus.AddListener<UniqueId>(DestructibleEvents.DESTRUCTIBLE_DESTROYED, destroyed.Add);
 
-            InputManager.Combat.PrimaryAttack.SetValue(1f);
-            PlayedGame.RunUntil(() => crate.Exploded);
-            InputManager.Combat.PrimaryAttack.SetValue(0f);
+            FightTests.FireAt(() => whole, () => crate.Exploded);
 
             Assert.Equal(new[] { crate.DestructibleId }, destroyed);
             Assert.True(whole == null);

@@ -31,9 +31,11 @@ using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.Input;
 using Oblelin.Game.UI;
 using Oblelin.Game.WorldMap;
+using Oblelin.Tests.Economy;
 using Oblelin.Tests.Framework;
 using Oblelin.Tests.SaveLoad;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using Xunit;
 using MissionPoIConfig = Game.Combat.Missions.MissionPoIConfig;
 
@@ -65,8 +67,7 @@ namespace Oblelin.Tests.Combat
             TestGame.RunFrames();
             Assert.NotEmpty(Object.FindObjectsOfType<BulletV2Model>());
             Assert.Equal(capacity - 1, pistol.Capacity);
-            PlayedGame.RunUntil(() => enemy.IsDead);
-            InputManager.Combat.PrimaryAttack.SetValue(0f);
+            FireAt(() => enemy.transform, () => enemy.IsDead);
 
             Assert.True(enemy.IsDead);
             // The creature's level data makes a level 1 creature worth MasteryA * 1^MasteryB = 100.
@@ -81,11 +82,37 @@ namespace Oblelin.Tests.Combat
         }
 
         /// <summary>
+        /// In the mission of a new game, the player steps ahead and aside, past the wave's spawn point,
+        /// so its creature comes at it from behind its side; the mouse on the creature (the camera above the player, as the game's
+        /// camera follows it) and the attack key held, the pistol's graph raises look-at and aim: the
+        /// player turns to the creature and its shots hit it.
+        /// </summary>
+        [Fact]
+        public void ThePlayerFiringTurnsToTheMouseAndHitsTheCreatureBesideIt()
+        {
+            using var game = new PlayedGame();
+            PlayerCharacterLogic player = Mission(out _);
+            PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0 && player.WeaponLogic.ActiveWeapon is PistolWeapon);
+            BaseCharacterLogic creature = Assert.Single(CombatManager.Instance.Characters);
+            InteractionTests.Walk(player.GetComponent<CharacterController>(), (player.transform.forward + player.transform.right).normalized, 6f);
+            float Angle() => Vector3.Angle(player.transform.forward, Vector3.ProjectOnPlane(creature.transform.position - player.transform.position, Vector3.up));
+            PlayedGame.RunUntil(() => Vector3.Distance(creature.transform.position, player.transform.position) < 3f);
+            Assert.True(Angle() > 90f, Angle().ToString());
+            float health = creature.Damageable.Health;
+
+            FireAt(() => creature.transform, () => creature.Damageable.Health < health);
+
+            Assert.True(Angle() < 10f, Angle().ToString());
+            PlayedGame.AssertCleanLog();
+            LeaveMission();
+        }
+
+        /// <summary>
         /// A new game's world map draws the dungeon's point from its region's pool at the region's
         /// position; its start loads the dungeon, whose mission activates its rooms' spawners; with
         /// the skill key's wingmen out, the attack key kills the hall's creatures and the guardian,
-        /// which wins the mission, and the hall's chest opens to the loot table's wood and the
-        /// region's.
+        /// which wins the mission; the player keeps playing and opens the hall's chest with the
+        /// interact key, to the loot table's wood and the region's.
         /// </summary>
         [Fact]
         public void ANewGameWinsTheDungeonMissionOfTheWorldMapWithThePlayersWeapon()
@@ -102,25 +129,24 @@ namespace Oblelin.Tests.Combat
             var enemies = CombatManager.Instance.Characters.Select(c => c.Damageable).ToList();
 
             TripTests.Press(InputManager.Combat.Skill1);
-            InputManager.Combat.PrimaryAttack.SetValue(1f);
-            PlayedGame.RunUntil(() => enemies.All(e => e.IsDead));
-            InputManager.Combat.PrimaryAttack.SetValue(0f);
+            Transform player = GameData.Instance.Player.transform;
+            FireAt(() => enemies.Where(e => !e.IsDead).OrderBy(e => Vector3.Distance(e.transform.position, player.position)).FirstOrDefault()?.transform, () => enemies.All(e => e.IsDead));
             PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MissionResultUI && !UIManager.Instance.IsBusy);
             // The mission state records the win, the three kills and the skill the player cast.
             MissionData won = GameData.Instance.MissionState.GetMissionData(mission);
             Assert.Equal((MissionStatus.Complete, 3, true), (won.MissionStatus, won.EnemyKilled, won.UsedAbility));
 
-            // The hall's chest, opened by the player, throws its table's wood and its region's, which
-            // fly to the player's drone.
+            // The player keeps playing, walks up to the hall's chest and opens it with the interact
+            // key: it throws its table's wood and its region's, which fly to the player's drone.
+            TestGame.Click(UIManager.Instance.CurrentScreen, "KeepPlayingButton");
+            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MainHUD && !UIManager.Instance.IsBusy);
             var collected = new List<ItemQuantity>();
             EventBus.AddListener<ItemQuantity>(LootEvents.LOOT_COLLECTED, collected.Add);
             LootboxLogic chest = Object.FindObjectsOfType<LootboxLogic>().First(c => c.transform.position == new Vector3(0, 0, 24));
-            var player = new MapNullable<BaseCharacterLogic>(GameData.Instance.Player.GetComponent<PlayerCharacterLogic>());
-            chest.GetComponentInChildren<InteractableObject>().Interact(player);
+            HarvestTests.Interact(chest.GetComponentInChildren<InteractableObject>());
             PlayedGame.RunUntil(() => collected.Count == 2);
             Assert.Equal(new[] { new ItemQuantity(Wood, 2), new ItemQuantity(Wood, 2) }, collected);
             PlayedGame.AssertCleanLog();
-            LeaveResult();
             LeaveMission();
         }
 
@@ -166,6 +192,27 @@ namespace Oblelin.Tests.Combat
         {
             PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MissionResultUI && !UIManager.Instance.IsBusy);
             FrameworkScope.Pump(UIManager.Instance.PopScreen());
+        }
+
+        /// <summary>
+        /// The attack key held, the mouse kept on the target (the camera above the player, as the
+        /// game's camera follows it), until done: as a player fires at what it aims at.
+        /// </summary>
+        internal static void FireAt(System.Func<Transform> target, System.Func<bool> done)
+        {
+            Camera camera = Camera.main;
+            Transform player = GameData.Instance.Player.transform;
+            InputManager.Combat.PrimaryAttack.SetValue(1f);
+            PlayedGame.RunUntil(() =>
+            {
+                camera.transform.SetPositionAndRotation(player.position + Vector3.up * 20f, Quaternion.Euler(90f, 0f, 0f));
+                if (target() is Transform aimed)
+                {
+                    Mouse.current.position.SetValue((Vector2)camera.WorldToScreenPoint(aimed.position));
+                }
+                return done();
+            });
+            InputManager.Combat.PrimaryAttack.SetValue(0f);
         }
 
         /// <summary>

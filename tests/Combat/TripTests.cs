@@ -76,9 +76,7 @@ namespace Oblelin.Tests.Combat
             // The objective's wave spawns its creature; the player shoots it dead with the attack key.
             PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0);
             BaseDamageable enemy = Assert.Single(CombatManager.Instance.Characters).Damageable;
-            InputManager.Combat.PrimaryAttack.SetValue(1f);
-            PlayedGame.RunUntil(() => enemy.IsDead);
-            InputManager.Combat.PrimaryAttack.SetValue(0f);
+            FightTests.FireAt(() => enemy.transform, () => enemy.IsDead);
             PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MissionResultUI && !UIManager.Instance.IsBusy);
 
             Assert.Equal(new[] { "started", "over" }, mission);
