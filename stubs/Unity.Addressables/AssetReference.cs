@@ -56,7 +56,15 @@ namespace UnityEngine.AddressableAssets
             }
             object scene = m_Operation.m_Op.Result;
             ReleaseAsset();
-            op.Succeed(scene);
+            AsyncOperation unload = SceneManager.UnloadSceneAsync(((SceneInstance)scene).Scene);
+            if (unload == null)
+            {
+                op.Succeed(scene);
+            }
+            else
+            {
+                unload.Completed += _ => op.Succeed(scene);
+            }
             return new AsyncOperationHandle<SceneInstance>(op);
         }
 

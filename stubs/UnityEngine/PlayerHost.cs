@@ -47,6 +47,7 @@ namespace UnityEngine
             {
                 Time.BeginFrame(deltaTime);
                 Run(LowLevel.PlayerLoop.Current);
+                SceneManager.RunPendingUnloads();
                 ScriptRunner.RunPendingDestroys();
                 if (Application.s_QuitRequested)
                 {
@@ -62,10 +63,10 @@ namespace UnityEngine
 
         public static GameObject NewPrefab(string name) => new GameObject(name, (SceneData)null);
 
+        // The awaits resumed after the scripts' Update; what they destroy goes at the frame's end, after LateUpdate, as the rest.
         internal static void RunDelayedTasks()
         {
             s_Context?.Pump();
-            ScriptRunner.RunPendingDestroys();
         }
 
         private static bool TryQuit()

@@ -60,7 +60,8 @@ namespace Oblelin.Tests.Combat
         }
 
         /// <summary>
-        /// The pause menu's leave mission button, in the mission, fails it and shows its result.
+        /// The pause menu's leave mission button, in the mission with its wave's creature alive, fails
+        /// it and shows its result; the mission's zone unloaded with its creature, nothing is logged.
         /// </summary>
         [Fact]
         public void ThePausesLeaveMissionFailsTheMission()
@@ -68,6 +69,8 @@ namespace Oblelin.Tests.Combat
             using var game = new PlayedGame();
             UIManager ui = UIManager.Instance;
             FightTests.Mission(out MissionConfig mission);
+            PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0);
+            TestGame.RunFrames(10);
 
             ui.OnCancel(null);
             FrameworkScope.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
@@ -77,6 +80,8 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(MissionStatus.Fail, GameData.Instance.MissionState.GetMissionData(mission).MissionStatus);
             Assert.Equal(1f, UnityEngine.Time.timeScale);
             FrameworkScope.Pump(ui.PopScreen());
+            FightTests.LeaveMission();
+            PlayedGame.AssertCleanLog();
         }
 
         /// <summary>

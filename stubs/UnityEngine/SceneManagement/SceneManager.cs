@@ -9,6 +9,7 @@ namespace UnityEngine.SceneManagement
     {
         private static readonly List<SceneData> s_Scenes = new List<SceneData>();
         private static readonly Dictionary<string, GameObject> s_Shipped = new Dictionary<string, GameObject>();
+        private static readonly List<(SceneData scene, AsyncOperation operation)> s_Unloads = new List<(SceneData, AsyncOperation)>();
         private static SceneData s_Active;
         private static SceneData s_DontDestroy;
         private static int s_NextHandle;
@@ -60,14 +61,33 @@ namespace UnityEngine.SceneManagement
             return new AsyncOperation(true);
         }
 
+        // The scene goes at the frame's end, after LateUpdate, as Unity unloads it between frames; asked again meanwhile, the same operation.
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             if (scene.m_Data == null || !s_Scenes.Contains(scene.m_Data))
             {
                 return null;
             }
-            Unload(scene.m_Data);
-            return new AsyncOperation(true);
+            (SceneData _, AsyncOperation pending) = s_Unloads.Find(unload => unload.scene == scene.m_Data);
+            if (pending == null)
+            {
+                pending = new AsyncOperation(false);
+                s_Unloads.Add((scene.m_Data, pending));
+            }
+            return pending;
+        }
+
+        internal static void RunPendingUnloads()
+        {
+            foreach ((SceneData scene, AsyncOperation operation) in s_Unloads.ToArray())
+            {
+                s_Unloads.RemoveAt(0);
+                if (s_Scenes.Contains(scene))
+                {
+                    Unload(scene);
+                }
+                operation.Complete();
+            }
         }
 
         /// <summary>
