@@ -34,22 +34,21 @@ namespace Oblelin.Tests.Combat
     public class MissionScreenTests
     {
         /// <summary>
-        /// The player's death in the mission, with the cloning charges a redeploy costs, shows the
-        /// death screen; its return to base fails the mission, whose result shows.
+        /// The player's death by the creatures' claws in the dungeon, with the cloning charges a
+        /// redeploy costs, shows the death screen; its return to base fails the mission, whose result
+        /// shows.
         /// </summary>
         [Fact]
         public void ThePlayersDeathShowsTheDeathScreenWhoseReturnFailsTheMission()
         {
             using var game = new PlayedGame();
             UIManager ui = UIManager.Instance;
-            FightTests.Mission(out MissionConfig mission);
-            var player = GameData.Instance.Player.GetComponent<PlayerDamageable>();
+            FightTests.Mission(out MissionConfig mission, PointOfInterestType.Dungeon);
             var cloning = ECS.GetExistingSystem<CloningFacilitySystem>();
             cloning.ChangeCloningCharges(GameConfiguration.Instance.CloningFacilityConfig.ChargesForReSpawn);
             int charges = cloning.GetCurrentCloningCharges();
 
-            player.Damage(player.Health);
-            FrameworkScope.RunUntil(() => ui.CurrentScreen is DeathScreenUI && !ui.IsBusy);
+            PlayedGame.RunUntil(() => ui.CurrentScreen is DeathScreenUI && !ui.IsBusy);
             ((OblelinButton)TestGame.Get(ui.CurrentScreen, "m_returnBaseButton")).OnClick.Invoke();
             FrameworkScope.RunUntil(() => ui.CurrentScreen is MissionResultUI && !ui.IsBusy);
 

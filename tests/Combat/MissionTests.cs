@@ -3,7 +3,11 @@ using Game.General.Scripts.Building.CloningFacility;
 using Oblelin.Engine;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
+using Game.Combat.Scripts.Weapons_New;
 using Oblelin.Game.AI;
+using Oblelin.Game.Combat;
+using Oblelin.Game.WorldMap;
+using System.Collections.Generic;
 using Oblelin.Game.Combat.Missions;
 using Oblelin.Tests.SaveLoad;
 using Xunit;
@@ -35,28 +39,33 @@ namespace Oblelin.Tests.Combat
         }
 
         /// <summary>
-        /// A new game has fewer cloning charges than a redeploy takes: the player's death in the
-        /// mission fails it without the death screen, and its result shows.
+        /// A new game has fewer cloning charges than a redeploy takes: the player standing in the
+        /// dungeon, the hall's creatures' claws kill it, which fails the mission without the death
+        /// screen, and its result shows.
         /// </summary>
         [Fact]
-        public void WithoutCloningChargesThePlayersDeathFailsTheMission()
+        public void WithoutCloningChargesThePlayersDeathByTheCreaturesClawsFailsTheMission()
         {
             using var game = new PlayedGame();
             UIManager ui = UIManager.Instance;
-            FightTests.Mission(out MissionConfig mission);
+            FightTests.Mission(out MissionConfig mission, PointOfInterestType.Dungeon);
             Assert.True(ECS.GetExistingSystem<CloningFacilitySystem>().GetCurrentCloningCharges() < GameConfiguration.Instance.CloningFacilityConfig.ChargesForReSpawn);
             var player = GameData.Instance.Player.GetComponent<PlayerDamageable>();
             bool deathScreen = false;
+            var hits = new List<IDamageSource>();
+            player.DamageEvent += (_, source) => hits.Add(source);
 
-            player.Damage(player.Health);
             PlayedGame.RunUntil(() => (deathScreen |= ui.CurrentScreen is DeathScreenUI) || ui.CurrentScreen is MissionResultUI && !ui.IsBusy);
 
+            Assert.True(player.IsDead);
+            Assert.IsType<CreatureMeleeDamageSource>(hits[hits.Count - 1]);
             Assert.False(deathScreen);
             Assert.Equal(MissionStatus.Fail, GameData.Instance.MissionState.GetMissionData(mission).MissionStatus);
             Assert.False(GameData.Instance.IsInMission);
             // Hidden before the scene goes, the result screen lets go of the any key input.
             PlayedGame.Finish(ui.PopScreen());
             FightTests.LeaveMission();
+            PlayedGame.AssertCleanLog();
         }
     }
 }
