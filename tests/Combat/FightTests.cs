@@ -109,10 +109,10 @@ namespace Oblelin.Tests.Combat
 
         /// <summary>
         /// A new game's world map draws the dungeon's point from its region's pool at the region's
-        /// position; its start loads the dungeon, whose mission activates its rooms' spawners; with
-        /// the skill key's wingmen out, the attack key kills the hall's creatures and the guardian,
-        /// which wins the mission; the player keeps playing and opens the hall's chest with the
-        /// interact key, to the loot table's wood and the region's.
+        /// position; its start loads the dungeon, whose mission activates its rooms' spawners; the
+        /// player walks up to the hall's chest and opens it with the interact key, to the loot table's
+        /// wood and the region's; with the skill key's wingmen out, the attack key kills the hall's
+        /// creatures and the guardian, which wins the mission.
         /// </summary>
         [Fact]
         public void ANewGameWinsTheDungeonMissionOfTheWorldMapWithThePlayersWeapon()
@@ -128,6 +128,15 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(new[] { new Vector3(0, 0, 24), new Vector3(30, 0, 20) }, Object.FindObjectsOfType<LootboxLogic>().Select(c => c.transform.position).OrderBy(p => p.x));
             var enemies = CombatManager.Instance.Characters.Select(c => c.Damageable).ToList();
 
+            // The player walks up to the hall's chest and opens it with the interact key: it throws
+            // its table's wood and its region's, which fly to the player's drone.
+            var collected = new List<ItemQuantity>();
+            EventBus.AddListener<ItemQuantity>(LootEvents.LOOT_COLLECTED, collected.Add);
+            LootboxLogic chest = Object.FindObjectsOfType<LootboxLogic>().First(c => c.transform.position == new Vector3(0, 0, 24));
+            HarvestTests.Interact(chest.GetComponentInChildren<InteractableObject>());
+            PlayedGame.RunUntil(() => collected.Count == 2);
+            Assert.Equal(new[] { new ItemQuantity(Wood, 2), new ItemQuantity(Wood, 2) }, collected);
+
             TripTests.Press(InputManager.Combat.Skill1);
             Transform player = GameData.Instance.Player.transform;
             FireAt(() => enemies.Where(e => !e.IsDead).OrderBy(e => Vector3.Distance(e.transform.position, player.position)).FirstOrDefault()?.transform, () => enemies.All(e => e.IsDead));
@@ -135,18 +144,8 @@ namespace Oblelin.Tests.Combat
             // The mission state records the win, the three kills and the skill the player cast.
             MissionData won = GameData.Instance.MissionState.GetMissionData(mission);
             Assert.Equal((MissionStatus.Complete, 3, true), (won.MissionStatus, won.EnemyKilled, won.UsedAbility));
-
-            // The player keeps playing, walks up to the hall's chest and opens it with the interact
-            // key: it throws its table's wood and its region's, which fly to the player's drone.
-            TestGame.Click(UIManager.Instance.CurrentScreen, "KeepPlayingButton");
-            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MainHUD && !UIManager.Instance.IsBusy);
-            var collected = new List<ItemQuantity>();
-            EventBus.AddListener<ItemQuantity>(LootEvents.LOOT_COLLECTED, collected.Add);
-            LootboxLogic chest = Object.FindObjectsOfType<LootboxLogic>().First(c => c.transform.position == new Vector3(0, 0, 24));
-            HarvestTests.Interact(chest.GetComponentInChildren<InteractableObject>());
-            PlayedGame.RunUntil(() => collected.Count == 2);
-            Assert.Equal(new[] { new ItemQuantity(Wood, 2), new ItemQuantity(Wood, 2) }, collected);
             PlayedGame.AssertCleanLog();
+            LeaveResult();
             LeaveMission();
         }
 
