@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Animator: runs the controller it is given (m_Controller), each frame after the scripts' Update (the player
-// loop's PreLateUpdate.DirectorUpdateAnimationBegin): each layer enters its default state, plays the state's blank clip for its length at
-// the state's speed, fires the clip's events as their times pass, and takes the first transition whose conditions hold (a trigger is
+// loop's PreLateUpdate.DirectorUpdateAnimationBegin): each layer enters its first state, plays the state's blank clip for its length,
+// fires the clip's events as their times pass, and takes the first transition whose conditions hold (a trigger is
 // consumed by it) and whose exit time is reached, at once (no blending); the states' behaviours, its own copies of the controller's, get
 // their enter, update and exit calls. Parameters are kept by StringToHash id, those the controller lacks too. Nothing is posed, so the
 // root stays at the transform. With no controller a played state is only recorded.
@@ -165,7 +165,7 @@ namespace UnityEngine
             if (layerIndex < m_Layers.Length)
             {
                 LayerRun run = m_Layers[layerIndex];
-                return Info(run, run.State >= 0 ? run.State : DefaultState(run.Data));
+                return Info(run, run.State >= 0 ? run.State : run.Data.m_States.Length > 0 ? 0 : -1);
             }
             return m_States.TryGetValue(layerIndex, out AnimatorStateInfo info) ? info : default;
         }
@@ -250,10 +250,6 @@ namespace UnityEngine
                 run.Pending = -1;
             }
             m_Values.Clear();
-            foreach (AnimatorControllerParameter parameter in m_Controller?.m_Parameters ?? new AnimatorControllerParameter[0])
-            {
-                m_Values[parameter.nameHash] = parameter.DefaultValue;
-            }
         }
 
         // The controller's layers and parameters, and the animator's own copies of its states' behaviours.
@@ -273,10 +269,6 @@ namespace UnityEngine
                 int id = StringToHash(parameter.m_Name);
                 parameter.nameHash = id;
                 m_Parameters[id] = parameter;
-                if (!m_Values.ContainsKey(id))
-                {
-                    m_Values[id] = parameter.DefaultValue;
-                }
             }
             m_Layers = new LayerRun[m_Controller.m_Layers.Length];
             for (int i = 0; i < m_Layers.Length; i++)
@@ -311,17 +303,17 @@ namespace UnityEngine
             }
             if (run.State < 0)
             {
-                Enter(run, layer, DefaultState(run.Data), 0f);
+                Enter(run, layer, 0, 0f);
                 return;
             }
             AnimatorStateData state = run.Data.m_States[run.State];
             float previous = run.Time;
-            run.Time += deltaTime * state.m_Speed * (state.m_SpeedParameter.Length > 0 ? GetFloat(state.m_SpeedParameter) : 1f);
+            run.Time += deltaTime;
             FireEvents(state, previous, run.Time, false);
             AnimatorTransitionData transition = FindTransition(run);
             if (transition != null)
             {
-                Enter(run, layer, FindState(run.Data, StringToHash(transition.m_DestinationState)), transition.m_Offset);
+                Enter(run, layer, FindState(run.Data, StringToHash(transition.m_DestinationState)), 0f);
                 return;
             }
             AnimatorStateInfo info = Info(run, run.State);
@@ -361,26 +353,22 @@ namespace UnityEngine
         {
             AnimatorStateData state = run.Data.m_States[run.State];
             float normalizedTime = run.Time / Length(state);
-            foreach (AnimatorTransitionData[] transitions in new[] { run.Data.m_AnyStateTransitions, state.m_Transitions })
+            foreach (AnimatorTransitionData transition in state.m_Transitions)
             {
-                foreach (AnimatorTransitionData transition in transitions)
+                if (transition.m_HasExitTime && normalizedTime < transition.m_ExitTime || !transition.m_HasExitTime && transition.m_Conditions.Length == 0
+                    || !Array.TrueForAll(transition.m_Conditions, Holds))
                 {
-                    bool self = transitions == run.Data.m_AnyStateTransitions && StringToHash(transition.m_DestinationState) == StringToHash(state.m_Name);
-                    if (self || transition.m_HasExitTime && normalizedTime < transition.m_ExitTime || !transition.m_HasExitTime && transition.m_Conditions.Length == 0
-                        || !Array.TrueForAll(transition.m_Conditions, Holds))
-                    {
-                        continue;
-                    }
-                    foreach (AnimatorConditionData condition in transition.m_Conditions)
-                    {
-                        int id = StringToHash(condition.m_Parameter);
-                        if (m_Parameters.TryGetValue(id, out AnimatorControllerParameter parameter) && parameter.type == AnimatorControllerParameterType.Trigger)
-                        {
-                            m_Values[id] = 0f;
-                        }
-                    }
-                    return transition;
+                    continue;
                 }
+                foreach (AnimatorConditionData condition in transition.m_Conditions)
+                {
+                    int id = StringToHash(condition.m_Parameter);
+                    if (m_Parameters.TryGetValue(id, out AnimatorControllerParameter parameter) && parameter.type == AnimatorControllerParameterType.Trigger)
+                    {
+                        m_Values[id] = 0f;
+                    }
+                }
+                return transition;
             }
             return null;
         }
@@ -527,11 +515,6 @@ namespace UnityEngine
         }
 
         private static float Length(AnimatorStateData state) => state.m_Motion != null && state.m_Motion.length > 0f ? state.m_Motion.length : 1f;
-
-        private static int DefaultState(AnimatorLayerData layer)
-        {
-            return layer.m_States.Length == 0 ? -1 : layer.m_DefaultState.Length == 0 ? 0 : FindState(layer, StringToHash(layer.m_DefaultState));
-        }
 
         private static int FindState(AnimatorLayerData layer, int hash)
         {

@@ -9,6 +9,5 @@ namespace UnityEngine
         }
 
         public AnimationClip clip { get; }
-        public float weight => clip != null ? 1f : 0f;
     }
 }

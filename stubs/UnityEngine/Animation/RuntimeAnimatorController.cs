@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.RuntimeAnimatorController: an animator controller asset as it ships (JSON under src/Data): its parameters
-// with their defaults, and its layers of states, each with its clip, speed, tag, behaviours and transitions (on parameter conditions
-// and on exit time), as the Animator runs them.
+// and their types, and its layers of states, each with its clip, tag, behaviours and transitions (on parameter conditions and on exit
+// time), as the Animator runs them.
 using System;
 using System.Collections.Generic;
 
@@ -32,19 +32,17 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A layer: its states (the default one first unless named), and the transitions from any state.
+    /// A layer: its states, the first the default one.
     /// </summary>
     [Serializable]
     internal sealed class AnimatorLayerData
     {
         internal string m_Name = "Base Layer";
-        internal string m_DefaultState = string.Empty;
         internal AnimatorStateData[] m_States = new AnimatorStateData[0];
-        internal AnimatorTransitionData[] m_AnyStateTransitions = new AnimatorTransitionData[0];
     }
 
     /// <summary>
-    /// A state: its clip (none: it lasts a second), its speed, optionally times a float parameter, and the behaviours and transitions it has.
+    /// A state: its clip (none: it lasts a second), its tag, and the behaviours and transitions it has.
     /// </summary>
     [Serializable]
     internal sealed class AnimatorStateData
@@ -52,15 +50,13 @@ namespace UnityEngine
         internal string m_Name = string.Empty;
         internal string m_Tag = string.Empty;
         internal AnimationClip m_Motion;
-        internal float m_Speed = 1f;
-        internal string m_SpeedParameter = string.Empty;
         internal StateMachineBehaviour[] m_StateMachineBehaviours = new StateMachineBehaviour[0];
         internal AnimatorTransitionData[] m_Transitions = new AnimatorTransitionData[0];
     }
 
     /// <summary>
     /// A transition to the named state once its conditions hold and, with an exit time, once the state's normalized time reaches it.
-    /// There is no blending: the destination starts at once, at its offset.
+    /// There is no blending: the destination starts at once.
     /// </summary>
     [Serializable]
     internal sealed class AnimatorTransitionData
@@ -68,7 +64,6 @@ namespace UnityEngine
         internal string m_DestinationState = string.Empty;
         internal bool m_HasExitTime;
         internal float m_ExitTime = 1f;
-        internal float m_Offset;
         internal AnimatorConditionData[] m_Conditions = new AnimatorConditionData[0];
     }
 
