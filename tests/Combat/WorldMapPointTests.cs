@@ -106,15 +106,15 @@ namespace Oblelin.Tests.Combat
         private static int Today => ECS.GetExistingSystem<DaySystem>().CurrentDay;
 
         /// <summary>
-        /// The attack key held until the mission's creatures are dead, which wins it.
+        /// The attack key held, the mouse on the nearest creature, until the mission's creatures are
+        /// dead, which wins it.
         /// </summary>
         private static void Win()
         {
             PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0);
             var enemies = CombatManager.Instance.Characters.Select(c => c.Damageable).ToList();
-            InputManager.Combat.PrimaryAttack.SetValue(1f);
-            PlayedGame.RunUntil(() => enemies.All(e => e.IsDead));
-            InputManager.Combat.PrimaryAttack.SetValue(0f);
+            UnityEngine.Transform player = GameData.Instance.Player.transform;
+            FightTests.FireAt(() => enemies.Where(e => !e.IsDead).OrderBy(e => UnityEngine.Vector3.Distance(e.transform.position, player.position)).FirstOrDefault()?.transform, () => enemies.All(e => e.IsDead));
             PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MissionResultUI && !UIManager.Instance.IsBusy);
         }
 

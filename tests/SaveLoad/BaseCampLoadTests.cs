@@ -93,9 +93,7 @@ namespace Oblelin.Tests.SaveLoad
             FightTests.Mission(out _);
             PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0);
             BaseDamageable enemy = Assert.Single(CombatManager.Instance.Characters).Damageable;
-            InputManager.Combat.PrimaryAttack.SetValue(1f);
-            PlayedGame.RunUntil(() => enemy.IsDead);
-            InputManager.Combat.PrimaryAttack.SetValue(0f);
+            FightTests.FireAt(() => enemy.transform, () => enemy.IsDead);
             NextTurn();
             PlayedGame.RunUntil(() => zones.Count == 2 && UIManager.Instance.CurrentScreen is MainHUD && !UIManager.Instance.IsBusy);
 
