@@ -139,8 +139,7 @@ namespace Oblelin.Tests.Combat
         {
             PlayedGame.RunUntil(() => TripTests.Press(InputManager.UI.AnyKey) && UIManager.Instance.CurrentScreen is EndOfDayReportUI && !UIManager.Instance.IsBusy);
             var flow = (IUIProcess)TestGame.Get(Object.FindObjectOfType<WorldMapUI>(), "m_process");
-            TestGame.RunFrames(2);
-            TestGame.Click(UIManager.Instance.CurrentScreen, "NextTurnButton");
+            TripTests.NextTurn();
             PlayedGame.RunUntil(() => flow.Finished && UIManager.Instance.CurrentScreen is MainHUD && !UIManager.Instance.IsBusy);
             Assert.True(flow.Finished);
         }
@@ -157,7 +156,14 @@ namespace Oblelin.Tests.Combat
             var screen = (WorldMapUI)UIManager.Instance.CurrentScreen;
             POIHUDLogic marker = ((ContinentHUDView)TestGame.Get(screen, "m_continentHudView")).POIInstances.FirstOrDefault(m => m.Data.Config.Type == type);
             Assert.True(marker != null && marker.Interactable && marker.Alpha == 1, $"the map shows no {type} to click");
-            marker.OnClick();
+            if (!marker.isActiveAndEnabled)
+            {
+                // A later day's map opens on the planet, where the player clicks the point's region to zoom in on its markers.
+                ZoneLogic region = Object.FindObjectsOfType<ZoneLogic>().Single(z => z.Data.Points.Contains(marker.Data));
+                UnityEngine.EventSystems.ExecuteEvents.Execute(region.gameObject, new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+                PlayedGame.RunUntil(() => marker.isActiveAndEnabled);
+            }
+            TestGame.Click(marker, "Button");
             var panel = (PointOfInterestInfoLogic)TestGame.Get(screen, "m_pointOfInterestInfoLogic");
             PlayedGame.RunUntil(() => TestGame.Get(panel, "m_data") == marker.Data);
             TestGame.Click(screen, "PointOfInterestInfoLogic/StartButton");

@@ -84,8 +84,7 @@ namespace Oblelin.Tests.Framework
             OpenWorldMap();
             UIScreen screen = ui.CurrentScreen;
             Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config.Type == PointOfInterestType.Mission, out PointOfInterestData poi));
-            EventBus.Dispatch(WorldMapUIEvents.POINTER_CLICK_POI, poi);
-            PlayedGame.RunUntil(() => TestGame.Get(TestGame.Get(screen, "m_pointOfInterestInfoLogic"), "m_data") == poi);
+            FightTests.ClickMarker((WorldMapUI)screen, poi);
 
             TestGame.Click(screen, "PointOfInterestInfoLogic/BackToPoIButton");
             TestGame.Click(screen, "PointOfInterestInfoLogic/LoadoutButton");
@@ -124,6 +123,8 @@ namespace Oblelin.Tests.Framework
             TripTests.Press(InputManager.UI.Cancel);
             PlayedGame.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
             Assert.IsType<PauseMenuUI>(ui.CurrentScreen);
+            // Out of a mission, the pause offers no leave mission.
+            Assert.False(ui.CurrentScreen.transform.Find("LeaveMissionButton").gameObject.activeSelf);
             TestGame.Click(ui.CurrentScreen, "ResumeButton");
             PlayedGame.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
         }

@@ -110,8 +110,9 @@ namespace Oblelin.Tests.Npcs
             Assert.Equal(passengers.OrderBy(v => v.Index), Enumerable.Range(0, candidates.Count).Select(i => candidates[i].GetComponent<EntityNameView>().Data).OrderBy(v => v.Index));
             Entity visitor = Hire(window, v => v == passengers[1]);
 
-            // The fee earned for it is spent.
+            // The fee earned for it is spent; short of the other's, the player cannot hire it.
             Assert.Equal(money - fee, MoneyHelper.CurrentMoney);
+            Assert.False(window.transform.Find("VisitorHiring/HireButton").GetComponent<OblelinButton>().Interactable);
             Assert.Equal(1, candidates.Count);
             Assert.True(ECS.Has<EmployeeTagComponent>(visitor) && ECS.Has<NewEmployeeTagComponent>(visitor) && ECS.Has<JobNeedComponent>(visitor));
             Assert.False(ECS.Has<VisitorTagComponent>(visitor) || ECS.Has<HasSpaceshipComponent>(visitor));
