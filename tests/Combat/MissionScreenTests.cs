@@ -41,22 +41,21 @@ namespace Oblelin.Tests.Combat
     public class MissionScreenTests
     {
         /// <summary>
-        /// The player's death in the mission, with the cloning charges a redeploy costs, shows the
-        /// death screen; its return to base fails the mission, whose result shows.
+        /// The player's death by the creatures' claws in the dungeon, with the cloning charges a
+        /// redeploy costs, shows the death screen; its return to base fails the mission, whose result
+        /// shows.
         /// </summary>
         [Fact]
         public void ThePlayersDeathShowsTheDeathScreenWhoseReturnFailsTheMission()
         {
             using var game = new PlayedGame();
             UIManager ui = UIManager.Instance;
-            FightTests.Mission(out MissionConfig mission);
-            var player = GameData.Instance.Player.GetComponent<PlayerDamageable>();
+            FightTests.Mission(out MissionConfig mission, PointOfInterestType.Dungeon);
             var cloning = ECS.GetExistingSystem<CloningFacilitySystem>();
             cloning.ChangeCloningCharges(GameConfiguration.Instance.CloningFacilityConfig.ChargesForReSpawn);
             int charges = cloning.GetCurrentCloningCharges();
 
-            player.Damage(player.Health);
-            FrameworkScope.RunUntil(() => ui.CurrentScreen is DeathScreenUI && !ui.IsBusy);
+            PlayedGame.RunUntil(() => ui.CurrentScreen is DeathScreenUI && !ui.IsBusy);
             ((OblelinButton)TestGame.Get(ui.CurrentScreen, "m_returnBaseButton")).OnClick.Invoke();
             FrameworkScope.RunUntil(() => ui.CurrentScreen is MissionResultUI && !ui.IsBusy);
 
@@ -67,7 +66,8 @@ namespace Oblelin.Tests.Combat
         }
 
         /// <summary>
-        /// The pause menu's leave mission button, in the mission, fails it and shows its result.
+        /// The pause menu's leave mission button, in the mission with its wave's creature alive, fails
+        /// it and shows its result; the mission's zone unloaded with its creature, nothing is logged.
         /// </summary>
         [Fact]
         public void ThePausesLeaveMissionFailsTheMission()
@@ -75,6 +75,8 @@ namespace Oblelin.Tests.Combat
             using var game = new PlayedGame();
             UIManager ui = UIManager.Instance;
             FightTests.Mission(out MissionConfig mission);
+            PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0);
+            TestGame.RunFrames(10);
 
             ui.OnCancel(null);
             FrameworkScope.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
@@ -84,6 +86,8 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(MissionStatus.Fail, GameData.Instance.MissionState.GetMissionData(mission).MissionStatus);
             Assert.Equal(1f, UnityEngine.Time.timeScale);
             FrameworkScope.Pump(ui.PopScreen());
+            FightTests.LeaveMission();
+            PlayedGame.AssertCleanLog();
         }
 
         /// <summary>

@@ -77,9 +77,7 @@ namespace Oblelin.Tests.Combat
             UnityEngine.Transform menu = UIManager.Instance.GetComponentInChildren<MainHUD>().transform.Find("Menu");
             Assert.False(menu.Find("Build").gameObject.activeSelf || menu.Find("Overview").gameObject.activeSelf);
             BaseDamageable enemy = Assert.Single(CombatManager.Instance.Characters).Damageable;
-            InputManager.Combat.PrimaryAttack.SetValue(1f);
-            PlayedGame.RunUntil(() => enemy.IsDead);
-            InputManager.Combat.PrimaryAttack.SetValue(0f);
+            FightTests.FireAt(() => enemy.transform, () => enemy.IsDead);
             PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MissionResultUI && !UIManager.Instance.IsBusy);
             // A mission that is over offers no keep playing (only an endless one's result does).
             Assert.False(UIManager.Instance.CurrentScreen.transform.Find("KeepPlayingButton").gameObject.activeInHierarchy);
