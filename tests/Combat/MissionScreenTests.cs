@@ -41,16 +41,16 @@ namespace Oblelin.Tests.Combat
     public class MissionScreenTests
     {
         /// <summary>
-        /// The player's death by the creatures' claws in the dungeon, with the cloning charges a
-        /// redeploy costs, shows the death screen; its return to base fails the mission, whose result
-        /// shows.
+        /// The player's death by the claws of the mission's creature, which its wave waits to see
+        /// killed, with the cloning charges a redeploy costs, shows the death screen; its return to
+        /// base fails the mission, whose result shows.
         /// </summary>
         [Fact]
         public void ThePlayersDeathShowsTheDeathScreenWhoseReturnFailsTheMission()
         {
             using var game = new PlayedGame();
             UIManager ui = UIManager.Instance;
-            FightTests.Mission(out MissionConfig mission, PointOfInterestType.Dungeon);
+            FightTests.Mission(out MissionConfig mission);
             var cloning = ECS.GetExistingSystem<CloningFacilitySystem>();
             cloning.ChangeCloningCharges(GameConfiguration.Instance.CloningFacilityConfig.ChargesForReSpawn);
             int charges = cloning.GetCurrentCloningCharges();
@@ -61,6 +61,7 @@ namespace Oblelin.Tests.Combat
 
             Assert.Equal(MissionStatus.Fail, GameData.Instance.MissionState.GetMissionData(mission).MissionStatus);
             Assert.Equal(charges, cloning.GetCurrentCloningCharges());
+            PlayedGame.AssertCleanLog();
             // Hidden before the scene goes, the result screen lets go of the any key input.
             FrameworkScope.Pump(ui.PopScreen());
         }
