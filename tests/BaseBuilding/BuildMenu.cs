@@ -87,6 +87,9 @@ namespace Oblelin.Tests.BaseBuilding
             Assert.True(interactable.CanExecute, string.Join(", ", interactable.UnmetRequirements.Select(r => r.RequirementType)));
             var started = new List<InteractableObject>();
             EventBus.AddListener<InteractableObject>(InteractionEvents.ON_INTERACT_STARTED, started.Add);
+            // The screens are still, as the player sees them: a console's screen is refused while
+            // one is moving (the HUD set again on leaving base planning, a day's report popped).
+            PlayedGame.RunUntil(() => !UIManager.Instance.IsBusy);
             TripTests.Press(InputManager.General.Interact);
             PlayedGame.RunUntil(() => started.Contains(interactable));
             return executor;

@@ -87,7 +87,9 @@ namespace Oblelin.Tests.Economy
         public void CancellingBringsTheFishingDroneBackToThePlayersDroneAndEndsTheInteraction()
         {
             var finished = BaseBuilding.BaseWorld.Heard(InteractionEvents.ON_INTERACT_FINISHED);
-            PlayedGame.RunUntil(m_fishingDrone.HasArrived);
+            // The player cancels on the fishing screen once it has shown (the end pops it only while
+            // the screens are still) and the drone has reached the bait.
+            PlayedGame.RunUntil(() => m_fishingDrone.HasArrived() && !UIManager.Instance.IsBusy);
 
             Press(InputManager.Fishing.Cancel);
             PlayedGame.RunUntil(() => finished.Count > 0);
