@@ -106,10 +106,15 @@ namespace Oblelin.Tests.Framework
         {
             ui.OnCancel(null);
             FrameworkScope.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
-            TestGame.Click(ui.CurrentScreen, "NewGameButton");
+            UIScreen pause = ui.CurrentScreen;
+            bool closed = false;
+            pause.Closed += () => closed = true;
+            TestGame.Click(pause, "NewGameButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is DoubleChoiceWindow && !ui.IsBusy);
             TestGame.Click(ui.CurrentScreen, "ConfirmButton");
-            FrameworkScope.RunUntil(() => ui.CurrentScreen is TitleMenuUI && !ui.IsBusy);
+            // The title's set ends while the screens under it are still being stored, side by
+            // side; the pause menu is gone once it has closed.
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is TitleMenuUI && !ui.IsBusy && closed);
         }
 
         /// <summary>
