@@ -1,12 +1,10 @@
 // Stand-in for UnityEngine.Time: frame and fixed-step time, advanced by the stand-in player loop.
 using System;
-using System.Diagnostics;
 
 namespace UnityEngine
 {
     public static class Time
     {
-        private static readonly Stopwatch s_Clock = Stopwatch.StartNew();
         private static float s_Time;
         private static float s_DeltaTime;
         private static float s_UnscaledTime;
@@ -22,7 +20,9 @@ namespace UnityEngine
 
         public static float unscaledDeltaTime => s_UnscaledDeltaTime;
 
-        public static float realtimeSinceStartup => Math.Max((float)s_Clock.Elapsed.TotalSeconds, s_UnscaledTime);
+        // The player's real time is its frames' time, as in Unity where a frame lasts its delta: waits on
+        // real time take the same frames however long the host takes to run them.
+        public static float realtimeSinceStartup => s_UnscaledTime;
 
         public static int frameCount { get; private set; }
 
