@@ -208,7 +208,7 @@ namespace Oblelin.Engine
         }
 
         /// <summary>
-        /// Runs on the Unity scheduler, as the other continuations here. A faulted task's Exception is an
+        /// Runs on the default scheduler, not the Unity one. A faulted task's Exception is an
         /// AggregateException, so this match succeeds only when TException is AggregateException or
         /// one of its base types.
         /// </summary>
@@ -224,7 +224,7 @@ namespace Oblelin.Engine
                 // finallyAction runs whether or not the task faulted and whether or not the
                 // exception matched.
                 finallyAction?.Invoke();
-            }, UnityTaskSync.UnityTaskScheduler);
+            });
         }
         
         public static Task<TResult> Catch<TResult, TException>(this Task<TResult> task, Action<TException> catchAction, Action finallyAction = null) where TException : Exception
@@ -249,7 +249,7 @@ namespace Oblelin.Engine
                 finallyAction?.Invoke();
 
                 return result;
-            }, UnityTaskSync.UnityTaskScheduler);
+            });
         }
         
         public static Task UnityDebugCatch(this Task task)
