@@ -25,7 +25,7 @@ namespace Oblelin.Tests.BaseBuilding
 {
     public class ProductionTests
     {
-        private static readonly ConfigId PLANKS = new ConfigId { m_high = 12, m_low = 10 };
+        internal static readonly ConfigId PLANKS = new ConfigId { m_high = 12, m_low = 10 };
         private static readonly ConfigId BEAM = new ConfigId { m_high = 12, m_low = 11 };
 
         private static ProductionConfig Beam => BaseWorld.Config<ProductionConfig>(14, 1);
@@ -164,7 +164,7 @@ namespace Oblelin.Tests.BaseBuilding
             var console = BuildMenu.Interact<OpenRecyclerUIInteractionExecutor>(recycler);
 
             RecyclerWindowUI window = Hud.Window<RecyclerWindowUI>();
-            var stacks = (ListView)TestGame.Get(TestGame.Get(TestGame.Get(window, "m_inventoryView"), "m_storageItemListViewUI"), "m_itemListView");
+            var stacks = Hud.Stacks(window, "m_inventoryView");
             Assert.Equal(1, stacks.Count);
             Assert.Equal(BEAM, stacks[0].GetComponent<InventoryItemUI>().Data.ItemConfigId);
             ((OblelinButton)TestGame.Get(stacks[0].GetComponent<InventoryItemUI>(), "m_oblelinButton")).OnClick.Invoke();

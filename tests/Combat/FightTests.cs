@@ -126,7 +126,6 @@ namespace Oblelin.Tests.Combat
             // chest in the hall and one in the vault off its side path.
             Assert.Equal(3, CombatManager.Instance.Characters.Count);
             Assert.Equal(new[] { new Vector3(0, 0, 24), new Vector3(30, 0, 20) }, Object.FindObjectsOfType<LootboxLogic>().Select(c => c.transform.position).OrderBy(p => p.x));
-            var enemies = CombatManager.Instance.Characters.Select(c => c.Damageable).ToList();
 
             // The player walks up to the hall's chest and opens it with the interact key: it throws
             // its table's wood and its region's, which fly to the player's drone.
@@ -138,9 +137,7 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(new[] { new ItemQuantity(Wood, 2), new ItemQuantity(Wood, 2) }, collected);
 
             TripTests.Press(InputManager.Combat.Skill1);
-            Transform player = GameData.Instance.Player.transform;
-            FireAt(() => enemies.Where(e => !e.IsDead).OrderBy(e => Vector3.Distance(e.transform.position, player.position)).FirstOrDefault()?.transform, () => enemies.All(e => e.IsDead));
-            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MissionResultUI && !UIManager.Instance.IsBusy);
+            Win();
             // The mission state records the win, the three kills and the skill the player cast.
             MissionData won = GameData.Instance.MissionState.GetMissionData(mission);
             Assert.Equal((MissionStatus.Complete, 3, true), (won.MissionStatus, won.EnemyKilled, won.UsedAbility));
@@ -212,6 +209,19 @@ namespace Oblelin.Tests.Combat
                 return done();
             });
             InputManager.Combat.PrimaryAttack.SetValue(0f);
+        }
+
+        /// <summary>
+        /// The attack key held, the mouse on the nearest creature, until the mission's creatures are
+        /// dead, which wins it; runs until its result shows.
+        /// </summary>
+        internal static void Win()
+        {
+            PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0);
+            var enemies = CombatManager.Instance.Characters.Select(c => c.Damageable).ToList();
+            Transform player = GameData.Instance.Player.transform;
+            FireAt(() => enemies.Where(e => !e.IsDead).OrderBy(e => Vector3.Distance(e.transform.position, player.position)).FirstOrDefault()?.transform, () => enemies.All(e => e.IsDead));
+            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MissionResultUI && !UIManager.Instance.IsBusy);
         }
 
         /// <summary>

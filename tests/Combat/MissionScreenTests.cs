@@ -115,7 +115,7 @@ namespace Oblelin.Tests.Combat
             Entity lab = BuildMenu.Build(1, 2, 3f, 13f);
             var shop = BuildMenu.Interact<OpenShopUIInteractionExecutor>(kiosk);
             VisitorShopUI shelves = Hud.Window<VisitorShopUI>();
-            var stacks = (ListView)TestGame.Get(TestGame.Get(TestGame.Get(shelves, "m_inventoryView"), "m_storageItemListViewUI"), "m_itemListView");
+            var stacks = Hud.Stacks(shelves, "m_inventoryView");
             InventoryItemUI wood = Enumerable.Range(0, stacks.Count).Select(i => stacks[i].GetComponent<InventoryItemUI>())
                 .First(stack => stack.Data.ItemConfigId == Economy.EconomyGame.Item("Wood").Id);
             ((OblelinButton)TestGame.Get(wood, "m_oblelinButton")).OnClick.Invoke();
@@ -125,7 +125,7 @@ namespace Oblelin.Tests.Combat
             EventBus.AddListener(EndOfDayReportEvents.LEVELUP_ANIMATION_END, () => levelled = true);
 
             ScriptableObject.CreateInstance<ReturnToBaseActionConfig>().ExecuteAction();
-            PlayedGame.RunUntil(() => TripTests.Press(InputManager.UI.AnyKey) && ui.CurrentScreen is EndOfDayReportUI && !ui.IsBusy);
+            TripTests.ToTheDaysReport();
             var report = (EndOfDayReportUI)ui.CurrentScreen;
             string[] pages = { "LevelPage", "BasePage", "ResearchPage", "ProductionPage" };
             string[] Shown() => pages.Where(p => report.transform.Find(p).gameObject.activeSelf).ToArray();

@@ -88,7 +88,7 @@ namespace Oblelin.Tests.Combat
 
             // Any key leaves the result screen for the world map's end of the day, and any key again
             // ends its new day prompt; the day's report's next turn goes on to the base camp.
-            PlayedGame.RunUntil(() => PressAnyKey() && UIManager.Instance.CurrentScreen is EndOfDayReportUI && !UIManager.Instance.IsBusy);
+            ToTheDaysReport();
             NextTurn();
             PlayedGame.RunUntil(() => played.Count == 2 && UIManager.Instance.CurrentScreen is MainHUD);
             Assert.Equal(new[] { config.Zone, PlayedGame.BaseCamp }, played);
@@ -101,7 +101,11 @@ namespace Oblelin.Tests.Combat
             PlayedGame.AssertCleanLog();
         }
 
-        private static bool PressAnyKey() => Press(InputManager.UI.AnyKey);
+        /// <summary>
+        /// Any key, pressed again and again, leaves the mission's result or the new day's prompt for
+        /// the day's report; runs until the report shows.
+        /// </summary>
+        internal static void ToTheDaysReport() => PlayedGame.RunUntil(() => Press(InputManager.UI.AnyKey) && UIManager.Instance.CurrentScreen is EndOfDayReportUI && !UIManager.Instance.IsBusy);
 
         /// <summary>
         /// The day's report on screen, the player pages through it with the skip key until its flow

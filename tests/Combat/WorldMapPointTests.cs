@@ -86,14 +86,14 @@ namespace Oblelin.Tests.Combat
         {
             using var game = new PlayedGame();
             FightTests.Mission(out _, PointOfInterestType.Story);
-            Win();
+            FightTests.Win();
             Assert.Equal(StoryEvent.Mission_1_ShatteredCore_Completed, StoryManager.Instance.CurrentStoryEvent);
             Assert.Equal(1, Singleton<TelemetrySystem>.Instance.Get<MissionTelemetryData>().StoryMissionCompleteCount);
             EndTheDay();
             FightTests.Mission(out _, PointOfInterestType.Dungeon);
             PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count == 3);
             TripTests.Press(InputManager.Combat.Skill1);
-            Win();
+            FightTests.Win();
             EndTheDay();
 
             Assert.False(WorldMapData.Instance.TryGetPOI(point => point.Config.Type is PointOfInterestType.Story or PointOfInterestType.Dungeon, out _));
@@ -104,19 +104,6 @@ namespace Oblelin.Tests.Combat
         }
 
         private static int Today => ECS.GetExistingSystem<DaySystem>().CurrentDay;
-
-        /// <summary>
-        /// The attack key held, the mouse on the nearest creature, until the mission's creatures are
-        /// dead, which wins it.
-        /// </summary>
-        private static void Win()
-        {
-            PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0);
-            var enemies = CombatManager.Instance.Characters.Select(c => c.Damageable).ToList();
-            UnityEngine.Transform player = GameData.Instance.Player.transform;
-            FightTests.FireAt(() => enemies.Where(e => !e.IsDead).OrderBy(e => UnityEngine.Vector3.Distance(e.transform.position, player.position)).FirstOrDefault()?.transform, () => enemies.All(e => e.IsDead));
-            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MissionResultUI && !UIManager.Instance.IsBusy);
-        }
 
         /// <summary>
         /// The outpost point started; runs until its zone has loaded under the HUD.
@@ -137,7 +124,7 @@ namespace Oblelin.Tests.Combat
         /// </summary>
         internal static void EndTheDay()
         {
-            PlayedGame.RunUntil(() => TripTests.Press(InputManager.UI.AnyKey) && UIManager.Instance.CurrentScreen is EndOfDayReportUI && !UIManager.Instance.IsBusy);
+            TripTests.ToTheDaysReport();
             var flow = (IUIProcess)TestGame.Get(Object.FindObjectOfType<WorldMapUI>(), "m_process");
             TripTests.NextTurn();
             PlayedGame.RunUntil(() => flow.Finished && UIManager.Instance.CurrentScreen is MainHUD && !UIManager.Instance.IsBusy);
@@ -163,9 +150,7 @@ namespace Oblelin.Tests.Combat
                 UnityEngine.EventSystems.ExecuteEvents.Execute(region.gameObject, new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
                 PlayedGame.RunUntil(() => marker.isActiveAndEnabled);
             }
-            TestGame.Click(marker, "Button");
-            var panel = (PointOfInterestInfoLogic)TestGame.Get(screen, "m_pointOfInterestInfoLogic");
-            PlayedGame.RunUntil(() => TestGame.Get(panel, "m_data") == marker.Data);
+            FightTests.ClickMarker(screen, marker.Data);
             TestGame.Click(screen, "PointOfInterestInfoLogic/StartButton");
             return marker.Data;
         }

@@ -28,8 +28,6 @@ namespace Oblelin.Tests.Economy
     /// </summary>
     internal static class Earn
     {
-        public static readonly ConfigId PLANKS = new ConfigId { m_high = 12, m_low = 10 };
-
         private static IStorage Warehouse => InventorySystem.Instance.GetStorage(StorageType.Warehouse);
 
         private static ConfigId Wood => EconomyGame.Item("Wood").Id;
@@ -56,7 +54,7 @@ namespace Oblelin.Tests.Economy
         /// </summary>
         public static void Planks(int count)
         {
-            while (Warehouse.GetQuantity(PLANKS) < count)
+            while (Warehouse.GetQuantity(ProductionTests.PLANKS) < count)
             {
                 ResourcePoint();
             }
@@ -94,7 +92,7 @@ namespace Oblelin.Tests.Economy
             }
             var console = BuildMenu.Interact<OpenSellUIInteractionExecutor>(depot);
             OblelinSellWindowUI window = Framework.Hud.Window<OblelinSellWindowUI>();
-            var stacks = (ListView)TestGame.Get(TestGame.Get(TestGame.Get(window, "m_storageItemView"), "m_storageItemListViewUI"), "m_itemListView");
+            var stacks = Framework.Hud.Stacks(window, "m_storageItemView");
             for (int i = 0; i < units; i++)
             {
                 InventoryItemUI stack = Enumerable.Range(0, stacks.Count).Select(s => stacks[s].GetComponent<InventoryItemUI>())

@@ -42,7 +42,7 @@ namespace Oblelin.Tests.Economy
 
             var rewards = Earn.ResourcePoint();
 
-            Assert.Equal(new[] { (Earn.PLANKS, 10), (EconomyGame.Item("Wood").Id, 20) }, rewards.Select(r => (r.ItemID, r.Quantity)));
+            Assert.Equal(new[] { (ProductionTests.PLANKS, 10), (EconomyGame.Item("Wood").Id, 20) }, rewards.Select(r => (r.ItemID, r.Quantity)));
             Assert.All(rewards, r => Assert.Equal(r.Quantity, Warehouse.GetQuantity(r.ItemID)));
             Assert.Equal(1, ECS.GetExistingSystem<DaySystem>().CurrentDay);
             Assert.True(WorldMapData.Instance.TryGetPOI(point => point.Config.Type == PointOfInterestType.ResourceCollect && !point.IsVisited, out _));
@@ -68,7 +68,7 @@ namespace Oblelin.Tests.Economy
             BuildMenu.Build(1, 2, 15f, 9f);
             Entity cantina = BuildMenu.Build(3, 3, 19f, 9f);
             BuildMenu.Build(3, 4, 23f, 9f);
-            Assert.Equal(2, Warehouse.GetQuantity(Earn.PLANKS));
+            Assert.Equal(2, Warehouse.GetQuantity(ProductionTests.PLANKS));
 
             Earn.Grain();
             Assert.Equal(4, Warehouse.GetQuantity(GRAIN));

@@ -112,7 +112,7 @@ namespace Oblelin.Tests.Economy
 
             toggle.OnPointerClick(click);
             InventoryWindowUI window = Hud.Window<InventoryWindowUI>();
-            var stacks = (ListView)TestGame.Get(TestGame.Get(TestGame.Get(window, "m_storageItemView"), "m_storageItemListViewUI"), "m_itemListView");
+            var stacks = Hud.Stacks(window, "m_storageItemView");
             Assert.Equal(Storage(StorageType.Warehouse).GetAllItems().Select(i => (i.ItemConfigId, i.Quantity)),
                 Enumerable.Range(0, stacks.Count).Select(i => stacks[i].GetComponent<InventoryItemUI>().Data).Select(i => (i.ItemConfigId, i.Quantity)));
             toggle.OnPointerClick(click);

@@ -116,7 +116,7 @@ namespace Oblelin.Tests.Economy
             var console = BuildMenu.Interact<OpenSellUIInteractionExecutor>(depot);
 
             OblelinSellWindowUI window = Hud.Window<OblelinSellWindowUI>();
-            var stacks = (ListView)TestGame.Get(TestGame.Get(TestGame.Get(window, "m_storageItemView"), "m_storageItemListViewUI"), "m_itemListView");
+            var stacks = Hud.Stacks(window, "m_storageItemView");
             InventoryItemUI woodStack = Enumerable.Range(0, stacks.Count).Select(i => stacks[i].GetComponent<InventoryItemUI>())
                 .First(stack => stack.Data.ItemConfigId == wood.Id);
             ((OblelinButton)TestGame.Get(woodStack, "m_oblelinButton")).OnClick.Invoke();
@@ -166,7 +166,7 @@ namespace Oblelin.Tests.Economy
             var console = BuildMenu.Interact<OpenShopUIInteractionExecutor>(kiosk);
             VisitorShopUI window = Hud.Window<VisitorShopUI>();
             look?.Invoke(window);
-            var stacks = (ListView)TestGame.Get(TestGame.Get(TestGame.Get(window, "m_inventoryView"), "m_storageItemListViewUI"), "m_itemListView");
+            var stacks = Hud.Stacks(window, "m_inventoryView");
             InventoryItemUI woodStack = Enumerable.Range(0, stacks.Count).Select(i => stacks[i].GetComponent<InventoryItemUI>())
                 .First(stack => stack.Data.ItemConfigId == EconomyGame.Item("Wood").Id);
             ((OblelinButton)TestGame.Get(woodStack, "m_oblelinButton")).OnClick.Invoke();

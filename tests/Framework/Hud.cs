@@ -41,6 +41,13 @@ namespace Oblelin.Tests.Framework
         }
 
         /// <summary>
+        /// The item stacks' list of the window's storage view (its field of that name), as the window
+        /// lists them.
+        /// </summary>
+        public static ListView Stacks(Component window, string view) =>
+            (ListView)TestGame.Get(TestGame.Get(TestGame.Get(window, view), "m_storageItemListViewUI"), "m_itemListView");
+
+        /// <summary>
         /// The window's close button, pressed (its code's, or the one its prefab wires; the sell
         /// window closes through its list's); runs until the window is gone and the interaction
         /// that opened it says it finished.

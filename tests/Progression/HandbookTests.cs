@@ -154,7 +154,7 @@ namespace Oblelin.Tests.Progression
             InventoryWindowUI window = Hud.Window<InventoryWindowUI>();
             TestGame.RunFrames();
 
-            var stacks = (ListView)TestGame.Get(TestGame.Get(TestGame.Get(window, "m_storageItemView"), "m_storageItemListViewUI"), "m_itemListView");
+            var stacks = Hud.Stacks(window, "m_storageItemView");
             var wood = stacks[0].GetComponent<StorageItemReddotSpawner>();
             Assert.Equal(3, wood.GetComponent<InventoryItemUI>().Data.Quantity);
             Assert.True(wood.DotInstance != null && wood.DotInstance.IsShowing);

@@ -140,7 +140,7 @@ namespace Oblelin.Tests.SaveLoad
         /// </summary>
         private static void NextTurn()
         {
-            PlayedGame.RunUntil(() => TripTests.Press(InputManager.UI.AnyKey) && UIManager.Instance.CurrentScreen is EndOfDayReportUI && !UIManager.Instance.IsBusy);
+            TripTests.ToTheDaysReport();
             TripTests.NextTurn();
         }
 

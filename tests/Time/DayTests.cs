@@ -52,7 +52,7 @@ namespace Oblelin.Tests.Time
             EventBus.AddListener<Zone>(ZoneEvents.ON_AFTER_ZONE_LOAD, zones.Add);
 
             ScriptableObject.CreateInstance<ReturnToBaseActionConfig>().ExecuteAction();
-            PlayedGame.RunUntil(() => TripTests.Press(InputManager.UI.AnyKey) && ui.CurrentScreen is EndOfDayReportUI && !ui.IsBusy);
+            TripTests.ToTheDaysReport();
             TripTests.NextTurn();
             PlayedGame.RunUntil(() => zones.Count > 0 && ui.CurrentScreen is MainHUD && !ui.IsBusy);
 
