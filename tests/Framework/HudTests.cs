@@ -1,6 +1,7 @@
 using Oblelin.Engine.Events;
 using Oblelin.Engine.UI;
 using Oblelin.Game;
+using Oblelin.Game.App;
 using Oblelin.Game.Handbook;
 using Oblelin.Game.Input;
 using Oblelin.Game.UI;
@@ -10,6 +11,7 @@ using Oblelin.Game.UI.WorldMap;
 using Oblelin.Game.WorldMap;
 using Oblelin.Tests.Combat;
 using Oblelin.Tests.SaveLoad;
+using TMPro;
 using UnityEngine;
 using Xunit;
 using MissionPoIConfig = Game.Combat.Missions.MissionPoIConfig;
@@ -44,6 +46,30 @@ namespace Oblelin.Tests.Framework
 
             Assert.Equal(1, ui.StackSize);
             Assert.Equal(1f, UnityEngine.Time.timeScale);
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// A new game begun from the title; the pause's Quit asks in the double choice window, which
+        /// shows its question and both buttons' labels; its cancel goes back to the pause menu, the
+        /// game still running.
+        /// </summary>
+        [Fact]
+        public void ThePausesQuitAsksAndItsCancelKeepsTheGameRunning()
+        {
+            using var game = new PlayedGame();
+            UIManager ui = UIManager.Instance;
+            UIScreen pause = Pause();
+
+            TestGame.Click(pause, "QuitButton");
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is DoubleChoiceWindow && !ui.IsBusy);
+            AssertShowsItsTexts(ui.CurrentScreen);
+            TestGame.Click(ui.CurrentScreen, "CancelButton");
+            FrameworkScope.RunUntil(() => !ui.IsBusy);
+
+            Assert.Same(pause, ui.CurrentScreen);
+            Assert.False(AppHelper.Quitting);
+            Assert.True(Application.isPlaying);
             PlayedGame.AssertCleanLog();
         }
 
@@ -111,6 +137,7 @@ namespace Oblelin.Tests.Framework
             pause.Closed += () => closed = true;
             TestGame.Click(pause, "NewGameButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is DoubleChoiceWindow && !ui.IsBusy);
+            AssertShowsItsTexts(ui.CurrentScreen);
             TestGame.Click(ui.CurrentScreen, "ConfirmButton");
             // The title's set ends while the screens under it are still being stored, side by
             // side; the pause menu is gone once it has closed.
@@ -124,14 +151,36 @@ namespace Oblelin.Tests.Framework
         internal static void PauseWithTheCancelKey()
         {
             UIManager ui = UIManager.Instance;
+            UIScreen pause = Pause();
+            // Out of a mission, the pause offers no leave mission.
+            Assert.False(pause.transform.Find("LeaveMissionButton").gameObject.activeSelf);
+            TestGame.Click(pause, "ResumeButton");
+            PlayedGame.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
+        }
+
+        /// <summary>
+        /// The player presses the cancel key over the HUD: the pause menu opens.
+        /// </summary>
+        private static UIScreen Pause()
+        {
+            UIManager ui = UIManager.Instance;
             PlayedGame.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
             TripTests.Press(InputManager.UI.Cancel);
             PlayedGame.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);
             Assert.IsType<PauseMenuUI>(ui.CurrentScreen);
-            // Out of a mission, the pause offers no leave mission.
-            Assert.False(ui.CurrentScreen.transform.Find("LeaveMissionButton").gameObject.activeSelf);
-            TestGame.Click(ui.CurrentScreen, "ResumeButton");
-            PlayedGame.RunUntil(() => ui.CurrentScreen is MainHUD && !ui.IsBusy);
+            return ui.CurrentScreen;
+        }
+
+        /// <summary>
+        /// The double choice window's question and its confirm and cancel buttons' labels, as their
+        /// texts show them, are not empty.
+        /// </summary>
+        private static void AssertShowsItsTexts(UIScreen window)
+        {
+            foreach (string target in new[] { "ContentParamsManager", "ConfirmButton", "CancelButton" })
+            {
+                Assert.False(string.IsNullOrEmpty(window.transform.Find(target).GetComponent<TextMeshProUGUI>().text), target);
+            }
         }
 
         private static void OpenWorldMap()
