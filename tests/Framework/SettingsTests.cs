@@ -5,6 +5,8 @@ using Oblelin.Engine;
 using Oblelin.Engine.UI;
 using Oblelin.Game.Input;
 using Oblelin.Game.UI;
+using Oblelin.Tests.SaveLoad;
+using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
@@ -99,6 +101,31 @@ namespace Oblelin.Tests.Framework
             Assert.Equal("<Keyboard>/space", InputManager.General.Roll.bindings[0].effectivePath);
             Assert.IsType<TitleMenuUI>(UIManager.Instance.CurrentScreen);
             Assert.DoesNotContain("Exception:", TestGame.Log);
+        }
+
+        /// <summary>
+        /// A key another action holds opens the choice window, whose question names both actions;
+        /// its cancel leaves both keys as they were.
+        /// </summary>
+        [Fact]
+        public void ARebindToAKeyInUseAsksToSwapAndItsCancelKeepsTheKeys()
+        {
+            using var scope = new FrameworkScope();
+            SettingOptionsWindowUI window = OpenSettings(scope, OptionCategory.KeyBindings);
+            scope.Undo(() => InputManager.ResetMappingToDefault());
+            UIManager ui = UIManager.Instance;
+
+            Rebind(window, 0, Key.Space);
+            FrameworkScope.RunUntil(() => ui.CurrentScreen is DoubleChoiceWindow && !ui.IsBusy);
+            string question = ui.CurrentScreen.transform.Find("ContentParamsManager").GetComponent<TMP_Text>().text;
+            Assert.Contains("Interact", question);
+            Assert.Contains("Roll", question);
+            TestGame.Click(ui.CurrentScreen, "CancelButton");
+            FrameworkScope.RunUntil(() => ui.CurrentScreen == window && !ui.IsBusy);
+
+            Assert.Equal("<Keyboard>/e", InputManager.General.Interact.bindings[0].effectivePath);
+            Assert.Equal("<Keyboard>/space", InputManager.General.Roll.bindings[0].effectivePath);
+            PlayedGame.AssertCleanLog();
         }
 
         private static SettingOptionsWindowUI OpenSettings(FrameworkScope scope, OptionCategory tab)
