@@ -315,7 +315,7 @@ namespace Oblelin.Tests.Economy
             Component error = ((Dictionary<Component, Component>)TestGame.Get(UIPool.Instance, "m_instanceToPrefab"))
                 .Single(pair => pair.Value == GlobalUIConfig.Instance.ErrorCursorTooltip).Key;
             Assert.NotNull(error.GetComponent<CursorTooltip>());
-            Assert.Equal(TestGame.Get(window, "m_queueFullErrorMessage"), error.GetComponent<LabelView>().Data);
+            Assert.Equal("The queue is full.", error.transform.Find("Text").GetComponent<TMPro.TMP_Text>().text);
             Assert.Single(ProductionHelper.GetQueue(plot));
             BuildMenu.Close(console, window);
             PlayedGame.AssertCleanLog();
