@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
@@ -11,6 +13,13 @@ using Oblelin.Game.Building;
 using Oblelin.Game.Input;
 using Oblelin.Game.Item;
 using Oblelin.Game.Storage;
+using Oblelin.Engine.UI;
+using Oblelin.Game;
+using Oblelin.Game.UI;
+using Oblelin.Tests.Combat;
+using Oblelin.Tests.Npcs;
+using Oblelin.Tests.SaveLoad;
+using TMPro;
 using Unity.Entities;
 using Unity.Mathematics;
 using UnityEngine;
@@ -92,6 +101,41 @@ namespace Oblelin.Tests.BaseBuilding
             Assert.True(BaseWorld.Em.HasComponent<BuildingComponent>(building));
             Assert.Equal(new[] { new RectInt(4, 4, 2, 2) }, foundationsRemoved);
             Assert.Equal(0, warehouse.GetQuantity(new ConfigId { m_high = 12, m_low = 10 }));
+        }
+
+        /// <summary>
+        /// A new game's player lands the day's ship on the pad built from the build menu: in base
+        /// planning, the pad under the pointer is refused in the relocate mode and in the delete
+        /// mode, each with its warning's words.
+        /// </summary>
+        [Fact]
+        public void ThePadOfALandedShipIsRefusedToRelocateAndDeleteWithItsWarning()
+        {
+            using var game = new PlayedGame();
+            VisitorShipTests.LandTheDaysShip(VisitorShipTests.LandingPad());
+            TripTests.Press(InputManager.UI.BuildMode);
+            PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.BasePlanning);
+
+            Assert.Equal("This can't be moved", Warning(InputManager.BasePlanning.RelocateBuilding));
+            Assert.Equal("This can't be removed", Warning(InputManager.BasePlanning.DeconstructionMode));
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The mode's key pressed with the pointer off the pad, then the pointer on the pad (built at
+        /// (3, 5)): the text of the build menu's warning shown.
+        /// </summary>
+        private static string Warning(InputAction mode)
+        {
+            BasePlanningUI menu = UIManager.Instance.CurrentScreen.GetComponentInChildren<BasePlanningUI>();
+            var pool = (Dictionary<Component, Component>)TestGame.Get(UIPool.Instance, "m_instanceToPrefab");
+            Component[] Shown() => pool.Where(pair => pair.Value == (Component)TestGame.Get(menu, "m_warningTooltip") && pair.Key.gameObject.activeInHierarchy).Select(pair => pair.Key).ToArray();
+            Camera.main.transform.position = new Vector3(3f, 20f, 15f);
+            PlayedGame.RunUntil(() => Shown().Length == 0);
+            TripTests.Press(mode);
+            Camera.main.transform.position = new Vector3(3f, 20f, 5f);
+            TestGame.RunFrames(2);
+            return Assert.Single(Shown()).GetComponentInChildren<TMP_Text>().text;
         }
 
         [Fact]

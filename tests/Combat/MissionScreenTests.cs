@@ -137,14 +137,14 @@ namespace Oblelin.Tests.Combat
                 TripTests.Press(InputManager.UI.Skip);
             }
 
-            Assert.Equal(new[] { "Level", "Base", "Research", "Production" }, report.transform.Find("PageTabs/ListView").GetComponentsInChildren<TMP_Text>(true).Select(tab => tab.text));
+            Assert.Equal(new[] { "Level", "Base", "Research", "Production" }, Hud.Texts(report, "PageTabs/ListView"));
             // The generator's 10 for the lab's 4 and the dormitory's 2: all supplied, 4 stored of the battery's 50.
             Assert.Equal(new[] { "100%", "4", "50" }, new[] { "Efficiency", "Stored", "StorageSize" }.Select(text => Text(report, "BasePage/Energy/" + text)));
             // The two visitors' rent (30 each) and the kiosk's sale of the wood (its cost and a
             // fifth), which the chart counts among the others; the two visitors housed, no staff.
             PlayedGame.RunUntil(() => Text(report, "BasePage/Incomes/DailyIncome") == "72");
             Assert.Equal("72", Text(report, "BasePage/Incomes/DailyIncome"));
-            Assert.Equal(new[] { "Rent", "83%", "Others", "17%" }, report.transform.Find("BasePage/Incomes/Chart/Container").GetComponentsInChildren<TMP_Text>(true).Select(label => label.text));
+            Assert.Equal(new[] { "Rent", "83%", "Others", "17%" }, Hud.Texts(report, "BasePage/Incomes/Chart/Container"));
             Assert.Equal("2", Text(report, "BasePage/Visitor/VisitorCount"));
             Assert.Equal("0", Text(report, "BasePage/Employee/EmployeeCount"));
             // The lab's 10 points of the day completed the first research, which has no progress left to show.

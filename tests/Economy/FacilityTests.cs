@@ -109,6 +109,7 @@ namespace Oblelin.Tests.Economy
             var console = BuildMenu.Interact<OpenCloningUIExecutor>(facility);
 
             CloningMainUI window = Hud.Window<CloningMainUI>();
+            Assert.Equal(new[] { "Cloning", "Respec" }, Hud.Texts(window, "TabSelectionGroup/ListView"));
             var recharging = (CloningRechargingPanelUI)TestGame.Get(window, "m_cloningRechargingPanelUI");
             Assert.Equal("0", ((TMPro.TMP_Text)TestGame.Get(recharging, "m_chargeItemCountCurrent")).text);
             ((OblelinButton)TestGame.Get(recharging, "m_confirmButton")).OnClick.Invoke();
@@ -159,6 +160,9 @@ namespace Oblelin.Tests.Economy
             var console = BuildMenu.Interact<OpenPurchaseOrderUIExecutor>(building);
 
             PurchaseOrderMainUI window = Hud.Window<PurchaseOrderMainUI>();
+            // The sort dropdown reads its picked sort and lists its four.
+            Assert.Equal("Expiry, soonest first", Hud.Texts(window, "SortTypeDropdown/Label").Single());
+            Assert.Equal(new[] { "Expiry, soonest first", "Expiry, latest first", "Reward, lowest first", "Reward, highest first" }, Hud.Texts(window, "SortTypeDropdown/DropdownItems/ListView"));
             var orders = (ListView)TestGame.Get(window, "m_orderList");
             Assert.Equal(visitors.Length, orders.Count);
             var order = (PurchaseOrderListItem)orders[0];

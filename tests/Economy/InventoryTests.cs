@@ -113,6 +113,7 @@ namespace Oblelin.Tests.Economy
             toggle.OnPointerClick(click);
             InventoryWindowUI window = Hud.Window<InventoryWindowUI>();
             var stacks = Hud.Stacks(window, "m_storageItemView");
+            Assert.Equal(new[] { "All" }, Hud.Texts(window, "StorageItemView/ItemTypeMasksSelectorUI/SelectionGroupUI/ListView"));
             Assert.Equal(Storage(StorageType.Warehouse).GetAllItems().Select(i => (i.ItemConfigId, i.Quantity)),
                 Enumerable.Range(0, stacks.Count).Select(i => stacks[i].GetComponent<InventoryItemUI>().Data).Select(i => (i.ItemConfigId, i.Quantity)));
             toggle.OnPointerClick(click);

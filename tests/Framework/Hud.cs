@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Oblelin.Engine.UI;
 using Oblelin.Game.UI;
@@ -46,6 +47,13 @@ namespace Oblelin.Tests.Framework
         /// </summary>
         public static ListView Stacks(Component window, string view) =>
             (ListView)TestGame.Get(TestGame.Get(TestGame.Get(window, view), "m_storageItemListViewUI"), "m_itemListView");
+
+        /// <summary>
+        /// The texts the player reads under the child at the path of a screen or window (the labels
+        /// of its tabs or buttons), in their order.
+        /// </summary>
+        public static string[] Texts(Component screen, string path) =>
+            screen.transform.Find(path).GetComponentsInChildren<TMPro.TMP_Text>(true).Select(text => text.text).ToArray();
 
         /// <summary>
         /// The window's close button, pressed (its code's, or the one its prefab wires; the sell

@@ -71,6 +71,7 @@ namespace Oblelin.Tests.Progression
             TestGame.Click(menu, "QuestButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is QuestUI && !ui.IsBusy);
             Assert.Single(ui.CurrentScreen.GetComponentsInChildren<QuestListItemUI>());
+            Assert.Equal(new[] { "Current", "Completed" }, Hud.Texts(ui.CurrentScreen, "ListUI/TabSelectionGroup/ListView"));
             TestGame.Click(menu, "PromotionButton");
             FrameworkScope.RunUntil(() => ui.CurrentScreen is PromotionScreenUI && !ui.IsBusy);
 
