@@ -1,4 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
+using Game.Character.Scripts.Mastery;
+using Game.Combat.Scripts.Weapons_New.Weapons;
 using Game.General.Scripts.Building.CloningFacility;
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
@@ -11,9 +14,11 @@ using Oblelin.Game;
 using Oblelin.Game.AI;
 using Oblelin.Game.BaseCamp;
 using Oblelin.Game.Building;
+using Oblelin.Game.Character;
 using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.Input;
 using Oblelin.Game.Research;
+using Oblelin.Game.SaveLoad;
 using Oblelin.Game.TurnReport;
 using Oblelin.Game.UI;
 using Oblelin.Game.WorldMap;
@@ -162,6 +167,72 @@ namespace Oblelin.Tests.Combat
             PlayedGame.RunUntil(() => Text(ui.CurrentScreen, "Energy/Storage") == "4");
             Assert.Equal(new[] { "+4", "4" }, new[] { "Balance", "Storage" }.Select(text => Text(ui.CurrentScreen, "Energy/" + text)));
             PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// A new game's day ended by its mission shows the report on the player; the pause's new
+        /// game goes back to the title, whose Continue loads that day's autosave, its player made
+        /// anew. That game's day, ended by the dungeon, shows its report on the loaded player. In
+        /// each report the flow ends at the skip key with next turn, and the level page's views show
+        /// the player's masteries.
+        /// </summary>
+        [Fact]
+        public void TheDaysReportAfterAReturnToTheTitleShowsTheLoadedPlayersMasteries()
+        {
+            using var game = new PlayedGame();
+            UIManager ui = UIManager.Instance;
+            FrameworkScope.Pump(ui.SetScreen<MainHUD>());
+            FightTests.Mission(out _);
+            FightTests.Win();
+            Entity first = GameData.Instance.PlayerEntity;
+            TheDaysReportOnThePlayer();
+            Framework.HudTests.NewGameFromThePause(ui);
+            PlayedGame.Finish(SaveManager.Instance.FileManager.Refresh());
+            BaseCampLoadTests.Continue(SaveManager.Instance.FileManager.SaveSlots[0].Savefiles[0]);
+            // The first game's player is another entity of the loaded world.
+            Assert.NotEqual(first, GameData.Instance.PlayerEntity);
+            Assert.True(ECS.Exists(first));
+
+            FightTests.Mission(out _, PointOfInterestType.Dungeon);
+            FightTests.Win();
+            TheDaysReportOnThePlayer();
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The day's report after the mission's result, paged with the skip key to its next turn:
+        /// its level page shows a row of the player's figures for each mastery; next turn goes back
+        /// to the HUD.
+        /// </summary>
+        private static void TheDaysReportOnThePlayer()
+        {
+            TripTests.ToTheDaysReport();
+            var report = (EndOfDayReportUI)UIManager.Instance.CurrentScreen;
+            Entity player = GameData.Instance.PlayerEntity;
+            TripTests.NextTurn(() =>
+            {
+                Rows(report.GetComponentInChildren<WeaponMasteriesView>(true), player, EnumTraits<WeaponType>.Values.Where(type => type != WeaponType.NONE));
+                Rows(report.GetComponentInChildren<NonCombatMasteriesView>(true), player, EnumTraits<NonCombatMasteryType>.Values);
+            });
+            PlayedGame.RunUntil(() => UIManager.Instance.CurrentScreen is MainHUD && !UIManager.Instance.IsBusy);
+        }
+
+        /// <summary>
+        /// The mastery view is on the player, with a row for each of the types, each showing the
+        /// player's figures of the view's data.
+        /// </summary>
+        private static void Rows<TData, TType>(MasteryCollectionView<TData, TType> view, Entity player, IEnumerable<TType> types)
+            where TData : IMasteryData<TType> where TType : System.Enum
+        {
+            Assert.Equal(player, TestGame.Get(view, "m_target"));
+            var rows = (Dictionary<TType, ViewUI<MasteryUIData>>)TestGame.Get(view, "m_instances");
+            Assert.Equal(types, rows.Keys);
+            foreach ((TType type, ViewUI<MasteryUIData> row) in rows)
+            {
+                MasteryUIData shown = row.Data, expected = MasteryDataHelper.GetMasteryUIData(view.Data, player, type);
+                Assert.Equal((expected.Level, expected.CurrentLevelPoints, expected.ToNextLevelPoints), (shown.Level, shown.CurrentLevelPoints, shown.ToNextLevelPoints));
+                Assert.Equal(expected.BonusDict, shown.BonusDict);
+            }
         }
     }
 }

@@ -109,13 +109,15 @@ namespace Oblelin.Tests.Combat
 
         /// <summary>
         /// The day's report on screen, the player pages through it with the skip key until its flow
-        /// has ended and its next turn button shows, and clicks it.
+        /// has ended and its next turn button shows (what the report shows then is checked), and
+        /// clicks it.
         /// </summary>
-        internal static void NextTurn()
+        internal static void NextTurn(System.Action shown = null)
         {
             UnityEngine.GameObject nextTurn = UIManager.Instance.CurrentScreen.transform.Find("NextTurnButton").gameObject;
             Assert.False(nextTurn.activeSelf);
             PlayedGame.RunUntil(() => Press(InputManager.UI.Skip) && nextTurn.activeSelf);
+            shown?.Invoke();
             TestGame.Click(UIManager.Instance.CurrentScreen, "NextTurnButton");
         }
 

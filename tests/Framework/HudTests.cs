@@ -102,7 +102,7 @@ namespace Oblelin.Tests.Framework
         /// The pause input over the HUD, then its new game confirmed in the double choice window,
         /// back to the title menu.
         /// </summary>
-        private static void NewGameFromThePause(UIManager ui)
+        internal static void NewGameFromThePause(UIManager ui)
         {
             ui.OnCancel(null);
             FrameworkScope.RunUntil(() => ui.CurrentScreen is PauseMenuUI && !ui.IsBusy);

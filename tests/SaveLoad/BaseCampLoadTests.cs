@@ -147,7 +147,7 @@ namespace Oblelin.Tests.SaveLoad
         /// <summary>
         /// The title menu's Continue and the load button of the save's slot.
         /// </summary>
-        private static void Continue(OblelinSavefile save)
+        internal static void Continue(OblelinSavefile save)
         {
             Assert.True(save.Meta.IsBeforeNextDay);
             var loaded = PlayedGame.Heard(("loaded", SaveLoadEvents.AFTER_LOAD));

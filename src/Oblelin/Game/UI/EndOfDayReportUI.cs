@@ -101,12 +101,12 @@ namespace Oblelin.Game.UI
             });
             m_pageTabs.Setup(m_pageSelection);
             
+            // Setup player data, before the first page whose level-up can start at once on it
+            gameObject.ISetup(Singleton<GameData>.Instance.PlayerEntity, SetupParameter.Broadcast());
+
             // Selecting the first page runs OnSelectPage, which hides every other page and sets
             // the previous/next flags.
             m_pageSelection.SelectFirst();
-
-            // Setup player data
-            gameObject.ISetup(Singleton<GameData>.Instance.PlayerEntity, SetupParameter.Broadcast());
         }
 
         protected override void OnShown()
