@@ -111,9 +111,8 @@ public static class BasePlanningUtils
             {
                 var index = new int2(x, y).GridToIndex(mapSettings.MapSize);
 
-                // Only negative indices are skipped; indices past the end of terrainData are not
-                // checked.
-                if (index < 0)
+                // Indices outside terrainData are skipped.
+                if (index < 0 || index >= terrainData.Length)
                 {
                     continue;
                 }
