@@ -110,7 +110,7 @@ public class BomberEnemyLogic : PrototypeEnemyLogic
         // direction of (0.6, 0.8, 0) leaves 0.6 × 7 = 4.2 units per second.
         targetDir = targetDir.normalized;
         targetDir.y = 0;
-        transform.Translate(targetDir * (FLYING_SPEED * Time.deltaTime));
+        transform.Translate(targetDir * (FLYING_SPEED * Time.deltaTime), Space.World);
     }
 
     private void FlyAroundTarget(Vector3 target)
