@@ -128,10 +128,11 @@ public class BuildingOperationCommon : MonoBehaviour
 
         SetIntro();
         yield return PlayAnimation();
-        // The loop below ends only when m_LoopMode is cleared by UpdateOperationState or
-        // ResetOperation. The running segment still finishes first, so stopping can lag by up to
-        // Delays.y plus Loop.y seconds.
+        // The loop below is skipped if the machine is off when the intro ends, and otherwise ends
+        // when m_LoopMode is cleared by UpdateOperationState or ResetOperation. The running
+        // segment still finishes first, so stopping can lag by up to Delays.y plus Loop.y seconds.
         SetLoop();
+        this.m_LoopMode = this.m_IsOperational;
 
         // Play animation on looping
         while (this.m_LoopMode)
@@ -140,6 +141,7 @@ public class BuildingOperationCommon : MonoBehaviour
         }
 
         // End a state update
+        this.m_IsOperationalPrev = false;
         this.m_IsActive = false;
     }
 
