@@ -164,7 +164,13 @@ public class BuildingOperationExample : MonoBehaviour
             yield return StartCoroutine(PlayTurbineAnimation());
 
             // Loop animation
-            SetTurbineLoop();
+            if (this.m_isOperational)
+                SetTurbineLoop();
+            else
+            {
+                SetTurbineOutro();
+                yield return StartCoroutine(PlayTurbineAnimation());
+            }
             while (this.m_turbineLoopMode)
             {
                 yield return StartCoroutine(PlayTurbineAnimation());
@@ -208,7 +214,13 @@ public class BuildingOperationExample : MonoBehaviour
             yield return StartCoroutine(PlayDoorAnimation());
 
             // Loop animation
-            SetDoorLightLoop();
+            if (this.m_isOperational && this.m_isNight)
+                SetDoorLightLoop();
+            else
+            {
+                SetDoorLightOutro();
+                yield return StartCoroutine(PlayDoorAnimation());
+            }
             while (this.m_doorLightLoopMode)
             {
                 yield return StartCoroutine(PlayDoorAnimation());
