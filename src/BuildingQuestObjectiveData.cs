@@ -1,6 +1,7 @@
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Building;
+using Unity.Collections;
 using Unity.Entities;
 using Unity.Transforms;
 
@@ -168,9 +169,17 @@ public class BuildingQuestObjectiveData : QuestObjectiveData
         {
             var workingVisitorQuery = m_workingVisitors.Query;
             // The shared filter narrows the query to entities using the configured NPC config, and
-            // any single match completes the objective.
+            // any single match working at the configured building (any building when none is
+            // configured) completes the objective, as in the live event check.
             workingVisitorQuery.SetSharedComponentFilter(new Engine.GeneralECS.Runtime.Common.ConfigComponent(){Value = m_buildingQuestObjectiveConfig.NPCConfig});
-            if (workingVisitorQuery.CalculateEntityCount() == 0)
+            var assignments = workingVisitorQuery.ToComponentDataArray<CompanionBuildingAssigningComponent>(Allocator.Temp);
+            bool isAssigned = false;
+            foreach (var assignment in assignments)
+            {
+                isAssigned |= IsNPCAssignEventValid(m_buildingQuestObjectiveConfig.NPCConfig, ECS.GetConfig<BuildingConfig>(assignment.Building));
+            }
+            assignments.Dispose();
+            if (!isAssigned)
             {
                 return;
             }
