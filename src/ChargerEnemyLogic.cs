@@ -59,6 +59,7 @@ public class ChargerEnemyLogic : PrototypeEnemyLogic
     private DecalProjector m_decalProjector;
 
     private float m_navMeshAgentDefaultSpeed;
+    private bool m_isOvershooting;
 
     private void Start()
     {
@@ -167,6 +168,10 @@ public class ChargerEnemyLogic : PrototypeEnemyLogic
 
     private void UpdateChargingBehaviour()
     {
+        if (m_isOvershooting)
+        {
+            return;
+        }
         m_navMeshAgent.isStopped = false;
         m_navMeshAgent.SetDestination( m_decalProjector.transform.position);
         RotateTowardsTarget(m_decalProjector.transform.position);
@@ -174,6 +179,7 @@ public class ChargerEnemyLogic : PrototypeEnemyLogic
         RotateLegs(CHARGE_ANIM_SPEED);
         if (GetDistanceWithTarget(m_decalProjector.transform.position) < CHARGE_TARGET_MIN_DISTANCE)
         {
+            m_isOvershooting = true;
             StartCoroutine("AOEAttack");
         }
     }
@@ -202,6 +208,7 @@ public class ChargerEnemyLogic : PrototypeEnemyLogic
             yield return new WaitForFixedUpdate();
         }
         // m_chaseTime was reset before targetting, so the next chase lasts another full 5 s.
+        m_isOvershooting = false;
         m_chargerEnemyState = ChargerEnemyState.Chasing;
     }
     
