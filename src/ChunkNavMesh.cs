@@ -137,6 +137,25 @@ public class ChunkNavMesh : MonoBehaviour
     /// </summary>
     private void OnEnable()
     {
+        if (!m_isCoroutineActive && m_updateQueue.Count > 0)
+        {
+            StartCoroutine(UpdateNavMeshesAsync());
+        }
+    }
+
+    /// <summary>
+    /// Unity lifecycle method called when the object becomes disabled. Deactivation stops the
+    /// update coroutine before its own cleanup, so it is stopped and cleaned up here; the chunk it
+    /// was building stays queued for OnEnable.
+    /// </summary>
+    private void OnDisable()
+    {
+        if (m_isCoroutineActive)
+        {
+            StopAllCoroutines();
+            m_isCoroutineActive = false;
+            m_activeUpdatesCount--;
+        }
     }
 
     /// <summary>
@@ -517,7 +536,8 @@ public class ChunkNavMesh : MonoBehaviour
                 yield return null;
             }
 
-            (Vector2Int position, NavMeshSurface surface) = m_updateQueue.Dequeue();
+            // Dequeued only when done, so a disable during the update leaves the chunk queued.
+            (Vector2Int position, NavMeshSurface surface) = m_updateQueue.Peek();
             // Removed before the build starts, so a change made during the build queues this chunk
             // again.
             m_updateSet.Remove(surface);
@@ -537,6 +557,7 @@ public class ChunkNavMesh : MonoBehaviour
                 }
                 UpdateLinkStartEndPoints(navMeshLinks[i]);
             }
+            m_updateQueue.Dequeue();
         }
         m_activeUpdatesCount--;
         m_isCoroutineActive = false;
@@ -566,7 +587,7 @@ public class ChunkNavMesh : MonoBehaviour
         // Casts from above the top of the volume so the point lands on the highest ground below;
         // with no hit, that raised point is returned.
         worldPosition.y = this.transform.position.y + m_center.y + m_size.y;
-        if (Physics.Raycast(new Ray(worldPosition, Vector3.down), out var raycastHit, m_size.y, m_includeLayers))
+        if (Physics.Raycast(new Ray(worldPosition, Vector3.down), out var raycastHit, m_size.y * 1.5f, m_includeLayers))
         {
             worldPosition = raycastHit.point;
         }
