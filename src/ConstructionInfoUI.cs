@@ -39,13 +39,18 @@ public class ConstructionInfoUI : MonoBehaviour
         }
         
         m_unlockRequirements = unlockRequirements;
+        if (m_targetStorage != null)
+        {
+            m_targetStorage.OnItemAdded -= Refresh;
+            m_targetStorage.OnItemRemoved -= Refresh;
+        }
         // The warehouse storage is cached so the same instance can be unsubscribed in OnDestroy.
         m_targetStorage = Singleton<InventorySystem>.Instance.GetStorage(StorageType.Warehouse);
         m_items = items;
 
         // Evaluated once now, then again on every warehouse item change.
         RefreshUnlockRequirements();
-        // Each Setup call adds another subscription while OnDestroy removes only one pair.
+        // Earlier subscriptions are removed above, so OnDestroy removes the only remaining pair.
         m_targetStorage.OnItemAdded += Refresh;
         m_targetStorage.OnItemRemoved += Refresh;
     }
