@@ -99,7 +99,7 @@ public class Cover : MonoBehaviour
         Vector3 halfSize = boxCollider.size;
         halfSize /= 2;
         // Corner of the box at local min x and z, used as the origin of cell (0, 0).
-        Vector3 start = boxCollider.transform.position + boxCollider.transform.localRotation * (boxCollider.center - halfSize);
+        Vector3 start = boxCollider.transform.position + boxCollider.transform.rotation * (boxCollider.center - halfSize);
         
         Vector3 dirX = transform.rotation * Vector3.right;
         Vector3 dirZ = transform.rotation * Vector3.forward;
