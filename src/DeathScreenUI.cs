@@ -86,8 +86,8 @@ public class DeathScreenUI: UIScreen,IUICustomEventProvider
 
     protected override void OnHidden()
     {
-        // Calls OnHideBegin from OnHidden, so the base hidden logic does not run here.
-        base.OnHideBegin();
+        // Runs the base hidden logic before stopping the countdown.
+        base.OnHidden();
 
         if (m_wait != null)
         {
