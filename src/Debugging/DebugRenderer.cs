@@ -30,6 +30,7 @@ namespace Debugging
                 // The depth-test change applies in order, affecting only commands recorded after
                 // it.
                 Material.SetInt("_ZTest", ZTest);
+                Material.SetPass(0);
             }
         }
 
@@ -255,9 +256,6 @@ namespace Debugging
 
         private void Text(Vector3 position, string text)
         {
-            if (_coordinateSystem == CoordinateSystem.LOCAL)
-                position = transform.TransformPoint(position);
-            
             var guiStyle = new GUIStyle
             {
                 normal =
@@ -300,11 +298,11 @@ namespace Debugging
             end += normal;
             middle += normal;
 
-            Line(start, end);
+            Line(start, end, Matrix4x4.identity);
             Text(middle, distanceText);
 
-            Circle(start, Vector3.forward, 0.05f, 4);
-            Circle(end, Vector3.forward, 0.05f, 4);
+            Circle(start, Vector3.forward, 0.05f, 4, Matrix4x4.identity);
+            Circle(end, Vector3.forward, 0.05f, 4, Matrix4x4.identity);
         }
 
         private void OnGUI()
