@@ -138,9 +138,12 @@ public class DilemmaOutcomeUI : DataWidget<DilemmaOutcomeData>,  IUICustomEventP
         if (m_isClicked)
             return;
         
-        foreach (var dilemmaOutcome in m_dilemmaOutcome.Outcome.DilemmaOutcomes)
+        if (!m_dilemmaOutcome.Outcome.DilemmaOutcomes.IsNullOrEmpty())
         {
-            dilemmaOutcome?.OnOutcomeReached();
+            foreach (var dilemmaOutcome in m_dilemmaOutcome.Outcome.DilemmaOutcomes)
+            {
+                dilemmaOutcome?.OnOutcomeReached();
+            }
         }
 
         if (m_employee != Entity.Null)
