@@ -40,9 +40,8 @@ public class DonationPromotionObjectiveData : PromotionObjectiveData
     private void OnDonationCompleted(int donationValue)
     {
         m_recordedDonation += donationValue;
-        // Completion tests this single donation against the whole amount; the running total is
-        // only recorded.
-        if(donationValue >= m_donationPromotionObjectiveConfig.Amount)
+        // Completion tests the running total of donations against the whole amount.
+        if(m_recordedDonation >= m_donationPromotionObjectiveConfig.Amount)
         {
             CompletePromotionObjective();
         }
