@@ -138,9 +138,10 @@ namespace Engine.NGraph.Runtime
                             Debug.Log(string.Format("<color=white>[NPropertyAttribute] {0} CAN'T READ (NO GETTER) </color>", taskProperty));
                             continue;
                         }
-                        // Add throws on a duplicate key, for example a hiding property with the
-                        // same signature in a derived marked type.
-                        properties.Add(taskProperty.ToString(), taskProperty);
+                        // A signature already met on a more-derived type is skipped, so the first
+                        // one met wins.
+                        if (!properties.ContainsKey(taskProperty.ToString()))
+                            properties.Add(taskProperty.ToString(), taskProperty);
                     }
 
                     type = type.BaseType;
@@ -194,7 +195,8 @@ namespace Engine.NGraph.Runtime
                             continue;
                         }
                         
-                        methods.Add(taskMethod.ToString(), taskMethod);
+                        if (!methods.ContainsKey(taskMethod.ToString()))
+                            methods.Add(taskMethod.ToString(), taskMethod);
                     }
 
                     type = type.BaseType;
