@@ -511,7 +511,7 @@ namespace UnityEngine
             AnimatorStateData data = run.Data.m_States[state];
             float length = Length(data);
             float time = run.State == state ? run.Time : 0f;
-            return new AnimatorStateInfo(StringToHash(run.Data.m_Name + "." + data.m_Name), StringToHash(data.m_Name), StringToHash(data.m_Tag), time / length, length);
+            return new AnimatorStateInfo(StringToHash(run.Data.m_Name + "." + data.m_Name), StringToHash(data.m_Name), StringToHash(data.m_Tag), time / length, length, data.m_Motion != null && data.m_Motion.isLooping);
         }
 
         private static float Length(AnimatorStateData state) => state.m_Motion != null && state.m_Motion.length > 0f ? state.m_Motion.length : 1f;

@@ -3,8 +3,9 @@ namespace UnityEngine
 {
     public struct AnimatorStateInfo
     {
-        internal AnimatorStateInfo(int fullPathHash, int shortNameHash, int tagHash, float normalizedTime, float length)
+        internal AnimatorStateInfo(int fullPathHash, int shortNameHash, int tagHash, float normalizedTime, float length, bool loop = false)
         {
+            this.loop = loop;
             this.fullPathHash = fullPathHash;
             this.shortNameHash = shortNameHash;
             this.tagHash = tagHash;
@@ -22,6 +23,7 @@ namespace UnityEngine
         public int tagHash { get; }
         public float normalizedTime { get; }
         public float length { get; }
+        public bool loop { get; }
 
         public bool IsName(string name)
         {

@@ -70,16 +70,18 @@ namespace Engine.NGraph.Runtime.Nodes.Animator
 
         /// <summary>
         /// The modulo keeps only the progress within the current loop, so a normalizedTime of 2.3
-        /// on a looping clip gives 0.3.
+        /// on a looping clip gives 0.3; a clip that does not loop holds at 1 once it has ended.
         /// </summary>
         protected float GetCurrentNormalizedTime(UnityEngine.Animator animator)
         {
-            return animator.GetCurrentAnimatorStateInfo(Param.LayerIndex).normalizedTime % 1;
+            AnimatorStateInfo info = animator.GetCurrentAnimatorStateInfo(Param.LayerIndex);
+            return info.loop ? info.normalizedTime % 1 : Mathf.Min(info.normalizedTime, 1f);
         }
 
         protected float GetNextNormalizedTime(UnityEngine.Animator animator)
         {
-            return animator.GetNextAnimatorStateInfo(Param.LayerIndex).normalizedTime % 1;
+            AnimatorStateInfo info = animator.GetNextAnimatorStateInfo(Param.LayerIndex);
+            return info.loop ? info.normalizedTime % 1 : Mathf.Min(info.normalizedTime, 1f);
         }
 
         /// <summary>
