@@ -7,9 +7,9 @@ namespace Engine.NGraph.Runtime.Nodes.Animator
     public class NAnimatorSetFloatNode : NAnimatorGetSetParamNode
     {
         /// <summary>
-        /// Stored as an int, so only whole numbers are written to the float parameter.
+        /// Value written to the float parameter.
         /// </summary>
-        [SerializeField] private int m_value;
+        [SerializeField] private float m_value;
         
         internal override NResult Run(NProcessor processor)
         {
