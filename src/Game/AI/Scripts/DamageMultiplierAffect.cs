@@ -9,6 +9,7 @@ namespace Game.AI.Scripts
     /// <summary>
     /// Scales damage by a fixed factor; 0 cancels it, 1 leaves it unchanged.
     /// </summary>
+    [System.Serializable]
     public class DamageMultiplierAffect : BaseDamageAffect
     {
         public override BaseDamageAffect GetCopy() => new DamageMultiplierAffect
