@@ -15,7 +15,7 @@ namespace Game.AI.Scripts.NMesh
     /// </summary>
     public class BaseCampNavMeshHandler : NavMeshHandler
     {
-        private void OnEnable()
+        protected override void OnEnable()
         {
             // Rebuild once on enable so the surface matches whatever was placed while this handler
             // was inactive.
@@ -33,8 +33,9 @@ namespace Game.AI.Scripts.NMesh
         /// Every listener added in OnEnable is removed here with the same event key and payload
         /// type, so a disabled handler gets no rebuild requests.
         /// </summary>
-        private void OnDisable()
+        protected override void OnDisable()
         {
+            base.OnDisable();
             EventBus.RemoveListener<BuildingController>(BuildingEvents.BUILDING_INSTANTIATED, OnBuildingInstantiated);
             EventBus.RemoveListener<Entity>(BuildingEvents.ON_BEFORE_REMOVED, OnBeforeRemovedBuilding);
             EventBus.RemoveListener<EntityConfig>(BuildingEvents.REMOVED, OnBuildingRemoved);

@@ -122,6 +122,32 @@ namespace Game.AI.Scripts.NMesh
             }
         }
 
+        /// <summary>
+        /// Runs again a rebuild that a disable cut short.
+        /// </summary>
+        protected virtual void OnEnable()
+        {
+            if (m_rebuild)
+            {
+                UpdateSurface();
+            }
+        }
+
+        /// <summary>
+        /// Deactivation stops coroutines, which skips their own cleanup, so a running rebuild is
+        /// stopped and cleaned up here and kept pending for OnEnable.
+        /// </summary>
+        protected virtual void OnDisable()
+        {
+            if (m_isBuilding)
+            {
+                StopAllCoroutines();
+                m_buildingCount--;
+                m_isBuilding = false;
+                m_rebuild = true;
+            }
+        }
+
         private void OnDestroy()
         {
             StopAllCoroutines();
