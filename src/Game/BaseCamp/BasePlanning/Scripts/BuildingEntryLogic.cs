@@ -52,7 +52,10 @@ namespace Game.BaseCamp.BasePlanning.Scripts
         void Awake()
         {
             m_insideUnits = new List<Collider>();
+        }
 
+        void OnEnable()
+        {
             for (int i = 0; i < m_entryTrigger.Length; i++)
             {
                 m_entryTrigger[i].OnEnter += OnEnterTrigger;
@@ -61,8 +64,7 @@ namespace Game.BaseCamp.BasePlanning.Scripts
         }
 
         /// <summary>
-        /// Handlers are added in Awake but removed here, so after a disable and re-enable the arrow
-        /// no longer reacts to the triggers.
+        /// Handlers are added in OnEnable and removed here, so they are restored after a re-enable.
         /// </summary>
         void OnDisable()
         {
