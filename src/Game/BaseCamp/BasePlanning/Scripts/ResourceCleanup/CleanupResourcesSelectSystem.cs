@@ -101,6 +101,7 @@ namespace Game.BaseCamp.BasePlanning.Scripts.ResourceCleanup
                 RectInt rect = GetRect(start, end, mapSettings.GridSize);
                 
                 //Get Resources inside rect
+                RemoveHighlightResources(m_resourcesInRange);
                 m_resourcesInRange = GetResourcesInRect(tree, rect);
                 
                 //Set data so other systems can work with them
