@@ -80,6 +80,8 @@ namespace Game.Combat.Missions
             var spawnPoints = new List<Vector3>();
             foreach (var container in m_spawnPointsContainers)
             {
+                if (container == null)
+                    continue;
                 container.CollectSpawnPoints(spawnPoints);
             }
             return new RandomSequence<Vector3>(spawnPoints);
