@@ -131,7 +131,7 @@ namespace Game.Combat.Scripts.Equipment
         }
 
         /// <summary>
-        /// Inserts a default entry wherever the list position does not match the enum order.
+        /// Inserts a default entry for each enum value that has no entry in the list yet.
         /// </summary>
         private void UpdateStatsScale()
         {
@@ -140,8 +140,8 @@ namespace Game.Combat.Scripts.Equipment
             for (int i = 0; i < count; i++)
             {
                 var stat = stats[i];
-                if (i >= m_statScaleData.Count || m_statScaleData[i].Key != stat)
-                    m_statScaleData.Insert(i, new StatScaleData(stat));
+                if (!m_statScaleData.Exists(d => d.Key == stat))
+                    m_statScaleData.Insert(Mathf.Min(i, m_statScaleData.Count), new StatScaleData(stat));
             }
         }
         
