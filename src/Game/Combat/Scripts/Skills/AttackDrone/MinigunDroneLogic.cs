@@ -114,10 +114,12 @@ namespace Game.Combat.Scripts.Skills.AttackDrone
         }
 
         /// <summary>
-        /// Expects Activate to have run; without a processor this throws.
+        /// Runs the processor only while the drone is active.
         /// </summary>
         private void Update()
         {
+            if (IsActive == false)
+                return;
             m_droneProcessor.Process();
         }
 
