@@ -233,7 +233,7 @@ namespace Game.Combat.Scripts.Skills
 
         /// <summary>
         /// Unparenting lets the drone move freely in world space. The drone graph gets its entry
-        /// node from DroneGraphConfig but is initialised with GraphConfig as its config.
+        /// node and its config from DroneGraphConfig.
         /// </summary>
         private void ActivateModel()
         {
@@ -241,7 +241,7 @@ namespace Game.Combat.Scripts.Skills
             Model.Activate();
             
             m_droneProcessor = ObjectPool<NProcessor>.Pop()
-                .Init(Config.DroneGraphConfig.EntryNode, Config.GraphConfig);
+                .Init(Config.DroneGraphConfig.EntryNode, Config.DroneGraphConfig);
             
             NTarget.Add(m_droneProcessor, (ITargets)this);
             NTarget.Add(m_droneProcessor, (IAction<AttackDroneAction>)this);
