@@ -52,7 +52,7 @@ namespace Game.Combat.Scripts.Skills
             var center = (m_bounds.max + m_bounds.min) / 2;
             center -= transform.position;
             
-            m_trailVfx.VisualEffects[0].SetVector3(BOUNDS_SIZE, m_bounds.extents);
+            m_trailVfx.VisualEffects[0].SetVector3(BOUNDS_SIZE, m_bounds.size);
             m_trailVfx.VisualEffects[0].SetVector3(BOUNDS_CENTER, center);
             
             m_overlapFireAreas.Clear();
