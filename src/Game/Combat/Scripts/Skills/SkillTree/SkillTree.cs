@@ -109,8 +109,8 @@ namespace Game.Combat.Scripts.Skills.SkillTree
             return new SkillTree()
             {
                 m_skillsLearned = m_skillsLearned == null ? null : new List<int>(m_skillsLearned),
-                m_skillLevelList = m_skillLevelList == null ? null : new List<SkillLevelData>(m_skillLevelList),
-                m_skillLevelDict = m_skillLevelDict == null ? null : new Dictionary<ConfigId, SkillLevelData>(m_skillLevelDict)
+                m_skillLevelList = m_skillLevelList == null ? null : m_skillLevelList.ConvertAll(d => new SkillLevelData { Id = d.Id, Level = d.Level }),
+                m_skillLevelDict = null
             };
         }
     }
