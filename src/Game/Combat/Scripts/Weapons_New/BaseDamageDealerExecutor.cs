@@ -20,9 +20,9 @@ namespace Game.Combat.Scripts.Weapons_New {
 		private const int MAX_COLLISION_COUNT = 32;
 
 		/// <summary>
-		/// Damage, radius and upwards modifier take the largest min and max over all explosion
-		/// configs. With no explosion configs every value is 0. Example: ranges 10–20 and 15–18
-		/// give a damage roll between 15 and 20.
+		/// Damage, force, radius and upwards modifier take the largest min and max over all
+		/// explosion configs. With no explosion configs every value is 0. Example: ranges 10–20
+		/// and 15–18 give a damage roll between 15 and 20.
 		/// </summary>
 		protected (float damage, float force, float radius, float upwardsModifier) CollectExplosionData() {
 			var configs = Config.DamageConfigs;
@@ -38,8 +38,8 @@ namespace Game.Combat.Scripts.Weapons_New {
 					minDamage = Mathf.Max(minDamage, explosionDamageConfig.ExplosionData.MinDamage);
 					maxDamage = Mathf.Max(maxDamage, explosionDamageConfig.ExplosionData.MaxDamage);
 
-					minForce = Mathf.Max(minForce + explosionDamageConfig.ExplosionData.MinForce);
-					maxForce = Mathf.Max(maxForce + explosionDamageConfig.ExplosionData.MaxForce);
+					minForce = Mathf.Max(minForce, explosionDamageConfig.ExplosionData.MinForce);
+					maxForce = Mathf.Max(maxForce, explosionDamageConfig.ExplosionData.MaxForce);
 
 					minRadius = Mathf.Max(minRadius, explosionDamageConfig.ExplosionData.MinRadius);
 					maxRadius = Mathf.Max(maxRadius, explosionDamageConfig.ExplosionData.MaxRadius);
@@ -103,6 +103,7 @@ namespace Game.Combat.Scripts.Weapons_New {
 				.ActivateReceivingAffects(affects, Config.IgnoreAffectTypeSet);
 
 			if (handler.IsIgnored) {
+				DamageHandlerPool.DestroyPush(handler);
 				return Result.FAILURE_DAMAGE_IGNORED;
 			}
 
