@@ -14,14 +14,19 @@ namespace Game.Combat.Scripts.Weapons_New.DamageDealers.Base
         {
             DamageDealerSequence sequence = gameObject.AddComponent<DamageDealerSequence>();
             // All children are added to the same GameObject as the sequence.
-            BaseDamageDealer[] children = new BaseDamageDealer[m_configs.Length];
+            List<BaseDamageDealer> children = new List<BaseDamageDealer>(m_configs.Length);
             for (int i = 0; i < m_configs.Length; i++)
             {
                 BaseDamageDealerConfig dealerConfig = m_configs[i];
-                children[i] = dealerConfig.Create(gameObject);
+                if (!dealerConfig)
+                {
+                    continue;
+                }
+
+                children.Add(dealerConfig.Create(gameObject));
             }
 
-            sequence.SetChildren(children);
+            sequence.SetChildren(children.ToArray());
 
             return sequence;
         }
