@@ -90,7 +90,10 @@ namespace Game.Combat.Scripts.Weapons_New.DamageDealers.Executors
                                 explosion.Item1, explosion.Item2, explosion.Item3, explosion.Item4);
                         }
                         
-                        result = Result.FAILURE_NO_DAMAGEABLE;   
+                        if (result != Result.SUCCESS)
+                        {
+                            result = Result.FAILURE_NO_DAMAGEABLE;
+                        }
                     }
                     continue;
                 }
