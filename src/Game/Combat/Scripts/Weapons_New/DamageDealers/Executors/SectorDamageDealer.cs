@@ -109,7 +109,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageDealers.Executors
 
                 BaseDamageable damageable = GetDamageable(other);
                 // A damageable with several colliders is hit once per burst.
-                if (!HITS.Add(damageable))
+                if (HITS.Contains(damageable))
                 {
                     continue;
                 }
@@ -122,6 +122,8 @@ namespace Game.Combat.Scripts.Weapons_New.DamageDealers.Executors
                 {
                     continue;
                 }
+
+                HITS.Add(damageable);
 
                 switch (damageable)
                 {
