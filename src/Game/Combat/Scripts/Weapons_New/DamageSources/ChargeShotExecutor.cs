@@ -59,6 +59,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources
 		private readonly Dictionary<IDamageSourceExecutor, BaseVfx> m_visualEffects;
 		private BaseVfx m_finalVisualEffect;
 		private bool m_hasCharge;
+		private Action m_stopCharge;
 
 		public ChargeShotExecutor(ChargeShotConfig config)
 		{
@@ -91,6 +92,12 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources
 				{
 					m_visualEffects[executor].Stop().Release();
 				}
+			}
+
+			if (m_finalVisualEffect != null)
+			{
+				m_finalVisualEffect.Stop().Release();
+				m_finalVisualEffect = null;
 			}
 		}
 
@@ -154,6 +161,8 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources
 		/// </summary>
 		public void Reset()
 		{
+			m_stopCharge?.Invoke();
+
 			if (IsActive && m_hasCharge)
 			{
 				Finalize?.Invoke();
@@ -272,6 +281,8 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources
 
 			void StartFinalCharge()
 			{
+				m_stopCharge = StopFinalCharge;
+
 				if (!Config.FinalVisualEffect.IsNull)
 				{
 					m_finalVisualEffect.Play();
@@ -284,6 +295,8 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources
 
 			void StopFinalCharge()
 			{
+				m_stopCharge = null;
+
 				if (!Config.FinalVisualEffect.IsNull)
 				{
 					m_finalVisualEffect.Stop();
@@ -296,6 +309,8 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources
 
 			void StartCharge(int index, ChargeShotData chargeData)
 			{
+				m_stopCharge = () => StopCharge(index, chargeData);
+
 				if (m_visualEffects.ContainsKey(m_executors[index]))
 				{
 					m_visualEffects[m_executors[index]].Play();
@@ -308,6 +323,8 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources
 
 			void StopCharge(int index, ChargeShotData chargeData)
 			{
+				m_stopCharge = null;
+
 				if (m_visualEffects.ContainsKey(m_executors[index]))
 				{
 					m_visualEffects[m_executors[index]].Stop();
