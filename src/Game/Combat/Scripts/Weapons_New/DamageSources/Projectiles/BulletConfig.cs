@@ -88,8 +88,8 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles {
          m_impactTagSounds.Clear();
 
          foreach (WwiseTagSound sound in m_impacts) {
-            // Dictionary.Add throws on a duplicate tag, so each tag in m_impacts must be unique.
-            m_impactTagSounds.Add(sound.Tag, sound);
+            // A later entry with a duplicate tag replaces the earlier one in the lookup.
+            m_impactTagSounds[sound.Tag] = sound;
          }
       }
    }
