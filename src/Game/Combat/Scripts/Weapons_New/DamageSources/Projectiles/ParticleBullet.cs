@@ -268,6 +268,10 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles
             
             if (!Check(result))
             {
+                if (HandleCheck(result, particle, collisionPoint))
+                {
+                    HandleImpact(particle, collisionPoint);
+                }
                 return;
             }
             
