@@ -45,7 +45,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles
             float x = GetValue(type: m_verticalDistributionType, value: Vertical.Accumulation, factor: factor, curve: m_verticalDistributionCurve);
             float y = GetValue(type: m_horizontalDistributionType, value: Horizontal.Accumulation, factor: factor, curve: m_horizontalDistributionCurve);
 
-            return Quaternion.Euler(x, y, 0f) * Quaternion.LookRotation(forward);
+            return Quaternion.LookRotation(forward) * Quaternion.Euler(x, y, 0f);
         }
 
         private float GetValue(DistributionType type, float value, float factor, AnimationCurve curve)
