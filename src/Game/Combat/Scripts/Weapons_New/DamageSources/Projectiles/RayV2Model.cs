@@ -192,9 +192,9 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles
                 }
             }
             
-            // The beam stops short of max distance when it is one collision below the cap;
-            // otherwise it fires OutOfRangeEvent at max distance.
-            if(CollisionCount >= m_data.MaxCollisionsCount - 1)
+            // The beam stops short of max distance when it hit something and is one collision
+            // below the cap; otherwise it fires OutOfRangeEvent at max distance.
+            if(count > 0 && CollisionCount >= m_data.MaxCollisionsCount - 1)
             {
                 return result;
             }
