@@ -81,7 +81,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources
 			// The spread is picked uniformly in both directions up to the current accumulation. X
 			// pitches the aim and Y yaws it, in degrees, before the base look rotation is applied.
 			Vector3 euler = new Vector3(UnityEngine.Random.Range(-xAccumulation, xAccumulation), UnityEngine.Random.Range(-yAccumulation, yAccumulation), 0f);
-			return Quaternion.Euler(euler) * Quaternion.LookRotation(forward);
+			return Quaternion.LookRotation(forward) * Quaternion.Euler(euler);
 		}
 	}
 	[Serializable]
