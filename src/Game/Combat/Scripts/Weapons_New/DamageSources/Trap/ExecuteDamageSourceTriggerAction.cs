@@ -57,11 +57,12 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Trap
         [SerializeField] private TargetBitMask m_excludeTargetMask;
         
         protected List<IDamageSourceExecutor> m_executors;
+        protected List<Data> m_executorData;
         protected HashSet<IDamageSourceExecutor> m_executed;
 
         /// <summary>
-        /// Invalid entries are skipped. m_executors then no longer lines up index for index with
-        /// m_sources, yet later loops index both with the same j.
+        /// Invalid entries are skipped. m_executorData holds the source entry of each executor
+        /// at the same index as m_executors.
         /// </summary>
         public override void Init(Trigger trigger)
         {
@@ -70,6 +71,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Trap
             var loop = m_sources.Length;
             m_executed = new HashSet<IDamageSourceExecutor>();
             m_executors = new List<IDamageSourceExecutor>();
+            m_executorData = new List<Data>();
             for (var i = 0; i < loop; i++)
             {
                 var data = m_sources[i];
@@ -81,6 +83,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Trap
                 
                 var executor = data.SourceConfig.CreateExecutor();
                 m_executors.Add(executor);
+                m_executorData.Add(data);
                 SetupExecutor(executor, data, trigger);
                 // A reload is needed when the remaining capacity is below the cost of one shot.
                 executor.CheckReload = () => data.Capacity < executor.CalculateCost(data.Cost);
@@ -121,7 +124,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Trap
             base.Begin(trigger);
             for (int i = m_executors.Count, j = 0; j < i; j++)
             {
-                var data = m_sources[j];
+                var data = m_executorData[j];
                 var executor = m_executors[j];
                 if (m_executed.Contains(executor))
                 {
@@ -149,7 +152,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Trap
             m_executed.Clear();
             for (int i = m_executors.Count, j = 0; j < i; j++)
             {
-                var data = m_sources[j];
+                var data = m_executorData[j];
                 var executor = m_executors[j];
                 executor.IsAllowed = false;
                 do {} while (executor.Execute());
@@ -180,7 +183,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Trap
 
                 executor.Reset();
                 executor.IsAllowed = true;
-                m_sources[i].Reset();
+                m_executorData[i].Reset();
                 m_executed.Add(executor);
             }
             
