@@ -32,9 +32,9 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Trap
             var rarity = damageHandler.Rarity;
 
 
-            // Scaling reads the current MaxValue rather than m_defaultHealth, so each revive
-            // compounds on the previous scaling.
-            float maxValue = GlobalEquipmentConfig.GetScaledValue(Damageable.HealthLogic.MaxValue, m_levelingData.Scale, 
+            // Scaling reads m_defaultHealth rather than the current MaxValue, so each revive
+            // starts from the unscaled max health.
+            float maxValue = GlobalEquipmentConfig.GetScaledValue(m_defaultHealth, m_levelingData.Scale, 
                 m_levelingData.Mode, level, rarity);
 
             Damageable.HealthLogic.MaxValue = maxValue;
