@@ -58,9 +58,9 @@ namespace Game.Combat.Scripts.Weapons_New
 
                 T target = global::General.DataStructures.Map<Collider, T>.Get(collider);
 
-                // A target with several colliders is tested only once, at its first collider
-                // found.
-                bool isDownScaleChecked = hashSet.Add(target);
+                // A target with several colliders is added only once, at its first collider
+                // found inside the cone.
+                bool isDownScaleChecked = !hashSet.Contains(target);
 
                 if (!isDownScaleChecked)
                 {
@@ -80,6 +80,7 @@ namespace Game.Combat.Scripts.Weapons_New
                 {
                     colliders.Add(collider);
                     values.Add(target);
+                    hashSet.Add(target);
                     isAdd = true;
                 }
 
@@ -101,6 +102,7 @@ namespace Game.Combat.Scripts.Weapons_New
                 {
                     colliders.Add(collider);
                     values.Add(target);
+                    hashSet.Add(target);
 
                     continue;
                 }
@@ -113,6 +115,7 @@ namespace Game.Combat.Scripts.Weapons_New
                 {
                     colliders.Add(collider);
                     values.Add(target);
+                    hashSet.Add(target);
                 }
             }
 
