@@ -29,7 +29,9 @@ namespace  Game.Combat.Scripts.Weapons_New.VFX {
         if (!m_hasParticle) {
           if (m_visualEffects[j].aliveParticleCount > 0) m_hasParticle = true;
 
-          return true;
+          if (m_hasParticle || j == i - 1) return true;
+
+          continue;
         }
 
         if (m_visualEffects[j].aliveParticleCount > 0) return true;
