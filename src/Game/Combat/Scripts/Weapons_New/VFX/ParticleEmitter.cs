@@ -88,9 +88,9 @@ namespace Game.Combat.Scripts.Weapons_New.VFX
             Quaternion xQuat = Quaternion.Euler(x, y, 0f);
             Quaternion baseRotation = Quaternion.LookRotation(forward);
 
-            // The random tilt is applied after the base look rotation, so the angles are measured
-            // in world axes rather than around forward.
-            return xQuat * baseRotation;
+            // The random tilt is applied in the local frame of the base look rotation, so the
+            // angles are measured around forward.
+            return baseRotation * xQuat;
         }
 
         private void Update()
