@@ -226,6 +226,9 @@ namespace Game.Combat.Scripts.Weapons_New.VFX
             vfx.Play();
             
             VisualEffectParticle particle = ObjectPool<VisualEffectParticle>.Pop();
+            particle.AliveTickEvent = null;
+            particle.StopTickEvent = null;
+            particle.ReleaseEvent = null;
             particle.LifeTime = 0f;
             particle.RemoveDelay = settings.RemoveDelay;
             particle.MaxLifeTime = lifeTime;
@@ -243,6 +246,9 @@ namespace Game.Combat.Scripts.Weapons_New.VFX
         /// </summary>
         public void Stop(VisualEffectParticle particle)
         {
+            if (!m_particles.Contains(particle))
+                return;
+            
             particle.Vfx.Stop();
             m_stopParticles.Add(particle); 
             m_particles.Remove(particle);
