@@ -38,7 +38,9 @@ namespace Game.Combat.Scripts.Weapons_New
         }
 
         public static void Unlock(W filter, object obj) {
-            BaseLock<T, W>.Instance.m_map[filter].Remove(obj);
+            if (BaseLock<T, W>.Instance.m_map.TryGetValue(filter, out var set)) {
+                set.Remove(obj);
+            }
         }
     }
 
