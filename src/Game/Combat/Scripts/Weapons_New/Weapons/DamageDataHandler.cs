@@ -44,18 +44,19 @@ namespace Game.Combat.Scripts.Weapons_New.Weapons
 		/// </summary>
 		public DamageDataHandler(DamageData[] damageData, DamageData[] dotDamageData, float fireRate)
 		{
-			// The arrays are used as given, and the maps stay empty until a serialization callback
-			// runs.
+			// The arrays are used as given, and the maps are built from them here.
 			m_damageData = damageData;
 			m_dotDamageData = dotDamageData;
 			m_fireRate = fireRate;
 			m_hasFireRate = true;
+			BuildData();
 		}
 		public DamageDataHandler(DamageData[] damageData, DamageData[] dotDamageData)
 		{
 			m_damageData = damageData;
 			m_dotDamageData = dotDamageData;
 			m_hasFireRate = false;
+			BuildData();
 		}
 
 		public (float, float) GetDamagePerSecond(int level, ItemRarity rarity) => GetDamagePerSecond(level, rarity, m_fireRate);
