@@ -43,15 +43,17 @@ namespace Game.CrewExpedition.UI
             m_masteryIcon.sprite = masteryInfo.Icon;
             m_masteryDescription.Set(masteryInfo.Name);
             // Random drops are added before fixed rewards, so they come first in the list.
-            foreach (var drop in missionBaseData.RandomRewards.LootDrops)
-            {
-                m_mixedRewards.Add(m_randomRewards).Setup(drop);
-            }
+            if (missionBaseData.RandomRewards != null)
+                foreach (var drop in missionBaseData.RandomRewards.LootDrops)
+                {
+                    m_mixedRewards.Add(m_randomRewards).Setup(drop);
+                }
 
-            foreach (var reward in missionBaseData.FixedRewards)
-            {
-                m_mixedRewards.Add(m_fixedRewards).Setup(reward);
-            }
+            if (missionBaseData.FixedRewards != null)
+                foreach (var reward in missionBaseData.FixedRewards)
+                {
+                    m_mixedRewards.Add(m_fixedRewards).Setup(reward);
+                }
             #endregion
 
             // States other than Available and OnGoing leave the day text as it was.
