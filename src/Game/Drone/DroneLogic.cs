@@ -173,18 +173,22 @@ namespace Game.Drone
             bool searchResult = SearchTargets();
             if (searchResult) DroneState = DroneState.Combat;
 
-            // Losing all targets drops to Patrol for 5 seconds, overwriting the hold time, before
-            // returning to Normal.
+            // Without targets the drone stays in Combat for the hold time, then drops to Patrol for
+            // 5 seconds before returning to Normal.
             if (DroneState == DroneState.Combat && !searchResult)
             {
-                DroneState = DroneState.Patrol;
-                m_combatTimer = 5f;
+                m_combatTimer -= Time.deltaTime;
+                if (m_combatTimer < 0)
+                {
+                    DroneState = DroneState.Patrol;
+                    m_combatTimer = 5f;
+                }
             }
 
             if (DroneState == DroneState.Patrol)
             {
-                // The timer only counts down in Patrol; Combat refreshes it on every successful
-                // search.
+                // The timer counts down in Combat without targets and in Patrol; Combat refreshes it
+                // on every successful search.
                 m_combatTimer -= Time.deltaTime;
                 if (m_combatTimer < 0) DroneState = DroneState.Normal;
             }
