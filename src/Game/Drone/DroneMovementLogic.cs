@@ -57,6 +57,7 @@ namespace Game.Drone
         {
             if (GoToTarget == null) return;
             RefreshCenterPoint(GoToTarget);
+            CalcGoToOffset();
             MoveOrTeleport(DroneMovementAction.GoTo, GoToTarget);
         }
 
@@ -127,6 +128,8 @@ namespace Game.Drone
 
         private void CalcGoToOffset()
         {
+            m_targetOffset = Vector3.zero;
+            
             AvoidCollision();
         }
 
