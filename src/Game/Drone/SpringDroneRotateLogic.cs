@@ -66,6 +66,11 @@ namespace Game.Drone
 
             var direction = (transform.position - m_updatePosition);
 
+            if (direction.XZ() == Vector3.zero)
+            {
+                return;
+            }
+
             Rotate(direction.XZ());
         }
 
