@@ -13,6 +13,7 @@ namespace Game.Drone
     {
         private float m_flyInTimer;
         private bool m_isFlyingOut;
+        private Coroutine m_deactivateRoutine;
 
         public Transform DronePort { get; set; }
 
@@ -58,6 +59,13 @@ namespace Game.Drone
         /// </summary>
         public void FlyIn()
         {
+            if (m_deactivateRoutine != null)
+            {
+                StopCoroutine(m_deactivateRoutine);
+                m_deactivateRoutine = null;
+            }
+
+            m_isFlyingOut = false;
             Activate();
 
             gameObject.SetActive(true);
@@ -78,7 +86,7 @@ namespace Game.Drone
             DroneMovementLogic.FollowTarget = DronePort;
             m_isFlyingOut = true;
             SetShooterState(false);
-            StartCoroutine(DeactivateWithDelay());
+            m_deactivateRoutine = StartCoroutine(DeactivateWithDelay());
         }
 
         private IEnumerator DeactivateWithDelay()
