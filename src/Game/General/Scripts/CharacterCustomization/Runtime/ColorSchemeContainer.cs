@@ -18,9 +18,9 @@ namespace Game.General.Scripts.CharacterCustomization.Runtime
             get => m_schemes[type].ColorScheme;
             set
             {
-                // A new type is added to the dictionary only, not to the serialized list, so it is
-                // lost on the next serialize/deserialize cycle and is not counted by Length or
-                // reachable through GetAtIndex.
+                // A new type is added to both the dictionary and the serialized list, so it is
+                // kept across serialize/deserialize cycles, counted by Length and reachable
+                // through GetAtIndex.
                 if (!m_schemes.ContainsKey(type))
                 {
                     Data data = new Data
@@ -30,6 +30,7 @@ namespace Game.General.Scripts.CharacterCustomization.Runtime
                     };
 
                     m_schemes.Add(type, data);
+                    m_data.Add(data);
                     return;
                 }
 
@@ -38,8 +39,7 @@ namespace Game.General.Scripts.CharacterCustomization.Runtime
         }
 
         /// <summary>
-        /// Counts the serialized list, not the dictionary, so it can differ from what Contains and
-        /// the indexer see after Set or Remove.
+        /// Counts the serialized list, which Set and Remove keep in step with the dictionary.
         /// </summary>
         public int Length => m_data.Count;
 
@@ -71,8 +71,11 @@ namespace Game.General.Scripts.CharacterCustomization.Runtime
 
         public void Remove(CustomizationPartType type)
         {
-            // Removes from the dictionary only; the serialized list still holds the entry and it
-            // returns after the next deserialization.
+            // Removes from both the dictionary and the serialized list.
+            if (m_schemes.TryGetValue(type, out Data data))
+            {
+                m_data.Remove(data);
+            }
             m_schemes.Remove(type);
         }
 
