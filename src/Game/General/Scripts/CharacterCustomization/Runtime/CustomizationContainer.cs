@@ -67,8 +67,7 @@ namespace Game.General.Scripts.CharacterCustomization.Runtime
             get => m_configs[type].Config;
             set
             {
-                // New entries go into the dictionary only; the serialized list, Length and
-                // GetAtIndex do not see them, and they do not survive reserialization.
+                // New entries go into both the dictionary and the serialized list.
                 if (!m_configs.ContainsKey(type))
                 {
                     Data data = new Data
@@ -79,6 +78,7 @@ namespace Game.General.Scripts.CharacterCustomization.Runtime
                     };
 
                     m_configs.Add(type, data);
+                    m_data.Add(data);
                     return;
                 }
 
@@ -112,8 +112,9 @@ namespace Game.General.Scripts.CharacterCustomization.Runtime
 
         public void Remove(CustomizationPartType type)
         {
-            // Dictionary only; the list entry comes back on the next deserialization.
+            // Removes the entry from both the dictionary and the serialized list.
             m_configs.Remove(type);
+            m_data.RemoveAll(d => d.Type == type);
         }
 
         public bool Contains(CustomizationPartType type)
