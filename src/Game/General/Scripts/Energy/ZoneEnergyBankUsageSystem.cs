@@ -48,9 +48,11 @@ namespace Game.General.Scripts.Energy
             var totalRequiredAmount = m_energySystemGroup.GetTotalConsumedEnergy(zone);
             var totalAmount = m_energySystemGroup.GetTotalProducedEnergy(zone);
             
-            // With no consumption the previous StorageUsed is left as it was, not cleared.
+            // With no consumption nothing is drawn, so StorageUsed is cleared.
             if (totalRequiredAmount <= 0)
             {
+                bankComponent.StorageUsed = 0;
+                EntityManager.SetComponentData(zoneEntity, bankComponent);
                 return;
             }
             
@@ -79,11 +81,13 @@ namespace Game.General.Scripts.Energy
                     // StorageUsed was capped by StoredAmount.
                     bankComponent.StoredAmount -= bankComponent.StorageUsed;
                     bankComponent.StorageUsed = 0;
+                    EntityManager.SetComponentData(entity, bankComponent);
                     
                     var zone = zoneComponent.Zone;
                     // This dispatch calls OnEnergyChanged synchronously, recomputing StorageUsed
                     // against the reduced reserves for the next day.
                     EventBus.Dispatch(EnergyEvents.ON_ENERGY_CHANGED, zone);
+                    bankComponent = EntityManager.GetComponentData<ZoneEnergyBankComponent>(entity);
                 })
                 .Run();
         }
