@@ -44,6 +44,7 @@ namespace Game.General.Scripts.Player.Base
         SkillTree m_skillTree;
 
         CombatStatsComponent m_combatStatsCache;
+        bool m_statsMapsRegistered;
 
         public abstract BaseCharacterConfig CharacterConfig { get; }
         public abstract BaseSettingsConfig SettingsConfig { get;}
@@ -67,6 +68,13 @@ namespace Game.General.Scripts.Player.Base
                 m_combatStatsCache = value;
                 DamageStats.Apply(value);
                 ECS.AddObject(CharacterEntity, value);
+                if (m_statsMapsRegistered)
+                {
+                    Map<int, CombatStatsComponent>.Remove(GetHashCode());
+                    Map<int, CombatStatsComponent>.Add(GetHashCode(), value);
+                    Map<GameObject, CombatStatsComponent>.Remove(gameObject);
+                    Map<GameObject, CombatStatsComponent>.Add(gameObject, value);
+                }
             }
         }
         public CombatStatsComponent InitialCombatStats { get; protected set; }
@@ -126,6 +134,7 @@ namespace Game.General.Scripts.Player.Base
             Map<int, CombatStatsComponent>.Add(GetHashCode(), CombatStats);
 
             Map<GameObject, CombatStatsComponent>.Add(gameObject, CombatStats);
+            m_statsMapsRegistered = true;
         }
 
         protected virtual void OnEnable()
@@ -147,6 +156,7 @@ namespace Game.General.Scripts.Player.Base
             Map<int, CombatStatsComponent>.Remove(GetHashCode());
 
             Map<GameObject, CombatStatsComponent>.Remove(gameObject);
+            m_statsMapsRegistered = false;
         }
 
         protected virtual void Update() { }
