@@ -66,9 +66,9 @@ namespace Game.General.Scripts.Player
         {
             var deltaTime = Time.deltaTime * Delta * Curve.Evaluate(Alpha = alpha);
             Target = target;
-            // Moves through vector form, and unlike the other variants does not store the result
+            // Moves through vector form, and like the other variants stores the result
             // in Current.
-            return Rotator.From(Vector3.MoveTowards(Current.ToVector(), Target.ToVector(), deltaTime));
+            return Current = Rotator.From(Vector3.MoveTowards(Current.ToVector(), Target.ToVector(), deltaTime));
         }
     }
     
