@@ -1307,12 +1307,13 @@ namespace Game.General.Scripts.Player
             public bool IsWeaponActive { get; private set; }
 
             /// <summary>
-            /// Casts the active weapon to PistolWeapon without a check, so any other weapon type
-            /// throws here.
+            /// True only while the active weapon is a PistolWeapon executing its skill; any other
+            /// weapon type reports false.
             /// </summary>
             [NProperty]
             public bool IsExecutingSkill => CharacterLogic.WeaponLogic.HasActiveWeapon
-                    && ((PistolWeapon)CharacterLogic.WeaponLogic.ActiveWeapon).IsExecutingSkill;
+                    && CharacterLogic.WeaponLogic.ActiveWeapon is PistolWeapon pistolWeapon
+                    && pistolWeapon.IsExecutingSkill;
         }
     
         protected class PlayerStatusEffectHandler : BaseCharacterLogic.BaseStatusEffectHandler<BaseCharacterLogic>
