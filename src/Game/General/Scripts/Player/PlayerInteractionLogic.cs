@@ -46,9 +46,12 @@ namespace Game.General.Scripts.Player {
             if (!IsValidLayer(other.gameObject.layer)) {
                 return;
             }
-            // May be null when the collider has no InteractableObject; the null is then added to
-            // the set as an entry.
+            // May be null when the collider has no InteractableObject; such colliders are not
+            // added to the set.
             var interactable = other.GetComponent<InteractableObject>();
+            if (interactable == null) {
+                return;
+            }
             AddInteractableObject(interactable);
         }
 
