@@ -249,9 +249,8 @@ namespace Game.General.Scripts.Player {
         }
 
         private void HandleActionMove(Vector2 input, Vector3 targetPosition, Transform origin,
-            V2CurveLerp inputLerp, RCurveLerp rotationLerp) {
+            V2CurveLerp inputLerp, RCurveLerp rotationLerp, float lookAtFactor) {
             // Lerps
-            float lookAtFactor = 0.0f;
             float aimFactor =  0.0f;
             
             float moveMagnitude = CalcMoveMagnitude(input);
@@ -273,11 +272,11 @@ namespace Game.General.Scripts.Player {
         }
 
         private void HandleRollMove(Vector2 input, Vector3 targetPosition, Transform origin) {
-            HandleActionMove(input, targetPosition, origin, m_rollInputLerp, m_rollRotationLerp);
+            HandleActionMove(input, targetPosition, origin, m_rollInputLerp, m_rollRotationLerp, 0.0f);
         }
 
         private void HandleKnockbackMove(Vector2 input, Vector3 targetPosition, Transform origin) {
-            HandleActionMove(input, targetPosition, origin, m_knockbackInputLerp, m_knockbackRotationLerp);
+            HandleActionMove(input, targetPosition, origin, m_knockbackInputLerp, m_knockbackRotationLerp, 1.0f);
         }
         
         private IEnumerator RollCoroutine(PlayerInputLogic inputLogic, Vector3 direction) {
