@@ -132,9 +132,9 @@ namespace Game.General.Scripts.Player {
             float pitch = Current.Pitch + Mathf.DeltaAngle(Current.Pitch, Target.Pitch);
             float roll = Current.Roll + Mathf.DeltaAngle(Current.Roll, Target.Roll);
             return new Rotator(
-                    FInterpTo(Current.Yaw, yaw, DeltaTime, InterpSpeed),
-                    FInterpTo(Current.Pitch, pitch, DeltaTime, InterpSpeed),
-                    FInterpTo(Current.Roll, roll, DeltaTime, InterpSpeed)).Normalized();
+                    FInterpTo(Current.Yaw, yaw, InterpSpeed, DeltaTime),
+                    FInterpTo(Current.Pitch, pitch, InterpSpeed, DeltaTime),
+                    FInterpTo(Current.Roll, roll, InterpSpeed, DeltaTime)).Normalized();
         }
 
         private static void SinCos(out float ScalarSin, out float ScalarCos, float Value) {
