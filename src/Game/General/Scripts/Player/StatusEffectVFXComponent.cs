@@ -89,7 +89,7 @@ namespace Game.General.Scripts.Player
 
         private void ForceStopEffectsOnDisable()
         {
-            var typeFlags = m_damageable.StatusEffectTypeProvider.GetFlags();
+            var typeFlags = m_typeFlags;
             while (typeFlags != 0)
             {
                 // Isolates the lowest set bit via two's complement, e.g. flags 0b0110 gives
@@ -398,7 +398,10 @@ namespace Game.General.Scripts.Player
             if (m_effectPrefab.IsNull) return;
             m_effect.Stop();
             // A fresh end effect is spawned from the pool on each normal stop; ForceStop skips it.
-            GetVfx(m_endEffectPrefab.Value, m_endContainer).Play();
+            if (!m_endEffectPrefab.IsNull)
+            {
+                GetVfx(m_endEffectPrefab.Value, m_endContainer).Play();
+            }
             if (m_onHitEffectPrefab.IsNull) return;
             m_damageable.DamageEvent -= OnDamage;
         }
