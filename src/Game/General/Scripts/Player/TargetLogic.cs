@@ -122,9 +122,9 @@ namespace Game.General.Scripts.Player
             // last direction so it never passes behind the weapon.
             if (raycastPointDist < playerPointDist)
             {
-                // Scales the direction by the squared distance, e.g. a radius of 2 puts the point
-                // 4 units out.
-                return point2 + m_direction * playerPointDist;
+                // Scales the direction by the radius, e.g. a radius of 2 puts the point
+                // 2 units out.
+                return point2 + m_direction * Mathf.Sqrt(playerPointDist);
             }
 
             m_direction = (point1 - point).normalized;
