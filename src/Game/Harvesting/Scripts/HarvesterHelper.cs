@@ -36,7 +36,7 @@ namespace Game.Harvesting.Scripts
 		/// </summary>
 		public static uint GetCleanupCost(IReadOnlyList<Entity> resources)
 		{
-			uint totalCost = 0;
+			long totalCost = 0;
 			float harvestModifier = ResearchEffectGetter<HarvestCostModifierComponent>.GetModifier();
 			float cleanUpModifier = ResearchEffectGetter<CleanupCostModifierComponent>.GetModifier();
 
@@ -51,12 +51,12 @@ namespace Game.Harvesting.Scripts
 					float growStageModifier = resourceGrowStage.Harvestable ? harvestModifier : cleanUpModifier;
 
 					// The modifier is truncated toward zero when cast, e.g. 2.7 adds 2; a negative
-					// modifier has no defined uint result.
-					totalCost += resourceGrowStage.CleanUpCost + (uint) growStageModifier;
+					// total is clamped to zero on return.
+					totalCost += resourceGrowStage.CleanUpCost + (long) growStageModifier;
 				}
 			}
 
-			return System.Math.Max(0, totalCost);
+			return (uint) System.Math.Max(0L, totalCost);
 		}
 
 		public static void HighlightResourceNode(Entity entity)
