@@ -120,7 +120,7 @@ public class HornetEnemyLogic : PrototypeEnemyLogic
         // target is far above or below, and altitude is never changed here.
         direction.y = 0;
 
-        transform.Translate(direction * FLYING_SPEED * Time.deltaTime);
+        transform.Translate(direction * FLYING_SPEED * Time.deltaTime, Space.World);
     }
 
     private void FlyAroundTarget(Vector3 target)
@@ -137,9 +137,8 @@ public class HornetEnemyLogic : PrototypeEnemyLogic
         Vector3 direction = target - transform.position;
         direction = direction.normalized;
 
-        // Translate uses local space by default, so the world direction is applied relative to the
-        // current rotation.
-        transform.Translate(direction * DIVING_SPEED * Time.deltaTime);
+        // The direction is applied in world space, independent of the current rotation.
+        transform.Translate(direction * DIVING_SPEED * Time.deltaTime, Space.World);
     }
 
     private void UpdateDiveAttackingBehaviour()
