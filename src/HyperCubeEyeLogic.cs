@@ -45,10 +45,16 @@ public class HyperCubeEyeLogic : MonoBehaviour
       m_hyperCubeLogic     = GetComponentInParent<HyperCubeLogic>();
       BaseDamageable damagable = GetComponent<BaseDamageable>();
       damagable.Health           = PHASE_1_HEALTH;
+      bool phase2Started         = false;
       // The second DeathEvent handler is added inside the first, so it joins the list only after
       // the phase 1 death.
       damagable.DeathEvent       += () =>
                          {
+                            if (phase2Started)
+                            {
+                               return;
+                            }
+                            phase2Started = true;
                             m_hyperCubeLogic.TriggerTransitionToPhase2();
                             // Health is refilled after the phase 2 transition has been started, so
                             // both pools are 250 in total 500 damage.
