@@ -72,6 +72,8 @@ namespace I2.Loc.Game.Combat.Scripts.UI
             // Several entries may share a key; they are grouped in list order.
             foreach (var data in m_data)
             {
+                if (data == null)
+                    continue;
                 if (m_map.ContainsKey(data.Key))
                     m_map[data.Key].Add(data);
                 else
