@@ -14,6 +14,8 @@ public class ItemDonationPromotionObjectiveData : PromotionObjectiveData
 
     public override int RequiredCompletionCount => RequiredItems.Quantity;
 
+    public override int MaxCompletionCount => RequiredCompletionCount;
+
     /// <summary>
     /// Reads live from the warehouse on each access.
     /// </summary>
@@ -56,8 +58,8 @@ public class ItemDonationPromotionObjectiveData : PromotionObjectiveData
     protected override void OnPromotionObjectiveCompleted()
     {
         base.OnPromotionObjectiveCompleted();
-        // After completion the count is forced to 1.
-        m_completionCount = 1;
+        // After completion the count is held at the full required quantity.
+        m_completionCount = RequiredCompletionCount;
     }
 
     private void OnWarehouseItemChanged(StorageItemChangeData storageItemChangeData)
