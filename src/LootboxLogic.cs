@@ -85,6 +85,10 @@ public class LootboxLogic : LootSpawnerLogic
             m_playerThreatSource.onThreateningEvent -= OnPlayerGainAggro;
             m_playerThreatSource.onNotThreateningEvent -= OnPlayerLostAggro;   
         }
+        else if (!m_interactableWithEnemies)
+        {
+            EventBus.RemoveListener<Zone>(ZoneEvents.ON_AFTER_ZONE_LOAD, Listener);
+        }
     }
 
     public void OpenLootbox()
