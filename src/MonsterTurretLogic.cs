@@ -109,9 +109,10 @@ public class MonsterTurretLogic : MonoBehaviour, IHealthHandler, ITarget
     {
         if (m_dead) return;
 
-        // A new target is only searched for when there is none or the current one is out of range,
-        // so a closer target does not take over.
-        if (m_target == null || (transform.position - m_target.transform.position).sqrMagnitude > (m_range * m_range))
+        // A new target is only searched for when there is none or the current one is out of range
+        // or unavailable, so a closer target does not take over.
+        if (m_target == null || (transform.position - m_target.transform.position).sqrMagnitude > (m_range * m_range)
+            || !m_target.GetComponent<ITarget>().IsAvailable())
         {
             m_target = FindTarget();
         }
