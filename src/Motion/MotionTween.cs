@@ -361,8 +361,8 @@ namespace Motion
             ResetTransform(animator);
 
             animator.speed = 1.0f;
-            // Starts halfway through the state, so the frames begin at the clip's midpoint.
-            animator.Play(stateNameHash, layer, 0.5f);
+            // Starts at the beginning of the state, so the frames begin at the clip's start.
+            animator.Play(stateNameHash, layer, 0.0f);
             animator.Update(0.0f);
 
             var animatorStateInfo = animator.GetCurrentAnimatorStateInfo(layer);
