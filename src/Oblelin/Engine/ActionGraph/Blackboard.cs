@@ -32,9 +32,13 @@ namespace Oblelin.Engine.ActionGraph
             {
                 if (HasProperty(name) == false)
                 {
-                    // For an existing name, the list entry keeps the old property instance while
-                    // the dictionary gets the new one, so the two can diverge.
+                    // For an existing name, the list entry is replaced along with the dictionary
+                    // entry, so the two stay in sync.
                     m_properties.Add(new Property(name, value));
+                }
+                else
+                {
+                    m_properties[m_properties.FindIndex((p) => p.Name == name)] = new Property(name, value);
                 }
 
                 m_nameToProperty[name] = value;
