@@ -41,9 +41,8 @@ namespace Oblelin.Engine.Assets
         /// </summary>
         public async Task<TObject> LoadAsync(CancellationToken token = default)
         {
-            // The load count goes up twice here, once inside LoadImplAsync and once on this line.
+            // The load count goes up once, inside LoadImplAsync.
             var (prefab, handleInfo) = await LoadImplAsync(token);
-            handleInfo.LoadCount++;
             
             // API USER MUST RELEASE ASSET REF
             return prefab;
@@ -58,7 +57,6 @@ namespace Oblelin.Engine.Assets
         public async Task<(AssetScope, TObject)> LoadWithScopeAsync(CancellationToken token = default)
         {
             var (prefab, handleInfo) = await LoadImplAsync(token);
-            handleInfo.LoadCount++;
             
             return (new AssetScope(this), prefab);
         }
