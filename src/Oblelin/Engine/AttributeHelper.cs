@@ -47,9 +47,9 @@ namespace Oblelin.Engine
         /// <returns></returns>
         public static List<FieldInfo> GetFieldsWithAttribute(Type type, Type attributeType, bool includeBaseClass, BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
         {
-            // Only attributes on fields declared at this level are kept, so base fields are
-            // reached through the recursion below.
-            List<FieldInfo> fieldsInfo = new List<FieldInfo>(type.GetFields(flags));
+            // When base classes are included, only fields declared at this level are read, so
+            // base fields are reached through the recursion below.
+            List<FieldInfo> fieldsInfo = new List<FieldInfo>(type.GetFields(includeBaseClass ? flags | BindingFlags.DeclaredOnly : flags));
             fieldsInfo.RemoveAll((field) =>
             {
                 return field.GetCustomAttribute(attributeType) == null;
