@@ -98,9 +98,9 @@ namespace Oblelin.Engine
                         var bon = Instantiate(trans.gameObject, pTrans, false).transform;
                         CopyBone(trans, bon);
 
-                        // A bone cloned here is cached, but its slot in the returned array stays
-                        // null in this call.
+                        // A bone cloned here is cached and also placed in the returned array.
                         AddBone(bon, hash);
+                        newBone[i] = bon;
                     }
                 }
                 else
