@@ -57,9 +57,11 @@ namespace Oblelin.Engine
 				}
 			}
 
-			// Calling Add from inside a callback changes the list mid-enumeration and throws.
-			foreach (var callback in m_callbacks)
+			// Callbacks added from inside a callback are kept and run on the next loop.
+			var count = m_callbacks.Count;
+			for (var i = 0; i < count; i++)
 			{
+				var callback = m_callbacks[i];
 				// Each callback is isolated, so one exception does not stop the rest from running.
 				try
 				{
@@ -71,7 +73,7 @@ namespace Oblelin.Engine
 				}
 			}
 
-			m_callbacks.Clear();
+			m_callbacks.RemoveRange(0, count);
 		}
 
 		private static List<Action> m_callbacks = new (10);
