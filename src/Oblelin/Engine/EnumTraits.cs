@@ -42,15 +42,15 @@ namespace Oblelin.Engine
                 m_values[i] = (TEnum)values.GetValue(i);
                 m_names[i] = Enum.GetName(typeof(TEnum), (TEnum)values.GetValue(i));
 
-                // The boxed cast to int works only for enums backed by int; other underlying types
-                // throw InvalidCastException.
+                // The conversion to int accepts any integral underlying type whose values fit in
+                // an int.
                 m_intValues[i] = ToInt(m_values[i]);
             }
         }
 
         public static int ToInt(TEnum enumValue)
         {
-            return (int)(object)enumValue;
+            return Convert.ToInt32(enumValue);
         }
 
         public static TEnum FromInt(int value)
