@@ -165,6 +165,11 @@ namespace Oblelin.Engine.GeneralECS.Common
             var originalTypesHashSet = new HashSet<Type>();
             foreach ( var component in m_configComponentDatas )
             {
+                if ( component == null )
+                {
+                    continue;
+                }
+
                 originalTypesHashSet.Add(component.GetType());
             }
 
