@@ -68,7 +68,7 @@ namespace Oblelin.Engine.Geometry
             var v2 = B.ToSphericVector();
 
             // Great-circle angle in degrees; it does not depend on Radius.
-            var res = Mathf.Acos(Vector3.Dot(v1, v2)) * Mathf.Rad2Deg;
+            var res = Mathf.Acos(Mathf.Clamp(Vector3.Dot(v1, v2), -1f, 1f)) * Mathf.Rad2Deg;
 
             return res;
         }
