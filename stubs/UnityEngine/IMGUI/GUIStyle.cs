@@ -6,6 +6,8 @@ namespace UnityEngine
         public GUIStyleState normal { get; } = new GUIStyleState();
         public RectOffset margin { get; set; } = new RectOffset();
         public float fixedHeight { get; set; }
+        public float fixedWidth { get; set; }
+        public bool stretchHeight { get; set; }
         public int fontSize { get; set; }
     }
 

@@ -34,6 +34,9 @@ namespace Oblelin.Engine.IMGUI
                     m_verticalStyle = CreateStyle();
                     // Leaves 4 pixels of space left and right of a vertical line.
                     m_verticalStyle.margin = new RectOffset(4, 4, 0, 0);
+                    m_verticalStyle.fixedHeight = 0;
+                    m_verticalStyle.fixedWidth = 1;
+                    m_verticalStyle.stretchHeight = true;
                 }
                 return m_verticalStyle;
             }
