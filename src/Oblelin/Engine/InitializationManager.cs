@@ -19,6 +19,7 @@ namespace Oblelin.Engine
         
         private HashSet<Type> m_activatedTypes = new HashSet<Type>();
         private HashSet<IInitializable> m_activatedSystems = new HashSet<IInitializable>();
+        private List<IInitializable> m_activationOrder = new List<IInitializable>();
         private List<IInitializable> m_initialized = new List<IInitializable>();
         private HashSet<IInitializable> m_missingDependencies = new HashSet<IInitializable>();
         private List<IInitializable> m_justActivated = new List<IInitializable>();
@@ -93,7 +94,7 @@ namespace Oblelin.Engine
 
             m_state = State.Started;
 
-            foreach (var sys in m_activatedSystems)
+            foreach (var sys in m_activationOrder)
             {
                 // Each Init is chained after the previous queued work, so systems initialize one
                 // at a time in activation order.
@@ -164,6 +165,11 @@ namespace Oblelin.Engine
             // activated systems.
             if (m_state is State.Stopped)
             {
+                foreach (var sys in m_justActivated)
+                {
+                    m_missingDependencies.Remove(sys);
+                }
+                m_justActivated.Clear();
                 return;
             }
 
@@ -220,6 +226,10 @@ namespace Oblelin.Engine
                     return DeinitDependent(dependent, inited);
                 });
             }
+            continueAfter = continueAfter.UnityEnqueueWith(() =>
+            {
+                return m_initialized.Contains(system) ? DeinitializeSystem(system) : Task.CompletedTask;
+            });
             return continueAfter;
         }
 
@@ -316,13 +326,17 @@ namespace Oblelin.Engine
         private void Activate(IInitializable gameSystem)
         {
             m_activatedTypes.Add(gameSystem.GetType());
-            m_activatedSystems.Add(gameSystem);
+            if (m_activatedSystems.Add(gameSystem))
+            {
+                m_activationOrder.Add(gameSystem);
+            }
         }
 
         private void Deactivate(IInitializable gameSystem)
         {
             m_activatedTypes.Remove(gameSystem.GetType());
             m_activatedSystems.Remove(gameSystem);
+            m_activationOrder.Remove(gameSystem);
         }
 
         private bool IsDepsMet(IInitializable gameSystem)
