@@ -16,7 +16,7 @@ namespace Oblelin.Engine
 		/// </summary>
 		private void OnEnable()
 		{
-			if (m_instance != null)
+			if (m_instance != null && m_instance != this)
 			{
 				Destroy(this);
 				Debug.LogWarning("OdinMonoSingleton " + m_instance + " is duplicated!");
