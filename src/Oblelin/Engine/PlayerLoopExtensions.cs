@@ -129,11 +129,11 @@ namespace Oblelin.Engine
 
         private static void RemoveAt<T>(ref T[] array, int index)
         {
-            // This loop walks from the end downwards, so each entry is overwritten by the one
+            // This loop walks from index upwards, so each entry is overwritten by the one
             // after it.
-            for (int i = array.Length - 1; i > index; --i)
+            for (int i = index; i < array.Length - 1; ++i)
             {
-                array[i - 1] = array[i];
+                array[i] = array[i + 1];
             }
 
             Array.Resize(ref array, array.Length - 1);
