@@ -95,13 +95,18 @@ namespace Oblelin.Engine.Serialization
             }
 
             // Codecs are created lazily and cached on the entry. A type that failed to load has no
-            // entry in the type map, so the lookup here throws.
+            // entry in the type map, so no codec is returned for it.
             var index = m_typeIdToIndex[typeId];
             var typeMeta = m_types[index];
 
             if (typeMeta.Codec == null)
             {
-                var type = m_typeIdToTypeMap[typeId];
+                if (!m_typeIdToTypeMap.TryGetValue(typeId, out var type))
+                {
+                    componentCodec = null;
+                    return false;
+                }
+
                 typeMeta.Codec = CreateCodec(type);
             }
 
