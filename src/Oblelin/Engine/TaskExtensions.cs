@@ -224,6 +224,11 @@ namespace Oblelin.Engine
                 // finallyAction runs whether or not the task faulted and whether or not the
                 // exception matched.
                 finallyAction?.Invoke();
+
+                if (t.IsFaulted && !(t.Exception is TException))
+                {
+                    throw t.Exception;
+                }
             });
         }
         
