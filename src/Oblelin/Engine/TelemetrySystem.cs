@@ -166,7 +166,7 @@ namespace Oblelin.Engine
 
         /// <summary>
         /// Scans every loaded assembly, so the set depends on what is loaded when the constructor
-        /// runs. Interfaces and abstract types deriving from ITelemetryData also pass this filter.
+        /// runs. Interfaces and abstract types deriving from ITelemetryData are skipped.
         /// </summary>
         public static List<Type> GetCollectorTypes()
         {
@@ -177,7 +177,7 @@ namespace Oblelin.Engine
                 var types = assembly.GetTypes();
                 foreach (var type in types)
                 {
-                    if (m_telemetryCollectorType.IsAssignableFrom(type) && type != m_telemetryCollectorType)
+                    if (m_telemetryCollectorType.IsAssignableFrom(type) && type != m_telemetryCollectorType && !type.IsAbstract)
                     {
                         results.Add(type);
                     }
