@@ -114,6 +114,10 @@ namespace Oblelin.Engine.UI
 
         public void SetState(UIEventData evtData)
         {
+            if (!m_initialized)
+            {
+                InitializeStates();
+            }
             var data = GetDataForEvent(evtData);
             data.Apply();
         }
