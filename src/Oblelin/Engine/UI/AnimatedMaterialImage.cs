@@ -18,11 +18,19 @@ namespace Oblelin.Engine.UI
         {
             get
             {
-                if (m_instance == null) {
+                if (m_instance == null || m_source != material) {
+                    ClearInstance();
+                    m_source = material;
                     m_instance = Instantiate(material);
-                    SetOuterUVProperty();
                 }
-                return m_instance;
+                Material currentMat = m_instance;
+                foreach (IMaterialModifier modifier in GetComponents<IMaterialModifier>()) {
+                    currentMat = modifier.GetModifiedMaterial(currentMat);
+                }
+                if (sprite) {
+                    currentMat.SetVector(SPRITE_RECT_ID, DataUtility.GetOuterUV(sprite));
+                }
+                return currentMat;
             }
         }
 
@@ -63,6 +71,7 @@ namespace Oblelin.Engine.UI
         }
 
         private Material m_instance = null;
+        private Material m_source = null;
     }
 
 }
