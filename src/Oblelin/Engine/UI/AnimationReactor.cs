@@ -49,7 +49,7 @@ namespace Oblelin.Engine.UI
             // stopped.
             if (m_current != null && m_current.Value.IsValid() && (!m_triggerMode || !data.IsEmpty))
             {
-                m_current.Value.Stop();
+                m_current.Value.Destroy();
             }
             if (data.IsEmpty)
             {
@@ -57,7 +57,7 @@ namespace Oblelin.Engine.UI
             }
             if (m_current != null && m_current.Value.IsValid())
             {
-                m_current.Value.Stop();
+                m_current.Value.Destroy();
             }
 
             if (instant)
@@ -77,7 +77,10 @@ namespace Oblelin.Engine.UI
             // Unscaled time keeps UI animations running while the game is paused.
             graph.SetTimeUpdateMode(DirectorUpdateMode.UnscaledGameTime);
             await data.DoAnimation(Target, graph, cancellationToken);
-            graph.Destroy();
+            if (graph.IsValid())
+            {
+                graph.Destroy();
+            }
         }
     }
 }
