@@ -72,7 +72,7 @@ namespace Oblelin.Engine.UI
             private TData m_data;
             public TData Data => m_data;
             /// <summary>
-            /// Only Accept sets this.
+            /// Accept sets this and Begin clears it.
             /// </summary>
             public bool Dropped { get; private set; }
 
@@ -108,6 +108,7 @@ namespace Oblelin.Engine.UI
 
             public void Begin()
             {
+                Dropped = false;
                 m_onBegin?.Invoke(m_instance, m_data);
             }
 
