@@ -35,6 +35,7 @@ namespace Oblelin.Engine.UI
         {
             // Walks the union of the old and new ranges. Example: old 2..5 and new 4..7 destroys 2
             // and 3 from the front and creates 6 and 7 at the back.
+            var oldFirst = m_instances.First;
             for (int i = Mathf.Min(start, m_start); i < Mathf.Max(start + count, m_start + m_count); i++)
             {
                 if (i >= m_start && i < m_start + m_count)
@@ -57,7 +58,14 @@ namespace Oblelin.Engine.UI
                     if (i < m_start)
                     {
                         var instance = m_create(i);
-                        m_instances.AddFirst(instance);
+                        if (oldFirst != null)
+                        {
+                            m_instances.AddBefore(oldFirst, instance);
+                        }
+                        else
+                        {
+                            m_instances.AddLast(instance);
+                        }
                     }
                     else
                     {
