@@ -106,6 +106,10 @@ namespace Oblelin.Engine.UI
 			// The grid is shifted by the remainder within one cell so instances placed from
 			// startIndex line up. E.g. x=250 with cells of 110 gives startIndex 2 and offset 30.
 			var gridOffset = new Vector2(Position.x % itemSize.x,Position.y % itemSize.y);
+			if (m_layout.StartCorner == Corner.UpperLeft || m_layout.StartCorner == Corner.UpperRight)
+				gridOffset.y *= -1f;
+			if (m_layout.StartCorner == Corner.UpperRight || m_layout.StartCorner == Corner.BottomRight)
+				gridOffset.x *= -1f;
 			
 			var startIndex = Vector2Int.FloorToInt(Position / itemSize);
 			// One extra cell per axis covers a partially visible cell at each edge. E.g. 500/110 +
@@ -148,7 +152,7 @@ namespace Oblelin.Engine.UI
 						instance.RectTransform.SetPivot(UIUtility.UIOffsetType.TopRight);
 						gridPos *= -1f;
 						gridPos.x -= m_layout.Padding.right;
-						gridPos.y += m_layout.Padding.top;
+						gridPos.y -= m_layout.Padding.top;
 						break;
 					case Corner.BottomRight:
 						instance.RectTransform.SetAnchor(UIUtility.UIOffsetType.BottomRight);
