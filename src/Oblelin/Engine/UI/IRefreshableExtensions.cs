@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using UnityEngine;
 
@@ -15,9 +16,9 @@ namespace Oblelin.Engine.UI
         /// <returns> A Task that resolve when the all refreshales are refreshed</returns>
         public static Task Refresh(this GameObject gameObject, bool includeInactive = false, bool instant = false)
         {
-            // The list is the shared static cache. It is read fully before the refreshables run,
-            // and a nested Refresh inside one of them would overwrite it.
-            var refreshables = ComponentCache<IRefreshable>.GetComponentsInChildren(gameObject, includeInactive);
+            // The list is the shared static cache. It is copied before the refreshables run,
+            // because a nested Refresh inside one of them would overwrite it.
+            var refreshables = new List<IRefreshable>(ComponentCache<IRefreshable>.GetComponentsInChildren(gameObject, includeInactive));
             var count = refreshables.Count;
             // Every refreshable adds its animation to a single process, so the returned task waits
             // for all of them.
