@@ -145,7 +145,7 @@ namespace Oblelin.Engine.UI
 
         public static string GetRawEnglishString(this LocalizationStringParmPack pack)
         {
-            if (LocalizationManager.TryGetTranslation(pack.TextLoc, out var outString, overrideLanguage: "English"))
+            if (LocalizationManager.TryGetTranslation(pack.TextLoc.mTerm, out var outString, overrideLanguage: "English"))
             {
                 // Parameters are filled in only when a translation exists; the fallback message is
                 // returned as it is.
