@@ -186,7 +186,7 @@ namespace Oblelin.Engine.UI
 
         /// <summary>
         /// Get returns the same pooled instance for a type, so asking for a window type that is
-        /// already open adds that instance to the active list a second time.
+        /// already open reuses that instance, which stays listed once in the active list.
         /// </summary>
         private async Task<T> InternalAddWindowTask<T>(Action<T> setupCallback, Action onClose) where T : UIModalWindow
         {
@@ -211,7 +211,10 @@ namespace Oblelin.Engine.UI
                 }
                 closeEvent.Add(onClose);
 
-                m_activatedWindowList.Add(window);
+                if (!m_activatedWindowList.Contains(window))
+                {
+                    m_activatedWindowList.Add(window);
+                }
                 // The setup callback runs from ShowBegin, so it configures the window before its
                 // show animation starts. An exception there is logged and the show continues.
                 Action onShowBegin = () =>
@@ -296,7 +299,10 @@ namespace Oblelin.Engine.UI
                     else
                     {
                         await window.Hide();
-                        Store(window);
+                        if (!m_activatedWindowList.Contains(window))
+                        {
+                            Store(window);
+                        }
                         OnWindowRemoved?.Invoke(this, window);
                     }
                 }
@@ -348,7 +354,13 @@ namespace Oblelin.Engine.UI
                 var window = m_activatedWindowList[i];
                 if (!instant)
                 {
-                    tasks.Add(window.Hide().UnityContinueWith(() => Store(window)));
+                    tasks.Add(window.Hide().UnityContinueWith(() =>
+                    {
+                        if (!m_activatedWindowList.Contains(window))
+                        {
+                            Store(window);
+                        }
+                    }));
                 }
                 else
                 {
