@@ -62,7 +62,7 @@ namespace Oblelin.Engine.UI
         protected override void OnDisable()
         {
             base.OnDisable();
-            NotifyValueChange(0f, true);
+            Cancel();
             ReleaseTokenSource();
         }
 
@@ -98,7 +98,7 @@ namespace Oblelin.Engine.UI
 
         public void OnPointerUp(PointerEventData eventData)
         {
-            if (Interactable == false || eventData.button != PointerEventData.InputButton.Left)
+            if (eventData.button != PointerEventData.InputButton.Left)
             {
                 return;
             }
