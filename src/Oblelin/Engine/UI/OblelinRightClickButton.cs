@@ -43,11 +43,36 @@ namespace Oblelin.Engine.UI
         }
         public void OnPointerRightClick(PointerEventData eventData)
         {
-            if (!Interactable || eventData.button != PointerEventData.InputButton.Right)
+            if (!Interactable || !GroupsAllowInteraction() || eventData.button != PointerEventData.InputButton.Right)
             {
                 return;
             }
             m_onClick.Invoke();
+        }
+        private bool GroupsAllowInteraction()
+        {
+            Transform t = transform;
+            while (t != null)
+            {
+                bool stop = false;
+                foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
+                {
+                    if (group.enabled && !group.interactable)
+                    {
+                        return false;
+                    }
+                    if (group.ignoreParentGroups)
+                    {
+                        stop = true;
+                    }
+                }
+                if (stop)
+                {
+                    break;
+                }
+                t = t.parent;
+            }
+            return true;
         }
         public void SimulatePress()
         {
