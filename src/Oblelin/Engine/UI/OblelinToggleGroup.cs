@@ -143,6 +143,7 @@ namespace Oblelin.Engine.UI
                 if (!toggle.gameObject.activeInHierarchy || !controllers.Contains(toggle.transform))
                 {
                     UnRegister(toggle);
+                    controllers.Remove(toggle.transform);
                     i--;
                 }
             }
