@@ -83,9 +83,8 @@ namespace Oblelin.Engine.UI
             Vector2 startPoint = UIUtility.OffsetToPointInRect(m_rectTransform.rect, UIUtility.UIOffsetType.Bottom);
             float minX = 0f;
             float maxX = 0f;
-            // The step scales with row height, e.g. step 10 and height 20 move each row 200 units
-            // right of the last.
-            float stepOffset = m_horizontalStepOffset * height;
+            // The step is fixed, e.g. step 10 moves each row 10 units right of the last.
+            float stepOffset = m_horizontalStepOffset;
             for (int i = 0; i < m_children.Count; i++)
             {
                 var curtChild = m_children[i];
