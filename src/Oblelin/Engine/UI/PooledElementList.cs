@@ -6,8 +6,8 @@ namespace Oblelin.Engine.UI
 {
     /// <summary>
     /// List of UI elements that each take an instance from the shared UIPool when created and
-    /// return it on destroy. The element array is built once from the constructor list; SetList
-    /// swaps only the data list, so Count can differ from the number of elements built.
+    /// return it on destroy. The element array is built from the constructor list and rebuilt by
+    /// SetList, so Count matches the number of elements built.
     /// </summary>
     public class PooledElementList<TComponent, TObject> : IUIElementSelectableList where TComponent : Component
     {
@@ -59,6 +59,11 @@ namespace Oblelin.Engine.UI
         public void SetList<TClassObject>(IReadOnlyList<TObject> elements, TClassObject selected = null) where TClassObject : class, TObject
         {
             m_objects = elements;
+            m_elements = new PoolElement<TComponent, TObject>[m_objects.Count];
+            for (int i = 0; i < m_elements.Length; i++)
+            {
+                m_elements[i] = new PoolElement<TComponent, TObject>(m_prefab, m_objects[i]);
+            }
             m_selectedIndex = m_objects.IndexOf(selected);
             Updated?.Invoke();
         }
@@ -177,6 +182,11 @@ namespace Oblelin.Engine.UI
         public void SetList(IReadOnlyList<TObject> list)
         {
             m_objects = list;
+            m_elements = new CachedElement<TComponent, TObject>[m_objects.Count];
+            for (int i = 0; i < m_elements.Length; i++)
+            {
+                m_elements[i] = new CachedElement<TComponent, TObject>(CreateInstance, m_objects[i]);
+            }
             Updated?.Invoke();
         }
     }
