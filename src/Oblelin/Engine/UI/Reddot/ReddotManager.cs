@@ -356,8 +356,13 @@ namespace Oblelin.Engine.UI.Reddot
             }
             
             // Reached only when no root could take the path, so the first segment becomes a new
-            // root. For "a/b/c" that root is "a"; this relies on the path containing a separator.
-            if (TryAddRoot(path.Substring(0, path.IndexOf(ReddotUtils.SPLIT_CHAR))))
+            // root. For "a/b/c" that root is "a"; a path with no separator becomes the root itself.
+            var splitIndex = path.IndexOf(ReddotUtils.SPLIT_CHAR);
+            if (splitIndex < 0)
+            {
+                return TryAddRoot(path);
+            }
+            if (TryAddRoot(path.Substring(0, splitIndex)))
             {
                 added = roots[roots.Count - 1].TryAddPathIfNotExist(path);
                 if (added)
