@@ -72,8 +72,7 @@ namespace Oblelin.Engine.UI.Reddot
         }
         
         /// <summary>
-        /// Counts the direct children that are leaves, whether or not they are activated; it does
-        /// not look at activation at all.
+        /// Counts the direct children that are activated.
         /// </summary>
         public int ActivatedDotCount
         {
@@ -82,7 +81,7 @@ namespace Oblelin.Engine.UI.Reddot
                 var count = 0;
                 for (int i = 0; i < m_childrenDotNodeList.Count; i++)
                 {
-                    count += m_childrenDotNodeList[i].IsLeafNode ? 1 : 0;
+                    count += m_childrenDotNodeList[i].IsActivated ? 1 : 0;
                 }
                 
                 return count;
@@ -164,9 +163,8 @@ namespace Oblelin.Engine.UI.Reddot
                 }
                 else
                 {
-                    // Reached when this node's segment is the last one; the child added is named
-                    // by this node's own full path.
-                    return TryAddChildNode(fullPath);
+                    // Reached when this node's segment is the last one; the path already exists.
+                    return false;
                 }
             }
 
@@ -335,6 +333,7 @@ namespace Oblelin.Engine.UI.Reddot
                 }
             }
 
+            willBeActive |= eventData.Previous || m_selfActive;
             var child = IsActivated;
             if (willBeActive != child)
             {
