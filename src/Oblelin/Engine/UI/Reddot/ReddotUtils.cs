@@ -11,9 +11,10 @@ namespace Oblelin.Engine.UI.Reddot
                 return false;
             }
             
-            // The length passed is the separator index minus 1, not a length measured from
-            // tagStartIndex.
-            var length = path.IndexOf(SPLIT_CHAR, tagStartIndex) - 1;
+            // The length passed is measured from tagStartIndex up to the next separator, or to
+            // the end for the last segment.
+            var splitIndex = path.IndexOf(SPLIT_CHAR, tagStartIndex);
+            var length = (splitIndex < 0 ? path.Length : splitIndex) - tagStartIndex;
             return node.FullPath.CompareSubString(path, tagStartIndex, length);
         }
 
@@ -58,8 +59,8 @@ namespace Oblelin.Engine.UI.Reddot
         }
 
         /// <summary>
-        /// Checks segment by segment that selfPath begins with otherPath's segments. The loop stops
-        /// at otherPath's last separator, so its final segment is never compared.
+        /// Checks segment by segment that selfPath begins with otherPath's segments. The final
+        /// segment of otherPath runs to its end and is compared as well.
         /// </summary>
         public static bool ContainsOtherPath(this string selfPath, string otherPath)
         {
@@ -73,18 +74,21 @@ namespace Oblelin.Engine.UI.Reddot
             
             do
             {
-                if (!CompareSubString(selfPath, startIndex, splitIndex - startIndex, otherPath, startIndex, splitIndex - startIndex))
+                var segmentEnd = splitIndex > -1 ? splitIndex : otherPath.Length;
+                if (!CompareSubString(selfPath, startIndex, segmentEnd - startIndex, otherPath, startIndex, segmentEnd - startIndex))
                 {
                     return false;
                 }
 
-                startIndex = splitIndex + 1;
-                splitIndex = otherPath.IndexOf(SPLIT_CHAR, startIndex);
+                startIndex = segmentEnd + 1;
+                splitIndex = startIndex < otherPath.Length ? otherPath.IndexOf(SPLIT_CHAR, startIndex) : -1;
             } 
-            while (splitIndex > -1);
+            while (startIndex <= otherPath.Length);
             
             
-            return true;
+            // The last segment must end where selfPath's segment ends, so "a" is not found in
+            // "ab/c".
+            return selfPath.Length == otherPath.Length || selfPath[otherPath.Length] == SPLIT_CHAR;
         }
     }
 }
