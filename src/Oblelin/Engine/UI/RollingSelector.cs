@@ -36,6 +36,7 @@ namespace Oblelin.Engine.UI
                 m_selectedName.text = getName != null ? getName(selected) : selected.ToString();
             }, false);
             m_list = lst;
+            m_current = 0;
             foreach (var v in m_selectionViews)
             {
                 v.Setup(lst);
@@ -46,7 +47,7 @@ namespace Oblelin.Engine.UI
                 return new PoolElement<RectTransform, TElement>(m_displayPrefab, lst[index], null);
             };
             Bind();
-            // An empty list selects nothing, so m_current stays at its previous value.
+            // An empty list selects nothing, so m_current stays at 0.
             if (autoSelectFirst && lst.Count > 0)
             {
                 Set(0, true);
