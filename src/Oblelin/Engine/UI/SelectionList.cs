@@ -104,7 +104,10 @@ namespace Oblelin.Engine.UI
             for (var i = m_elements.Count - 1; i >= 0; --i)
             {
                 if (!m_compareHashset.Contains(m_elements[i])) {
-                    m_elements.RemoveAt(i);
+                    RemoveAt(i);
+                    if (i < m_selected) {
+                        --m_selected;
+                    }
                 }
             }
 
@@ -112,7 +115,7 @@ namespace Oblelin.Engine.UI
             {
                 // Linear lookup. A value repeated in the input is added once.
                 if (!m_elements.Contains(element)) {
-                    m_elements.Add(element); 
+                    Add(element); 
                 }
             }
         }
