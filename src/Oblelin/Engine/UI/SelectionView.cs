@@ -53,7 +53,10 @@ namespace Oblelin.Engine.UI
 			// binding.
 			Release();
 			m_list = list;
-			Bind();
+			if (isActiveAndEnabled)
+			{
+				Bind();
+			}
 
 			Initialize();
 		}
