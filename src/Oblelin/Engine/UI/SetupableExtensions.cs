@@ -65,10 +65,9 @@ namespace Oblelin.Engine.UI
             => ISetup(component, data, SetupParameter.CloseDispatch(false, true), Array.Empty<IGenericSetupable>());
 
         /// <summary>
-        /// Shared by every ISetup call, which clears and refills it first, so a call must not run
-        /// inside another on a different thread.
+        /// Each call builds its own exclusion set, so a setup that runs ISetup or ISetupChildren
+        /// inside it cannot disturb the set of the call around it.
         /// </summary>
-        private static HashSet<IGenericSetupable> m_excludingCache = new HashSet<IGenericSetupable>();
         public static Task ISetup<TData>(this GameObject gameObject, TData data,  SetupParameter parameter,params  IGenericSetupable[] excluding)
         {
             // Plain and animated setups are gathered separately; a component that implements both
@@ -76,13 +75,13 @@ namespace Oblelin.Engine.UI
             var components = parameter.IncludeChildren ? gameObject.GetComponentsInChildren<ISetupable<TData>>(parameter.IncludeInactive) : gameObject.GetComponents<ISetupable<TData>>();
             var asyncComponents = parameter.IncludeChildren ? gameObject.GetComponentsInChildren<IAnimatedSetupable<TData>>(parameter.IncludeInactive) : gameObject.GetComponents<IAnimatedSetupable<TData>>();
 
-            m_excludingCache.Clear();
+            var excludingCache = new HashSet<IGenericSetupable>();
 
 
             if (excluding != null)
                 for (int i = 0; i < excluding.Length; i++)
                 {
-                    m_excludingCache.Add(excluding[i]);
+                    excludingCache.Add(excluding[i]);
                 }
 
             // Only logs, and only when ThrowIfNone is set; the dispatcher and tooltip steps still
@@ -95,7 +94,7 @@ namespace Oblelin.Engine.UI
             foreach (var c in components)
             {
                 // Animated setups are skipped here so they are set up once, in the loop below.
-                if (!m_excludingCache.Contains(c) && c is not IAnimatedSetupable<TData>)
+                if (!excludingCache.Contains(c) && c is not IAnimatedSetupable<TData>)
                     c.Setup(data);
             }
 
@@ -103,7 +102,7 @@ namespace Oblelin.Engine.UI
             for (int i = 0; i < asyncComponents.Length; i++)
             {
                 var c = asyncComponents[i];
-                if (!m_excludingCache.Contains(c))
+                if (!excludingCache.Contains(c))
                     c.Setup(data, asyncProcess, parameter.Instant, parameter.CancellationToken);
             }
 
