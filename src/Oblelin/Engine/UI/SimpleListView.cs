@@ -66,6 +66,7 @@ namespace Oblelin.Engine.UI
                 if (instant)
                 {
                     instance.HideInstant();
+                    m_removing.Add(instance);
                     LateRemove(instance);
                 }
                 else
@@ -94,6 +95,7 @@ namespace Oblelin.Engine.UI
             if (instant)
             {
                 toRemove.HideInstant();
+                m_removing.Add(toRemove);
                 LateRemove(toRemove);
             }
             else
