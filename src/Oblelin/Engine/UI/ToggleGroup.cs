@@ -55,6 +55,10 @@ namespace Oblelin.Engine.UI
         {
             m_toggles.Remove(toggle);
             toggle.RemoveValidator(ValidateStateChange);
+            if (m_selected == toggle)
+            {
+                m_selected = null;
+            }
         }
 
         public void Clear()
