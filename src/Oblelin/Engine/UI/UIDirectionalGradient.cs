@@ -247,7 +247,7 @@ namespace Oblelin.Engine.UI
                 }
 
                 base_index = current_index;
-                last_points = points;
+                last_points = new List<Vector2>(points);
             }
         }
 
@@ -261,9 +261,9 @@ namespace Oblelin.Engine.UI
             m_gradient = m_secondaryGradient;
             m_secondaryGradient = target;
             m_lerper = 0f;
-            // This tween only changes the field, without marking the vertices dirty, so the mesh
-            // is rebuilt only when something else requests it.
-            return DG.Tweening.DOTween.To(() => m_lerper, v => m_lerper = v, 1f, duration);
+            // This tween changes the field and marks the vertices dirty, so the mesh is rebuilt
+            // on each step.
+            return DG.Tweening.DOTween.To(() => m_lerper, v => { m_lerper = v; SetVerticesDirty(); }, 1f, duration);
         }
 
     }
