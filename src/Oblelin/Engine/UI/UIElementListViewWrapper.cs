@@ -14,7 +14,7 @@ namespace Oblelin.Engine.UI
         [SerializeField] private BoundlessElementUI m_elementPrefab;
         
         private static readonly IReadOnlyList<BoundlessElementUI> s_EmptyList = new List<BoundlessElementUI>(0);
-        private List<BoundlessElementUI> m_elementList = new List<BoundlessElementUI>(0);
+        private List<BoundlessElementUI> m_elementList;
         public IReadOnlyList<BoundlessElementUI> ElementList
         {
             get
@@ -61,6 +61,7 @@ namespace Oblelin.Engine.UI
         {
             // The list view changes first, then the cached list, so both keep the same order and
             // indices.
+            _ = ElementList;
             var newElement = m_elementListView.Add(m_elementPrefab, false).GetComponent<BoundlessElementUI>();
             m_elementList.Add(newElement);
             return newElement;
@@ -69,6 +70,7 @@ namespace Oblelin.Engine.UI
         public void RemoveAt(int index)
         {
             // The index must be valid in both lists.
+            _ = ElementList;
             m_elementListView.RemoveAt(index, false);
             m_elementList.RemoveAt(index);
         }
@@ -76,7 +78,7 @@ namespace Oblelin.Engine.UI
         public void Clear()
         {
             m_elementListView.Clear();
-            m_elementList.Clear();
+            m_elementList?.Clear();
         }
     }
 }
