@@ -229,11 +229,11 @@ namespace Oblelin.Engine.UI
                 m_state.ReceiveEvent( evtData );
                 StateMaskChanged?.Invoke( State );
                 Dictionary< int, List< IUIEventListener > > group = evtData.TypeId < 0 ? m_listeners : m_enumListeners;
-                // Plain events are looked up by their exact Event value. A combined mask is keyed
-                // by no single bit, so it reaches only the listeners whose registered key matches
-                // that value exactly.
+                // Plain events are looked up per set bit, so a combined mask reaches the listeners
+                // of each of its bits once.
                 int id = evtData.TypeId < 0 ? evtData.Event : evtData.TypeId;
-                if( group.TryGetValue( id, out List< IUIEventListener > listeners ) )
+                List< IUIEventListener > listeners = evtData.TypeId < 0 ? CollectMaskListeners( evtData.Event ) : null;
+                if( listeners != null || group.TryGetValue( id, out listeners ) )
                 {
                     IAnimationProcess process = AnimationFactory.Create();
                     DispatchEvent( process, listeners, evtData, cancellationToken );
@@ -437,6 +437,22 @@ namespace Oblelin.Engine.UI
             // Enum listeners are not cleared here.
             m_listenersEvents.Clear();
             m_listeners.Clear();
+        }
+
+        private List< IUIEventListener > CollectMaskListeners( int mask )
+        {
+            List< IUIEventListener > result = null;
+            for( int i = 0; i != MASK_SIZE; ++i )
+            {
+                int evt = 1 << i;
+                if( ( evt & mask ) == 0 || m_listeners.TryGetValue( evt, out var list ) == false ) continue;
+                if( result == null ) result = new List< IUIEventListener >();
+                foreach( IUIEventListener listener in list )
+                {
+                    if( result.Contains( listener ) == false ) result.Add( listener );
+                }
+            }
+            return result;
         }
 
         private Dispatcher GetDispatcher()
