@@ -47,7 +47,7 @@ namespace Oblelin.Engine.UI
                 // if the asset is not under a Resources folder.
                 if( m_instance == null )
                 {
-                    UnityEngine.Resources.Load($"{Path.GetFileName(SAVE_PATH)}"); //runs awake and sets m_instance
+                    UnityEngine.Resources.Load($"{Path.GetFileNameWithoutExtension(SAVE_PATH)}"); //runs awake and sets m_instance
                 }
                 return m_instance;
             }
