@@ -88,7 +88,9 @@ namespace Oblelin.Engine.UI
             {
                 return evtData.Set
                            ? evtData.Event != ( int )m_stateMask
-                           : IsActive( ( UIEvent )evtData.Event ) != evtData.Enable;
+                           : evtData.Enable
+                               ? IsActive( ( UIEvent )evtData.Event ) == false
+                               : ( ( int )m_stateMask & evtData.Event ) != 0;
             }
 
             if( UIEventIds.IsMask( evtData.TypeId ) && evtData.Set )
@@ -98,7 +100,9 @@ namespace Oblelin.Engine.UI
 
             if( UIEventIds.IsMask( evtData.TypeId ) )
             {
-                return IsActive( evtData.TypeId, evtData.Event ) != evtData.Enable;
+                return evtData.Enable
+                           ? IsActive( evtData.TypeId, evtData.Event ) == false
+                           : ( GetValue( evtData.TypeId ) & evtData.Event ) != 0;
             }
                 
             // For a non-mask enum, the first value always counts as a change, even if it is 0.
