@@ -228,10 +228,11 @@ namespace Oblelin.Engine.UI
 
 		private async Task<T> SwitchScreenTask<T>(bool instant, Action<T> onOpen, Action onClose, CancellationToken cancellationToken) where T : UIScreen
 		{
-			await UITaskUtils.WaitUntil(() => !IsBusy, cancellationToken);
-			// Not awaited: the pop's first await lets PushTask run next and push the new screen
-			// while the old one is still being stored.
+			var previousOperation = m_currentOperation;
+			// Not awaited: the pop waits on the previous operation, and its first await after that
+			// lets PushTask run next and push the new screen while the old one is still being stored.
 			this.PopScreenTask(PopTransitionType.Sequential, instant, false, cancellationToken);
+			await previousOperation;
 			return await Instance.PushTask(instant ? TransitionType.Instant : TransitionType.DontHide, onOpen, onClose, cancellationToken, false);
 		}
 
