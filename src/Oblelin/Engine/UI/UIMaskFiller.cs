@@ -74,12 +74,12 @@ namespace Oblelin.Engine.UI
             }
             // When the current direction is not enabled in the flags, both values jump without
             // animating.
-            if ((m_animationType & AnimationType.Ascending) == 0 && m_targetValue > m_currentValue)
+            if ((m_animationType & AnimationType.Ascending) == 0 && value > m_currentValue)
             {
                 m_currentValue = m_targetValue = value;
                 return;
             }
-            if ((m_animationType & AnimationType.Descending) == 0 && m_targetValue < m_currentValue)
+            if ((m_animationType & AnimationType.Descending) == 0 && value < m_currentValue)
             {
                 m_currentValue = m_targetValue = value;
                 return;
