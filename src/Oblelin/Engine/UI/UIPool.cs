@@ -38,7 +38,7 @@ namespace Oblelin.Engine.UI
         /// </summary>
         public TComponent GetUnique<TComponent>(TComponent prefab, Transform parent) where TComponent : Component
         {
-            if (m_uniqueInstances.TryGetValue(prefab, out var unique))
+            if (m_uniqueInstances.TryGetValue(prefab, out var unique) && unique != null)
             {
                 if (m_storingOperations.TryGetValue(unique, out var cts))
                 {
@@ -52,7 +52,7 @@ namespace Oblelin.Engine.UI
             }
 
             var instance = Instantiate(prefab, parent, false);
-            m_uniqueInstances.Add(prefab, instance);
+            m_uniqueInstances[prefab] = instance;
             instance.gameObject.SetActive(true);
             m_instanceToPrefab.Add(instance, prefab);
             return instance;
@@ -107,13 +107,14 @@ namespace Oblelin.Engine.UI
 
         /// <summary>
         /// OnStore runs immediately while the reparenting happens later in InternalStore. A second
-        /// Store on the same instance disposes the earlier token source without cancelling it and
+        /// Store on the same instance cancels and disposes the earlier token source and
         /// replaces it.
         /// </summary>
         public void Store(Component instance, bool forceStopAnimation = true)
         {
             if (m_storingOperations.TryGetValue(instance, out var cts))
             {
+                cts.Cancel();
                 cts.Dispose();
             }
 
