@@ -78,17 +78,17 @@ namespace Oblelin.Engine.UI
         /// </summary>
         public static void SetWorld(GameObject gameObject, Vector3 worldPosition)
         {
-            (gameObject.GetComponent<UIPosition>() ?? gameObject.AddComponent<UIPosition>()).Setup(worldPosition);
+            (gameObject.GetComponent<UIPosition>() != null ? gameObject.GetComponent<UIPosition>() : gameObject.AddComponent<UIPosition>()).Setup(worldPosition);
         }
 
         public static void SetWorld(GameObject gameObject, Transform target, Vector3 offset)
         {
-            (gameObject.GetComponent<UIPosition>() ?? gameObject.AddComponent<UIPosition>()).Setup(target, offset);
+            (gameObject.GetComponent<UIPosition>() != null ? gameObject.GetComponent<UIPosition>() : gameObject.AddComponent<UIPosition>()).Setup(target, offset);
         }
 
         public static void SetUIAnchor(GameObject gameObject, RectTransform uiTarget, UIUtility.PositionSettings position)
         {
-            (gameObject.GetComponent<UIPosition>() ?? gameObject.AddComponent<UIPosition>()).Setup(uiTarget, position);
+            (gameObject.GetComponent<UIPosition>() != null ? gameObject.GetComponent<UIPosition>() : gameObject.AddComponent<UIPosition>()).Setup(uiTarget, position);
         }
     }
 }
