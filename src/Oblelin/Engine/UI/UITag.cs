@@ -59,8 +59,11 @@ namespace Oblelin.Engine.UI
                 m_tag = value;
 
                 // Registering again drops any entry under the old tag that this object owns before
-                // claiming the new one.
-                Register();
+                // claiming the new one. Disabled objects register once they become enabled.
+                if (isActiveAndEnabled)
+                {
+                    Register();
+                }
                 // Raised even when the value did not change or the object is disabled.
                 OnTagChanged?.Invoke(prevTag, m_tag);
             }
