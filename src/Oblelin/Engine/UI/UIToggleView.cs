@@ -30,9 +30,12 @@ namespace Oblelin.Engine.UI
             // disabled.
             m_toggle.OnValueChanged.AddListener( OnValueChanged );
 
-            // Overwrites any dispatcher assigned in the inspector with the one on this GameObject,
-            // which may be null.
-            m_dispatcher = GetComponent<UIEventDispatcher>();
+            // Falls back to the dispatcher on this GameObject, which may be null, when none is
+            // assigned in the inspector.
+            if ( m_dispatcher == null )
+            {
+                m_dispatcher = GetComponent<UIEventDispatcher>();
+            }
         }
 
         protected virtual void OnDestroy()
