@@ -377,7 +377,7 @@ namespace Oblelin.Engine.UI
 
             // With pivot (0.5,0.5), size (200,100) and offset (1,1), this step adds (100,50),
             // giving the top right corner.
-            var localOffset = offset - pivot;
+            var localOffset = offset - (Vector2.one * 0.5f);
 
             reference.x += (localOffset.x * size.x);
             reference.y += (localOffset.y * size.y);
