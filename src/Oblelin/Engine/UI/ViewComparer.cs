@@ -76,6 +76,7 @@ namespace Oblelin.Engine.UI
             Log($"{this}: Clear comparison");
             m_hasData = false;
             process.Add(m_dispatcher.Dispatch(UIEvent.Comparing, false, instant));
+            ClearComparison(instant, process);
         }
 
         public override void Compare(TCompareData compareData, bool instant, IAnimationProcess process)
