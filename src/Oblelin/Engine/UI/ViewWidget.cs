@@ -12,8 +12,16 @@ namespace Oblelin.Engine.UI
 
         public UIWidget SelfWdiget => m_widget;
 
-        public event System.Action Shown;
-        public event System.Action Hidden;
+        public event System.Action Shown
+        {
+            add => m_widget.Shown += value;
+            remove => m_widget.Shown -= value;
+        }
+        public event System.Action Hidden
+        {
+            add => m_widget.Hidden += value;
+            remove => m_widget.Hidden -= value;
+        }
 
         public bool IsShowing => m_widget.IsShowing;
 
