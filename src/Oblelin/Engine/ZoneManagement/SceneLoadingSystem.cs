@@ -70,7 +70,7 @@ namespace Oblelin.Engine.ZoneManagement
 
             // Waits for any earlier operation on this reference, because Addressables rejects a
             // second load while its handle is still busy.
-            await TaskUtils.WaitUntil(() => component.Scene.OperationHandle.IsDone || component.Scene.OperationHandle.IsValid());
+            await TaskUtils.WaitUntil(() => !component.Scene.OperationHandle.IsValid() || component.Scene.OperationHandle.IsDone);
             
             // Scenes activate on load with priority 100.
             var handler = component.Scene.LoadSceneAsync(mode, true, 100);
