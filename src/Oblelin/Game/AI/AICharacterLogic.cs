@@ -141,7 +141,7 @@ namespace Oblelin.Game.AI
 
       // LevelData has to be assigned before DistributeAttributes, which writes the entity level
       // into it and reads it back.
-      LevelData = Config.LevelDataConfig.LevelData;
+      LevelData = (BaseLevelData)Config.LevelDataConfig.LevelData.Clone();
 
       DistributeAttributes();
 
