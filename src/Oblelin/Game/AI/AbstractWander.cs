@@ -33,7 +33,7 @@ namespace Oblelin.Game.AI
             base.OnAwake();
             // Inverted area mask: every area except AttractionPoint, so wander points never land
             // on attraction areas.
-            m_areaLayer = ~NavMesh.GetAreaFromName(ATTRACTION_POINT_AREA);
+            m_areaLayer = ~(1 << NavMesh.GetAreaFromName(ATTRACTION_POINT_AREA));
         }
 
         public override void OnStart()
@@ -42,15 +42,14 @@ namespace Oblelin.Game.AI
 
             SetWayPoint();
             m_arrived = false;
+            // m_startTime is set on every start, so any duration counts from this run.
+            m_startTime = Time.time;
 
             // A random duration is rolled only when both flags are set; otherwise m_duration keeps
             // its shared value.
             if (m_hasDuration.Value && m_randomDuration.Value)
             {
                 m_duration.Value = Random.Range(m_minTime.Value, m_maxTime.Value);
-                // m_startTime is set only on the random-duration path, so a fixed duration counts
-                // from a stale start time.
-                m_startTime = Time.time;
             }
 
             if (m_setPatrolAction.Value)
