@@ -14,9 +14,9 @@ namespace Oblelin.Game.AI
         {
             base.OnAwake();
             Unity.Mathematics.float2 extents = new Unity.Mathematics.float2(m_bounds.extents.x, m_bounds.extents.z);
-            // The tree is centred at the world origin, not m_bounds.center; for extents 50 by 40
+            // The tree takes its min corner and size, so it covers m_bounds; for extents 50 by 40
             // the third argument is 2000.
-            m_attractionPointTree = new QuadTree<AttractionPoint>(Unity.Mathematics.float2.zero, extents, (int)(extents.x * extents.y), MAX_POINTS);
+            m_attractionPointTree = new QuadTree<AttractionPoint>(new Unity.Mathematics.float2(m_bounds.min.x, m_bounds.min.z), extents * 2f, (int)(extents.x * extents.y), MAX_POINTS);
         }
 
         public void AddAttractionPoint(AttractionPoint attractionPoint)
