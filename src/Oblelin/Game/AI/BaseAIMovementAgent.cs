@@ -191,12 +191,18 @@ namespace Oblelin.Game.AI
 
         public virtual void Update()
         {
+            if (m_movementLogic.Agent == null)
+            {
+                m_status = MovementStatus.Failure;
+                return;
+            }
+
             // A disallowed state is treated like zero speed, which skips destination updates and
             // stuck checks.
             bool zeroVel = !m_allowPursuing || m_movementLogic.Agent.speed <= ZERO_VEL_CHECK_THRESHOLD;
             bool zeroAngularVel = !m_allowAiming || m_movementLogic.Agent.angularSpeed <= ZERO_ANGULAR_VEL_CHECK_THRESHOLD;
 
-            // Rotation runs before the agent null check, so it uses the aim point from the
+            // Rotation runs before the aim point is refreshed, so it uses the aim point from the
             // previous update.
             if (m_config.CustomRotation && !zeroAngularVel && m_aimPosComputed)
             {
@@ -231,7 +237,8 @@ namespace Oblelin.Game.AI
 
             // Arrival counts as success only once aiming is also satisfied when custom rotation is
             // on.
-            if (ArriveCheck())
+            bool arrived = ArriveCheck();
+            if (arrived)
             {
                 if (!m_config.CustomRotation ||
                     m_aimPosComputed && m_aimConfig.IsSatisfyAiming(m_selfTransform, m_goalReferenceTransform, m_aimPos))
@@ -281,7 +288,7 @@ namespace Oblelin.Game.AI
                 return;
             }
 
-            if (!zeroVel && m_config.StuckDetection)
+            if (!zeroVel && !arrived && m_config.StuckDetection)
             {
                 if (m_movementLogic.Agent.velocity.sqrMagnitude <= STUCK_VEL_SQR_THRESHOLD)
                 {
