@@ -36,17 +36,22 @@ namespace Oblelin.Game.AI
 
 		public void Roar()
 		{
+			var enemyLayerMask = LayerMask;
+			var enemyTargetMask = TargetMask;
+
 			if (Berserker.RageMode)
 			{
 				Damage(RageFriendlyDamageDealer, Config.FriendlyLayerMask, Config.FriendlyTargetBitMask);
 				
-				// Uses the source's own masks, which the friendly pass above has just overwritten
+				// Uses the source's own masks, captured before the friendly pass overwrote them
 				// with the friendly ones.
-				Damage(RageEnemyDamageDealer, LayerMask, TargetMask);
+				Damage(RageEnemyDamageDealer, enemyLayerMask, enemyTargetMask);
 				return;
 			}
 
 			Damage(DamageDealer, Config.FriendlyLayerMask, Config.FriendlyTargetBitMask);	
+			LayerMask = enemyLayerMask;
+			TargetMask = enemyTargetMask;
 		}
 
 		private void Damage(BaseDamageDealer damageDealer, LayerMask mask, Oblelin.Engine.General.Runtime.BitMasks.TargetBitMask bitMask)
