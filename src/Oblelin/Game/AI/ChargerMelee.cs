@@ -89,7 +89,9 @@ namespace Oblelin.Game.AI
             // flag.
             if (m_rotateWhileAttacking && Weapon.RotateMelee)
             {
-                Vector3 dirVector = (Target.position - transform.position).normalized;
+                Vector3 targetVector = Target.position;
+                targetVector.y = transform.position.y;
+                Vector3 dirVector = (targetVector - transform.position).normalized;
                 Quaternion newRot = Quaternion.FromToRotation(Vector3.forward, dirVector);
 
                 transform.rotation = Quaternion.RotateTowards(transform.rotation,
