@@ -71,7 +71,10 @@ namespace Oblelin.Game.AI
         /// </summary>
         void OnAnimatorMove()
         {
-            m_agent.velocity = m_animator.deltaPosition /Time.deltaTime;
+            if (Time.deltaTime > 0f)
+            {
+                m_agent.velocity = m_animator.deltaPosition /Time.deltaTime;
+            }
             transform.rotation = m_animator.rootRotation;
         }
     }
