@@ -48,9 +48,10 @@ namespace Oblelin.Game.AI
 
 		public void EnterCombat( AICharacterLogic character )
 		{
-			// Add throws if the same transform enters twice without leaving first; action 0 means
+			// An action already recorded by SetCreatureAction is kept; action 0 means
 			// no action.
-			m_creatureToAction.Add( character.transform, 0 );
+			if ( !m_creatureToAction.ContainsKey( character.transform ) )
+				m_creatureToAction.Add( character.transform, 0 );
 			m_characters.Add( character );
 
 			var archetype = character.Config.Archetype;
