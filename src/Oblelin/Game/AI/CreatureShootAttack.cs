@@ -167,6 +167,8 @@ namespace Oblelin.Game.AI
 					{
 						return TaskStatus.Failure;
 					}
+
+					m_centerPoint = targetPoint;
 				}
 					
 				// With m_rotateWhilePrepare set, the line-of-sight check and the first aim are
@@ -288,7 +290,7 @@ namespace Oblelin.Game.AI
 				return Quaternion.Angle(transform.rotation, targetRotation) < m_minLookAt;
 			}
 
-			var targetRotationSlerp = Quaternion.Euler(0, MinRotation, 0) * Quaternion.FromToRotation(Vector3.forward, targetDir);
+			var targetRotationSlerp = Quaternion.FromToRotation(Vector3.forward, targetDir);
 			transform.rotation = Quaternion.RotateTowards(transform.rotation, targetRotationSlerp,
 				MovementLogic.Agent.angularSpeed * Time.deltaTime);
 				
@@ -319,6 +321,8 @@ namespace Oblelin.Game.AI
 					{
 						return true;
 					}
+
+					return false;
 				}
 			}
 
