@@ -70,11 +70,18 @@ namespace Oblelin.Game.AI
 
         public override void Apply(DamageReceiver receiver, IDamageable damageable, DamageStats stats, BaseCharacterLogic owner)
         {
-            // A repeat hit from the same owner updates the existing dealer instead of stacking a
-            // second one.
+            // A repeat hit from the same owner and effect updates the existing dealer instead of
+            // stacking a second one.
             var dealers = GetDealers(receiver);
 
-            var ownedDealers = FindOwnedDealers(owner, dealers);
+            var ownedDealers = new List<DamageOverTimeDealer>();
+            foreach (var dealer in FindOwnedDealers(owner, dealers))
+            {
+                if (dealer.Damages == m_damages)
+                {
+                    ownedDealers.Add(dealer);
+                }
+            }
             if (ownedDealers.Count > 0)
             {
                 UpdateDealers(m_duration, m_count, m_damages, stats, ownedDealers);
