@@ -186,6 +186,11 @@ namespace Oblelin.Game.AI
         public override void OnEnd()
         {
             base.OnEnd();
+            if (m_attacked && m_prepareRay)
+            {
+                m_droneLogic.StopChargeRay();
+                m_prepareRay = false;
+            }
             m_movementLogic.UpdateRotation = true;
             m_movementLogic.Agent.updatePosition = true;
             m_movementLogic.Agent.updateRotation = true;
