@@ -154,7 +154,7 @@ namespace Oblelin.Game.AI
             {
                 var dir = (m_target.Value.position - transform.position).XZ();
                 if (dstMagnitude > 0)
-                    m_agent.Move(dst/ dstMagnitude * Time.deltaTime * m_dashSpeed.Value);
+                    m_agent.Move(dst/ dstMagnitude * Mathf.Min(Time.deltaTime * m_dashSpeed.Value, dstMagnitude));
 
                 // A target directly above or below leaves dir at zero, which LookRotation cannot
                 // resolve.
