@@ -97,9 +97,8 @@ namespace Oblelin.Game.AI
 
 			if (FlowfieldManager.Instance.TryGetCell(m_trackedTarget, futurePos, out var cell) && cell.IsObstacle)
 			{
-				// The z offset is built from futurePos.y, the vertical axis, and not from
-				// futurePos.z.
-				return Steer(AvoidObstacle(new float3(futurePos.x + halfCellSize, 0, futurePos.y + halfCellSize), m_flockConfig.WallCellRadius));
+				// The z offset is built from futurePos.z, the depth axis.
+				return Steer(AvoidObstacle(new float3(futurePos.x + halfCellSize, 0, futurePos.z + halfCellSize), m_flockConfig.WallCellRadius));
 			}
 
 			return float3.zero;
