@@ -23,14 +23,20 @@ namespace Oblelin.Game.AI
             // The controller is cached per target and refetched only when the target changes.
             if (m_target.Value != null && m_currentTarget != m_target.Value)
             {
+                // A slot held on an earlier target goes back to that target's controller.
+                if (m_currentTarget != null && m_attackSlot.Value != null)
+                {
+                    m_attackSlotController?.FreeSlot(m_attackSlot.Value);
+                    m_attackSlot.Value = null;
+                }
                 m_attackSlotController = m_target.Value.GetComponent<AttackSlotController>();
                 m_currentTarget = m_target.Value;
             }
 
             if (m_attackSlot.Value != null)
             {
-                // An existing slot that still has a target is kept, even if it belongs to an
-                // earlier target.
+                // An existing slot that still has a target is kept; a slot from an earlier
+                // target is dropped when the target changes.
                 if (m_attackSlot.Value.Target != null)
                 {
                     return TaskStatus.Success;
