@@ -75,8 +75,8 @@ namespace Oblelin.Game.AI
 
                 // The delta from the source's full rotation to the wanted one is applied to the
                 // body, so the offset between the source and the body is kept.
-                Quaternion rot = Quaternion.Inverse(sourceRot) * dirRot;
-                transform.rotation = transform.rotation * rot;
+                Quaternion rot = dirRot * Quaternion.Inverse(sourceRot);
+                transform.rotation = rot * transform.rotation;
             }
         }
 
