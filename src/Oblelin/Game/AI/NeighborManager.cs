@@ -197,6 +197,11 @@ namespace Oblelin.Game.AI
         /// <param name="index">index</param>
         public void RemoveUnit(short index)
         {
+            // -1 is the handle AddUnit gives out when full.
+            if (index == -1)
+            {
+                return;
+            }
             // Remembers the current last unit before the swap-back, since that is the one that
             // moves into the hole.
             short lastIndex = 0;
@@ -388,11 +393,10 @@ namespace Oblelin.Game.AI
             {
                 var key = SteeringUnit.GetPositionHash(Position, CellSize, Multiplier);
 
-                // Clamps large radii. With CellSize 10, any MaxDistance over 20 becomes 10 / 2 = 5
-                // (integer division).
+                // Clamps large radii. With CellSize 10, any MaxDistance over 20 becomes 20.
                 if ((MaxDistance / 2f) > CellSize)
                 {
-                    MaxDistance = CellSize / 2;
+                    MaxDistance = CellSize * 2f;
                 }
                 // Squared so the comparison below needs no square root.
                 var maxDist = MaxDistance * MaxDistance;
