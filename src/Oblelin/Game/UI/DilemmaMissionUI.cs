@@ -86,7 +86,7 @@ namespace Oblelin.Game.UI
 
                 data.ItemList = new List<(Game.Item.ItemQuantity, bool)>();
 
-                foreach (var dilemmaOutcome in outcome.Outcome.DilemmaOutcomes)
+                foreach (var dilemmaOutcome in outcome.Outcome.DilemmaOutcomes ?? new())
                 {
                     if(dilemmaOutcome != null)
                     {
