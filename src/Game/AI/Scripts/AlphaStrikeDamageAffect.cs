@@ -9,6 +9,7 @@ using UnityEngine;
 
 namespace Game.AI.Scripts
 {
+    [System.Serializable]
     public class AlphaStrikeDamageAffect : BaseDamageAffect
     {
         [SerializeField] private float m_distance;
