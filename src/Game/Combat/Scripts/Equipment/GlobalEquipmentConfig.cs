@@ -152,15 +152,8 @@ namespace Game.Combat.Scripts.Equipment
             for (int i = 0; i < count; i++)
             {
                 var rarity = rarityTypes[i];
-                if (i < m_rarityBonusData.Count)
-                {
-                    if (m_rarityBonusData[i].Key != rarity)
-                        m_rarityBonusData.Insert(i, new RarityBonusData(rarity));
-                }
-                else
-                {
-                    m_rarityBonusData.Add(new RarityBonusData(rarity));
-                }
+                if (!m_rarityBonusData.Exists(d => d.Key == rarity))
+                    m_rarityBonusData.Insert(Mathf.Min(i, m_rarityBonusData.Count), new RarityBonusData(rarity));
             }
         }
     }
