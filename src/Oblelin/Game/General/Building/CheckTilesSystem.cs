@@ -80,9 +80,9 @@ namespace Oblelin.Game.General.Building
                 {
                     int index = GridUtils.GridToIndex(new int2(x, y), mapSettings.MapSize);
 
-                    // Tiles that map to a negative index are skipped, so they never block
+                    // Tiles that map outside the terrain data are skipped, so they never block
                     // placement.
-                    if (index >= 0)
+                    if (index >= 0 && index < mapTerrainData.Length)
                     {
                         MapTerrainData terrain = mapTerrainData[index];
 
@@ -120,7 +120,7 @@ namespace Oblelin.Game.General.Building
                 {
                     int index = GridUtils.GridToIndex(new int2(x, y), mapSettings.MapSize);
 
-                    if (index >= 0)
+                    if (index >= 0 && index < mapTerrainData.Length)
                     {
                         MapTerrainData terrain = mapTerrainData[index];
 
