@@ -3,6 +3,7 @@ using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Game.BaseCamp.BasePlanning.Foundation;
 using Oblelin.Game.BaseCamp.BasePlanning.Terrain;
 using Oblelin.Game.Building;
+using Oblelin.Game.General.Building;
 using Oblelin.Game.General.Planning;
 using Unity.Entities;
 using Unity.Mathematics;
@@ -10,6 +11,7 @@ using UnityEngine;
 using Oblelin.Engine;
 using Oblelin.Game;
 using Oblelin.Game.BaseCamp;
+using Oblelin.Engine.UI;
 using Oblelin.Game.Input;
 using Oblelin.Tests.Combat;
 using Oblelin.Tests.SaveLoad;
@@ -87,6 +89,40 @@ namespace Oblelin.Tests.BaseBuilding
             PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.Normal);
             TestGame.RunFrames(10);
             PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// In a new game's base camp, the build menu's first building, picked by its keys and
+        /// turned twice by the rotate key, points its entry past the map's far edge when the mouse
+        /// is at the far row; its tiles are priced and checked each frame with nothing read outside
+        /// the map.
+        /// </summary>
+        [Fact]
+        public void ABuildingTurnedAtTheMapsFarEdgeIsPricedAndCheckedWithItsEntryPastTheEdge()
+        {
+            using var game = new PlayedGame();
+            Camera camera = Camera.main;
+            camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+            camera.transform.position = new Vector3(5f, 20f, 31f);
+            Mouse.current.position.SetValue(new Vector2(Screen.width / 2f, Screen.height / 2f));
+            PlayedGame.RunUntil(() => !UIManager.Instance.IsBusy);
+            TripTests.Press(InputManager.UI.BuildMode);
+            PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.BasePlanning);
+            TestGame.RunFrames(2);
+            TripTests.Press(InputManager.BasePlanning.GetSelectBuildingCategoryAction(1));
+            TestGame.RunFrames(2);
+            TripTests.Press(InputManager.BasePlanning.GetSelectBuildingAction(1));
+            TestGame.RunFrames(3);
+            TripTests.Press(InputManager.BasePlanning.RotateClockwise);
+            TestGame.RunFrames(2);
+            TripTests.Press(InputManager.BasePlanning.RotateClockwise);
+            TestGame.RunFrames(5);
+
+            Entity preview = BaseWorld.Em.CreateEntityQuery(typeof(BuildingPreviewComponent), typeof(CalculatedEntryTilesComponent)).GetSingletonEntity();
+            Assert.True(ECS.Get<CalculatedEntryTilesComponent>(preview).Value.yMax > 32);
+            PlayedGame.AssertCleanLog();
+            TripTests.Press(InputManager.UI.BuildMode);
+            PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.Normal);
         }
 
         [Theory]
