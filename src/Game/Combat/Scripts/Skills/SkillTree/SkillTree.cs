@@ -31,9 +31,8 @@ namespace Game.Combat.Scripts.Skills.SkillTree
         public SkillTree(SkillTree prototype)
         {
             m_skillsLearned = new List<int>(prototype.m_skillsLearned);
-            // The list is shallow copied, so SkillLevelData entries are shared with the prototype
-            // and level changes affect both.
-            m_skillLevelList = new List<SkillLevelData>(prototype.m_skillLevelList);
+            // Each SkillLevelData entry is copied, so level changes do not reach the prototype.
+            m_skillLevelList = prototype.m_skillLevelList.ConvertAll(d => new SkillLevelData { Id = d.Id, Level = d.Level });
         }
 
         private void ConstructSkillLevelDict()
