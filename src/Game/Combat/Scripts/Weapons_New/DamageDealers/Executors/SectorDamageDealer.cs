@@ -143,7 +143,10 @@ namespace Game.Combat.Scripts.Weapons_New.DamageDealers.Executors
 
                         // Hitting this kind of damageable does not count as success for the
                         // caller.
-                        result = BaseDamageDealer.Result.FAILURE_NO_DAMAGEABLE;
+                        if (result != BaseDamageDealer.Result.SUCCESS)
+                        {
+                            result = BaseDamageDealer.Result.FAILURE_NO_DAMAGEABLE;
+                        }
                         
                         break;
                     }
