@@ -80,7 +80,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Trap
 
                 executor.Reset();
                 executor.IsAllowed = true;
-                m_sources[i].Reset();
+                m_executorData[i].Reset();
 
                 m_executed.Add(executor);
             }
