@@ -400,7 +400,7 @@ namespace Motion
             ResetTransform(animator);
 
             animator.speed = 1.0f;
-            animator.Play(stateNameHash, layer, 0.5f);
+            animator.Play(stateNameHash, layer, 0.0f);
             animator.Update(0.0f);
 
             var animatorStateInfo = animator.GetCurrentAnimatorStateInfo(layer);
