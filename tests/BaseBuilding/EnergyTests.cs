@@ -84,6 +84,33 @@ namespace Oblelin.Tests.BaseBuilding
         }
 
         /// <summary>
+        /// The day's surplus stored, the player deletes the generator, then the lab it powered:
+        /// with nothing left to power, the next day draws nothing from the battery's store.
+        /// </summary>
+        [Fact]
+        public void WithNothingToPowerTheBankIsNotDrawn()
+        {
+            using var game = new PlayedGame();
+            Economy.Earn.Planks(4);
+            BuildMenu.Build(1, 1, 3f, 5f);
+            BuildMenu.Build(2, 1, 7f, 5f);
+            BuildMenu.Build(2, 2, 11f, 5f);
+            BuildMenu.Build(1, 2, 3f, 10f);
+            BuildMenu.NextDay();
+            Entity zone = ECS.CurrentZoneQuery.GetSingletonEntity();
+            Assert.Equal(6, ECS.Get<ZoneEnergyBankComponent>(zone).StoredAmount);
+
+            Delete(7f, 5f);
+            TripTests.Press(InputManager.UI.BuildMode);
+            PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.Normal);
+            Delete(3f, 10f);
+            BuildMenu.NextDay();
+
+            Assert.Equal(6, ECS.Get<ZoneEnergyBankComponent>(zone).StoredAmount);
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
         /// A battery built before the headquarters has no link and adds nothing to the base's
         /// storage; the headquarters built next links it, and its deletion takes its storage away.
         /// </summary>
