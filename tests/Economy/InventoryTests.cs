@@ -121,6 +121,17 @@ namespace Oblelin.Tests.Economy
 
             Assert.False(ModalWindowContainer.CurrentScreenHasWindow<InventoryWindowUI>());
             Assert.False(toggle.IsOn);
+
+            // Opened again while it still hides, the window stays open.
+            toggle.OnPointerClick(click);
+            Hud.Window<InventoryWindowUI>();
+            toggle.OnPointerClick(click);
+            toggle.OnPointerClick(click);
+            Hud.Window<InventoryWindowUI>();
+            TestGame.RunFrames(60);
+            Assert.True(window.gameObject.activeSelf);
+            Assert.True(ModalWindowContainer.CurrentScreenHasWindow<InventoryWindowUI>());
+            Assert.True(toggle.IsOn);
             Assert.DoesNotContain("Error:", TestGame.Log);
         }
 
