@@ -68,6 +68,9 @@ namespace Oblelin.Engine.UI
         {
             if (m_list != null)
             {
+                // Removed first, so a Setup made while disabled and the OnEnable after it
+                // subscribe once.
+                m_list.OnSelect -= OnSelectionChanged;
                 m_list.OnSelect += OnSelectionChanged;
             }
         }
