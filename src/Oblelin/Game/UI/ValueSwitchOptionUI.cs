@@ -30,6 +30,9 @@ namespace Oblelin.Game.UI
             if (m_list == null)
                 return;
 
+            // Removed first, so a Setup made while disabled and the OnEnable after it subscribe
+            // once.
+            m_list.OnSelect -= OnSelectionChanged;
             m_list.OnSelect += OnSelectionChanged;
         }
 
