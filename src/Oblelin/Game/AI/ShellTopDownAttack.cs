@@ -90,12 +90,12 @@ namespace Oblelin.Game.AI
             }
 
             MovementLogic.SetTargetRotation(0f, true);
-            // The turn here keeps the target's height difference, unlike the flattened aim used
-            // earlier.
             if (m_rotateWhileAttacking)
             {
+                Vector3 point = Target.position;
+                point.y = transform.position.y;
                 Quaternion targetRotation =
-                    Quaternion.FromToRotation(Vector3.forward, (Target.position - transform.position).normalized);
+                    Quaternion.FromToRotation(Vector3.forward, (point - transform.position).normalized);
                 transform.rotation = Quaternion.RotateTowards(transform.rotation, targetRotation,
                     MovementLogic.Agent.angularSpeed * Time.deltaTime);
             }
