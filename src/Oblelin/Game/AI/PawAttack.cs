@@ -92,8 +92,10 @@ namespace Oblelin.Game.AI
             MovementLogic.SetTargetRotation(0f, true);
             if (m_rotateWhileAttacking)
             {
+                Vector3 point = Target.position;
+                point.y = transform.position.y;
                 Quaternion targetRotation =
-                    Quaternion.FromToRotation(Vector3.forward, (Target.position - transform.position).normalized);
+                    Quaternion.FromToRotation(Vector3.forward, (point - transform.position).normalized);
                 transform.rotation = Quaternion.RotateTowards(transform.rotation, targetRotation,
                     MovementLogic.Agent.angularSpeed * Time.deltaTime);
             }
