@@ -39,9 +39,12 @@ namespace Oblelin.Engine.UI
 
         protected override void Awake()
         {
-            // The dispatcher on this GameObject replaces the serialized reference. Without one,
-            // dispatches are skipped.
-            m_dispatcher = GetComponent<UIEventDispatcher>();
+            // Falls back to the dispatcher on this GameObject when none is assigned in the
+            // inspector. Without one, dispatches are skipped.
+            if (m_dispatcher == null)
+            {
+                m_dispatcher = GetComponent<UIEventDispatcher>();
+            }
             if (m_dispatcher == null)
             {
                 Debug.LogError("No dispatcher set in " + name, this);
