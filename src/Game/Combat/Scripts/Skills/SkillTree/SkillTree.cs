@@ -31,9 +31,8 @@ namespace Game.Combat.Scripts.Skills.SkillTree
         public SkillTree(SkillTree prototype)
         {
             m_skillsLearned = new List<int>(prototype.m_skillsLearned);
-            // The list is shallow copied, so SkillLevelData entries are shared with the prototype
-            // and level changes affect both.
-            m_skillLevelList = new List<SkillLevelData>(prototype.m_skillLevelList);
+            // Each SkillLevelData entry is copied, so level changes do not reach the prototype.
+            m_skillLevelList = prototype.m_skillLevelList.ConvertAll(d => new SkillLevelData { Id = d.Id, Level = d.Level });
         }
 
         private void ConstructSkillLevelDict()
@@ -109,8 +108,8 @@ namespace Game.Combat.Scripts.Skills.SkillTree
             return new SkillTree()
             {
                 m_skillsLearned = m_skillsLearned == null ? null : new List<int>(m_skillsLearned),
-                m_skillLevelList = m_skillLevelList == null ? null : new List<SkillLevelData>(m_skillLevelList),
-                m_skillLevelDict = m_skillLevelDict == null ? null : new Dictionary<ConfigId, SkillLevelData>(m_skillLevelDict)
+                m_skillLevelList = m_skillLevelList == null ? null : m_skillLevelList.ConvertAll(d => new SkillLevelData { Id = d.Id, Level = d.Level }),
+                m_skillLevelDict = null
             };
         }
     }
