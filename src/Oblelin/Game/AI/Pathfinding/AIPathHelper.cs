@@ -55,8 +55,8 @@ namespace Oblelin.Game.AI.Pathfinding
                 return;
             }
 
-            // The buffer runs from the start tile toward the end tile; the end tile itself is not
-            // in it. The first tile with a building on it is where the way is blocked.
+            // The buffer runs from the start tile to the end tile. The first tile with a building
+            // on it is where the way is blocked.
             var result = new PathResult
             {
                 Destinatation = ToVector2Int(m_requestedEnd),

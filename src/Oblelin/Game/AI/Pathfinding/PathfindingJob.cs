@@ -145,7 +145,7 @@ namespace Oblelin.Game.AI.Pathfinding
                 // Reverse list so that
                 // The highest index will hold the closest node to the target
                 // Then AI could just "pop" the last node when it reaches the current node
-                for (var i = path.Length - 1; i > 0; i--)
+                for (var i = path.Length - 1; i >= 0; i--)
                 {
                     pathBufferArray = pathBuffer[entity];
                     pathBufferArray.Add(new PathPositionData
