@@ -85,8 +85,11 @@ namespace Oblelin.Game.AI
                     else if ((Time.time - m_idleTime) >= m_wayPointIdleTime)
                     {
                         m_idle = false;
-                        // After idling, the index wraps around even when m_loop is false. The
-                        // Success check only runs on the path with no idle time.
+                        // After idling, a non-looped patrol finishes once the last waypoint is reached.
+                        if (!m_loop && m_targetIndex + 1 >= m_waypoints.Length)
+                        {
+                            return TaskStatus.Success;
+                        }
                         m_targetIndex = (m_targetIndex + 1) % m_waypoints.Length;
                     }
                 }
