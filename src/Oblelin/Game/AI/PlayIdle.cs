@@ -30,6 +30,7 @@ namespace Oblelin.Game.AI
         bool m_idling;
         float m_startTime;
         int m_savePriority;
+        bool m_saveFollowNavmesh;
 
         public override void OnAwake()
         {
@@ -38,6 +39,7 @@ namespace Oblelin.Game.AI
 
         public override void OnStart()
         {
+            m_saveFollowNavmesh = m_movementLogic.Value.FollowNavmesh;
             m_movementLogic.Value.FollowNavmesh = false;            
             m_animator.SetInteger(AnimationParams.IDLE_TYPE_HASH, m_idleType.Value);
             m_animator.SetBool(AnimationParams.IDLING_HASH, true);
@@ -100,6 +102,7 @@ namespace Oblelin.Game.AI
         {            
             // Reset the parameters.
             m_animator.SetBool(AnimationParams.IDLING_HASH, false);
+            m_movementLogic.Value.FollowNavmesh = m_saveFollowNavmesh;
             if (m_updateAgentPriority)
             {
                 m_movementLogic.Value.Agent.avoidancePriority = m_savePriority;
