@@ -92,9 +92,10 @@ namespace Oblelin.Game.AI
             
             var normal = deltaHorizontal.normalized;
             x = normal * Mathf.Cos(num1) * s + Vector3.up * Mathf.Sin(num1) * s;
-            t = insqrt;
+            t = distance / (Mathf.Abs(Mathf.Cos(num1)) * s);
             if (num > 1)
             {
+                t = distance / (Mathf.Abs(Mathf.Cos(num2)) * s);
                 return normal * Mathf.Cos(num2) * s + Vector3.up * Mathf.Sin(num2) * s;
             }
 
@@ -138,7 +139,7 @@ namespace Oblelin.Game.AI
 
             var numOfSolutions  = SolveQuartic(A, B, C, D, E, out solutions[0], out solutions[1], out solutions[2], out solutions[3]);
 
-            Array.Sort(solutions);
+            Array.Sort(solutions, 0, numOfSolutions);
 
             // No real root means no reachable intercept, and a zero vector is returned.
             if (numOfSolutions == 0)
@@ -245,7 +246,7 @@ namespace Oblelin.Game.AI
                 }
                 else
                 {
-                    float num9 = Mathf.Pow(-num6, 1 / 3f);
+                    float num9 = -Mathf.Sign(num6) * Mathf.Pow(Mathf.Abs(num6), 1 / 3f);
                     s0 = 2 * num9;
                     s1 = -num9;
                     i = 2;
@@ -264,8 +265,8 @@ namespace Oblelin.Game.AI
             else
             {
                 float num12 = Mathf.Sqrt(num8);
-                float num13 = Mathf.Pow(num12 - num6, 1 / 3f);
-                float num14 = -Mathf.Pow(num12 + num6, 1 / 3f);
+                float num13 = Mathf.Sign(num12 - num6) * Mathf.Pow(Mathf.Abs(num12 - num6), 1 / 3f);
+                float num14 = -Mathf.Sign(num12 + num6) * Mathf.Pow(Mathf.Abs(num12 + num6), 1 / 3f);
                 s0 = num13 + num14;
                 i = 1;
             }
@@ -348,7 +349,7 @@ namespace Oblelin.Game.AI
                 s[1] = -0.5f * num10;
                 s[0] = 1;
 
-                SolveCubic(s[0], s[1], s[2], s[3], out s0, out s1, out s2);
+                SolveCubic(s[0], s[1], s[2], s[3], out s0, out _, out _);
                 var num14 = s0;
                 var num15 = num14 * num14 - num12;
                 var num16 = 2 * num14 - num10;
@@ -399,12 +400,12 @@ namespace Oblelin.Game.AI
                     num13 += SolveQuadratic(s[0], s[1], s[2], out s0, out s1);
                 }
 
-                if (num13 == 1)
+                else if (num13 == 1)
                 {
                     num13 += SolveQuadratic(s[0], s[1], s[2], out s1, out s2);
                 }
 
-                if (num13 == 2)
+                else if (num13 == 2)
                 {
                     num13 += SolveQuadratic(s[0], s[1], s[2], out s2, out s3);
                 }
