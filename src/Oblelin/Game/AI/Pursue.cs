@@ -35,7 +35,7 @@ namespace Oblelin.Game.AI
             float steps;
             // Looks ahead up to 10 ticks, fewer when close. For example, distance 4 at speed 2
             // gives 4/2*10 = 20 > 10, so 10 is used; at speed 8 it gives 5.
-            if (speed <= distanceToTarget / STEPS)
+            if (speed <= distanceToTarget)
             {
                 steps = STEPS;
             }
