@@ -43,11 +43,10 @@ namespace Oblelin.Game.AI
         private void GetPoint()
         {
             Vector3 randomDir = Random.insideUnitCircle.normalized.ToVector3XZ();
-            // Setting y to the agent height lifts the center by that amount, since the direction
-            // is a unit vector in XZ.
-            randomDir.y = transform.position.y;
-
+            // The center is placed at the agent height, so the radius and the orbit tangent stay
+            // in the XZ plane.
             m_randomCenter = m_spawnPoint.Value + randomDir * Random.Range( m_minRange.Value, m_maxRange.Value );
+            m_randomCenter.y = transform.position.y;
             m_randomRadius = Vector3.Distance( m_randomCenter, transform.position );
 
             // The collision point is where the orbit meets the circle around the spawn point. When
