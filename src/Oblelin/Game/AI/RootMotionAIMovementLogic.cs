@@ -195,8 +195,8 @@ namespace Oblelin.Game.AI
         {
             if (dir.sqrMagnitude > 0)
             {
-                // Passes an unsigned angle, so SetRotation always gets a non-negative turn.
-                float signedAngle = Vector3.Angle(transform.forward, dir);
+                // Passes a signed angle around the up axis, so SetRotation gets the side of the turn.
+                float signedAngle = Vector3.SignedAngle(transform.forward, dir, Vector3.up);
                 m_animationLogic.SetRotation(signedAngle, lerp);
             }
         }
@@ -208,7 +208,7 @@ namespace Oblelin.Game.AI
             {
                 // Measured from the source's forward rather than the body's, e.g. a head that
                 // points elsewhere.
-                float signedAngle = Vector3.Angle(sourceTransform.forward, dir);
+                float signedAngle = Vector3.SignedAngle(sourceTransform.forward, dir, Vector3.up);
                 m_animationLogic.SetRotation(signedAngle, lerp);
             }
         }
