@@ -97,9 +97,9 @@ namespace Oblelin.Game.AI
 
         public override void OnEnd()
         {
-            // Zeroes the target rotation only when waiting, but always gives rotation back to the
-            // agent.
-            if( m_waitForRotationComplete )
+            // Zeroes the target rotation when waiting or animating, and always gives rotation back
+            // to the agent.
+            if( m_waitForRotationComplete || m_useAnimation )
             {
                 m_movementLogic.SetTargetRotation( 0.0f, false );
             }
