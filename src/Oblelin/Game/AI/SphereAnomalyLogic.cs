@@ -160,7 +160,7 @@ namespace Oblelin.Game.AI
 			m_collider.enabled = !hide;
 			m_threatCollider.enabled = !hide;
 			Damageable.enabled = !hide;
-			// The agent is off while hidden; Warp during a blink runs on the disabled agent.
+			// The agent is off while hidden; a blink turns it on only for the Warp call.
 			m_agent.enabled = !hide;
 			m_movementLogic.enabled = !hide;
 		}
@@ -225,7 +225,9 @@ namespace Oblelin.Game.AI
 
 			// Moves to the blink destination while still invisible, before the reappear effect
 			// plays there.
+			m_agent.enabled = true;
 			m_agent.Warp(targetPos);
+			m_agent.enabled = false;
 			Vector3 diff;
 			if (targetObjTransform == null)
 			{
