@@ -86,9 +86,19 @@ namespace Oblelin.Game.AI
                 return;
             }
 
-            // Retries until the whole circle fits inside the idle radius. The loop relies on that
-            // being possible: with m_circleRadius at or above m_idleRadius no centre passes and it
-            // never ends.
+            // Retries until the whole circle fits inside the idle radius. When no centre can pass,
+            // the centre nearest the spawn point is used instead.
+            Vector3 toSpawn = Vector3.ProjectOnPlane(m_spawnPoint.Value - transform.position, Vector3.up).normalized;
+            if (toSpawn == Vector3.zero)
+            {
+                toSpawn = Vector3.forward;
+            }
+            Vector3 nearestCenter = toSpawn * m_circleRadius + transform.position;
+            if (Vector3.Distance(nearestCenter, m_spawnPoint.Value) + m_circleRadius >= m_idleRadius.Value)
+            {
+                m_circleCenter = nearestCenter;
+                return;
+            }
             do
             {
                 // The centre lies exactly m_circleRadius from the agent, so the agent starts on
