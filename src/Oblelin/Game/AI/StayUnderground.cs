@@ -17,8 +17,8 @@ namespace Oblelin.Game.AI
         {
             base.OnAwake();
             m_shell = GetComponent<ShellCharacterLogic>();
-            // Neighbour collision is switched off once here on awake, but switched back on in
-            // every OnEnd.
+            // Neighbour collision is switched off here and on every start, and back on in every
+            // OnEnd.
             m_shell.MovementLogic.DisableNeighborCollision = true;
         }
 
@@ -26,6 +26,7 @@ namespace Oblelin.Game.AI
         {
             base.OnStart();
             m_goingUp = false;
+            m_shell.MovementLogic.DisableNeighborCollision = true;
             // attachments are static, keep them between trees, destroy them when new task is loaded
             m_shell.Damageable.ClearStatusEffects();
             // The dig starts after existing effects are cleared, so nothing carries into the
