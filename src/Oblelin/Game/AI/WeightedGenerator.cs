@@ -35,8 +35,9 @@ namespace Oblelin.Game.AI
             var probAccum = 0;
             for (var i = 0; i < m_probabilities.Count; i++)
             {
-                // Index of the first positive score at or after i; when none exists this becomes
-                // index 0.
+                if (m_probabilities[i] <= 0) continue;
+                // Index of the first positive score at or after i, which is i itself, since
+                // scores that are zero or negative are skipped.
                 var candidate = m_probabilities.Select((value, position) => new {value, index = position})
                     .Where(pair => pair.value > 0 && !(pair.index < i))
                     .FirstOrDefault()
