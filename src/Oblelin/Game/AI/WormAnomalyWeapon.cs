@@ -93,8 +93,8 @@ namespace Oblelin.Game.AI
             m_laserExecutor                       = Config.LaserConfig.CreateExecutor();
             m_laserExecutor.Owner                 = Owner;
             m_laserExecutor.GetDamageHandler      = GetDamageHandler;
-            // The laser is given the melee dealer config, not LaserDamageDealerConfig.
-            m_laserExecutor.DealerConfig          = Config.MeleeDamageDealerConfig;
+            // The laser is given its own dealer config, LaserDamageDealerConfig.
+            m_laserExecutor.DealerConfig          = Config.LaserDamageDealerConfig;
             m_laserExecutor.LayerMask             = LayerMask;
             m_laserExecutor.TargetMask            = TargetMask;
             m_laserExecutor.Transform             = m_worm.LaserPoint;
