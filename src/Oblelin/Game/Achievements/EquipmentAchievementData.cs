@@ -22,6 +22,11 @@ namespace Oblelin.Game.Achievements
         private EquipmentAchievementConfig m_equipmentAchievementConfig;
 
         /// <summary>
+        /// Player entity the equip listener is currently scoped to.
+        /// </summary>
+        private Entity m_registeredPlayerEntity;
+
+        /// <summary>
         /// Equipment achievement data constructor.
         /// </summary>
         /// <param name="achievementConfig">EquipmentAchievement config.</param>
@@ -54,7 +59,13 @@ namespace Oblelin.Game.Achievements
         private void OnPlayerCreated()
         {
             // PLAYER_CREATED can fire more than once, for example after a new spawn; the
-            // IsRegistered guard in RegisterEvents keeps listeners from doubling.
+            // IsRegistered guard in RegisterEvents keeps listeners from doubling, and a new
+            // player entity moves the listener over to it.
+            if (IsRegistered() && m_registeredPlayerEntity != Singleton<GameData>.Instance.PlayerEntity)
+            {
+                UnregisterEvents();
+            }
+
             RegisterEvents();
         }
 
@@ -76,6 +87,7 @@ namespace Oblelin.Game.Achievements
             // The listener is scoped to the player entity read at this moment, so only that
             // entity's equip events reach OnEquipEquipment.
             Entity playerEntity = Singleton<GameData>.Instance.PlayerEntity;
+            m_registeredPlayerEntity = playerEntity;
 
             switch (m_equipmentAchievementConfig.EquipmentAchievementType)
             {
@@ -99,9 +111,9 @@ namespace Oblelin.Game.Achievements
         {
             base.UnregisterEvents();
 
-            // Removal uses the player entity current at unregister time. If it differs from the
-            // one registered, the scoped listener is not found.
-            Entity playerEntity = Singleton<GameData>.Instance.PlayerEntity;
+            // Removal uses the player entity the listener was registered with, so the scoped
+            // listener is found even if the player entity has changed since.
+            Entity playerEntity = m_registeredPlayerEntity;
             
             switch (m_equipmentAchievementConfig.EquipmentAchievementType)
             {
