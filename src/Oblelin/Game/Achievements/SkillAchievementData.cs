@@ -16,6 +16,7 @@ namespace Oblelin.Game.Achievements
     public class SkillAchievementData : AchievementData
     {
         private SkillAchievementConfig m_skillAchievementConfig;
+        private Entity m_registeredPlayerEntity;
 
         public SkillAchievementData(AchievementConfig achievementConfig)
         {
@@ -35,6 +36,10 @@ namespace Oblelin.Game.Achievements
 
         private void OnPlayerCreated()
         {
+            if (IsRegistered())
+            {
+                UnregisterEvents();
+            }
             RegisterEvents();
         }
 
@@ -55,8 +60,9 @@ namespace Oblelin.Game.Achievements
                     EventBus.AddListener<(Entity, SkillNodeConfig)>(CharacterEvents.SKILL_LEARNED, OnPlayerSkillLearned);
                     break;
                 case SkillAchievementType.NumberOfActiveSkills:
-                    // Scoped to the player entity read now, so UnregisterEvents must see the same
-                    // PlayerEntity to remove it.
+                    // Scoped to the player entity read now, which is stored so UnregisterEvents
+                    // removes it from the same entity.
+                    m_registeredPlayerEntity = playerEntity;
                     EventBus.WithContext(playerEntity).AddListener(CharacterEvents.ACTIVE_SKILLS_CHANGED, OnPlayerActiveSkillsChanged);
                     break;
             }
@@ -66,14 +72,13 @@ namespace Oblelin.Game.Achievements
         {
             base.UnregisterEvents();
 
-            Entity playerEntity = GameData.Instance.PlayerEntity;
             switch (m_skillAchievementConfig.SkillAchievementType)
             {
                 case SkillAchievementType.SkillUnlocked:
                     EventBus.RemoveListener<(Entity, SkillNodeConfig)>(CharacterEvents.SKILL_LEARNED, OnPlayerSkillLearned);
                     break;
                 case SkillAchievementType.NumberOfActiveSkills:
-                    EventBus.WithContext(playerEntity).RemoveListener(CharacterEvents.ACTIVE_SKILLS_CHANGED, OnPlayerActiveSkillsChanged);
+                    EventBus.WithContext(m_registeredPlayerEntity).RemoveListener(CharacterEvents.ACTIVE_SKILLS_CHANGED, OnPlayerActiveSkillsChanged);
                     break;
             }
         }
