@@ -16,24 +16,24 @@ namespace Oblelin.Game.AnimatorEvents {
         }
 
         protected override IEnumerator Track() {
-            // Waiting one frame before each check keeps the recursion from running within a single
-            // frame.
-            yield return null;
+            while (true) {
+                // Waiting one frame before each check keeps the loop from running within a single
+                // frame.
+                yield return null;
 
-            if (NotInState()) {
-                // The nested Track never returns, so while outside the state the loop stays here.
-                yield return Track();
-            }
+                while (NotInState()) {
+                    // While outside the state, wait a frame and check again.
+                    yield return null;
+                }
        
-            Invoke(new EnterExitStateAnimatorEventArgs { InState = true });
+                Invoke(new EnterExitStateAnimatorEventArgs { InState = true });
 
-            while (IsInState()) {
-                yield return m_waitForEndOfFrame;
-            }
+                while (IsInState()) {
+                    yield return m_waitForEndOfFrame;
+                }
        
-            Invoke(new EnterExitStateAnimatorEventArgs { InState = false });
-      
-            yield return Track();
+                Invoke(new EnterExitStateAnimatorEventArgs { InState = false });
+            }
         }
     }
     public class EnterExitStateAnimatorEventArgs : AnimatorEventArgs {
