@@ -12,10 +12,11 @@ namespace Oblelin.Game.AnimatorEvents {
         /// normalized time.
         /// </summary>
         protected override IEnumerator Track() {
+            while (true) {
             yield return null;
 
             if (NotInState(out AnimatorStateInfo stateInfo)) {
-                yield return Track();
+                continue;
             }
 
             var normalizedTime = stateInfo.normalizedTime;
@@ -39,7 +40,7 @@ namespace Oblelin.Game.AnimatorEvents {
                 });
             }
             
-            yield return Track();
+            }
         }
     }
     
