@@ -21,41 +21,47 @@ namespace Oblelin.Game.AnimatorEvents {
 
         protected override IEnumerator Track()
         {
-            yield return null;
+            while (true) {
+                yield return null;
 
-            if (NotInState(out AnimatorStateInfo stateInfo)) {
-                yield return Track();
-            }
-
-            float normalizedTime = stateInfo.normalizedTime;
-            // The offset comes from the current time only. A waypoint crossed while wrapping from
-            // 0.95 to 1.05 gives range (0.95, 1.05) against waypoint 1.x, so a waypoint near the
-            // start, such as 0.02 at 1.02, is caught.
-            float        offset = Mathf.Floor(normalizedTime);
-            int     length = m_waypoints.Length;
-            Vector2 range  = new Vector2(previousNormalizedTime, normalizedTime);
-
-            // It is updated before the loop, so the next frame's range starts exactly where this
-            // one ended. Bounds are inclusive, which means a waypoint equal to a frame's time can
-            // fire on two frames.
-            previousNormalizedTime = normalizedTime;
-            
-            for (int i = 0; i < length; i++) {
-
-                float waypoint = m_waypoints[i] + offset;
-
-                if (NotInRange(waypoint, range)) {
+                if (NotInState(out AnimatorStateInfo stateInfo)) {
                     continue;
                 }
+
+                float normalizedTime = stateInfo.normalizedTime;
+                if (previousNormalizedTime > normalizedTime) {
+                    previousNormalizedTime = default;
+                }
+                // The offset comes from the current time, and the previous loop is checked too. A
+                // waypoint crossed while wrapping from 0.95 to 1.05 gives range (0.95, 1.05) against
+                // waypoint 1.x or 0.x, so waypoints such as 0.02 at 1.02 or 0.98 are caught.
+                float        offset = Mathf.Floor(normalizedTime);
+                int     length = m_waypoints.Length;
+                Vector2 range  = new Vector2(previousNormalizedTime, normalizedTime);
+
+                // It is updated before the loop, so the next frame's range starts exactly where this
+                // one ended. Bounds are inclusive, which means a waypoint equal to a frame's time can
+                // fire on two frames.
+                previousNormalizedTime = normalizedTime;
                 
-                Invoke(new WaypointAnimatorEventArgs {
-                    NormalizedTime = normalizedTime,
-                    WaypointIndex  = i,
-                    Waypoint       = waypoint
-                });
+                for (int i = 0; i < length; i++) {
+
+                    float waypoint = m_waypoints[i] + offset;
+
+                    if (NotInRange(waypoint, range)) {
+                        waypoint -= 1f;
+                        if (NotInRange(waypoint, range)) {
+                            continue;
+                        }
+                    }
+                    
+                    Invoke(new WaypointAnimatorEventArgs {
+                        NormalizedTime = normalizedTime,
+                        WaypointIndex  = i,
+                        Waypoint       = waypoint
+                    });
+                }
             }
-            
-            yield return Track();
         }
     }
     
