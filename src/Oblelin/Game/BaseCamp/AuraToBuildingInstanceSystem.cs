@@ -75,6 +75,7 @@ namespace Oblelin.Game.BaseCamp
             // arrow instance component.
             if (!EntityManager.HasComponent<UnityInstanceComponent>(auraToBuildingComponent.BuildingEntity)) { return; }
             var buildingInstance = EntityManager.GetComponentObject<UnityInstanceComponent>(auraToBuildingComponent.BuildingEntity).Instance;
+            if (buildingInstance == null) { return; }
             var highlightType = auraToBuildingComponent.HighlightType;
             
             var instance = UnityEngine.Object.Instantiate(BasePlanningConfig.Instance.AuraArrowPrefab);
