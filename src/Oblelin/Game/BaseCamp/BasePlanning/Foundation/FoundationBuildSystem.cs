@@ -280,9 +280,9 @@ namespace Oblelin.Game.BaseCamp.BasePlanning.Foundation
             }
 
             var canBuild = CanBuildFoundation(rect, mapSettings, resourceQuadTree);
-            // The deny flag sent to the sound is true only when funds sufficed but no cell is
-            // free; an unaffordable drag plays the confirm variant.
-            PostSoundEvent(rect, !canBuild && !deny);
+            // The deny flag sent to the sound is true when funds were lacking or no cell is
+            // free.
+            PostSoundEvent(rect, !canBuild || deny);
 
             // Removing these ends the drag, so OnUpdate resumes tracking the start point to the
             // cursor.
