@@ -26,9 +26,9 @@ namespace Oblelin.Game.BaseCamp.BasePlanning
             mouseGridPosition.IsMouseOnGrid = true;
             mouseGridPosition.WorldPosition = (float3)(mouseRay.origin + mouseRay.direction * elevation);
             
-            // Adds TerrainOffset to world space to get map space and floors that to cell indices.
+            // Subtracts TerrainOffset from world space to get map space and floors that to cell indices.
             // The y component is ignored.
-            var offsetMpPosition = math.floor(mouseGridPosition.WorldPosition + mapSettings.TerrainOffset);
+            var offsetMpPosition = math.floor(mouseGridPosition.WorldPosition - mapSettings.TerrainOffset);
             mouseGridPosition.GridPosition = new int2((int)offsetMpPosition.x, (int)offsetMpPosition.z);
             // Clamps into 0..MapSize inclusive, so the result can equal MapSize itself.
             mouseGridPosition.GridPosition = math.clamp(mouseGridPosition.GridPosition, 0, mapSettings.MapSize);
