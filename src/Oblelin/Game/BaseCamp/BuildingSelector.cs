@@ -80,7 +80,7 @@ namespace Oblelin.Game.BaseCamp
 
         private void Update()
         {
-            var entity = m_buildingHoverSystem.Entity;
+            var entity = m_buildingHoverSystem != null ? m_buildingHoverSystem.Entity : default;
 
             // A default entity means the hover system has no entity to read yet.
             if (entity == default)
