@@ -131,6 +131,7 @@ namespace Oblelin.Game.BaseCamp
 
                 ecb.RemoveComponent<DerelictBuildingInitComponent>(entity);
             })
+            .WithoutBurst()
             .WithStructuralChanges()
             .Run();
 
