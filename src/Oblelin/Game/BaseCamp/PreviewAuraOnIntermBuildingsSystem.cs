@@ -50,17 +50,30 @@ namespace Oblelin.Game.BaseCamp
         void OnBuildingHoverEnd(Entity buildingEntity)
         {
             m_prevBuilding = m_building;
-            // The current building is cleared, but already added previews stay until a later
-            // update finds them no longer intersecting.
+            // The current building is cleared, and already added previews are removed on the
+            // next update.
             m_building = Entity.Null;
         }
 
         protected override void OnUpdate()
         {
-            // With no building hovered or placed, nothing runs, including cleanup of earlier
-            // previews.
+            // With no building hovered or placed, only cleanup of earlier previews runs.
             if (m_building == Entity.Null)
+            {
+                if (m_previewAuras.Count > 0)
+                {
+                    EntityCommandBuffer cleanupEcb = m_endSimulationEcbSystem.CreateCommandBuffer();
+                    foreach (var previewAura in m_previewAuras)
+                    {
+                        if (!EntityManager.Exists(previewAura))
+                            continue;
+                        PreviewAuraHelper.RemoveComponent(previewAura, cleanupEcb);
+                        EventBus.Dispatch(PreviewAuraEvents.PREVIEW_AURA_REMOVED, previewAura);
+                    }
+                    m_previewAuras.Clear();
+                }
                 return;
+            }
 
             EntityCommandBuffer ecb = m_endSimulationEcbSystem.CreateCommandBuffer();
             var occupiedTiles = BuildingHelper.GetOccupiedTiles(EntityManager, m_building);
