@@ -135,9 +135,20 @@ namespace Oblelin.Game.BaseCamp
                         var buildingEntity = buildingEntities[i];
 
                         // Hover-only auras skip every building except the hovered one. A building
-                        // that is skipped gets no end event here, even if it was tracked earlier.
+                        // that is skipped gets an end event here if it was tracked earlier.
                         if (aura.ApplyOnlyToHoverBuilding && buildingHover.Current != buildingEntity)
                         {
+                            if (RemoveBuildingInAura(entity, buildingEntity))
+                            {
+                                EventBus.Dispatch(PreviewAuraEvents.BUILDING_IN_AURA_END, new PreviewAuraEvents.PreviewAuraEventArgs
+                                {
+                                    AuraEntity = entity,
+                                    BuildingEntity = buildingEntity,
+                                    HighlightType = aura.HighlightType,
+                                    ShowArrow = aura.ShowArrows,
+                                });
+                            }
+
                             continue;
                         }
 
