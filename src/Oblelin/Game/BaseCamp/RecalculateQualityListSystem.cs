@@ -11,7 +11,7 @@ namespace Oblelin.Game.BaseCamp
 {
     /// <summary>
     /// Rebuilds each flagged or spawned building's list of non-global quality auras whose radius
-    /// reaches its occupied tiles, and flags it for a quality update when the list length changes.
+    /// reaches its occupied tiles, and flags it for a quality update when the list changes.
     /// </summary>
     public class RecalculateQualityListSystem : MainThreadSystemBase
     {
@@ -52,6 +52,19 @@ namespace Oblelin.Game.BaseCamp
             return false;
         }
 
+        private static bool HasProviderListChanged(NativeArray<QualityProviderBufferElement> previous,
+            DynamicBuffer<QualityProviderBufferElement> current)
+        {
+            if (previous.Length != current.Length)
+                return true;
+            for (int i = 0; i < previous.Length; i++)
+            {
+                if (previous[i].Provider != current[i].Provider || previous[i].Value != current[i].Value)
+                    return true;
+            }
+            return false;
+        }
+
         protected override void OnUpdate()
         {
             // Structural changes cannot be made inside ForEach, so removals and additions are
@@ -68,9 +81,9 @@ namespace Oblelin.Game.BaseCamp
                      in OccupiedTilesComponent occupiedTilesComponent) =>
                     {
                         var occupiedTiles = occupiedTilesComponent.OccupiedTiles;
-                        var currentQualityProviderCount = qualityProviderList.Length;
-                        // The old count is taken before clearing; only the count is compared, so
-                        // swapping one provider for another with the same count raises no update.
+                        var previousProviders = qualityProviderList.ToNativeArray(Allocator.Temp);
+                        // The old list is copied before clearing so that any change in providers
+                        // or values raises an update.
                         qualityProviderList.Clear();
 
                         for (int i = 0; i < auras.Length; i++)
@@ -97,10 +110,11 @@ namespace Oblelin.Game.BaseCamp
 
                         ecb.RemoveComponent<RecalculateQualityListComponent>(entity);
 
-                        if (currentQualityProviderCount != qualityProviderList.Length)
+                        if (HasProviderListChanged(previousProviders, qualityProviderList))
                         {
                             ecb.AddComponent<QualityCalculateComponent>(entity);
                         }
+                        previousProviders.Dispose();
                     }).WithoutBurst().Run();
 
             // The entity array may only be disposed once the loop's work is complete.
