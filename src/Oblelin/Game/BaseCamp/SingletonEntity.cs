@@ -62,8 +62,12 @@ namespace Oblelin.Game.BaseCamp
                 {
                     // Holds a deferred entity from the command buffer, valid only until playback;
                     // after that the existence check forces a new lookup.
-                    m_entity = ecb.CreateEntity();
-                    ecb.AddComponent<TComponent>(m_entity);
+                    // A deferred entity already cached is reused until playback creates it.
+                    if (m_entity.Index >= 0)
+                    {
+                        m_entity = ecb.CreateEntity();
+                        ecb.AddComponent<TComponent>(m_entity);
+                    }
                 }
                 else
                 {
