@@ -58,6 +58,7 @@ namespace Oblelin.Game.Building
             // Posted even if the building never sounded active, so disabling always sends the stop
             // event once.
             m_deactiveSoundEvent.Post(gameObject);
+            m_state = false;
         }
 
         /// <summary>
