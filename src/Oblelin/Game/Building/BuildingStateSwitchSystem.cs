@@ -1,4 +1,5 @@
 using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Game.BaseCamp;
 using Unity.Collections;
 using Unity.Entities;
 
@@ -12,7 +13,7 @@ namespace Oblelin.Game.Building
 	{
 		protected override void OnUpdate()
 		{
-			// Removals are queued and played back at the end so neither pass alters the entities
+			// Removals are queued and played back after each pass so neither pass alters the entities
 			// it is still iterating.
 			EntityCommandBuffer ecb = new EntityCommandBuffer(Allocator.Temp);
 
@@ -23,6 +24,12 @@ namespace Oblelin.Game.Building
 				.WithoutBurst()
 				.ForEach((Entity entity, ref DynamicBuffer<ChildEntityGroup> children) =>
 				{
+					// A building given both states keeps the one its link to the HQ gives it: an
+					// unlinked one is left to the second pass, which takes the active state away.
+					if (EntityManager.HasComponent<BuildingInactiveComponent>(entity) &&
+					    !EntityManager.HasComponent<ConnectedBuildingComponent>(entity))
+						return;
+
 					if (EntityManager.HasComponent<BuildingInactiveComponent>(entity))
 						ecb.RemoveComponent<BuildingInactiveComponent>(entity);
 
@@ -35,6 +42,10 @@ namespace Oblelin.Game.Building
 							ecb.RemoveComponent<BuildingInactiveComponent>(child);
 					}
 				}).Run();
+
+			ecb.Playback(EntityManager);
+			ecb.Dispose();
+			ecb = new EntityCommandBuffer(Allocator.Temp);
 
 			Entities
 				.WithAll<BuildingInactiveComponent>()
@@ -54,8 +65,8 @@ namespace Oblelin.Game.Building
 					}
 				}).Run();
 
-			// Both passes read components before playback, so a building holding both states loses
-			// both.
+			// The second pass runs after the first pass's removals are played back, so a building
+			// holding both states keeps only the one the first pass chose.
 			ecb.Playback(EntityManager);
 			ecb.Dispose();
 		}
