@@ -172,8 +172,8 @@ namespace Oblelin.Game.Building.Cantina
 			}
 
 
-			// Null when no dish makes the item; callers use the result as a dictionary key, which
-			// fails on null.
+			// Null when no dish makes the item; callers skip such items before using the result
+			// as a dictionary key.
 			return null;
 		}
 
@@ -205,6 +205,8 @@ namespace Oblelin.Game.Building.Cantina
 					{
 						var food = preferences[j].Item;
 						var dish = GetDishWithOutput(food.Id);
+						if (dish == null)
+							continue;
 						if (orders.TryGetValue(dish, out var count))
 						{
 							orders[dish] = count + 1;
