@@ -89,7 +89,7 @@ namespace Oblelin.Game.Building
             // The starting holo height is read from the first renderer, so at least one renderer
             // is required.
             m_holoHeight =
-                m_renderers[0].materials[0].GetFloat(MaterialPropertyIds.CONSTRUCTION_FADE_PROP_ID);
+                m_renderers[0].materials[0].GetFloat(MaterialPropertyIds.HOLO_BASE_HEIGHT_ID);
         }
 
         void RemoveAnimatorAndDirector()
