@@ -53,7 +53,11 @@ namespace Oblelin.Game.CameraExt
             // reports no hit and the distance is zero or negative.
             Plane plane = new Plane(Vector3.up, curState.CorrectedPosition);
             Ray ray = new Ray(curState.ReferenceLookAt, direction);
-            plane.Raycast(ray, out float distance);
+            if (!plane.Raycast(ray, out float distance) && distance == 0f)
+            {
+                // Parallel ray: keep the current distance to the target.
+                distance = lookAtDirection.magnitude;
+            }
             Vector3 pos = ray.GetPoint(distance);
             curState.RawPosition = pos;
         }
