@@ -517,8 +517,8 @@ namespace Oblelin.Game.Character
                 Data.Clear();
                 foreach (var stat in m_stats)
                 {
-                    // Dictionary.Add throws if m_stats holds the same key twice.
-                    Data.Add(stat.Key, stat.Value);
+                    // If m_stats holds the same key twice, the later entry wins.
+                    Data[stat.Key] = stat.Value;
                 }
             }
 
