@@ -144,6 +144,7 @@ namespace Oblelin.Game.Character.UI
                 // Subtracts only the points the handle reports as actually applied.
                 levelData.AttributePoints -= addedPoints;
 
+                Setup(Data);
                 EventSystem.current.SetSelectedGameObject(null);
 
                 // Listeners react to the changed attributes after both the component and the point
