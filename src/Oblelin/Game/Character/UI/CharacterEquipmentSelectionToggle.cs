@@ -52,6 +52,8 @@ namespace Oblelin.Game.Character.UI
         {
             if (ECS.Exists(m_target))
             {
+                UnsubscribeEvents();
+                SubscribeEvents();
                 UpdateEquipment();
             }
 
