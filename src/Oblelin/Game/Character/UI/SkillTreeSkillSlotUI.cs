@@ -112,10 +112,11 @@ namespace Oblelin.Game.Character.UI
             var buffer = ECS.GetDynamicBuffer<ActiveSkillBufferData>(m_target);
             // Writing ConfigId.Empty clears the slot but keeps the buffer length, so other slots
             // keep their index.
-            buffer[m_slotIdx] = new ActiveSkillBufferData()
-            {
-                ConfigID = ConfigId.Empty
-            };
+            if (m_slotIdx < buffer.Length)
+                buffer[m_slotIdx] = new ActiveSkillBufferData()
+                {
+                    ConfigID = ConfigId.Empty
+                };
             // Every slot and skill button listening on this entity refreshes from this event,
             // including this slot itself.
             EventBus.WithContext(m_target).Dispatch(CharacterEvents.ACTIVE_SKILLS_CHANGED);
