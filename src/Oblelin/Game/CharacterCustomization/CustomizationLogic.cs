@@ -197,14 +197,33 @@ namespace Oblelin.Game.CharacterCustomization
         /// </summary>
         public void Copy(CustomizationLogic logic)
         {
-            // The containers and the set list are reference types, so they are shared with the
-            // source logic rather than duplicated. A later Set, Remove or Clear on either logic
-            // changes both.
+            // The containers and the set list are duplicated, so a later Set, Remove or Clear on
+            // either logic does not change the other.
+            var colorSchemes = PARTS.Where(p => logic.m_colorSchemeOverrideContainer.Contains(p))
+                                    .Select(p => (p, logic.m_colorSchemeOverrideContainer[p])).ToList();
             m_gender                        = logic.m_gender;
-            m_defaultContainer              = logic.m_defaultContainer;
-            m_defaultOverrideContainer      = logic.m_defaultOverrideContainer;
-            m_setOverrideConfigs            = logic.m_setOverrideConfigs;
-            m_colorSchemeOverrideContainer  = logic.m_colorSchemeOverrideContainer;
+            m_defaultContainer              = CloneDefaultContainer(logic.m_defaultContainer);
+            m_defaultOverrideContainer      = CloneDefaultContainer(logic.m_defaultOverrideContainer);
+            m_setOverrideConfigs            = new List<CustomizationSetConfig>(logic.m_setOverrideConfigs);
+            m_colorSchemeOverrideContainer.Clear();
+            foreach (var (part, scheme) in colorSchemes)
+            {
+                m_colorSchemeOverrideContainer.Set(part, scheme);
+            }
+        }
+
+        private static DefaultContainer CloneDefaultContainer(DefaultContainer source)
+        {
+            DefaultContainer copy = new DefaultContainer();
+            foreach (Gender gender in GENDERS)
+            {
+                for (int i = 0, length = source.GetLength(gender); i < length; i++)
+                {
+                    copy.Set(gender, source.GetAtIndex(gender, i).Item2);
+                }
+            }
+
+            return copy;
         }
 
         /// <summary>
