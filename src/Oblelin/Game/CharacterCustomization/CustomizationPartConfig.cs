@@ -19,8 +19,8 @@ namespace Oblelin.Game.CharacterCustomization
         [SerializeField] private CustomizationData[] m_customizationData;
 
         /// <summary>
-        /// Built from the serialized array after deserialization. A duplicate gender in that array
-        /// makes Dictionary.Add throw.
+        /// Built from the serialized array after deserialization. For a duplicate gender in that array
+        /// the last entry wins.
         /// </summary>
         private readonly Dictionary<Gender, CustomizationData> m_data = new Dictionary<Gender, CustomizationData>();
 
@@ -52,7 +52,7 @@ namespace Oblelin.Game.CharacterCustomization
             m_data.Clear();
             foreach (var data in m_customizationData)
             {
-                m_data.Add(data.Gender, data);   
+                m_data[data.Gender] = data;   
             }
         }
 
