@@ -366,7 +366,7 @@ namespace Oblelin.Game.Combat.HyperCube
             {
                 var allCircle = Random.insideUnitCircle * m_coreConfig.ArenaRadius;
                 spawnPos = m_arena.position + new Vector3(allCircle.x, 0f, allCircle.y);
-            } while (IsRippleSpawnPosAvailable(spawnPos));
+            } while (!IsRippleSpawnPosAvailable(spawnPos));
 
             return spawnPos;
         }
@@ -424,7 +424,7 @@ namespace Oblelin.Game.Combat.HyperCube
         {
             var playerAngle = m_player.transform.position - m_arena.position;
             playerAngle.y = 0;
-            return Vector3.Angle(Vector3.forward, playerAngle);
+            return Vector3.SignedAngle(Vector3.forward, playerAngle, Vector3.up);
         }
 
         private IEnumerator DoPierce()
@@ -448,7 +448,7 @@ namespace Oblelin.Game.Combat.HyperCube
                 visualEffect2.SetFloat(VFX_LENGTH_HASH, m_pierceWarningLength);
                 visualEffect2.SetFloat(VFX_LIFETIME_HASH, ARM_SLAP_AIM_TIME);
                 var angle = GetPlayerOrientedAngle();
-                // Vector3.Angle returns an unsigned 0 to 180 value, and the arms are aimed 90
+                // The signed angle runs from -180 to 180 degrees, and the arms are aimed 90
                 // degrees off it, so the two warnings run along the arms' line.
                 var bossAngle = angle + 90f;
                 var rot = Quaternion.Euler(0f, angle, 0f);
