@@ -67,6 +67,7 @@ namespace Oblelin.Game.Combat.HyperCube
         {
             m_spawnSfx.Post(gameObject);
             m_rippleProgress = 0.0f;
+            m_canDamage = true;
 
             // The ripple effect is taken from the shared pool. Release stops it and gives it back.
             m_rippleAttackFx = BehaviourPool<BaseVfx, BaseVfxPool>.Get(m_rippleAttackVFX).Pop().Play(transform);
