@@ -64,13 +64,14 @@ namespace Oblelin.Game.Combat.HyperCube
             // Rotate radius so that y-axis made no difference in the orbit:
             m_axisTilt = Quaternion.FromToRotation(Vector3.up, m_revolutionAxisVec);
             // This allows the orbiter to appear at the destination angle when m_endTime comes:
-            Quaternion endAngleRotation = Quaternion.AngleAxis((m_endingAngle - (m_revolutionTime * m_revolutionAngularSpeed)), m_revolutionAxisVec);
+            Quaternion endAngleRotation = Quaternion.AngleAxis((m_endingAngle - (m_revolutionTime * m_revolutionAngularSpeed)), Vector3.up);
             // Rotate 'from' radius towards 'to' radius:
             transform.localRotation = m_axisTilt * endAngleRotation;
             // Setup attached cube:
             m_orbiter = global::Game.Combat.Scripts.Weapons_New.BehaviourPool<Game.Combat.HyperCube.HyperCubeTurretCubeLogic, Game.Combat.HyperCube.HyperCubeTurretCubePool>
                 .Get(m_orbiterPrototype)
                 .Pop();
+            m_orbiter.ReleaseEvent += OnOrbiterReleased;
             m_orbiter.gameObject.SetActive(true);
             // Attach to current and place at the end of the 'from' radius:
             m_orbiter.transform.parent = transform;
@@ -93,8 +94,21 @@ namespace Oblelin.Game.Combat.HyperCube
             else
             {
                 // Overwrite to keep aligned with axis tilt:
-                Quaternion endAngleRotation = Quaternion.AngleAxis((m_endingAngle - (timeLeft * m_revolutionAngularSpeed)), m_revolutionAxisVec);
+                Quaternion endAngleRotation = Quaternion.AngleAxis((m_endingAngle - (timeLeft * m_revolutionAngularSpeed)), Vector3.up);
                 transform.localRotation = m_axisTilt * endAngleRotation;
+            }
+        }
+
+        /// <summary>
+        /// Runs when the cube goes back to the pool, from ReleaseCube or on its landing, so a cube
+        /// already back is not released again.
+        /// </summary>
+        private void OnOrbiterReleased(Game.Combat.HyperCube.HyperCubeTurretCubeLogic orbiter)
+        {
+            orbiter.ReleaseEvent -= OnOrbiterReleased;
+            if (m_orbiter == orbiter)
+            {
+                m_orbiter = null;
             }
         }
 
