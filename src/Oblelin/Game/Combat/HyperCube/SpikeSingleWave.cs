@@ -168,7 +168,7 @@ namespace Oblelin.Game.Combat.HyperCube
             var rayOrigin = sphereOrigin.XZ(); // ray origin
             var rayDirection = (m_segments[0].transform.position - sphereOrigin).XZ(); // ray direction
 
-            var capsuleCenter = m_stopSpreadSphere.transform.position + m_stopSpreadSphere.center;
+            var capsuleCenter = (m_stopSpreadSphere.transform.position + m_stopSpreadSphere.center).XZ();
             var capsuleRadius = m_stopSpreadSphere.radius;
             
             var distToCapsule = RaySphereUtils.RaySphereIntersectLargerDist(rayOrigin, rayDirection, 
