@@ -77,6 +77,7 @@ namespace Oblelin.Game.Combat
             {
                 m_graph.Destroy();
             }
+            m_initialized = false;
         }
 
         public void SetTarget(Vector3 target)
