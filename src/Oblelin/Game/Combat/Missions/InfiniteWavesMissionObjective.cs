@@ -127,6 +127,7 @@ namespace Oblelin.Game.Combat.Missions
         private List<Transform> m_spawnPoints;
         private WanderZone m_wanderZone;
         private bool m_waitingForWave;
+        private int m_pendingSpawns;
 
         public InfiniteWavesMissionObjectiveLogic(InfiniteWavesMissionObjectiveData objectiveData,
             MissionObjectivesGraph.Node configNode)
@@ -203,7 +204,10 @@ namespace Oblelin.Game.Combat.Missions
                     {
                         // On a successful timeout the defend target becomes invulnerable, so it
                         // cannot die after the objective has ended.
-                        m_defendDamageable.AttachReceivingAffect(new InvulnerableDamageAffect());
+                        if (m_defendDamageable != null)
+                        {
+                            m_defendDamageable.AttachReceivingAffect(new InvulnerableDamageAffect());
+                        }
                     }
                 }
 
@@ -227,7 +231,7 @@ namespace Oblelin.Game.Combat.Missions
             }
 
             // A new wave is queued only once every creature spawned for the current wave has died.
-            if (!m_waitingForWave && m_data.CreatureCount == 0)
+            if (!m_waitingForWave && m_data.CreatureCount == 0 && m_pendingSpawns == 0)
             {
                 m_waitingForWave = true;
                 m_waveTimer = 0;
@@ -351,8 +355,8 @@ namespace Oblelin.Game.Combat.Missions
                     creature.BehaviorManager.SetAIType(BehaviorAIType.DestroyTarget);
                     m_creatures.Add(creature.Damageable);
                     creature.Damageable.DeathOfEvent += OnCreatureDeath;
-                    // The count is incremented inside the spawn callback; until then the wave can
-                    // look empty to Update.
+                    // The count is incremented inside the spawn callback; until then the pending
+                    // spawn keeps Update from queuing the next wave.
                     ++m_data.CreatureCount;
 
                     SharedWanderZone wanderZone = m_wanderZone;
@@ -372,7 +376,15 @@ namespace Oblelin.Game.Combat.Missions
                 Rotation = point.transform.rotation,
             };
 
-            await CharacterUtils.SpawnCharacter(charConfig, option, handleCharacter);
+            ++m_pendingSpawns;
+            try
+            {
+                await CharacterUtils.SpawnCharacter(charConfig, option, handleCharacter);
+            }
+            finally
+            {
+                --m_pendingSpawns;
+            }
         }
 
         private void OnCreatureDeath(BaseDamageable damageable)
