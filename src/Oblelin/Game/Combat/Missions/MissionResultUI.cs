@@ -32,6 +32,7 @@ namespace Oblelin.Game.Combat.Missions
         }
 
         private Action m_onKeepPlaying;
+        private float m_timeScaleBeforeKeepPlaying = 1f;
 
         public void Setup(MissionData missionData)
         {
@@ -54,6 +55,7 @@ namespace Oblelin.Game.Combat.Missions
         {
             m_onKeepPlaying = onKeepPlaying;
             m_dispatcher.Dispatch((UIEventMask)MissionResultState.IsMissionSuccess, true);
+            m_timeScaleBeforeKeepPlaying = Time.timeScale;
             Time.timeScale = 0;
         }
         
@@ -62,6 +64,7 @@ namespace Oblelin.Game.Combat.Missions
         /// </summary>
         public void OnKeepPlayingButtonClicked(bool keepPlaying)
         {
+            Time.timeScale = m_timeScaleBeforeKeepPlaying;
             if (keepPlaying)
             {
                 UIManager.Instance.PopScreen();
@@ -98,8 +101,11 @@ namespace Oblelin.Game.Combat.Missions
         protected override void OnShowBegin()
         {
             base.OnShowBegin();
-            bool isMissionSuccess = m_missionData.MissionStatus == MissionStatus.Complete;
-            m_dispatcher.Dispatch((UIEventMask)MissionResultState.IsMissionSuccess, isMissionSuccess);
+            if (m_missionData != null)
+            {
+                bool isMissionSuccess = m_missionData.MissionStatus == MissionStatus.Complete;
+                m_dispatcher.Dispatch((UIEventMask)MissionResultState.IsMissionSuccess, isMissionSuccess);
+            }
             m_dispatcher.Dispatch((UIEventMask)MissionResultState.StartScreen, true);
         }
 
