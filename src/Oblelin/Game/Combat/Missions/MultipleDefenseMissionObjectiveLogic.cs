@@ -182,6 +182,7 @@ namespace Oblelin.Game.Combat.Missions
             private WanderZone m_HqWanderZone;
 
             private HashSet<BaseDamageable> m_enemies;
+            private Dictionary<BaseDamageable, int> m_enemyWaves = new Dictionary<BaseDamageable, int>();
 
             private bool m_hasTarget = false;
 
@@ -285,6 +286,7 @@ namespace Oblelin.Game.Combat.Missions
 
                 enemy.Damageable.DeathOfEvent += OnEnemyDeath;
                 m_enemies.Add(enemy.Damageable);
+                m_enemyWaves[enemy.Damageable] = m_data.WaveIndex;
             }
 
             /// <summary>
@@ -339,8 +341,13 @@ namespace Oblelin.Game.Combat.Missions
 
             private void OnEnemyDeath(BaseDamageable damageable)
             {
-                // Death lowers both the wave counter and the objective-wide total.
-                m_data.WaveEnemyCount--;
+                // Death lowers the objective-wide total, and the wave counter only for enemies of
+                // the current wave.
+                if (m_enemyWaves.TryGetValue(damageable, out int wave) && wave == m_data.WaveIndex)
+                {
+                    m_data.WaveEnemyCount--;
+                }
+                m_enemyWaves.Remove(damageable);
                 m_enemies.Remove(damageable);
 
                 m_parent.EnemyDeathUpdateCountData();
