@@ -88,6 +88,7 @@ namespace Oblelin.Game.Combat.Missions
     {
         private OutsideLogicMissionObjectiveData m_data;
         private OutsideLogicMissionObjectiveConfig m_config;
+        private MissionObjectiveEventData m_startEventData;
 
         public override MissionObjectiveData MissionObjectiveData => m_data;
 
@@ -107,7 +108,8 @@ namespace Oblelin.Game.Combat.Missions
             // Without a target script the objective never completes from here.
             if(m_config.TargetLogic != null)
             {
-                m_config.TargetLogic.OnLogicStart(new MissionObjectiveEventData(m_data, ConfigNode));
+                m_startEventData = new MissionObjectiveEventData(m_data, ConfigNode);
+                m_config.TargetLogic.OnLogicStart(m_startEventData);
             }
         }
 
@@ -122,11 +124,15 @@ namespace Oblelin.Game.Combat.Missions
         }
 
         /// <summary>
-        /// Completes on any middle-logic-over event; the event data is not compared against this
-        /// objective.
+        /// Completes on a middle-logic-over event that carries the event data this objective
+        /// passed to its target script.
         /// </summary>
         private void OnFinishLogic(MissionObjectiveEventData eventData)
         {
+            if (m_startEventData.Data == null || eventData != m_startEventData)
+            {
+                return;
+            }
             CompleteMissionObjective(MissionObjectiveStatus.Completed);
         }
 
