@@ -32,6 +32,7 @@ namespace Oblelin.Game.Combat.Missions
         private WanderZone m_HqWanderZone;
 
         private HashSet<BaseDamageable> m_enemies;
+        private HashSet<BaseDamageable> m_waveEnemies;
         private bool m_started;
         private bool m_hasTarget;
 
@@ -73,6 +74,7 @@ namespace Oblelin.Game.Combat.Missions
             }
 
             m_enemies = new HashSet<BaseDamageable>();
+            m_waveEnemies = new HashSet<BaseDamageable>();
             // Waves do not advance until m_started is set, so Update returns false during the
             // countdown.
             if(m_config.FirstWaveCountdown > 0)
@@ -141,6 +143,7 @@ namespace Oblelin.Game.Combat.Missions
             }
             enemy.Damageable.DeathOfEvent += OnEnemyDeath;
             m_enemies.Add(enemy.Damageable);
+            m_waveEnemies.Add(enemy.Damageable);
         }
         public override bool Update()
         {
@@ -180,12 +183,13 @@ namespace Oblelin.Game.Combat.Missions
             {
                 m_data.WaveTimer -= Time.deltaTime;
                 // A wave ends when its timer runs out, or early when it is flagged to end once all
-                // its enemies are killed. WaveEnemyCount may drop below zero if enemies from an
-                // earlier wave die later.
+                // its enemies are killed. Only deaths of enemies spawned in the current wave count
+                // against WaveEnemyCount.
                 if (m_data.WaveTimer <= 0 || (m_config.Waves[m_data.WaveIndex].EndWhenAllEnemiesAreKilled && m_data.WaveEnemyCount == 0))
                 {
                     MissionLogic.Instance.MissionData.SurvivedWaves += 1;
                     m_data.NewWave();
+                    m_waveEnemies.Clear();
                     SpawnEnemyWave();
                 }
             }
@@ -205,7 +209,10 @@ namespace Oblelin.Game.Combat.Missions
         {
             m_enemies.Remove(damageable);
             m_data.TotalEnemyCount--;
-            m_data.WaveEnemyCount--;
+            if (m_waveEnemies.Remove(damageable))
+            {
+                m_data.WaveEnemyCount--;
+            }
 
             // Exact zero test. Deaths that are not counted, or extra spawns, would skip
             // completion.
