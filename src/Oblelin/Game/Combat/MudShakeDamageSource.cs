@@ -30,6 +30,7 @@ namespace Oblelin.Game.Combat
 
         bool m_dealDamage;
         bool m_playerInZone;
+        Coroutine m_damageLoop;
         ChargerCharacterLogic m_charger;
 
         public override void Destroy()
@@ -47,11 +48,13 @@ namespace Oblelin.Game.Combat
             // Reset before base.Enable so collisions fired during enabling can still raise the
             // start event.
             m_playerInZone = false;
-            base.Enable();
             m_damageables.Clear();
+            base.Enable();
             m_dealDamage = true;
             // The loop ends on its next check after Disable clears m_dealDamage.
-            StartCoroutine(DamageLoop());
+            if (m_damageLoop != null)
+                StopCoroutine(m_damageLoop);
+            m_damageLoop = StartCoroutine(DamageLoop());
             m_charger.StartShake();
         }
 
