@@ -195,6 +195,10 @@ public class PlaygroundController : MonoSingleton<PlaygroundController>
 	/// </summary>
 	private void OnZoneLoaded(Zone zone)
 	{
+		if (m_player != null)
+		{
+			m_player.Damageable.DeathEvent -= OnPlayerDeath;
+		}
 		m_player = Singleton<GameData>.Instance.Player.GetComponent<PlayerCharacterLogic>();
 		m_player.Damageable.DeathEvent += OnPlayerDeath;
 	}
