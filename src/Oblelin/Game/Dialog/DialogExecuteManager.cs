@@ -118,21 +118,18 @@ namespace Oblelin.Game.Dialog
         }
 
         /// <summary>
-        /// Focus changes only affect the pause set while a dialog runs, so losing focus with
-        /// nothing playing leaves no stale pause reason.
+        /// Losing focus only adds a pause reason while a dialog runs, so losing focus with
+        /// nothing playing leaves no stale pause reason; regaining focus always removes it.
         /// </summary>
         private void OnApplicationFocus(bool focus)
         {
-            if (m_current.HasValue)
+            if (focus)
             {
-                if (focus)
-                {
-                    Resume(m_focusCtx);
-                }
-                else
-                {
-                    Pause(m_focusCtx);
-                }
+                Resume(m_focusCtx);
+            }
+            else if (m_current.HasValue)
+            {
+                Pause(m_focusCtx);
             }
         }
 
