@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using Oblelin.Engine;
 using Oblelin.Engine.Database;
@@ -166,8 +167,6 @@ namespace Oblelin.Game.Dialog
                 return;
             }
 
-            var firstTry = true;
-
             // Loops while interrupted so the line is shown again after the newer one finishes.
             do
             {
@@ -197,13 +196,22 @@ namespace Oblelin.Game.Dialog
                     return m_current == null && m_pending.Peek() == controller;
                 }, controller.CancellationToken);
 
+                if (controller.CancellationToken.IsCancellationRequested)
+                {
+                    lock(this)
+                    {
+                        m_pending = new Stack<DialogController>(m_pending.Where(c => c != controller).Reverse());
+                    }
+                    return;
+                }
+
                 QuitBarrier();
                 
                 Log(entry, $"Start {entry.DialogContent}");
 
                 using (var cancelScope = new UICancellationScope(controller.CancellationToken))
                 {
-                    SetupNextDialog(controller, actor, entry, actorEntity, cancelScope, firstTry, 
+                    SetupNextDialog(controller, actor, entry, actorEntity, cancelScope, true, 
                         out var voice);
 
                     await Show(cancelScope.Token);
@@ -256,14 +264,13 @@ namespace Oblelin.Game.Dialog
                 // Frees the widget for the next line on the stack.
                 m_current = null;
                 QuitBarrier();
-                firstTry = false;
             }
             while (controller.Interupted);
         }
 
         /// <summary>
-        /// Callbacks are set only on the first try because Reset is the only thing that clears them
-        /// and they capture the first scope and voice.
+        /// Callbacks are set on each try because Reset clears them and they capture the current
+        /// scope and voice.
         /// </summary>
         private void SetupNextDialog(DialogController controller, LiteDialogActor actor, LiteDialogEntry entry, Entity actorEntity, UICancellationScope scope, bool setCallbacks, out PausableSound outVoice)
         {
