@@ -56,6 +56,9 @@ namespace Oblelin.Game.Dialog
 
             // No dialog is started while the graph is paused.
             await UITaskUtils.WaitUntil(() => !Paused);
+
+            if (Canceled)
+                return m_nextNode;
             
             m_currentDialog = liteDialogManager.PlayDialog(m_dialogActor, m_dialogEntry,
                 m_actorEntity != null ? m_actorEntity.Value : Entity.Null);
