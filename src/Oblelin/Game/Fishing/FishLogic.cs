@@ -192,9 +192,8 @@ namespace Oblelin.Game.Fishing
 		{
 			m_swimSpeed = 0;
 
-			// The animator is used here before the null check below, so a fish without an Animator
-			// fails at this line.
-			m_animator.applyRootMotion = false;
+			// A fish without an Animator skips this step.
+			if (m_animator) m_animator.applyRootMotion = false;
 
 			if (isCaught)
 			{
