@@ -177,7 +177,7 @@ namespace Oblelin.Game.Fishing {
         private void OnGrabFishAnimationEvent() {
             PlayWaterSplashEffect();
 
-            if (m_fishCaught) {
+            if (m_fishCaught && m_baitedFish) {
                 CatchFishSuccess();
             } else {
                 CatchFishFail();
