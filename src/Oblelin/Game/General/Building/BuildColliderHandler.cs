@@ -70,6 +70,7 @@ namespace Oblelin.Game.General.Building
         /// </summary>
         private void Update()
         {
+            m_inisideColliders.RemoveWhere(c => c == null || !c.enabled || !c.gameObject.activeInHierarchy);
             if (m_inisideColliders.Count == 0)
             {
                 GetComponent<BoxCollider>().isTrigger = false;
