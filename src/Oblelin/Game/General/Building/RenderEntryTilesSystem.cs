@@ -42,6 +42,7 @@ namespace Oblelin.Game.General.Building
                 ComponentType.ReadOnly<RenderFoundationTilesComponent>(),
                 ComponentType.ReadOnly<CalculatedOccupiedTilesComponent>()
             });
+            RequireForUpdate(m_buildingPreviewQuery);
         }
 
         /// <summary>
