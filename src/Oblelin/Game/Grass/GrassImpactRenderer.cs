@@ -85,12 +85,13 @@ namespace Oblelin.Game.Grass
             {
                 ImpactSource.UpdateImpacts();
                 SingletonScriptableObject<ComputeGeometrySettings>.Instance.ImpactCompute.DrawImpact(ImpactSource.Impacts, Vector2.zero, m_mapSize);
+                m_depleteElapsedTime = 0;
             }
             else if (m_depleteElapsedTime < m_depleteDuration)
             {
                 SingletonScriptableObject<ComputeGeometrySettings>.Instance.ImpactCompute.DrawImpactDeplete(Vector2.zero, m_mapSize);
-                // The timer never resets when impacts resume, only on zone load, so depletion
-                // after the first window is skipped until the next zone.
+                // The timer resets when impacts are drawn and on zone load, so each quiet period
+                // gets a full depletion window.
                 m_depleteElapsedTime += Time.deltaTime;
             }
         }
