@@ -114,19 +114,24 @@ namespace Oblelin.Game.Grass
                 // Only in play mode are player settings applied; the editor keeps the full (1, 1)
                 // defaults.
                 m_graphicsSettings = new GrassGraphicsSettings(settings.GrassDensity, settings.GrassQuality);
+                if (HasData)
+                {
+                    SettingsUpdated();
+                }
             }
         }
 
         public void SetBatchedMaterial(Material material, Bounds bounds)
         {
+            bool wasBatched = m_batchModeEnabled;
             m_batchModeEnabled = true;
             var position = transform.position;
             // The offset is stored but the mesh setup shown does not read it.
             m_batchedTextureOffset = new Vector2(position.x + bounds.min.x, position.z + bounds.min.z);
 
-            if (m_instanceMaterial != null)
+            if (m_instanceMaterial != null && m_instanceMaterial != m_material && !wasBatched)
             {
-                // Destroys the previous instance material before the shared batched material
+                // Destroys a copied instance material before the shared batched material
                 // replaces it.
                 CoreUtils.Destroy(m_instanceMaterial);
             }
@@ -195,6 +200,11 @@ namespace Oblelin.Game.Grass
         private void OnDestroy()
         {
             Clear();
+            if (m_dataTexture is RenderTexture rt)
+            {
+                CoreUtils.Destroy(rt);
+            }
+            m_dataTexture = null;
         }
 
         private void Clear()
@@ -263,7 +273,7 @@ namespace Oblelin.Game.Grass
 
                 m_instanceMaterial.SetTexture("_DataTexture", m_dataTexture);
             }
-            else
+            else if (!m_batchModeEnabled || m_instanceMaterial == null)
             {
                 m_instanceMaterial = m_material;
             }
@@ -358,12 +368,22 @@ namespace Oblelin.Game.Grass
                     var mesh = meshes[0];
                     AddComponentIfAbsent<MeshFilter>(meshInstance);
                     AddComponentIfAbsent<MeshRenderer>(meshInstance);
+                    meshInstance.GetComponent<MeshRenderer>().enabled = true;
+                    for (int iChild = 0; iChild < meshInstance.transform.childCount; iChild++)
+                    {
+                        meshInstance.transform.GetChild(iChild).gameObject.SetActive(false);
+                    }
                     SetupMesh(meshInstance.transform, mesh, quad);
                 }
                 else
                 {
                     // Each LOD mesh goes on a child at the same index; children are created only
-                    // when missing and extras are left in place.
+                    // when missing and extras are deactivated.
+                    var parentRenderer = meshInstance.GetComponent<MeshRenderer>();
+                    if (parentRenderer != null)
+                    {
+                        parentRenderer.enabled = false;
+                    }
                     for (int iInstance = 0; iInstance < meshes.Length; iInstance++)
                     {
                         var mesh = meshes[iInstance];
@@ -378,7 +398,12 @@ namespace Oblelin.Game.Grass
                         }
 
                         var instance = meshInstance.transform.GetChild(iInstance);
+                        instance.gameObject.SetActive(true);
                         SetupMesh(instance, mesh, quad);
+                    }
+                    for (int iChild = meshes.Length; iChild < meshInstance.transform.childCount; iChild++)
+                    {
+                        meshInstance.transform.GetChild(iChild).gameObject.SetActive(false);
                     }
                 }
             }
@@ -395,13 +420,14 @@ namespace Oblelin.Game.Grass
         
         private void ValidateData()
         {
-            // Only a texture created here is released; DrawnData assigned in the unbaked path is
+            // Only a texture created here is destroyed; DrawnData assigned in the unbaked path is
             // not a RenderTexture of ours to free.
             if (m_dataTexture != null)
             {
                 if (m_dataTexture is RenderTexture rt)
                 {
                     rt.Release();
+                    CoreUtils.Destroy(rt);
                     m_dataTexture = null;
                 }
             }
@@ -445,7 +471,8 @@ namespace Oblelin.Game.Grass
             else
             {
                 // Without baking the drawn data is used as-is and the unwritten render texture
-                // made in ValidateData is left unused.
+                // made in ValidateData is destroyed.
+                CoreUtils.Destroy(m_dataTexture);
                 m_dataTexture = m_data.DrawnData;
             }
         }
