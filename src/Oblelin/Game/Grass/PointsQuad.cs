@@ -106,6 +106,12 @@ namespace Oblelin.Game.Grass
             var pointsCount = points.Count;
             var i2 = 0;
 
+            if (pointsCount == 0)
+            {
+                m_meshes = meshesList.ToArray();
+                return;
+            }
+
             var computeShader = SingletonScriptableObject<ComputeGeometrySettings>.Instance.GrassComputeShader;
 
             int count = System.Math.Min(pointsCount, pointsPerMesh);
