@@ -254,9 +254,9 @@ namespace Oblelin.Game.HyperCube
                     else
                     {
                         // Remaps the fraction so TimeFrom becomes 0. The result is divided by
-                        // TimeTo, so a TimeTo of zero gives infinity.
-                        currentLength = ( currentLength - m_cubes[j].TimeLines[i].TimeFrom ) /
-                                        m_cubes[j].TimeLines[i].TimeTo;
+                        // the window length and clamped to [0, 1].
+                        currentLength = Mathf.Clamp01( ( currentLength - m_cubes[j].TimeLines[i].TimeFrom ) /
+                                        ( m_cubes[j].TimeLines[i].TimeTo - m_cubes[j].TimeLines[i].TimeFrom ) );
                     }
 
                     if ( m_cubes[j].TimeLines[i].TimeFunction == TimeFunction.Sine )
