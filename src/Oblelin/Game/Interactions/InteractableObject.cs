@@ -213,6 +213,18 @@ namespace Oblelin.Game.Interactions
             if (m_expectContainerObject)
             {
                 // Hack to prevent duplicated initializations
+                if (IsInited)
+                {
+                    if (m_selectableObject != null)
+                    {
+                        m_selectableObject.OnSelected -= OnSelected;
+                        m_selectableObject.OnUnselected -= OnUnselected;
+                        m_selectableObject.OnSelected += OnSelected;
+                        m_selectableObject.OnUnselected += OnUnselected;
+                    }
+
+                    InteractableObjectContainer.Register(this);
+                }
                 return;
             }
             
