@@ -7,7 +7,7 @@ using UnityEngine;
 namespace Oblelin.Game.Interactions.InteractionRequirements
 {
     /// <summary>
-    /// Passes if the entity is the HQ, requires a connection to the HQ, or is already connected.
+    /// Passes if the entity is the HQ, does not require a connection to the HQ, or is already connected.
     /// </summary>
     public class HQConnectionRequirement : BaseInteractionRequirement
     {
@@ -23,7 +23,7 @@ namespace Oblelin.Game.Interactions.InteractionRequirements
         public override bool IsMet()
         {
             return m_entity.Has<HQBuildingComponent>() 
-                || m_entity.Has<RequireConnectionToHQComponent>() 
+                || !m_entity.Has<RequireConnectionToHQComponent>() 
                 || m_entity.Has<ConnectedBuildingComponent>();
         }
     }
