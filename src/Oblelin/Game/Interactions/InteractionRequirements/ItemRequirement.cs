@@ -35,9 +35,9 @@ namespace Oblelin.Game.Interactions.InteractionRequirements
         
         public override void Consume()
         {
-            // Items are always removed from the warehouse, whichever storage IsMet checked. An
+            // Items are removed from the same storage that IsMet checked. An
             // event is then dispatched for each entry.
-            Singleton<InventorySystem>.Instance.GetStorage(StorageType.Warehouse).Remove(m_itemQuantities);
+            m_storage.Remove(m_itemQuantities);
             for (int i = 0; i < m_itemQuantities.Count; i++)
             {
                 EventBus.Dispatch(InteractionEvents.ON_INTERACTION_TAKE_ITEM, m_itemQuantities[i]);
