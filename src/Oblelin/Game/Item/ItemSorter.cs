@@ -53,7 +53,7 @@ namespace Oblelin.Game.Item
             var yIs = y.Config;
             // An item without a config sorts after one that has a config.
             if (xIs == null)
-                return 1;
+                return yIs == null ? 0 : 1;
             if (yIs == null)
                 return -1;
             // sort by type
