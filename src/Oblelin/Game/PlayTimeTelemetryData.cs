@@ -57,13 +57,14 @@ namespace Oblelin.Game
         }
 
         /// <summary>
-        /// Banks elapsed time but leaves m_startTime unchanged, so a second Serialize without a
-        /// reset adds the same interval again.
+        /// Banks elapsed time and restarts m_startTime, so each interval is counted only once.
         /// </summary>
         object Engine.ITelemetryData.Serialize()
         {
-            double currentPlayTime = TelemetryTime.RealtimeSinceStartupAsDouble - m_startTime;
+            double now = TelemetryTime.RealtimeSinceStartupAsDouble;
+            double currentPlayTime = now - m_startTime;
             m_playTime += currentPlayTime;
+            m_startTime = now;
             
             return this;
         }
