@@ -41,8 +41,8 @@ namespace Oblelin.Game
         }
 
         /// <summary>
-        /// Unsubscribes only from the last damageable that was stored. Earlier subscriptions
-        /// replaced by a later OnMissionStarted or OnZoneLoaded are not removed here.
+        /// Unsubscribes from the last damageable that was stored; earlier ones were unsubscribed
+        /// when OnMissionStarted or OnZoneLoaded replaced them.
         /// </summary>
         void Engine.ITelemetryData.Disable()
         {
@@ -55,11 +55,15 @@ namespace Oblelin.Game
         }
 
         /// <summary>
-        /// Each call adds another handler to DeathEvent. Subscribing twice on the same damageable
-        /// counts one death twice.
+        /// Each call removes the handler from the previously stored damageable before adding it
+        /// to DeathEvent, so one death is counted once.
         /// </summary>
         private void OnMissionStarted(MissionData missionData)
         {
+            if (m_playerDamageable != null)
+            {
+                m_playerDamageable.DeathEvent -= OnPlayerDeath;
+            }
             m_playerDamageable = GameData.Instance.Player.GetComponent<BaseDamageable>();
             m_playerDamageable.DeathEvent += OnPlayerDeath; 
         }
@@ -74,6 +78,10 @@ namespace Oblelin.Game
                 return; // We don't want to subscribe to player death for not missions zones
             }
            
+            if (m_playerDamageable != null)
+            {
+                m_playerDamageable.DeathEvent -= OnPlayerDeath;
+            }
             m_playerDamageable = GameData.Instance.Player.GetComponent<BaseDamageable>();
             m_playerDamageable.DeathEvent += OnPlayerDeath;
         }
