@@ -43,18 +43,18 @@ namespace Oblelin.Game.PrefabEntitySpawner
         .WithAll<SparkleComponent, InitSparkleComponent>()
         .ForEach((Entity entity, in InitSparkleComponent initComponent, in ZoneComponent zoneComponent) =>
         {
-          // Sparkle landing on a built cell is destroyed at once instead of being initialized.
+          // Sparkle landing on a built cell is destroyed instead of being initialized.
           var sparkleGridPoint = BasePlanningUtils.WorldToGrid(initComponent.Position);
           var foundationType = mapTerrainData[sparkleGridPoint.GridToIndex(mapSettings.MapSize)].FoundationType;
           
           if(foundationType != FoundationType.None)
           {
-            EntityManager.DestroyEntity(entity);
+            ecb.DestroyEntity(entity);
             return;
           }
           
           // Component additions are deferred through the buffer and played back after the loop,
-          // while destruction above happens immediately.
+          // as is the destruction above.
           ecb.AddComponent<SpawnComponent>(entity);
           ecb.AddComponent<StaticTransformComponent>(entity);
           ecb.AddComponent(entity, new Translation { Value = initComponent.Position });
