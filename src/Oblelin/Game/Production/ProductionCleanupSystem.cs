@@ -163,6 +163,7 @@ namespace Oblelin.Game.Production
             public void ScheduleTimeInitialize(ProductionCleanupSystem componentSystem)
             {
                 this.hostInstance = componentSystem;
+                this._lambdaParameterValueProviders.ScheduleTimeInitialize(componentSystem);
             }
             [global::System.Runtime.InteropServices.StructLayoutAttribute(global::System.Runtime.InteropServices.LayoutKind.Sequential, Size=1)]
             struct LambdaParameterValueProviders
