@@ -376,10 +376,12 @@ namespace Oblelin.Game.Production
         {
             if (productionIndex >= 0 && productionIndex < m_queuedProduction.Count)
             {
-                // The list is rebuilt before the index is read, so the index maps to the current
-                // queue contents.
+                // The job is read before the list is rebuilt, so the index maps to the queue
+                // contents the caller saw.
+                Entity productionEntity = m_queuedProduction[productionIndex].ProductionEntity;
                 RefreshProductionData();
-                ProductionHelper.CancelProduction(m_queuedProduction[productionIndex].ProductionEntity);
+                if (m_queuedProduction.Exists(exist => exist.ProductionEntity == productionEntity))
+                    ProductionHelper.CancelProduction(productionEntity);
             }
         }
 
