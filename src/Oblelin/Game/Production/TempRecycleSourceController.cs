@@ -46,6 +46,7 @@ namespace Oblelin.Game.Production
             if (initFilter != ItemTypeMaskExtensions.ItemMasksAll)
             {
                 m_itemListFilted = new List<ItemQuantity>();
+                ItemTypeFilter = ItemTypeMaskExtensions.ItemMasksAll;
                 SetFilter(initFilter);
             }
             else
@@ -88,8 +89,8 @@ namespace Oblelin.Game.Production
         {
             m_itemListFilted.Clear();
             var all = m_inputSource.GetAllItemCopy();
-            // Unlike SetFilter, a zero mask here matches whatever Has returns for it.
-            m_itemListFilted.AddRange(all.FindAll(existItem => ItemTypeFilter.Has(existItem.Config.ItemType)));
+            // As in SetFilter, a zero mask shows every item.
+            m_itemListFilted.AddRange(all.FindAll(existItem => ItemTypeFilter == 0 || ItemTypeFilter.Has(existItem.Config.ItemType)));
             m_itemListFilted.Sort(Compare);
 
             OnItemListRefreshed?.Invoke();
@@ -117,7 +118,7 @@ namespace Oblelin.Game.Production
         {
             if (lhs.IsEmpty())
             {
-                return 1;
+                return rhs.IsEmpty() ? 0 : 1;
             }
             if (rhs.IsEmpty())
             {
@@ -128,12 +129,12 @@ namespace Oblelin.Game.Production
                 var compare = lhs.Config.CompareTo(rhs.Config);
                 if (compare == 0)
                 {
-                    // Equal quantities return 1, never 0.
+                    // Equal quantities return 0.
                     if (lhs.Quantity < rhs.Quantity)
                     {
                         return -1;
                     }
-                    return 1;
+                    return lhs.Quantity > rhs.Quantity ? 1 : 0;
                 }
                 return compare;
             }
@@ -141,7 +142,7 @@ namespace Oblelin.Game.Production
             {
                 return -1;
             }
-            return 1;
+            return RecyclerHelper.CanItemBeRecycled(rhs.ItemID) ? 1 : 0;
         }
     }
 }
