@@ -33,9 +33,6 @@ namespace Oblelin.Game.Research
                 Moved
             }
 
-            /// <summary>
-            /// Left as default when the event is raised from ResumeResearch.
-            /// </summary>
             public Entity ScienceLab;
 
             public Change Mode;

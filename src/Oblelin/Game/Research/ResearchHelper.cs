@@ -221,8 +221,10 @@ namespace Oblelin.Game.Research
             EventBus.Dispatch(ResearchEvents.ON_RESEARCH_QUEUE_CHANGED,
                               new ResearchEvents.ResearchQueueChangeEvent
                               {
+                                  ScienceLab = building,
                                   Mode = ResearchEvents.ResearchQueueChangeEvent.Change.Add,
                                   Entity = entity,
+                                  OriginIndex = -1,
                                   Index = originalSize
                               });
         }
@@ -525,7 +527,8 @@ namespace Oblelin.Game.Research
             {
                 var itemId = buffer[i].Value;
                 int quantity = buffer[i].Amount;
-                storage.Remove(new ItemQuantity(itemId, quantity));
+                int level = buffer[i].Level;
+                storage.Remove(new ItemQuantity(itemId, quantity, level));
             }
         }
     }
