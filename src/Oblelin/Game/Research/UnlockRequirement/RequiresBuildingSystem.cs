@@ -63,11 +63,10 @@ namespace Oblelin.Game.Research.UnlockRequirement
                            // listing the same building twice needs two builds of it.
                            if (configComponent.Value.Id == data.Value)
                            {
-                               // The decrement goes through the command buffer, so two matches for
-                               // the same item in one update both read the same stored value and
-                               // lower it by one only.
+                               // The decrement is written straight away, so a later match for the
+                               // same item in this update reads the lowered value.
                                int counter = EntityManager.GetComponentData<RequirementCounterComponent>(unlockable).Value - 1;
-                               ecb.SetComponent(unlockable, new RequirementCounterComponent { Value = counter });
+                               EntityManager.SetComponentData(unlockable, new RequirementCounterComponent { Value = counter });
                                requiresBuildingBuffer.RemoveAt(i);
                                break;
                            }
