@@ -55,9 +55,8 @@ namespace Oblelin.Game.Research.UnlockRequirement
                             if (configComponent.Value.Id == data.Value)
                             {
                                 int counter = EntityManager.GetComponentData<RequirementCounterComponent>(unlockable).Value - 1;
-                                // Written through the command buffer, so the new counter is seen
-                                // after playback, not by later reads in this update.
-                                ecb.SetComponent(unlockable, new RequirementCounterComponent { Value = counter });
+                                // Written directly, so later reads in this update see the new counter.
+                                EntityManager.SetComponentData(unlockable, new RequirementCounterComponent { Value = counter });
                                 requiresResearchBuffer.RemoveAt(i);
                                 break;
                             }
