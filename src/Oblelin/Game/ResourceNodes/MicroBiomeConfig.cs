@@ -33,9 +33,9 @@ namespace Oblelin.Game.ResourceNodes
 
             var chanceThreshold = m_spawnNothingChance;
             var index = 0;
-            // Assumes chances sum to at least the roll; if the total is below 1 a high roll can
-            // run past the array end.
-            while (chanceThreshold < chance)
+            // Assumes chances sum to at least the roll; if the total is below 1 a high roll
+            // stops at the last resource.
+            while (chanceThreshold < chance && index < m_resources.Length)
             {
                 chanceThreshold += m_resources[index].SpawnChance;
                 index++;
