@@ -194,10 +194,10 @@ namespace Oblelin.Game.ResourceNodes
             {
                 var entity = m_queryEntities[i];
                 
-                // Stops at the first entity that no longer exists, so any later entities in the
-                // list are not processed in this pass.
+                // Skips any entity that no longer exists and carries on with the rest of the
+                // list.
                 if(!EntityManager.Exists(entity))
-                    return;
+                    continue;
                 
                 ecb.AddComponent<ResourceNodeBlockedComponent>(entity);
 
