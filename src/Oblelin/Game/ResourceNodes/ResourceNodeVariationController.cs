@@ -78,6 +78,11 @@ namespace Oblelin.Game.ResourceNodes
             {
                 sum += variation.SpawnChance;
             }
+            if (sum == 0f)
+            {
+                ResetChance();
+                return;
+            }
             foreach (var variation in m_variations)
             {
                 variation.SpawnChance /= sum;
