@@ -49,8 +49,7 @@ namespace Oblelin.Game.SaveLoad
             AutosaveSettings autosaveSettings = GetSettings();
 
             m_maxCount = autosaveSettings.MaxCount;
-            // If reading the settings failed, these are the defaults of the struct and the array
-            // may be null.
+            // If reading the settings failed, these are the default settings.
             m_slotCurrentIndexArray = autosaveSettings.SlotCurrentIndexArray;
 
             EventBus.AddListener(AppEvents.BEFORE_APP_QUIT, OnAppQuit);
@@ -144,6 +143,7 @@ namespace Oblelin.Game.SaveLoad
             catch (Exception ex)
             {
                 Debug.LogException(ex);
+                settings = DEFAULT_SETTINGS;
             }
 
             return settings;
