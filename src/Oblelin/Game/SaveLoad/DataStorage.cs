@@ -137,7 +137,9 @@ namespace Oblelin.Game.SaveLoad
                 {
                     if (nested.Value.IsSame<T>(entry))
                     {
-                        ((ISavable)entry).Deserialize(nested.Value);
+                        object boxed = entry;
+                        ((ISavable)boxed).Deserialize(nested.Value);
+                        entry = (T)boxed;
                         return;
                     }
                     ((ISavable)nested.Value.m_container).Deserialize(nested.Value);
