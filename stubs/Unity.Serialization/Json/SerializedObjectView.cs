@@ -1,11 +1,12 @@
 // Stand-in for Unity.Serialization.Json.SerializedObjectView: a read-only view of a JSON object's members.
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using Unity.Serialization.Json.LowLevel;
 
 namespace Unity.Serialization.Json
 {
-    public readonly struct SerializedObjectView
+    public readonly struct SerializedObjectView : IEnumerable<SerializedMemberView>
     {
         internal readonly UnsafeValueView View;
 
@@ -37,6 +38,23 @@ namespace Unity.Serialization.Json
             var value = View.Find(name);
             member = new SerializedMemberView(value);
             return value != null;
+        }
+
+        public IEnumerator<SerializedMemberView> GetEnumerator()
+        {
+            if (View.Members == null)
+            {
+                yield break;
+            }
+            foreach (var member in View.Members)
+            {
+                yield return new SerializedMemberView(member.Value, member.Key);
+            }
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
 
         public bool TryGetValueAsFloat(string name, out float value)

@@ -65,6 +65,11 @@ namespace Unity.Serialization.Json
             return float.Parse(m_Text, NumberStyles.Float, CultureInfo.InvariantCulture);
         }
 
+        public double AsDouble()
+        {
+            return double.Parse(m_Text, NumberStyles.Float, CultureInfo.InvariantCulture);
+        }
+
         public bool AsBoolean()
         {
             return m_Text == "true";

@@ -167,9 +167,15 @@ namespace Oblelin.Game.SaveLoad
             var objectView = valueView.AsObjectView();
 
             hasValue = objectView["$hasValue"].AsBoolean();
-            string typeAQN = objectView["$hasValue"].AsStringView().ToString();
             if (hasValue)
             {
+                // The writer puts the type name under a second "$hasValue" key, after the flag.
+                string typeAQN = null;
+                foreach (var member in objectView)
+                {
+                    if (member.Name().Equals("$hasValue"))
+                        typeAQN = member.Value().AsStringView().ToString();
+                }
                 type = Type.GetType(typeAQN);
             }
             else
@@ -197,7 +203,7 @@ namespace Oblelin.Game.SaveLoad
 
             if (primitiveView.IsDecimal() || primitiveView.IsInfinity() || primitiveView.IsNaN())
             {
-                Unity.Properties.TypeConversion.TryConvert(primitiveView.AsFloat(), out value);
+                Unity.Properties.TypeConversion.TryConvert(primitiveView.AsDouble(), out value);
                 return;
             }
 
