@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Unity.Entities;
 using Unity.Jobs;
 using Unity.Mathematics;
@@ -14,6 +15,8 @@ namespace Oblelin.Game.Storage
 {
     public class InventoryCapacityModifierSystem : MainThreadSystemBase
     {
+        private readonly HashSet<Entity> m_appliedResearch = new HashSet<Entity>();
+
         public InventoryCapacityModifierSystem( ) 
         {
         }
@@ -22,12 +25,15 @@ namespace Oblelin.Game.Storage
         {
             // Fires once per research entity whose done flag changed, adding its bonus to the
             // matching storage.
+            var applied = m_appliedResearch;
             Entities
                 .WithAll<ResearchComponent, ResearchDoneComponent>()
                 .WithChangeFilter<ResearchDoneComponent>()
                 .WithStructuralChanges()
                 .ForEach((Entity entity, in InventoryCapacityModifierComponent modifierComponent) =>
                 {
+                    if (!applied.Add(entity))
+                        return;
                     var storageType = modifierComponent.Type;
                     // Cast truncates toward zero: 5.7 becomes 5, -1.5 becomes -1.
                     var value = (int)modifierComponent.Value;
