@@ -807,6 +807,7 @@ namespace Oblelin.Game.Storage
         {
             var clone = new StackBasedStorage(BaseCapacity, ExtraCapacity, allowEmptyStack);
             clone.m_itemList = new List<ItemStackInstance>(this.m_itemList);
+            clone.UsedCapacity = this.UsedCapacity;
 
             return clone;
         }
