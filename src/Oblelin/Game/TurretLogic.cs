@@ -142,6 +142,7 @@ namespace Oblelin.Game
             Events.AddListener<MissionData>(MissionEvent.MISSION_OVER, OnMissionOver);
 
             InitShooters();
+            m_malfunctionCooldown = UnityEngine.Random.Range(m_minMalfunctionCooldown, m_maxMalfunctionCooldown);
             m_malfunctionVFX.Stop();
             // The interactable is shown only while broken down.
             m_interactable.SetActive(m_turretState == TurretState.Malfunction);
