@@ -32,10 +32,11 @@ namespace Oblelin.Game.UI
         /// </summary>
         async Task PlayTask()
         {
-            await m_process.CancelWait();
+            var previous = m_process;
             using var scope = new UICancellationScope();
 
             m_process = scope;
+            await previous.CancelWait();
 
             // The scope may already be cancelled if Cancel was called during the await above.
             if (scope.Token.IsCancellationRequested)
