@@ -84,6 +84,11 @@ namespace Oblelin.Game.UI.BaseCamp
                         }
                     }
                 }
+                else
+                {
+                    // No store with a shelf exists, so the notification is removed.
+                    m_contextToRemove.Add(this);
+                }
             }
             else
             {
