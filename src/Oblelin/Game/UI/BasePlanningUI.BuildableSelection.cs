@@ -40,8 +40,9 @@ namespace Oblelin.Game.UI
 			m_buildingSelectorWidget.Show();
 			m_buildableSelection.Clear();
 			m_buildableSelection.AddRange( buildables );
-			// The handler is subscribed on every setup without being removed, so repeated setups
-			// add OnSelectBuildable again.
+			// The handler is removed before subscribing, so repeated setups keep a single
+			// OnSelectBuildable.
+			m_buildableSelection.OnSelect -= OnSelectBuildable;
 			m_buildableSelection.OnSelect += OnSelectBuildable;
 			m_selectionGroup.SetSetupOverride( SetupBuildableButton );
 			m_selectionGroup.Setup( m_buildableSelection );
