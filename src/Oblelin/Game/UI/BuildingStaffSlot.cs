@@ -64,7 +64,7 @@ namespace Oblelin.Game.UI
             {
                 // The dispatched animation is added to the clear process, so the clear waits for
                 // the empty-state transition.
-                process.Add(m_dispatcher.Dispatch((UIEventMask)State.IsEmpty, instant));
+                process.Add(m_dispatcher.Dispatch((UIEventMask)State.IsEmpty, true, instant));
             }
             else
             {
