@@ -54,8 +54,7 @@ namespace Oblelin.Game.UI
 
         private void OnDisable()
         {
-            // Unbinds from the provider bound in OnDataSet; this assumes data was set before
-            // disable.
+            // Unbinds from the provider bound in OnDataSet, if data was set before disable.
             UnBindRefreshEvents();
             Oblelin.Engine.Events.EventBus.RemoveListener<ItemQuantity>(Game.Production.ProductionEvents.PRODUCTION_QUEUE_COMPLETE, OnPreferenceAdded);
         }
@@ -64,10 +63,10 @@ namespace Oblelin.Game.UI
         {
             m_itemQuantity = Data.ItemQuantity;
             m_preferenceCount = Data.PreferenceCount;
+            UnBindRefreshEvents();
             m_productionDataProvider = Data.DataProvider;
 
-            // Every data set binds again without unbinding first, so each set adds one more
-            // handler until disable.
+            // Every data set unbinds the previous provider first, then binds the current one.
             BindRefreshEvents();
 
             m_productionConfig = Data.ProductionConfig;
@@ -106,6 +105,10 @@ namespace Oblelin.Game.UI
 
         private void UnBindRefreshEvents()
         {
+            if (m_productionDataProvider == null)
+            {
+                return;
+            }
             m_productionDataProvider.OnProductionCompleted -= RefreshItemInfo;
         }
 
