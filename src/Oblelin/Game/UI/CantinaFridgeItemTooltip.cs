@@ -80,8 +80,10 @@ namespace Oblelin.Game.UI
 
         private void SetSellPrice(ProductionConfig config, Entity building)
         {
-            // This reads FirstResultItem with no HasResultItems check, unlike the name and
+            // This reads FirstResultItem only when HasResultItems is set, like the name and
             // description above.
+            if (!config.HasResultItems)
+                return;
             int basePrice = config.FirstResultItem.Config.Cost;
             int price = (int)NonCombatMasteryHelper.ModifyServicePrice(GameData.Instance.PlayerEntity, building, basePrice); // Modify price according to player's mastery.
             m_sellPriceText.Set(price);
