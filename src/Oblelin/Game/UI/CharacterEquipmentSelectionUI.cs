@@ -47,8 +47,8 @@ namespace Oblelin.Game.UI
         protected override void OnDataSet(Entity entity)
         {
             m_loadoutSlotsGroup.Setup(Data);
-            // These handlers are added each time data is set, and OnDataRelease does not remove
-            // them. Setting data again on the same group adds another copy of each.
+            // These handlers are added each time data is set. OnDataRelease clears the group,
+            // whose own release drops its handlers, so each set adds the only copy of each.
             m_loadoutSlotsGroup.EquipmentSlotSelectedAction += SelectEquipmentSlot;
             m_loadoutSlotsGroup.SkillSlotSelectedAction += SelectSkillSlot;
             m_equipmentSelectionList.Setup(Data);
