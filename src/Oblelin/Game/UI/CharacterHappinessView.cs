@@ -16,12 +16,12 @@ namespace Oblelin.Game.UI
         private IntegerTextTarget m_textValue;
         protected override bool IsValid(Entity data)
         {
-            return base.IsValid(data) && ECS.Has<HappinessComponent>(data);
+            return base.IsValid(data) && ECS.Has<HappinessComponent>(data) && ECS.Has<VisitorRarityComponent>(data);
         }
         protected override void Refresh(IAnimationProcess process, bool instant, CancellationToken cancellationToken)
         {
-            // The rarity component is read without being checked; IsValid only requires
-            // HappinessComponent.
+            // The rarity component is read directly; IsValid requires both HappinessComponent
+            // and VisitorRarityComponent.
             VisitorRarityComponent rarityComp = ECS.Get<VisitorRarityComponent>(Data);
             int currentHappiness = ECS.Get<HappinessComponent>(Data).Value;
             int maxHappiness = HappinessConfig.Instance.GetMaxHappiness(rarityComp.Value);
