@@ -18,11 +18,15 @@ namespace Oblelin.Game.UI
         }
         protected override void Refresh(IAnimationProcess process, bool refresh, CancellationToken cancellationToken)
         {
-            // Unassigned employees leave the job views with whatever they showed before.
+            // Unassigned employees reset the job views to an empty slot.
             if (JobSystemHelper.IsAssignedToBuilding(Data))
             {
                 JobSlotReference slot = JobSystemHelper.GetAssignedSlot(Data);
                 m_jobViews.Setup(slot);
+            }
+            else
+            {
+                m_jobViews.Clear(process, refresh);
             }
         }
     }
