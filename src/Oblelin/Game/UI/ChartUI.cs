@@ -43,9 +43,9 @@ namespace Oblelin.Game.UI
             for (int i = 0; i < Data.Length; ++i)
             {
                 var slice = m_container.Add<ChartSliceUI>(m_slicePrefab);
-                // Fractions sum to 1, e.g. values 1 and 3 give 0.25 and 0.75. An all-zero or empty
-                // set makes sum zero, so every percentage becomes NaN.
-                float percentage = Data[i].Value / sum;
+                // Fractions sum to 1, e.g. values 1 and 3 give 0.25 and 0.75. An all-zero set makes
+                // sum zero, so every percentage is then zero.
+                float percentage = sum != 0.0f ? Data[i].Value / sum : 0.0f;
                 slice.FillStart = fillStart + segment / 2.0f;
                 // With spacing 0.01 and 0.25 as the first fraction, the first slice fills 0.005 to
                 // 0.245, the next starts at 0.255.
