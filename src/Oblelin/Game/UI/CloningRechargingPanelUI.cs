@@ -98,7 +98,7 @@ namespace Oblelin.Game.UI
 
         private bool CanCharge()
         {
-            var cloningRechargeValue = m_cloningFacilityConfig.ChargesForReSpec;
+            var cloningRechargeValue = 1;
             if (!CloningFacilityHelper.CheckRequiredResourcesForCharge())
                 return false;
             if (!m_cloningFacilitySystem.CanAddCloningCharges(cloningRechargeValue))
