@@ -61,8 +61,10 @@ namespace Oblelin.Game.UI
         private void OnEnable()
         {
             // A fresh source is made on every enable because OnDisable disposes the old one.
-            // Countdowns started before a disable are cancelled with it.
+            // Countdowns started before a disable are cancelled with it and restarted here.
             m_storeImmediateToken = new CancellationTokenSource();
+            foreach (var popup in m_combatPopupInstances)
+                popup.StartCountdown(m_storeImmediateToken.Token);
 
             // Status popups are only wired for the player's damageable. If there is no player
             // damageable, no status popups appear.
@@ -90,7 +92,7 @@ namespace Oblelin.Game.UI
         private void OnDisable()
         {
             // Cancelling stops pending popup countdowns, so popups left alive keep IsLiving true
-            // until they are cleared.
+            // until OnEnable restarts their countdowns.
             m_storeImmediateToken.Cancel();
             m_storeImmediateToken.Dispose();
             m_storeImmediateToken = null;
