@@ -34,7 +34,7 @@ namespace Oblelin.Game.UI
         
         protected override void OnDataRelease(PlayerCharacterLogic data)
         {
-            m_player.WeaponLogic.ActiveWeaponChanged -= TriggerSwitchAnimation;
+            data.WeaponLogic.ActiveWeaponChanged -= TriggerSwitchAnimation;
         }
 
         private void TriggerSwitchAnimation(int arg1, BaseWeapon arg2)
