@@ -288,6 +288,9 @@ namespace Oblelin.Game.UI
                             // entry then ends only through the delay timer on resume.
                             AkSoundEngine.CancelEventCallback(m_currentPlayingWwiseID);
                             AkSoundEngine.StopPlayingID(m_currentPlayingWwiseID);
+                            m_currentPlayingWwiseID = 0;
+                            m_delayTime = DEFAULT_VOICE_WAIT_AFTER;
+                            m_currentCurrentDelayTime = 0.0f;
                         }
                     }
                 }
@@ -308,6 +311,8 @@ namespace Oblelin.Game.UI
                         {
                             AkSoundEngine.CancelEventCallback(m_currentPlayingWwiseID);
                             AkSoundEngine.StopPlayingID(m_currentPlayingWwiseID);
+                            m_currentPlayingWwiseID = 0;
+                            StartDelayCoroutine(DEFAULT_VOICE_WAIT_AFTER);
                         }
                     }
                     else
