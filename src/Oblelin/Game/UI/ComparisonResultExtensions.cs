@@ -9,7 +9,7 @@ namespace Oblelin.Game.UI
         /// </summary>
         public static ComparisonResult FromFloat(this float difference)
         {
-            if (Mathf.Approximately(difference, 0f)) return ComparisonResult.Equal;
+            if (Mathf.Approximately(1f + difference, 1f)) return ComparisonResult.Equal;
             if (difference < 0f) return ComparisonResult.Inferior;
             return ComparisonResult.Superior;
         }
