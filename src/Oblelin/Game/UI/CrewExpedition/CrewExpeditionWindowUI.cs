@@ -121,11 +121,11 @@ namespace Oblelin.Game.UI.CrewExpedition {
 			// zero.
 			var isMissionEmpty = (missionCount == 0).ToInt() != 0;
 			var isMinimumLevelRequirementMatched =
-				Singleton<GameData>.Instance.PlayerEntity.GetObject<BaseLevelData>().Level <=
+				Singleton<GameData>.Instance.PlayerEntity.GetObject<BaseLevelData>().Level <
 				SingletonScriptableObject<CrewExpeditionGlobalConfig>.Instance.MinimumMissionRequiredLevel;
 
-			// The dispatched value is true when the player level is at or below the configured
-			// minimum, despite the event name saying "not matched".
+			// The dispatched value is true when the player level is below the configured
+			// minimum, matching the event name "not matched".
 			m_dispatcher.Dispatch((UIEventMask)TabType.MissionMinimumLevelRequirementNotMatched, isMinimumLevelRequirementMatched);
 			m_dispatcher.Dispatch((UIEventMask)TabType.MissionEmpty, isMissionEmpty);
 			m_dispatcher.Dispatch((UIEventMask)TabType.MissionNonEmpty, !isMissionEmpty);
