@@ -149,14 +149,15 @@ namespace Oblelin.Game.UI
                 // The first answer clicked decides the result; the other button tasks are left
                 // pending and their buttons are removed by the Clear below.
                 Task<int> answerTask = await Task.WhenAny(dialogAnswerTasks);
+                bool answered = !cancellationToken.IsCancellationRequested && answerTask.Status == TaskStatus.RanToCompletion;
                 CancelCurrentSound();
 
                 m_answerList.Clear();
                 await m_answerWidget.Hide();
 
-                // Safe to read Result here because WhenAny only returns a task that has already
-                // finished.
-                return answerTask.Result;
+                // Result is only read when the finished task completed from a click rather than
+                // from the outer cancellation.
+                return answered ? answerTask.Result : -1;
             }
         }
 
