@@ -18,8 +18,8 @@ namespace Oblelin.Game.UI
         
         /// <summary>
         /// The target is hidden in the Inspector and is expected to be the Graphic that
-        /// RequireComponent guarantees. If it is left unassigned, the update fails on a null
-        /// reference.
+        /// RequireComponent guarantees. If it is left unassigned, the update looks it up on this
+        /// object.
         /// </summary>
         [SerializeField, HideInInspector]
         private Graphic m_target;
@@ -48,6 +48,8 @@ namespace Oblelin.Game.UI
             // materialForRendering is read again on every call, so any material modifier on the
             // graphic is included. The values are written only when the animation system applies
             // properties, not every frame.
+            if (m_target == null)
+                m_target = GetComponent<Graphic>();
             Material material = m_target.materialForRendering;
             material.SetFloat(PROGRESS_ID, m_progress);
             material.SetFloat(SMOOTHNESS_ID, m_smoothness);
