@@ -126,9 +126,9 @@ namespace Oblelin.Game.UI
             }
             else
             {
-                // Days left is stored energy over the daily deficit: 250 stored with a balance of
-                // -100 gives 2 days, so Only3Days is set. Under 1 day gives 0 and sets NotLast.
-                var estimatedDay = Mathf.CeilToInt(overview.StoredEnergy / Math.Abs(overview.TotalBalance));
+                // Days left is stored energy over the daily deficit, rounded up: 250 stored with a balance of
+                // -100 gives 3 days, so Only3Days is set. Only an empty battery gives 0 and sets NotLast.
+                var estimatedDay = Mathf.CeilToInt((float)overview.StoredEnergy / Math.Abs(overview.TotalBalance));
                 m_dispatcher.DispatchFlag(
                     ElectricityState.MoreThan3Days,
                     estimatedDay > 3,
