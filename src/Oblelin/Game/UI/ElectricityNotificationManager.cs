@@ -35,6 +35,8 @@ namespace Oblelin.Game.UI
         private IUIProcess m_balanceProcess = UICancellationScope.Empty;
         private IUIProcess m_storageProcess = UICancellationScope.Empty;
         private EnergyOverview m_overview;
+        private ConfigId m_zoneId;
+        private bool m_hasZone;
 
         private EnergyOverview GetOverview(ConfigId zoneId)
         {
@@ -46,8 +48,14 @@ namespace Oblelin.Game.UI
         public void ShowNotifications(ConfigId zoneId)
         {
             var current = GetOverview(zoneId);
-            // Deltas are taken against the snapshot from the previous call; on the first call this
-            // is a default overview, so the full values appear as changes.
+            if (m_hasZone && !Equals(m_zoneId, zoneId))
+            {
+                m_overview = current;
+            }
+            m_zoneId = zoneId;
+            m_hasZone = true;
+            // Deltas are taken against the snapshot from the previous call for the same zone; on the
+            // first call this is a default overview, so the full values appear as changes.
             int storageDelta = current.StoredEnergy - m_overview.StoredEnergy;
             int balanceDelta = current.TotalBalance - m_overview.TotalBalance;
 
