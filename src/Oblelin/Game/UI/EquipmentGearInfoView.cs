@@ -26,10 +26,11 @@ namespace Oblelin.Game.UI
         {
             var equipmentItemConfig = Data.CurrentEquipmentItem.Config as EquipmentItemConfig;
 
-            // Armor and HP start hidden so that the early return for weapons of the pistol config
-            // type leaves them hidden. Encumbrance is not reset there.
+            // Armor, HP and encumbrance start hidden so that the early return for weapons of the
+            // pistol config type leaves them hidden.
             m_statArmor.gameObject.SetActive(false);
             m_statHP.gameObject.SetActive(false);
+            m_statEncumbrance.gameObject.SetActive(false);
             if (equipmentItemConfig.EquipmentConfig is PistolWeaponConfig)
             {
                 return;
