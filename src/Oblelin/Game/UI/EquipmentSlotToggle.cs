@@ -83,6 +83,7 @@ namespace Oblelin.Game.UI
             }
             else
             {
+                m_itemViewDispatcher.Clear(true, AnimationFactory.None);
                 m_tooltipElement.SetPrefab(m_slotNameTooltipPrefab);
                 m_tooltipElement.SetBinder(go => go.ISetup((LocalizedString)m_slot.ToLocalizationKey(), SetupParameter.CloseDispatch(true, false)));
             }
