@@ -55,7 +55,7 @@ namespace Oblelin.Game.UI
 
             if(handler.DotDamageDataTypes.Count > 0)
             {
-                (dotMin, dotMax) = handler.GetDotDamage(type, level, rarity);
+                (dotMin, dotMax) = handler.GetDotDamage(handler.DotDamageDataTypes[0], level, rarity);
             }
 
             // DPS is shown as the middle of the range: a range of 10 to 20 shows as 15.
@@ -105,7 +105,7 @@ namespace Oblelin.Game.UI
 
                     if(handler.DotDamageDataTypes.Count > 0)
                     {
-                        (dotMin, dotMax) = handler.GetDotDamage(type, level, rarity);
+                        (dotMin, dotMax) = handler.GetDotDamage(handler.DotDamageDataTypes[0], level, rarity);
                     }
 
                     comparedDps    = new FloatStatValue(0.5f * (dpsMin + dpsMax), valueType: StatValueType.Normal);
