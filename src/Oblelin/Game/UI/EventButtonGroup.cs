@@ -104,7 +104,7 @@ namespace Oblelin.Game.UI
         }
 
         protected override void OnShown() {
-            RefreshUI();
+            m_eventButtonActivateTween?.Kill();
             // The tween is created here, not in OnEnable, so RefreshUI from OnEnable or events
             // that arrive before the first show call Play or Pause on a tween not yet made.
             // Vibrato 0 and loops -1 give a single punch repeated forever.
@@ -113,6 +113,7 @@ namespace Oblelin.Game.UI
                                                            .SetLoops(-1); // infinite loop
             // Starts paused; UpdateWorldMapStatus decides whether it runs.
             m_eventButtonActivateTween.Pause();
+            RefreshUI();
         }
 
         private GaugeUI.GaugeInfo GetAPInfo() {
