@@ -52,7 +52,10 @@ namespace Oblelin.Game.UI
                 await widget.Show();
                 await UITaskUtils.SecondsDelay(5);
                 await widget.Hide();
-                FeedbackUI.m_isNotificationInvokedTwiceInProcess = false;
+                if (feedbackNotify.state == FeedBackUINotifyState.Backward)
+                    FeedbackUI.m_isNotificationInvokedTwiceInProcess = false;
+                else
+                    FeedbackUI.m_isSubmitNotificationInvokedTwiceInProcess = false;
             }
             else
             {
