@@ -147,6 +147,8 @@ namespace Oblelin.Game.UI
             m_happyButton.OnClick.RemoveAllListeners();
             m_unhappyButton.OnClick.RemoveAllListeners();
             m_neutralButton.OnClick.RemoveAllListeners();
+            m_exitButton.OnClick.RemoveAllListeners();
+            m_feedbackDescription.onValueChanged.RemoveListener(OnDescriptionChanged);
             // Clears the description and message so the next opening starts empty.
             m_feedbackDescription.text = "";
             if (m_screenshot)
@@ -199,7 +201,7 @@ namespace Oblelin.Game.UI
             };
             var CustomField = new Dictionary<string, string>();
             CustomField.Add("mood", sentMessage.mood);
-            formData.Add(new MultipartFormDataSection("custom_field", JsonUtility.ToJson(CustomField)));
+            formData.Add(new MultipartFormDataSection("custom_field", "{\"mood\":\"" + CustomField["mood"] + "\"}"));
             formData.Add(new MultipartFormFileSection("img", sentMessage.img, "screenshot.png", "image/png"));
             return formData;
         }
