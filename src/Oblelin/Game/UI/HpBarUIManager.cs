@@ -193,6 +193,13 @@ namespace Oblelin.Game.UI
         {
             var character = m_liveCharacters[index];
 
+            // A character without a Damageable never gets a bar.
+            if (character.Damageable == null)
+            {
+                RemoveInstance(character);
+                return;
+            }
+
             // While the context volume targets this character's health for a kill, its floating
             // bar is removed.
             if (ContextHealthBarVolume.CurrentTargetType == ContextHealthBarVolume.TargetType.Kill &&
