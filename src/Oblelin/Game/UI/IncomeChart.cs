@@ -40,7 +40,7 @@ namespace Oblelin.Game.UI
                 // This is the share of the total as a fraction: 30 out of 120 gives 0.25.
                 float pct = (float)Data.Incomes[i].Amount / totalValue;
                 
-                if (pct < m_otherThreshold)
+                if (pct * 100 < m_otherThreshold)
                 {
                     otherSection.Percentage += pct;
                 }
