@@ -53,6 +53,7 @@ namespace Oblelin.Game.UI
                         onCancel?.Invoke(op);
                         op.Dispose();
                         binding.Action.Enable();
+                        return;
                     }
 
                     // If the chosen key is the same as the default path, the override is dropped,
