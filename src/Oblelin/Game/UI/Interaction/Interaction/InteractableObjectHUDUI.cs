@@ -104,7 +104,7 @@ namespace Oblelin.Game.UI.Interaction.Interaction
 		}
 		/// <summary>
 		/// Each object may be added only once, since Dictionary.Add throws on a duplicate key;
-		/// m_built prevents that in LateUpdate.
+		/// LateUpdate checks m_instances before adding.
 		/// </summary>
 		private InteractableObjectHUDItemUI AddInteractableObject(InteractableObject interactableObject)
 		{
@@ -155,7 +155,8 @@ namespace Oblelin.Game.UI.Interaction.Interaction
 					var interactable = m_overlapResult[i].GetComponent<InteractableObject>();
 					if (interactable)
 					{
-						AddInteractableObject(interactable);
+						if (!m_instances.ContainsKey(interactable))
+							AddInteractableObject(interactable);
 						m_colliderInteractables.Add((m_overlapResult[i], interactable));
 					}
 
@@ -175,7 +176,8 @@ namespace Oblelin.Game.UI.Interaction.Interaction
 					var removeTarget = m_colliderInteractables[i];
 					if (!m_inRange.Contains(removeTarget.c))
 					{
-						RemoveInteractableObject(removeTarget.i);
+						if (!m_colliderInteractables.Exists(p => p.i == removeTarget.i && m_inRange.Contains(p.c)))
+							RemoveInteractableObject(removeTarget.i);
 						m_colliderInteractables.RemoveAt(i);
 						m_built.Remove(removeTarget.c);
 
