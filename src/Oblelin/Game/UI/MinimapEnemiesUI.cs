@@ -58,8 +58,9 @@ namespace Oblelin.Game.UI
         {
             if (CombatManager.Instance != null)
             {
-                // Here no filter is passed, unlike OnEnable.
-                Initialize(CombatManager.Instance.Characters, null);
+                // Same filter as OnEnable.
+                Initialize(CombatManager.Instance.Characters,
+                           (c) => !c.Damageable.IsDead && c is AICharacterLogic);
             }
         }
 
