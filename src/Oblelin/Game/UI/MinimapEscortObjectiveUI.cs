@@ -26,10 +26,10 @@ namespace Oblelin.Game.UI
             if (foundEscortTarget)
             {
                 // Origin
-                config.Waypoints[0].Point.TryGetGameObject(out GameObject firstWaypoint);
+                bool foundFirstWaypoint = config.Waypoints[0].Point.TryGetGameObject(out GameObject firstWaypoint);
 
                 // Get Waypoints
-                Vector3 origin = firstWaypoint.transform.parent.position;
+                Vector3 origin = foundFirstWaypoint ? firstWaypoint.transform.parent.position : Vector3.zero;
                 // One extra slot because the route starts at the origin, the parent of the first
                 // waypoint.
                 Vector3[] waypoints = new Vector3[config.Waypoints.Length + 1];
