@@ -65,8 +65,8 @@ namespace Oblelin.Game.UI
             await Show(process.Token);
             await UITaskUtils.SecondsDelay(m_tempShowDuration, trackedScope.Token);
             await Hide(process.Token);
-            // If any await above is cancelled, this line never runs and the handler stays
-            // subscribed.
+            // A cancelled show, delay or hide ends early rather than throwing, so this line always
+            // runs and the handler is unsubscribed.
             InputManager.General.TrackNewQuest.performed -= Handler;
         }
 
