@@ -57,6 +57,14 @@ namespace Oblelin.Game.UI
                     element.OnNotificationEnd -= OnNotificationEnd;
                     element.Cancel();
                     m_elementListView.Remove(element, instant);
+
+                    var lastQueuedIndex = m_queuedNotifaction.Count;
+                    if(lastQueuedIndex > 0)
+                    {
+                        var queuedElement = m_queuedNotifaction[lastQueuedIndex - 1];
+                        m_queuedNotifaction.RemoveAt(lastQueuedIndex - 1);
+                        ShowNotification(queuedElement);
+                    }
                 }
             }
         }
