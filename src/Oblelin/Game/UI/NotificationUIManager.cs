@@ -168,6 +168,8 @@ namespace Oblelin.Game.UI
                     m_dealyUpdateCoroutine = null;
                 }
 
+                m_canShowNotification = false;
+
                 // Hide current notification
                 if(m_currentExecPack.NotificationWidget != null)
                 {
@@ -252,8 +254,10 @@ namespace Oblelin.Game.UI
 
             if(m_currentExecPack.NotificationWidget != null)
             {
+                m_currentExecPack.NotificationWidget.OnNotificationFadeAnimFinished -= OnCurrentNotificationFinished;
                 m_currentExecPack.NotificationWidget.HideInstant();
                 m_currentExecPack = new NotificationPack();
+                m_startPlayNextFrame = true;
             }
         }
 
