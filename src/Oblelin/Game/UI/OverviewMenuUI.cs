@@ -36,6 +36,7 @@ namespace Oblelin.Game.UI
 
         private SelectionList<Category> m_categorySelection;
         private OverviewMainUI.TabIndex m_characterPanelIndex;
+        private bool m_categoryListenersAdded;
 
         #endregion
 
@@ -77,6 +78,12 @@ namespace Oblelin.Game.UI
 
         void OnEnable()
         {
+            if (m_categoryListenersAdded)
+            {
+                return;
+            }
+
+            m_categoryListenersAdded = true;
             for (int i = 0; i < m_categoryButtons.Length; i++)
             {
                 int index = i;
