@@ -25,7 +25,8 @@ namespace Oblelin.Game.UI
         {
             m_statusItemElement.Setup(statKey, value);
             m_background.SetActive(showBg);
-            m_tooltipElement.enabled = showVerbose;
+            if (m_tooltipElement != null)
+                m_tooltipElement.enabled = showVerbose;
             if (m_tooltipElement != null && showVerbose)
             {
                 m_tooltipElement.SetBinder(go =>
