@@ -45,6 +45,10 @@ namespace Oblelin.Game.UI
                     {
                         m_rewardGroup.SetActive(false);
                     }
+                    else
+                    {
+                        m_rewardGroup.SetActive(true);
+                    }
                     break;
                 }
                 case ResourceCollectPOIConfig resourceCollectPOIConfig:
