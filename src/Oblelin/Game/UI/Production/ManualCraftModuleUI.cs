@@ -31,6 +31,7 @@ namespace Oblelin.Game.UI.Production
         /// </summary>
         public void Setup(ProductionDataProvider dataProvider)
         {
+            m_productionEventProvider?.RemoveProductionEventListener(this);
             m_dataProvider = dataProvider;
             m_productionPointDataProvider = dataProvider.PointDataProvider;
 
