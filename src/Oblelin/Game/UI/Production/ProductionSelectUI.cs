@@ -133,9 +133,9 @@ namespace Oblelin.Game.UI.Production
                 productItem.Setup((data, m_buildingEntity, m_productionType), m_requestPriorityFunc);
                 productItem.OnProductionItemClicked += ConfirmProduction;
 
-                // The draggable wrapper is added only once, because pooled rows may already carry
-                // a DraggableItem.
-                if (m_allowDrag && !productItem.TryGetComponent<DraggableItem>(out _))
+                // The draggable wrapper is set up for each row, because pooled rows may already carry
+                // a DraggableItem set up for another recipe; SetDraggable reuses it.
+                if (m_allowDrag)
                 {
                     var draggableElement = new PoolElement<ProductionSelectorItemUI, ProductionConfig>(m_productItemDraggablePrefab, data, SetupSelectorItem);
 
