@@ -21,8 +21,8 @@ namespace Oblelin.Game.UI
         protected override void Refresh(IAnimationProcess process, bool instant, CancellationToken cancellationToken)
         {
             // Scales the bars so the items that have any progress fill the whole bar: 6 items with
-            // 2 progressed gives a modifier of 3. With zero progress this divides by zero.
-            float modifier = m_withProgressOnly ? (float)Data.ProduceAmount / Data.ProgressedProduct : 1f;
+            // 2 progressed gives a modifier of 3. With zero progress the modifier stays at 1.
+            float modifier = m_withProgressOnly && Data.ProgressedProduct != 0 ? (float)Data.ProduceAmount / Data.ProgressedProduct : 1f;
             m_current.Set(Data.CurrentProgress, process, instant);
             m_required.Set(Data.TotalRequired, process, instant);
             m_requiredPerUnit.Set(Data.UnitPointRequired, process, instant);
