@@ -387,13 +387,13 @@ namespace Oblelin.Game.UI
                         // together never go past TotalRequired.
                         do
                         {
-                            int nextDayPoint = Mathf.Min(production.TotalRequired - production.NextDayProgress - production.AppliedBoost, generatedProduction);
+                            int nextDayPoint = Mathf.Max(0, Mathf.Min(production.TotalRequired - production.NextDayProgress - production.AppliedBoost, generatedProduction));
                             production.NextDayProgress += nextDayPoint;
                             // generatedProduction is reduced as it is spent, so each later entry
                             // only gets what earlier ones left.
                             generatedProduction -= nextDayPoint;
 
-                            if (autoStart && production.NextDayProgress + production.AppliedBoost == production.TotalRequired)
+                            if (autoStart && production.NextDayProgress + production.AppliedBoost >= production.TotalRequired)
                             {
                                 production.ProduceMultiplier += 1;
                             }
