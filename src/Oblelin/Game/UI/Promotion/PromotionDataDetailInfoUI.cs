@@ -87,6 +87,11 @@ namespace Oblelin.Game.UI.Promotion
 
         private void UpdateAdditionState()
         {
+            if(this.Data == null)
+            {
+                return;
+            }
+
             // Progress is a float, so an approximate comparison with 1 decides whether every
             // objective is done.
             bool isDataCompleted = Mathf.Approximately(this.Data.GetNormalizedProgress(), 1);
