@@ -51,10 +51,14 @@ namespace Oblelin.Game.UI
                         var promotionIndex = Mathf.Clamp(i - 1, 0, m_steps.Count);
                         m_completionLine.sizeDelta = new Vector2(m_completionLine.sizeDelta.x, m_steps[promotionIndex]);
 
-                        // When every promotion is completed the loop finishes without changing the
-                        // line.
+                        // When every promotion is completed the line ends at the last step.
                         return;
                     }
+                }
+
+                if (m_steps.Count > 0)
+                {
+                    m_completionLine.sizeDelta = new Vector2(m_completionLine.sizeDelta.x, m_steps[m_steps.Count - 1]);
                 }
             }
             else
