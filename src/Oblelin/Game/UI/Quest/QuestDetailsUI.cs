@@ -107,6 +107,7 @@ namespace Oblelin.Game.UI.Quest
             m_questNameText.Set(m_currentQuest.QuestConfig.QuestNameLoc);
             m_questDescriptionText.Set(m_currentQuest.QuestConfig.QuestDescriptionLoc);
 
+            m_objectivesListView.Clear();
             var objectives = m_currentQuest.AllQuestObjectives;
             for (int i = 0; i < objectives.Count; i++)
             {
