@@ -365,7 +365,10 @@ namespace Oblelin.Game.UI
                     m_mainQuestElementTracker.AddQuestObjectiveElement(questObjective);
                     break;
                 case QuestCategory.SideQuest:
-                    m_sideQuestElementTracker.AddQuestObjectiveElement(questObjective);
+                    if (m_sideQuestElementTracker.Data == quest)
+                    {
+                        m_sideQuestElementTracker.AddQuestObjectiveElement(questObjective);
+                    }
                     break;
             }
         }
@@ -432,7 +435,10 @@ namespace Oblelin.Game.UI
                     m_mainQuestElementTracker.OnQuestProgressLevelUpdated();
                     break;
                 case QuestCategory.SideQuest:
-                    m_sideQuestElementTracker.OnQuestProgressLevelUpdated();
+                    if (m_sideQuestElementTracker.Data == quest)
+                    {
+                        m_sideQuestElementTracker.OnQuestProgressLevelUpdated();
+                    }
                     break;
             }
         }
@@ -456,9 +462,8 @@ namespace Oblelin.Game.UI
             else if (updatedQuest.QuestCategory == QuestCategory.SideQuest)
             {
                 var trackingQuest = m_sideQuestElementTracker.Data;
-                // Data is dereferenced here, so the side element must already hold a quest when
-                // this runs.
-                if (trackingQuest != updatedQuest && trackingQuest.IsCompleted())
+                // An element holding no quest is not treated as completed, so it is not rebuilt.
+                if (trackingQuest != updatedQuest && trackingQuest != null && trackingQuest.IsCompleted())
                 {
                     ForceRefreshToQuest(updatedQuest);
                     return true;
