@@ -126,10 +126,14 @@ namespace Oblelin.Game.UI
         /// </summary>
         async Task ProgressUpdateTask(QuestData questData)
         {
-            await m_animProcess.Wait();
             using var scope = new UICancellationScope();
             // Stored so RefreshQuestObjectives can cancel this pass while it is waiting.
             m_process = scope;
+            await m_animProcess.Wait();
+            if (scope.Token.IsCancellationRequested)
+            {
+                return;
+            }
             var currentObjectives =  questData.CurrentQuestObjectives;
             QuestObjectiveData existObjective = null;
             for (int i = 0; i < m_objectiveListView.Count; i++)
