@@ -143,18 +143,18 @@ namespace Oblelin.Game.UI.Reddot
                         }
                     }
                 }
+            }
 
-                // Equipment IDs are resolved the same way, and the slot is re-derived from the
-                // current config rather than saved.
-                if (equipItemList != null && equipItemList.Count > 0)
+            // Equipment IDs are resolved the same way, and the slot is re-derived from the
+            // current config rather than saved.
+            if (equipItemList != null && equipItemList.Count > 0)
+            {
+                int itemCount = equipItemList.Count;
+                for (int i = 0; i < itemCount; i++)
                 {
-                    itemCount = equipItemList.Count;
-                    for (int i = 0; i < itemCount; i++)
+                    if (warehouse.TryGetInstance(equipItemList[i], out var stackInstance))
                     {
-                        if (warehouse.TryGetInstance(equipItemList[i], out var stackInstance))
-                        {
-                            AddDotForEquipment(stackInstance);
-                        }
+                        AddDotForEquipment(stackInstance);
                     }
                 }
             }
