@@ -90,11 +90,12 @@ namespace Oblelin.Game.UI
             Vector2 PointA = new Vector2(pointXReseached, pointYReseached);
             Vector2 PointB = new Vector2(pointX, pointY);
             Vector2 pointCenter = (PointA + PointB) / 2;
-            // Children are parented to this rotated bar, so their rotation is reset to zero
-            // locally.
-            ResearchLineUI lineDrawer = Instantiate(m_linePrefab, transform);
+            // Children are placed in the bar's parent frame with zero rotation, then parented to
+            // this rotated bar keeping their world pose.
+            ResearchLineUI lineDrawer = Instantiate(m_linePrefab, transform.parent);
             lineDrawer.transform.localEulerAngles = Vector3.zero;
             lineDrawer.SetLine(m_dependentElement, pointCenter, Vector2.Distance(PointA, PointB));
+            lineDrawer.transform.SetParent(transform, true);
             
             float pointYResearch = m_researchElement.element.GetComponent<RectTransform>().anchoredPosition.y + ELEMENT_SIZE / 2;
             float pointXResearch = m_researchElement.element.GetComponent<RectTransform>().anchoredPosition.x;
@@ -103,11 +104,12 @@ namespace Oblelin.Game.UI
             Vector2 PointC = new Vector2(pointXResearch, pointYResearch);
             Vector2 PointD = new Vector2(pointXAux, pointYAux);
             Vector2 pointCenterAux = (PointC + PointD) / 2;
-            ResearchLineUI lineDrawer2 = Instantiate(m_linePrefab, transform);
+            ResearchLineUI lineDrawer2 = Instantiate(m_linePrefab, transform.parent);
             lineDrawer2.transform.localEulerAngles = Vector3.zero;
             // Both child segments take the dependent element's research state, so they colour
             // together with the bar.
             lineDrawer2.SetLine(m_dependentElement, pointCenterAux, Vector2.Distance(PointC, PointD));
+            lineDrawer2.transform.SetParent(transform, true);
         }
 
         private void SetOneLine()
