@@ -26,7 +26,7 @@ namespace Oblelin.Game.UI
         {
             if (Data != null)
             {
-                m_dispatcher.Dispatch(State.Available, Data.IsSecondaryCooldown, false);
+                m_dispatcher.Dispatch(State.Available, !Data.IsSecondaryCooldown, false);
                 // Fill is remaining cooldown over total, so it runs from 1 toward 0 as the
                 // cooldown elapses.
                 m_cooldownFill.Dispatch(Data.SecondaryCooldown / Data.GetSecondaryCooldown(), false);
