@@ -79,13 +79,16 @@ namespace Oblelin.Game.UI
             }
 
             // Any handle left from a previous entity is cleared before a new one is made. When the
-            // entity has no BaseLevelData the handle stays null, and Refresh below then
-            // dereferences it.
+            // entity has no BaseLevelData the handle holds no available points.
             ClearModificationHandle();
             if (ECS.HasObject<BaseLevelData>(Data))
             {
                 BaseLevelData bData = ECS.GetObject<BaseLevelData>(Data);
                 m_modificationHandle = new AttributeModificationHandle(Mathf.FloorToInt(bData.AttributePoints));
+            }
+            else
+            {
+                m_modificationHandle = new AttributeModificationHandle(0);
             }
 
             foreach (SkillTreePivotNode node in m_pivotNodes)
