@@ -46,6 +46,7 @@ namespace Oblelin.Game.UI {
     protected override void OnDidApplyAnimationProperties() {
       base.OnDidApplyAnimationProperties();
 
+      if (this.m_target == null) this.m_target = this.GetComponent<Graphic>();
       var material = this.m_target.materialForRendering;
       material.SetVector(HIGHLIGHTTILING_ID, this.m_highlightTiling);
       material.SetFloat(HIGHLIGHTROTATION_ID, this.m_highlightRotation);
