@@ -30,14 +30,14 @@ namespace Oblelin.Game.UI
         public Type AdditionalEvents => typeof(State);
 
         /// <summary>
-        /// NotEnoughMoney uses bit 2, unlike the high bits around it.
+        /// All states use high bits, clear of the built-in events.
         /// </summary>
         private enum State
         {
             Hired = 1 << 19,
             NoVisitorAvailable = 1 << 20,
             MaxEmployeeReached = 1 << 21,
-            NotEnoughMoney = 1 << 2
+            NotEnoughMoney = 1 << 22
         }
 
         private SelectionList<Entity> m_candidateSelection;
