@@ -169,7 +169,7 @@ namespace Oblelin.Game.UI.WorldMap
                 // Showing starts each marker at its continent centre, invisible, and flies it out
                 // to its own position at full alpha; hiding runs the reverse, and the process
                 // waits on every tween.
-                if (!evtData.Instant && m_poiContinents.TryGetValue(poi, out ContinentLogic continent))
+                if (!evtData.Instant && m_poiContinents.TryGetValue(poi, out ContinentLogic continent) && continent != null)
                 {
                     if (evtData.Enable)
                     {
