@@ -4,6 +4,7 @@ using Oblelin.Engine.ZoneManagement;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.Character;
+using Unity.Entities;
 
 namespace Oblelin.Game.Achievements
 {
@@ -14,6 +15,7 @@ namespace Oblelin.Game.Achievements
     public class AttributeAchievementData : AchievementData
     {
         private AttributeAchievementConfig m_attributeAchievementConfig;
+        private Entity m_registeredPlayerEntity;
 
         public AttributeAchievementData(AchievementConfig achievementConfig)
         {
@@ -31,6 +33,12 @@ namespace Oblelin.Game.Achievements
 
         private void OnPlayerCreated()
         {
+            // A new player entity moves the listener over to it.
+            if (IsRegistered() && m_registeredPlayerEntity != Singleton<GameData>.Instance.PlayerEntity)
+            {
+                UnregisterEvents();
+            }
+
             RegisterEvents();
         }
 
@@ -48,13 +56,14 @@ namespace Oblelin.Game.Achievements
             base.RegisterEvents();
             // Listens on the player entity's own event context, so it must be removed through the
             // same entity.
-            EventBus.WithContext(Singleton<GameData>.Instance.PlayerEntity).AddListener(CharacterEvents.ATTRIBUTES_MODIFIED, OnPlayerAttributesModified);
+            m_registeredPlayerEntity = Singleton<GameData>.Instance.PlayerEntity;
+            EventBus.WithContext(m_registeredPlayerEntity).AddListener(CharacterEvents.ATTRIBUTES_MODIFIED, OnPlayerAttributesModified);
         }
 
         protected override void UnregisterEvents()
         {
             base.UnregisterEvents();
-            EventBus.WithContext(Singleton<GameData>.Instance.PlayerEntity).RemoveListener(CharacterEvents.ATTRIBUTES_MODIFIED, OnPlayerAttributesModified);
+            EventBus.WithContext(m_registeredPlayerEntity).RemoveListener(CharacterEvents.ATTRIBUTES_MODIFIED, OnPlayerAttributesModified);
         }
 
         private void OnPlayerAttributesModified()
