@@ -1,14 +1,18 @@
 using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
+using Oblelin.Game;
 using Oblelin.Game.BaseCamp;
 using Oblelin.Game.BaseCamp.Economy;
 using Oblelin.Game.Building;
+using Oblelin.Game.Input;
 using Oblelin.Game.Item;
 using Oblelin.Game.Storage;
 using Oblelin.Tests.BaseBuilding;
+using Oblelin.Tests.Combat;
 using Oblelin.Tests.SaveLoad;
 using Unity.Entities;
 using Unity.Transforms;
+using UnityEngine;
 using Xunit;
 
 namespace Oblelin.Tests.Economy
@@ -33,6 +37,19 @@ namespace Oblelin.Tests.Economy
             Assert.Equal(15, ECS.Get<QualityComponent>(kiosk).Value);
             Entity aura = Assert.Single(ECS.GetDynamicBuffer<QualityProviderBufferElement>(kiosk).AsNativeArray()).Provider;
             Assert.Equal(fountain, ECS.Get<Parent>(aura).Value);
+
+            // Hovered in base planning, the kiosk previews the fountain's aura that reaches it; with
+            // the mouse moved off the kiosk, the preview goes.
+            TripTests.Press(InputManager.UI.BuildMode);
+            PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.BasePlanning);
+            Camera.main.transform.position = new Vector3(3f, 20f, 5f);
+            TestGame.RunFrames(2);
+            Assert.True(ECS.Has<PreviewAuraComponent>(aura));
+            Camera.main.transform.position = new Vector3(11f, 20f, 11f);
+            TestGame.RunFrames(2);
+            Assert.False(ECS.Has<PreviewAuraComponent>(aura));
+            TripTests.Press(InputManager.UI.BuildMode);
+            PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.Normal);
 
             EnergyTests.Delete(7f, 5f);
             Assert.False(ECS.EntityManager.Exists(aura));
