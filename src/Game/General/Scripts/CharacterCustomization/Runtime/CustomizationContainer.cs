@@ -124,7 +124,7 @@ namespace Game.General.Scripts.CharacterCustomization.Runtime
 
         void ISerializationCallbackReceiver.OnBeforeSerialize() { }
         /// <summary>
-        /// Duplicate types in the serialized list make Add throw during load.
+        /// For duplicate types in the serialized list the last entry wins.
         /// </summary>
         void ISerializationCallbackReceiver.OnAfterDeserialize()
         {
@@ -132,7 +132,7 @@ namespace Game.General.Scripts.CharacterCustomization.Runtime
 
             foreach (Data customizationPartData in m_data)
             {
-                m_configs.Add(customizationPartData.Type, customizationPartData);
+                m_configs[customizationPartData.Type] = customizationPartData;
             }
         }
     }
