@@ -86,8 +86,8 @@ namespace Game.General.Scripts.CharacterCustomization.Runtime
 
         void ISerializationCallbackReceiver.OnBeforeSerialize() { }
         /// <summary>
-        /// Rebuilds the lookup from the list each load. Two list entries with the same type make
-        /// Add throw ArgumentException.
+        /// Rebuilds the lookup from the list each load. Of two list entries with the same type the
+        /// last one wins.
         /// </summary>
         void ISerializationCallbackReceiver.OnAfterDeserialize()
         {
@@ -95,7 +95,7 @@ namespace Game.General.Scripts.CharacterCustomization.Runtime
 
             foreach (Data data in m_data)
             {
-                m_schemes.Add(data.Type, data);
+                m_schemes[data.Type] = data;
             }
         }
 
