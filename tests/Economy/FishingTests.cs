@@ -84,6 +84,22 @@ namespace Oblelin.Tests.Economy
         }
 
         [Fact]
+        public void TheCatchKeyPressedAgainDuringTheDiveCatchesTheBaitedFishOnce()
+        {
+            var fishingDrone = m_fishingDrone.GetComponentInChildren<FishingDroneLogic>();
+            PlayedGame.RunUntil(() => fishingDrone.GetBaitedFish() != null);
+            Press(InputManager.Fishing.CatchFish);
+            TestGame.RunFrames();
+            Press(InputManager.Fishing.CatchFish);
+            // The second press dives the drone again after the first dive, whose grab took the fish.
+            PlayedGame.RunUntil(() => FishData.Instance.PersistentData.FishManagers[m_pond].Count < 3);
+            TestGame.RunFrames(120); // 2 s: past the second dive's grab
+
+            Assert.Equal(1, InventorySystem.Instance.GetStorage(StorageType.Warehouse).GetQuantity(new ConfigId { m_high = 24, m_low = 20 }));
+            PlayedGame.AssertCleanLog();
+        }
+
+        [Fact]
         public void CancellingBringsTheFishingDroneBackToThePlayersDroneAndEndsTheInteraction()
         {
             var finished = BaseBuilding.BaseWorld.Heard(InteractionEvents.ON_INTERACT_FINISHED);
