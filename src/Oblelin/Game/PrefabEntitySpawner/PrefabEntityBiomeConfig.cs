@@ -43,9 +43,9 @@ namespace Oblelin.Game.PrefabEntitySpawner
                 
             float chanceAcumulator = m_spawnNothingChance;
             int i = 0;
-            // Needs the weights to reach the roll; if their sum falls short, the index runs past
-            // the array.
-            while (chanceAcumulator < roll)
+            // Needs the weights to reach the roll; if their sum falls short, it stops at the last
+            // item.
+            while (chanceAcumulator < roll && i < m_spawnItems.Length)
             {
                 chanceAcumulator += m_spawnItems[i++].SpawnChance;
             }
