@@ -40,10 +40,10 @@ namespace Oblelin.Game.UI
         /// </summary>
         private async Task PlayTask(float time)
         {
-            await m_process.CancelWait();
-
+            var previous = m_process;
             using var scope = new UICancellationScope();
             m_process = scope;
+            await previous.CancelWait();
 
             // Checked both before and after the delay so a Cancel during either wait suppresses
             // the end event.
