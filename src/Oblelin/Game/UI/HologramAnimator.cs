@@ -41,6 +41,7 @@ namespace Oblelin.Game.UI {
 
       // materialForRendering may be a modified copy from material modifiers, so values go to the
       // material actually drawn.
+      if (this.m_target == null) this.m_target = this.GetComponent<Graphic>();
       var material = this.m_target.materialForRendering;
       material.SetVector(HOLOTILING_ID, this.m_holoTiling);
       material.SetVector(HOLOSPEED_ID, this.m_holoSpeed);
