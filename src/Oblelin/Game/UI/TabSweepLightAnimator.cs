@@ -37,6 +37,7 @@ namespace Oblelin.Game.UI {
     protected override void OnDidApplyAnimationProperties() {
       base.OnDidApplyAnimationProperties();
 
+      if (this.m_target == null) this.m_target = this.GetComponent<Graphic>();
       var material = this.m_target.materialForRendering;
 
       material.SetColor(COLOR_ID, this.m_color);
