@@ -27,6 +27,7 @@ namespace Oblelin.Game.UI {
     protected override void OnDidApplyAnimationProperties() {
       base.OnDidApplyAnimationProperties();
 
+      if (this.m_target == null) this.m_target = this.GetComponent<Graphic>();
       var material = this.m_target.materialForRendering;
       material.SetFloat(PROGRESS_ID, this.m_progress);
       material.SetFloat(SMOOTHNESS_ID, this.m_smoothness);
