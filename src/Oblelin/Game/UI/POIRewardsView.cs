@@ -80,6 +80,10 @@ namespace Oblelin.Game.UI
                     {
                         m_rewardGroup.SetActive(false);
                     }
+                    else
+                    {
+                        m_rewardGroup.SetActive(true);
+                    }
                     
                     m_rewardList.Set(resourceCollectData.Rewards, 0);
                     break;
