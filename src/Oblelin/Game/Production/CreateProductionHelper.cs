@@ -29,8 +29,8 @@ namespace Oblelin.Game.Production
             var buffer = ECS.EntityManager.GetBuffer<QueuedProduction>(module);
             var result = buffer.Length + 1;
 
-            // The new job counts toward the queue, so with a DefaultQueueSize of 5 a module may
-            // hold at most 3 queued jobs before another is refused (3 + 1 = 4 < 5).
+            // The new job counts toward the queue, and the running job is held outside the buffer,
+            // so with a DefaultQueueSize of 5 a job is taken while at most 3 wait (3 + 1 = 4 < 5).
             return result < buildingComponent.DefaultQueueSize;
         }
 

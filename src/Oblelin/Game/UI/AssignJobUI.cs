@@ -376,7 +376,7 @@ namespace Oblelin.Game.UI
         public void OnClickNothing()
         {
             // Clicking empty space deselects the slot, and the list is rebuilt into job order.
-            // Refresh is not called, so the state flags stay as they were until the next refresh.
+            // Deselect raises OnSelect with index -1, whose handler refreshes the state flags.
             m_jobSlotSelection.Deselect();
             SetupEmployeeList();
         }

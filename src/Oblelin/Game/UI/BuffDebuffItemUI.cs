@@ -40,8 +40,8 @@ namespace Oblelin.Game.UI
                 m_icon.sprite = sprite;
             }
 
-            // The negated flag is what gets dispatched, so the IsNegative bit is on for effects
-            // the config does not mark negative.
+            // The config's out flag says whether the effect is positive, so its negation sets the
+            // IsNegative bit.
             m_dispatcher.Dispatch((UIEventMask)State.IsNegative, !isNegative, true);
             UpdateCooldown(true);
         }

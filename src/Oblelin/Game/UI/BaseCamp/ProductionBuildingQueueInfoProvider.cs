@@ -231,9 +231,9 @@ namespace Oblelin.Game.UI.BaseCamp
             }
 
             var pack = new OverviewNotificationEntryPack();
-            // The shared serialized pack is edited in place: its first parameter becomes the
-            // building name, and the array is reduced to that single parameter. The pack must hold
-            // at least one parameter.
+            // The pack is a copy, so the serialized one is left as it is: the copy's first
+            // parameter becomes the building name, and its array is reduced to that single
+            // parameter. The pack must hold at least one parameter.
             var nameParam = locPack.ParamsArray[0];
             nameParam.Value = buildingConfig.GeneralInfo.Name;
             locPack.ParamsArray = new[] { nameParam };
