@@ -45,6 +45,10 @@ namespace Oblelin.Game.UI
                     {
                         m_rewardGroup.SetActive(false);
                     }
+                    else
+                    {
+                        m_rewardGroup.SetActive(true);
+                    }
                     break;
                 }
                 case ResourceCollectPOIConfig resourceCollectPOIConfig:
@@ -75,6 +79,10 @@ namespace Oblelin.Game.UI
                     if (resourceCollectData.Rewards == null || resourceCollectData.Rewards.Count == 0)
                     {
                         m_rewardGroup.SetActive(false);
+                    }
+                    else
+                    {
+                        m_rewardGroup.SetActive(true);
                     }
                     
                     m_rewardList.Set(resourceCollectData.Rewards, 0);
