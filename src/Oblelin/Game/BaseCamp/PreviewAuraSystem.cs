@@ -135,22 +135,9 @@ namespace Oblelin.Game.BaseCamp
                         var buildingEntity = buildingEntities[i];
 
                         // Hover-only auras skip every building except the hovered one. A building
-                        // that is skipped gets an end event here if it was tracked earlier.
-                        if (aura.ApplyOnlyToHoverBuilding && buildingHover.Current != buildingEntity)
-                        {
-                            if (RemoveBuildingInAura(entity, buildingEntity))
-                            {
-                                EventBus.Dispatch(PreviewAuraEvents.BUILDING_IN_AURA_END, new PreviewAuraEvents.PreviewAuraEventArgs
-                                {
-                                    AuraEntity = entity,
-                                    BuildingEntity = buildingEntity,
-                                    HighlightType = aura.HighlightType,
-                                    ShowArrow = aura.ShowArrows,
-                                });
-                            }
-
-                            continue;
-                        }
+                        // that is skipped is taken out as one out of range is, with an end event if
+                        // it was tracked earlier.
+                        bool skipped = aura.ApplyOnlyToHoverBuilding && buildingHover.Current != buildingEntity;
 
                         if (!aura.EntityMask.Matches(buildingEntity))
                         {
@@ -159,7 +146,7 @@ namespace Oblelin.Game.BaseCamp
 
                         var buildingOccupiedRect = buildingOccupiedTiles[i].OccupiedTiles;
 
-                        if (Geometry.CircleRectIntersect(auraWorldPos, auraRadius, buildingOccupiedRect))
+                        if (!skipped && Geometry.CircleRectIntersect(auraWorldPos, auraRadius, buildingOccupiedRect))
                         {
                             if (AddBuildingInAura(entity, buildingEntity))
                             {
