@@ -145,13 +145,15 @@ namespace Oblelin.Game.UI
 
         /// <summary>
         /// Keeps the toggle matching inventory windows opened or closed by other means, without
-        /// re-running the open or close logic.
+        /// re-running the open or close logic. A show or hide reports after its task ends, which
+        /// can be after the window was closed or reopened again, so the toggle takes the container's
+        /// state, as InitButtonsState does.
         /// </summary>
         private void OnUIWindowShowed(UIModalWindow showedWindow)
         {
             if (showedWindow is InventoryWindowUI)
             {
-                m_inventoryToggle.SetValueWithoutNotify(true, false);
+                m_inventoryToggle.SetValueWithoutNotify(ModalWindowContainer.CurrentScreenHasWindow<InventoryWindowUI>(), false);
             }
         }
 
@@ -159,7 +161,7 @@ namespace Oblelin.Game.UI
         {
             if(showedWindow is InventoryWindowUI)
             {
-                m_inventoryToggle.SetValueWithoutNotify(false, false);
+                m_inventoryToggle.SetValueWithoutNotify(ModalWindowContainer.CurrentScreenHasWindow<InventoryWindowUI>(), false);
             }
         }
     }
