@@ -60,16 +60,27 @@ namespace Oblelin.Tests.Npcs
         /// </summary>
         internal static Entity LandTheDaysShip(Entity pad)
         {
+            Entity ship = LandTheDaysShip(pad, out var console, out var window);
+            BuildMenu.Close(console, window);
+            return ship;
+        }
+
+        /// <summary>
+        /// As above, the console's window left open: its close ends after as many frames as its
+        /// hide's report takes to come back from the thread pool, and the ship lands and its
+        /// visitors step out meanwhile.
+        /// </summary>
+        internal static Entity LandTheDaysShip(Entity pad, out LandingPadInteractionExecutor console, out LandingPadWindowUI window)
+        {
             BuildMenu.NextDay();
             Entity ship = Assert.Single(Ships(false), s => !ECS.Has<MerchantShipComponent>(s));
             Assert.All(Passengers(ship), v => Assert.True(ECS.Has<VisitorInSpaceshipComponent>(v)));
-            var console = BuildMenu.Interact<LandingPadInteractionExecutor>(pad);
-            LandingPadWindowUI window = Hud.Window<LandingPadWindowUI>();
+            console = BuildMenu.Interact<LandingPadInteractionExecutor>(pad);
+            window = Hud.Window<LandingPadWindowUI>();
             var waiting = (ListView)TestGame.Get(TestGame.Get(window, "m_shipListView"), "m_pendingShipListView");
             Assert.Equal(Ships(false).Length, waiting.Count);
             ((OblelinButton)TestGame.Get(Enumerable.Range(0, waiting.Count).Select(i => (LandingPadShipListElement)waiting[i]).Single(s => s.ShipData.ShipEntity == ship), "m_button")).OnClick.Invoke();
             ((OblelinButton)TestGame.Get(TestGame.Get(window, "m_landShipInfoListView"), "m_acceptButton")).OnClick.Invoke();
-            BuildMenu.Close(console, window);
             return ship;
         }
 
@@ -90,7 +101,7 @@ namespace Oblelin.Tests.Npcs
             Entity kiosk = BuildMenu.Build(1, 5, 11f, 5f);
             var left = new List<Entity>();
             EventBus.AddListener<(Entity, EntityCommandBuffer)>(VisitorEvents.LEAVE, e => left.Add(e.Item1));
-            Entity ship = LandTheDaysShip(pad);
+            Entity ship = LandTheDaysShip(pad, out var console, out var window);
             Entity[] visitors = Passengers(ship);
             Assert.Equal(2, visitors.Length);
             Assert.Equal(new[] { ship }, Ships(true));
@@ -109,6 +120,7 @@ namespace Oblelin.Tests.Npcs
             float[] away = bodies.Select(b => Vector3.Distance(b.position, home)).ToArray();
             TestGame.RunFrames(10);
             Assert.All(bodies.Select((b, i) => away[i] - Vector3.Distance(b.position, home)), closer => Assert.InRange(closer, 0.4f, 0.7f));
+            BuildMenu.Close(console, window);
             bool[] housed = new bool[2], shopped = new bool[2], back = new bool[2];
             PlayedGame.RunUntil(() =>
             {
