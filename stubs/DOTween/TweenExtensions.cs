@@ -60,6 +60,20 @@ namespace DG.Tweening
             }
         }
 
+        public static void Rewind(this Tween t)
+        {
+            if (t != null && t.active && t.m_Parent == null)
+            {
+                t.m_Playing = false;
+                t.m_PlayFired = false;
+                t.m_DelayElapsed = 0f;
+                if (t.m_Started)
+                {
+                    t.Goto(0f);
+                }
+            }
+        }
+
         public static bool IsActive(this Tween t)
         {
             return t != null && t.active;

@@ -75,10 +75,12 @@ namespace Oblelin.Game.UI.WorldMap
 
         private void OnDisable()
         {
-            // Completing the kill puts the window at the end position; the sequence is rebuilt on
-            // the next click.
-            m_sequence.Kill(true);
+            // Rewinding before the kill puts the window back at the start position; the sequence is
+            // rebuilt on the next click.
+            m_sequence.Rewind();
+            m_sequence.Kill();
             m_sequence = null;
+            m_biomesOpened = false;
         }
 
         public void OnDesertBiomeSelected()
