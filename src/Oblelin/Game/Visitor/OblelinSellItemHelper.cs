@@ -170,7 +170,7 @@ namespace Oblelin.Game.Visitor
                     for(int i = 0; i < moveQuantity; i++)
                     {
                         item = new StorageMovingItem(from.Config, from.CurrentLevel, m_proxyStorage, 1, 1);
-                        item.AddFromSource(from, moveQuantity);
+                        item.AddFromSource(from, 1);
                         item.UnitPrice = CalculateCurrentItemUnitPrice(from.Config);
                         m_movingList.Add(item);
                         OnSellItemAdded?.Invoke(item);
