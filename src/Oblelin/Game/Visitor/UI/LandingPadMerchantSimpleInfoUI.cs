@@ -18,6 +18,7 @@ namespace Oblelin.Game.Visitor.UI
         /// </summary>
         public void Setup(MerchantDataPack merchantShipData)
         {
+            MerchantData = merchantShipData;
             m_merchantIcon.sprite = merchantShipData.PortraitIcon;
             m_merchantSellItemListView.Clear();
             var sellItemDataRange = merchantShipData.SellList;
