@@ -115,7 +115,7 @@ namespace Oblelin.Game.WorldMap
             {
                 return m_lockedMissionTypes != FlagEnumTraits<MissionTypeMask>.FullMask;
             }
-            return poiTypeMask != FlagEnumTraits<PointOfInterestTypeMask>.FullMask;
+            return poiTypeMask != 0;
         }
 
         /// <summary>
@@ -411,11 +411,11 @@ namespace Oblelin.Game.WorldMap
 
             //Check if all poi in the pool has been expired
             int slotsInPool = 0;
-            // Counts slots tagged with this pool, but a freed slot is reset to pool index 0. This
-            // makes the count for pool 0 include empty slots.
+            // Counts occupied slots tagged with this pool; a freed slot is reset to pool index 0,
+            // so empty slots are skipped.
             for (int i = 0; i < m_poiSlots.Length; i++)
             {
-                if (m_poiSlots[i].PoolIndex == poiPoolIndex)
+                if (m_poiSlots[i].POI != null && m_poiSlots[i].PoolIndex == poiPoolIndex)
                 {
                     slotsInPool++;
                 }
