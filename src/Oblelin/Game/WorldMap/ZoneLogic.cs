@@ -41,15 +41,15 @@ namespace Oblelin.Game.WorldMap
             m_collider = GetComponent<Collider>();
             m_zoneLogicAnimator = GetComponent<ZoneLogicAnimator>();
             m_zoneLogicAnimator.Setup();
-            // With no config m_data stays null and the SetLocked line below throws; the pointer
-            // handlers' null checks cannot help here.
+            // With no config m_data stays null, and the SetLocked line below then shows the zone
+            // as locked.
             if (m_config != null)
             {
                 m_data = WorldMapData.Instance.GetZone(m_config);
             }
 
             // A zone only shows as unlocked once it is both unlocked and seen.
-            m_zoneLogicAnimator.SetLocked(!m_data.IsUnlocked || !m_data.WasSeen, true);
+            m_zoneLogicAnimator.SetLocked(m_data == null || !m_data.IsUnlocked || !m_data.WasSeen, true);
             m_zoneLogicAnimator.SetHidden(m_hidden, true);
         }
 
