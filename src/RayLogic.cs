@@ -40,9 +40,10 @@ public class RayLogic : MonoBehaviour
     private void RayCast(Vector3 startPoint, Vector3 endPoint, float range)
     {
         var direction = endPoint - startPoint;
-        // RaycastAll uses every layer and returns hits in no set order, so a destroy-on-hit ray
-        // stops at whichever hit comes first in the array.
+        // RaycastAll uses every layer and returns hits in no set order, so the hits are sorted by
+        // distance and a destroy-on-hit ray stops at the nearest one.
         RaycastHit[] hits = Physics.RaycastAll(new Ray(startPoint, direction), range);
+        System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
         foreach (var hit in hits)
         {
             m_damageDealer.DealTo(hit);
