@@ -56,7 +56,7 @@ public class RuinPillarExample : MonoBehaviour
     {
         this.m_pillarStartTime = 2;
         this.m_pillarCountDown = 2f;
-        this.m_pillarLoopMode = true;
+        this.m_pillarLoopMode = this.m_isOperational;
     }
     private void SetPillarOutro()
     {
@@ -108,8 +108,9 @@ public class RuinPillarExample : MonoBehaviour
 
             // Loop animation
             SetPillarLoop();
-            // The loop ends only when DetectPillarStateChange clears m_pillarLoopMode. The current
-            // 2 s segment still completes.
+            // The loop is skipped if the pillar was switched off during the intro, and ends when
+            // DetectPillarStateChange clears m_pillarLoopMode. The current 2 s segment still
+            // completes.
             while (this.m_pillarLoopMode)
             {
                 yield return StartCoroutine(PlayPillarAnimation());
@@ -129,8 +130,8 @@ public class RuinPillarExample : MonoBehaviour
     /// </summary>
     private void DetectPillarStateChange()
     {
-        // Changes during a running sequence only end the loop. Because the previous value is then
-        // updated, they are not replayed afterwards.
+        // Changes during a running sequence only end the loop. Because the previous value is kept
+        // until the sequence ends, they are replayed afterwards.
         if (this.m_isOperational != this.m_isOperationalPrev)
             this.m_pillarLoopMode = false;
     }
@@ -149,13 +150,13 @@ public class RuinPillarExample : MonoBehaviour
             // While idle, this starts a coroutine every frame. It returns at once when no change
             // happened.
             StartCoroutine(UpdatePillar());
+
+            // Update prev states
+            if (this.m_isOperational != this.m_isOperationalPrev)
+                this.m_isOperationalPrev = this.m_isOperational;
         }
         else
             DetectPillarStateChange();
-
-        // Update prev states
-        if (this.m_isOperational != this.m_isOperationalPrev)
-            this.m_isOperationalPrev = this.m_isOperational;
     }
     private void Update()
     {
