@@ -288,7 +288,7 @@ public class SkirmisherEnemyLogic : PrototypeEnemyLogic
         // The decal is destroyed explicitly because it may have been unparented and would
         // otherwise outlive the enemy. The explosion VFX instance is removed after 3 s.
         Destroy(m_decalProjector.gameObject);
-        Destroy(Instantiate(m_explosionVFX, transform.position, transform.rotation), EXPLOSION_VFX_LIFETIME);
+        Destroy(Instantiate(m_explosionVFX, transform.position, transform.rotation).gameObject, EXPLOSION_VFX_LIFETIME);
         base.Die();
     }
 
