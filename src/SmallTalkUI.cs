@@ -18,10 +18,11 @@ public class SmallTalkUI : MonoBehaviour
         float preferredWidth = m_text. preferredWidth;
         float preferredHeight = m_text. preferredHeight;
 
-        // Long text is capped at MAX_WIDTH, but the height used is still from the unwrapped
-        // layout.
+        // Long text is capped at MAX_WIDTH, and its height is taken from the layout wrapped
+        // at that width.
         if (preferredWidth > MAX_WIDTH)
         {
+            preferredHeight = m_text.GetPreferredValues(text, MAX_WIDTH, 0f).y;
             m_text.GetComponent<RectTransform>().sizeDelta = new Vector2(MAX_WIDTH, preferredHeight);
         }
         else
@@ -30,6 +31,6 @@ public class SmallTalkUI : MonoBehaviour
         }
 
         // The bubble adds MARGIN horizontally only; its height follows the text.
-        GetComponent<RectTransform>().sizeDelta = new Vector2( m_text.GetComponent<RectTransform>().sizeDelta.x + MARGIN, m_text.preferredHeight );
+        GetComponent<RectTransform>().sizeDelta = new Vector2( m_text.GetComponent<RectTransform>().sizeDelta.x + MARGIN, preferredHeight );
     }
 }

@@ -67,6 +67,8 @@ namespace TMPro
 
         public float preferredHeight => 0f;
 
+        public Vector2 GetPreferredValues(string text, float width, float height) => Vector2.zero;
+
         public float alpha
         {
             get => color.a;
