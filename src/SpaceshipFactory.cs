@@ -32,7 +32,7 @@ public static class SpaceshipFactory
             if (ECS.EntityManager.HasComponent<MerchantTagComponent>(passenger.Passenger))
             {
                 // Merchants are additionally flagged so they get a slot.
-                ECS.EntityManager.AddComponent<MerchantNeedSlotTagComponent>(passenger.Passenger);
+                ecb.AddComponent<MerchantNeedSlotTagComponent>(passenger.Passenger);
             }
         }
 
