@@ -82,8 +82,9 @@ public class UnlockActionConfig : ActionConfig
             case UnlockActionType.UnlockPOITypes:
                 return m_unlockPOIMask;
             case UnlockActionType.UnlockUIObject:
-            case UnlockActionType.UnlockWorldMapContinent:
                 return m_uiTag;
+            case UnlockActionType.UnlockWorldMapContinent:
+                return m_continentConfig;
             case UnlockActionType.UnlockResearch:
                 return m_tier;
             default:
