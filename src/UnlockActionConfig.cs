@@ -85,6 +85,8 @@ public class UnlockActionConfig : ActionConfig
                 return m_uiTag;
             case UnlockActionType.UnlockWorldMapContinent:
                 return m_continentConfig;
+            case UnlockActionType.UnlockWorldMapPOI:
+                return m_pointOfInterestConfig;
             case UnlockActionType.UnlockResearch:
                 return m_tier;
             default:
