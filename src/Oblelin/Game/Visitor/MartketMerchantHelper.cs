@@ -225,7 +225,7 @@ namespace Oblelin.Game.Visitor
                         int _quantity = addItem.Quantity;
                         // Equipment adds one cart entry per unit with amount and max 1.
                         ItemQuantityRange tempUniqueItem = new ItemQuantityRange(
-                            addItem, 1, 1,
+                            addItem.ItemID, addItem.Rarity, addItem.Level, 1, 1, 1,
                             sellItem.OriginalUnitPrice, sellItem.CurrentUnitPrice);
                         for (int _i = 0; _i < _quantity; _i++)
                         {
