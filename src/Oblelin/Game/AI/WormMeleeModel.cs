@@ -1,84 +1,88 @@
 using System;
-using Oblelin.Engine.Events;
+using System.Collections;
+using System.Collections.Generic;
 using Game.Combat.Scripts.Weapons_New;
-using Game.Combat.Scripts.Weapons_New.DamageSources;
-using Game.Combat.Scripts.Weapons_New.Weapons;
-using JetBrains.Annotations;
+using Game.General.Scripts.Player.Base;
+using General.DataStructures;
 using UnityEngine;
 
 namespace Oblelin.Game.AI
 {
-    public class WormMeleePool : BehaviourPool<WormMeleeModel, WormMeleePool> { }
+	/// <summary>
+	/// A worm strike: after the config's delay, a ring grows from the strike point to Radius +
+	/// RingSize over LifeTime and reports each damageable once, when it is inside the ring's band.
+	/// </summary>
+	public class WormMeleeModel : MonoBehaviour, IDamageSource, IOwner, IReleasable<WormMeleeModel>
+	{
+		public event Action<WormMeleeModel> ReleaseEvent;
+		public event Action<WormMeleeModel, Collider, Vector3> CollisionEvent;
 
-    /// <summary>
-    /// Spawns a pooled melee model at the shooting point for each strike and turns its collisions
-    /// into damage and hit effects.
-    /// </summary>
-    public class WormMeleeExecutor : BaseCreatureExecutor<WormMeleeConfig, WormMeleeModel>
-    {
-        public WormMeleeExecutor(WormMeleeConfig config) : base(config) { }
-        
-        public override void Init()
-        {
-            base.Init();
-            
-            // Pre-warms the pool so strikes do not instantiate objects mid-fight. Each executor
-            // Init populates it again.
-            BehaviourPool<WormMeleeModel, WormMeleePool>.Populate( m_config.Model, m_config.Model.Population);
-        }
+		private const int MAX_COLLISION_COUNT = 16;
 
-        protected override WormMeleeModel Create(Transform transform)
-        {
-            WormMeleeModel model = BehaviourPool<WormMeleeModel, WormMeleePool>.Get(m_config.Model).Pop();
+		private static readonly NonAllocRaycast NON_ALLOC_RAYCAST = new NonAllocRaycast(MAX_COLLISION_COUNT);
 
-            // The handler is subscribed on every pop. Unless the model clears its subscribers when
-            // it returns to the pool, reused models raise the event several times.
-            model.CollisionEvent += OnCollisionEvent;
-            model.Owner          =  Owner;
-            model.LayerMask      =  LayerMask;
-            model.TargetMask     =  TargetMask;
+		private readonly HashSet<BaseDamageable> m_hits = new HashSet<BaseDamageable>();
+		private WormMeleeConfig m_config;
+		private float m_time;
+		private bool m_started;
 
-            Vector3    position = transform.position;
-            Quaternion rotation = transform.rotation;
+		public MapNullable<BaseCharacterLogic> Owner { get; set; }
+		public LayerMask LayerMask { get; set; }
+		public Oblelin.Engine.General.Runtime.BitMasks.TargetBitMask TargetMask { get; set; }
 
-            Transform modelTransform = model.transform;
+		public void Init(WormMeleeConfig config)
+		{
+			m_config = config;
+			m_started = false;
+			m_time = 0;
+			m_hits.Clear();
+			StartCoroutine(WaitForStrike());
+		}
 
-            modelTransform.position = position;
-            modelTransform.rotation = rotation;
-        
-            // Activated and the creation event raised before Init, so listeners see the model
-            // before it receives its config.
-            model.gameObject.SetActive(true);
+		private IEnumerator WaitForStrike()
+		{
+			yield return new WaitForSeconds(m_config.AOEDelay);
+			m_started = true;
+		}
 
-            EventBus.Dispatch(
-                              DamageSourceEvent.CREATED_EVENT,
-                              new DamageSourceCreatedEventArgs
-                              {
-                                  WeaponType   = Type,
-                                  DamageSource = model
-                              }
-                             );
+		private void Update()
+		{
+			if (!m_started)
+				return;
 
-            model.Init(m_config);
+			float t = m_config.LifeTime > 0 ? Mathf.Clamp01(m_time / m_config.LifeTime) : 1f;
+			float radius = Mathf.Lerp(0, m_config.Radius + m_config.RingSize, t);
+			NON_ALLOC_RAYCAST.SphereOverlap(transform.position, radius, LayerMask);
 
-            return model;
-        }
+			if (NON_ALLOC_RAYCAST.NotEmpty)
+			{
+				for (int i = 0; i < NON_ALLOC_RAYCAST.Count; i++)
+				{
+					NonAllocRaycast.Data result = NON_ALLOC_RAYCAST.Results[i];
+					if (result.Distance > radius - m_config.RingSize && CanHit(result.Collider))
+					{
+						Vector3 point = result.Collider.transform.position + new Vector3(0, m_config.ImpactHeight, 0);
+						CollisionEvent?.Invoke(this, result.Collider, point);
+					}
+				}
 
-        [UsedImplicitly]
-        private void OnCollisionEvent(WormMeleeModel source, Collider collider, Vector3 point)
-        {
-            // Each hit uses a pooled dealer that is reset first, so data from earlier hits does
-            // not carry over.
-            var dealer = BaseDamageDealerPool.Get(DealerConfig).Pop();
-        
-            dealer.ResetData();
-            dealer.DamageHandler = GetDamageHandler().ApplyWeaponType(Type);
-            // Damage originates from the model's position, not from the contact point. The contact
-            // point is used only for the VFX.
-            dealer.DealTo(collider, source, source.transform.position);
-        
-            // Assumes HitVFX holds a value. An empty one fails at this line.
-            BaseVfxPool.Get(m_config.HitVFX.Value).Pop().Play(point);
-        }
-    }
+				NON_ALLOC_RAYCAST.Clear();
+			}
+
+			m_time += Time.deltaTime;
+
+			if (m_time >= m_config.LifeTime)
+			{
+				// The executor subscribes again on the next pop, so every subscriber goes here.
+				CollisionEvent = null;
+				m_started = false;
+				ReleaseEvent?.Invoke(this);
+			}
+		}
+
+		private bool CanHit(Collider c)
+		{
+			return !Map<Collider, BaseDamageable>.Contains(c) || m_hits.Add(Map<Collider, BaseDamageable>.Get(c));
+		}
+	}
 }
