@@ -1,37 +1,95 @@
 using Oblelin.Engine;
-using Oblelin.Engine.Events;
 using Oblelin.Game.AI;
-using System;
+using Oblelin.Game.Combat.Missions;
 using System.Collections.Generic;
-using System.Linq;
-using UnityEngine;
 
 namespace Oblelin.Game.Combat.Missions
 {
     /// <summary>
-    /// Lists the enemies that must be killed; each must be a scene reference.
+    /// Objective that completes once every configured enemy that resolves to a live damageable has
+    /// died.
     /// </summary>
-    [MissionObjectiveNode("Kill enemies")]
-    public class KillEnemiesMissionObjectiveConfig : MissionObjectiveConfig
+    public class KillEnemiesMissionObjectiveLogic : MissionObjectiveLogic
     {
-        [SerializeField, Reference()] UniqueId[] m_enemies = Array.Empty<UniqueId>();
+        private KillEnemiesMissionObjectiveData m_data;
+        private KillEnemiesMissionObjectiveConfig m_config;
+        private HashSet<BaseDamageable> m_enemies;
 
-        public UniqueId[] Enemies => m_enemies;
-
-        public override MissionObjectiveData CreateMissionObjectiveData()
+        public KillEnemiesMissionObjectiveLogic(KillEnemiesMissionObjectiveData objectiveData, MissionObjectivesGraph.Node configNode)
+            : base(objectiveData, configNode)
         {
-            return new KillEnemiesMissionObjectiveData();
+            m_data = objectiveData;
+            m_config = (KillEnemiesMissionObjectiveConfig)configNode.Value;
         }
 
-        public override IEnumerable<Oblelin.Engine.Assets.AssetRef<GameObject>> Addressables => Enumerable.Empty<Oblelin.Engine.Assets.AssetRef<GameObject>>();
-    }
+        public override MissionObjectiveData MissionObjectiveData => m_data;
 
-    public class KillEnemiesMissionObjectiveData : MissionObjectiveData
-    {
-
-        public override MissionObjectiveLogic CreateLogic(MissionObjectivesGraph.Node configNode)
+        public override void Setup(MissionData missionData)
         {
-            return new KillEnemiesMissionObjectiveLogic(this, configNode);
+            base.Setup(missionData);
+
+            // Only enemies found in the scene are tracked and listed as targets; unresolved ids
+            // are skipped silently.
+            m_enemies = new HashSet<BaseDamageable>();
+            for (var i = 0; i < m_config.Enemies.Length; i++)
+            {
+                UniqueId enemyId = m_config.Enemies[i];
+                BaseDamageable enemyDamageable;
+                if (enemyId.TryGetMonoComponent(out enemyDamageable))
+                {
+                    enemyDamageable.DeathOfEvent += OnEnemyDeath;
+                    m_enemies.Add(enemyDamageable);
+
+                    m_data.TargetIds.Add(enemyId);
+                }
+            }
+
+            // If no configured enemy resolves, the objective completes immediately during setup.
+            if (m_enemies.Count == 0)
+            {
+                CompleteMissionObjective(MissionObjectiveStatus.Completed);
+            }
+        }
+
+        public override bool Update()
+        {
+            if (base.Update())
+            {
+                return true;
+            }
+
+            return false;
+        }
+
+        private void OnEnemyDeath(BaseDamageable damageable)
+        {
+            // Unsubscribe before removing so a repeated death event cannot decrement or re-report
+            // this enemy.
+            damageable.DeathOfEvent -= OnEnemyDeath;
+            m_enemies.Remove(damageable);
+
+            // Enemies carrying a ReferenceMonoComponent report its value to the objective before
+            // completion is checked.
+            if (damageable.TryGetComponent(out ReferenceMonoComponent replacedData))
+            {
+                UpdateObjective(replacedData.Value);
+            }
+
+            if (m_enemies.Count == 0)
+            {
+                CompleteMissionObjective(MissionObjectiveStatus.Completed);
+            }
+        }
+
+        public override void Destroy()
+        {
+            // Detaches every remaining death handler so dead-on-destroy enemies cannot call back
+            // into a finished objective.
+            foreach (var enemy in m_enemies)
+            {
+                enemy.DeathOfEvent -= OnEnemyDeath;
+            }
+            m_enemies.Clear();
         }
     }
 }
