@@ -1,257 +1,543 @@
-using System.Collections.Generic;
-using System.Threading;
-using System.Threading.Tasks;
 using Oblelin.Engine;
 using Oblelin.Engine.Events;
+using Oblelin.Engine.ZoneManagement;
 using Oblelin.Engine.UI;
+using Oblelin.Game.Combat.Missions;
 using Oblelin.Game.Input;
+using System;
+using System.Threading.Tasks;
+using TMPro;
 using UnityEngine;
-using UnityEngine.InputSystem;
+using UnityEngine.UI;
+using Oblelin.Game.Quest;
 
 namespace Oblelin.Game.UI
 {
+    using Quest;
+
     /// <summary>
-    /// Shows one quest with its visible objectives. UIEvent.On marks the completed look, and
-    /// State.IsMainQuest is an extra event bit.
+    /// Shows the tracked main and side quests in two separate elements, each with its own
+    /// cancellation scope and animation queue so that changes to one never wait on the other.
     /// </summary>
-    public class QuestTrackerElementUI : DataWidget<QuestData>, IUICustomEventProvider
+    public class QuestTrackerUI : UIWidget
     {
-        public bool IsCompletedState => m_dispatcher.State.IsActive(UIEvent.On);
-        public override UIEvent BuiltInEvents => UIEvent.On | UIEvent.Show;
-        public System.Type AdditionalEvents => _additionalEvents;
+        [SerializeField] private QuestTrackerElementUI m_mainQuestElementTracker = null;
+        [SerializeField] private QuestTrackerElementUI m_sideQuestElementTracker = null;
+        [SerializeField] private NewQuestNotificationUI m_newQuestNotification = null;
+        [SerializeField] private float m_newQuestNotificationTime;
+        [SerializeField] private OblelinInputBindingReference m_trackNewQuestInput = default;
 
-        [SerializeField]
-        private TextTarget m_questTitleText;
+        private IUIProcess m_mainQuestElementProcess = UICancellationScope.Empty;
+        private IAnimationProcess m_mainQuestAnimProcess = AnimationFactory.None;
 
-        [SerializeField]
-        private ListView m_objectiveListView;
+        private IUIProcess m_sideQuestElementProcess = UICancellationScope.Empty;
+        private IAnimationProcess m_sideQuestAnimProcess = AnimationFactory.None;
 
-        [SerializeField]
-        private QuestObjectiveElementUI m_objectivePrefab;
-
-        private IAnimationProcess m_animProcess = AnimationFactory.None;
-        private IUIProcess m_process = UICancellationScope.Empty;
-
-        private static readonly System.Type _additionalEvents = typeof(State);
-        private enum State
+        protected override void OnMonoStart()
         {
-            /// <summary>
-            /// Kept at a high bit so it does not overlap the built-in UIEvent flags on the same
-            /// dispatcher.
-            /// </summary>
-            IsMainQuest = 1 << 19,
+            base.OnMonoStart();
+
+            // Non-instant on start, so a quest already tracked at startup animates in.
+            UpdateTrackedMainQuest(false);
+            UpdateTrackedSideQuest(false);
         }
 
-        public void Refresh()
+        private void UpdateTrackedMainQuest(bool instant = false)
         {
-            var questData = Data;
-            m_questTitleText.Set(questData.QuestConfig.QuestNameLoc);
-            m_dispatcher.Dispatch(State.IsMainQuest, questData.QuestCategory == QuestCategory.MainQuest);
-            // Applied instantly. The animated completion goes through TriggerComplete.
-            m_dispatcher.Dispatch(UIEvent.On, questData.IsCompleted(), true);
-            RefreshQuestObjectives();
+            UpdateTrackedQuest(QuestManager.Instance.GetTrackedMainQuest(), m_mainQuestElementTracker, instant);
         }
 
-        protected override void OnDataSet(QuestData data)
+        private void UpdateTrackedSideQuest(bool instant = false)
         {
-            Refresh();
-        }
-
-        protected override void OnDataRelease(QuestData data)
-        {
-        }
-
-        public void Clear()
-        {
-            m_objectiveListView.RemoveAll();
-        }
-
-        public Task TriggerComplete(CancellationToken token = default)
-        {
-            return m_dispatcher.Dispatch(UIEvent.On, true, false, token);
-        }
-
-        public void RefreshQuestObjectives()
-        {
-            // Stops any running progress update so it cannot add or remove rows while the list is
-            // rebuilt.
-            m_process.Cancel();
-            // A fresh animation process means later waits ignore animations from rows that are
-            // about to be removed.
-            m_animProcess = AnimationFactory.Create();
-            m_objectiveListView.RemoveAll();
-            if (Data != null)
-            {
-                var currentObjectives = Data.CurrentQuestObjectives;
-                for (int i = 0; i < currentObjectives.Count; i++)
-                {
-                    if (currentObjectives[i].IsHidden())
-                    {
-                        continue;
-                    }
-                    m_objectiveListView.Add(m_objectivePrefab).Setup(currentObjectives[i]);
-                }
-            }
+            UpdateTrackedQuest(QuestManager.Instance.GetTrackedSideQuest(), m_sideQuestElementTracker, instant);
         }
 
         /// <summary>
-        /// If the objective already has a row, it only plays the completion animation. Otherwise
-        /// the whole list is rebuilt so the objective appears.
+        /// Shows and sets up the element when a quest is tracked, otherwise hides it; instant skips
+        /// the animation.
         /// </summary>
-        public void OnQuestObjectiveCompleted(QuestObjectiveData questObjectiveData)
+        private void UpdateTrackedQuest(QuestData trackedQuest, QuestTrackerElementUI questTrackerElementUI, bool instant = false)
         {
-            if(Data != null)
+            if (trackedQuest != null)
             {
-                for (int i = 0; i < m_objectiveListView.Count; i++)
+                // Show is only called when not already showing, so a refresh of the same element
+                // does not replay its entry animation.
+                if (!questTrackerElementUI.IsShowing)
                 {
-                    if (m_objectiveListView[i] is QuestObjectiveElementUI element && element.Data == questObjectiveData)
-                    {
-                        m_animProcess.Add(element.TriggerComplete(default));
-                        return;
-                    }
+                    if (instant) { questTrackerElementUI.ShowInstant(); } else { questTrackerElementUI.Show(); }
                 }
-                RefreshQuestObjectives();
-            }
-        }
-
-        public void OnQuestProgressLevelUpdated()
-        {
-            ProgressUpdateTask(Data).UnityDebugCatch<System.Exception>();
-        }
-
-        /// <summary>
-        /// Runs in two passes after earlier animations finish. First it refreshes rows that are
-        /// still current and active and removes the rest. Then it adds the active current
-        /// objectives that have no row yet.
-        /// </summary>
-        async Task ProgressUpdateTask(QuestData questData)
-        {
-            using var scope = new UICancellationScope();
-            // Stored so RefreshQuestObjectives can cancel this pass while it is waiting.
-            m_process = scope;
-            await m_animProcess.Wait();
-            if (scope.Token.IsCancellationRequested)
-            {
-                return;
-            }
-            var currentObjectives =  questData.CurrentQuestObjectives;
-            QuestObjectiveData existObjective = null;
-            for (int i = 0; i < m_objectiveListView.Count; i++)
-            {
-                if (m_objectiveListView[i] is QuestObjectiveElementUI element)
-                {
-                    existObjective = element.Data;
-                    if (questData.IsInCurrentObjective(existObjective) && existObjective.IsActive())
-                    {
-                        element.RefreshProgress();
-                    }
-                    else
-                    {
-                        m_animProcess.Add(m_objectiveListView.RemoveElementAt(i, false, scope.Token));
-                        // Removal shifts the later rows down, so the index is stepped back to
-                        // avoid skipping one.
-                        i--;
-                    }
-                }
-            }
-
-            await m_animProcess.Wait();
-
-            // Cancelled during the removal animations, so no rows are added to a list that has
-            // since been rebuilt.
-            if (scope.Token.IsCancellationRequested)
-            {
-                return;
-            }
-
-            // Also holds the last objective looked at in the first pass, even if its row was
-            // removed, so that objective is not added back in the same pass.
-            HashSet<QuestObjectiveData> readyObjectiveDatas = new HashSet<QuestObjectiveData> { existObjective };
-            for (int i = 0; i < m_objectiveListView.Count; i++)
-            {
-                if (m_objectiveListView[i] is QuestObjectiveElementUI element)
-                {
-                    readyObjectiveDatas.Add(element.Data);
-                }
-            }
-            for (int i = 0; i < currentObjectives.Count; i++)
-            {
-                if (!readyObjectiveDatas.Contains(currentObjectives[i]) &&
-                    currentObjectives[i].IsActive())
-                {
-                    m_objectiveListView.Add(m_objectivePrefab).Setup(currentObjectives[i]);
-                }
-            }
-        }
-
-        public void OnQuestObjectiveCompletionCountUpdated(QuestObjectiveData questObjectiveData)
-        {
-            // Ignores updates for objectives that belong to a different quest.
-            if (Data != null && Data == questObjectiveData.QuestDataReference)
-            {
-                for (int i = 0; i < m_objectiveListView.Count; i++)
-                {
-                    if (m_objectiveListView[i] is QuestObjectiveElementUI element && element.Data == questObjectiveData)
-                    {
-                        element.RefreshProgress();
-                        return;
-                    }
-                }
-            }
-        }
-
-        public void AddQuestObjectiveElement(QuestObjectiveData questObjectiveData)
-        {
-            m_objectiveListView.Add(m_objectivePrefab).Setup(questObjectiveData);
-        }
-    }
-
-    public class QuestObjectiveElementUI : DataWidget<QuestObjectiveData>
-    {
-        [SerializeField]
-        private TextTarget m_objectiveText;
-
-        [SerializeField]
-        private TextTarget m_objectiveProgressNumberText;
-
-        public override UIEvent BuiltInEvents => UIEvent.On | UIEvent.Show;
-
-        protected override void OnDataSet(QuestObjectiveData data)
-        {
-            RefreshProgress();
-        }
-
-        protected override void OnDataRelease(QuestObjectiveData data)
-        {
-        }
-
-        public void RefreshProgress()
-        {
-            string progressText = Data.ShowQuestCompletionCounter ? $"{Data.CompletionCount}/{Data.MaxCompletionCount()}" : string.Empty;
-            m_objectiveProgressNumberText.Set(progressText);
-            QuestObjectiveConfig objectiveConfig = Data.QuestObjectiveConfig;
-            var locPack = objectiveConfig.TextLockPack;
-            // A missing term shows the config name on screen and logs a warning, so it is caught
-            // during testing instead of showing blank text.
-            if (string.IsNullOrEmpty(locPack.TextLoc.mTerm))
-            {
-                m_objectiveText.Set(objectiveConfig.name + " has empty lockey");
-                Debug.LogWarning($"{objectiveConfig} has empty lockey", objectiveConfig);
+                questTrackerElementUI.Setup(trackedQuest);
             }
             else
             {
-                m_objectiveText.Set(locPack);
+                if (instant) { questTrackerElementUI.HideInstant(); }
+                else { questTrackerElementUI.Hide(); }
             }
 
-            bool completed = Data.IsCompleted();
-            m_dispatcher.Dispatch(UIEvent.On, completed, true);
-
+            // Before init, an element left hidden with no quest is forced to the instant-hidden
+            // state so it does not start in a half-shown layout.
+            if (!HasInited && trackedQuest == null && !questTrackerElementUI.IsShowing)
+            {
+                questTrackerElementUI.HideInstant();
+            }
         }
 
-        public Task TriggerComplete(CancellationToken token)
+        #region Event Callbacks
+
+        private void OnTrackedMainQuestChanged(QuestData nextQuest)
         {
-            return m_dispatcher.Dispatch(UIEvent.On, true, false, token);
+            // Fire-and-forget; exceptions are routed to the Unity log by UnityDebugCatch instead
+            // of being lost with the task.
+            TrackNewMainQuestTask(nextQuest).UnityDebugCatch<Exception>();
         }
+
+        /// <summary>
+        /// Hides the current main quest and shows the next one, queuing both on the main animation
+        /// process so later changes run after this one.
+        /// </summary>
+        private async Task TrackNewMainQuestTask(QuestData nextQuest, bool instant = false)
+        {
+            if (instant)
+            {
+                // Instant mode drops whatever the animated path had queued, so a pending hide or
+                // show cannot land after the instant setup.
+                CancelAllWait(nextQuest.QuestCategory);
+
+                m_mainQuestElementTracker.HideInstant();
+                if (nextQuest != null)
+                {
+                    m_mainQuestElementTracker.ShowInstant();
+                    m_mainQuestElementTracker.Setup(nextQuest);
+                }
+                return;
+            }
+
+            // Before hiding the last quest, if some animation is still playing, then wait for it to finish
+            await m_mainQuestAnimProcess.Wait();
+
+            using (var scope = new UICancellationScope())
+            {
+                // Storing the scope lets CancelAllWait stop this transition while it is still in
+                // progress.
+                m_mainQuestElementProcess = scope;
+
+                if (m_mainQuestElementTracker.IsShowing)
+                {
+                    m_mainQuestAnimProcess.Add(
+                        m_mainQuestElementTracker.Hide(scope.Token)
+                    );    
+                }
+
+                // After hiding the last quest, we should check cancel flag immediately
+                if (scope.Token.IsCancellationRequested) 
+                { 
+                    return; 
+                }
+
+                // A null quest leaves the element hidden with nothing shown.
+                if (nextQuest != null)
+                {
+                    m_mainQuestAnimProcess.Add(
+                        m_mainQuestElementTracker.Show(scope.Token)
+                    );
+                    // Setup runs after Show is queued, so the element is filled while its entry
+                    // animation plays.
+                    m_mainQuestElementTracker.Setup(nextQuest);
+                }
+            }
+        }
+        
+        private void OnTrackedSideQuestChanged(QuestData nextQuest)
+        {
+            TrackNewSideQuestTask(nextQuest).UnityDebugCatch<Exception>();
+        }
+
+        /// <summary>
+        /// Same flow as the main quest path, using the side quest element, scope and animation
+        /// queue.
+        /// </summary>
+        private async Task TrackNewSideQuestTask(QuestData nextQuest, bool instant = false)
+        {
+            if (instant)
+            {
+                // Instant mode drops whatever the animated path had queued, so a pending hide or
+                // show cannot land after the instant setup.
+                CancelAllWait(nextQuest.QuestCategory);
+
+                m_sideQuestElementTracker.HideInstant();
+                if (nextQuest != null)
+                {
+                    m_sideQuestElementTracker.ShowInstant();
+                    m_sideQuestElementTracker.Setup(nextQuest);
+                }
+                return;
+            }
+
+            // Waits for any running side quest animation to end before hiding the last quest.
+            await m_sideQuestAnimProcess.Wait();
+
+            using (var scope = new UICancellationScope())
+            {
+                m_sideQuestElementProcess = scope;
+
+                if (m_sideQuestElementTracker.IsShowing)
+                {
+                    m_sideQuestAnimProcess.Add(
+                        m_sideQuestElementTracker.Hide(scope.Token)
+                    );    
+                }
+
+                // After hiding the last quest, we should check cancel flag immediately
+                if (scope.Token.IsCancellationRequested) 
+                { 
+                    return; 
+                }
+
+                if (nextQuest != null)
+                {
+                    m_sideQuestAnimProcess.Add(
+                        m_sideQuestElementTracker.Show(scope.Token)
+                    );
+                    m_sideQuestElementTracker.Setup(nextQuest);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Resets both elements with no animation, so nothing from a cleared quest stays visible.
+        /// </summary>
+        private void OnAllQuestCleared()
+        {
+            m_mainQuestElementTracker.Clear();
+            m_mainQuestElementTracker.HideInstant();
+
+            m_sideQuestElementTracker.Clear();
+            m_sideQuestElementTracker.HideInstant();
+        }
+
+        #endregion
+
+        protected override void OnMonoAwake()
+        {
+            base.OnMonoAwake();
+
+            // Real animation processes replace the None placeholders here, so queuing and waiting
+            // work from Awake onward.
+            m_mainQuestAnimProcess = AnimationFactory.Create();
+            m_sideQuestAnimProcess = AnimationFactory.Create();
+        }
+        
+        #region Unity Callback & Event Management
+
+        private void OnEnable()
+        {
+            EventBus.AddListener<QuestData>(QuestEvents.QUEST_COMPLETED,                OnQuestCompleted);
+            EventBus.AddListener<QuestData>(QuestEvents.TRACKED_MAINQUEST_CHANGED,      OnTrackedMainQuestChanged);
+            EventBus.AddListener<QuestData>(QuestEvents.TRACKED_SIDEQUEST_CHANGED,      OnTrackedSideQuestChanged);
+            EventBus.AddListener<QuestData>(QuestEvents.UNTRACKED_SIDEQUEST_ADDED,      OnUntrackedSideQuestAdded);
+            EventBus.AddListener(QuestEvents.ALL_QUEST_CLEAR,                           OnAllQuestCleared);
+
+            EventBus.AddListener<QuestData>(QuestEvents.ON_QUEST_PROGRESS_LEVEL_CHANGED,    OnQuestProgressLevelUpdated);
+            EventBus.AddListener<QuestObjectiveData>(QuestEvents.QUESTOBJECTIVE_COMPLETED,  OnQuestObjectiveCompleted);
+            EventBus.AddListener<QuestObjectiveData>(QuestEvents.QUESTOBJECTIVE_COMPLETION_COUNT_UPDATED,  OnQuestObjectiveCompletionCountUpdated);
+            EventBus.AddListener<QuestObjectiveData>(QuestEvents.QUESTOBJECTIVE_REVEALED,  OnQuestObjectiveRevealed);
+
+            EventBus.AddListener(InputEvents.INPUT_UPDATED,   OnInputUpdated);
+            EventBus.AddListener<MissionData>(MissionEvent.MISSION_STARTED, OnMissionStarted);
+            EventBus.AddListener<Zone>(ZoneEvents.ON_AFTER_ZONE_LOAD, OnZoneLoaded);
+            
+            // On re-enable after init, catches up with tracking changes missed while the listeners
+            // were removed; skipped during a mission because missions hide the tracker.
+            if (HasInited && !GameData.Instance.IsInMission)
+            {
+                UpdateTrackedMainQuest(true);
+                UpdateTrackedSideQuest(true);
+            }
+        }
+
+        private void OnDisable()
+        {
+            EventBus.RemoveListener<QuestData>(QuestEvents.QUEST_COMPLETED,                  OnQuestCompleted);
+            EventBus.RemoveListener<QuestData>(QuestEvents.TRACKED_MAINQUEST_CHANGED,        OnTrackedMainQuestChanged);
+            EventBus.RemoveListener<QuestData>(QuestEvents.TRACKED_SIDEQUEST_CHANGED,        OnTrackedSideQuestChanged);
+            EventBus.RemoveListener<QuestData>(QuestEvents.UNTRACKED_SIDEQUEST_ADDED,        OnUntrackedSideQuestAdded);
+            EventBus.RemoveListener(QuestEvents.ALL_QUEST_CLEAR,                   OnAllQuestCleared);
+
+            EventBus.RemoveListener<QuestData>(QuestEvents.ON_QUEST_PROGRESS_LEVEL_CHANGED,    OnQuestProgressLevelUpdated);
+            EventBus.RemoveListener<QuestObjectiveData>(QuestEvents.QUESTOBJECTIVE_COMPLETED,  OnQuestObjectiveCompleted);
+            EventBus.RemoveListener<QuestObjectiveData>(QuestEvents.QUESTOBJECTIVE_COMPLETION_COUNT_UPDATED,  OnQuestObjectiveCompletionCountUpdated);
+            EventBus.RemoveListener<QuestObjectiveData>(QuestEvents.QUESTOBJECTIVE_REVEALED,  OnQuestObjectiveRevealed);
+            
+            EventBus.RemoveListener(InputEvents.INPUT_UPDATED,  OnInputUpdated);
+            EventBus.RemoveListener<MissionData>(MissionEvent.MISSION_STARTED, OnMissionStarted);
+            EventBus.RemoveListener<Zone>(ZoneEvents.ON_AFTER_ZONE_LOAD, OnZoneLoaded);
+        }
+        
+        private void OnInputUpdated()
+        {
+            UpdateTrackedMainQuest();
+            UpdateTrackedSideQuest();
+        }
+
+        /// <summary>
+        /// The notification is hidden in every case; tracking only changes when a quest was
+        /// confirmed.
+        /// </summary>
+        private void OnTrackConfirmed(QuestData quest)
+        {
+            m_newQuestNotification.Hide();
+            if (quest != null)
+            {
+                QuestManager.Instance.TrySetTrackedQuest(quest);
+            }
+        }
+
+        private void OnUntrackedSideQuestAdded(QuestData newQuest)
+        {
+            m_newQuestNotification.ShowNotification(newQuest, OnTrackConfirmed);
+        }
+
+        private void OnQuestCompleted(QuestData completedQuest)
+        {
+            // Cancels running transitions for that category first, so the completion animation is
+            // not overlapped by an older hide or show.
+            CancelAllWait(completedQuest.QuestCategory);
+
+            // Always queued on the main animation process, even for side quests, so main quest
+            // transitions wait for any completion sequence.
+            m_mainQuestAnimProcess.Add(
+                OnQuestCompleteTask(completedQuest).UnityDebugCatch<Exception>()
+            );
+        }
+
+        /// <summary>
+        /// Plays the completion effect, then hides the element, unless the scope was cancelled in
+        /// between; a completed quest that is not tracked does nothing.
+        /// </summary>
+        private async Task OnQuestCompleteTask(QuestData completedQuest)
+        {
+            using (var scope = new UICancellationScope())
+            {
+                if (completedQuest == QuestManager.Instance.GetTrackedMainQuest())
+                {
+                    m_mainQuestElementProcess = scope;
+
+                    await m_mainQuestElementTracker.TriggerComplete(scope.Token);
+                    if (scope.Token.IsCancellationRequested)
+                    {
+                        return;
+                    }
+                    await m_mainQuestElementTracker.Hide(scope.Token);
+                }
+                else if (completedQuest == QuestManager.Instance.GetTrackedSideQuest())
+                {
+                    m_sideQuestElementProcess = scope;
+
+                    m_sideQuestAnimProcess.Add(
+                        m_sideQuestElementTracker.TriggerComplete(scope.Token)
+                    );
+
+                    // The side quest path waits on the whole side queue, so a transition queued
+                    // earlier also finishes before the hide.
+                    await m_sideQuestAnimProcess.Wait();
+                    if (scope.Token.IsCancellationRequested)
+                    {
+                        return;
+                    }
+
+                    m_sideQuestAnimProcess.Add(
+                        m_sideQuestElementTracker.Hide(scope.Token)
+                    );
+                }
+            }
+        }
+
+        private void OnQuestObjectiveRevealed(QuestObjectiveData questObjective)
+        {
+            var quest = questObjective.QuestDataReference;
+            // If the tracker shows a different quest, the element is rebuilt from the updated
+            // quest and already includes this objective, so it is not added a second time.
+            if (TryDoForceRefreshIfNeed(quest)) { return; }
+
+            switch (quest.QuestCategory)
+            {
+                case QuestCategory.MainQuest:
+                    m_mainQuestElementTracker.AddQuestObjectiveElement(questObjective);
+                    break;
+                case QuestCategory.SideQuest:
+                    if (m_sideQuestElementTracker.Data == quest)
+                    {
+                        m_sideQuestElementTracker.AddQuestObjectiveElement(questObjective);
+                    }
+                    break;
+            }
+        }
+
+        private void OnQuestObjectiveCompletionCountUpdated(QuestObjectiveData questObjective)
+        {
+            var quest = questObjective.QuestDataReference;
+
+            // Completed quests are left to the completion animation instead of updating counts.
+            if (quest.IsCompleted()) { return; }
+
+            switch (quest.QuestCategory)
+            {
+                case QuestCategory.MainQuest:
+                    if (quest != QuestManager.Instance.GetTrackedMainQuest()) { return; }
+
+                    if (m_mainQuestElementTracker.Data == quest)
+                    {
+                        m_mainQuestElementTracker.OnQuestObjectiveCompletionCountUpdated(questObjective);
+                        return;
+                    }
+                    break;
+                case QuestCategory.SideQuest:
+                    if (quest != QuestManager.Instance.GetTrackedSideQuest()) { return; }
+
+                    if (m_sideQuestElementTracker.Data == quest)
+                    {
+                        m_sideQuestElementTracker.OnQuestObjectiveCompletionCountUpdated(questObjective);
+                        return;
+                    }
+                    break;
+            }
+
+            // Reached only when the tracked quest is not the one displayed; a rebuild happens only
+            // once some progress exists.
+            if (questObjective.CompletionCount > 0)
+            {
+                TryDoForceRefreshIfNeed(quest);
+            }
+        }
+
+        private void OnQuestObjectiveCompleted(QuestObjectiveData questObjective)
+        {
+            if (TryDoForceRefreshIfNeed(questObjective.QuestDataReference)) { return; }
+
+            switch (questObjective.QuestDataReference.QuestCategory)
+            {
+                case QuestCategory.MainQuest:
+                    m_mainQuestElementTracker.OnQuestObjectiveCompleted(questObjective);
+                    break;
+                case QuestCategory.SideQuest:
+                    m_sideQuestElementTracker.OnQuestObjectiveCompleted(questObjective);
+                    break;
+            }
+        }
+
+        private void OnQuestProgressLevelUpdated(QuestData quest)
+        {
+            if (TryDoForceRefreshIfNeed(quest)) { return; }
+
+            switch (quest.QuestCategory)
+            {
+                case QuestCategory.MainQuest:
+                    m_mainQuestElementTracker.OnQuestProgressLevelUpdated();
+                    break;
+                case QuestCategory.SideQuest:
+                    if (m_sideQuestElementTracker.Data == quest)
+                    {
+                        m_sideQuestElementTracker.OnQuestProgressLevelUpdated();
+                    }
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Returns true when the element was rebuilt, telling the caller to skip its incremental
+        /// update. Main quests rebuild whenever they differ from the display; side quests only when
+        /// the displayed one is already completed.
+        /// </summary>
+        private bool TryDoForceRefreshIfNeed(QuestData updatedQuest)
+        {
+            if (updatedQuest.QuestCategory == QuestCategory.MainQuest)
+            {
+                var trackingQuest = m_mainQuestElementTracker.Data;
+                if (trackingQuest != updatedQuest)
+                {
+                    ForceRefreshToQuest(updatedQuest);
+                    return true;
+                }
+            }
+            else if (updatedQuest.QuestCategory == QuestCategory.SideQuest)
+            {
+                var trackingQuest = m_sideQuestElementTracker.Data;
+                // An element holding no quest is not treated as completed, so it is not rebuilt.
+                if (trackingQuest != updatedQuest && trackingQuest != null && trackingQuest.IsCompleted())
+                {
+                    ForceRefreshToQuest(updatedQuest);
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
+        private void ForceRefreshToQuest(QuestData quest)
+        {
+            switch (quest.QuestCategory)
+            {
+                case QuestCategory.MainQuest:
+                    m_mainQuestElementTracker.HideInstant();
+
+                    TrackNewMainQuestTask(quest, true).UnityDebugCatch<Exception>();
+                    break;
+                case QuestCategory.SideQuest:
+                    m_sideQuestElementTracker.HideInstant();
+
+                    TrackNewSideQuestTask(quest, true).UnityDebugCatch<Exception>();
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Fresh animation processes replace the old ones, so later waits do not block on
+        /// animations from the cancelled transition.
+        /// </summary>
+        private void CancelAllWait(QuestCategory questCategory)
+        {
+            switch (questCategory)
+            {
+                case QuestCategory.MainQuest:
+                    m_mainQuestElementProcess.Cancel();
+                    m_mainQuestAnimProcess = AnimationFactory.Create();
+                    break;
+                case QuestCategory.SideQuest:
+                    m_sideQuestElementProcess.Cancel();
+                    m_sideQuestAnimProcess = AnimationFactory.Create();
+                    break;
+            }
+        }
+
+        private void OnMissionStarted(MissionData mission)
+        {
+            HideQuestTracker();
+        }
+
+        private void HideQuestTracker()
+        {
+            m_mainQuestElementTracker.HideInstant();
+            m_sideQuestElementTracker.HideInstant();
+        }
+
+        private void OnZoneLoaded(Zone zone)
+        {
+            // Only the basecamp zone brings the elements back after a mission hid them; other
+            // zones keep the current state.
+            if (zone.Id == SingletonScriptableObject<GameConfiguration>.Instance.BasecampZone)
+            {
+                if (QuestManager.Instance.GetTrackedMainQuest() != null)
+                {
+                    m_mainQuestElementTracker.Show();
+                }
+                if (QuestManager.Instance.GetTrackedSideQuest() != null)
+                {
+                    m_sideQuestElementTracker.Show();
+                }
+            }
+        }
+
+        #endregion
     }
 
 }
