@@ -62,18 +62,18 @@ namespace Oblelin.Engine.Database
         {
             byte[] gbytes = new byte[16];
             int bytes = 8;
-            long num = m_low;
+            long half = m_low;
             int index;
             for (index = 0; index < bytes; ++index)
             {
-                gbytes[index] = (byte) (num & (long) byte.MaxValue);
-                num >>= 8;
+                gbytes[index] = (byte) (half & (long) byte.MaxValue);
+                half >>= 8;
             }
-            num = this.m_high;
+            half = this.m_high;
             for (index = 0; index < bytes; ++index)
             {
-                gbytes[index + bytes] = (byte) (num & (long) byte.MaxValue);
-                num >>= 8;
+                gbytes[index + bytes] = (byte) (half & (long) byte.MaxValue);
+                half >>= 8;
             }
             return new Guid(gbytes).ToString();
         }
