@@ -66,13 +66,13 @@ namespace Oblelin.Engine.Database
             int index;
             for (index = 0; index < bytes; ++index)
             {
-                gbytes[index] = (byte) (half & (long) byte.MaxValue);
+                gbytes[index] = (byte) (half & byte.MaxValue);
                 half >>= 8;
             }
             half = this.m_high;
             for (index = 0; index < bytes; ++index)
             {
-                gbytes[index + bytes] = (byte) (half & (long) byte.MaxValue);
+                gbytes[index + bytes] = (byte) (half & byte.MaxValue);
                 half >>= 8;
             }
             return new Guid(gbytes).ToString();
