@@ -109,14 +109,14 @@ namespace Oblelin.Engine.Database
         /// </summary>
         public int CompareTo(object obj)
         {
-            ConfigId hash;
+            ConfigId other;
             if (obj is ConfigId)
-                hash = (ConfigId) obj;
+                other = (ConfigId) obj;
             else
                 return -1;
-            if (this.m_low.CompareTo(hash.m_low) != 0)
-                return this.m_low.CompareTo(hash.m_low);
-            return this.m_high.CompareTo(hash.m_high);
+            if (this.m_low.CompareTo(other.m_low) != 0)
+                return this.m_low.CompareTo(other.m_low);
+            return this.m_high.CompareTo(other.m_high);
         }
         
         /// <summary>
