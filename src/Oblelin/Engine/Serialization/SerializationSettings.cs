@@ -166,7 +166,7 @@ namespace Oblelin.Engine.Serialization
             {
                 // The id comes from the runtime hash, which need not stay the same between runs.
                 // The new entry is also not added to the lookup maps.
-                id = (int)type.GetHashCode();
+                id = type.GetHashCode();
                 m_types.Add(new TypeSerializedData
                 {
                     Name = type.AssemblyQualifiedName,
