@@ -300,7 +300,7 @@ namespace Oblelin.Engine.UI
         
         public IEnumerator<TElement> GetEnumerator()
         {
-            return (IEnumerator<TElement>) m_elements.GetEnumerator();
+            return m_elements.GetEnumerator();
         }
         
         IEnumerator IEnumerable.GetEnumerator()
