@@ -64,8 +64,8 @@ namespace Oblelin.Engine
         {
             // The complement is masked back to FullMask so undeclared bits stay clear. For
             // example, with FullMask 7, Inverse(1) gives 6.
-            var temp = ~(int) (object) value;
-            return Overlap(FullMask, temp);
+            var complement = ~(int) (object) value;
+            return Overlap(FullMask, complement);
         }
     }
 
