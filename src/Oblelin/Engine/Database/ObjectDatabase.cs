@@ -116,14 +116,12 @@ namespace Oblelin.Engine.Database
             {
                 if (m_dictionary.TryGetValue(id, out var databaseObject))
                 {
-                    var cast = databaseObject as DatabaseObject;
-
-                    if (cast == null)
+                    if (databaseObject == null)
                     {
                         Debug.LogWarning($"Type missmatch for '{id}' Object");
                     }
 
-                    result.Add(cast);
+                    result.Add(databaseObject);
                 }
                 else
                 {
