@@ -20,27 +20,27 @@ namespace Oblelin.Engine.UI.Reddot
         private void Update()
         {
             int count = m_targets.Count;
-            ReddotUI tempDot = null;
-            IListViewReddotSpawner tmepSpawner = null;
+            ReddotUI dot = null;
+            IListViewReddotSpawner spawner = null;
 
             for (int i = 0; i < count; i++)
             {
-                tmepSpawner = m_targets[i];
+                spawner = m_targets[i];
                 // Only enabled spawners are polled, so this loop spawns any dot that became
                 // needed.
-                if (tmepSpawner.enabled)
+                if (spawner.enabled)
                 {
-                    tmepSpawner.SpawnIfContextActivated(false);
-                    tempDot = tmepSpawner.DotInstance;
+                    spawner.SpawnIfContextActivated(false);
+                    dot = spawner.DotInstance;
 
-                    if (tempDot == null)
+                    if (dot == null)
                     {
                         continue;
                     }
 
-                    var dotOption = tmepSpawner.DotOption;
+                    var dotOption = spawner.DotOption;
 
-                    UIUtility.SetUIElementPosition(tempDot.ReddotRectTransfrom, dotOption.PostionOffsetType, dotOption.DotPivot, dotOption.PositionTarget, dotOption.ExtraPositionOffset);
+                    UIUtility.SetUIElementPosition(dot.ReddotRectTransfrom, dotOption.PostionOffsetType, dotOption.DotPivot, dotOption.PositionTarget, dotOption.ExtraPositionOffset);
                 }
             }
         }
