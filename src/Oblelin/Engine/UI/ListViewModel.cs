@@ -12,9 +12,9 @@ namespace Oblelin.Engine.UI
 	public class ListViewModel<TPrefab, TData>: IListViewModel, IListModelListener<TData> where TPrefab: Component
 	{	
 		public delegate void Setup(TPrefab instance, int index, bool empty);
-		private readonly List<(TPrefab item1, ListViewModelEventProvider item2)> m_instances = new ();
+		private readonly List<(TPrefab instance, ListViewModelEventProvider eventProvider)> m_instances = new ();
 		private readonly SetupData m_data;
-		public TPrefab this[int index] => m_instances[index].Item1;
+		public TPrefab this[int index] => m_instances[index].instance;
 		
 		private int m_nonEmptyInstanceCount = 0;
 		
@@ -63,8 +63,8 @@ namespace Oblelin.Engine.UI
 			// An empty padding slot is reused if one is left, so no new instance is needed.
 			if(m_nonEmptyInstanceCount < m_instances.Count)
 			{
-				m_data.SetupFunc(m_instances[m_nonEmptyInstanceCount].Item1, m_nonEmptyInstanceCount, false);
-				m_instances[m_nonEmptyInstanceCount].Item2.TriggerAdd();
+				m_data.SetupFunc(m_instances[m_nonEmptyInstanceCount].instance, m_nonEmptyInstanceCount, false);
+				m_instances[m_nonEmptyInstanceCount].eventProvider.TriggerAdd();
 				m_nonEmptyInstanceCount++;
 				return;
 			}
@@ -82,8 +82,8 @@ namespace Oblelin.Engine.UI
 
 		void IListModelListener<TData>.OnRemoved(TData data, int index)
 		{
-			m_instances[index].Item2.TriggerRemoved();
-			m_data.ListView.Remove(m_instances[index].Item1);
+			m_instances[index].eventProvider.TriggerRemoved();
+			m_data.ListView.Remove(m_instances[index].instance);
 			m_instances.RemoveAt(index);
 			
 			m_nonEmptyInstanceCount--;
@@ -107,9 +107,9 @@ namespace Oblelin.Engine.UI
 			// one.
 			for (int i = 0; i < m_instances.Count; i++)
 			{
-				m_data.SetupFunc(m_instances[i].Item1, i, i >= m_nonEmptyInstanceCount);
-				m_instances[i].Item1.ISetup(new DataListIndex() { Index = i });
-				m_instances[i].Item1.transform.SetSiblingIndex(i);
+				m_data.SetupFunc(m_instances[i].instance, i, i >= m_nonEmptyInstanceCount);
+				m_instances[i].instance.ISetup(new DataListIndex() { Index = i });
+				m_instances[i].instance.transform.SetSiblingIndex(i);
 			}
 		}
 
@@ -120,18 +120,18 @@ namespace Oblelin.Engine.UI
 			var value = m_instances[from];
 			m_instances.RemoveAt(from);
 			m_instances.Insert(to, value);
-			value.Item2.TriggerMoved();
+			value.eventProvider.TriggerMoved();
 
 			for (int i = 0; i < m_instances.Count; i++)
 			{
 				// Padding slots keep their empty state; only their index is updated.
 				if(i < m_nonEmptyInstanceCount)
 				{
-					m_data.SetupFunc(m_instances[i].Item1, i, false);
+					m_data.SetupFunc(m_instances[i].instance, i, false);
 				}
 				
-				m_instances[i].Item1.ISetup(new DataListIndex() { Index = i });
-				m_instances[i].Item1.transform.SetSiblingIndex(i);
+				m_instances[i].instance.ISetup(new DataListIndex() { Index = i });
+				m_instances[i].instance.transform.SetSiblingIndex(i);
 			}
 		}
 
@@ -140,7 +140,7 @@ namespace Oblelin.Engine.UI
 			// Indexes in the padding range are ignored.
 			if (index < m_nonEmptyInstanceCount)
 			{
-				m_data.SetupFunc(m_instances[index].Item1, index, false);
+				m_data.SetupFunc(m_instances[index].instance, index, false);
 			}
 		}
 
@@ -152,7 +152,7 @@ namespace Oblelin.Engine.UI
 		{
 			for (int i = 0; i < m_instances.Count; i++)
 			{
-				m_instances[i].Item1.ISetup(new DataListIndex() { Index = getIndex(i) });
+				m_instances[i].instance.ISetup(new DataListIndex() { Index = getIndex(i) });
 			}
 		}
 		
