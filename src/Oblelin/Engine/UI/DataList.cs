@@ -155,11 +155,11 @@ namespace Oblelin.Engine.UI
             }
 
             // Add and update
-            var dataAppVariable = new DataListIndex();
-            dataAppVariable.Index = 0;
+            var listIndex = new DataListIndex();
+            listIndex.Index = 0;
             var index = 0;
             TData data2;
-            TPrefab instance2;
+            TPrefab dataInstance;
             foreach (var add in dataList)
             {
                 // Filtered data gets no instance
@@ -176,25 +176,25 @@ namespace Oblelin.Engine.UI
                 }
 
                 data2 = add;
-                instance2 = Add(data2, true);
+                dataInstance = Add(data2, true);
                 // Every kept item is moved, so the hierarchy order follows the input order.
-                instance2.transform.SetSiblingIndex(index);
+                dataInstance.transform.SetSiblingIndex(index);
 
                 if(m_dispatchIndex)
                 {
                     // Update index
-                    instance2.ISetup(dataAppVariable, SetupParameter.CloseDispatch());
+                    dataInstance.ISetup(listIndex, SetupParameter.CloseDispatch());
                 }
 
                 // Index increased
-                dataAppVariable.Index++;
+                listIndex.Index++;
 
                 index++;
             }
 
             // Example: fillAmount 5 with 3 shown items gives 2 empty instances; with 0 or fewer it
             // gives none.
-            var extraAmount = Mathf.Max(0, fillAmount - dataAppVariable.Index);
+            var extraAmount = Mathf.Max(0, fillAmount - listIndex.Index);
             // Trim excess empty instances
             for (var i = m_emptyInstances.Count - 1; i >= extraAmount; i--)
             {
@@ -209,7 +209,7 @@ namespace Oblelin.Engine.UI
                 m_emptyInstances.Add(emptyInstance);
             }
             // Clear existing empty instances
-            TPrefab emptyInstance2;
+            TPrefab blankInstance;
             // Empty instances come after all data items and carry on the same running index.
             for (var i = 0; i < m_emptyInstances.Count; i++)
             {
@@ -220,19 +220,19 @@ namespace Oblelin.Engine.UI
                     m_removedIndexQueue.Dequeue();
                 }
 
-                emptyInstance2 = m_emptyInstances[i];
+                blankInstance = m_emptyInstances[i];
                 if (m_dispatchIndex)
                 {
                     // Update index
-                    emptyInstance2.ISetup(dataAppVariable, SetupParameter.CloseDispatch());
+                    blankInstance.ISetup(listIndex, SetupParameter.CloseDispatch());
                 }
-                emptyInstance2.transform.SetSiblingIndex(index);
+                blankInstance.transform.SetSiblingIndex(index);
                 // Clears the data on the reused blank instance, so nothing left from an earlier
                 // use stays shown.
-                emptyInstance2.IClearData<TData>(m_broadcastEmpty);
+                blankInstance.IClearData<TData>(m_broadcastEmpty);
                 
                 index++;
-                dataAppVariable.Index++;
+                listIndex.Index++;
             }
 
             m_currentData.Clear();
