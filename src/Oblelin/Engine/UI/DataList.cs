@@ -158,7 +158,6 @@ namespace Oblelin.Engine.UI
             var listIndex = new DataListIndex();
             listIndex.Index = 0;
             var index = 0;
-            TData data2;
             TPrefab dataInstance;
             foreach (var add in dataList)
             {
@@ -175,8 +174,7 @@ namespace Oblelin.Engine.UI
                     m_removedIndexQueue.Dequeue();
                 }
 
-                data2 = add;
-                dataInstance = Add(data2, true);
+                dataInstance = Add(add, true);
                 // Every kept item is moved, so the hierarchy order follows the input order.
                 dataInstance.transform.SetSiblingIndex(index);
 
