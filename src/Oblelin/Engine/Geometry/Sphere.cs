@@ -68,9 +68,7 @@ namespace Oblelin.Engine.Geometry
             var v2 = B.ToSphericVector();
 
             // Great-circle angle in degrees; it does not depend on Radius.
-            var res = Mathf.Acos(Mathf.Clamp(Vector3.Dot(v1, v2), -1f, 1f)) * Mathf.Rad2Deg;
-
-            return res;
+            return Mathf.Acos(Mathf.Clamp(Vector3.Dot(v1, v2), -1f, 1f)) * Mathf.Rad2Deg;
         }
     }
 }
