@@ -94,8 +94,7 @@ namespace Oblelin.Engine.UI
         {
             get
             {
-                var res = m_states.SelectMany(x => x.GetTargets()).Concat(DefaultValue.GetTargets()).Distinct().ToArray();
-                return res;
+                return m_states.SelectMany(x => x.GetTargets()).Concat(DefaultValue.GetTargets()).Distinct().ToArray();
             }
         }
 
