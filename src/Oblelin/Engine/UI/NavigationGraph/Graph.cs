@@ -39,9 +39,9 @@ namespace Oblelin.Engine.UI.NavigationGraph
                 Input.Disable();
             }
             
-            private void OnInputPerformed(InputAction.CallbackContext obj)
+            private void OnInputPerformed(InputAction.CallbackContext context)
             {
-                if (obj.performed)
+                if (context.performed)
                 {
                     // Forwards the action name only in the performed phase.
                     m_actionTrigger?.Invoke(Action.ActionName);
