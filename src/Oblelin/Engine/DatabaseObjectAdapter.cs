@@ -26,14 +26,14 @@ namespace Oblelin.Engine
             var guid = new System.Guid(idString);
             ConfigId id = ConfigId.Create(guid);
 
-            var obj = SingletonScriptableObject<ObjectDatabase>.Instance.GetObject(id);
-            if (obj == null)
+            var databaseObject = SingletonScriptableObject<ObjectDatabase>.Instance.GetObject(id);
+            if (databaseObject == null)
             {
                 Debug.LogError($"Can't find DatabaseObject with ID: {id}");
             }
             // An unknown id is logged and null is returned, so loading continues with a missing
             // reference.
-            return obj;
+            return databaseObject;
         }
     }
 }
