@@ -52,8 +52,8 @@ namespace Engine.NGraph.Runtime
         /// </summary>
         public static long GenerateHash(string str)
         {
-            var hashString  = Md5.ComputeHash(Encoding.UTF8.GetBytes(str));
-            var hash        = BitConverter.ToInt64(hashString, 0);
+            var hashBytes   = Md5.ComputeHash(Encoding.UTF8.GetBytes(str));
+            var hash        = BitConverter.ToInt64(hashBytes, 0);
 
             return hash;
         }
