@@ -52,10 +52,9 @@ namespace Engine.NGraph.Runtime
         /// </summary>
         public static long GenerateHash(string str)
         {
-            var hashBytes   = Md5.ComputeHash(Encoding.UTF8.GetBytes(str));
-            var hash        = BitConverter.ToInt64(hashBytes, 0);
+            var hashBytes = Md5.ComputeHash(Encoding.UTF8.GetBytes(str));
 
-            return hash;
+            return BitConverter.ToInt64(hashBytes, 0);
         }
         
         /// <summary>
