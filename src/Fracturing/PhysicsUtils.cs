@@ -105,9 +105,7 @@ namespace Fracturing
                 comSum += com * volume;
             }
 
-            Vector3 centerOfMass = comSum / volumeSum;
-
-            return centerOfMass;
+            return comSum / volumeSum;
         }
 
         /// <summary>
@@ -237,8 +235,7 @@ namespace Fracturing
             float aMin, float aMax,
             float bMin, float bMax)
         {
-            bool result = aMin <= bMax && aMax >= bMin;
-            return result;
+            return aMin <= bMax && aMax >= bMin;
         }
 
         private static bool InBounds(Vector2 a, Vector2 b)
