@@ -15,8 +15,7 @@ namespace Oblelin.Engine.ActionGraph
         {
             // Only checks for the component; the need is left in place, unlike
             // TrySatisfyEmployeeItemNeedNode.
-            bool result = ECS.Has<EmployeeItemNeedComponent>(m_entityTarget.Value);
-            return result;
+            return ECS.Has<EmployeeItemNeedComponent>(m_entityTarget.Value);
         }
     }
 }
