@@ -19,9 +19,7 @@ namespace Oblelin.Engine.Database
         public bool Equals(FilterData<TObject> other)
         {
             // Equality ignores the predicate, but the hash includes it.
-            var equals = Id.Equals(other.Id);
-            
-            return equals;
+            return Id.Equals(other.Id);
         }
 
         public override bool Equals(object obj)
