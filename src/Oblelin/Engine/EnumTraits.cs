@@ -78,9 +78,7 @@ namespace Oblelin.Engine
                 (?<=[A-Za-z])(?=[^A-Za-z])";
 
             var r = new Regex(pattern, RegexOptions.IgnorePatternWhitespace);
-            string result = r.Replace(GetName(value), " ");
-
-            return result;
+            return r.Replace(GetName(value), " ");
         }
 
         public static bool TryParse(string str, out TEnum result)
