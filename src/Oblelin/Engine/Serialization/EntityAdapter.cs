@@ -33,8 +33,7 @@ namespace Oblelin.Engine.Serialization
             try
             {
                 var entityManager = World.DefaultGameObjectInjectionWorld.EntityManager;
-                var entity = m_entityMap.GetEntity(entityManager, view.AsInt32());
-                return entity;
+                return m_entityMap.GetEntity(entityManager, view.AsInt32());
             }
             catch (Exception e)
             {
