@@ -77,8 +77,7 @@ namespace Oblelin.Engine.UI
             var container = _runningContainer[window];
             try
             {
-                var operation = InternalOpen(container, subMenuPrefab, setupCallback);
-                return operation;
+                return InternalOpen(container, subMenuPrefab, setupCallback);
             }
             catch (Exception e)
             {
@@ -96,8 +95,7 @@ namespace Oblelin.Engine.UI
             var container = _runningContainer[window];
             try
             {
-                var operation = container.CloseSubmenuTask();
-                return operation;
+                return container.CloseSubmenuTask();
             }
             catch (Exception e)
             {
