@@ -21,8 +21,7 @@ namespace Oblelin.Engine.UI
 
 		private float GetTargetValue(float value)
 		{
-			var lerpT = m_alphaCurve.Evaluate(value);
-			return lerpT;
+			return m_alphaCurve.Evaluate(value);
 		}
 
 		/// <summary>
