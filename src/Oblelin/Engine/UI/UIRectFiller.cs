@@ -94,8 +94,7 @@ namespace Oblelin.Engine.UI
         {
             // A negative size delta shrinks the stretched rect; for example, fill 0.25 in a parent
             // 400 high gives -300.
-            var sd = m_fillDirection == FillDirection.Up || m_fillDirection == FillDirection.Down ? new Vector2(sizeDelta.x, (1 - fillValue) * -parentSize.y) : new Vector2((1 - fillValue) * -parentSize.x, sizeDelta.y);
-            return sd;
+            return m_fillDirection == FillDirection.Up || m_fillDirection == FillDirection.Down ? new Vector2(sizeDelta.x, (1 - fillValue) * -parentSize.y) : new Vector2((1 - fillValue) * -parentSize.x, sizeDelta.y);
         }
 
         private UIUtility.UIOffsetType GetPivot()
