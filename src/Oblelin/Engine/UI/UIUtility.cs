@@ -275,8 +275,7 @@ namespace Oblelin.Engine.UI
         {
             var offset = OffsetToPointInRect(rect.rect, offsetType);
             // Converts the local point to world space including rotation and scale.
-            var point = rect.TransformPoint(offset);
-            return point;
+            return rect.TransformPoint(offset);
         }
 
         /// <summary>
