@@ -41,8 +41,7 @@ namespace Oblelin.Engine
             // This rotates in the XZ plane around the Y axis. A positive angle turns clockwise
             // when seen from above, e.g. (1,0) at 90 gives (0,-1).
             Vector3 rotateAfterv = Quaternion.Euler(0, degrees, 0) * new Vector3(v.x,0,v.y) ;
-            Vector2 result = new Vector2(rotateAfterv.x,rotateAfterv.z);
-            return result;
+            return new Vector2(rotateAfterv.x,rotateAfterv.z);
         }
 
         /// <summary>
