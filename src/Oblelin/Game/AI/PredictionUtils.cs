@@ -84,19 +84,19 @@ namespace Oblelin.Game.AI
 
             insqrt = Mathf.Sqrt(insqrt);
 
-            var num1 = Mathf.Atan2(speedSqrd - insqrt, Ax);
-            var num2 = Mathf.Atan2(speedSqrd + insqrt, Ax);
+            var lowArcAngle = Mathf.Atan2(speedSqrd - insqrt, Ax);
+            var highArcAngle = Mathf.Atan2(speedSqrd + insqrt, Ax);
             // Two distinct angles give a low and a high arc. The high arc (the + root) is returned
             // when they differ.
-            var num = num1 != num2 ? 2 : 1;
+            var arcCount = lowArcAngle != highArcAngle ? 2 : 1;
             
             var normal = deltaHorizontal.normalized;
-            x = normal * Mathf.Cos(num1) * s + Vector3.up * Mathf.Sin(num1) * s;
-            t = distance / (Mathf.Abs(Mathf.Cos(num1)) * s);
-            if (num > 1)
+            x = normal * Mathf.Cos(lowArcAngle) * s + Vector3.up * Mathf.Sin(lowArcAngle) * s;
+            t = distance / (Mathf.Abs(Mathf.Cos(lowArcAngle)) * s);
+            if (arcCount > 1)
             {
-                t = distance / (Mathf.Abs(Mathf.Cos(num2)) * s);
-                return normal * Mathf.Cos(num2) * s + Vector3.up * Mathf.Sin(num2) * s;
+                t = distance / (Mathf.Abs(Mathf.Cos(highArcAngle)) * s);
+                return normal * Mathf.Cos(highArcAngle) * s + Vector3.up * Mathf.Sin(highArcAngle) * s;
             }
 
             return x;
@@ -224,72 +224,72 @@ namespace Oblelin.Game.AI
             s2 = float.NaN;
 
 
-            int i;
+            int rootCount;
             // Normalizes by c0 (must be non-zero) and reduces to the depressed cubic y³ + 3p y +
-            // 2q with p = num5 and q = num6.
-            float num = c1 / c0;
-            float num2 = c2 / c0;
-            float num3 = c3 / c0;
-            float num4 = num * num;
-            float num5 = 1 / 3f * (-(1 / 3f) * num4 + num2);
-            float num6 = 1 / 2f * ((2 / 27f) * num * num4 - 1 / 3f * num * num2 + num3);
-            float num7 = num5 * num5 * num5;
+            // 2q.
+            float monicC1 = c1 / c0;
+            float monicC2 = c2 / c0;
+            float monicC3 = c3 / c0;
+            float monicC1Sqrd = monicC1 * monicC1;
+            float p = 1 / 3f * (-(1 / 3f) * monicC1Sqrd + monicC2);
+            float q = 1 / 2f * ((2 / 27f) * monicC1 * monicC1Sqrd - 1 / 3f * monicC1 * monicC2 + monicC3);
+            float pCubed = p * p * p;
             // The sign of q² + p³ picks the case: zero gives repeated roots, negative three real
             // roots, positive one real root.
-            float num8 = num6 * num6 + num7;
-            if (IsZero(num8))
+            float discriminant = q * q + pCubed;
+            if (IsZero(discriminant))
             {
-                if (IsZero(num6))
+                if (IsZero(q))
                 {
                     s0 = 0;
-                    i = 1;
+                    rootCount = 1;
                 }
                 else
                 {
-                    float num9 = -Mathf.Sign(num6) * Mathf.Pow(Mathf.Abs(num6), 1 / 3f);
-                    s0 = 2 * num9;
-                    s1 = -num9;
-                    i = 2;
+                    float cubeRootOfMinusQ = -Mathf.Sign(q) * Mathf.Pow(Mathf.Abs(q), 1 / 3f);
+                    s0 = 2 * cubeRootOfMinusQ;
+                    s1 = -cubeRootOfMinusQ;
+                    rootCount = 2;
                 }
             }
-            else if (num8 < 0)
+            else if (discriminant < 0)
             {
                 // Trigonometric form, used because three real roots need no complex cube roots.
-                float num10 = 1 / 3f * Mathf.Acos(-num6 / Mathf.Sqrt(-num7));
-                float num11 = 2 * Mathf.Sqrt(-num5);
-                s0 = num11 * Mathf.Cos(num10);
-                s1 = -num11 * Mathf.Cos(num10 + (float)Math.PI / 3f);
-                s2 = -num11 * Mathf.Cos(num10 - (float)Math.PI / 3f);
-                i = 3;
+                float theta = 1 / 3f * Mathf.Acos(-q / Mathf.Sqrt(-pCubed));
+                float twoSqrtMinusP = 2 * Mathf.Sqrt(-p);
+                s0 = twoSqrtMinusP * Mathf.Cos(theta);
+                s1 = -twoSqrtMinusP * Mathf.Cos(theta + (float)Math.PI / 3f);
+                s2 = -twoSqrtMinusP * Mathf.Cos(theta - (float)Math.PI / 3f);
+                rootCount = 3;
             }
             else
             {
-                float num12 = Mathf.Sqrt(num8);
-                float num13 = Mathf.Sign(num12 - num6) * Mathf.Pow(Mathf.Abs(num12 - num6), 1 / 3f);
-                float num14 = -Mathf.Sign(num12 + num6) * Mathf.Pow(Mathf.Abs(num12 + num6), 1 / 3f);
-                s0 = num13 + num14;
-                i = 1;
+                float sqrtDiscriminant = Mathf.Sqrt(discriminant);
+                float u = Mathf.Sign(sqrtDiscriminant - q) * Mathf.Pow(Mathf.Abs(sqrtDiscriminant - q), 1 / 3f);
+                float v = -Mathf.Sign(sqrtDiscriminant + q) * Mathf.Pow(Mathf.Abs(sqrtDiscriminant + q), 1 / 3f);
+                s0 = u + v;
+                rootCount = 1;
             }
 
             // Undoes the shift x = y - c1/(3 c0) that was applied to every found root.
-            float num15 = 1 / 3f * num;
-            if (i > 0)
+            float shift = 1 / 3f * monicC1;
+            if (rootCount > 0)
             {
-                s0 -= num15;
+                s0 -= shift;
             }
 
-            if (i > 1)
+            if (rootCount > 1)
             {
-                s1 -= num15;
+                s1 -= shift;
             }
 
-            if (i <= 2)
+            if (rootCount <= 2)
             {
-                return i;
+                return rootCount;
             }
 
-            s2 -= num15;
-            return i;
+            s2 -= shift;
+            return rootCount;
         }
 
 
@@ -317,123 +317,122 @@ namespace Oblelin.Game.AI
 
             // Scratch coefficients reused for each cubic and quadratic below, leading term first.
             float[] s = new float[4] { 0, 0, 0, 0 };
-            float num4;
+            float shift;
             // Divides by a, so a must be non-zero. Here a is a quarter of the squared gravity
             // length.
-            float num5 = b / a;
-            float num6 = c / a;
-            float num7 = d / a;
-            float num8 = e / a;
-            float num9 = num5 * num5;
-            // Depressed quartic y⁴ + p y² + q y + r after the shift x = y - b/(4a): num10 is p,
-            // num11 is q, num12 is r.
-            float num10 = -0.375f * num9 + num6;
-            float num11 = 0.125f * num9 * num5 - 0.5f * num5 * num6 + num7;
-            float num12 = -0.01171875f * num9 * num9 + 0.0625f * num9 * num6 - 0.25f * num5 * num7 + num8;
-            int num13;
+            float monicB = b / a;
+            float monicC = c / a;
+            float monicD = d / a;
+            float monicE = e / a;
+            float monicBSqrd = monicB * monicB;
+            // Depressed quartic y⁴ + p y² + q y + r after the shift x = y - b/(4a).
+            float p = -0.375f * monicBSqrd + monicC;
+            float q = 0.125f * monicBSqrd * monicB - 0.5f * monicB * monicC + monicD;
+            float r = -0.01171875f * monicBSqrd * monicBSqrd + 0.0625f * monicBSqrd * monicC - 0.25f * monicB * monicD + monicE;
+            int rootCount;
             // With r zero the quartic reduces to a cubic in y.
-            if (IsZero(num12))
+            if (IsZero(r))
             {
-                s[3] = num11;
-                s[2] = num10;
+                s[3] = q;
+                s[2] = p;
                 s[1] = 0;
                 s[0] = 1;
 
-                num13 = SolveCubic(s[0], s[1], s[2], s[3], out s0, out s1, out s2);
+                rootCount = SolveCubic(s[0], s[1], s[2], s[3], out s0, out s1, out s2);
             }
             else
             {
                 // Resolvent cubic of the Ferrari method. Only its first root is used.
-                s[3] = 0.5f * num12 * num10 - 0.125f * num11 * num11;
-                s[2] = -num12;
-                s[1] = -0.5f * num10;
+                s[3] = 0.5f * r * p - 0.125f * q * q;
+                s[2] = -r;
+                s[1] = -0.5f * p;
                 s[0] = 1;
 
                 SolveCubic(s[0], s[1], s[2], s[3], out s0, out _, out _);
-                var num14 = s0;
-                var num15 = num14 * num14 - num12;
-                var num16 = 2 * num14 - num10;
-                if (IsZero(num15))
+                var z = s0;
+                var u = z * z - r;
+                var v = 2 * z - p;
+                if (IsZero(u))
                 {
-                    num15 = 0;
+                    u = 0;
                 }
                 else
                 {
                     // A negative value under the root means no real factorisation, and 0 roots are
                     // reported with NaN outputs.
-                    if (num15 <= 0)
+                    if (u <= 0)
                     {
                         return 0;
                     }
 
-                    num15 = Mathf.Sqrt(num15);
+                    u = Mathf.Sqrt(u);
                 }
 
-                if (IsZero(num16))
+                if (IsZero(v))
                 {
-                    num16 = 0;
+                    v = 0;
                 }
                 else
                 {
-                    if (num16 <= 0)
+                    if (v <= 0)
                     {
                         return 0;
                     }
 
-                    num16 = Mathf.Sqrt(num16);
+                    v = Mathf.Sqrt(v);
                 }
 
-                s[2] = num14 - num15;
+                s[2] = z - u;
                 // The sign of q decides how the two quadratic factors pair their middle terms.
-                s[1] = num11 < 0 ? -num16 : num16;
+                s[1] = q < 0 ? -v : v;
                 s[0] = 1;
-                num13 = SolveQuadratic(s[0], s[1], s[2], out s0, out s1);
+                rootCount = SolveQuadratic(s[0], s[1], s[2], out s0, out s1);
 
-                s[2] = num14 + num15;
-                s[1] = num11 < 0 ? num16 : -num16;
+                s[2] = z + u;
+                s[1] = q < 0 ? v : -v;
                 s[0] = 1;
 
                 // The second factor's roots go into the next free output slots after the first
                 // factor's.
-                if (num13 == 0)
+                if (rootCount == 0)
                 {
-                    num13 += SolveQuadratic(s[0], s[1], s[2], out s0, out s1);
+                    rootCount += SolveQuadratic(s[0], s[1], s[2], out s0, out s1);
                 }
 
-                else if (num13 == 1)
+                else if (rootCount == 1)
                 {
-                    num13 += SolveQuadratic(s[0], s[1], s[2], out s1, out s2);
+                    rootCount += SolveQuadratic(s[0], s[1], s[2], out s1, out s2);
                 }
 
-                else if (num13 == 2)
+                else if (rootCount == 2)
                 {
-                    num13 += SolveQuadratic(s[0], s[1], s[2], out s2, out s3);
+                    rootCount += SolveQuadratic(s[0], s[1], s[2], out s2, out s3);
                 }
             }
 
             // Undoes the b/(4a) shift on every root that was filled.
-            num4 = 0.25f * num5;
-            if (num13 > 0)
+            shift = 0.25f * monicB;
+            if (rootCount > 0)
             {
-                s0 -= num4;
+                s0 -= shift;
             }
 
-            if (num13 > 1)
+            if (rootCount > 1)
             {
-                s1 -= num4;
+                s1 -= shift;
             }
 
-            if (num13 > 2)
+            if (rootCount > 2)
             {
-                s2 -= num4;
+                s2 -= shift;
             }
 
-            if (num13 > 3)
+            if (rootCount > 3)
             {
-                s3 -= num4;
+                s3 -= shift;
             }
 
-            return num13;
+            return rootCount;
         }
     }
 }
