@@ -28,27 +28,27 @@ namespace Oblelin.Game.AI
                 int angle = (i);
                 float radian = angle * Mathf.Deg2Rad;
 
-                Vector3 temp = new Vector3(Mathf.Sin(radian) * maxSize, 0, Mathf.Cos(radian) * maxSize) + transform.position;
-                temp = m_collider.ClosestPoint(temp);
-                temp = transform.InverseTransformPoint(temp);
-                bool flag = false;
+                Vector3 slotPosition = new Vector3(Mathf.Sin(radian) * maxSize, 0, Mathf.Cos(radian) * maxSize) + transform.position;
+                slotPosition = m_collider.ClosestPoint(slotPosition);
+                slotPosition = transform.InverseTransformPoint(slotPosition);
+                bool isDuplicate = false;
 
                 foreach (AttackSlot slot in m_slots.Keys)
                 {
                     // Skips points that land on the same spot, for example where the surface
                     // flattens several angles onto one point.
-                    if (slot.LocalPosition == temp)
+                    if (slot.LocalPosition == slotPosition)
                     {
-                        flag = true;
+                        isDuplicate = true;
                         break;
                     }
                 }
 
-                if (!flag)
+                if (!isDuplicate)
                 {
                     m_slots.Add(new AttackSlot()
                     {
-                        LocalPosition = temp,
+                        LocalPosition = slotPosition,
                         Target = transform
                     }, null);
                 }
