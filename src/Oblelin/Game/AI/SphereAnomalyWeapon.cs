@@ -71,13 +71,13 @@ namespace Oblelin.Game.AI
 			// Throws if no container is registered under the AI weapon container id.
 			var container = Containers[AIWeaponLogic.CONTAINER_ID];
 			Model = Object.Instantiate(Config.Model, container);
-			var obj = Model.gameObject;
+			var modelObject = Model.gameObject;
 			
 			// The cast yields null if WhipConfig creates some other damage source type, and the
 			// next line would then throw.
-			m_whipDamageSource = Config.WhipConfig.Create(obj) as SphereAnomalyWhip;
+			m_whipDamageSource = Config.WhipConfig.Create(modelObject) as SphereAnomalyWhip;
 			m_whipDamageSource.Owner = Owner;
-			m_whipDamageSource.DamageDealer = Config.DamageDealerConfig.Create(obj);
+			m_whipDamageSource.DamageDealer = Config.DamageDealerConfig.Create(modelObject);
 			// The handler is taken once here; later changes to the owner's handler are not picked
 			// up by the whip.
 			m_whipDamageSource.DamageDealer.DamageHandler = Owner.Value.GetDamageHandler();
