@@ -140,12 +140,12 @@ namespace Oblelin.Game.AI
 
 			var container = Containers[AIWeaponLogic.CONTAINER_ID];
 			// Only the instantiated GameObject is used; the damage source is attached to it.
-			var obj = Object.Instantiate(Config.OverdriveModel, container).gameObject;
-			m_overdriveDamageSource = Config.OverdriveDamageSourceConfig.Create(obj) as StarAnomalyOverdriveDamageSource;
+			var overdriveObject = Object.Instantiate(Config.OverdriveModel, container).gameObject;
+			m_overdriveDamageSource = Config.OverdriveDamageSourceConfig.Create(overdriveObject) as StarAnomalyOverdriveDamageSource;
 			m_overdriveDamageSource.Owner = Owner;
 			m_overdriveDamageSource.LayerMask = LayerMask;
 			m_overdriveDamageSource.TargetMask = TargetMask;
-			m_overdriveDamageSource.DamageDealer = Config.OverdriveDamageDealerConfig.Create(obj);
+			m_overdriveDamageSource.DamageDealer = Config.OverdriveDamageDealerConfig.Create(overdriveObject);
 			m_overdriveDamageSource.DamageDealer.DamageHandler = Owner.Value.GetDamageHandler();
 			m_overdriveDamageSource.Init();
 			// Init leaves the source active, so it is disabled until secondary input enables it.
