@@ -180,9 +180,9 @@ namespace Oblelin.Game.AI
                 m_steeringLogic.DisableCollisions();
                 m_movementLogic.DisableAllCollisions = true;
                 m_movementLogic.Agent.obstacleAvoidanceType = ObstacleAvoidanceType.NoObstacleAvoidance;
-                foreach (var obj in m_lights)
+                foreach (var lightObject in m_lights)
                 {
-                    obj.SetActive(false);
+                    lightObject.SetActive(false);
                 }
                 EventBus.Dispatch(CharacterEvents.HIDE, this);
             }
@@ -202,9 +202,9 @@ namespace Oblelin.Game.AI
             if (targetState == WormState.Surface)
             {
                 m_weapon.DoMeleeAttack();
-                foreach (var obj in m_lights)
+                foreach (var lightObject in m_lights)
                 {
-                    obj.SetActive(true);
+                    lightObject.SetActive(true);
                 }
                 
                 m_collider.enabled = true;
