@@ -122,7 +122,7 @@ namespace Oblelin.Game.Character.UI
                 m_controlTips.Clear(m_modificationHandle);
         }
 
-        private void OnConfirm(InputAction.CallbackContext obj)
+        private void OnConfirm(InputAction.CallbackContext context)
         {
             // Confirm does nothing unless at least one point is staged.
             if (m_modificationHandle != null && m_modificationHandle.TotalAdded > 0)

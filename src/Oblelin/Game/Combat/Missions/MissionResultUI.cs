@@ -80,7 +80,7 @@ namespace Oblelin.Game.Combat.Missions
 
         }
         
-        public void OnLeaveButtonClicked(InputAction.CallbackContext obj)
+        public void OnLeaveButtonClicked(InputAction.CallbackContext context)
         {
             // Ignores the key while a UI transition is running, so that repeated presses do not
             // start several transitions.

@@ -106,7 +106,7 @@ namespace Oblelin.Game.BaseCamp.BasePlanning.Deconstruction
             m_hasStartPoint = false;
         }
         
-        private void OnSetStartPoint(InputAction.CallbackContext obj)
+        private void OnSetStartPoint(InputAction.CallbackContext context)
         {
             Entity buildStateEntity = GetSingletonEntity<BuildStateComponent>();
             m_startGridPositionComponent = EntityManager.GetComponentData<MouseGridPositionComponent>(buildStateEntity);
@@ -119,7 +119,7 @@ namespace Oblelin.Game.BaseCamp.BasePlanning.Deconstruction
             m_hasStartPoint = true;
         }
 
-        private void OnSetEndPoint(InputAction.CallbackContext obj)
+        private void OnSetEndPoint(InputAction.CallbackContext context)
         {
             // A release with no matching press, such as one that began before the mode started,
             // does nothing.

@@ -123,7 +123,7 @@ namespace Oblelin.Game.BaseCamp.BasePlanning.Foundation
             }).WithoutBurst().Run();
         }
 
-        private void OnSetStartPoint(InputAction.CallbackContext obj)
+        private void OnSetStartPoint(InputAction.CallbackContext context)
         {
             var entity = GetSingletonEntity<FoundationBuildStateComponent>();
             EntityManager.AddComponentObject(entity, new OccupiedTilesCostComponent());
@@ -201,7 +201,7 @@ namespace Oblelin.Game.BaseCamp.BasePlanning.Foundation
             });
         }
 
-        private void OnSetEndPoint(InputAction.CallbackContext obj)
+        private void OnSetEndPoint(InputAction.CallbackContext context)
         {
             var entity = GetSingletonEntity<FoundationBuildStateComponent>();
             var state = EntityManager.GetComponentData<FoundationBuildStateComponent>(entity);

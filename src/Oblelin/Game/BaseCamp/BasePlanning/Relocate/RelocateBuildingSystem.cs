@@ -93,7 +93,7 @@ namespace Oblelin.Game.BaseCamp.BasePlanning.Relocate
         /// <summary>
         /// A second click while a building is held requests placement instead of a new selection.
         /// </summary>
-        private void OnRelocateBuildingStart(InputAction.CallbackContext obj)
+        private void OnRelocateBuildingStart(InputAction.CallbackContext context)
         {
             // m_isClicked is never cleared in this class, so after the first selection this branch
             // depends only on whether the selected entity still exists.
