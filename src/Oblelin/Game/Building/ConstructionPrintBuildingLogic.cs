@@ -63,7 +63,7 @@ namespace Oblelin.Game.Building
             SpawnBuilding?.Invoke();
         }
 
-        private void OnPlayableDirectorStopped(PlayableDirector obj)
+        private void OnPlayableDirectorStopped(PlayableDirector director)
         {
             m_timelineFinished = true;
         }

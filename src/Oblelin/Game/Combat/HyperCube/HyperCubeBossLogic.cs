@@ -689,11 +689,11 @@ namespace Oblelin.Game.Combat.HyperCube
                 MonsterSkillLogic.SkillState.Finish);
         }
 
-        private void OnExit(Collider obj)
+        private void OnExit(Collider other)
         {
             // This runs only once. The trigger object is deactivated below, and the check on death
             // stops a late exit from restarting phase 1.
-            if (!obj.CompareTag("Player") || m_bossP1Dead)
+            if (!other.CompareTag("Player") || m_bossP1Dead)
             {
                 return;
             }

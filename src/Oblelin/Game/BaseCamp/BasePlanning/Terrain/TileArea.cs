@@ -15,7 +15,7 @@ namespace Oblelin.Game.BaseCamp.BasePlanning.Terrain
             EventBus.AddListener<Zone>(ZoneEvents.ON_AFTER_ZONE_LOAD, OnZoneLoaded);
         }
 
-        void OnZoneLoaded(Zone obj)
+        void OnZoneLoaded(Zone zone)
         {
             // The area needs a Collider. Its world bounds define the affected tiles.
             var bound = GetComponent<Collider>().bounds;
