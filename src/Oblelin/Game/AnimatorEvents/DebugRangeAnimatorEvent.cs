@@ -19,18 +19,18 @@ namespace Oblelin.Game.AnimatorEvents
         private void OnEnable()
         {
             m_event.StartTracking();
-            m_event.Event += M_eventOnEvent;
+            m_event.Event += OnRangeEvent;
         }
 
-        private void M_eventOnEvent(AnimatorEventArgs obj)
+        private void OnRangeEvent(AnimatorEventArgs args)
         {
-            Debug.Log(obj.ToString());
+            Debug.Log(args.ToString());
         }
 
         private void OnDisable()
         {
             m_event.StopTracking();
-            m_event.Event -= M_eventOnEvent;
+            m_event.Event -= OnRangeEvent;
         }
     }
 }
