@@ -133,7 +133,7 @@ namespace Oblelin.Game.Achievements
         /// <summary>
         /// Called when ITEM_EQUIPPED is notified.
         /// </summary>
-        private void OnEquipEquipment((Entity, ItemStackInstance) obj)
+        private void OnEquipEquipment((Entity, ItemStackInstance) eventData)
         {
             // Slot checks read the whole buffer again on each equip. The received-item kinds look
             // only at the item just equipped.
@@ -146,13 +146,13 @@ namespace Oblelin.Game.Achievements
                     CheckHelmetAndArmorEquipped();
                     break;
                 case EquipmentAchievementType.EpicItemReceived:
-                    CheckEpicItemReceived(obj.Item2);
+                    CheckEpicItemReceived(eventData.Item2);
                     break;
                 case EquipmentAchievementType.FullEpicGear:
                     CheckFullEpicGear();
                     break;
                 case EquipmentAchievementType.LegendaryItemReceived:
-                    CheckLegendaryItemReceived(obj.Item2);
+                    CheckLegendaryItemReceived(eventData.Item2);
                     break;
                 default:
                     return;
