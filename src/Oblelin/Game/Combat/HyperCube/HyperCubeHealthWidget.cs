@@ -35,7 +35,7 @@ namespace Oblelin.Game.Combat.HyperCube
             }
         }
 
-        private void OnDamage(float arg1, global::Game.Combat.Scripts.Weapons_New.IDamageSource arg2)
+        private void OnDamage(float damage, global::Game.Combat.Scripts.Weapons_New.IDamageSource source)
         {
             m_fillImage.fillAmount = Mathf.Clamp01(m_damageable.Health / m_maxHealth);
         }
