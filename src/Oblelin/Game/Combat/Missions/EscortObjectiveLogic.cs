@@ -50,8 +50,8 @@ namespace Oblelin.Game.Combat.Missions
 			m_waypointTransforms = new Transform[m_config.Waypoints.Length];
 			for (var i = 0; i < m_waypointTransforms.Length; i++)
 			{
-				m_config.Waypoints[i].Point.TryGetGameObject(out var obj);
-				m_waypointTransforms[i] = obj.transform;
+				m_config.Waypoints[i].Point.TryGetGameObject(out var waypointObject);
+				m_waypointTransforms[i] = waypointObject.transform;
 			}
 
 			m_config.Payload.TryGetMonoComponent(out m_payload);
