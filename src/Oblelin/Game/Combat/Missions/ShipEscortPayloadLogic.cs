@@ -76,8 +76,8 @@ namespace Oblelin.Game.Combat.Missions
 			{
 				var ray = new Ray(m_sphereCastOrigin.position, m_sphereCastOrigin.forward);
 				// Anything already overlapping the cast origin stops the ship at once.
-				var num = Physics.OverlapSphereNonAlloc(ray.origin, m_sphereCastRadius, m_overlapCollider, m_obstacleMask);
-				if (num > 0)
+				var overlapCount = Physics.OverlapSphereNonAlloc(ray.origin, m_sphereCastRadius, m_overlapCollider, m_obstacleMask);
+				if (overlapCount > 0)
 				{
 					target = transform.position;
 					isTargetObstacle = true;
