@@ -301,24 +301,24 @@ namespace Oblelin.Game.AI {
             source.DestroyEvent += trailInstance.OnBulletExpire;
             trailInstance.gameObject.SetActive(true);
 
-            var source2 = global::Game.Combat.Scripts.Weapons_New.BehaviourPool<global::Game.Combat.Scripts.Weapons_New.DamageSources.BulletControlledRailDamageSource, global::Game.Combat.Scripts.Weapons_New.DamageSources.BulletControlledRailDamageSourcePool>.Get(Config.ScytheBeamGroundBurstPrototype);
-            var instance2 = source2.Pop();
+            var railPool = global::Game.Combat.Scripts.Weapons_New.BehaviourPool<global::Game.Combat.Scripts.Weapons_New.DamageSources.BulletControlledRailDamageSource, global::Game.Combat.Scripts.Weapons_New.DamageSources.BulletControlledRailDamageSourcePool>.Get(Config.ScytheBeamGroundBurstPrototype);
+            var railInstance = railPool.Pop();
             // The rail spans from the bullet start to its head, both moved down to the ground by
             // the stored offset.
-            instance2.Setup(
+            railInstance.Setup(
                 source.StartPosition + m_scytheBeamGroundOffset,
                 source.HeadPosition + m_scytheBeamGroundOffset,
                 source.Transform.rotation
                 );
-            source.UpdateEvent += instance2.OnUpdate;
-            source.DestroyEvent += instance2.OnBulletExpire;
-            instance2.Owner = Owner;
-            instance2.LayerMask = LayerMask;
-            instance2.TargetMask = TargetMask;
-            instance2.DamageDealer.DamageHandler = GetDamageHandler();
-            instance2.gameObject.SetActive(true);
-            instance2.Init();
-            instance2.Enable();
+            source.UpdateEvent += railInstance.OnUpdate;
+            source.DestroyEvent += railInstance.OnBulletExpire;
+            railInstance.Owner = Owner;
+            railInstance.LayerMask = LayerMask;
+            railInstance.TargetMask = TargetMask;
+            railInstance.DamageDealer.DamageHandler = GetDamageHandler();
+            railInstance.gameObject.SetActive(true);
+            railInstance.Init();
+            railInstance.Enable();
         }
 
         /// <summary>
