@@ -146,8 +146,8 @@ namespace Oblelin.Game.Building.Cantina
 				return false;
             
             int queueAmount = queuedProduction.Length;
-			var building2 = EntityManager.GetComponentData<ProductionBuildingComponent>(building);
-            availableSlots = building2.DefaultQueueSize - queueAmount;
+			var productionBuilding = EntityManager.GetComponentData<ProductionBuildingComponent>(building);
+            availableSlots = productionBuilding.DefaultQueueSize - queueAmount;
             
 
 			if (availableSlots <= 0)
