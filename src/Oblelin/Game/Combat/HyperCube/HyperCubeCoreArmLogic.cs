@@ -463,10 +463,10 @@ namespace Oblelin.Game.Combat.HyperCube
                 m_animator.SetTrigger(m_animPierceHash);
 
                 var armRot = Quaternion.Euler(0f, bossAngle, 0f);
-                var l1 = BehaviourPool<BaseVfx, BaseVfxPool>.Get(m_pierceAttack1VFX).Pop();
-                var l2 = BehaviourPool<BaseVfx, BaseVfxPool>.Get(m_pierceAttack2VFX).Pop();
-                l1.Play(transform.position, armRot);
-                l2.Play(transform.position, armRot);
+                var pierceVfx1 = BehaviourPool<BaseVfx, BaseVfxPool>.Get(m_pierceAttack1VFX).Pop();
+                var pierceVfx2 = BehaviourPool<BaseVfx, BaseVfxPool>.Get(m_pierceAttack2VFX).Pop();
+                pierceVfx1.Play(transform.position, armRot);
+                pierceVfx2.Play(transform.position, armRot);
                 m_coreConfig.SoundConfig.P2TentacleStabL.Post(m_armHeadSfxAttachPointL);
                 m_coreConfig.SoundConfig.P2TentacleStabR.Post(m_armHeadSfxAttachPointR);
                 yield return new WaitForSeconds(m_coreConfig.SkillConfig.P2PiercePlusStayDuration);
@@ -515,10 +515,10 @@ namespace Oblelin.Game.Combat.HyperCube
             m_coreConfig.SoundConfig.P2TentacleSmashR.Post(m_armHeadSfxAttachPointR);
             yield return new WaitForSeconds(ANIMATION_SLAP_DUARTION);
             var slapVFXPool = BehaviourPool<BaseVfx, BaseVfxPool>.Get(m_slapVFX);
-            var l = slapVFXPool.Pop();
-            l.Play(transform.position, Quaternion.Euler(0f, bossAngle, 0f));
-            var l2 = slapVFXPool.Pop();
-            l2.Play(transform.position, Quaternion.Euler(0f, bossAngle + 180f, 0f));
+            var slapVfx = slapVFXPool.Pop();
+            slapVfx.Play(transform.position, Quaternion.Euler(0f, bossAngle, 0f));
+            var revSlapVfx = slapVFXPool.Pop();
+            revSlapVfx.Play(transform.position, Quaternion.Euler(0f, bossAngle + 180f, 0f));
             yield return new WaitForSeconds(m_coreConfig.SkillConfig.P2SlapStayDuration);
 
             // Random.Range(0, 2) with ints picks 0 or 1, so each direction comes up about half the
