@@ -32,15 +32,15 @@ namespace Oblelin.Game.AI
 
             // Read the variables before SetAIType, because afterwards BehaviorTree holds the new
             // tree's values.
-            var tree = btForResource.GetAllVariables();
+            var oldVariables = btForResource.GetAllVariables();
             
             logic.BehaviorManager.SetAIType(m_type);
             
-            foreach (var variable in tree)
+            foreach (var variable in oldVariables)
             {
-                var val = logic.BehaviorManager.BehaviorTree.GetVariable(variable.Name);
+                var newVariable = logic.BehaviorManager.BehaviorTree.GetVariable(variable.Name);
                 // Variables missing from the new tree are skipped.
-                val?.SetValue(variable.GetValue());
+                newVariable?.SetValue(variable.GetValue());
             }
 
             if (m_type == BehaviorAIType.DestroyTarget)
