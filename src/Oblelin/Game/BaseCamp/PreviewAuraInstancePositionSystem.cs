@@ -28,8 +28,8 @@ namespace Oblelin.Game.BaseCamp
                     }
                     
                     float3 pos = trs.Position;
-                    Vector3 val = new Vector3(pos.x, AURA_Y_POSITION, pos.z);
-                    instanceGameObject.transform.position = val;
+                    Vector3 position = new Vector3(pos.x, AURA_Y_POSITION, pos.z);
+                    instanceGameObject.transform.position = position;
                 })
                 .WithoutBurst()
                 .Run();

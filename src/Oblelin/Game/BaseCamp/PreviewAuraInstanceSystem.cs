@@ -43,8 +43,8 @@ namespace Oblelin.Game.BaseCamp
                     // to be one unit across at scale one.
                     Vector3 scale = Vector3.one * previewAura.Radius;
                     
-                    var val = new Vector3(trs.Position.x, AURA_Y_POSITION, trs.Position.z);
-                    var instance = Object.Instantiate(instanceGO, val, Quaternion.identity);
+                    var position = new Vector3(trs.Position.x, AURA_Y_POSITION, trs.Position.z);
+                    var instance = Object.Instantiate(instanceGO, position, Quaternion.identity);
                     instance.transform.localScale = scale;
 
                     // Adding this component keeps the spawn query from matching again, so an
