@@ -161,7 +161,7 @@ namespace Oblelin.Game.AI
 
         float3 v = float3.zero;
 
-        float3 position = (Vector3)transform.position;
+        float3 position = transform.position;
         position.y = 0;
 
         for (int i = 0; i < neighborCount; ++i)
