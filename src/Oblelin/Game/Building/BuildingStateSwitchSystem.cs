@@ -35,7 +35,7 @@ namespace Oblelin.Game.Building
 
 					for (int i = 0; i < children.Length; i++)
 					{
-						Entity child = (Entity)children[i];
+						Entity child = children[i];
 						// Children are cleared as well so no part of the building keeps the
 						// opposite state.
 						if (EntityManager.HasComponent<BuildingInactiveComponent>(child))
@@ -59,7 +59,7 @@ namespace Oblelin.Game.Building
 
 					for (int i = 0; i < children.Length; i++)
 					{
-						Entity child = (Entity)children[i];
+						Entity child = children[i];
 						if (EntityManager.HasComponent<BuildingActiveComponent>(child))
 							ecb.RemoveComponent<BuildingActiveComponent>(child);
 					}
