@@ -151,7 +151,7 @@ namespace Oblelin.Game.Building.Interactions
             {
                 var needsConfig = m_visitorLogic.NeedsLogic;
                 //Play both needs dialog or storyDialog
-                if ((bool)needsConfig && needsConfig.HasNeeds() && !m_ignoreNeeds)
+                if (needsConfig && needsConfig.HasNeeds() && !m_ignoreNeeds)
                 {
                     graph = GetNeedsDialog();
                 }
