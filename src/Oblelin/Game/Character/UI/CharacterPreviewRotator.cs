@@ -23,7 +23,7 @@ namespace Oblelin.Game.Character.UI
             {
                 // Dividing by screen width makes the turn independent of resolution: with
                 // sensitivity 360, dragging across the whole screen is one full turn.
-                float deltaX = (float)eventData.delta.x / Screen.width;
+                float deltaX = eventData.delta.x / Screen.width;
                 if (m_invert)
                 {
                     deltaX *= -1;
