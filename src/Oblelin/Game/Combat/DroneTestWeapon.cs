@@ -92,8 +92,8 @@ public class DroneTestWeapon : BaseWeapon<DroneTestWeaponConfig, ShootableWeapon
 		BulletModel bulletPrefab = (Config.BulletConfig as BaseBulletConfig).Model;
 		BulletModel model = UnityEngine.Object.Instantiate(bulletPrefab);
 		// BulletConfig must be a BaseBulletConfig, or the cast above yields null and Model throws.
-		BaseDamageSource baseDamageSource = Config.BulletConfig.Create(((Component)model).gameObject);
-		BaseDamageDealer damageDealer = Config.DamageDealerConfig.Create(((Component)model).gameObject);
+		BaseDamageSource baseDamageSource = Config.BulletConfig.Create(model.gameObject);
+		BaseDamageDealer damageDealer = Config.DamageDealerConfig.Create(model.gameObject);
 		// Damage is routed through the owner's handler, so Owner must hold a value here.
 		damageDealer.DamageHandler = Owner.Value.GetDamageHandler();
 		baseDamageSource.Owner = Owner;
