@@ -43,10 +43,9 @@ namespace Oblelin.Game.AI
                 AnomalyShootEvent?.Invoke(m_projectileDirection);
                 // Direction switches each shot: Diagonal becomes Straight, anything else becomes
                 // Diagonal.
-                m_projectileDirection = (StarAnomalyLogic.ProjectileDirection) (
+                m_projectileDirection =
                     m_projectileDirection == StarAnomalyLogic.ProjectileDirection.Diagonal ? 
-                        StarAnomalyLogic.ProjectileDirection.Straight : StarAnomalyLogic.ProjectileDirection.Diagonal
-                );
+                        StarAnomalyLogic.ProjectileDirection.Straight : StarAnomalyLogic.ProjectileDirection.Diagonal;
             }
         }
         
