@@ -80,8 +80,8 @@ namespace Oblelin.Game.BaseCamp.BasePlanning.Terrain
             {
                 // Tiles past the end of the zone's terrain array, or all tiles when it is null,
                 // fall back to Normal foundation on Ground.
-                var localFoundationType = (FoundationType)(terrainData != null && i < terrainData.Length ? (int)terrainData[i].FoundationType : (int)FoundationType.Normal);
-                var localTerrainType = (TerrainType)(terrainData != null && i < terrainData.Length ? (int)terrainData[i].TerrainType : (int)TerrainType.Ground);
+                var localFoundationType = terrainData != null && i < terrainData.Length ? terrainData[i].FoundationType : FoundationType.Normal;
+                var localTerrainType = terrainData != null && i < terrainData.Length ? terrainData[i].TerrainType : TerrainType.Ground;
                 // Every tile starts buildable. TileArea handlers clear this afterwards on
                 // ON_AFTER_ZONE_LOAD.
                 data[i] = new MapTerrainData()
