@@ -240,7 +240,7 @@ public class PlaygroundController : MonoSingleton<PlaygroundController>
 
 	public void SelectCreature()
 	{
-		if (Physics.Raycast(m_mainCamera.ScreenPointToRay(InputManager.MousePosition), out var hitInfo, 100f, m_enemyMask) && (bool)hitInfo.collider.GetComponent<CreatureCharacterLogic>())
+		if (Physics.Raycast(m_mainCamera.ScreenPointToRay(InputManager.MousePosition), out var hitInfo, 100f, m_enemyMask) && hitInfo.collider.GetComponent<CreatureCharacterLogic>())
 		{
 			m_onCreatureSelected?.Invoke(hitInfo.collider.GetComponent<CreatureCharacterLogic>());
 		}
@@ -281,12 +281,12 @@ public class PlaygroundController : MonoSingleton<PlaygroundController>
 		// Counts 1 to 3 give a single line.
 		int gridSize = Mathf.FloorToInt(Mathf.Sqrt(m_spawnOptions.Count));
 		int row = 0;
-		float halfExtent = (float)gridSize * spacing * 0.5f;
+		float halfExtent = gridSize * spacing * 0.5f;
 		List<Task<BaseCharacterLogic>> list = new List<Task<BaseCharacterLogic>>();
 		for (int i = 0; i < m_spawnOptions.Count; i++)
 		{
 			Vector3 origin = spawnPos - new Vector3(halfExtent, 0f, halfExtent);
-			Vector3 position = origin + new Vector3((float)row * spacing, 0f, i % gridSize * spacing);
+			Vector3 position = origin + new Vector3(row * spacing, 0f, i % gridSize * spacing);
 			// Shifts by half a cell so the cells, not their corners, sit around the centre.
 			position += new Vector3(spacing * 0.5f, 0f, spacing * 0.5f);
 			if ((i + 1) % gridSize == 0)
