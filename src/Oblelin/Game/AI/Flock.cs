@@ -200,7 +200,7 @@ namespace Oblelin.Game.AI
 		/// </summary>
 		private float3 AvoidPlayer()
 		{
-			float3 targetPos = (float3)m_target.Value.position;
+			float3 targetPos = m_target.Value.position;
 			float3 currentVelocity  = m_steering.Velocity;
 			float3 velocityDir      = math.normalizesafe(currentVelocity);
 			// This ratio is the fraction of run speed, so the prediction reaches at most about one
