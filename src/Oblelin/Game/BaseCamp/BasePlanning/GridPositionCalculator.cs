@@ -24,7 +24,7 @@ namespace Oblelin.Game.BaseCamp.BasePlanning
             }
             
             mouseGridPosition.IsMouseOnGrid = true;
-            mouseGridPosition.WorldPosition = (float3)(mouseRay.origin + mouseRay.direction * elevation);
+            mouseGridPosition.WorldPosition = mouseRay.origin + mouseRay.direction * elevation;
             
             // Subtracts TerrainOffset from world space to get map space and floors that to cell indices.
             // The y component is ignored.
