@@ -40,7 +40,7 @@ namespace Oblelin.Game.AI
 
             // The start angle is a random multiple of 36 degrees, and each retry steps a further
             // 36 degrees, so ten tries cover the full circle once.
-            float angle = (360f / 10f) * Random.Range(0, MAX_TRY);
+            float angle = (360f / MAX_TRY) * Random.Range(0, MAX_TRY);
             for (int i = 0; i < MAX_TRY; i++)
             {
                 var sampleDir = new Vector3(Mathf.Sin(angle * Mathf.Deg2Rad), 0, Mathf.Cos(angle * Mathf.Deg2Rad)).normalized;
