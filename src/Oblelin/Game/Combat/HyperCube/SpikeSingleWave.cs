@@ -22,7 +22,7 @@ namespace Oblelin.Game.Combat.HyperCube
         /// <summary>
         /// Until Setup runs, the wave may spread up to the full cap.
         /// </summary>
-        private float m_spreadRange = 50.0f; // init to max spread range
+        private float m_spreadRange = MAX_SPREAD_RANGE; // init to max spread range
         private const float MAX_SPREAD_RANGE = 50.0f;
         private const float START_HIT_BOX_WIDTH = 1.0f;
         
