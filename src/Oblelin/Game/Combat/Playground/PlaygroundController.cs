@@ -240,7 +240,7 @@ public class PlaygroundController : MonoSingleton<PlaygroundController>
 
 	public void SelectCreature()
 	{
-		if (Physics.Raycast(m_mainCamera.ScreenPointToRay(InputManager.MousePosition), out var hitInfo, 100f, m_enemyMask) && hitInfo.collider.GetComponent<CreatureCharacterLogic>())
+		if (Physics.Raycast(m_mainCamera.ScreenPointToRay(InputManager.MousePosition), out var hitInfo, RAYCAST_DIST, m_enemyMask) && hitInfo.collider.GetComponent<CreatureCharacterLogic>())
 		{
 			m_onCreatureSelected?.Invoke(hitInfo.collider.GetComponent<CreatureCharacterLogic>());
 		}
@@ -265,7 +265,7 @@ public class PlaygroundController : MonoSingleton<PlaygroundController>
 			m_positionCircle.gameObject.SetActive(value: false);
 			return;
 		}
-		if (!Physics.Raycast(ray, out var hitInfo, 100f, m_spawnMask))
+		if (!Physics.Raycast(ray, out var hitInfo, RAYCAST_DIST, m_spawnMask))
 		{
 			return;
 		}
@@ -275,7 +275,7 @@ public class PlaygroundController : MonoSingleton<PlaygroundController>
 		{
 			return;
 		}
-		float spacing = 3f;
+		float spacing = SPAWN_SPACING;
 		// Creatures fill a grid with gridSize cells per row, centred on the hit point. Example:
 		// Count 5 gives gridSize 2 and halfExtent 3, so rows 0,0,1,1,2. Count 0 spawns nothing.
 		// Counts 1 to 3 give a single line.
