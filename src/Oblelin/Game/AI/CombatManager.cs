@@ -32,8 +32,8 @@ namespace Oblelin.Game.AI
 			{
 				if ( character.Config.Archetype != archetype )
 				{
-					var m = character.ThreatManager;
-					if ( m != null && m.Threatened )
+					var threatManager = character.ThreatManager;
+					if ( threatManager != null && threatManager.Threatened )
 						return false;
 				}
 			}
