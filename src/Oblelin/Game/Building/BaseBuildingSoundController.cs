@@ -93,8 +93,8 @@ namespace Oblelin.Game.Building
 
             m_state = active;
 
-            var e = active ? m_activateSoundEvent : m_deactiveSoundEvent;
-            e.Post(gameObject);
+            var soundEvent = active ? m_activateSoundEvent : m_deactiveSoundEvent;
+            soundEvent.Post(gameObject);
         }
     }
 }
