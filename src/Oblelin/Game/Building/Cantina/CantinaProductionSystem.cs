@@ -289,13 +289,13 @@ namespace Oblelin.Game.Building.Cantina
 		{
 			foreach (var change in changes)
 			{
-				var c = change.Item1;
+				var dish = change.Item1;
 				// Reduces by the crafted amount; it can go below zero when one dish was queued for
 				// a covered order, hence the <= check.
-				orders[c] -= change.Item2;
-				if (orders[c] <= 0)
+				orders[dish] -= change.Item2;
+				if (orders[dish] <= 0)
 				{
-					orders.Remove(c);
+					orders.Remove(dish);
 				}
 			}
 		}
