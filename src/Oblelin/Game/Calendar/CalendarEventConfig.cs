@@ -14,9 +14,9 @@ namespace Oblelin.Game.Calendar
             // Clones the asset and hands back the clone's data, so each calendar works on its own
             // event data rather than the asset's.
             var clone = Instantiate(config);
-            var c = clone.m_data;
+            var data = clone.m_data;
             Destroy(clone);
-            return c;
+            return data;
         }
     }
 }
