@@ -268,18 +268,18 @@ namespace Oblelin.Game.Combat.Playground
 				{
 					// Groups skills under a label per SkillAttribute; skills whose attribute is
 					// not among the enum values are never listed.
-					var c = skillConfigs.Where(c => c.SkillAttribute == attribute).ToList();
-					if (c.Count > 0)
+					var attributeSkills = skillConfigs.Where(c => c.SkillAttribute == attribute).ToList();
+					if (attributeSkills.Count > 0)
 					{
 						GUILayout.Label($"{attribute} : ", GUILayout.Width(180));
-						for (var i = 0; i < c.Count; i++)
+						for (var i = 0; i < attributeSkills.Count; i++)
 						{
 							// The button text strips "Active", "Skill" and "Config" from the asset
 							// name only for display; the config itself is passed on unchanged.
-							if (GUILayout.Button(c[i].name.Replace("Active", "").Replace("Skill", "")
+							if (GUILayout.Button(attributeSkills[i].name.Replace("Active", "").Replace("Skill", "")
 								    .Replace("Config", ""), GUILayout.Width(180)))
 							{
-								MonoSingleton<PlaygroundController>.Instance.ChangeActiveSkill(index, c[i]);
+								MonoSingleton<PlaygroundController>.Instance.ChangeActiveSkill(index, attributeSkills[i]);
 							}
 						}
 					}
