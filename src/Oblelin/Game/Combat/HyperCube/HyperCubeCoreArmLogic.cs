@@ -567,8 +567,7 @@ namespace Oblelin.Game.Combat.HyperCube
             for (var i = 0; i < m_trailAttachPos.Length; i++)
             {
                 // Each effect follows its attach point, so it moves with the spinning arms.
-                var v = pool.Pop().Play(m_trailAttachPos[i]);
-                vfx[i] = v;
+                vfx[i] = pool.Pop().Play(m_trailAttachPos[i]);
             }
 
             return vfx;
