@@ -319,8 +319,7 @@ public class PlaygroundController : MonoSingleton<PlaygroundController>
 		}
 		// Death tracking is added only after every spawn of the group has finished. If any spawn
 		// fails, none of the group is registered.
-		BaseCharacterLogic[] results = await Task.WhenAll(list);
-		BaseCharacterLogic[] characters = results;
+		BaseCharacterLogic[] characters = await Task.WhenAll(list);
 		foreach (BaseCharacterLogic spawnedCharacter in characters)
 		{
 			spawnedCharacter.Damageable.DeathOfEvent += OnCreatureDeath;
