@@ -282,7 +282,7 @@ public class PlaygroundController : MonoSingleton<PlaygroundController>
 		int gridSize = Mathf.FloorToInt(Mathf.Sqrt(m_spawnOptions.Count));
 		int row = 0;
 		float halfExtent = gridSize * spacing * 0.5f;
-		List<Task<BaseCharacterLogic>> list = new List<Task<BaseCharacterLogic>>();
+		List<Task<BaseCharacterLogic>> spawnTasks = new List<Task<BaseCharacterLogic>>();
 		for (int i = 0; i < m_spawnOptions.Count; i++)
 		{
 			Vector3 origin = spawnPos - new Vector3(halfExtent, 0f, halfExtent);
@@ -315,11 +315,11 @@ public class PlaygroundController : MonoSingleton<PlaygroundController>
 				CharacterClass = m_spawnOptions.CharacterClass
 			};
 			Task<BaseCharacterLogic> task = CharacterUtils.SpawnCharacter(m_spawnOptions.Config, option, action);
-			list.Add(task);
+			spawnTasks.Add(task);
 		}
 		// Death tracking is added only after every spawn of the group has finished. If any spawn
 		// fails, none of the group is registered.
-		BaseCharacterLogic[] characters = await Task.WhenAll(list);
+		BaseCharacterLogic[] characters = await Task.WhenAll(spawnTasks);
 		foreach (BaseCharacterLogic spawnedCharacter in characters)
 		{
 			spawnedCharacter.Damageable.DeathOfEvent += OnCreatureDeath;
