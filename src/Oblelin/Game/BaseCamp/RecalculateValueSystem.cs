@@ -73,12 +73,12 @@ namespace Oblelin.Game.BaseCamp
                     }
                 }
                 
-                var test = EntityManager.GetComponentData<UnityInstanceComponent>(entity).Instance
+                var happinessDebug = EntityManager.GetComponentData<UnityInstanceComponent>(entity).Instance
                     .GetComponent<HappinessValueDebug>();
                 // Only instances carrying the debug display are updated; others are skipped.
-                if (test != null)
+                if (happinessDebug != null)
                 {
-                    test.SetHappiness(accumulatedValueComponent.Value);
+                    happinessDebug.SetHappiness(accumulatedValueComponent.Value);
                 }
 
                 // The flag is removed on playback, after the loop, so the entity is not recomputed
