@@ -68,8 +68,8 @@ namespace Oblelin.Game.Building
         /// <summary>
         /// Payload pairs the building type with the assigned companion entity.
         /// </summary>
-        public static readonly EventBusEvent<(BuildingConfig b, Entity c)> ON_COMPANION_ASSIGNED = new();
-        public static readonly EventBusEvent<(BuildingConfig b, Entity c)> ON_COMPANION_UNASSIGNED = new();
+        public static readonly EventBusEvent<(BuildingConfig building, Entity companion)> ON_COMPANION_ASSIGNED = new();
+        public static readonly EventBusEvent<(BuildingConfig building, Entity companion)> ON_COMPANION_UNASSIGNED = new();
         public static readonly EventBusEvent<Entity> BEFORE_COMPANION_JOB_CLEANUP = new();
 
         public static readonly EventBusEvent<BuildingConfig> BUILDING_UNLOCKED = new EventBusEvent<BuildingConfig>();
