@@ -71,11 +71,10 @@ namespace Oblelin.Game.AI
             var speedToFour = Mathf.Pow(s, 4f);
 
             var deltaY = deltaPos.y;
-            var deltaXSqrd = distance;
-            var Ax = g * deltaXSqrd;
+            var Ax = g * distance;
             // Launch-angle discriminant. A negative value means the distance can't be reached at
             // speed s, and a zero vector is returned.
-            var insqrt = speedToFour - g * ((g * deltaXSqrd * deltaXSqrd) + 2 * deltaY * speedSqrd);
+            var insqrt = speedToFour - g * ((g * distance * distance) + 2 * deltaY * speedSqrd);
 
             if (insqrt < 0)
             {
