@@ -238,8 +238,8 @@ namespace Oblelin.Game.CharacterCustomization
                 int                    setLenght    = setConfig.GetLength(m_gender);
                 for (int j = 0; j < setLenght; j++)
                 {
-                    var                         t                   = setConfig.GetAtIndex(m_gender, j);
-                    CustomizationPartConfig     config              = t.Item2;
+                    var                         entry               = setConfig.GetAtIndex(m_gender, j);
+                    CustomizationPartConfig     config              = entry.Item2;
                     CustomizationData.Appearance partVisibilityType = config.GetData(m_gender).Visibility;
                     switch (partVisibilityType)
                     {
@@ -463,9 +463,9 @@ namespace Oblelin.Game.CharacterCustomization
             // entries. Parts without a default stay reset.
             for (int i = m_defaultContainer.GetLength(m_gender), j = 0; j < i; j++)
             {
-                Tuple<CustomizationPartType, CustomizationPartConfig> t = m_defaultContainer.GetAtIndex(m_gender, j);
-                CustomizationPartType part = t.Item1;
-                CustomizationData data = t.Item2.GetData(m_gender);
+                Tuple<CustomizationPartType, CustomizationPartConfig> entry = m_defaultContainer.GetAtIndex(m_gender, j);
+                CustomizationPartType part = entry.Item1;
+                CustomizationData data = entry.Item2.GetData(m_gender);
                 
                 if (data.Visibility != CustomizationData.Appearance.VISIBLE)
                 {
