@@ -139,8 +139,6 @@ namespace Oblelin.Game.Dialog
         /// </summary>
         private void OnUIScreenChanged(UIScreen screen)
         {
-            var c = Current;
-
             if (screen is MissionResultUI)
             {
                 Clear();
@@ -165,8 +163,6 @@ namespace Oblelin.Game.Dialog
 
         private void OnFocusedWindowChanged(ModalWindowContainer container, UIModalWindow modalWindow)
         {
-            var current = Current;
-
             if (modalWindow != null)
             {
                 Log("Pausing current graph");
