@@ -75,11 +75,9 @@ namespace Oblelin.Game.Visitor
       Entity livingAtRoom = livingComponent.LivingAtRoom;
       int livingHappiness = EconomyUtils.GetLivingHappiness(livingAt, livingAtRoom);
       ulong price = 0;
-      EntityManager entityManager1 = this.EntityManager;
-      Entity entity1 = entity;
       // Employees lodge for free; their price stays 0 but they still get a report row and
       // happiness.
-      if (!entityManager1.HasComponent<EmployeeTagComponent>(entity1))
+      if (!this.EntityManager.HasComponent<EmployeeTagComponent>(entity))
       {
         price = EconomyUtils.GetLivingPrice(livingAt, livingAtRoom);
         // The price is narrowed to int for the mastery modifier, then widened back to ulong.
@@ -89,8 +87,7 @@ namespace Oblelin.Game.Visitor
       }
       // Called for employees too; the zero price makes it return early.
       this.DispatchMasteryPoints(livingAt, (int) price);
-      EntityManager entityManager2 = this.EntityManager;
-      DynamicBuffer<EndOfDayVisitorHousingData> buffer = entityManager2.GetBuffer<EndOfDayVisitorHousingData>(housingReportEntity);
+      DynamicBuffer<EndOfDayVisitorHousingData> buffer = this.EntityManager.GetBuffer<EndOfDayVisitorHousingData>(housingReportEntity);
       buffer.Add(new EndOfDayVisitorHousingData()
       {
         Visitor = entity,
@@ -103,9 +100,7 @@ namespace Oblelin.Game.Visitor
       livingHappiness = math.max(livingHappiness, 0);
       if (livingHappiness <= 0)
         return;
-      EntityManager entityManager3 = this.EntityManager;
-      Entity entity2 = livingAt;
-      ConfigId zone = entityManager3.GetSharedComponentData<ZoneComponent>(entity2).Zone;
+      ConfigId zone = this.EntityManager.GetSharedComponentData<ZoneComponent>(livingAt).Zone;
       // The zone's energy supply rate scales the happiness gain; a rate of 0.5 halves it.
       float zoneEnergySupplyRate = ECS.GetExistingSystem<EnergySystemGroup>().GetZoneEnergySupplyRate(zone);
       happinessChangeBuffer.Add(new HappinessChangeData()
