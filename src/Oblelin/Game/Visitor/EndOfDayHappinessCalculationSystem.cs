@@ -54,7 +54,7 @@ namespace Oblelin.Game.Visitor
         return;
       Entity singletonEntity = this.GetSingletonEntity<PlayerCharacterComponent>();
       (Entity, NonCombatMasteryType, float) valueTuple = (singletonEntity, NonCombatMasteryType.Service, (float) price);
-      EventBus.Broadcast(MasteryEvents.NONCOMBAT_MASTERY_POINTS_RECEIVED, valueTuple, (object) singletonEntity);
+      EventBus.Broadcast(MasteryEvents.NONCOMBAT_MASTERY_POINTS_RECEIVED, valueTuple, singletonEntity);
       NonCombatMasteryHelper.DispatchMasteryPointsToStaff(building, NonCombatMasteryType.Service, price);
     }
 

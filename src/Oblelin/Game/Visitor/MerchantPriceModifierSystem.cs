@@ -37,16 +37,16 @@ namespace Oblelin.Game.Visitor
     /// </summary>
     private void OnPlayerCreated()
     {
-      EventBus.WithContext((object) this.m_player).RemoveListener<BaseCharacterLogic>(CharacterEvents.STATS_UPDATED, new Action<BaseCharacterLogic>(this.OnCharacterStatsUpdated));
+      EventBus.WithContext(this.m_player).RemoveListener<BaseCharacterLogic>(CharacterEvents.STATS_UPDATED, new Action<BaseCharacterLogic>(this.OnCharacterStatsUpdated));
       this.m_player = Singleton<GameData>.Instance.PlayerEntity;
-      EventBus.WithContext((object) this.m_player).AddListener<BaseCharacterLogic>(CharacterEvents.STATS_UPDATED, new Action<BaseCharacterLogic>(this.OnCharacterStatsUpdated));
+      EventBus.WithContext(this.m_player).AddListener<BaseCharacterLogic>(CharacterEvents.STATS_UPDATED, new Action<BaseCharacterLogic>(this.OnCharacterStatsUpdated));
     }
 
     protected override void OnDestroy()
     {
       base.OnDestroy();
       EventBus.RemoveListener(ZoneObjectsSpawnSystemEvents.PLAYER_CREATED, new Action(this.OnPlayerCreated));
-      EventBus.WithContext((object) this.m_player).RemoveListener<BaseCharacterLogic>(CharacterEvents.STATS_UPDATED, new Action<BaseCharacterLogic>(this.OnCharacterStatsUpdated));
+      EventBus.WithContext(this.m_player).RemoveListener<BaseCharacterLogic>(CharacterEvents.STATS_UPDATED, new Action<BaseCharacterLogic>(this.OnCharacterStatsUpdated));
     }
 
     private void OnCharacterStatsUpdated(BaseCharacterLogic characterLogic)
