@@ -84,19 +84,19 @@ namespace Oblelin.Game.Visitor
         float playerStatBonus = this.GetPlayerStatBonus();
         // Research and stat reductions add up: 0.1 + 0.05 gives 0.15, so a price of 200 becomes
         // 170.
-        float num1 = modifier + playerStatBonus;
+        float totalReduction = modifier + playerStatBonus;
         List<ItemQuantityRange> itemQuantityRangeList = new List<ItemQuantityRange>();
-        for (int index1 = 0; index1 < entityArray.Length; ++index1)
+        for (int entityIndex = 0; entityIndex < entityArray.Length; ++entityIndex)
         {
-          DynamicBuffer<SellItemComponent> buffer = this.EntityManager.GetBuffer<SellItemComponent>(entityArray[index1]);
-          for (int index2 = 0; index2 < buffer.Length; ++index2)
+          DynamicBuffer<SellItemComponent> buffer = this.EntityManager.GetBuffer<SellItemComponent>(entityArray[entityIndex]);
+          for (int itemIndex = 0; itemIndex < buffer.Length; ++itemIndex)
           {
-            ItemQuantityRange item = buffer[index2].Item;
+            ItemQuantityRange item = buffer[itemIndex].Item;
             int originalUnitPrice = item.OriginalUnitPrice;
-            float num2 = (float) originalUnitPrice * num1;
+            float reduction = (float) originalUnitPrice * totalReduction;
             // Rounded to the nearest int; a total reduction above 1 makes the price negative.
-            int num3 = Mathf.RoundToInt((float) originalUnitPrice - num2);
-            item.CurrentUnitPrice = num3;
+            int reducedUnitPrice = Mathf.RoundToInt((float) originalUnitPrice - reduction);
+            item.CurrentUnitPrice = reducedUnitPrice;
             itemQuantityRangeList.Add(item);
           }
           // Items are copied out, changed, then written back, since the buffer holds copies of
