@@ -23,10 +23,10 @@ namespace Oblelin.Game.SaveLoad
         }
         void ReadImpl<TBitMask>(IDataReader reader, ref TBitMask value) where TBitMask : BitMask
         {
-            int num = 0;
-            reader.Read(ref num, "value");
+            int mask = 0;
+            reader.Read(ref mask, "value");
             // Writes into the existing instance; value must already be non-null or this throws.
-            value.Value = num;
+            value.Value = mask;
         }
         void WriteImpl<TBitMask>(IDataWriter writer, TBitMask value) where TBitMask : BitMask
         {

@@ -29,28 +29,28 @@ namespace Oblelin.Game.SaveLoad
                 writer.Write(-1, name + ".$count");
                 return;
             }
-            int num = 0;
+            int index = 0;
             writer.Write(m_value.Count, name + ".$count");
             foreach (KeyValuePair<TKey, TValue> keyValuePair in m_value)
             {
-                writer.Write(keyValuePair.Key, string.Format("{0}.$key{1}", name, num));
-                writer.Write(keyValuePair.Value, string.Format("{0}.$value{1}", name, num));
-                num++;
+                writer.Write(keyValuePair.Key, string.Format("{0}.$key{1}", name, index));
+                writer.Write(keyValuePair.Value, string.Format("{0}.$value{1}", name, index));
+                index++;
             }
         }
 
         public void Deserialize(IDataReader reader, string name)
         {
-            int num = 0;
-            reader.Read(ref num, name + ".$count");
-            if (num == -1)
+            int count = 0;
+            reader.Read(ref count, name + ".$count");
+            if (count == -1)
             {
                 m_value = null;
                 return;
             }
             // Adds into the assigned dictionary without clearing it; a Value must be set first,
             // and loaded keys overwrite existing ones.
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 TKey key = default(TKey);
                 TValue value = default(TValue);

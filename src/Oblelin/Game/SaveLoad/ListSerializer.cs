@@ -22,14 +22,14 @@ namespace Oblelin.Game.SaveLoad
 
         public void Deserialize(IDataReader reader, string name)
         {
-            int num = 0;
-            reader.Read(ref num, name + ".$count");
-            if (num == -1)
+            int count = 0;
+            reader.Read(ref count, name + ".$count");
+            if (count == -1)
             {
                 m_value = null;
                 return;
             }
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 TElement item = default(TElement);
                 reader.Read(ref item, string.Format("{0}.$value{1}", name, i));
@@ -46,12 +46,12 @@ namespace Oblelin.Game.SaveLoad
                 writer.Write(-1, name + ".$count");
                 return;
             }
-            int num = 0;
+            int index = 0;
             writer.Write(m_value.Count, name + ".$count");
             foreach (TElement element in m_value)
             {
-                writer.Write(element, string.Format("{0}.$value{1}", name, num));
-                num++;
+                writer.Write(element, string.Format("{0}.$value{1}", name, index));
+                index++;
             }
         }
 
