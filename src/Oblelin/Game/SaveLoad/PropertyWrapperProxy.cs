@@ -65,8 +65,7 @@ namespace Oblelin.Game.SaveLoad
       // alone.
       var generic = types.Where(x => x.Name == "PropertyWrapper`1");
 
-      var generic2 = generic.FirstOrDefault(x => x.Name == "PropertyWrapper`1" && x.IsGenericType);
-      return generic2;
+      return generic.FirstOrDefault(x => x.Name == "PropertyWrapper`1" && x.IsGenericType);
     }
 
     private static Lazy<Type> m_resultType   = new Lazy<Type>(GetFinalType);
