@@ -165,9 +165,9 @@ namespace Oblelin.Game.Visitor
             int index = m_inputs.FindIndex(existPack => existPack.SourceStackId == pack.SourceStackId);
             if (index > -1)
             {
-                var pack1 = m_inputs[index];
-                pack1.InputAmount += pack.InputAmount;
-                m_inputs[index] = pack1;
+                var existingPack = m_inputs[index];
+                existingPack.InputAmount += pack.InputAmount;
+                m_inputs[index] = existingPack;
             }
             else
             {
