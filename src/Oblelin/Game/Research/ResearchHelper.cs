@@ -453,9 +453,9 @@ namespace Oblelin.Game.Research
                             int needed = Mathf.Max(0, progress.Required - progress.Current - result);
                             result += Mathf.Min(unassignedPoints, needed);
                         }
-                        else if (TryGetProgress(queue[i].Value, out ResearchProgressComponent progress2))
+                        else if (TryGetProgress(queue[i].Value, out ResearchProgressComponent otherProgress))
                         {
-                            int needed = Mathf.Max(0, progress2.Required - progress2.Current);
+                            int needed = Mathf.Max(0, otherProgress.Required - otherProgress.Current);
                             unassignedPoints = Mathf.Max(0, unassignedPoints - needed);
                         }
                     }
