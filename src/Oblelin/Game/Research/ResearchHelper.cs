@@ -341,11 +341,11 @@ namespace Oblelin.Game.Research
         /// </summary>
         public static ResearchState GetState(this Entity research)
         {
-            return (ResearchState)((0
+            return (0
             | (CheckIfDone(research) ? ResearchState.Done : 0)
             | (CheckIfUnlocked(research) ? ResearchState.Unlocked : ResearchState.NotUnlocked)
             | (CheckIfStarted(research) ? ResearchState.Started : 0)
-            | (CheckIfQueued(research) ? ResearchState.Queued : 0)));
+            | (CheckIfQueued(research) ? ResearchState.Queued : 0));
         }
 
         /// <summary>
