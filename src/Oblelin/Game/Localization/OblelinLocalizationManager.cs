@@ -118,10 +118,10 @@ namespace Oblelin.Game.Localization
                     ? result
                     : m_parameterDict.TryGetValue(parameter, out result)
                         ? result
-                        : m_parameterGetters.TryGetValue(parameter, out var func)
-                            ? func()
-                            : m_inputActionGetters.TryGetValue(parameter, out var func2)
-                                ? func2(parameter)
+                        : m_parameterGetters.TryGetValue(parameter, out var getter)
+                            ? getter()
+                            : m_inputActionGetters.TryGetValue(parameter, out var inputActionGetter)
+                                ? inputActionGetter(parameter)
                                 : null;
         }
 
