@@ -104,7 +104,7 @@ namespace Oblelin.Game.Grass
 
             var bladeSegmentsCount = (int) math.max(1f, math.round(settings.BladeSegmentsCount * graphicsSettings.Details));
             var pointsCount = points.Count;
-            var i2 = 0;
+            var batchIndex = 0;
 
             if (pointsCount == 0)
             {
@@ -141,8 +141,8 @@ namespace Oblelin.Game.Grass
 
                     try
                     {
-                        // The batch offset in points is i2 * pointsPerMesh.
-                        pointsBuffer.SetData(points, i2 * pointsPerMesh, 0, count);
+                        // The batch offset in points is batchIndex * pointsPerMesh.
+                        pointsBuffer.SetData(points, batchIndex * pointsPerMesh, 0, count);
                         computeShader.SetInt("_Size", count);
                         // Rounds up so a partial thread group still covers the last points. The
                         // kernel uses _Size to skip the threads past the end.
@@ -179,7 +179,7 @@ namespace Oblelin.Game.Grass
                         mesh.UploadMeshData(true);
 
                         pointsCount -= count;
-                        i2++;
+                        batchIndex++;
                     }
                     catch (System.Exception exception)
                     {
