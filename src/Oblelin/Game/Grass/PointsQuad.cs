@@ -157,8 +157,7 @@ namespace Oblelin.Game.Grass
                         verticesBuffer.GetData(vertices);
                         trianglesBuffer.GetData(triangles);
                         
-                        Mesh mesh= null;
-                        mesh = new Mesh();
+                        Mesh mesh = new Mesh();
                         meshesList.Add(mesh);
                         // 32-bit indices are needed because a batch can go past 65535 vertices.
                         mesh.indexFormat = IndexFormat.UInt32;
