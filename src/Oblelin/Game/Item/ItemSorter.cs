@@ -145,10 +145,10 @@ namespace Oblelin.Game.Item
         {
             if (x.Level == y.Level)
                 return 0;
-            var temp = x.Level > y.Level ? 1 : -1;
+            var comparison = x.Level > y.Level ? 1 : -1;
             if (!IsAscend)
-                return -temp;
-            return temp;
+                return -comparison;
+            return comparison;
         }
     }
 
@@ -160,10 +160,10 @@ namespace Oblelin.Game.Item
         {
             if (x.Rarity == y.Rarity)
                 return 0;
-            var temp = x.Rarity > y.Rarity ? 1 : -1;
+            var comparison = x.Rarity > y.Rarity ? 1 : -1;
             if (!IsAscend)
-                return -temp;
-            return temp;
+                return -comparison;
+            return comparison;
         }
     }
 
@@ -176,10 +176,10 @@ namespace Oblelin.Game.Item
             var xName = x.Config.ItemGeneralInfo.Name.GetEnglishString();
             var yName = y.Config.ItemGeneralInfo.Name.GetEnglishString();
 
-            var temp = string.Compare(xName, yName);
+            var comparison = string.Compare(xName, yName);
             if (!IsAscend)
-                return -temp;
-            return temp;
+                return -comparison;
+            return comparison;
         }
     }
 
@@ -209,12 +209,12 @@ namespace Oblelin.Game.Item
             }
             
             // When only one of the two items is equipment, this ItemType comparison is used.
-            var temp = x.Config.ItemType < y.Config.ItemType ? -1 :
+            var comparison = x.Config.ItemType < y.Config.ItemType ? -1 :
                 x.Config.ItemType > y.Config.ItemType ? 1 :
                 0;
             if (!IsAscend)
-                return -temp;
-            return temp;
+                return -comparison;
+            return comparison;
         }
     }
 
@@ -224,12 +224,12 @@ namespace Oblelin.Game.Item
 
         protected override int CompareItem(ItemQuantity x, ItemQuantity y)
         {
-            var temp = x.Quantity < y.Quantity ? -1 :
+            var comparison = x.Quantity < y.Quantity ? -1 :
                 x.Quantity > y.Quantity ? 1 :
                 0;
             if (!IsAscend)
-                return -temp;
-            return temp;
+                return -comparison;
+            return comparison;
         }
     }
 
