@@ -218,19 +218,19 @@ namespace Oblelin.Game.HyperCube
         /// list and stored with the timelines, and the list is held even though Update never reads
         /// it.
         /// </summary>
-        void SpawnCube( List<CubeTimeline> timeLine, GameObject temp, Material[] materials )
+        void SpawnCube( List<CubeTimeline> timeLine, GameObject cubeObject, Material[] materials )
         {
-            temp.transform.SetParent( transform );
-            temp.transform.localPosition = Vector3.zero;
-            temp.transform.localRotation = Quaternion.identity;
-            temp.GetComponent<Renderer>().materials = materials;
+            cubeObject.transform.SetParent( transform );
+            cubeObject.transform.localPosition = Vector3.zero;
+            cubeObject.transform.localRotation = Quaternion.identity;
+            cubeObject.GetComponent<Renderer>().materials = materials;
             // Reading MeshFilter.mesh gives the cube its own mesh instance, so it does not share
             // the mesh with other cubes.
-            Mesh mesh = temp.GetComponent<MeshFilter>().mesh;
+            Mesh mesh = cubeObject.GetComponent<MeshFilter>().mesh;
             List<Vector3> vertices = new List<Vector3>();
             mesh.GetVertices( vertices );
 
-            var cube = new Cube {CubeGo = temp, Mesh = mesh, Vertices = vertices, TimeLines = timeLine};
+            var cube = new Cube {CubeGo = cubeObject, Mesh = mesh, Vertices = vertices, TimeLines = timeLine};
 
             m_cubes.Add( cube );
         }
