@@ -45,7 +45,7 @@ namespace Oblelin.Game.ResourceNodes
         /// The placeholder is always destroyed after zone load; a node is created only the first
         /// time, so reloads do not duplicate entities already kept in the save.
         /// </summary>
-        void OnZoneLoaded(Zone obj)
+        void OnZoneLoaded(Zone zone)
         {
             // Remove if already converted
             if(Singleton<GameData>.Instance.IsConverted(m_id))
