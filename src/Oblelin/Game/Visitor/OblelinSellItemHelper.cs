@@ -118,8 +118,8 @@ namespace Oblelin.Game.Visitor
             // Each item returns its full quantity into the proxy before the list is emptied.
             for (int i = m_movingList.Count, j = 0; j < i; j++)
             {
-                var temp = m_movingList[j];
-                temp.Return(temp.Quantity);
+                var movingItem = m_movingList[j];
+                movingItem.Return(movingItem.Quantity);
             }
             m_movingList.Clear();
             OnSellListClear?.Invoke();
