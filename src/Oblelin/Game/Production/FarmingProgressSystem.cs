@@ -28,10 +28,10 @@ public class FarmingProgressSystem : MainThreadSystemBase
 			return;
 		}
 
-		var m_farmhouseStaffSystem = ECS.GetExistingSystem<FarmhouseStaffSystem>();
+		var farmhouseStaffSystem = ECS.GetExistingSystem<FarmhouseStaffSystem>();
 		ECS.GetExistingSystem<ProductionProgressSystem>().CreateOutput(production, amount);
 		manager.AddComponent<ProductionCompleteComponent>(production);
-		m_farmhouseStaffSystem.CreateProduction(module);
+		farmhouseStaffSystem.CreateProduction(module);
 	}	
 
 	protected override void OnUpdate()
