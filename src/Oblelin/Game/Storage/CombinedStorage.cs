@@ -51,10 +51,10 @@ namespace Oblelin.Game.Storage
             {
                 // -1 is treated as infinite here; extra capacity is ignored then. Example: base 20
                 // and extra 5 give a MaxCapacity of 25.
-                if (m_baseCapacity != -1)
+                if (m_baseCapacity != StorageExtension.INFINITE_CAPACITY)
                     return m_baseCapacity + ExtraCapacity;
                 else
-                    return -1;
+                    return StorageExtension.INFINITE_CAPACITY;
             }
         }
 
