@@ -62,7 +62,7 @@ namespace Oblelin.Game.Visitor.Corporation
             var experience = ECS.EntityManager.GetComponentData<global::Game.Corporation.CorporationComponent>(corp).Experience;
             var level = ECS.EntityManager.GetComponentData<global::Game.Corporation.CorporationComponent>(corp).Level;
 
-            var totalExp = (ulong)(experience + exp);
+            var totalExp = experience + exp;
             // requiredExp = level^Y * X. For example, level 3 with Y = 2 and X = 100 needs 900, so
             // a total of 1000 reaches level 4 with 100 exp carried over.
             var requiredExp = (ulong)Math.Pow(level, config.CorpInfo.ExpCalFactorY) * (ulong)config.CorpInfo.ExpCalFactorX;
