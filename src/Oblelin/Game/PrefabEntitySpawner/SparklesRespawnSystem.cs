@@ -57,8 +57,8 @@ namespace Oblelin.Game.PrefabEntitySpawner
       
       foreach (var spawnPoint in spawnerConfig.SpawnPoints)
       {
-        // Points whose biome config is not this type or is null are skipped by the next check.
-        var config = (PrefabEntityBiomeConfig) spawnPoint.BiomeConfig;
+        // Points without a biome config are skipped by the next check.
+        var config = spawnPoint.BiomeConfig;
 
         if(config == null)
         {
