@@ -77,7 +77,7 @@ namespace Oblelin.Game.Grass
 
             // World units per texel: a 300 x 300 world area on a 1024 texture gives about 0.293
             // per texel on each axis.
-            m_shader.SetVector(GrassShaderNames.Impact.WORLD_SCALE, new Vector2((float)impactTextureWorldSize.x / ImpactTexture.width, (float)impactTextureWorldSize.y / ImpactTexture.height));
+            m_shader.SetVector(GrassShaderNames.Impact.WORLD_SCALE, new Vector2(impactTextureWorldSize.x / ImpactTexture.width, impactTextureWorldSize.y / ImpactTexture.height));
             m_shader.SetVector(GrassShaderNames.Impact.WORLD_OFFSET, worldOffset);
 
             // Packed as (burn, impact) so the shader reads burn from x and impact from y.
