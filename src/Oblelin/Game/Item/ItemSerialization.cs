@@ -67,25 +67,25 @@ namespace Oblelin.Game.Item
         }
 
         // 所有item的掩码
-        private static ItemTypeMask _tempAll;
+        private static ItemTypeMask _itemMasksAll;
         public static  ItemTypeMask  ItemMasksAll
         {
             get
             {
                 // Zero doubles as "not built yet", so the mask is rebuilt on every call if no type
                 // sets a bit.
-                if (_tempAll == 0)
+                if (_itemMasksAll == 0)
                 {
-                    var tempAll = 0;
+                    var allMask = 0;
                     // type to mask
                     var types = EnumTraits<ItemType>.Values;
                     // Types 0, 2 and 5 give 1 | 4 | 32 = 37.
-                    for (var i = 0; i < types.Count; i++) tempAll |= 1 << (int)types[i];
+                    for (var i = 0; i < types.Count; i++) allMask |= 1 << (int)types[i];
 
-                    _tempAll = (ItemTypeMask)tempAll;
+                    _itemMasksAll = (ItemTypeMask)allMask;
                 }
 
-                return _tempAll;
+                return _itemMasksAll;
             }
         }
 
