@@ -488,14 +488,14 @@ namespace Oblelin.Game.Storage
         /// <returns></returns>
         public IReadOnlyList<ItemStackInstance> GetAllItems()
         {
-            var _return = new List<ItemStackInstance>();
+            var allItems = new List<ItemStackInstance>();
             foreach (var keyValue in m_subStorages)
             {
                 // Items are ordered by dictionary enumeration order of the types, not by any sort.
-                _return.AddRange(keyValue.Value.GetAllItems());
+                allItems.AddRange(keyValue.Value.GetAllItems());
             }
 
-            return _return;
+            return allItems;
         }
 
         public bool TryGetInstance(ItemInstanceID instanceID, out ItemStackInstance itemInstance)
