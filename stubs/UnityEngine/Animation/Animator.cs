@@ -483,7 +483,7 @@ namespace UnityEngine
             {
                 return animationEvent.intParameter != 0;
             }
-            return type.IsEnum ? Enum.ToObject(type, animationEvent.intParameter) : (object)animationEvent.intParameter;
+            return type.IsEnum ? Enum.ToObject(type, animationEvent.intParameter) : animationEvent.intParameter;
         }
 
         private static void Call(Action call)
