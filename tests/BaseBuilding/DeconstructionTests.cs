@@ -42,7 +42,7 @@ namespace Oblelin.Tests.BaseBuilding
             BaseWorld.Em.AddComponentData(building, new OccupiedTilesComponent { OccupiedTiles = new RectInt(4, 4, 2, 2) });
             BaseWorld.Em.AddComponentObject(building, new UnityInstanceComponent { Instance = new GameObject("Workshop") });
             DynamicBuffer<MapEntityData> tiles = BaseWorld.Em.GetBuffer<MapEntityData>(zone);
-            foreach (int tile in new[] { 4 * 32 + 4, 4 * 32 + 5, 5 * 32 + 4, 5 * 32 + 5 })
+            foreach (int tile in new[] { 4 * BaseWorld.MAP_SIZE + 4, 4 * BaseWorld.MAP_SIZE + 5, 5 * BaseWorld.MAP_SIZE + 4, 5 * BaseWorld.MAP_SIZE + 5 })
             {
                 tiles[tile] = new MapEntityData { Value = building };
             }
@@ -81,7 +81,7 @@ namespace Oblelin.Tests.BaseBuilding
             Assert.False(ECS.EntityManager.Exists(building));
             Assert.Equal(new[] { building }, removing);
             Assert.Equal(new EntityConfig[] { Workshop }, removed);
-            Assert.Equal(Entity.Null, BaseWorld.Em.GetBuffer<MapEntityData>(world.Zone)[4 * 32 + 5].Value);
+            Assert.Equal(Entity.Null, BaseWorld.Em.GetBuffer<MapEntityData>(world.Zone)[4 * BaseWorld.MAP_SIZE + 5].Value);
             Assert.Equal(2, warehouse.GetQuantity(new ConfigId { m_high = 12, m_low = 10 }));
         }
 

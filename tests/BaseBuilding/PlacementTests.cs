@@ -42,7 +42,7 @@ namespace Oblelin.Tests.BaseBuilding
             var constructed = BaseWorld.Heard(BuildingEvents.ON_CONSTRUCTED);
             // A derelict foundation under the building's first cell is replaced by a normal one.
             DynamicBuffer<MapTerrainData> terrain = BaseWorld.Em.GetBuffer<MapTerrainData>(world.Zone);
-            foreach (int tile in new[] { 3 * 32 + 4, 3 * 32 + 5, 4 * 32 + 4, 4 * 32 + 5 })
+            foreach (int tile in new[] { 3 * BaseWorld.MAP_SIZE + 4, 3 * BaseWorld.MAP_SIZE + 5, 4 * BaseWorld.MAP_SIZE + 4, 4 * BaseWorld.MAP_SIZE + 5 })
             {
                 terrain[tile] = new MapTerrainData { FoundationType = FoundationType.Derelict5, TerrainType = TerrainType.Ground, IsBuildable = true };
             }
@@ -55,7 +55,7 @@ namespace Oblelin.Tests.BaseBuilding
             Assert.False(ECS.Has<BuildingPlacementInitComponent>(building));
             Assert.Equal(BaseWorld.ZoneId, ECS.GetShared<ZoneComponent>(building).Zone);
             Assert.Equal(building, Assert.Single(constructed).BuildingEntity);
-            Assert.Equal(FoundationType.Normal, BaseWorld.Em.GetBuffer<MapTerrainData>(world.Zone)[3 * 32 + 4].FoundationType);
+            Assert.Equal(FoundationType.Normal, BaseWorld.Em.GetBuffer<MapTerrainData>(world.Zone)[3 * BaseWorld.MAP_SIZE + 4].FoundationType);
             world.AssertNoExceptionFrom("Building");
         }
 
@@ -119,7 +119,7 @@ namespace Oblelin.Tests.BaseBuilding
             TestGame.RunFrames(5);
 
             Entity preview = BaseWorld.Em.CreateEntityQuery(typeof(BuildingPreviewComponent), typeof(CalculatedEntryTilesComponent)).GetSingletonEntity();
-            Assert.True(ECS.Get<CalculatedEntryTilesComponent>(preview).Value.yMax > 32);
+            Assert.True(ECS.Get<CalculatedEntryTilesComponent>(preview).Value.yMax > BaseWorld.MAP_SIZE);
             PlayedGame.AssertCleanLog();
             TripTests.Press(InputManager.UI.BuildMode);
             PlayedGame.RunUntil(() => GameStateManager.Instance.CurrentGameState == GameState.Normal);

@@ -80,11 +80,11 @@ namespace Oblelin.Tests.BaseBuilding
 
             Assert.Equal(new RectInt(10, 6, 2, 4), ECS.Get<OccupiedTilesComponent>(m_building).OccupiedTiles);
             Assert.Equal(new RectInt(10, 4, 2, 2), BaseWorld.Em.GetComponentData<EntryTilesComponent>(m_building).EntryRect);
-            Assert.Equal(m_building, Tiles[6 * 32 + 10].Value);
+            Assert.Equal(m_building, Tiles[6 * BaseWorld.MAP_SIZE + 10].Value);
             Assert.Equal(new Vector3(11, 0, 8), ECS.GetObject<UnityInstanceComponent>(m_building).Instance.transform.position);
-            Assert.Equal(1, Terrain[4 * 32 + 10].EntryTileCount);
-            Assert.Equal(Entity.Null, Tiles[3 * 32 + 4].Value);
-            Assert.Equal(0, Terrain[1 * 32 + 4].EntryTileCount);
+            Assert.Equal(1, Terrain[4 * BaseWorld.MAP_SIZE + 10].EntryTileCount);
+            Assert.Equal(Entity.Null, Tiles[3 * BaseWorld.MAP_SIZE + 4].Value);
+            Assert.Equal(0, Terrain[1 * BaseWorld.MAP_SIZE + 4].EntryTileCount);
             m_world.AssertNoExceptionFrom("Relocat");
         }
 
@@ -92,14 +92,14 @@ namespace Oblelin.Tests.BaseBuilding
         public void LeavingWithTheBuildingPickedUpButNotPlacedGivesItsTilesAndEntryBack()
         {
             ClickAt(5f, 5f);
-            Assert.Equal(Entity.Null, Tiles[3 * 32 + 4].Value);
+            Assert.Equal(Entity.Null, Tiles[3 * BaseWorld.MAP_SIZE + 4].Value);
 
             m_state.OnLeave();
             TestGame.RunFrames(2);
 
             Assert.Equal(new RectInt(4, 3, 2, 4), ECS.Get<OccupiedTilesComponent>(m_building).OccupiedTiles);
-            Assert.Equal(m_building, Tiles[3 * 32 + 4].Value);
-            Assert.Equal(1, Terrain[1 * 32 + 4].EntryTileCount);
+            Assert.Equal(m_building, Tiles[3 * BaseWorld.MAP_SIZE + 4].Value);
+            Assert.Equal(1, Terrain[1 * BaseWorld.MAP_SIZE + 4].EntryTileCount);
             m_world.AssertNoExceptionFrom("Relocat");
         }
     }

@@ -184,7 +184,7 @@ namespace Oblelin.Tests.SaveLoad
             Assert.Equal(new RectInt(4, 3, 2, 4), ECS.Get<OccupiedTilesComponent>(building).OccupiedTiles);
             Assert.Equal(new RectInt(4, 1, 2, 2), ECS.Get<EntryTilesComponent>(building).EntryRect);
             Entity zone = ECS.CreateReadOnlyQuery<MapSettingsComponent>().GetSingletonEntity();
-            Assert.Equal(building, ECS.GetDynamicBuffer<MapEntityData>(zone)[3 * 32 + 4].Value);
+            Assert.Equal(building, ECS.GetDynamicBuffer<MapEntityData>(zone)[3 * BaseWorld.MAP_SIZE + 4].Value);
             Assert.NotNull(ECS.GetObject<UnityInstanceComponent>(building).Instance);
             PlayedGame.AssertCleanLog();
         }
