@@ -398,21 +398,21 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources
 			// of 2 and a requested length of 6, the factor is 3, so a child with an original Z
 			// scale of 0.5 ends up at 1.5. A reference length of zero gives infinite or NaN
 			// scales.
-			float num = length / m_referenceLength;
+			float scaleFactor = length / m_referenceLength;
 			for (int i = 0; i < m_gameObjOrigScaleZList.Count; i++)
 			{
-				KeyValuePair<Transform, float> keyValuePair = m_gameObjOrigScaleZList[i];
-				Transform key = keyValuePair.Key;
-				float value = keyValuePair.Value;
-				Vector3 localScale = key.localScale;
-				key.localScale = new Vector3(localScale.x, localScale.y, value * num);
+				KeyValuePair<Transform, float> origScaleZEntry = m_gameObjOrigScaleZList[i];
+				Transform child = origScaleZEntry.Key;
+				float origScaleZ = origScaleZEntry.Value;
+				Vector3 localScale = child.localScale;
+				child.localScale = new Vector3(localScale.x, localScale.y, origScaleZ * scaleFactor);
 			}
 			for (int j = 0; j < m_visualEffOrigLengthList.Count; j++)
 			{
-				KeyValuePair<VisualEffect, float> keyValuePair2 = m_visualEffOrigLengthList[j];
-				VisualEffect key2 = keyValuePair2.Key;
-				float value2 = keyValuePair2.Value;
-				key2.SetFloat(VFX_LENGTH_HASH, value2 * num);
+				KeyValuePair<VisualEffect, float> origLengthEntry = m_visualEffOrigLengthList[j];
+				VisualEffect visualEffect = origLengthEntry.Key;
+				float origLength = origLengthEntry.Value;
+				visualEffect.SetFloat(VFX_LENGTH_HASH, origLength * scaleFactor);
 			}
 			// The hit box depth is the raw length, not the ratio, and it includes the length
 			// correction. X and Y keep the values that Setup reset them to.
