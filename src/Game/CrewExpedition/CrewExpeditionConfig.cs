@@ -121,9 +121,9 @@ namespace Game.CrewExpedition
             get
             {
                 List<CrewExpeditionMember> crewMemberList = CrewMemberList;
-                int num = ((crewMemberList != null) ? crewMemberList.Count : 0);
+                int memberCount = ((crewMemberList != null) ? crewMemberList.Count : 0);
                 int result = 0;
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < memberCount; i++)
                 {
                     result += CrewExpeditionMissionHelper.GetEmployeeCrewExpeditionTotalGearScore(crewMemberList[i].MemberEntity);
                 }
