@@ -30,14 +30,14 @@ namespace Game.AI.Scripts.Creatures
                 var pos = transform.position + Random.insideUnitSphere * m_radius;
                 pos.y = transform.position.y;
 
-                var obj = Object.Instantiate(m_prefab, pos, Quaternion.identity);
+                var baobab = Object.Instantiate(m_prefab, pos, Quaternion.identity);
 
                 // Requires a PlayerCharacterLogic on this same object, and the prefab must carry a
                 // BaobabInitializer.
                 var player = GetComponent<PlayerCharacterLogic>();
 
                 var entity = ECS.EntityManager.CreateEntity();
-                var baobabInitializer = obj.GetComponent<BaobabInitializer>();
+                var baobabInitializer = baobab.GetComponent<BaobabInitializer>();
                 ECS.EntityManager.AddComponentData(entity, player.AttributeData);
                 ECS.EntityManager.AddComponentData(entity, player.RollData);
                 player.Config.InitializeEntity(entity);
