@@ -101,7 +101,7 @@ namespace Game.BaseCamp.BasePlanning.Scripts.ResourceCleanup
             GameObject.Destroy(m_gridPreview.gameObject);
         }
 
-        private void OnClick(InputAction.CallbackContext obj)
+        private void OnClick(InputAction.CallbackContext context)
         {
             // The press that starts a drag also ends up here; with no confirmed area yet, nothing
             // is cleared.
@@ -150,7 +150,7 @@ namespace Game.BaseCamp.BasePlanning.Scripts.ResourceCleanup
         /// With an area already confirmed, a press only acts as a click on it, never as a new drag
         /// start.
         /// </summary>
-        private void OnMouseDown(InputAction.CallbackContext obj)
+        private void OnMouseDown(InputAction.CallbackContext context)
         {
             if (m_hasSelectedArea)
                 return;
@@ -164,7 +164,7 @@ namespace Game.BaseCamp.BasePlanning.Scripts.ResourceCleanup
             m_isMouseDown = true;
         }
         
-        private void OnMouseUp(InputAction.CallbackContext obj)
+        private void OnMouseUp(InputAction.CallbackContext context)
         {
             //Only handle mouse up when mouse was down in the same mode
             if (!m_isMouseDown)
