@@ -23,7 +23,7 @@ namespace Game.Combat.Scripts.Missions.Spawn
             GetComponent<TriggerCallback>().OnEnter += Spawn;
         }
 
-        private void Spawn(Collider obj)
+        private void Spawn(Collider other)
         {
             // Guards against more entries arriving before the unsubscribe takes effect.
             if (m_activated == true)
