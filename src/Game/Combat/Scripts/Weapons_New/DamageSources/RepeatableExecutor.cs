@@ -138,9 +138,9 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources
         
         private BaseDamageSource CreateSource()
         {
-            var obj = GameObject.Instantiate(m_config.Model).gameObject;
-            var source = m_config.Create(obj);
-            var dealer = DealerConfig.Create(obj);
+            var instance = GameObject.Instantiate(m_config.Model).gameObject;
+            var source = m_config.Create(instance);
+            var dealer = DealerConfig.Create(instance);
             dealer.DamageHandler = GetDamageHandler();
             source.Owner = Owner;
             source.DamageDealer = dealer;
