@@ -369,7 +369,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources
 				}
 
 				model.DestroyEvent += OnDestroyEvent;
-				void OnDestroyEvent(IBulletV2Model obj)
+				void OnDestroyEvent(IBulletV2Model source)
 				{
 					model.DestroyEvent -= OnDestroyEvent;
 
