@@ -41,7 +41,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Trap
                 return false;
             }
             
-            var temp = trigger.LayerMask;
+            var layerMask = trigger.LayerMask;
             var targetMask = trigger.TargetMask;
 
             trigger.LayerMask = LayerMask;
@@ -52,7 +52,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Trap
             dealer.DealTo(trigger, trigger.transform.position);
             dealer.Release();
 
-            trigger.LayerMask = temp;
+            trigger.LayerMask = layerMask;
             trigger.TargetMask = targetMask;
             return false;
         }

@@ -39,7 +39,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Trap
                 return false;
             }
             
-            var temp = trigger.LayerMask;
+            var layerMask = trigger.LayerMask;
             var targetMask = trigger.TargetMask;
 
             trigger.LayerMask = LayerMask;
@@ -77,7 +77,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Trap
             }
             dealer.Release();
 
-            trigger.LayerMask = temp;
+            trigger.LayerMask = layerMask;
             trigger.TargetMask = targetMask;
             return false;
         }
