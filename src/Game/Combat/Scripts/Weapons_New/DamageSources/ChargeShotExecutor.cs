@@ -272,9 +272,9 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources
 
 			StopFinalCharge();
 
-			IEnumerator enumerator2 = ExecuteShot();
+			IEnumerator finalShot = ExecuteShot();
 
-			while (enumerator2.MoveNext()) yield return null;
+			while (finalShot.MoveNext()) yield return null;
 
 			m_hasCharge = false;
 			IsActive = false;
