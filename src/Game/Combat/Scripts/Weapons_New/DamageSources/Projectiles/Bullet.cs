@@ -48,16 +48,16 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles {
                Destroy(vfx.gameObject, Config.ImpactEffectLifeTime);
             }
 
-            AK.Wwise.Event e0 = cc.CharacterConfig.ImpactEvent;
+            AK.Wwise.Event characterImpactEvent = cc.CharacterConfig.ImpactEvent;
 
-            if (e0.IsValid()) {
-               CombatSounds.PostPlayEvent(e0, gameObject);
+            if (characterImpactEvent.IsValid()) {
+               CombatSounds.PostPlayEvent(characterImpactEvent, gameObject);
             }
 
-            AK.Wwise.Event e1 = Config.CharacterImpactEvent;
+            AK.Wwise.Event bulletImpactEvent = Config.CharacterImpactEvent;
 
-            if (e1.IsValid()) {
-               CombatSounds.PostPlayEvent(e1, gameObject);
+            if (bulletImpactEvent.IsValid()) {
+               CombatSounds.PostPlayEvent(bulletImpactEvent, gameObject);
             }
          } else {
             // Other surfaces choose a sound by collider tag, setting the tag's switch before
