@@ -38,17 +38,17 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles {
 
          // Character targets use the character's own impact effect and sound, followed by the
          // bullet's character sound.
-         if (Map<Collider, BaseDamageable>.TryGetValue(collider, out BaseDamageable d)
-            && Map<BaseDamageable, BaseCharacterLogic>.TryGetValue(d, out BaseCharacterLogic cc)) {
+         if (Map<Collider, BaseDamageable>.TryGetValue(collider, out BaseDamageable damageable)
+            && Map<BaseDamageable, BaseCharacterLogic>.TryGetValue(damageable, out BaseCharacterLogic character)) {
             damageableCharacter = true;
-            VisualEffect vfxAsset = cc.CharacterConfig.ImpactVFX;
+            VisualEffect vfxAsset = character.CharacterConfig.ImpactVFX;
 
             if (vfxAsset != null) {
                VisualEffect vfx = Instantiate(vfxAsset, transform.position, transform.rotation);
                Destroy(vfx.gameObject, Config.ImpactEffectLifeTime);
             }
 
-            AK.Wwise.Event characterImpactEvent = cc.CharacterConfig.ImpactEvent;
+            AK.Wwise.Event characterImpactEvent = character.CharacterConfig.ImpactEvent;
 
             if (characterImpactEvent.IsValid()) {
                CombatSounds.PostPlayEvent(characterImpactEvent, gameObject);
