@@ -107,17 +107,17 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles
             {
                 duration += Time.deltaTime;
                 duration = Mathf.Clamp(value: duration, 0f, duration);
-                float factor1 = duration * factor;
-                float factor2 = m_headPositionCurve.Evaluate(factor1);
-                float factor3 = m_tailPositionCurve.Evaluate(factor1);
-                float width = m_widthOverTimeCurve.Evaluate(factor1);
+                float normalizedTime = duration * factor;
+                float headFraction = m_headPositionCurve.Evaluate(normalizedTime);
+                float tailFraction = m_tailPositionCurve.Evaluate(normalizedTime);
+                float width = m_widthOverTimeCurve.Evaluate(normalizedTime);
 
-                Vector3 position2 = Vector3.Lerp(Vector3.zero, endPosition, factor2);
-                Vector3 position3 = Vector3.Lerp(Vector3.zero, endPosition, factor3);
+                Vector3 headPoint = Vector3.Lerp(Vector3.zero, endPosition, headFraction);
+                Vector3 tailPoint = Vector3.Lerp(Vector3.zero, endPosition, tailFraction);
 
                 m_lineRenderer.widthMultiplier = width;
-                m_lineRenderer.SetPosition(0, position3);
-                m_lineRenderer.SetPosition(1, position2);
+                m_lineRenderer.SetPosition(0, tailPoint);
+                m_lineRenderer.SetPosition(1, headPoint);
                 
                 yield return null;
             }
