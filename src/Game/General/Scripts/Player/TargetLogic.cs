@@ -75,10 +75,10 @@ namespace Game.General.Scripts.Player
                 
                 var position = transform.position;
                 var direction = target - position;
-                var direction1 = point - position;
+                var aimTargetDirection = point - position;
 
-                direction1 = direction1.ProjectOntoPlane(Vector3.up);
-                var magnitude = direction1.magnitude;
+                aimTargetDirection = aimTargetDirection.ProjectOntoPlane(Vector3.up);
+                var magnitude = aimTargetDirection.magnitude;
 
                 direction = direction.ProjectOntoPlane(Vector3.up);
                 // A hit is used only when it is horizontally farther from the character than the
@@ -110,13 +110,13 @@ namespace Game.General.Scripts.Player
             var plane = new Plane(Vector3.up, point);
 
             plane.Raycast(ray, out var enter);
-            plane.Raycast(origin, out var enter2);
+            plane.Raycast(origin, out var originEnter);
 
-            var point1 = ray.GetPoint(enter);
-            var point2 = origin.GetPoint(enter2);
+            var raycastPoint = ray.GetPoint(enter);
+            var playerPoint = origin.GetPoint(originEnter);
 
-            var playerPointDist = (point - point2).ProjectOntoPlane(Vector3.up).sqrMagnitude;
-            var raycastPointDist = (point1 - point2).ProjectOntoPlane(Vector3.up).sqrMagnitude;
+            var playerPointDist = (point - playerPoint).ProjectOntoPlane(Vector3.up).sqrMagnitude;
+            var raycastPointDist = (raycastPoint - playerPoint).ProjectOntoPlane(Vector3.up).sqrMagnitude;
 
             // When the cursor falls inside the aim origin's radius, the target is held along the
             // last direction so it never passes behind the weapon.
@@ -124,11 +124,11 @@ namespace Game.General.Scripts.Player
             {
                 // Scales the direction by the radius, e.g. a radius of 2 puts the point
                 // 2 units out.
-                return point2 + m_direction * Mathf.Sqrt(playerPointDist);
+                return playerPoint + m_direction * Mathf.Sqrt(playerPointDist);
             }
 
-            m_direction = (point1 - point).normalized;
-            return point1;
+            m_direction = (raycastPoint - point).normalized;
+            return raycastPoint;
         }
 
         public Vector2 WorldToMousePosition(Vector3 position)
