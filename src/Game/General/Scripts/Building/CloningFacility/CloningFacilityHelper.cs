@@ -79,10 +79,10 @@ namespace Game.General.Scripts.Building.CloningFacility {
             int level = levelData.Level;
             float attributePointsPerLevel = levelData.AttributePointsPerLevel;
 
-            return (float) (SingletonScriptableObject<GameConfiguration>.Instance.PlayerConfig.PlayerConfig
+            return SingletonScriptableObject<GameConfiguration>.Instance.PlayerConfig.PlayerConfig
                 .LevelDataConfig
                 .LevelData
-                .AttributePoints + ((level - 1) * attributePointsPerLevel));
+                .AttributePoints + ((level - 1) * attributePointsPerLevel);
         }
 
         /// <summary>
@@ -93,7 +93,7 @@ namespace Game.General.Scripts.Building.CloningFacility {
             int level = levelData.Level;
             float skillPointsPerLevel = levelData.SkillPointsPerLevel;
             
-            return (float) (SingletonScriptableObject<GameConfiguration>.Instance.PlayerConfig.PlayerConfig.LevelDataConfig.LevelData.SkillPoints + ((level - 1) * skillPointsPerLevel));
+            return SingletonScriptableObject<GameConfiguration>.Instance.PlayerConfig.PlayerConfig.LevelDataConfig.LevelData.SkillPoints + ((level - 1) * skillPointsPerLevel);
         }
     }
 }
