@@ -576,8 +576,7 @@ namespace Game.Combat.Scripts.Weapons_New
 			// fraction. Example: x=100, y=1, z=100, a=100 gives 0.5.
 			var multiplierA = coefficient.x * targetArmor;
 			var multiplierB = (coefficient.y * targetArmor) + coefficient.z;
-			var armorMultiplier = (multiplierA / multiplierB) / 100;
-			return armorMultiplier;
+			return (multiplierA / multiplierB) / 100;
 		}
 
 		private static float DmgIncreaseByStatusEffect(in DamageDataset data)
@@ -597,8 +596,7 @@ namespace Game.Combat.Scripts.Weapons_New
 
 		private static float GetModifiedBaseAttribute(in DamageDataset data)
 		{
-			var baseAttribute = CharacterAttributesDataProvider.Get(data.CharacterAttributes, data.Attribute, data.DamageStats);
-			return baseAttribute;
+			return CharacterAttributesDataProvider.Get(data.CharacterAttributes, data.Attribute, data.DamageStats);
 		}
 
 		private float GetArmorResistanceReductionMultiplier()
@@ -620,8 +618,7 @@ namespace Game.Combat.Scripts.Weapons_New
 			var resistReductionMultiplier = (1 - resist * vulnerableBonusMultiplier);
 			// Armor and resistance stack multiplicatively: 0.5 and 0.2 reduction give 0.5 * 0.8 =
 			// 0.4.
-			var reductionMultiplier = armorReductionMultiplier * resistReductionMultiplier;
-			return reductionMultiplier;
+			return armorReductionMultiplier * resistReductionMultiplier;
 		}
 	}
 }
