@@ -183,8 +183,7 @@ namespace Game.Character.Scripts.Mastery
         public static float ModifyServicePrice(Entity player, Entity building, int price)
         {
             var masteryModifier = GetMasteryModifier(player, building, NonCombatMasteryType.Service);
-            var modifiedPrice = price + price * masteryModifier;
-            return modifiedPrice;
+            return price + price * masteryModifier;
         }
     }
 }
