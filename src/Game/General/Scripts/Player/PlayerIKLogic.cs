@@ -48,7 +48,7 @@ namespace Game.General.Scripts.Player
             {
                 case IKState.Aim:
                     // Any weight above 0 counts as enabled, not just full weight.
-                    return m_aimIk.solver.IKPositionWeight > 0f;
+                    return m_aimIk.solver.IKPositionWeight > MIN_WEIGHT;
                 default:
                     return false;
             }
