@@ -9,17 +9,16 @@ namespace Game.Combat.UI.Skills
     public class SkillAPSliderHandle : MonoBehaviour, IDropHandler
     {
         /// <summary>
-        /// Despite the name, this callback fires when something is dropped on the handle, through
-        /// IDropHandler.
+        /// Fires when something is dropped on the handle, through IDropHandler.
         /// </summary>
-        private System.Action m_onPointerUp;
+        private System.Action m_onDrop;
 
         /// <summary>
         /// Setup the handle with a callback for when the drag ends
         /// </summary>
-        public void Setup(System.Action onPointerUp)
+        public void Setup(System.Action onDrop)
         {
-            m_onPointerUp = onPointerUp;
+            m_onDrop = onDrop;
         }
 
         /// <summary>
@@ -28,7 +27,7 @@ namespace Game.Combat.UI.Skills
         public void OnDrop(PointerEventData eventData)
         {
             // Does nothing if Setup was never called.
-            m_onPointerUp?.Invoke();
+            m_onDrop?.Invoke();
         }
     }
 }
