@@ -52,18 +52,17 @@ namespace Game.Drone
         public float GetHeightLimit(Vector3 position, float flyHeight)
         {
             // Absolute distance from the collider centre along the pass axis, ignoring height.
-            // Despite its name, this value is never negative.
-            float signed = Mathf.Abs(Vector3.Dot(new Vector3(transform.position.x + m_collider.center.x - position.x, 0f,
+            float distance = Mathf.Abs(Vector3.Dot(new Vector3(transform.position.x + m_collider.center.x - position.x, 0f,
                 transform.position.z + m_collider.center.z - position.z), m_passAxis == Axis.ForwardZ ? transform.forward : transform.right));
             
             float halfLength = m_passAxis == Axis.ForwardZ ? (m_collider.size.z * 0.5f * transform.lossyScale.z) : (m_collider.size.x * 0.5f * transform.lossyScale.x);
             // With half length 4 and fade ratio 0.5, a distance of 3 gives alpha = 0.75 - 0.5 =
             // 0.25, and 0.25 / 0.5 = 0.5, so the height sits halfway between the limit and
             // flyHeight.
-            float alpha = signed / halfLength - (1 - m_fadeAreaRatio);
+            float alpha = distance / halfLength - (1 - m_fadeAreaRatio);
             
             // At the centre line the full cap applies.
-            if (signed <= 0f)
+            if (distance <= 0f)
             {
                 return Mathf.Min(m_heightLimit, flyHeight);
             }
