@@ -68,7 +68,7 @@ namespace Game.UI.Notification.OverviewNotification
                          .CreateEntityQuery(m_merchantQuery)
                          .ToEntityArray(Unity.Collections.Allocator.TempJob);
 
-            bool startNotify = true;
+            bool allMerchantsHaveSlot = true;
 
             foreach (var entity in res)
             {
@@ -77,14 +77,13 @@ namespace Game.UI.Notification.OverviewNotification
                 if (!ECS.EntityManager.HasComponent<HasMarketPlaceSlotComponent>(entity))
                 {
                     ECS.EntityManager.AddComponent<MerchantNeedSlotTagComponent>(entity);
-                    startNotify = false;
+                    allMerchantsHaveSlot = false;
                     break;
                 }
             }
 
-            // Despite its name, startNotify being true means every matched merchant has a slot, so
-            // the notice is hidden.
-            if (startNotify)       StopNotify();
+            // When every matched merchant has a slot, the notice is hidden.
+            if (allMerchantsHaveSlot)       StopNotify();
             else
                 StartNotify();
 
