@@ -144,21 +144,20 @@ namespace Game.Drone
         private void AvoidCollision()
         {
             var targetPosition = m_targetCenter + m_targetOffset;
-            // occupied starts true and becomes false when a solid collider is hit, so true
-            // actually means the path is clear.
-            bool occupied = true;
+            // The path counts as clear until a solid collider is hit.
+            bool isClear = true;
             int cnt = Physics.OverlapCapsuleNonAlloc(transform.position, targetPosition, Config.DroneRadius,
                 m_colliderBuffer, Config.ObstacleMask);
             for (int i = 0; i < cnt; i++)
             {
                 if (!m_colliderBuffer[i].isTrigger)
                 {
-                    occupied = false;
+                    isClear = false;
                     break;
                 }
             }
 
-            if (occupied) return;
+            if (isClear) return;
             
             FindEmptySlot();
         }
@@ -190,7 +189,7 @@ namespace Game.Drone
                        Config.FollowRadius;
                 var potentialPosition = m_targetCenter + diff;
                 
-                bool occupied = true;
+                bool isClear = true;
 
                 int cnt = Physics.OverlapSphereNonAlloc(potentialPosition, Config.DroneRadius,
                     m_colliderBuffer, Config.ObstacleMask);
@@ -198,12 +197,12 @@ namespace Game.Drone
                 {
                     if (!m_colliderBuffer[i].isTrigger)
                     {
-                        occupied = false;
+                        isClear = false;
                         break;
                     }
                 }
 
-                if (occupied)
+                if (isClear)
                 {
                     m_targetOffset = diff;
                     break;
