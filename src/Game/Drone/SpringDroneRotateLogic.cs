@@ -89,9 +89,9 @@ namespace Game.Drone
 
         private void Rotate(Vector3 forward)
         {            
-            var quaternion = Quaternion.LookRotation(forward);
+            var targetRotation = Quaternion.LookRotation(forward);
 
-            transform.rotation = Quaternion.RotateTowards(transform.rotation, quaternion, Time.deltaTime * Config.RotateSpeed); 
+            transform.rotation = Quaternion.RotateTowards(transform.rotation, targetRotation, Time.deltaTime * Config.RotateSpeed); 
             
             m_updatePosition = transform.position;
         }
