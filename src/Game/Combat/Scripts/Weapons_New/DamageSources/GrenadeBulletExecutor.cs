@@ -160,10 +160,10 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources
                 {
                     var instancesCount = m_config.InstancesCount;
                     var forward = GetForward();
-                    var d = instancesCount - 1;
+                    var gapCount = instancesCount - 1;
                     // Spreads instances evenly over factor 0..1. With 4 instances the step is 1/3,
                     // giving 0, 1/3, 2/3 and 1. With 1 or fewer instances every factor is 0.
-                    var factor = d <= 0 ? 0 : 1f / d;
+                    var factor = gapCount <= 0 ? 0 : 1f / gapCount;
 
                     var targetPoint = GetTargetPoint() - Transform.position;
                     var distance = targetPoint.magnitude;

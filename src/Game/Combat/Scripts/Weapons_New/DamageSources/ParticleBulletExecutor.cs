@@ -175,10 +175,10 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources
                     var sourceTransform = source.transform;
                     var forward = GetForward();
                     UpdatePosition(sourceTransform);
-                    var d = instancesCount - 1;
+                    var gapCount = instancesCount - 1;
                     // Same even spread: for n instances the factor steps by 1/(n-1). With one
                     // instance it is 0.
-                    var factor = d <= 0 ? 0 : 1f / d;
+                    var factor = gapCount <= 0 ? 0 : 1f / gapCount;
                     
                     if (shotData.SpawnVisualEffect.IsValid)
                     {
