@@ -23,7 +23,7 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles
         /// A shared static buffer with room for 32 hits; Handle copies the count and clears it
         /// before other code can reuse it.
         /// </summary>
-        private static readonly NonAllocRaycast NON_ALLOC_RAYCAST = new (32);
+        private static readonly NonAllocRaycast NON_ALLOC_RAYCAST = new (MAX_COLLISION_COUNT);
         private static readonly int VFX_DURATION_A_HASH = Shader.PropertyToID("duration_a");
         private static readonly int VFX_DURATION_B_HASH = Shader.PropertyToID("duration_b");
         private static readonly int VFX_LENGTH_HASH = Shader.PropertyToID("length");
