@@ -106,9 +106,9 @@ namespace Oblelin.Game.UI
 		{
 			// Confirm needs enough items and a state other than Unavailable. The same flag drives
 			// both the button and the CanConfirm state, so they cannot disagree.
-			bool flag = this.m_purchaseOrderInstance.IsSufficient() && this.m_purchaseOrderInstance.OrderState != PurchaseOrderInstance.PurchaseOrderState.Unavailable;
-			this.m_confirmButton.Interactable = flag;
-			this.m_dispatcher.Dispatch((UIEventMask)PurchaseOrderListItem.OrderState.CanConfirm, flag, false, default(CancellationToken));
+			bool canConfirm = this.m_purchaseOrderInstance.IsSufficient() && this.m_purchaseOrderInstance.OrderState != PurchaseOrderInstance.PurchaseOrderState.Unavailable;
+			this.m_confirmButton.Interactable = canConfirm;
+			this.m_dispatcher.Dispatch((UIEventMask)PurchaseOrderListItem.OrderState.CanConfirm, canConfirm, false, default(CancellationToken));
 		}
 
 		private void OnConfirm()
