@@ -156,26 +156,26 @@ namespace Oblelin.Game.UI
 				{
 					return a.OrderState.CompareTo(b.OrderState);
 				}
-				int num = a.GetDayLeft().CompareTo(b.GetDayLeft());
-				if (num != 0)
+				int dayComparison = a.GetDayLeft().CompareTo(b.GetDayLeft());
+				if (dayComparison != 0)
 				{
 					if (!ascend)
 					{
-						return -num;
+						return -dayComparison;
 					}
-					return num;
+					return dayComparison;
 				}
 				else
 				{
 					// Equal days fall back to reward, in the same direction. For example, two
 					// orders both at 3 days with rewards 50 and 80: ascending puts 50 first,
 					// descending puts 80 first.
-					int num2 = a.OrderInfo.RewardAmount.CompareTo(b.OrderInfo.RewardAmount);
+					int rewardComparison = a.OrderInfo.RewardAmount.CompareTo(b.OrderInfo.RewardAmount);
 					if (!ascend)
 					{
-						return -num2;
+						return -rewardComparison;
 					}
-					return num2;
+					return rewardComparison;
 				}
 			});
 		}
@@ -188,25 +188,25 @@ namespace Oblelin.Game.UI
 				{
 					return a.OrderState.CompareTo(b.OrderState);
 				}
-				int num = a.OrderInfo.RewardAmount.CompareTo(b.OrderInfo.RewardAmount);
-				if (num != 0)
+				int rewardComparison = a.OrderInfo.RewardAmount.CompareTo(b.OrderInfo.RewardAmount);
+				if (rewardComparison != 0)
 				{
 					if (!ascend)
 					{
-						return -num;
+						return -rewardComparison;
 					}
-					return num;
+					return rewardComparison;
 				}
 				else
 				{
 					// Equal rewards fall back to days left, in the same direction as the reward
 					// comparison.
-					int num2 = a.GetDayLeft().CompareTo(b.GetDayLeft());
+					int dayComparison = a.GetDayLeft().CompareTo(b.GetDayLeft());
 					if (!ascend)
 					{
-						return -num2;
+						return -dayComparison;
 					}
-					return num2;
+					return dayComparison;
 				}
 			});
 		}
