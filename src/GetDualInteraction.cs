@@ -28,8 +28,7 @@ public class GetDualInteraction : CharacterConditional<VisitorLogic>
 
     public override TaskStatus OnUpdate()
     {
-        bool flag = m_interactionLogic.InteractionState == m_targetInteractionState;
-        if (flag)
+        if (m_interactionLogic.InteractionState == m_targetInteractionState)
         {
             // Player interactions have no DualPartner, so the target comes from the global player
             // instead.
