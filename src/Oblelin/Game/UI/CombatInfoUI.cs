@@ -37,7 +37,7 @@ namespace Oblelin.Game.UI
             data.WeaponLogic.ActiveWeaponChanged -= TriggerSwitchAnimation;
         }
 
-        private void TriggerSwitchAnimation(int arg1, BaseWeapon arg2)
+        private void TriggerSwitchAnimation(int activeWeaponIndex, BaseWeapon activeWeapon)
         {
             // The animation is expected to call SwapWeaponIconEvent, so the icons change partway
             // through the animation.
