@@ -65,7 +65,7 @@ namespace Oblelin.Game.UI.CrewExpedition
             m_dotSelectionList.SelectFirst();
         }
 
-        void PageDotSetOverride(OblelinSelectionButton arg1, int arg2)
+        void PageDotSetOverride(OblelinSelectionButton button, int index)
         {
         }
 
