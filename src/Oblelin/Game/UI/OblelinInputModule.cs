@@ -161,8 +161,7 @@ namespace Oblelin.Game.UI
                 // hovered then.
                 leftData.pointerPressRaycast = leftData.pointerCurrentRaycast;
                 leftData.rawPointerPress = leftData.pointerCurrentRaycast.gameObject;
-                var obj = ExecuteEvents.ExecuteHierarchy(leftData.pointerCurrentRaycast.gameObject, leftData, ExecuteEvents.pointerDownHandler);
-                leftData.pointerPress = obj;
+                leftData.pointerPress = ExecuteEvents.ExecuteHierarchy(leftData.pointerCurrentRaycast.gameObject, leftData, ExecuteEvents.pointerDownHandler);
                 leftData.pressPosition = leftData.position;
                 m_pressing = true;
                 
@@ -256,8 +255,7 @@ namespace Oblelin.Game.UI
             {
                 rightData.pointerPressRaycast = rightData.pointerCurrentRaycast;
                 rightData.rawPointerPress = rightData.pointerCurrentRaycast.gameObject;
-                var obj = ExecuteEvents.ExecuteHierarchy(rightData.pointerCurrentRaycast.gameObject, rightData, ExecuteEvents.pointerDownHandler);
-                rightData.pointerPress = obj;
+                rightData.pointerPress = ExecuteEvents.ExecuteHierarchy(rightData.pointerCurrentRaycast.gameObject, rightData, ExecuteEvents.pointerDownHandler);
                 m_pressing = true;
             }
             else if (context.canceled)
