@@ -574,8 +574,7 @@ namespace Oblelin.Game.UI
                 return false;
             }
 
-            GameObject gameObject;
-            return baseInputModule != null && baseInputModule.IsOverUIElement_Internal(out gameObject);
+            return baseInputModule != null && baseInputModule.IsOverUIElement_Internal(out _);
         }
 
         /// <summary>
