@@ -32,7 +32,7 @@ namespace Oblelin.Game.UI
             {
                 // Whole balance periods left before storage runs out, rounded up: 7 stored with a
                 // balance of -3 gives ceil(2.33) = 3, which is at the warning limit.
-                int lifeTime = (int)Mathf.CeilToInt((overview.StoredEnergy / (float)Math.Abs(overview.TotalBalance)));
+                int lifeTime = Mathf.CeilToInt((overview.StoredEnergy / (float)Math.Abs(overview.TotalBalance)));
                 // At or below this many periods, the warning text shows the count; above it, the
                 // parameter keeps its previous value.
                 if (lifeTime <= LIFETIME_WARNING)
