@@ -109,7 +109,7 @@ namespace Oblelin.Game.UI
             // The screenshot frame keeps its width and takes its height from the resolution's
             // aspect, e.g. 1920x1080 at width 400 gives 225.
             m_screenshotTransform.sizeDelta = new Vector2(m_screenshotTransform.sizeDelta.x, (float)Singleton<GraphicSettingsManager>.Instance.GraphicSettings.Resolution.Height / (float)Singleton<GraphicSettingsManager>.Instance.GraphicSettings.Resolution.Width * m_screenshotTransform.sizeDelta.x);
-            m_screenshot = ScreenshotUtils.TakeScreenshot((int)Singleton<GraphicSettingsManager>.Instance.GraphicSettings.Resolution.Width, (int)Singleton<GraphicSettingsManager>.Instance.GraphicSettings.Resolution.Height, MonoSingleton<UIManager>.Instance.UICamera);
+            m_screenshot = ScreenshotUtils.TakeScreenshot(Singleton<GraphicSettingsManager>.Instance.GraphicSettings.Resolution.Width, Singleton<GraphicSettingsManager>.Instance.GraphicSettings.Resolution.Height, MonoSingleton<UIManager>.Instance.UICamera);
             gameObject.SetActive(true);
             m_screenshotImage.texture = m_screenshot;
             m_backgroundScreenshotImage.texture = m_screenshot;
