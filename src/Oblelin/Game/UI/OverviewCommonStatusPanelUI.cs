@@ -53,7 +53,7 @@ namespace Oblelin.Game.UI
             /// Bit 20 is reserved for this state; it must not clash with other bits handled by the
             /// same dispatcher.
             /// </summary>
-            IsPlayer = (int)UIEventMask.BIT20
+            IsPlayer = UIEventMask.BIT20
         }
     }
 }

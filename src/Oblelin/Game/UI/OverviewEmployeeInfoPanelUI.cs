@@ -18,8 +18,8 @@ namespace Oblelin.Game.UI
             /// <summary>
             /// Flags on separate bits so both can be true at once and be dispatched independently.
             /// </summary>
-            HasWork = (int)UIEventMask.BIT19,
-            CanFire = (int)UIEventMask.BIT20,
+            HasWork = UIEventMask.BIT19,
+            CanFire = UIEventMask.BIT20,
         }
         
         [SerializeField] 

@@ -28,7 +28,7 @@ namespace Oblelin.Game.UI.WorldMap
             /// Shares its value with ElementOption1 so the UI events treat a quest flag as that
             /// element option.
             /// </summary>
-            Quest = (int)UIEventMask.ElementOption1
+            Quest = UIEventMask.ElementOption1
         }
         
         [SerializeField] private TMP_Text m_count;

@@ -21,8 +21,8 @@ namespace Oblelin.Game.UI.WorldMap
     {
         private enum CustomUIEvent
         {
-            IsStatic = (int)UIEventMask.ElementOption3,
-            Complete = (int)UIEventMask.ElementOption4
+            IsStatic = UIEventMask.ElementOption3,
+            Complete = UIEventMask.ElementOption4
         }
         
         [SerializeField] private TextTarget m_pointOfInterestName;
