@@ -139,7 +139,7 @@ namespace Oblelin.Game.UI
             float minCap = APvalueToSliderRatio(pValue);
             // The upper bound of the slider is the current value plus every point still available,
             // so dragging can never stage more points than the handle holds.
-            float maxCap = APvalueToSliderRatio(pValue + (int)m_modificationHandle.AvailablePoints );
+            float maxCap = APvalueToSliderRatio(pValue + m_modificationHandle.AvailablePoints );
             m_APChangeSlider.SetValueLimiter(minCap,  maxCap);
         }
 
@@ -335,7 +335,7 @@ namespace Oblelin.Game.UI
                 return;
             }
             
-            if (m_modificationHandle != null && (int)m_modificationHandle.TotalAdded > 0)
+            if (m_modificationHandle != null && m_modificationHandle.TotalAdded > 0)
             {
                 BaseLevelData levelData = ECS.GetObject<BaseLevelData>(Data);
                 CharacterAttributesComponent cAttrComp = ECS.Get<CharacterAttributesComponent>(Data);
