@@ -203,7 +203,7 @@ namespace Oblelin.Game.UI
             // While the context volume targets this character's health for a kill, its floating
             // bar is removed.
             if (ContextHealthBarVolume.CurrentTargetType == ContextHealthBarVolume.TargetType.Kill &&
-                (object) ContextHealthBarVolume.CurrentTarget == character.Damageable.HealthLogic)
+                ContextHealthBarVolume.CurrentTarget == character.Damageable.HealthLogic)
             {
                 RemoveInstance(character);
                 return;
