@@ -54,7 +54,7 @@ namespace Oblelin.Game.UI.Visitor
             var shoppingList = m_merchantHelper.ShoppingCart;
             // Elements are appended, so list indices match the cart order that OnCartItemRemoved
             // relies on.
-            var element = m_shoppingCartListView.Add(m_shoppingCartElementPrefab) as MerchantCartElementUI;
+            var element = m_shoppingCartListView.Add(m_shoppingCartElementPrefab);
             element.Setup(addedItem);
             element.OnShopCartItemAmountChanged += OnShopCartItemChanged;
             RefreshBuyButtonState();
@@ -151,7 +151,7 @@ namespace Oblelin.Game.UI.Visitor
             var shoppingList = m_merchantHelper.ShoppingCart;
             for (int i = 0; i < shoppingList.Count; i++)
             {
-                element = m_shoppingCartListView.Add(m_shoppingCartElementPrefab, true) as MerchantCartElementUI;
+                element = m_shoppingCartListView.Add(m_shoppingCartElementPrefab, true);
                 element.Setup(shoppingList[i]);
                 element.OnShopCartItemAmountChanged += OnShopCartItemChanged;
             }
@@ -179,7 +179,7 @@ namespace Oblelin.Game.UI.Visitor
             }
             while (count > elementCount)
             {
-                element = m_sellItemListView.Add(m_sellItemPrefab) as MerchantShopSellElementUI;
+                element = m_sellItemListView.Add(m_sellItemPrefab);
                 element.OnElementClickedWithPointerID += OnSellElementClicked;
                 elementCount = m_sellItemListView.Count;
             }
