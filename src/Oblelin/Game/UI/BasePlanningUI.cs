@@ -125,13 +125,13 @@ namespace Oblelin.Game.UI
 			HideAllTooltips();
 		}
 		
-		private void OnRelocateBuildingPlaced(Entity obj)
+		private void OnRelocateBuildingPlaced(Entity building)
 		{
 			// Reuses the hover path, so the current state still decides which tooltip appears.
-			OnBuildingHoverStart(obj);
+			OnBuildingHoverStart(building);
 		}
 
-		private void OnRelocateBuildingSelected(Entity obj)
+		private void OnRelocateBuildingSelected(Entity building)
 		{
 			// While a building is being carried, its hover tooltip is removed so it does not
 			// follow the cursor.
@@ -218,10 +218,10 @@ namespace Oblelin.Game.UI
 			OnBack();
 		}
 
-		private void OnBack( InputAction.CallbackContext obj )
+		private void OnBack( InputAction.CallbackContext context )
 		{
 			// Only the performed phase acts, so one press backs out one level.
-			if( obj.performed )
+			if( context.performed )
 			{
 				OnBack();
 			}
