@@ -74,10 +74,10 @@ namespace Oblelin.Game.UI
             }
         }
 
-        private void OnStart(InputAction.CallbackContext obj)
+        private void OnStart(InputAction.CallbackContext context)
         {
             // Only hold interactions start the fill; a plain press leaves m_holding false.
-            if (obj.interaction is HoldInteraction hold)
+            if (context.interaction is HoldInteraction hold)
             {
                 m_holding = true;
                 m_maxTime = hold.duration;
@@ -85,7 +85,7 @@ namespace Oblelin.Game.UI
             }
         }
 
-        private void OnCanceled(InputAction.CallbackContext obj)
+        private void OnCanceled(InputAction.CallbackContext context)
         {
             m_holding = false;
         }
