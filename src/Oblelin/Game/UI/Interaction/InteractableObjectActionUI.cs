@@ -126,15 +126,15 @@ namespace Oblelin.Game.UI.Interaction
             EventBus.RemoveListener<InteractableObject>(InteractionEvents.ON_INTERACT_FINISHED, OnInteractFinished);
         }
 
-        private void OnInteract(InputAction.CallbackContext obj)
+        private void OnInteract(InputAction.CallbackContext context)
         {
             // This is for preview - In gameplay the keypress is handled by the InteractableObjectContainer
-            if (obj.performed)
+            if (context.performed)
             {
                 // HACK: Apply a frame delay to prevent the button press being ignored from an immediate key-up action
                 m_dispatcher.Dispatch(UIEventMask.State_01, true).UnityContinueWith(() => m_dispatcher.Dispatch(UIEventMask.State_01, false));
             }
-            else if (obj.canceled)
+            else if (context.canceled)
             {
                 m_dispatcher.Dispatch(UIEventMask.State_01, false);
             }
