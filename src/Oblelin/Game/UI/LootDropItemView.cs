@@ -57,13 +57,13 @@ namespace Oblelin.Game.UI
             m_lootTooltip.SetBinder(null);
         }
 
-        void SetupTooltipObject(GameObject obj)
+        void SetupTooltipObject(GameObject tooltipObject)
         {
             // The tooltip can open before any data is bound, so an unbound view leaves the tooltip
             // object untouched.
             if (Data != null)
             {
-                obj.ISetup(Data);
+                tooltipObject.ISetup(Data);
             }
         }
     }
