@@ -54,47 +54,47 @@ namespace Oblelin.Game.UI
             m_markers.Clear();
         }
 
-        private void OnObjectRemoved(MinimapGenericMarkerObject obj)
+        private void OnObjectRemoved(MinimapGenericMarkerObject markerObject)
         {
-            if (m_markers.TryGetValue(obj, out var m))
+            if (m_markers.TryGetValue(markerObject, out var marker))
             {
-                MonoSingleton<UIPool>.Instance.Store(m);
-                m_markers.Remove(obj);
+                MonoSingleton<UIPool>.Instance.Store(marker);
+                m_markers.Remove(markerObject);
             }
         }
 
-        private void OnObjectAdded(MinimapGenericMarkerObject obj)
+        private void OnObjectAdded(MinimapGenericMarkerObject markerObject)
         {
             // If the object is added twice, the old image is returned to the pool before a new one
             // is taken, so no image leaks.
-            if (m_markers.TryGetValue(obj, out var m))
+            if (m_markers.TryGetValue(markerObject, out var oldMarker))
             {
-                MonoSingleton<UIPool>.Instance.Store(m);
-                m_markers.Remove(obj);
+                MonoSingleton<UIPool>.Instance.Store(oldMarker);
+                m_markers.Remove(markerObject);
             }
             
             var objMarker = MonoSingleton<UIPool>.Instance.Get(m_iconMarkerPrefab, transform);
-            objMarker.sprite = obj.Icon;
+            objMarker.sprite = markerObject.Icon;
             objMarker.SetNativeSize();
-            m_markers.Add(obj, objMarker);
+            m_markers.Add(markerObject, objMarker);
         }
 
         private void LateUpdate()
         {
             m_removeCache.Clear();
             
-            foreach (var (obj, marker) in m_markers)
+            foreach (var (markerObject, marker) in m_markers)
             {
                 // This checks for Unity-destroyed objects that never raised OnDisable. Removal
                 // waits until after the loop, because the dictionary cannot change while it is
                 // being enumerated.
-                if (obj == null)
+                if (markerObject == null)
                 {
-                    m_removeCache.Add(obj);
+                    m_removeCache.Add(markerObject);
                     continue;
                 }
                 
-                var targetPosition = obj.transform.position;
+                var targetPosition = markerObject.transform.position;
                 var position = m_minimapUI.GetMinimapPosition(targetPosition, out var valid);
                 marker.transform.position = position;
             }
