@@ -148,9 +148,9 @@ namespace Oblelin.Game.UI
 
             // Removal happens after the loop because the dictionary cannot change while it is
             // being enumerated.
-            foreach (var obj in m_toRemove)
+            foreach (var target in m_toRemove)
             {
-                RemoveMarker(obj);
+                RemoveMarker(target);
             }
         }
 
