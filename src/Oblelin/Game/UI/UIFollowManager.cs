@@ -27,11 +27,11 @@ namespace Oblelin.Game.UI
             StartCoroutine(DisableSmallTalk(SmallTalkGO.gameObject, onDestory));
         }
 
-        private IEnumerator DisableSmallTalk(GameObject obj, System.Action onDestory = null)
+        private IEnumerator DisableSmallTalk(GameObject smallTalk, System.Action onDestory = null)
         {
             yield return new WaitForSeconds(SMALL_TALK_LASTTIME);
             onDestory?.Invoke();
-            Destroy(obj);
+            Destroy(smallTalk);
         }
 
         public NPCHoverInfo CreateVisitorTooltip(NPCHoverInfo prefab, Transform target)
