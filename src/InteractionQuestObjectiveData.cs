@@ -59,23 +59,23 @@ public class InteractionQuestObjectiveData : QuestObjectiveData
         }
     }
 
-    private void OnInteractWithObject(InteractableObject obj)
+    private void OnInteractWithObject(InteractableObject interactable)
     {
         // Any interaction with the target completes the objective, whoever started it.
-        if (m_interactionQuestObjectiveConfig.InteractionTarget == obj.UniqueId)
+        if (m_interactionQuestObjectiveConfig.InteractionTarget == interactable.UniqueId)
         {
             CompleteQuestObjective();
         }
     }
 
-    private void OnInteractWithObjects(InteractableObject obj)
+    private void OnInteractWithObjects(InteractableObject interactable)
     {
 
         // Every list entry equal to the id is counted, so a duplicate id in the list adds more
         // than one per interaction.
         for (int i = 0; i < m_interactionQuestObjectiveConfig.InteractionTargets.Count; i++)
         {
-            if (m_interactionQuestObjectiveConfig.InteractionTargets[i] == obj.UniqueId)
+            if (m_interactionQuestObjectiveConfig.InteractionTargets[i] == interactable.UniqueId)
             {
                 IncreaseCompletionCount();
 
