@@ -9,9 +9,9 @@ namespace Oblelin.DungeonGenerator
         /// Combines the bounds of every child MeshRenderer. With no renderers, min stays +infinity
         /// and max stays -infinity.
         /// </summary>
-        public static Bounds CalculateBounds(this GameObject obj)
+        public static Bounds CalculateBounds(this GameObject gameObject)
         {
-            var renderers = obj.GetComponentsInChildren<MeshRenderer>();
+            var renderers = gameObject.GetComponentsInChildren<MeshRenderer>();
 
             var bounds = new Bounds
             {
