@@ -143,15 +143,15 @@ public class BomberEnemyLogic : PrototypeEnemyLogic
     
     private void SimulateBreathing()
     {
-        Vector3 temp = m_body.transform.position;
+        Vector3 position = m_body.transform.position;
         // Each frame adds a slice of a sine, so the offset oscillates rather than drifts: about
         // 0.2 units peak to peak for the body (0.5 × 2 / 5) and 0.13 for the head.
-        temp.y += Mathf.Sin(Time.time * BODY_BREATHING_OFFSET) * (Time.deltaTime * BREATHING_SPEED);
-        m_body.transform.position = temp;
+        position.y += Mathf.Sin(Time.time * BODY_BREATHING_OFFSET) * (Time.deltaTime * BREATHING_SPEED);
+        m_body.transform.position = position;
         
-        temp = m_head.transform.position;
-        temp.y += Mathf.Sin(Time.time * HEAD_BREATHING_OFFSET) * (Time.deltaTime * BREATHING_SPEED);
-        m_head.transform.position = temp;
+        position = m_head.transform.position;
+        position.y += Mathf.Sin(Time.time * HEAD_BREATHING_OFFSET) * (Time.deltaTime * BREATHING_SPEED);
+        m_head.transform.position = position;
     }
 
     private void FlapWings(float animationSpeed)

@@ -223,13 +223,13 @@ public class ChargerEnemyLogic : PrototypeEnemyLogic
 
     private void SimulateBreathing()
     {
-        Vector3 temp = m_body.transform.position;
-        temp.y += Mathf.Sin(Time.time * BODY_BREATHING_OFFSET) * (Time.deltaTime * BREATHING_SPEED);
-        m_body.transform.position = temp;
+        Vector3 position = m_body.transform.position;
+        position.y += Mathf.Sin(Time.time * BODY_BREATHING_OFFSET) * (Time.deltaTime * BREATHING_SPEED);
+        m_body.transform.position = position;
         
-        temp = m_head.transform.position;
-        temp.y += Mathf.Sin(Time.time * HEAD_BREATHING_OFFSET) * (Time.deltaTime * BREATHING_SPEED);
-        m_head.transform.position = temp;
+        position = m_head.transform.position;
+        position.y += Mathf.Sin(Time.time * HEAD_BREATHING_OFFSET) * (Time.deltaTime * BREATHING_SPEED);
+        m_head.transform.position = position;
     }
 
     private void RotateLegs(float animationSpeed)
