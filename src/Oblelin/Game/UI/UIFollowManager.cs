@@ -38,8 +38,7 @@ namespace Oblelin.Game.UI
         {
             // Unlike the debug UI, no follow target is assigned here; the target argument is
             // unused.
-            var NpcToolTipInstance = Instantiate(prefab, m_canvasRoot);
-            return NpcToolTipInstance;
+            return Instantiate(prefab, m_canvasRoot);
         }
 
         public DebugCharacterStatusUI CreateDebugStatusUI(DebugCharacterStatusUI prefab, Transform target)
