@@ -17,8 +17,7 @@ public static class EconomyUtils
     {
         float powerRate = ECS.Get<EnergySupplyRateComponent>(buildingEntity).Value;
         // Quality scaled by power supply and truncated toward zero, e.g. 7 at 0.5 power gives 3.
-        int levingHappiness = (int)(ECS.Get<QualityComponent>(roomEntitiy).Value * powerRate);
-        return levingHappiness;
+        return (int)(ECS.Get<QualityComponent>(roomEntitiy).Value * powerRate);
     }
 
     public static ulong GetLivingPrice(Entity buildingEntity, Entity roomEntitiy)
@@ -39,7 +38,6 @@ public static class EconomyUtils
             * the_power_rate
             * (1 + the_happiness));
         // A negative result from the mastery modifier would wrap around when cast to ulong.
-        ulong modifed_price = (ulong)NonCombatMasteryHelper.ModifyServicePrice(the_player, buildingEntity, price);
-        return modifed_price;
+        return (ulong)NonCombatMasteryHelper.ModifyServicePrice(the_player, buildingEntity, price);
     }
 }
