@@ -319,8 +319,7 @@ public static class VisitorGenerator
          // never rolled; with a zero offset it returns 0.
          var masteryDifference = Random.Range(minimumMasteryDifference, maximumMasteryDifference);
 
-         var randomMasterySum = masterySum + masteryDifference;
-         return randomMasterySum;
+         return masterySum + masteryDifference;
      }
 
      private static int GetPlayerLevel()
