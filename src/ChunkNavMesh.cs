@@ -52,7 +52,7 @@ public class ChunkNavMesh : MonoBehaviour
     [SerializeField]
     private float m_linkWidth = 0.5f;
     [SerializeField]
-    private int m_updateLinkBatchSize = 20;
+    private int m_updateLinkBatchSize = UPDATE_LINK_BATCH_SIZE;
 
     [SerializeField]
     private List<NavMeshSurface> m_surfaces;
