@@ -83,32 +83,32 @@ namespace Oblelin.Game.UI
         {
             UIUtility.UIOffsetType anchor = UIUtility.UIOffsetType.Center;
             UIUtility.UIOffsetType pivot = UIUtility.UIOffsetType.Center;
-            Vector2 vector = Vector2.zero;
+            Vector2 cursorOffset = Vector2.zero;
 
             switch (position)
             {
                 case Position.BottomRight:
                     anchor = UIUtility.UIOffsetType.BottomRight;
                     pivot = UIUtility.UIOffsetType.TopLeft;
-                    vector = new Vector2(cursorSize.x, -cursorSize.y);
+                    cursorOffset = new Vector2(cursorSize.x, -cursorSize.y);
                     break;
 
                 case Position.TopRight:
                     anchor = UIUtility.UIOffsetType.TopRight;
                     pivot = UIUtility.UIOffsetType.BottomLeft;
-                    vector = new Vector2(cursorSize.x, 0);
+                    cursorOffset = new Vector2(cursorSize.x, 0);
                     break;
 
                 case Position.TopLeft:
                     anchor = UIUtility.UIOffsetType.TopLeft;
                     pivot = UIUtility.UIOffsetType.BottomRight;
-                    vector = new Vector2(0, 0);
+                    cursorOffset = new Vector2(0, 0);
                     break;
 
                 case Position.BottomLeft:
                     anchor = UIUtility.UIOffsetType.BottomLeft;
                     pivot = UIUtility.UIOffsetType.TopRight;
-                    vector = new Vector2(0, -cursorSize.y);
+                    cursorOffset = new Vector2(0, -cursorSize.y);
                     break;
             }
 
@@ -117,45 +117,45 @@ namespace Oblelin.Game.UI
             // The tooltip sits on the side away from the pointer: for BottomRight the pivot is
             // TopLeft and the point is shifted right by the cursor width and down by its height,
             // so the cursor does not cover the text.
-            Vector2 target = ComputePosition(mousePosition + vector + m_extraOffset, m_rectTransform.pivot);
+            Vector2 target = ComputePosition(mousePosition + cursorOffset + m_extraOffset, m_rectTransform.pivot);
             UIUtility.SetUIElementPosition(m_rectTransform, target);
         }
 
         private void SetStaticPosition(Position position, Vector2 cursorSize, Vector2 mousePosition)
         {
-            Vector2 vector = Vector2.zero;
+            Vector2 cursorOffset = Vector2.zero;
 
             // Offsets are measured from the cursor's top-left corner, with y pointing down as
             // negative; TopLeft and any unlisted value keep a zero offset.
             switch (m_fixedTooltipOffset)
             {
                 case UIUtility.UIOffsetType.Center:
-                    vector = new Vector2(cursorSize.x * 0.5f, -cursorSize.y * 0.5f);
+                    cursorOffset = new Vector2(cursorSize.x * 0.5f, -cursorSize.y * 0.5f);
                     break;
                 case UIUtility.UIOffsetType.Top:
-                    vector = new Vector2(cursorSize.x * 0.5f, 0);
+                    cursorOffset = new Vector2(cursorSize.x * 0.5f, 0);
                     break;
                 case UIUtility.UIOffsetType.Bottom:
-                    vector = new Vector2(cursorSize.x * 0.5f, -cursorSize.y);
+                    cursorOffset = new Vector2(cursorSize.x * 0.5f, -cursorSize.y);
                     break;
                 case UIUtility.UIOffsetType.Left:
-                    vector = new Vector2(0, -cursorSize.y * 0.5f);
+                    cursorOffset = new Vector2(0, -cursorSize.y * 0.5f);
                     break;
                 case UIUtility.UIOffsetType.Right:
-                    vector = new Vector2(cursorSize.x, -cursorSize.y * 0.5f);
+                    cursorOffset = new Vector2(cursorSize.x, -cursorSize.y * 0.5f);
                     break;
                 case UIUtility.UIOffsetType.TopRight:
-                    vector = new Vector2(cursorSize.x, 0);
+                    cursorOffset = new Vector2(cursorSize.x, 0);
                     break;
                 case UIUtility.UIOffsetType.BottomLeft:
-                    vector = new Vector2(0, -cursorSize.y);
+                    cursorOffset = new Vector2(0, -cursorSize.y);
                     break;
                 case UIUtility.UIOffsetType.BottomRight:
-                    vector = new Vector2(cursorSize.x, -cursorSize.y);
+                    cursorOffset = new Vector2(cursorSize.x, -cursorSize.y);
                     break;
             }
 
-            Vector2 target = ComputePosition(mousePosition + vector + m_extraOffset, m_rectTransform.pivot);
+            Vector2 target = ComputePosition(mousePosition + cursorOffset + m_extraOffset, m_rectTransform.pivot);
             UIUtility.SetUIElementPosition(m_rectTransform, target);
         }
 
