@@ -72,14 +72,14 @@ public class BasePlanningCameraLogic : MonoBehaviour
 
     private void Move()
     {
-        Vector2 value = InputManager.General.Move.ReadValue<Vector2>();
-        Vector3 vector = new Vector3(value.x, 0f, value.y);
+        Vector2 moveInput = InputManager.General.Move.ReadValue<Vector2>();
+        Vector3 direction = new Vector3(moveInput.x, 0f, moveInput.y);
 
         // No movement between zone unload and the next load, because the grid reference is cleared
         // then.
         if (m_gridComponent != null && m_target != null)
         {
-            var nextPosition = m_target.transform.position + (vector * Time.deltaTime * m_speed);
+            var nextPosition = m_target.transform.position + (direction * Time.deltaTime * m_speed);
 
             // Casting truncates toward zero, so the containment test uses whole cells.
             // RectInt.Contains excludes the max edge, so a position on that edge is clamped back
