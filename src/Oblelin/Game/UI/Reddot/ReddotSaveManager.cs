@@ -36,11 +36,11 @@ namespace Oblelin.Game.UI.Reddot
             };
             if (Instance != null)
             {
-                IReddotSaveHandler[] array = Instance.m_saveHandlerArray;
-                int l = array.Length;
+                IReddotSaveHandler[] saveHandlers = Instance.m_saveHandlerArray;
+                int l = saveHandlers.Length;
                 for (int i = 0; i < l; i++)
                 {
-                    array[i].AddSaveData(ref result);
+                    saveHandlers[i].AddSaveData(ref result);
                 }
             }
             return result;
@@ -54,11 +54,11 @@ namespace Oblelin.Game.UI.Reddot
             if (Instance == null)
                 return;
 
-            IReddotSaveHandler[] array = Instance.m_saveHandlerArray;
-            int l = array.Length;
+            IReddotSaveHandler[] saveHandlers = Instance.m_saveHandlerArray;
+            int l = saveHandlers.Length;
             for (int i = 0; i < l; i++)
             {
-                array[i].LoadSaveData(in data);
+                saveHandlers[i].LoadSaveData(in data);
             }
         }
     }
