@@ -203,9 +203,9 @@ namespace Oblelin.Game.UI
 
 		private struct ReactionShowingPack
 		{
-			internal ReactionShowingPack(UIWidget uIWidget, float leftTime)
+			internal ReactionShowingPack(UIWidget reactionUI, float leftTime)
 			{
-				this.ReactionUI = uIWidget;
+				this.ReactionUI = reactionUI;
 				this.ShowingLeftTime = leftTime;
 			}
 
