@@ -42,9 +42,9 @@ namespace Oblelin.Game.UI
             m_optionTitle.Set(data.Name.mTerm);
             // If the input's reference cannot be resolved, m_binding stays unset, and later
             // handlers that read its Guid depend on it.
-            if (data.Reference.TryGet(out var b))
+            if (data.Reference.TryGet(out var binding))
             {
-                Bind(b);
+                Bind(binding);
             }
             // The row's illegal flag follows the stored binding's status, as on a rebound.
             m_dispatcher.Dispatch((UIEventMask)AdditionalUIState.RebindingIllegal, !InputManager.IsRebindingLegal(m_binding.Guid));
