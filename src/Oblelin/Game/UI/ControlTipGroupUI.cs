@@ -55,17 +55,17 @@ namespace Oblelin.Game.UI
             // Ascending sort then SetAsFirstSibling each in turn leaves the highest priority first
             // in the hierarchy.
             m_activeTips.Sort((a, b) => a.priority - b.priority);
-            foreach (var t in m_activeTips)
+            foreach (var tip in m_activeTips)
             {
-                t.tipUI.transform.SetAsFirstSibling();
+                tip.tipUI.transform.SetAsFirstSibling();
             }
         }
 
         public void AddControlTip(object context, InputAction action, string tip, bool hold = false, int priority = 0)
         {
             // No duplicate check: adding the same tip twice under a context shows it twice.
-            var t = m_listView.Add<ControlTipUI>(m_tipUIPrefab);
-            t.SetInputBinding(action, tip, hold);
+            var tipUI = m_listView.Add<ControlTipUI>(m_tipUIPrefab);
+            tipUI.SetInputBinding(action, tip, hold);
 
             if (!m_tips.TryGetValue(context, out List<ControlTipUI> list))
             {
@@ -73,9 +73,9 @@ namespace Oblelin.Game.UI
                 m_tips[context] = list;
             }
 
-            list.Add(t);
+            list.Add(tipUI);
 
-            m_activeTips.Add(new Tip() { tipUI = t, priority = priority });
+            m_activeTips.Add(new Tip() { tipUI = tipUI, priority = priority });
             SortTips();
         }
 
