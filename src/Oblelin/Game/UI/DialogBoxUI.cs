@@ -186,14 +186,14 @@ namespace Oblelin.Game.UI
                         break;
                     }
 
-                    string s = "I want to buy: ";
+                    string wishText = "I want to buy: ";
                     foreach (var w in wish)
                     {
                         ItemConfig item = SingletonScriptableObject<ObjectDatabase>.Instance.GetObject<ItemConfig>(w.Id);
-                        s += (item.ItemName + " ,");
+                        wishText += (item.ItemName + " ,");
                     }
-                    s = s.Remove(s.Length - 1);
-                    m_dialogText.TypeText(s, SingletonScriptableObject<GlobalUIConfig>.Instance.DialogPrintDelaySetting);
+                    wishText = wishText.Remove(wishText.Length - 1);
+                    m_dialogText.TypeText(wishText, SingletonScriptableObject<GlobalUIConfig>.Instance.DialogPrintDelaySetting);
                     break;
             }
         }
