@@ -90,9 +90,9 @@ namespace Oblelin.Game.UI
         {
             // Remaining cooldown in whole seconds, e.g. submit at 100, now 130, limit 60 gives 30,
             // shown as 00:30.
-            int t = (int)(FeedbackUI.SUBMIT_TIME - time + FeedbackUI.LastSubmit);
-            int seconds = t % 60;
-            int minutes = t / 60;
+            int secondsLeft = (int)(FeedbackUI.SUBMIT_TIME - time + FeedbackUI.LastSubmit);
+            int seconds = secondsLeft % 60;
+            int minutes = secondsLeft / 60;
             m_formatTime.minutes = minutes < 10 ? string.Format("0{0}", minutes) : minutes.ToString();
             m_formatTime.seconds = seconds < 10 ? string.Format("0{0}", seconds) : seconds.ToString();
             return m_formatTime;
