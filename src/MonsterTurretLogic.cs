@@ -69,8 +69,8 @@ public class MonsterTurretLogic : MonoBehaviour, IHealthHandler, ITarget
 
         for (int i = 0; i < collided.Length; i++)
         {
-            var t = collided[i].GetComponent<ITarget>();
-            if (t != null && t.IsAvailable())
+            var target = collided[i].GetComponent<ITarget>();
+            if (target != null && target.IsAvailable())
             {
                 if ((collided[i].transform.position - transform.position).sqrMagnitude < dist)
                 {
