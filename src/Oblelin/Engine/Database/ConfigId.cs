@@ -62,18 +62,18 @@ namespace Oblelin.Engine.Database
         {
             byte[] gbytes = new byte[16];
             int bytes = 8;
-            long num = m_low;
+            long half = m_low;
             int index;
             for (index = 0; index < bytes; ++index)
             {
-                gbytes[index] = (byte) (num & (long) byte.MaxValue);
-                num >>= 8;
+                gbytes[index] = (byte) (half & byte.MaxValue);
+                half >>= 8;
             }
-            num = this.m_high;
+            half = this.m_high;
             for (index = 0; index < bytes; ++index)
             {
-                gbytes[index + bytes] = (byte) (num & (long) byte.MaxValue);
-                num >>= 8;
+                gbytes[index + bytes] = (byte) (half & byte.MaxValue);
+                half >>= 8;
             }
             return new Guid(gbytes).ToString();
         }
@@ -109,14 +109,14 @@ namespace Oblelin.Engine.Database
         /// </summary>
         public int CompareTo(object obj)
         {
-            ConfigId hash;
+            ConfigId other;
             if (obj is ConfigId)
-                hash = (ConfigId) obj;
+                other = (ConfigId) obj;
             else
                 return -1;
-            if (this.m_low.CompareTo(hash.m_low) != 0)
-                return this.m_low.CompareTo(hash.m_low);
-            return this.m_high.CompareTo(hash.m_high);
+            if (this.m_low.CompareTo(other.m_low) != 0)
+                return this.m_low.CompareTo(other.m_low);
+            return this.m_high.CompareTo(other.m_high);
         }
         
         /// <summary>

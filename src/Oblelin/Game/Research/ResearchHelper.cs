@@ -341,11 +341,11 @@ namespace Oblelin.Game.Research
         /// </summary>
         public static ResearchState GetState(this Entity research)
         {
-            return (ResearchState)((0
+            return (0
             | (CheckIfDone(research) ? ResearchState.Done : 0)
             | (CheckIfUnlocked(research) ? ResearchState.Unlocked : ResearchState.NotUnlocked)
             | (CheckIfStarted(research) ? ResearchState.Started : 0)
-            | (CheckIfQueued(research) ? ResearchState.Queued : 0)));
+            | (CheckIfQueued(research) ? ResearchState.Queued : 0));
         }
 
         /// <summary>
@@ -453,9 +453,9 @@ namespace Oblelin.Game.Research
                             int needed = Mathf.Max(0, progress.Required - progress.Current - result);
                             result += Mathf.Min(unassignedPoints, needed);
                         }
-                        else if (TryGetProgress(queue[i].Value, out ResearchProgressComponent progress2))
+                        else if (TryGetProgress(queue[i].Value, out ResearchProgressComponent otherProgress))
                         {
-                            int needed = Mathf.Max(0, progress2.Required - progress2.Current);
+                            int needed = Mathf.Max(0, otherProgress.Required - otherProgress.Current);
                             unassignedPoints = Mathf.Max(0, unassignedPoints - needed);
                         }
                     }

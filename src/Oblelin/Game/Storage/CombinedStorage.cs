@@ -51,10 +51,10 @@ namespace Oblelin.Game.Storage
             {
                 // -1 is treated as infinite here; extra capacity is ignored then. Example: base 20
                 // and extra 5 give a MaxCapacity of 25.
-                if (m_baseCapacity != -1)
+                if (m_baseCapacity != StorageExtension.INFINITE_CAPACITY)
                     return m_baseCapacity + ExtraCapacity;
                 else
-                    return -1;
+                    return StorageExtension.INFINITE_CAPACITY;
             }
         }
 
@@ -488,14 +488,14 @@ namespace Oblelin.Game.Storage
         /// <returns></returns>
         public IReadOnlyList<ItemStackInstance> GetAllItems()
         {
-            var _return = new List<ItemStackInstance>();
+            var allItems = new List<ItemStackInstance>();
             foreach (var keyValue in m_subStorages)
             {
                 // Items are ordered by dictionary enumeration order of the types, not by any sort.
-                _return.AddRange(keyValue.Value.GetAllItems());
+                allItems.AddRange(keyValue.Value.GetAllItems());
             }
 
-            return _return;
+            return allItems;
         }
 
         public bool TryGetInstance(ItemInstanceID instanceID, out ItemStackInstance itemInstance)

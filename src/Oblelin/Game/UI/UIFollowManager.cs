@@ -27,19 +27,18 @@ namespace Oblelin.Game.UI
             StartCoroutine(DisableSmallTalk(SmallTalkGO.gameObject, onDestory));
         }
 
-        private IEnumerator DisableSmallTalk(GameObject obj, System.Action onDestory = null)
+        private IEnumerator DisableSmallTalk(GameObject smallTalk, System.Action onDestory = null)
         {
             yield return new WaitForSeconds(SMALL_TALK_LASTTIME);
             onDestory?.Invoke();
-            Destroy(obj);
+            Destroy(smallTalk);
         }
 
         public NPCHoverInfo CreateVisitorTooltip(NPCHoverInfo prefab, Transform target)
         {
             // Unlike the debug UI, no follow target is assigned here; the target argument is
             // unused.
-            var NpcToolTipInstance = Instantiate(prefab, m_canvasRoot);
-            return NpcToolTipInstance;
+            return Instantiate(prefab, m_canvasRoot);
         }
 
         public DebugCharacterStatusUI CreateDebugStatusUI(DebugCharacterStatusUI prefab, Transform target)

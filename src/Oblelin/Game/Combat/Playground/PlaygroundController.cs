@@ -240,7 +240,7 @@ public class PlaygroundController : MonoSingleton<PlaygroundController>
 
 	public void SelectCreature()
 	{
-		if (Physics.Raycast(m_mainCamera.ScreenPointToRay(InputManager.MousePosition), out var hitInfo, 100f, m_enemyMask) && (bool)hitInfo.collider.GetComponent<CreatureCharacterLogic>())
+		if (Physics.Raycast(m_mainCamera.ScreenPointToRay(InputManager.MousePosition), out var hitInfo, RAYCAST_DIST, m_enemyMask) && hitInfo.collider.GetComponent<CreatureCharacterLogic>())
 		{
 			m_onCreatureSelected?.Invoke(hitInfo.collider.GetComponent<CreatureCharacterLogic>());
 		}
@@ -265,7 +265,7 @@ public class PlaygroundController : MonoSingleton<PlaygroundController>
 			m_positionCircle.gameObject.SetActive(value: false);
 			return;
 		}
-		if (!Physics.Raycast(ray, out var hitInfo, 100f, m_spawnMask))
+		if (!Physics.Raycast(ray, out var hitInfo, RAYCAST_DIST, m_spawnMask))
 		{
 			return;
 		}
@@ -275,18 +275,18 @@ public class PlaygroundController : MonoSingleton<PlaygroundController>
 		{
 			return;
 		}
-		float spacing = 3f;
+		float spacing = SPAWN_SPACING;
 		// Creatures fill a grid with gridSize cells per row, centred on the hit point. Example:
 		// Count 5 gives gridSize 2 and halfExtent 3, so rows 0,0,1,1,2. Count 0 spawns nothing.
 		// Counts 1 to 3 give a single line.
 		int gridSize = Mathf.FloorToInt(Mathf.Sqrt(m_spawnOptions.Count));
 		int row = 0;
-		float halfExtent = (float)gridSize * spacing * 0.5f;
-		List<Task<BaseCharacterLogic>> list = new List<Task<BaseCharacterLogic>>();
+		float halfExtent = gridSize * spacing * 0.5f;
+		List<Task<BaseCharacterLogic>> spawnTasks = new List<Task<BaseCharacterLogic>>();
 		for (int i = 0; i < m_spawnOptions.Count; i++)
 		{
 			Vector3 origin = spawnPos - new Vector3(halfExtent, 0f, halfExtent);
-			Vector3 position = origin + new Vector3((float)row * spacing, 0f, i % gridSize * spacing);
+			Vector3 position = origin + new Vector3(row * spacing, 0f, i % gridSize * spacing);
 			// Shifts by half a cell so the cells, not their corners, sit around the centre.
 			position += new Vector3(spacing * 0.5f, 0f, spacing * 0.5f);
 			if ((i + 1) % gridSize == 0)
@@ -315,12 +315,11 @@ public class PlaygroundController : MonoSingleton<PlaygroundController>
 				CharacterClass = m_spawnOptions.CharacterClass
 			};
 			Task<BaseCharacterLogic> task = CharacterUtils.SpawnCharacter(m_spawnOptions.Config, option, action);
-			list.Add(task);
+			spawnTasks.Add(task);
 		}
 		// Death tracking is added only after every spawn of the group has finished. If any spawn
 		// fails, none of the group is registered.
-		BaseCharacterLogic[] results = await Task.WhenAll(list);
-		BaseCharacterLogic[] characters = results;
+		BaseCharacterLogic[] characters = await Task.WhenAll(spawnTasks);
 		foreach (BaseCharacterLogic spawnedCharacter in characters)
 		{
 			spawnedCharacter.Damageable.DeathOfEvent += OnCreatureDeath;

@@ -38,26 +38,26 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles {
 
          // Character targets use the character's own impact effect and sound, followed by the
          // bullet's character sound.
-         if (Map<Collider, BaseDamageable>.TryGetValue(collider, out BaseDamageable d)
-            && Map<BaseDamageable, BaseCharacterLogic>.TryGetValue(d, out BaseCharacterLogic cc)) {
+         if (Map<Collider, BaseDamageable>.TryGetValue(collider, out BaseDamageable damageable)
+            && Map<BaseDamageable, BaseCharacterLogic>.TryGetValue(damageable, out BaseCharacterLogic character)) {
             damageableCharacter = true;
-            VisualEffect vfxAsset = cc.CharacterConfig.ImpactVFX;
+            VisualEffect vfxAsset = character.CharacterConfig.ImpactVFX;
 
             if (vfxAsset != null) {
                VisualEffect vfx = Instantiate(vfxAsset, transform.position, transform.rotation);
                Destroy(vfx.gameObject, Config.ImpactEffectLifeTime);
             }
 
-            AK.Wwise.Event e0 = cc.CharacterConfig.ImpactEvent;
+            AK.Wwise.Event characterImpactEvent = character.CharacterConfig.ImpactEvent;
 
-            if (e0.IsValid()) {
-               CombatSounds.PostPlayEvent(e0, gameObject);
+            if (characterImpactEvent.IsValid()) {
+               CombatSounds.PostPlayEvent(characterImpactEvent, gameObject);
             }
 
-            AK.Wwise.Event e1 = Config.CharacterImpactEvent;
+            AK.Wwise.Event bulletImpactEvent = Config.CharacterImpactEvent;
 
-            if (e1.IsValid()) {
-               CombatSounds.PostPlayEvent(e1, gameObject);
+            if (bulletImpactEvent.IsValid()) {
+               CombatSounds.PostPlayEvent(bulletImpactEvent, gameObject);
             }
          } else {
             // Other surfaces choose a sound by collider tag, setting the tag's switch before
