@@ -1,6 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Game.AI.Scripts;
+using Game.Combat.Scripts.Skills;
+using Game.Combat.Scripts.Skills.Base;
+using Game.Combat.Scripts.Weapons_New.Damages.Base;
+using Game.General.Scripts.Player.Base;
+using General.DataStructures;
 using DamageStats = Game.Combat.Scripts.Weapons_New.DamageStats;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageDealers.Executors;
@@ -138,6 +143,34 @@ namespace Oblelin.Tests.Combat
 
             Assert.Equal(stuns, enemy.DisallowStatusEffects.Collection.Count);
             Assert.Equal(stuns == 1, enemy.StatusEffectTypeProvider.HasFlag(StatusEffectType.STUN));
+        }
+
+        [Fact]
+        public void AHyperCubeArtifactSavesOnlyItsOwnerWhenTwoShareItsConfig()
+        {
+            var config = ScriptableObject.CreateInstance<HyperCubeArtifactPassiveSkillConfig>();
+            TestGame.Set(config, "m_affect", new HyperCubeArtifactDamageAffect());
+            var dealer = TestGame.Set(ScriptableObject.CreateInstance<SimpleDamageDealerConfig>(), "m_damageConfigs", new BaseDamageConfig[] { Combat.Fixed(10) });
+            dealer.OnAfterDeserialize();
+            TestGame.Set(config, "m_damageDealerConfig", dealer);
+            Creature first = Creature.Spawn(), second = Creature.Spawn();
+            foreach (Creature owner in new[] { first, second })
+            {
+                BaseSkill skill = config.Create();
+                skill.Owner = new MapNullable<BaseCharacterLogic>(owner);
+                skill.Init();
+                skill.Execute();
+            }
+            float health = second.Damageable.Health;
+
+            Combat.Dealer(Combat.Fixed(first.Damageable.Health)).TryDealTo(first.Damageable, new Combat.Source(), Vector3.zero);
+            Combat.Made(ComponentPool<BaseDamageDealer, BaseDamageDealerPool>.Get(dealer).gameObject);
+
+            Assert.False(first.Damageable.IsDead);
+            Assert.Empty(first.Damageable.FinalDamageAffects);
+            Assert.Single(second.Damageable.FinalDamageAffects);
+            Assert.Equal(health, second.Damageable.Health);
+            Assert.Equal("", TestGame.Log);
         }
 
         [Fact]

@@ -24,9 +24,9 @@ namespace Game.Combat.Scripts.Skills
         {
             base.Init();
             
-            // The affect instance comes from the config, so it is shared with everything else that
-            // uses that config.
-            m_affect = Config.Affect;
+            // A copy is used so owners sharing one config asset never share the affect, its owner,
+            // handler or listeners.
+            m_affect = (HyperCubeArtifactDamageAffect)Config.Affect.GetCopy();
             m_affect.Owner = Owner;
             m_affect.GetDamageHandler = GetSkillDamageHandler;
             m_affect.AffectActivated += OnAffectActivated;
