@@ -27,9 +27,9 @@ namespace Game.Combat.Scripts.Skills
             TargetMask = Config.SkillTargetMask;
             m_damageable = Owner.Value.Damageable;
 
-            m_affect = Config.Affect;
-            // The effect comes from the config and is shared, so the handler must be removed in
-            // Destroy.
+            // A copy is used so owners sharing one config asset never answer each other's
+            // activations.
+            m_affect = (CharacterShieldDamageAffect)Config.Affect.GetCopy();
             m_affect.AffectActivated += OnAffectActivated;
             m_damageDealer = ComponentPool<BaseDamageDealer, BaseDamageDealerPool>.Get(Config.DamageDealerConfig).Pop();
         }
