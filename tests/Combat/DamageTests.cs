@@ -174,6 +174,36 @@ namespace Oblelin.Tests.Combat
         }
 
         [Fact]
+        public void OverwhelmDamagesItsOwnersStunAfterAnotherStatusEffect()
+        {
+            var config = ScriptableObject.CreateInstance<OverwhelmPassiveSkillConfig>();
+            TestGame.Set(config, "m_cooldown", 10f);
+            var dealer = TestGame.Set(ScriptableObject.CreateInstance<SimpleDamageDealerConfig>(), "m_damageConfigs", new BaseDamageConfig[] { Combat.Fixed(10) });
+            dealer.OnAfterDeserialize();
+            TestGame.Set(config, "m_damageDealerConfig", dealer);
+            BaseSkill skill = config.Create();
+            skill.Owner = new MapNullable<BaseCharacterLogic>(Creature.Spawn());
+            skill.TargetMask = 1;
+            skill.Init();
+            EnemyDamageable enemy = Combat.Damageable<EnemyDamageable>(health: 100);
+            SimpleDamageDealer Disallow(ActionType status)
+            {
+                var effect = ScriptableObject.CreateInstance<DisallowStatusEffectConfig>();
+                TestGame.Set(effect, "m_statusEffectType", status == ActionType.STUN ? StatusEffectType.STUN : StatusEffectType.NONE);
+                TestGame.Set(effect, "m_status", status);
+                TestGame.Set(effect, "m_duration", 2f);
+                return Combat.Dealer(TestGame.Set(ScriptableObject.CreateInstance<DisallowStatusEffectDamageConfig>(), "m_effectConfig", effect));
+            }
+
+            Disallow(ActionType.ROLL).TryDealTo(enemy, new Combat.Source { Owner = skill.Owner }, Vector3.zero);
+            Disallow(ActionType.STUN).TryDealTo(enemy, new Combat.Source { Owner = skill.Owner }, Vector3.zero);
+
+            Assert.Equal(90, enemy.Health);
+            Assert.True(skill.IsCooldown);
+            Assert.Equal("", TestGame.Log);
+        }
+
+        [Fact]
         public void AKilledCreatureIsAnnouncedWithItsIdAndConfig()
         {
             UniqueId id = UniqueId.CreateNew();

@@ -72,11 +72,10 @@ namespace Game.Combat.Scripts.Skills
             {
                 m_damageDealer.DamageHandler = GetSkillDamageHandler();
                 m_damageDealer.DealTo(damageable, this, damageable.transform.position, damageable.DamageAffects);
+                // Only a stun, which deals the damage, starts the cooldown; other effects leave the
+                // skill ready.
+                ResetCooldown();
             }
-
-            // The cooldown resets on every activation while off cooldown, including non-stun
-            // effects that dealt no damage.
-            ResetCooldown();
         }
     }
 }
