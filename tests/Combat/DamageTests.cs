@@ -9,6 +9,8 @@ using General.DataStructures;
 using DamageStats = Game.Combat.Scripts.Weapons_New.DamageStats;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageDealers.Executors;
+using Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles;
+using Game.Combat.Scripts.Weapons_New.VFX;
 using Game.Combat.Scripts.Weapons_New.Damages;
 using Game.Combat.Scripts.Weapons_New.StatusEffects;
 using Game.Combat.Scripts.Weapons_New.StatusEffects.Base;
@@ -200,6 +202,28 @@ namespace Oblelin.Tests.Combat
 
             Assert.Equal(90, enemy.Health);
             Assert.True(skill.IsCooldown);
+            Assert.Equal("", TestGame.Log);
+        }
+
+        [Fact]
+        public void AParticleWeaponsShotsAreAnnouncedWithItsWeaponType()
+        {
+            var model = Combat.Made(new GameObject("Flame")).AddComponent<ParticleModel>();
+            TestGame.Set(model, "m_particleEmitter", model.gameObject.AddComponent<ParticleEmitter>());
+            var config = TestGame.Set(ScriptableObject.CreateInstance<ParticleBulletConfig>(), "m_model", model);
+            var dealer = TestGame.Set(ScriptableObject.CreateInstance<SimpleDamageDealerConfig>(), "m_damageConfigs", new BaseDamageConfig[] { Combat.Fixed(10) });
+            dealer.OnAfterDeserialize();
+            IDamageSourceExecutor executor = config.CreateExecutor();
+            executor.DealerConfig = dealer;
+            executor.Transform = model.transform;
+            executor.GetDamageHandler = () => new DamageHandler().ApplyWeaponType(WeaponType.HEAVY);
+            var created = new List<WeaponType>();
+            EventBus.AddListener<DamageSourceCreatedEventArgs>(DamageSourceEvent.CREATED_EVENT, args => created.Add(args.WeaponType));
+
+            executor.Init();
+            executor.Destroy();
+
+            Assert.Equal(new[] { WeaponType.HEAVY }, created);
             Assert.Equal("", TestGame.Log);
         }
 

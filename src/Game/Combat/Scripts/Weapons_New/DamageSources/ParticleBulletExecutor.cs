@@ -79,14 +79,14 @@ namespace Game.Combat.Scripts.Weapons_New.DamageSources
                         data.SpawnVisualEffect.Population);
                 }
             }
+            // The weapon type is read before the sources are created, so their CREATED events
+            // carry it.
+            m_weaponType = GetDamageHandler().WeaponType;
             Init(m_config.DefaultShotData);
             for (int i = 0; i < m_config.RepeatShots.Length; i++)
             {
                 Init(m_config.RepeatShots[i]);
             }
-            // GetDamageHandler is called here after the sources were created, so their CREATED
-            // events went out before m_weaponType was set.
-            m_weaponType = GetDamageHandler().WeaponType;
         }
 
         public bool Execute()
