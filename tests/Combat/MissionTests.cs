@@ -8,6 +8,10 @@ using Oblelin.Game.AI;
 using Oblelin.Game.Combat;
 using Oblelin.Game.WorldMap;
 using System.Collections.Generic;
+using System.Linq;
+using Game.Combat.Missions;
+using Game.Combat.Scripts.Missions.Spawn;
+using UnityEngine;
 using Oblelin.Game.Combat.Missions;
 using Oblelin.Tests.SaveLoad;
 using Xunit;
@@ -15,8 +19,8 @@ using Xunit;
 namespace Oblelin.Tests.Combat
 {
     /// <summary>
-    /// The rules of the shipped mission a new game starts from its world map: its enemies' level and
-    /// the player's death with no cloning charge to redeploy.
+    /// The rules of the shipped mission a new game starts from its world map: its enemies' level, a
+    /// timed wave spawner's count of waves and the player's death with no cloning charge to redeploy.
     /// </summary>
     public class MissionTests
     {
@@ -36,6 +40,37 @@ namespace Oblelin.Tests.Combat
             PlayedGame.RunUntil(() => GameData.Instance.IsInMission);
             Assert.True(GameData.Instance.IsInMission);
             FightTests.LeaveMission();
+        }
+
+        /// <summary>
+        /// A wave spawner of the dungeon's hall creatures, respawning on a timer with one wave to
+        /// spawn, spawns only the wave of its activation.
+        /// </summary>
+        [Fact]
+        public void ATimedWaveSpawnerSpawnsNoMoreThanItsWaves()
+        {
+            using var game = new PlayedGame();
+            FightTests.Mission(out _, PointOfInterestType.Dungeon);
+            EnemySpawner hall = Object.FindObjectsOfType<EnemySpawner>().Single(spawner => spawner.name == "Enemies");
+            var go = new GameObject("Waves");
+            go.SetActive(false);
+            WaveSpawner waves = go.AddComponent<WaveSpawner>();
+            TestGame.Set(waves, "m_enemiesListConfig", TestGame.Get(hall, "m_enemiesListConfig"));
+            TestGame.Set(waves, "m_spawnPointsContainers", TestGame.Get(hall, "m_spawnPointsContainers"));
+            TestGame.Set(waves, "m_waves", 1);
+            TestGame.Set(waves, "m_respawnByTime", true);
+            TestGame.Set(waves, "m_timeForRespawn", 0.5f);
+            go.SetActive(true);
+            int spawned = 0;
+
+            waves.Activate((entity, creature) => spawned++);
+            PlayedGame.RunUntil(() => spawned > 0);
+            TestGame.RunFrames(90);
+
+            Assert.Equal(1, spawned);
+            Object.Destroy(go);
+            FightTests.LeaveMission();
+            PlayedGame.AssertCleanLog();
         }
 
         /// <summary>

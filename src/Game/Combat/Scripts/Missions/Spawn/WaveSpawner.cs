@@ -50,16 +50,16 @@ namespace Game.Combat.Scripts.Missions.Spawn
         }
 
         /// <summary>
-        /// The do-while spawns at least once after the first wait, even if the wave count was
-        /// already reached meanwhile.
+        /// The wave count is checked before each wait, so no timed wave spawns once m_waves
+        /// waves have spawned.
         /// </summary>
         IEnumerator SpawnCoroutine()
         {
-            do
+            while (m_waves > m_spawnedWaves)
             {
                 yield return new WaitForSeconds(m_timeForRespawn);
                 Spawn(m_onSpawnCallback);
-            } while (m_waves > m_spawnedWaves);
+            }
 
             m_spawnCoroutine = null;
         }
