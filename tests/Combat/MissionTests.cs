@@ -20,7 +20,7 @@ namespace Oblelin.Tests.Combat
 {
     /// <summary>
     /// The rules of the shipped mission a new game starts from its world map: its enemies' level, a
-    /// timed wave spawner's count of waves and the player's death with no cloning charge to redeploy.
+    /// wave spawner's count of waves and the player's death with no cloning charge to redeploy.
     /// </summary>
     public class MissionTests
     {
@@ -50,17 +50,7 @@ namespace Oblelin.Tests.Combat
         public void ATimedWaveSpawnerSpawnsNoMoreThanItsWaves()
         {
             using var game = new PlayedGame();
-            FightTests.Mission(out _, PointOfInterestType.Dungeon);
-            EnemySpawner hall = Object.FindObjectsOfType<EnemySpawner>().Single(spawner => spawner.name == "Enemies");
-            var go = new GameObject("Waves");
-            go.SetActive(false);
-            WaveSpawner waves = go.AddComponent<WaveSpawner>();
-            TestGame.Set(waves, "m_enemiesListConfig", TestGame.Get(hall, "m_enemiesListConfig"));
-            TestGame.Set(waves, "m_spawnPointsContainers", TestGame.Get(hall, "m_spawnPointsContainers"));
-            TestGame.Set(waves, "m_waves", 1);
-            TestGame.Set(waves, "m_respawnByTime", true);
-            TestGame.Set(waves, "m_timeForRespawn", 0.5f);
-            go.SetActive(true);
+            WaveSpawner waves = HallWaves(1);
             int spawned = 0;
 
             waves.Activate((entity, creature) => spawned++);
@@ -68,9 +58,52 @@ namespace Oblelin.Tests.Combat
             TestGame.RunFrames(90);
 
             Assert.Equal(1, spawned);
-            Object.Destroy(go);
+            Object.Destroy(waves.gameObject);
             FightTests.LeaveMission();
             PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// With two waves, respawning on a timer and after the last death: the first wave's creature
+        /// killed, the timed wave comes before the death's delay is over, which then spawns none.
+        /// </summary>
+        [Fact]
+        public void AWaveSpawnerRespawningOnTimeAndOnDeathSpawnsNoMoreThanItsWaves()
+        {
+            using var game = new PlayedGame();
+            WaveSpawner waves = HallWaves(2);
+            TestGame.Set(waves, "m_delayBeforeSpawnFromLastDeath", 1.5f);
+            var creatures = new List<GameObject>();
+
+            waves.Activate((entity, creature) => creatures.Add(creature));
+            PlayedGame.RunUntil(() => creatures.Count > 0 && !creatures[0].GetComponent<BaseDamageable>().IsDead);
+            creatures[0].GetComponent<BaseDamageable>().Damage(float.MaxValue);
+            TestGame.RunFrames(150);
+
+            Assert.Equal(2, creatures.Count);
+            Object.Destroy(waves.gameObject);
+            FightTests.LeaveMission();
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// In the world map's dungeon mission, a wave spawner of the hall's creatures at the hall's
+        /// points, with the waves given, respawning every second.
+        /// </summary>
+        private static WaveSpawner HallWaves(int count)
+        {
+            FightTests.Mission(out _, PointOfInterestType.Dungeon);
+            EnemySpawner hall = Object.FindObjectsOfType<EnemySpawner>().Single(spawner => spawner.name == "Enemies");
+            var go = new GameObject("Waves");
+            go.SetActive(false);
+            WaveSpawner waves = go.AddComponent<WaveSpawner>();
+            TestGame.Set(waves, "m_enemiesListConfig", TestGame.Get(hall, "m_enemiesListConfig"));
+            TestGame.Set(waves, "m_spawnPointsContainers", TestGame.Get(hall, "m_spawnPointsContainers"));
+            TestGame.Set(waves, "m_waves", count);
+            TestGame.Set(waves, "m_respawnByTime", true);
+            TestGame.Set(waves, "m_timeForRespawn", 1f);
+            go.SetActive(true);
+            return waves;
         }
 
         /// <summary>

@@ -106,7 +106,12 @@ namespace Game.Combat.Scripts.Missions.Spawn
         IEnumerator DelaySpawn()
         {
             yield return new WaitForSeconds(m_delayBeforeSpawnFromLastDeath);
-            Spawn(m_onSpawnCallback);
+            // A timed wave may have spawned during the wait; then this one is no longer due.
+            if (m_spawnedEntities.Count == 0 && (m_waves < 0 || m_waves > m_spawnedWaves))
+            {
+                Spawn(m_onSpawnCallback);
+            }
+
             if (m_spawnCoroutine != null)
             {
                 StopCoroutine(m_spawnCoroutine);
