@@ -101,6 +101,28 @@ namespace Oblelin.Tests.Framework
             Assert.Equal(new Vector3(6, 0, 3), ECS.EntityManager.GetComponentObject<UnityInstanceComponent>(GameData.Instance.PlayerEntity).Instance.transform.position);
         }
 
+        /// <summary>
+        /// A context's bus, held by its caller, that lost its last listener hears the next one it is
+        /// given, as the context's broadcast reaches it.
+        /// </summary>
+        [Fact]
+        public void AHeldContextBusHearsAListenerAddedAfterItsLastWasRemoved()
+        {
+            using var scope = new FrameworkScope();
+            var context = new object();
+            var e = new EventBusEvent();
+            IContextEventBus bus = EventBus.WithContext(context);
+            System.Action first = () => { };
+            int heard = 0;
+            bus.AddListener(e, first);
+            bus.RemoveListener(e, first);
+
+            bus.AddListener(e, () => heard++);
+            EventBus.Broadcast(e, context);
+
+            Assert.Equal(1, heard);
+        }
+
         private abstract class Stage : ZoneSystem
         {
             public static readonly List<string> Calls = new List<string>();

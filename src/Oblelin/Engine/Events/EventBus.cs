@@ -211,8 +211,17 @@ namespace Oblelin.Engine.Events
                 }
             }
             
+            /// <summary>
+            /// A context bus that unregistered itself on losing its last listener goes back into
+            /// the static map, so a caller that still holds it is heard by later dispatches.
+            /// </summary>
             private void AddListenerInternal(BaseEventBusEvent e, Delegate listener)
             {
+                if (m_listeners.Count == 0 && m_context != null && !s_contextMap.ContainsKey(m_context))
+                {
+                    s_contextMap.Add(m_context, this);
+                }
+
                 if (!m_listeners.ContainsKey(e))
                 {
                     m_listeners.Add(e, new HashSet<Delegate>());
