@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
@@ -121,6 +122,22 @@ namespace Oblelin.Tests.Framework
             EventBus.Broadcast(e, context);
 
             Assert.Equal(1, heard);
+        }
+
+        /// <summary>
+        /// A task that faults with the exception type its Catch names runs the handler with that
+        /// exception, and the caught task ends without the fault.
+        /// </summary>
+        [Fact]
+        public void CatchHandlesAFaultOfTheTypeItNames()
+        {
+            TestGame.Start();
+            var caught = new List<System.InvalidOperationException>();
+
+            Task task = TestGame.Await(Task.FromException(new System.InvalidOperationException("no zone")).Catch<System.InvalidOperationException>(caught.Add));
+
+            Assert.Equal("no zone", Assert.Single(caught).Message);
+            Assert.False(task.IsFaulted);
         }
 
         private abstract class Stage : ZoneSystem

@@ -209,14 +209,14 @@ namespace Oblelin.Engine
 
         /// <summary>
         /// Runs on the default scheduler, not the Unity one. A faulted task's Exception is an
-        /// AggregateException, so this match succeeds only when TException is AggregateException or
-        /// one of its base types.
+        /// AggregateException, so the match is made on the exception it wraps (its base exception),
+        /// the type the task faulted with.
         /// </summary>
         public static Task Catch<TException>(this Task task, Action<TException> catchAction, Action finallyAction = null) where TException : Exception
         {
             return task.ContinueWith((t) =>
             {
-                if (t.Exception is TException exception)
+                if (t.Exception?.GetBaseException() is TException exception)
                 {
                     catchAction(exception);
                 }
@@ -225,7 +225,7 @@ namespace Oblelin.Engine
                 // exception matched.
                 finallyAction?.Invoke();
 
-                if (t.IsFaulted && !(t.Exception is TException))
+                if (t.IsFaulted && !(t.Exception.GetBaseException() is TException))
                 {
                     throw t.Exception;
                 }
@@ -237,7 +237,7 @@ namespace Oblelin.Engine
             return task.ContinueWith((t) =>
             {
                 TResult result;
-                if (t.Exception is TException exception)
+                if (t.Exception?.GetBaseException() is TException exception)
                 {
                     // On a matched fault the result becomes default(TResult) instead of
                     // rethrowing.
