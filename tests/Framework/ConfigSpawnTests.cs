@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Engine.GeneralECS.Runtime.Common;
+using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
@@ -10,6 +11,7 @@ using Unity.Transforms;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Oblelin.Tests.Framework
 {
@@ -77,6 +79,26 @@ namespace Oblelin.Tests.Framework
             Assert.Equal(id, guid.ToString().ToConfigId());
             Assert.Equal(id.GetHashCode(), ConfigId.Create(id.m_low, id.m_high).GetHashCode());
             Assert.Throws<FormatException>(() => "not an id".ToConfigId());
+        }
+
+        /// <summary>
+        /// An id whose placed object lacks the component asked for finds none, as an id with no
+        /// object finds none.
+        /// </summary>
+        [Fact]
+        public void AnIdsObjectWithoutTheComponentAskedForFindsNone()
+        {
+            using var scope = new FrameworkScope();
+            UniqueId id = UniqueId.CreateNew();
+            var placed = new GameObject("Placed");
+            placed.SetActive(false);
+            placed.AddComponent<ReferenceMonoComponent>().Value = id;
+            placed.SetActive(true);
+            scope.Undo(() => Object.Destroy(placed));
+
+            Assert.True(id.TryGetMonoComponent(out Transform _));
+            Assert.False(id.TryGetMonoComponent(out BoxCollider collider));
+            Assert.Null(collider);
         }
 
         private static T Named<T>(ConfigId id) where T : DatabaseObject

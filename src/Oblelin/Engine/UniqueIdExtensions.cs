@@ -19,10 +19,9 @@ namespace Oblelin.Engine
                 return false;
             }
 
-            // Returns true even when the object lacks TComponent; component can be null on
-            // success.
+            // An object that lacks TComponent counts as not found too.
             component = go.GetComponent<TComponent>();
-            return true;
+            return component != null;
         }
         
         public static bool TryGetGameObject(this UniqueId id, out GameObject gameObject)

@@ -46,8 +46,8 @@ namespace Oblelin.Game.Combat.Missions
             {
                 if (id.TryGetMonoComponent(out BaseSpawner spawner))
                 {
-                    // A successful lookup can still return a null component, so this is checked
-                    // apart from a failed lookup.
+                    // The lookup also fails for an object without a spawner, so this check only
+                    // guards.
                     if (spawner == null)
                         Debug.LogError($"No Spawner on object found for {id}");
                     else
