@@ -7,11 +7,13 @@ using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Engine.UI;
 using Oblelin.Engine.ZoneManagement;
+using Oblelin.Game.Grass;
 using Oblelin.Game.UI;
 using Oblelin.Tests.SaveLoad;
 using Unity.Entities;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Oblelin.Tests.Framework
 {
@@ -138,6 +140,24 @@ namespace Oblelin.Tests.Framework
 
             Assert.Equal("no zone", Assert.Single(caught).Message);
             Assert.False(task.IsFaulted);
+        }
+
+        /// <summary>
+        /// A pulsing grass impact whose object is destroyed while the impact is on, as a zone's
+        /// unload destroys its objects, is taken out of the impacts.
+        /// </summary>
+        [Fact]
+        public void ADestroyedPulsesImpactIsTakenOut()
+        {
+            TestGame.Start();
+            int before = ImpactSource.Impacts.Count;
+            var pulse = new GameObject("Pulse").AddComponent<PulseImpactSource>();
+            Assert.Equal(before + 1, ImpactSource.Impacts.Count);
+
+            Object.Destroy(pulse.gameObject);
+            TestGame.RunFrames();
+
+            Assert.Equal(before, ImpactSource.Impacts.Count);
         }
 
         private abstract class Stage : ZoneSystem

@@ -34,10 +34,15 @@ namespace Oblelin.Game.Grass
             }
         }
 
+        /// <summary>
+        /// A source that is not registered removes nothing.
+        /// </summary>
         protected void RemoveImpact()
         {
-            s_impactSourcesList.Remove(this);
-            s_impacts.RemoveAt(s_impacts.Count - 1);
+            if (s_impactSourcesList.Remove(this))
+            {
+                s_impacts.RemoveAt(s_impacts.Count - 1);
+            }
         }
 
         protected abstract Vector4 EncodeImpact();

@@ -31,6 +31,15 @@ namespace Oblelin.Game.Grass
             Pulse();
         }
 
+        /// <summary>
+        /// Deactivation or destruction stops the pulse's coroutine, so an impact still in its
+        /// active window is removed here; OnEnable pulses again.
+        /// </summary>
+        private void OnDisable()
+        {
+            RemoveImpact();
+        }
+
         private void Pulse()
         {
             if (m_coroutine != null)
