@@ -24,6 +24,9 @@ using Oblelin.Tests.BaseBuilding;
 using Oblelin.Tests.SaveLoad;
 using Oblelin.Game.Item;
 using Oblelin.Game.Storage;
+using Oblelin.Game.Story;
+using Game.General.Scripts.Player;
+using Game.Visitor.Scripts;
 using Xunit;
 
 namespace Oblelin.Tests.Npcs
@@ -142,6 +145,25 @@ namespace Oblelin.Tests.Npcs
             Assert.All(visitors, v => Assert.False(v.Exists()));
             Assert.All(bodies, b => Assert.True(b == null));
             Assert.Equal(1, LandingPadManager.Instance.EmptyLandingPadNum);
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// A visitor of the day's ship, landed on the pad, rolls any of the four visitor
+        /// personalities.
+        /// </summary>
+        [Fact]
+        public void ALandedVisitorsRandomPersonalityIsAnyOfTheFour()
+        {
+            using var game = new PlayedGame();
+            Entity visitor = Passengers(LandTheDaysShip(LandingPad()))[0];
+            PlayedGame.RunUntil(() => ECS.HasObject<UnityInstanceComponent>(visitor));
+            var body = ECS.GetObject<UnityInstanceComponent>(visitor).Instance.GetComponent<VisitorLogic>();
+
+            UnityEngine.Random.InitState(7);
+            var rolled = Enumerable.Range(0, 100).Select(_ => VisitorPersonalityHelper.GetRandomPersonality(body)).Distinct().OrderBy(p => p);
+
+            Assert.Equal(new[] { StoryNPC.VisitorA, StoryNPC.VisitorB, StoryNPC.VisitorC, StoryNPC.VisitorD }, rolled);
             PlayedGame.AssertCleanLog();
         }
 

@@ -11,16 +11,16 @@ namespace Game.Visitor.Scripts
         {
             var entity = visitorLogic.CharacterEntity;
 
-            // Range with ints excludes the upper bound, so this picks VisitorA up to the value
-            // just before VisitorD.
+            // Range with ints excludes the upper bound, so the bound is one past VisitorD to pick
+            // VisitorA up to VisitorD.
             if (entity.Has<VisitorTagComponent>())
                 //visitor before getting hired
-                return (StoryNPC)Random.Range((int)StoryNPC.VisitorA, (int)StoryNPC.VisitorD);
+                return (StoryNPC)Random.Range((int)StoryNPC.VisitorA, (int)StoryNPC.VisitorD + 1);
             // Employee personalities sit 4 entries after the matching visitor ones in StoryNPC.
             if (entity.Has<EmployeeTagComponent>())
             {
                 //visitor after getting hired, now we are talking about employee
-                return (StoryNPC)Random.Range(((int)StoryNPC.VisitorA)+4, ((int)StoryNPC.VisitorD)+4);
+                return (StoryNPC)Random.Range(((int)StoryNPC.VisitorA)+4, ((int)StoryNPC.VisitorD + 1)+4);
             }
 
             // Neither tag present means no personality applies.
