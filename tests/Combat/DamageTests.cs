@@ -147,6 +147,26 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(stuns == 1, enemy.StatusEffectTypeProvider.HasFlag(StatusEffectType.STUN));
         }
 
+        /// <summary>
+        /// An attractor whose reports deal damage, as its executor's do, hits a target in its radius
+        /// that takes no pull once while the target stays there.
+        /// </summary>
+        [Fact]
+        public void AnAttractorHitsATargetItCannotPullOnce()
+        {
+            EnemyDamageable enemy = Combat.Damageable<EnemyDamageable>(health: 100);
+            var attractor = Combat.Made(new GameObject("Attractor")).AddComponent<AttractorModel>();
+            attractor.TargetMask = 1;
+            attractor.Init(TestGame.Set(ScriptableObject.CreateInstance<AttractorConfig>(), "m_mask", (LayerMask)~0));
+            SimpleDamageDealer dealer = Combat.Dealer(Combat.Fixed(10));
+            attractor.CollisionEvent += (source, collider, point) => dealer.TryDealTo(collider, source, point);
+
+            TestGame.RunFrames(5);
+
+            Assert.Equal(90, enemy.Health);
+            Assert.Equal("", TestGame.Log);
+        }
+
         [Fact]
         public void AHyperCubeArtifactSavesOnlyItsOwnerWhenTwoShareItsConfig()
         {

@@ -33,6 +33,10 @@ namespace Oblelin.Game.AI
         /// Keyed by damageable so a target is reported and added at most once per use.
         /// </summary>
         private Dictionary<BaseDamageable, Attracted> m_attracted = new();
+        /// <summary>
+        /// Targets reported that do not accept PULL, so they are not reported again in this use.
+        /// </summary>
+        private HashSet<BaseDamageable> m_notPulled = new();
         private float m_time;
 
         public void Init(AttractorConfig config)
@@ -45,6 +49,7 @@ namespace Oblelin.Game.AI
                 pair.Value.Damageable.DeathOfEvent -= OnDeath;
             }
             m_attracted.Clear();
+            m_notPulled.Clear();
             m_time = 0;
         }
 
@@ -64,9 +69,9 @@ namespace Oblelin.Game.AI
             for (int i = 0; i < NON_ALLOC_RAYCAST.Count; i++)
             {
                 Collider collider = results[i].Collider;
-                // Colliders not mapped to a damageable, or already held, are skipped.
+                // Colliders not mapped to a damageable, or already reported, are skipped.
                 if (!Map<Collider, BaseDamageable>.TryGetValue(collider, out var damageable) ||
-                    m_attracted.ContainsKey(damageable))
+                    m_attracted.ContainsKey(damageable) || m_notPulled.Contains(damageable))
                 {
                     continue;
                 }
@@ -77,12 +82,12 @@ namespace Oblelin.Game.AI
                 }
 
                 // Fires before the PULL check, so targets that cannot be pulled still take damage
-                // but are not added, and they are reported again on every frame they stay in
-                // range.
+                // once but are not added.
                 CollisionEvent?.Invoke(this, collider, collider.transform.position);
 
                 if (!damageable.StatusEffectTypeProvider.HasFlag(StatusEffectType.PULL))
                 {
+                    m_notPulled.Add(damageable);
                     continue;
                 }
 
