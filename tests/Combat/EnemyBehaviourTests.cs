@@ -1,9 +1,12 @@
+using System.Collections.Generic;
 using System.Linq;
 using BehaviorDesigner.Runtime;
 using Oblelin.Engine;
 using Oblelin.Game.AI;
 using Oblelin.Game.WorldMap;
 using Oblelin.Tests.SaveLoad;
+using UnityEngine;
+using UnityEngine.AI;
 using Xunit;
 
 namespace Oblelin.Tests.Combat
@@ -38,6 +41,39 @@ namespace Oblelin.Tests.Combat
             Assert.False(Swings(attacker));
             Assert.DoesNotContain("Exception:", TestGame.Log);
             FightTests.LeaveMission();
+        }
+
+        /// <summary>
+        /// An Idle task that raises its agent's avoidance priority raises it on each run and puts it
+        /// back at each end, as its tree wakes it once and runs it again and again.
+        /// </summary>
+        [Fact]
+        public void AnIdleRunAgainRaisesTheAgentsPriorityAgain()
+        {
+            TestGame.Start();
+            var body = new GameObject("Idler");
+            body.SetActive(false);
+            body.AddComponent<Animator>();
+            var agent = body.AddComponent<NavMeshAgent>();
+            var movement = TestGame.Set(body.AddComponent<NavMeshMovementLogic>(), "m_agent", agent);
+            body.SetActive(true);
+            agent.avoidancePriority = 50;
+            var idle = TestGame.Set(new Idle(), "m_updateAgentPriority", true);
+            TestGame.Set(idle, "m_sharedAIMovementLogic", (SharedAIMovementLogic)movement);
+
+            idle.OnAwake();
+            var priorities = new List<int>();
+            for (int run = 0; run < 2; run++)
+            {
+                idle.OnStart();
+                priorities.Add(agent.avoidancePriority);
+                idle.OnEnd();
+                priorities.Add(agent.avoidancePriority);
+            }
+
+            Assert.Equal(new[] { 5, 50, 5, 50 }, priorities);
+            PlayedGame.AssertCleanLog();
+            Object.Destroy(body);
         }
 
         /// <summary>

@@ -25,20 +25,19 @@ namespace Oblelin.Game.AI
             {
                 m_movementLogic = GetComponent<AIMovementLogic>();
             }
+        }
 
-            // The priority is swapped in OnAwake but put back in every OnEnd. After the first run
-            // it stays at the saved value until the task wakes again.
+        public override void OnStart()
+        {
+            m_movementLogic.FollowNavmesh = false;
+
+            // The priority is swapped on every start and put back in every OnEnd.
             if (m_updateAgentPriority)
             {
                 NavMeshAgent agent = m_movementLogic.Agent;
                 m_savePriority = agent.avoidancePriority;
                 agent.avoidancePriority = m_priority;
             }
-        }
-
-        public override void OnStart()
-        {
-            m_movementLogic.FollowNavmesh = false;
         }
 
         /// <summary>
