@@ -104,8 +104,8 @@ namespace Oblelin.Game.AI
         m_agent.updatePosition = false;
         m_agent.ActivateCurrentOffMeshLink(true);
         m_agent.CompleteOffMeshLink();
-        m_agent.nextPosition = transform.position;
         m_linkDst = m_agent.nextPosition;
+        m_agent.nextPosition = transform.position;
         m_linkDir = (m_linkDst - transform.position).XZ();
         // Navmesh following is suspended during the traversal and restored when it ends.
         m_resumeOnLinkEnd = FollowNavmesh;
