@@ -63,8 +63,8 @@ namespace Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn
                     {
                         addOnBuffer.RemoveAt(index);
                     }
-                    ecb.DestroyEntity(entity);
                     ecb.RemoveComponent<BuildingAddOnSwitchComponent>(entity);
+                    ecb.DestroyEntity(entity);
                     
                     // The replacement is built elsewhere from this data, using the old add-on's
                     // position, rotation and slot.
