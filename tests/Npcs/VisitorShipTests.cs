@@ -8,6 +8,7 @@ using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.BaseCamp;
+using Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn;
 using Oblelin.Game.Building;
 using Oblelin.Game.Visitor;
 using Unity.Collections;
@@ -164,6 +165,31 @@ namespace Oblelin.Tests.Npcs
             var rolled = Enumerable.Range(0, 100).Select(_ => VisitorPersonalityHelper.GetRandomPersonality(body)).Distinct().OrderBy(p => p);
 
             Assert.Equal(new[] { StoryNPC.VisitorA, StoryNPC.VisitorB, StoryNPC.VisitorC, StoryNPC.VisitorD }, rolled);
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The player walks up to the pad's console, inside the pad, and back out of the pad: the
+        /// console stays interactable outside the building, as the pad's console is.
+        /// </summary>
+        [Fact]
+        public void ThePadsConsoleStaysInteractableAfterThePlayerLeavesThePad()
+        {
+            using var game = new PlayedGame();
+            Entity pad = LandingPad();
+            var exited = new List<BuildingController>();
+            EventBus.AddListener<BuildingController>(BuildingEvents.ON_PLAYER_EXIT_BUILDING, exited.Add);
+            var interactable = ECS.GetDynamicBuffer<BuildingAddOnSlotBufferComponent>(pad).AsNativeArray().ToArray()
+                .Select(slot => ECS.GetObject<UnityInstanceComponent>(slot.AddOnEntity).Instance.GetComponentInChildren<LandingPadInteractionExecutor>())
+                .First(console => console != null).GetComponent<Oblelin.Game.Interactions.InteractableObject>();
+            Transform player = GameData.Instance.Player.transform;
+            Vector3 start = player.position;
+
+            Economy.InteractionTests.WalkUpTo(interactable);
+            Economy.InteractionTests.Walk(player.GetComponent<CharacterController>(), (start - player.position).normalized, Vector3.Distance(start, player.position));
+
+            Assert.Single(exited, b => b.Entity == pad);
+            Assert.True(interactable.IsInteractable);
             PlayedGame.AssertCleanLog();
         }
 

@@ -79,7 +79,7 @@ namespace Oblelin.Game.Building.Interactions
         }
 
 
-        private void OnPlayerExitBuilding(BuildingController controller)
+        protected virtual void OnPlayerExitBuilding(BuildingController controller)
         {
             if (controller.Entity != ParentEntity)
             {

@@ -15,6 +15,11 @@ namespace Oblelin.Game.Building.Interactions
             InteractableObject.IsInteractable = true;
         }
 
+        protected override void OnPlayerExitBuilding(BuildingController controller)
+        {
+            // The pad stays interactable when the player leaves the building.
+        }
+
         public override void OnInteractStart(global::General.DataStructures.MapNullable<global::Game.General.Scripts.Player.Base.BaseCharacterLogic> character)
         {          
             // Finishing is reported when the window closes, not when it opens.
