@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Text;
 using System.Threading.Tasks;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
@@ -9,6 +11,7 @@ using Oblelin.Game.App;
 using Oblelin.Game.SaveLoad;
 using Unity.Collections;
 using Unity.Entities;
+using Unity.Serialization.Json;
 using Xunit;
 
 namespace Oblelin.Tests.SaveLoad
@@ -139,6 +142,41 @@ namespace Oblelin.Tests.SaveLoad
             Assert.EndsWith("autosave-slot0-2.zip", next);
             Assert.EndsWith("autosave-slot0-0.zip", new AutosaveLogic(SaveManager.Instance).AutosaveFilename);
             TestGame.ClearEventBus();
+        }
+
+        private sealed class Part : ISavable
+        {
+            public int Value;
+            public void Serialize(IDataWriter writer) => writer.Write(Value, "value");
+            public void Deserialize(IDataReader reader) => reader.Read(ref Value, "value");
+        }
+
+        private sealed class Holder : ISavable
+        {
+            public Part Part;
+            public int Count;
+            public void Serialize(IDataWriter writer) { writer.Write(Part, "part"); writer.Write(Count, "count"); }
+            public void Deserialize(IDataReader reader) { reader.Read(ref Part, "part"); reader.Read(ref Count, "count"); }
+        }
+
+        /// <summary>
+        /// A data storage writes an object whose savable field is null with that field null.
+        /// </summary>
+        [Fact]
+        public void AStorageSavesAnObjectWhoseSavableFieldIsNull()
+        {
+            var context = new DataContext { Receivers = new List<ISavableCallbackReceiver>(), Creators = new CreatorCollection(), Overrides = new OverrideCollection() };
+            var holder = new Holder { Count = 3 };
+            var storage = new DataStorage<Holder>(context, holder);
+            holder.Serialize(storage);
+            using var json = new JsonWriter(Allocator.Temp);
+            using (var writer = new DirectDataWriter(json, SavefileJsonSerialization.Params, context.Creators, context.Overrides))
+            {
+                storage.Serialize(writer);
+            }
+
+            SerializedObjectView saved = new SerializedObjectReader(new MemoryStream(Encoding.UTF8.GetBytes(json.ToString())), default).ReadObject();
+            Assert.True(saved["part"].AsPrimitiveView().IsNull());
         }
     }
 }

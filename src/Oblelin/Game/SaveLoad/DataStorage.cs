@@ -190,7 +190,7 @@ namespace Oblelin.Game.SaveLoad
                     writer.WriteDataStorage(nested.Value, nested.Name);
                     
                     storageData.NestedNames[index] = nested.Name;
-                    storageData.NestedTypes[index] =  nested.Value.ContainerAQN;
+                    storageData.NestedTypes[index] =  nested.Value?.ContainerAQN;
                     index++;
                 }
             }
