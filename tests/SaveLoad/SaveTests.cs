@@ -160,7 +160,8 @@ namespace Oblelin.Tests.SaveLoad
         }
 
         /// <summary>
-        /// A data storage writes an object whose savable field is null with that field null.
+        /// A data storage writes an object whose savable field is null with that field null, and
+        /// reads it back so.
         /// </summary>
         [Fact]
         public void AStorageSavesAnObjectWhoseSavableFieldIsNull()
@@ -177,6 +178,12 @@ namespace Oblelin.Tests.SaveLoad
 
             SerializedObjectView saved = new SerializedObjectReader(new MemoryStream(Encoding.UTF8.GetBytes(json.ToString())), default).ReadObject();
             Assert.True(saved["part"].AsPrimitiveView().IsNull());
+
+            var loaded = new DataStorage<Holder>(context);
+            loaded.Deserialize(new DirectDataReader(saved, SavefileJsonSerialization.Params, context.Creators, context.Overrides));
+            var back = new Holder { Part = new Part() };
+            back.Deserialize(loaded);
+            Assert.Equal((null, 3), (back.Part, back.Count));
         }
     }
 }

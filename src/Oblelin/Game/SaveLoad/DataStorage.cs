@@ -227,7 +227,7 @@ namespace Oblelin.Game.SaveLoad
                 string name = storageData.NestedNames[index];
                 if (!m_nested.TryGetValue(name, out NestedDataStorage nested))
                 {
-                    DataStorage innerData = CreateDataStorage(Type.GetType(storageData.NestedTypes[index]), m_context);
+                    DataStorage innerData = storageData.NestedTypes[index] != null ? CreateDataStorage(Type.GetType(storageData.NestedTypes[index]), m_context) : null;
                     m_nested.Add(name, new NestedDataStorage() {Name = name, Value = innerData});
                 }
             }
