@@ -19,6 +19,7 @@ using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Game.AI;
 using Oblelin.Game.Character;
+using Oblelin.Game.Character.UI;
 using Oblelin.Tests.SaveLoad;
 using Unity.Entities;
 using UnityEngine;
@@ -105,6 +106,24 @@ namespace Oblelin.Tests.Combat
 
             Assert.Equal(2, ECS.GetObject<BaseLevelData>(player).SkillPoints);
             Assert.Equal(new[] { root.SkillConfig.Id, child.SkillConfig.Id }, ECS.GetDynamicBuffer<PassiveSkillBufferData>(player).AsNativeArray().Select(skill => skill.ConfigID));
+        }
+
+        /// <summary>
+        /// Staged attribute points are taken back by a negative change, down to none staged: 3
+        /// staged and a change of -5 take back 3.
+        /// </summary>
+        [Fact]
+        public void ANegativeChangeTakesBackTheStagedAttributePoints()
+        {
+            var handle = new AttributeModificationHandle(5);
+            for (int i = 0; i < 3; i++)
+            {
+                handle.AddPoint(CharacterAttribute.Security);
+            }
+
+            handle.ChangePoint(CharacterAttribute.Security, -5);
+
+            Assert.Equal((0, 5, 0), (handle.GetAttribute(CharacterAttribute.Security), handle.AvailablePoints, handle.TotalAdded));
         }
     }
 }

@@ -64,7 +64,7 @@ namespace Oblelin.Game.Character.UI
             AvailablePoints = availablePoint;
             TotalAdded = 0;
             m_attributes = new int[EnumTraits<CharacterAttribute>.Values.Count];
-            m_originalAttributes = m_attributes;
+            m_originalAttributes = new int[EnumTraits<CharacterAttribute>.Values.Count];
         }
 
         /// <summary>
