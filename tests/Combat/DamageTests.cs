@@ -1,9 +1,16 @@
 using System;
 using System.Collections.Generic;
 using Game.AI.Scripts;
+using Game.Combat.Scripts.Skills;
+using Game.Combat.Scripts.Skills.Base;
+using Game.Combat.Scripts.Weapons_New.Damages.Base;
+using Game.General.Scripts.Player.Base;
+using General.DataStructures;
 using DamageStats = Game.Combat.Scripts.Weapons_New.DamageStats;
 using Game.Combat.Scripts.Weapons_New;
 using Game.Combat.Scripts.Weapons_New.DamageDealers.Executors;
+using Game.Combat.Scripts.Weapons_New.DamageSources.Projectiles;
+using Game.Combat.Scripts.Weapons_New.VFX;
 using Game.Combat.Scripts.Weapons_New.Damages;
 using Game.Combat.Scripts.Weapons_New.StatusEffects;
 using Game.Combat.Scripts.Weapons_New.StatusEffects.Base;
@@ -138,6 +145,106 @@ namespace Oblelin.Tests.Combat
 
             Assert.Equal(stuns, enemy.DisallowStatusEffects.Collection.Count);
             Assert.Equal(stuns == 1, enemy.StatusEffectTypeProvider.HasFlag(StatusEffectType.STUN));
+        }
+
+        /// <summary>
+        /// An attractor whose reports deal damage, as its executor's do, hits a target in its radius
+        /// that takes no pull once while the target stays there.
+        /// </summary>
+        [Fact]
+        public void AnAttractorHitsATargetItCannotPullOnce()
+        {
+            EnemyDamageable enemy = Combat.Damageable<EnemyDamageable>(health: 100);
+            var attractor = Combat.Made(new GameObject("Attractor")).AddComponent<AttractorModel>();
+            attractor.TargetMask = 1;
+            attractor.Init(TestGame.Set(ScriptableObject.CreateInstance<AttractorConfig>(), "m_mask", (LayerMask)~0));
+            SimpleDamageDealer dealer = Combat.Dealer(Combat.Fixed(10));
+            attractor.CollisionEvent += (source, collider, point) => dealer.TryDealTo(collider, source, point);
+
+            TestGame.RunFrames(5);
+
+            Assert.Equal(90, enemy.Health);
+            Assert.Equal("", TestGame.Log);
+        }
+
+        [Fact]
+        public void AHyperCubeArtifactSavesOnlyItsOwnerWhenTwoShareItsConfig()
+        {
+            var config = ScriptableObject.CreateInstance<HyperCubeArtifactPassiveSkillConfig>();
+            TestGame.Set(config, "m_affect", new HyperCubeArtifactDamageAffect());
+            var dealer = TestGame.Set(ScriptableObject.CreateInstance<SimpleDamageDealerConfig>(), "m_damageConfigs", new BaseDamageConfig[] { Combat.Fixed(10) });
+            dealer.OnAfterDeserialize();
+            TestGame.Set(config, "m_damageDealerConfig", dealer);
+            Creature first = Creature.Spawn(), second = Creature.Spawn();
+            foreach (Creature owner in new[] { first, second })
+            {
+                BaseSkill skill = config.Create();
+                skill.Owner = new MapNullable<BaseCharacterLogic>(owner);
+                skill.Init();
+                skill.Execute();
+            }
+            float health = second.Damageable.Health;
+
+            Combat.Dealer(Combat.Fixed(first.Damageable.Health)).TryDealTo(first.Damageable, new Combat.Source(), Vector3.zero);
+            Combat.Made(ComponentPool<BaseDamageDealer, BaseDamageDealerPool>.Get(dealer).gameObject);
+
+            Assert.False(first.Damageable.IsDead);
+            Assert.Empty(first.Damageable.FinalDamageAffects);
+            Assert.Single(second.Damageable.FinalDamageAffects);
+            Assert.Equal(health, second.Damageable.Health);
+            Assert.Equal("", TestGame.Log);
+        }
+
+        [Fact]
+        public void OverwhelmDamagesItsOwnersStunAfterAnotherStatusEffect()
+        {
+            var config = ScriptableObject.CreateInstance<OverwhelmPassiveSkillConfig>();
+            TestGame.Set(config, "m_cooldown", 10f);
+            var dealer = TestGame.Set(ScriptableObject.CreateInstance<SimpleDamageDealerConfig>(), "m_damageConfigs", new BaseDamageConfig[] { Combat.Fixed(10) });
+            dealer.OnAfterDeserialize();
+            TestGame.Set(config, "m_damageDealerConfig", dealer);
+            BaseSkill skill = config.Create();
+            skill.Owner = new MapNullable<BaseCharacterLogic>(Creature.Spawn());
+            skill.TargetMask = 1;
+            skill.Init();
+            EnemyDamageable enemy = Combat.Damageable<EnemyDamageable>(health: 100);
+            SimpleDamageDealer Disallow(ActionType status)
+            {
+                var effect = ScriptableObject.CreateInstance<DisallowStatusEffectConfig>();
+                TestGame.Set(effect, "m_statusEffectType", status == ActionType.STUN ? StatusEffectType.STUN : StatusEffectType.NONE);
+                TestGame.Set(effect, "m_status", status);
+                TestGame.Set(effect, "m_duration", 2f);
+                return Combat.Dealer(TestGame.Set(ScriptableObject.CreateInstance<DisallowStatusEffectDamageConfig>(), "m_effectConfig", effect));
+            }
+
+            Disallow(ActionType.ROLL).TryDealTo(enemy, new Combat.Source { Owner = skill.Owner }, Vector3.zero);
+            Disallow(ActionType.STUN).TryDealTo(enemy, new Combat.Source { Owner = skill.Owner }, Vector3.zero);
+
+            Assert.Equal(90, enemy.Health);
+            Assert.True(skill.IsCooldown);
+            Assert.Equal("", TestGame.Log);
+        }
+
+        [Fact]
+        public void AParticleWeaponsShotsAreAnnouncedWithItsWeaponType()
+        {
+            var model = Combat.Made(new GameObject("Flame")).AddComponent<ParticleModel>();
+            TestGame.Set(model, "m_particleEmitter", model.gameObject.AddComponent<ParticleEmitter>());
+            var config = TestGame.Set(ScriptableObject.CreateInstance<ParticleBulletConfig>(), "m_model", model);
+            var dealer = TestGame.Set(ScriptableObject.CreateInstance<SimpleDamageDealerConfig>(), "m_damageConfigs", new BaseDamageConfig[] { Combat.Fixed(10) });
+            dealer.OnAfterDeserialize();
+            IDamageSourceExecutor executor = config.CreateExecutor();
+            executor.DealerConfig = dealer;
+            executor.Transform = model.transform;
+            executor.GetDamageHandler = () => new DamageHandler().ApplyWeaponType(WeaponType.HEAVY);
+            var created = new List<WeaponType>();
+            EventBus.AddListener<DamageSourceCreatedEventArgs>(DamageSourceEvent.CREATED_EVENT, args => created.Add(args.WeaponType));
+
+            executor.Init();
+            executor.Destroy();
+
+            Assert.Equal(new[] { WeaponType.HEAVY }, created);
+            Assert.Equal("", TestGame.Log);
         }
 
         [Fact]

@@ -1,16 +1,19 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Oblelin.Engine;
 using Oblelin.Engine.Database;
 using Oblelin.Engine.Events;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Engine.UI;
 using Oblelin.Engine.ZoneManagement;
+using Oblelin.Game.Grass;
 using Oblelin.Game.UI;
 using Oblelin.Tests.SaveLoad;
 using Unity.Entities;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Oblelin.Tests.Framework
 {
@@ -99,6 +102,62 @@ namespace Oblelin.Tests.Framework
             PlayedGame.Finish(ZoneManager.Instance.LoadZone(zone, parameters));
 
             Assert.Equal(new Vector3(6, 0, 3), ECS.EntityManager.GetComponentObject<UnityInstanceComponent>(GameData.Instance.PlayerEntity).Instance.transform.position);
+        }
+
+        /// <summary>
+        /// A context's bus, held by its caller, that lost its last listener hears the next one it is
+        /// given, as the context's broadcast reaches it.
+        /// </summary>
+        [Fact]
+        public void AHeldContextBusHearsAListenerAddedAfterItsLastWasRemoved()
+        {
+            using var scope = new FrameworkScope();
+            var context = new object();
+            var e = new EventBusEvent();
+            IContextEventBus bus = EventBus.WithContext(context);
+            System.Action first = () => { };
+            int heard = 0;
+            bus.AddListener(e, first);
+            bus.RemoveListener(e, first);
+
+            bus.AddListener(e, () => heard++);
+            EventBus.Broadcast(e, context);
+
+            Assert.Equal(1, heard);
+        }
+
+        /// <summary>
+        /// A task that faults with the exception type its Catch names runs the handler with that
+        /// exception, and the caught task ends without the fault.
+        /// </summary>
+        [Fact]
+        public void CatchHandlesAFaultOfTheTypeItNames()
+        {
+            TestGame.Start();
+            var caught = new List<System.InvalidOperationException>();
+
+            Task task = TestGame.Await(Task.FromException(new System.InvalidOperationException("no zone")).Catch<System.InvalidOperationException>(caught.Add));
+
+            Assert.Equal("no zone", Assert.Single(caught).Message);
+            Assert.False(task.IsFaulted);
+        }
+
+        /// <summary>
+        /// A pulsing grass impact whose object is destroyed while the impact is on, as a zone's
+        /// unload destroys its objects, is taken out of the impacts.
+        /// </summary>
+        [Fact]
+        public void ADestroyedPulsesImpactIsTakenOut()
+        {
+            TestGame.Start();
+            int before = ImpactSource.Impacts.Count;
+            var pulse = new GameObject("Pulse").AddComponent<PulseImpactSource>();
+            Assert.Equal(before + 1, ImpactSource.Impacts.Count);
+
+            Object.Destroy(pulse.gameObject);
+            TestGame.RunFrames();
+
+            Assert.Equal(before, ImpactSource.Impacts.Count);
         }
 
         private abstract class Stage : ZoneSystem

@@ -8,6 +8,7 @@ using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.GeneralECS.ZoneManagement;
 using Oblelin.Engine.ZoneManagement;
 using Oblelin.Game.BaseCamp;
+using Oblelin.Game.BaseCamp.BasePlanning.BuildingAddOn;
 using Oblelin.Game.Building;
 using Oblelin.Game.Visitor;
 using Unity.Collections;
@@ -24,6 +25,9 @@ using Oblelin.Tests.BaseBuilding;
 using Oblelin.Tests.SaveLoad;
 using Oblelin.Game.Item;
 using Oblelin.Game.Storage;
+using Oblelin.Game.Story;
+using Game.General.Scripts.Player;
+using Game.Visitor.Scripts;
 using Xunit;
 
 namespace Oblelin.Tests.Npcs
@@ -142,6 +146,50 @@ namespace Oblelin.Tests.Npcs
             Assert.All(visitors, v => Assert.False(v.Exists()));
             Assert.All(bodies, b => Assert.True(b == null));
             Assert.Equal(1, LandingPadManager.Instance.EmptyLandingPadNum);
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// A visitor of the day's ship, landed on the pad, rolls any of the four visitor
+        /// personalities.
+        /// </summary>
+        [Fact]
+        public void ALandedVisitorsRandomPersonalityIsAnyOfTheFour()
+        {
+            using var game = new PlayedGame();
+            Entity visitor = Passengers(LandTheDaysShip(LandingPad()))[0];
+            PlayedGame.RunUntil(() => ECS.HasObject<UnityInstanceComponent>(visitor));
+            var body = ECS.GetObject<UnityInstanceComponent>(visitor).Instance.GetComponent<VisitorLogic>();
+
+            UnityEngine.Random.InitState(7);
+            var rolled = Enumerable.Range(0, 100).Select(_ => VisitorPersonalityHelper.GetRandomPersonality(body)).Distinct().OrderBy(p => p);
+
+            Assert.Equal(new[] { StoryNPC.VisitorA, StoryNPC.VisitorB, StoryNPC.VisitorC, StoryNPC.VisitorD }, rolled);
+            PlayedGame.AssertCleanLog();
+        }
+
+        /// <summary>
+        /// The player walks up to the pad's console, inside the pad, and back out of the pad: the
+        /// console stays interactable outside the building, as the pad's console is.
+        /// </summary>
+        [Fact]
+        public void ThePadsConsoleStaysInteractableAfterThePlayerLeavesThePad()
+        {
+            using var game = new PlayedGame();
+            Entity pad = LandingPad();
+            var exited = new List<BuildingController>();
+            EventBus.AddListener<BuildingController>(BuildingEvents.ON_PLAYER_EXIT_BUILDING, exited.Add);
+            var interactable = ECS.GetDynamicBuffer<BuildingAddOnSlotBufferComponent>(pad).AsNativeArray().ToArray()
+                .Select(slot => ECS.GetObject<UnityInstanceComponent>(slot.AddOnEntity).Instance.GetComponentInChildren<LandingPadInteractionExecutor>())
+                .First(console => console != null).GetComponent<Oblelin.Game.Interactions.InteractableObject>();
+            Transform player = GameData.Instance.Player.transform;
+            Vector3 start = player.position;
+
+            Economy.InteractionTests.WalkUpTo(interactable);
+            Economy.InteractionTests.Walk(player.GetComponent<CharacterController>(), (start - player.position).normalized, Vector3.Distance(start, player.position));
+
+            Assert.Single(exited, b => b.Entity == pad);
+            Assert.True(interactable.IsInteractable);
             PlayedGame.AssertCleanLog();
         }
 
