@@ -46,8 +46,8 @@ namespace Oblelin.Game.Combat.Missions
             {
                 if (id.TryGetMonoComponent(out BaseSpawner spawner))
                 {
-                    // The lookup also fails for an object without a spawner, so this check only
-                    // guards.
+                    // A lookup on an object without a spawner already fails, so the spawner found
+                    // here is never null.
                     if (spawner == null)
                         Debug.LogError($"No Spawner on object found for {id}");
                     else
