@@ -209,10 +209,10 @@ namespace Oblelin.Game.UI
         /// </summary>
         private void OnGenderSelect(Gender gender, bool instant)
         {
-            // The lists are rebuilt before SetGender. Their setup may fire OnElementChanged, which
-            // reads the gender still stored on m_target.
-            SetupSelectors(gender);
+            // The gender is set before the lists are rebuilt. Their setup may fire OnElementChanged,
+            // which keys the new parts to the gender stored on m_target.
             m_target.SetGender(gender);
+            SetupSelectors(gender);
             Apply(instant);
             m_selection.Gender = gender;
             ResetPresetsButtonState();
