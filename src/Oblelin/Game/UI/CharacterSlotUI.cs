@@ -203,13 +203,13 @@ namespace Oblelin.Game.UI
             m_deleteButton.Interactable = false;
 
             // Deletion is reported only after the SlotDeleted transition finishes. The card is
-            // then emptied while delete mode stays in its current state.
+            // then emptied, and its delete mode, kept as it was, is applied to the empty card.
             m_dispatcher.Trigger((UIEventMask)SlotState.SlotDeleted, () =>
             {
 
                 this.OnDeletionSubmited?.Invoke(this);
-                this.SetDeleteState(this.m_isDeleteState);
                 this.SetupEmpty(this.SaveSlotIndex);
+                this.SetDeleteState(this.m_isDeleteState);
             });
         }
 
