@@ -135,6 +135,29 @@ namespace Oblelin.Tests.Economy
             Assert.DoesNotContain("Error:", TestGame.Log);
         }
 
+        /// <summary>
+        /// The warehouse window's view, shown, set up again for the same warehouse with a filter
+        /// (as the recycler's filters it) lists only the stacks that pass the filter.
+        /// </summary>
+        [Fact]
+        public void TheShownStorageViewSetUpAgainWithAFilterListsOnlyWhatPassesIt()
+        {
+            using var game = new SaveLoad.PlayedGame();
+            Earn.ResourcePoint();
+            var toggle = (OblelinToggle)TestGame.Get(UIManager.Instance.CurrentScreen.GetComponentInChildren<MenuButtonGroup>(), "m_inventoryToggle");
+            toggle.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
+            InventoryWindowUI window = Hud.Window<InventoryWindowUI>();
+            var view = (StorageItemViewUI)TestGame.Get(window, "m_storageItemView");
+            ItemConfig planks = EconomyGame.Item("Planks");
+
+            view.Setup(Storage(StorageType.Warehouse), GlobalUIConfig.Instance.DefaultItemTypeUIGroup, stack => stack.ItemConfigId == planks.Id);
+
+            var stacks = Hud.Stacks(window, "m_storageItemView");
+            Assert.Equal(new[] { (planks.Id, 10) },
+                Enumerable.Range(0, stacks.Count).Select(i => stacks[i].GetComponent<InventoryItemUI>().Data).Select(i => (i.ItemConfigId, i.Quantity)));
+            Assert.DoesNotContain("Error:", TestGame.Log);
+        }
+
         [Fact]
         public void AStorageTypeNeverCreatedGivesTheSharedEmptyStorage()
         {

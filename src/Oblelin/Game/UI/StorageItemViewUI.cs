@@ -67,10 +67,10 @@ namespace Oblelin.Game.UI
             SetStorage(storage);
             m_masksList.Clear();
             m_masksList.AddRange(itemTypeFlagFilter);
-            // Selecting the first group here already calls RefreshShowList through the mask event
-            // while the view is shown.
-            m_itemTypeMasksSelectorUI.Setup(m_masksList);
             m_itemInstanceFilter = itemInstanceFilter;
+            // Selecting the first group here already calls RefreshShowList through the mask event
+            // while the view is shown, with the filter stored above.
+            m_itemTypeMasksSelectorUI.Setup(m_masksList);
             // The list is refreshed here only for a new storage; the same storage relies on the
             // mask event from the selector.
             if (storageChanged)
