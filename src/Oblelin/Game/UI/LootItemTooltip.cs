@@ -36,6 +36,8 @@ namespace Oblelin.Game.UI
 
         protected override void Refresh(IAnimationProcess process, bool instant, System.Threading.CancellationToken cancellationToken)
         {
+            m_title.Set(Data.LootDropName);
+            m_description.Set(Data.LootDropDescription);
             IReadOnlyList<ItemChance> itemChances = Data.ItemChance;
             // Only a drop with exactly one item chance shows the real item; zero or several use
             // the generic look.
