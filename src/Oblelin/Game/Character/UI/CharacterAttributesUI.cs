@@ -99,6 +99,17 @@ namespace Oblelin.Game.Character.UI
                 m_availablePoints.gameObject.SetActive(true);
                 m_availablePoints.text = m_modificationHandle.AvailablePoints.ToString();
             }
+            else
+            {
+                // With no level data there are no points to spend, so the values are shown
+                // read-only and the points label is hidden.
+                foreach (var attribute in EnumTraits<CharacterAttribute>.Values)
+                {
+                    m_attributeValues[(int)attribute].Setup(Mathf.RoundToInt(attributes.Get(attribute)));
+                }
+
+                m_availablePoints.gameObject.SetActive(false);
+            }
         }
 
         protected override void OnDataRelease(Entity entity)
