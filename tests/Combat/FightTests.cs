@@ -181,6 +181,32 @@ namespace Oblelin.Tests.Combat
         }
 
         /// <summary>
+        /// A dash with no shadow effect (no dash ships; a rule), given the player of a new game's
+        /// mission as its skill logic gives it: its aimed dash, as its graph runs it, starts its
+        /// cooldown, so it cannot be cast again at once.
+        /// </summary>
+        [Fact]
+        public void ADashWithNoShadowEffectStartsItsCooldown()
+        {
+            using var game = new PlayedGame();
+            PlayerCharacterLogic player = Mission(out _);
+            PlayedGame.RunUntil(() => player.WeaponLogic.ActiveWeapon is PistolWeapon);
+            var config = ScriptableObject.CreateInstance<CombatDashActiveSkillConfig>();
+            TestGame.Set(config, "m_cooldown", 5f);
+            var dash = (CombatDashActiveSkill)config.Create();
+            dash.Owner = new MapNullable<BaseCharacterLogic>(player);
+            dash.EnergyLogic = player.EnergyLogic;
+            dash.TargetLogic = player.GetComponent<TargetLogic>();
+
+            dash.SetStartPosition();
+            dash.Dash();
+
+            Assert.False(dash.CanExecute());
+            PlayedGame.AssertCleanLog();
+            LeaveMission();
+        }
+
+        /// <summary>
         /// The won mission's result screen, once shown, hidden before the test's game goes, so it
         /// lets go of the any key input (the next test's key would leave it).
         /// </summary>

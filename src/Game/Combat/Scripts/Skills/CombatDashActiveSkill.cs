@@ -131,11 +131,14 @@ namespace Game.Combat.Scripts.Skills
         }
 
         /// <summary>
-        /// Energy and cooldown are only charged when a shadow effect is configured, because of the
-        /// early return.
+        /// Energy and cooldown are charged on every dash; the shadow effect and its sound only when
+        /// one is configured.
         /// </summary>
         private void AfterDash(Vector3 position, Vector3 direction)
         {
+            ReduceEnergy();
+            ResetCooldown();
+
             if (Config.ShadowEffect.IsNull)
             {
                 return;
@@ -143,8 +146,6 @@ namespace Game.Combat.Scripts.Skills
 
             m_shadowEffect = BehaviourPool<BaseVfx, BaseVfxPool>.Get((SelfManagedVfx)Config.ShadowEffect).Pop().Play(position, Quaternion.LookRotation(direction));
             Config.DashEvent.Post(m_shadowEffect.gameObject);
-            ReduceEnergy();
-            ResetCooldown();
         }
 
         private void AdjustVfxParams()
