@@ -64,7 +64,7 @@ public class ProjectileLogic : MonoBehaviour
 
     private void HandleCollision(Collider collider, Vector3 hitPoint, Vector3 normal)
     {
-        m_damageDealer.DealTo(collider, owner: m_source.GetComponentInParent<Game.General.Scripts.Player.Base.BaseCharacterLogic>());
+        m_damageDealer.DealTo(collider, owner: m_source ? m_source.GetComponentInParent<Game.General.Scripts.Player.Base.BaseCharacterLogic>() : null);
     }
 
     private void OnImpact(Collider collider, Vector3 hitPoint, Vector3 normal)
