@@ -127,6 +127,29 @@ namespace Oblelin.Tests.Framework
         }
 
         /// <summary>
+        /// A context broadcast to with no listener, as a damaged object's, is not kept by the bus.
+        /// </summary>
+        [Fact]
+        public void AContextBroadcastToWithNoListenerIsNotKept()
+        {
+            using var scope = new FrameworkScope();
+            System.WeakReference context = BroadcastToANewContext(new EventBusEvent());
+
+            System.GC.Collect();
+            System.GC.WaitForPendingFinalizers();
+
+            Assert.False(context.IsAlive);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static System.WeakReference BroadcastToANewContext(EventBusEvent e)
+        {
+            var context = new object();
+            EventBus.Broadcast(e, context);
+            return new System.WeakReference(context);
+        }
+
+        /// <summary>
         /// A task that faults with the exception type its Catch names runs the handler with that
         /// exception, and the caught task ends without the fault.
         /// </summary>

@@ -16,16 +16,15 @@ namespace Oblelin.Engine.Events
 
 
         /// <summary>
-        /// Creates and caches the bus on first use. A null context throws, because Dictionary
-        /// rejects null keys.
+        /// Creates the bus on first use; it goes into the map with its first listener and leaves
+        /// it with its last, so a context that only dispatches is not kept. A null context throws,
+        /// because Dictionary rejects null keys.
         /// </summary>
         public static IContextEventBus WithContext(object context)
         {
             if (!s_contextMap.ContainsKey(context))
             {
                 var contextEventBus = new ContextEventBus(context);
-
-                s_contextMap.Add(context, contextEventBus);
 
                 return contextEventBus;
             }
@@ -212,8 +211,9 @@ namespace Oblelin.Engine.Events
             }
             
             /// <summary>
-            /// A context bus that unregistered itself on losing its last listener goes back into
-            /// the static map, so a caller that still holds it is heard by later dispatches.
+            /// A context bus goes into the static map with its first listener, also one that
+            /// unregistered itself on losing its last, so a caller that still holds it is heard by
+            /// later dispatches.
             /// </summary>
             private void AddListenerInternal(BaseEventBusEvent e, Delegate listener)
             {
