@@ -327,8 +327,8 @@ namespace Oblelin.Game.Grass
                 }
             }
             
-            // Existing children are reused by index and renamed nowhere, so a reused child keeps
-            // its old quad name after quads move.
+            // Existing children are reused by index and renamed to their new quad, so the name
+            // lookup in ClearGrassInternal finds the quad that now stands there.
             for (int iQuad = 0; iQuad < m_quads.Count; iQuad++)
             {
                 var quad = m_quads[iQuad];
@@ -347,6 +347,7 @@ namespace Oblelin.Game.Grass
                 }
 
                 var meshInstance = m_instances[iQuad];
+                meshInstance.name = GetQuadName(quadPos);
                 var position = new Vector3(quad.Position.x, 0, quad.Position.y);
                 meshInstance.transform.localPosition = position;
                 if (m_terrain != null)
