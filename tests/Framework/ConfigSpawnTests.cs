@@ -82,6 +82,19 @@ namespace Oblelin.Tests.Framework
         }
 
         /// <summary>
+        /// A filter is found again by its call site, whatever predicate the call makes this time.
+        /// </summary>
+        [Fact]
+        public void AFilterIsFoundAgainByItsCallSiteWithANewPredicate()
+        {
+            var id = new FilterId("Caller.cs", 12);
+            static FilterData<Zone> Filter(FilterId site, string name) => new FilterData<Zone> { Id = site, Predicate = zone => zone.name == name };
+            var filters = new HashSet<FilterData<Zone>> { Filter(id, "Zone") };
+
+            Assert.Contains(Filter(id, "Zone"), filters);
+        }
+
+        /// <summary>
         /// An id whose placed object lacks the component asked for finds none, as an id with no
         /// object finds none.
         /// </summary>

@@ -18,7 +18,8 @@ namespace Oblelin.Engine.Database
 
         public bool Equals(FilterData<TObject> other)
         {
-            // Equality ignores the predicate, but the hash includes it.
+            // Equality ignores the predicate, and so does the hash: a call site's new predicate
+            // finds its filter again.
             return Id.Equals(other.Id);
         }
 
@@ -30,11 +31,6 @@ namespace Oblelin.Engine.Database
         public override int GetHashCode()
         {
             var hash = Id.GetHashCode();
-            
-            if (Predicate != null)
-            {
-                hash += Predicate.GetHashCode();
-            }
 
             return hash;
         }
