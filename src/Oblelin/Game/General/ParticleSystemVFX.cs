@@ -32,13 +32,13 @@ namespace Oblelin.Game.General
         }
 
         /// <summary>
-        /// The particle system stops at once; the wait afterwards does not delay the stop.
+        /// The particle system stops once the delay has passed.
         /// </summary>
         private IEnumerator DelayStop(float delay)
         {
+            yield return new WaitForSeconds(delay);
             m_forceStop = true;
             m_particleSystem.Stop();
-            yield return new WaitForSeconds(delay);
         }
     }
 }
