@@ -53,9 +53,9 @@ namespace Oblelin.Game.General
 
         private IEnumerator DelayStop(float delay)
         {
+            yield return new WaitForSeconds(delay);
             m_visualEffect.Stop();
             StopCoroutine(m_autoStopCoroutine);
-            yield return new WaitForSeconds(delay);
         }
 
         public override void SetDecal(bool decal)
