@@ -84,8 +84,9 @@ namespace Oblelin.Game.Combat.Missions
         {
             yield return null;
 
-            // The start time is only set on a fresh start, so after a checkpoint restart Duration
-            // keeps counting from the first entry into the mission.
+            // The start time is set on a fresh start; a checkpoint restart (a new MissionLogic, as
+            // the zone's scene reloads) takes it back from the duration recorded before the reload,
+            // so Duration keeps counting from the first entry into the mission.
             if (m_restartObjective == null)
             {
                 m_startTime = Time.time;
@@ -94,6 +95,8 @@ namespace Oblelin.Game.Combat.Missions
             }
             else
             {
+                m_startTime = Time.time - m_missionData.Duration;
+
                 ResetToObjective(m_restartObjective);
             }
 
@@ -537,6 +540,8 @@ namespace Oblelin.Game.Combat.Missions
                 {
                     objective.Destroy();
                 }
+
+                this.MissionData.Duration = Time.time - m_startTime;
 
                 var parameters = new ZoneLoadingParameters(new MissionZoneParameter
                 {
