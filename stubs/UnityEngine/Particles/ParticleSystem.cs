@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.ParticleSystem: a particle effect; it keeps whether it is playing and its main settings, nothing is simulated, so no particle is ever alive.
+// Stand-in for UnityEngine.ParticleSystem: a particle effect; it keeps its main settings; Play and Stop keep nothing, nothing is simulated, so no particle is ever alive.
 namespace UnityEngine
 {
     public sealed class ParticleSystem : Component
