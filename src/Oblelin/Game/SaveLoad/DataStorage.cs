@@ -272,7 +272,7 @@ namespace Oblelin.Game.SaveLoad
             return (DataStorage)Activator.CreateInstance(typeof(DataStorage<>).MakeGenericType(containerType), context);
         }
         
-        private struct NestedDataStorage
+        private class NestedDataStorage
         {
             public string Name;
             public DataStorage Value;

@@ -231,9 +231,9 @@ namespace Oblelin.Game.SaveLoad
                 value.Deserialize(elementHandler);
                 return;
             }
-            if (element.Type == TokenType.String)
+            if (element.Type == TokenType.Primitive)
             {
-                if (element.AsStringView().Equals("null"))
+                if (element.AsPrimitiveView().IsNull())
                 {
                     value = null;
                 }
