@@ -180,6 +180,39 @@ namespace Oblelin.Tests.Framework
             Assert.DoesNotContain("Exception:", TestGame.Log);
         }
 
+        /// <summary>
+        /// Closing the newest of three windows gives the focus back to the one focused before it.
+        /// </summary>
+        [Fact]
+        public void ClosingTheNewestWindowFocusesThePreviousOne()
+        {
+            using var scope = new FrameworkScope();
+            UIManager ui = scope.UI();
+            TitleMenuUI title = FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>());
+            var windows = new GameObject("Windows");
+            windows.SetActive(false);
+            TestGame.Set(windows.AddComponent<ModalWindowContainer>(), "m_screen", title);
+            windows.SetActive(true);
+            List<UIModalWindow> config = UIWindowConfig.Instance.Windows as List<UIModalWindow>;
+            int shipped = config.Count;
+            config.AddRange(new UIModalWindow[] { Window<BackWindow>(), Window<FrontWindow>(), Window<NewestWindow>() });
+            ScriptRunner.AwakeAndEnable(UIWindowConfig.Instance);
+            scope.Undo(() =>
+            {
+                config.RemoveRange(shipped, 3);
+                ScriptRunner.AwakeAndEnable(UIWindowConfig.Instance);
+                Object.Destroy(windows);
+            });
+
+            FrameworkScope.Pump(ModalWindowContainer.AddWindowToCurrentContainer<BackWindow>());
+            FrontWindow front = FrameworkScope.Pump(ModalWindowContainer.AddWindowToCurrentContainer<FrontWindow>());
+            NewestWindow newest = FrameworkScope.Pump(ModalWindowContainer.AddWindowToCurrentContainer<NewestWindow>());
+            FrameworkScope.Pump(ModalWindowContainer.RemoveWindowFromCurrentContainer(newest));
+
+            Assert.Same(front, ModalWindowContainer.CurrentFocusWindow);
+            Assert.DoesNotContain("Exception:", TestGame.Log);
+        }
+
         private static T Window<T>() where T : UIModalWindow
         {
             var prefab = PlayerHost.NewPrefab(typeof(T).Name);
@@ -194,6 +227,10 @@ namespace Oblelin.Tests.Framework
         }
 
         private class FrontWindow : UIModalWindow
+        {
+        }
+
+        private class NewestWindow : UIModalWindow
         {
         }
 

@@ -93,8 +93,8 @@ namespace Oblelin.Engine.UI
         }
 
         /// <summary>
-        /// Focus is by position: FocusWindow swaps the focused window into slot 0 rather than
-        /// reordering the whole list.
+        /// Focus is by position: FocusWindow moves the focused window into slot 0, ahead of the
+        /// others in the order they were focused.
         /// </summary>
         public UIModalWindow FocusedWindow
         {
@@ -413,13 +413,13 @@ namespace Oblelin.Engine.UI
                 return;
             }
             var index = m_activatedWindowList.FindIndex(wd => wd == window);
-            // Swapping keeps the list size fixed. For example, focusing index 2 of [A,B,C] gives
-            // [C,B,A]. A window not in the list is still drawn on top and reported as focused.
+            // The others keep their order, so closing the focused window focuses the one before
+            // it. For example, focusing index 2 of [A,B,C] gives [C,A,B]. A window not in the
+            // list is still drawn on top and reported as focused.
             if (index > -1 && m_activatedWindowList.Count > 1)
             {
-                var backup = m_activatedWindowList[0];
-                m_activatedWindowList[0] = window;
-                m_activatedWindowList[index] = backup;
+                m_activatedWindowList.RemoveAt(index);
+                m_activatedWindowList.Insert(0, window);
             }
             // Last sibling renders above the other windows under this container.
             window.transform.SetAsLastSibling();
