@@ -98,6 +98,24 @@ namespace Oblelin.Tests.Economy
             Assert.Equal(12, seller.ProxyStorage.GetQuantity(wood.Id));
         }
 
+        [Fact]
+        public void AskingForMoreOfASoldItemThanItsLevelHoldsShowsAllThatWasTaken()
+        {
+            using var game = new EconomyGame();
+            IStorage warehouse = InventorySystem.Instance.GetStorage(StorageType.Warehouse);
+            ItemConfig wood = EconomyGame.Item("Wood");
+            warehouse.Add(new ItemQuantity(wood, 12, 2));
+            warehouse.Add(new ItemQuantity(wood, 20));
+            var seller = new OblelinSellItemHelper(warehouse);
+
+            // 1 of the level 2 stack of 2, then 15 more: its last 1 and the stack of 10, then none is left at level 2.
+            seller.MoveToSellList(seller.ProxyStorage.GetAllItems().First(s => s.CurrentLevel == 2 && s.Quantity == 2), 1);
+            seller.AddToSellItem(seller.SellList[0], 15);
+
+            Assert.Equal(12, seller.SellList[0].Quantity);
+            Assert.Equal(12, seller.SellList[0].ExtractedItemQuantity.Quantity);
+        }
+
         /// <summary>
         /// A new game's base camp: the player builds the depot from the build menu, picks a
         /// warehouse stack (the resource point's wood) in its console's sell window and sells a

@@ -86,7 +86,7 @@ namespace Oblelin.Game.Visitor
             {
                 if (!m_sourceStorage.TryGetStackWithLowestAmount(query, out var sourceInstance, false))
                 {
-                    return;
+                    break;
                 }
 
                 var toMove = sourceInstance.Quantity >= quantity ? quantity : sourceInstance.Quantity;
