@@ -65,7 +65,7 @@ namespace Oblelin.Game.PrefabEntitySpawner
           continue;
         }
         
-        if(!config.TryRespawnOnNextDay)
+        if(!config.TryRespawnOnNextDay || !spawnPoint.TryRespawnOnNextDay)
         {
           continue;
         }
