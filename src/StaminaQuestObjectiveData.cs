@@ -20,7 +20,7 @@ public class StaminaQuestObjectiveData : QuestObjectiveData
             m_staminaQuestObjectiveConfig
                 = (StaminaQuestObjectiveConfig) questObjectiveConfig;
 
-        // Only the Use type subscribes to stamina changes.
+        // Only the SpendStamina type subscribes to stamina changes.
         if (m_staminaQuestObjectiveConfig.StaminaQuestObjectiveType == StaminaQuestObjectiveType.SpendStamina)
         {
             EventBus.AddListener<ActionPointEvent.EventData>(ActionPointEvent.ON_CHANGED, OnStaminaChanged);

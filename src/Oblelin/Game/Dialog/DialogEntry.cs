@@ -54,7 +54,7 @@ namespace Oblelin.Game.Dialog
         }
 
         /// <summary>
-        /// Only Dialog content gets a voice-over key derived from the dialog's localization term;
+        /// Only Normal content gets a voice-over key derived from the dialog's localization term;
         /// other content types keep whatever event they already had.
         /// </summary>
         private void ValidateDialogVO()

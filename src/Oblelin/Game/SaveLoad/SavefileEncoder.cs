@@ -22,8 +22,8 @@ namespace Oblelin.Game.SaveLoad
             foreach (var saveContent in content)
             {
                 var entry = zipStream.CreateEntry(saveContent.Name);
-                // The entry stream is not disposed before the next entry is created; disposing the
-                // archive completes the last one.
+                // The entry stream is not disposed before the next entry is created; in Update mode
+                // the entries are kept in memory and disposing the archive writes them all.
                 var entryStream = entry.Open();
                 var entryContent = saveContent;
                 if (entryContent.Data == null)
