@@ -1,6 +1,7 @@
 using Game.Character.Scripts.Level;
 using Game.General.Scripts.Building.CloningFacility;
 using Oblelin.Engine;
+using Oblelin.Engine.Database;
 using Oblelin.Engine.GeneralECS.Common;
 using Oblelin.Engine.UI;
 using Game.Combat.Scripts.Weapons_New;
@@ -11,6 +12,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Game.Combat.Missions;
 using Game.Combat.Scripts.Missions.Spawn;
+using Game.General.Scripts.Player.Base;
 using UnityEngine;
 using Oblelin.Game.Combat.Missions;
 using Oblelin.Tests.SaveLoad;
@@ -39,6 +41,44 @@ namespace Oblelin.Tests.Combat
             Assert.Equal(10, MissionLogic.Instance.EnemyLevel);
             PlayedGame.RunUntil(() => GameData.Instance.IsInMission);
             Assert.True(GameData.Instance.IsInMission);
+            FightTests.LeaveMission();
+        }
+
+        /// <summary>
+        /// The shipped mission with an infinite waves objective (none ships; a rule) in place of its
+        /// waves, one creature a wave at the waves' spawn point, with no delay: the first wave's
+        /// creature killed, the second wave's is a level above it.
+        /// </summary>
+        [Fact]
+        public void EachInfiniteWaveComesALevelAboveTheLast()
+        {
+            using var game = new PlayedGame();
+            MissionObjectivesGraph.Node node = ObjectDatabase.Instance.GetObject<MissionConfig>(ConfigId.Create(5, 23)).Objectives.Nodes[0];
+            var waves = (EnemyWavesObjectiveConfig)node.Value;
+            var infinite = ScriptableObject.CreateInstance<InfiniteWavesMissionObjectiveConfig>();
+            TestGame.Set(infinite, "m_textLocPack", waves.TextLocPack);
+            TestGame.Set(infinite, "m_spawnPoints", new[] { waves.WaveSpawners[0].SpawnPoint });
+            TestGame.Set(infinite, "m_creatureSpawnSettings", new[] { new InfiniteWavesMissionObjectiveConfig.InfiniteCreatureSpawnSettings { Config = ObjectDatabase.Instance.GetObject<AICharacterEntityConfig>(ConfigId.Create(2401, 0)), Weight = 1, InitialLevel = 1 } });
+            TestGame.Set(infinite, "m_waveSize", 1);
+            TestGame.Set(infinite, "m_waveDelay", 0f);
+            BaseCharacterLogic first, second;
+            node.Value = infinite;
+            try
+            {
+                FightTests.Mission(out _);
+                PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Count > 0);
+                first = Assert.Single(CombatManager.Instance.Characters);
+                first.Damageable.Damage(float.MaxValue);
+                PlayedGame.RunUntil(() => CombatManager.Instance.Characters.Any(c => c != first));
+                second = CombatManager.Instance.Characters.Single(c => c != first);
+            }
+            finally
+            {
+                node.Value = waves;
+            }
+
+            Assert.Equal((1, 2), (first.LevelData.Level, second.LevelData.Level));
+            PlayedGame.AssertCleanLog();
             FightTests.LeaveMission();
         }
 

@@ -345,9 +345,11 @@ namespace Oblelin.Game.Combat.Missions
             {
                 var config = m_config;
 
+                // The first wave comes at the objective's level; each later wave one step higher.
                 ECS.Add(character.CharacterEntity, new LevelComponent
                 {
-                    Level = config.UsePlayerLevel ? MissionLogic.Instance.EnemyLevel : config.CreatureLevel
+                    Level = (config.UsePlayerLevel ? MissionLogic.Instance.EnemyLevel : config.CreatureLevel)
+                        + m_data.CreatureLevel - config.LevelIncrementStep
                 });
 
                 if (character is CreatureCharacterLogic creature)
