@@ -149,23 +149,7 @@ namespace Oblelin.Tests.Framework
         public void ClosingABackWindowKeepsTheFocusedOne()
         {
             using var scope = new FrameworkScope();
-            UIManager ui = scope.UI();
-            TitleMenuUI title = FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>());
-            var windows = new GameObject("Windows");
-            windows.SetActive(false);
-            TestGame.Set(windows.AddComponent<ModalWindowContainer>(), "m_screen", title);
-            windows.SetActive(true);
-            List<UIModalWindow> config = UIWindowConfig.Instance.Windows as List<UIModalWindow>;
-            int shipped = config.Count;
-            config.Add(Window<BackWindow>());
-            config.Add(Window<FrontWindow>());
-            ScriptRunner.AwakeAndEnable(UIWindowConfig.Instance);
-            scope.Undo(() =>
-            {
-                config.RemoveRange(shipped, 2);
-                ScriptRunner.AwakeAndEnable(UIWindowConfig.Instance);
-                Object.Destroy(windows);
-            });
+            WindowsOnTheTitle(scope, Window<BackWindow>(), Window<FrontWindow>());
             var focused = new List<UIModalWindow>();
             ModalWindowContainer.OnFocusedWindowChanged += Focus;
             scope.Undo(() => ModalWindowContainer.OnFocusedWindowChanged -= Focus);
@@ -187,22 +171,7 @@ namespace Oblelin.Tests.Framework
         public void ClosingTheNewestWindowFocusesThePreviousOne()
         {
             using var scope = new FrameworkScope();
-            UIManager ui = scope.UI();
-            TitleMenuUI title = FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>());
-            var windows = new GameObject("Windows");
-            windows.SetActive(false);
-            TestGame.Set(windows.AddComponent<ModalWindowContainer>(), "m_screen", title);
-            windows.SetActive(true);
-            List<UIModalWindow> config = UIWindowConfig.Instance.Windows as List<UIModalWindow>;
-            int shipped = config.Count;
-            config.AddRange(new UIModalWindow[] { Window<BackWindow>(), Window<FrontWindow>(), Window<NewestWindow>() });
-            ScriptRunner.AwakeAndEnable(UIWindowConfig.Instance);
-            scope.Undo(() =>
-            {
-                config.RemoveRange(shipped, 3);
-                ScriptRunner.AwakeAndEnable(UIWindowConfig.Instance);
-                Object.Destroy(windows);
-            });
+            WindowsOnTheTitle(scope, Window<BackWindow>(), Window<FrontWindow>(), Window<NewestWindow>());
 
             FrameworkScope.Pump(ModalWindowContainer.AddWindowToCurrentContainer<BackWindow>());
             FrontWindow front = FrameworkScope.Pump(ModalWindowContainer.AddWindowToCurrentContainer<FrontWindow>());
@@ -211,6 +180,29 @@ namespace Oblelin.Tests.Framework
 
             Assert.Same(front, ModalWindowContainer.CurrentFocusWindow);
             Assert.DoesNotContain("Exception:", TestGame.Log);
+        }
+
+        /// <summary>
+        /// A window container on the title screen, with the given windows added to the shipped window config.
+        /// </summary>
+        private static void WindowsOnTheTitle(FrameworkScope scope, params UIModalWindow[] added)
+        {
+            UIManager ui = scope.UI();
+            TitleMenuUI title = FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>());
+            var windows = new GameObject("Windows");
+            windows.SetActive(false);
+            TestGame.Set(windows.AddComponent<ModalWindowContainer>(), "m_screen", title);
+            windows.SetActive(true);
+            List<UIModalWindow> config = UIWindowConfig.Instance.Windows as List<UIModalWindow>;
+            int shipped = config.Count;
+            config.AddRange(added);
+            ScriptRunner.AwakeAndEnable(UIWindowConfig.Instance);
+            scope.Undo(() =>
+            {
+                config.RemoveRange(shipped, added.Length);
+                ScriptRunner.AwakeAndEnable(UIWindowConfig.Instance);
+                Object.Destroy(windows);
+            });
         }
 
         private static T Window<T>() where T : UIModalWindow
