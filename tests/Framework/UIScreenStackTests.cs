@@ -149,23 +149,7 @@ namespace Oblelin.Tests.Framework
         public void ClosingABackWindowKeepsTheFocusedOne()
         {
             using var scope = new FrameworkScope();
-            UIManager ui = scope.UI();
-            TitleMenuUI title = FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>());
-            var windows = new GameObject("Windows");
-            windows.SetActive(false);
-            TestGame.Set(windows.AddComponent<ModalWindowContainer>(), "m_screen", title);
-            windows.SetActive(true);
-            List<UIModalWindow> config = UIWindowConfig.Instance.Windows as List<UIModalWindow>;
-            int shipped = config.Count;
-            config.Add(Window<BackWindow>());
-            config.Add(Window<FrontWindow>());
-            ScriptRunner.AwakeAndEnable(UIWindowConfig.Instance);
-            scope.Undo(() =>
-            {
-                config.RemoveRange(shipped, 2);
-                ScriptRunner.AwakeAndEnable(UIWindowConfig.Instance);
-                Object.Destroy(windows);
-            });
+            WindowsOnTheTitle(scope, Window<BackWindow>(), Window<FrontWindow>());
             var focused = new List<UIModalWindow>();
             ModalWindowContainer.OnFocusedWindowChanged += Focus;
             scope.Undo(() => ModalWindowContainer.OnFocusedWindowChanged -= Focus);
@@ -178,6 +162,47 @@ namespace Oblelin.Tests.Framework
             Assert.Same(front, ModalWindowContainer.CurrentFocusWindow);
             Assert.Same(front, focused[focused.Count - 1]);
             Assert.DoesNotContain("Exception:", TestGame.Log);
+        }
+
+        /// <summary>
+        /// Closing the newest of three windows gives the focus back to the one focused before it.
+        /// </summary>
+        [Fact]
+        public void ClosingTheNewestWindowFocusesThePreviousOne()
+        {
+            using var scope = new FrameworkScope();
+            WindowsOnTheTitle(scope, Window<BackWindow>(), Window<FrontWindow>(), Window<NewestWindow>());
+
+            FrameworkScope.Pump(ModalWindowContainer.AddWindowToCurrentContainer<BackWindow>());
+            FrontWindow front = FrameworkScope.Pump(ModalWindowContainer.AddWindowToCurrentContainer<FrontWindow>());
+            NewestWindow newest = FrameworkScope.Pump(ModalWindowContainer.AddWindowToCurrentContainer<NewestWindow>());
+            FrameworkScope.Pump(ModalWindowContainer.RemoveWindowFromCurrentContainer(newest));
+
+            Assert.Same(front, ModalWindowContainer.CurrentFocusWindow);
+            Assert.DoesNotContain("Exception:", TestGame.Log);
+        }
+
+        /// <summary>
+        /// A window container on the title screen, with the given windows added to the shipped window config.
+        /// </summary>
+        private static void WindowsOnTheTitle(FrameworkScope scope, params UIModalWindow[] added)
+        {
+            UIManager ui = scope.UI();
+            TitleMenuUI title = FrameworkScope.Pump(ui.SetScreen<TitleMenuUI>());
+            var windows = new GameObject("Windows");
+            windows.SetActive(false);
+            TestGame.Set(windows.AddComponent<ModalWindowContainer>(), "m_screen", title);
+            windows.SetActive(true);
+            List<UIModalWindow> config = UIWindowConfig.Instance.Windows as List<UIModalWindow>;
+            int shipped = config.Count;
+            config.AddRange(added);
+            ScriptRunner.AwakeAndEnable(UIWindowConfig.Instance);
+            scope.Undo(() =>
+            {
+                config.RemoveRange(shipped, added.Length);
+                ScriptRunner.AwakeAndEnable(UIWindowConfig.Instance);
+                Object.Destroy(windows);
+            });
         }
 
         private static T Window<T>() where T : UIModalWindow
@@ -194,6 +219,10 @@ namespace Oblelin.Tests.Framework
         }
 
         private class FrontWindow : UIModalWindow
+        {
+        }
+
+        private class NewestWindow : UIModalWindow
         {
         }
 
