@@ -161,7 +161,7 @@ namespace Oblelin.Tests.SaveLoad
 
         /// <summary>
         /// A data storage writes an object whose savable field is null with that field null, and
-        /// reads it back so.
+        /// reads it back so, also over a storage that held that field.
         /// </summary>
         [Fact]
         public void AStorageSavesAnObjectWhoseSavableFieldIsNull()
@@ -184,32 +184,13 @@ namespace Oblelin.Tests.SaveLoad
             var back = new Holder { Part = new Part() };
             back.Deserialize(loaded);
             Assert.Equal((null, 3), (back.Part, back.Count));
-        }
 
-        /// <summary>
-        /// A storage that holds a savable field, loaded from a save where that field is null,
-        /// gives the field back null.
-        /// </summary>
-        [Fact]
-        public void AStorageLoadsANullSavableFieldOverTheOneItHeld()
-        {
-            var context = new DataContext { Receivers = new List<ISavableCallbackReceiver>(), Creators = new CreatorCollection(), Overrides = new OverrideCollection() };
-            var none = new Holder();
-            var empty = new DataStorage<Holder>(context, none);
-            none.Serialize(empty);
-            using var json = new JsonWriter(Allocator.Temp);
-            using (var writer = new DirectDataWriter(json, SavefileJsonSerialization.Params, context.Creators, context.Overrides))
-            {
-                empty.Serialize(writer);
-            }
-
-            var holder = new Holder { Part = new Part { Value = 5 } };
-            var storage = new DataStorage<Holder>(context, holder);
-            holder.Serialize(storage);
-            SerializedObjectView saved = new SerializedObjectReader(new MemoryStream(Encoding.UTF8.GetBytes(json.ToString())), default).ReadObject();
-            storage.Deserialize(new DirectDataReader(saved, SavefileJsonSerialization.Params, context.Creators, context.Overrides));
-            holder.Deserialize(storage);
-            Assert.Null(holder.Part);
+            var held = new Holder { Part = new Part { Value = 5 } };
+            var heldStorage = new DataStorage<Holder>(context, held);
+            held.Serialize(heldStorage);
+            heldStorage.Deserialize(new DirectDataReader(saved, SavefileJsonSerialization.Params, context.Creators, context.Overrides));
+            held.Deserialize(heldStorage);
+            Assert.Null(held.Part);
         }
     }
 }
